@@ -1,0 +1,11 @@
+namespace EvvaVo
+{
+    //============================================================================================
+    public class AbstractFilenameList :AbstractTypedList<string>
+    {
+        //------------------------------------------------------------------------------------
+        public AbstractFilenameList()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace EvvaVo
+{
+    //============================================================================================
+    public class AbstractProgramFilesList : AbstractTypedList<AbstractProgramFile>
+    {
+        //------------------------------------------------------------------------------------
+        public AbstractProgramFilesList()
+        {
+        }
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// ActiveScreenChangedEventHandler delegate
+	/// </summary>
+	public delegate void ActiveScreenChangedEventHandler(object sender, ActiveScreenChangedEventArgs e);
+}

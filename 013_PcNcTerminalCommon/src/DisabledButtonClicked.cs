@@ -1,0 +1,8 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// DisabledButtonClicked delegate
+	/// </summary>
+	public delegate void DisabledButtonClicked();
+
+}

@@ -1,0 +1,9 @@
+using EvvaVo;
+
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// DlgFileDataCallback
+	/// </summary>
+	public delegate void DlgFileDataCallback( FileData file );
+}

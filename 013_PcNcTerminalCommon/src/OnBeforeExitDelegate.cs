@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// OnBeforeExitDelegate
+	/// </summary>
+	public delegate bool OnBeforeExitDelegate();
+}

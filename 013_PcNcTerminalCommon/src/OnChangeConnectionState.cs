@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// OnChangeConnectionState
+	/// </summary>
+	public delegate void OnChangeConnectionState(object sender, ConnectEventArgs args);
+}

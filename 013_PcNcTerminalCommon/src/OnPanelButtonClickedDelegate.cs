@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// OnPanelButtonClickedDelegate
+	/// </summary>
+	public delegate void OnPanelButtonClickedDelegate(IPCNCButton button);
+}

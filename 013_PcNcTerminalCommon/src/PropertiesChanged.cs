@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// PropertiesChanged
+	/// </summary>
+	public delegate void PropertiesChanged();
+}

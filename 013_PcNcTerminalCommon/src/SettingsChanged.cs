@@ -1,0 +1,7 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// SettingsChanged
+	/// </summary>
+	public delegate void SettingsChanged();
+}
