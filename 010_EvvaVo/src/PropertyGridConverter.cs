@@ -3,6 +3,8 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 
+namespace EvvaVo
+{
 /// <summary>
 /// Shows a nested object in the property grid with its properties ordered by
 /// PropertyOrderAttribute, then by name. Properties without the attribute count as order 0, so they
@@ -137,4 +139,5 @@ class DynamicPropertyFilterAttribute : Attribute
         _propertyName = propertyName;
         _showOn = value;
     }
+}
 }
