@@ -26,13 +26,13 @@ namespace NativeOpPanel
         protected bool _exitedThread;                  // true to weg to exit pulling thread
 
         /// <summary>
-        /// Only OpPanelType.PcNc creates a reader; for any other type _opPortReader stays null, yet
+        /// Only OpPanelType.OP_ROBOKON creates a reader; for any other type _opPortReader stays null, yet
         /// _bPortInit is still set and Init will fail on the null reader.
         /// </summary>
         public void SetOpPanelSettings(OpPanelType panelType, string stPortName, uint portSpeed, Parity portParity, byte portStop, byte dataBits, uint portTimeout, uint startPortTimeout)
         {
             // create op panel port reader object, depending on its type
-            if (panelType == OpPanelType.PcNc)
+            if (panelType == OpPanelType.OP_ROBOKON)
             {
                 _opPortReader = new PcNcOpPortReader.PcNcOpPortReader();
 

@@ -106,14 +106,14 @@ namespace NativeOpPanel
         }
 
         /// <summary>
-        /// Only OpPanelType.PcNc creates a reader; for other types _opPortReader stays null while
+        /// Only OpPanelType.OP_ROBOKON creates a reader; for other types _opPortReader stays null while
         /// _bPortInit is still set.
         /// </summary>
         public void SetOpPanelSettings(OpPanelType panelType,  string stPortName, uint portSpeed, Parity portParity,
                                        byte portStop, byte dataBits, uint portTimeout, uint startPortTimeout)
         {
             // create op panel port reader object, depending on its type
-            if (panelType == OpPanelType.PcNc)
+            if (panelType == OpPanelType.OP_ROBOKON)
             {
                 _opPortReader = new PcNcOpPortReader.PcNcOpPortReader();
 

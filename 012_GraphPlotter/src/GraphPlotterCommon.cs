@@ -1,9 +1,7 @@
-using UCFunctions;
 using System;
 using System.Windows.Forms;
 
 using Timer = System.Timers.Timer;
-using UCUtilityOptions;
 
 namespace GraphPlotter {
 	/// <summary>
