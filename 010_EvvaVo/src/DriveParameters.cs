@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace EvvaVo
 {
@@ -1278,5 +1279,178 @@ namespace EvvaVo
         public abstract ErrorCodes CheckProperties();
 
         public abstract ErrorCodes CheckValues();
+    }
+
+    /// <summary>
+    /// Набор параметров привода (модель файла параметров): строки версии, строки информации о
+    /// приводе, время экспорта и список параметров. Активные параметры - включённые, в порядке
+    /// фазы и номера применения; список перестраивается после каждого изменения параметров
+    /// (во время сессии конвертации - один раз по её окончании).
+    /// </summary>
+    [TypeConverter(typeof(PropertySorter))]
+    [RefreshProperties(RefreshProperties.All)]
+    public class DriveParameters
+    {
+        protected const UInt16 _major_nc_file_version = 1;
+        protected const UInt16 _minor_nc_file_version = 0;
+
+        protected DriveParametersFormat _format = DriveParametersFormat.Unknown;
+        protected DateTime _dt = DateTime.Now.ToUniversalTime();
+        protected List<String> _version = new List<string>();
+        protected List<String> _drive_info = new List<string>();
+        protected List<DriveParameter> _drive_parameters = new List<DriveParameter>();
+        protected List<DriveParameter> _active_drive_parameters = new List<DriveParameter>();
+        protected bool _session_in_progress = false;
+
+        [DisplayName("Формат")]
+        [Description("Формат, из которого получены параметры.")]
+        [PropertyOrder(1)]
+        public DriveParametersFormat Format
+        {
+            get { return _format; }
+        }
+
+        [DisplayName("Дата экспорта")]
+        [Description("Дата и время экспорта параметров (UTC).")]
+        [PropertyOrder(2)]
+        public DateTime DateTimeOfExport
+        {
+            get { return _dt; }
+        }
+
+        [DisplayName("Версия")]
+        [Description("Строки версии.")]
+        [PropertyOrder(3)]
+        public List<String> VersionProp
+        {
+            get { return _version; }
+        }
+
+        [DisplayName("Информация")]
+        [Description("Строки информации о приводе.")]
+        [PropertyOrder(4)]
+        public List<String> InfoProp
+        {
+            get { return _drive_info; }
+        }
+
+        [DisplayName("Параметры")]
+        [Description("Все параметры привода.")]
+        [PropertyOrder(5)]
+        public List<DriveParameter> DriveParametersProp
+        {
+            get { return _drive_parameters; }
+        }
+
+        [DisplayName("Активные параметры")]
+        [Description("Включённые параметры в порядке применения.")]
+        [PropertyOrder(6)]
+        public List<DriveParameter> ActiveDriveParametersProp
+        {
+            get { return _active_drive_parameters; }
+        }
+
+        [Browsable(false)]
+        public UInt16 MajorNcFileVersion
+        {
+            get { return _major_nc_file_version; }
+        }
+
+        [Browsable(false)]
+        public UInt16 MinorNcFileVersion
+        {
+            get { return _minor_nc_file_version; }
+        }
+
+        [Browsable(false)]
+        public int ParamCount
+        {
+            get { return _drive_parameters.Count; }
+        }
+
+        /// <summary>
+        /// Пока идёт сессия, изменения параметров не перестраивают список активных;
+        /// окончание сессии перестраивает его.
+        /// </summary>
+        [Browsable(false)]
+        public bool SessionInProgress
+        {
+            get { return _session_in_progress; }
+            set
+            {
+                _session_in_progress = value;
+                if (!value)
+                    OnEndChangeParameters();
+            }
+        }
+
+        public virtual ErrorCodes AddVersionLine(String line)
+        {
+            _version.Add(line ?? "");
+            return ErrorCodes.NoError;
+        }
+
+        public virtual ErrorCodes AddDriveInfoLine(String line)
+        {
+            _drive_info.Add(line ?? "");
+            return ErrorCodes.NoError;
+        }
+
+        public virtual ErrorCodes AddDriveParameter(DriveParameter parameter)
+        {
+            if (parameter == null)
+                return ErrorCodes.NullPointer;
+
+            _drive_parameters.Add(parameter);
+            OnEndChangeParameters();
+            return ErrorCodes.NoError;
+        }
+
+        /// <summary>
+        /// Поиск параметра по строковому идентификатору (например "S-0-0012").
+        /// </summary>
+        public virtual DriveParameter FindParameter(String string_id)
+        {
+            foreach (DriveParameter p in _drive_parameters)
+            {
+                if (p != null && p.Header != null && p.Header.StringId == string_id)
+                    return p;
+            }
+            return null;
+        }
+
+        public virtual int FindParameterIndex(DriveParameter parameter)
+        {
+            return _drive_parameters.IndexOf(parameter);
+        }
+
+        /// <summary>
+        /// Перестраивает список активных параметров: включённые, по фазе, затем по номеру.
+        /// </summary>
+        public virtual void OnEndChangeParameters()
+        {
+            if (_session_in_progress)
+                return;
+
+            _active_drive_parameters = _drive_parameters
+                .Where(p => p != null && p.Enabled)
+                .OrderBy(p => p.StartupPhase, Comparer<CommunicationPhases>.Create(CommunicationPhasesHelper.Compare))
+                .ThenBy(p => p.StartupNumber)
+                .ToList();
+        }
+
+        public virtual String GetShortInfo()
+        {
+            if (_drive_info == null || _drive_info.Count <= 0)
+            {
+                return "";
+            }
+            return (_format.ToString() + ", " + _dt.ToLocalTime().ToString("f"));
+        }
+
+        public override String ToString()
+        {
+            return GetShortInfo();
+        }
     }
 }

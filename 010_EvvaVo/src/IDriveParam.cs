@@ -4,11 +4,6 @@ using System.Text;
 
 namespace EvvaVo
 {
-    // Событие, сигнализирующие о колическтве обработанной информации и количестве информации подлежащей обработке.
-    public delegate void ChangeProcessState(object sender, ProcessStateEventArgs e);
-    // Событие, сигнализирующие о окончании конвертации
-    public delegate void ConvertFinished(object sender, ConvertFinishedEventArgs e);
-
     /// <summary>
     /// Converts between text lines and the drive parameter model in both directions, reporting
     /// progress through ProcessState.

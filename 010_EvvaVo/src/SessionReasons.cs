@@ -1,0 +1,57 @@
+namespace EvvaVo
+{
+    /// <summary>
+    /// Причина сессии (AbstractSession.GetStringReasonValue даёт текст).
+    /// </summary>
+    public enum SessionReasons
+    {
+        Unknown = 0,
+        Connect,
+        Connect_LoadingXml,
+        Connect_Channels,
+        Connect_Axes,
+        Connect_LoadingPanel,
+        Receive,
+        InitChannels,
+        InitAxes,
+        InitFileSystem,
+        CopyFileToPC,
+        CopyFileToNC,
+        FileCopy,
+        DeleteNcFiles,
+        ChanReset,
+        ChangeChanMode,
+        LoadNcProgram,
+        LoadMDI,
+        ReadFile,
+        SaveFile,
+        ParseFile,
+        PrepareNcProgram,
+        LoadMeasure,
+        PrepareMeasure,
+        SendDataToNC,
+        SendMpToNC,
+        InitControls,
+        CreatePanels,
+        LoadNcProgramToControl,
+        EditorTextLoading,
+        LoadingProgramInManualMode,
+        Correction,
+        UserScreen,
+        LoadingMeasurementFromPLC,
+        LoadingMeasurementFromFile,
+        SavingMeasurementToFile,
+        FromFile,
+        SesDiag,
+        SesDiag_Read,
+        ExecMPA,
+        TestUpload,
+        TestMPA,
+        GetState,
+        FindRotPercentFirstRange,
+        FindRotPercentSecondRange,
+        FindingPermissibleAngle,
+        DEV_POS_TEST,
+        S_REASON_BOARD_PIP
+    }
+}
