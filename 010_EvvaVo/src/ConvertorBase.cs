@@ -197,22 +197,10 @@ namespace EvvaVo
         }
 
         /// <summary>
-        /// Handler exceptions are logged and never reach the converter. As written, each handler is
-        /// called twice per event.
+        /// Handler exceptions are logged and never reach the converter.
         /// </summary>
         protected virtual void SafeFireProcessEvent(string text, SessionUpdateKind updateKind, uint maxValue, uint curValue)
         {
-            try
-            {
-                if (ProcessState != null)
-                {
-                    ProcessState(this, new ProcessEventArgs(text, updateKind, maxValue, curValue));
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.LogException(ex);
-            }
             try
             {
                 if (ProcessState != null)
