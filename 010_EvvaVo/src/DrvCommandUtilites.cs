@@ -29,7 +29,7 @@ namespace EvvaVo
             // A command can be transported without error and still be rejected by the drive, so
             // both codes are checked.
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -50,7 +50,7 @@ namespace EvvaVo
             cmd.DriveIndex = drIndex;
             cmd.Command = cmd_code;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError || cmd.Size < 1)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError || cmd.Size < 1)
             {
                 return ErrorCodes.GenericError;
             }
@@ -94,7 +94,7 @@ namespace EvvaVo
             cmd.Command = DriveCmdCodes.GetOvers;
             cmd.Size = 8;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -119,7 +119,7 @@ namespace EvvaVo
             cmd.Size = 4;
             Array.Copy(BitConverter.GetBytes(over), 0, cmd.Data, 0, 4);
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -142,7 +142,7 @@ namespace EvvaVo
             cmd.Size = 4;
             Array.Copy(BitConverter.GetBytes(ext_over), 0, cmd.Data, 0, 4);
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -169,7 +169,7 @@ namespace EvvaVo
             cmd.Size = 12;
             Int32 ind = 0;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -204,7 +204,7 @@ namespace EvvaVo
             Array.Copy(BitConverter.GetBytes(torq), 0, cmd.Data, ind, 4);
             ind += 4;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -236,7 +236,7 @@ namespace EvvaVo
             cmd.Size = 12;
             Int32 ind = 0;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -270,7 +270,7 @@ namespace EvvaVo
             Array.Copy(BitConverter.GetBytes(torq), 0, cmd.Data, ind, 4);
             ind += 4;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -300,7 +300,7 @@ namespace EvvaVo
             cmd.Size = regulator.GetSize();
             Int32 ind = 0;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -346,7 +346,7 @@ namespace EvvaVo
                 ind += 4;
             }
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -401,7 +401,7 @@ namespace EvvaVo
             cmd.Command = DriveCmdCodes.GetDrvRegInfo;
             cmd.Size = 0;
             if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                || cmd.CmdErrorCode != ErrorCodes.NoError)
+                || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
             {
                 return ErrorCodes.GenericError;
             }
@@ -435,7 +435,7 @@ namespace EvvaVo
                 // The request size is the marshaled size of the structure, not its managed size.
                 cmd.Size = (UInt16)System.Runtime.InteropServices.Marshal.SizeOf(data);
                 if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                    || cmd.CmdErrorCode != ErrorCodes.NoError)
+                    || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
                 {
                     return ErrorCodes.GenericError;
                 }
@@ -478,7 +478,7 @@ namespace EvvaVo
                 System.Runtime.InteropServices.Marshal.Copy(pnt, cmd.Data, 0, cmd.Size);
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(pnt);
                 if (iNcFunctions.DriverHandleDriveCommand(NcDriverType.SERCOS, ref cmd) != ErrorCodes.NoError
-                    || cmd.CmdErrorCode != ErrorCodes.NoError)
+                    || cmd.CmdErrorCode != DriveCmdErrorCodes.NoError)
                 {
                     return ErrorCodes.GenericError;
                 }

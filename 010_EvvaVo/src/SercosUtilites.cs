@@ -1147,7 +1147,7 @@ namespace EvvaVo
             SERCOS_PARAM_TYPE paramType, byte paramSet, UInt16 paramNum, byte structInstance, byte structElement,
             UInt16 deviceAddress,
             ref HMI_SERVICE_CHN data,
-            bool isList)
+            bool isList = false)
         {
             if (data == null)
             {
@@ -1425,7 +1425,7 @@ namespace EvvaVo
             SERCOS_PARAM_TYPE paramType, byte paramSet, UInt16 paramNum, byte structInstance, byte structElement,
             UInt16 deviceAddress,
             ref NC_SERVICE_CHN data,
-            bool isList)
+            bool isList = false)
         {
             if (data == null)
             {
@@ -1477,7 +1477,7 @@ namespace EvvaVo
             UInt32 eidn,
             UInt16 deviceAddress,
             ref NC_SERVICE_CHN data,
-            bool isList)
+            bool isList = false)
         {
             if (data == null)
             {
