@@ -833,7 +833,7 @@ namespace PcNcCommClient
                 return ErrorCodes.ERR_CL_SVR_EXECUTION;
             }
 
-            Guid SessioGuid = this._server.StartOfSession(SessionReasons.SR_CMD_RESET);
+            Guid SessioGuid = this._server.StartOfSession(SessionReasons.ChanReset);
 
             int wait_total_ms = 0;
             // The wait is split into about 20 polls. For example, 5000 ms gives quanta of 250 ms.
@@ -1008,7 +1008,7 @@ namespace PcNcCommClient
             }
 
             ErrorCodes ec = ErrorCodes.ERR_NOERROR;
-            Guid loadSessionId = this._server.AddSession(SessionReasons.SR_RQ_CH_LOAD_NCFILE);
+            Guid loadSessionId = this._server.AddSession(SessionReasons.LoadNcProgram);
             try
             {
                 ec = commClient.ProgramSelect(this._chanNumber, (string)args);
@@ -1090,7 +1090,7 @@ namespace PcNcCommClient
                 return ErrorCodes.ERR_CL_SVR_EXECUTION;
             }
 
-            Guid SessioGuid = this._server.StartOfSession(SessionReasons.SR_CMD_CH_CHANGE_MODE);
+            Guid SessioGuid = this._server.StartOfSession(SessionReasons.ChangeChanMode);
 
             int wait_total_ms = 0;
             // The quantum is computed the same way as for reset: the budget divided by 20, at

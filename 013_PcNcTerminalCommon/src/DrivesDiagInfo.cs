@@ -191,7 +191,7 @@ namespace PcNcTerminalCommon
                         HMI_SERVICE_CHN serviceData;
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
                                         InterruptHandlerType.Sercos,
-                                        SERCOS_PARAM_TYPE.IDN,
+                                        SERCOS_PARAM_TYPE.S,
                                         0,
                                         135,
                                         0,
@@ -227,7 +227,7 @@ namespace PcNcTerminalCommon
                         HMI_SERVICE_CHN serviceData;
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
                                         InterruptHandlerType.Sercos,
-                                        SERCOS_PARAM_TYPE.IDN,
+                                        SERCOS_PARAM_TYPE.S,
                                         0,
                                         12,
                                         0,
@@ -253,7 +253,7 @@ namespace PcNcTerminalCommon
                             // Warning with ErrorReading.
                             if (axis.Server.Sercans_Hmi_ReadSimpleValue(
                                             InterruptHandlerType.Sercos,
-                                            SERCOS_PARAM_TYPE.IDN,
+                                            SERCOS_PARAM_TYPE.S,
                                             0,
                                             11,
                                             0,
@@ -279,7 +279,7 @@ namespace PcNcTerminalCommon
                         // means active; clear gives Warning.
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
                                         InterruptHandlerType.Sercos,
-                                        SERCOS_PARAM_TYPE.IDN,
+                                        SERCOS_PARAM_TYPE.S,
                                         0,
                                         405,
                                         0,
@@ -297,7 +297,7 @@ namespace PcNcTerminalCommon
 
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
                                         InterruptHandlerType.Sercos,
-                                        SERCOS_PARAM_TYPE.IDN,
+                                        SERCOS_PARAM_TYPE.S,
                                         0,
                                         406,
                                         0,

@@ -113,7 +113,7 @@ namespace PcNcTerminalCommon
             if (_Server.Session.IsSessionInProgress())
             {
                 SessionReasons reason = _Server.Session.GetReason(_Server.Session.ActiveSessionGuid);
-                SafeChangeSessionState(SessionUpdateKind.Begin, reason, 0, 0);
+                SafeChangeSessionState(SessionUpdateKind.Start, reason, 0, 0);
             }
             return ErrorCodes.ERR_NO;
         }
@@ -150,7 +150,7 @@ namespace PcNcTerminalCommon
 
             switch (updateKind)
             {
-                case SessionUpdateKind.Begin:
+                case SessionUpdateKind.Start:
                     {
                         _IsSession = true;
                         _MillisecondsPassed = 0;

@@ -448,8 +448,8 @@ namespace PCNCUserScreens
                                 return result;
                             }
 
-                            uint eidn = _Server.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.IDN, 0, 148, 0, 0);
-                            if (_Server.Sercans_Hmi_SendCommand3(eidn, drvData.DriveAddress, SERCANS_COMMAND_TYPE.SERCEVENT_CP2) != ErrorCodes.Success)
+                            uint eidn = _Server.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, 148, 0, 0);
+                            if (_Server.Sercans_Hmi_SendCommand3(eidn, drvData.DriveAddress, SERCANS_COMMAND_TYPE.AUTO) != ErrorCodes.Success)
                             {
                                 result.errorText = "Ошибка выполнения команды реферирования";
                                 return result;

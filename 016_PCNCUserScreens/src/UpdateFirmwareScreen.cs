@@ -337,7 +337,7 @@ namespace PCNCUserScreens
 			string ncFileName = "GarriToFirmware";
 			// The write is bracketed by a user session, and EndOfSession runs whether or not the
 			// write succeeded.
-			Guid sessionID = _Server.StartOfSession(SessionReasons.SR_USER_REASON);
+			Guid sessionID = _Server.StartOfSession(SessionReasons.UserScreen);
 			err = _Server.FileManager.WriteNcFileDirect(ncFileName, firmwareData, sessionID);
 			_Server.EndOfSession(sessionID);
 
@@ -406,7 +406,7 @@ namespace PCNCUserScreens
 			string srcPcFileName = System.IO.Path.Combine(pcDir, file);
 			string ncFileName = pcFile;
 
-			Guid sessionID = _Server.StartOfSession(SessionReasons.SR_USER_REASON);
+			Guid sessionID = _Server.StartOfSession(SessionReasons.UserScreen);
 			err = _Server.FileManager.CopyPcFileToNcDirect(srcPcFileName, ncFileName, sessionID);
 			_Server.EndOfSession(sessionID);
 

@@ -74,7 +74,7 @@ namespace WinNcTestApp
       /////////////////////////////////////////////////////////////////////////////////
 			if( _Server.Session != null )
 			{
-			  // A session already running at init keeps the panel disabled until a SUPD_CREATEVIEW
+			  // A session already running at init keeps the panel disabled until a Start
 			  // update re-enables it.
 			  if( _Server.Session.IsSessionInProgress() == true )
 			  {
@@ -231,7 +231,7 @@ namespace WinNcTestApp
       // kinds are ignored.
       switch( args.updateKind )
       {
-        case SessionUpdateKind.SUPD_CLOSESESSION:
+        case SessionUpdateKind.End:
         {
 					// закрыли сессию
 					DlgBool dlg = new DlgBool(ChangeEnabled);
@@ -240,7 +240,7 @@ namespace WinNcTestApp
           BeginInvoke(dlg,new object[]{false});
         }
         break;
-        case SessionUpdateKind.SUPD_CREATEVIEW:
+        case SessionUpdateKind.Start:
         {
           // Открыли сессию.
           DlgBool dlg = new DlgBool(ChangeEnabled);

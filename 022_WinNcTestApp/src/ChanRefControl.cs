@@ -1378,7 +1378,7 @@ namespace WinNcTestApp
 
             // Clears the struct before the map-address request.
             sercansData.Reset();
-            sercansData.Command = EvvaVo.SercansCommands.SERCANS_REQUEST___MAP_ADDR;
+            sercansData.Command = EvvaVo.SercansCommands.Get_Sercans_3;
             sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
 
             if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.AxisPosControl,
@@ -1443,7 +1443,7 @@ namespace WinNcTestApp
             EvvaVo.HMI_SERVICE_CHN parValue;
             // Опорная точка S-0-0147
             if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 147,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 147,
                 0, 0, cur_drive_data.DriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
 
             // This cached word is used later by the Prepare step (written back) and the Movement
@@ -1490,13 +1490,13 @@ namespace WinNcTestApp
             UInt32 eidn3 = 0;
 
             // Опорная точка S-0-0407
-            eidn3 = _Server.Sercans_GetEIDN3(EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 407, 0, 0);
+            eidn3 = _Server.Sercans_GetEIDN3(EvvaVo.SERCOS_PARAM_TYPE.S, 0, 407, 0, 0);
             EvvaVo.NcDriverSercansData sercansData = new EvvaVo.NcDriverSercansData();
             if (!PrepareSercansData(ref sercansData))
             {
                 return;
             }
-            sercansData.Command = EvvaVo.SercansCommands.SERCANS_WRITE_SERCOS_PARAM;
+            sercansData.Command = EvvaVo.SercansCommands.Nc_Write;
             sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
             // Адрес привода, который указан в конфигу.файле PcNcConfig.cfg раздел sercos
             sercansData.Data[0] = (byte)data.ax.DriveIndex;
@@ -1515,7 +1515,7 @@ namespace WinNcTestApp
             }
 
             // Опорная точка S-0-0408
-            eidn3 = _Server.Sercans_GetEIDN3(EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 408, 0, 0);
+            eidn3 = _Server.Sercans_GetEIDN3(EvvaVo.SERCOS_PARAM_TYPE.S, 0, 408, 0, 0);
             // A new struct loses the mapped address, so PrepareSercansData has to request it again
             // before the read.
             sercansData = new EvvaVo.NcDriverSercansData();
@@ -1524,7 +1524,7 @@ namespace WinNcTestApp
                 return;
             }
             // Same payload layout as the write, with the read command.
-            sercansData.Command = EvvaVo.SercansCommands.SERCANS_READ_SERCOS_PARAM;
+            sercansData.Command = EvvaVo.SercansCommands.Nc_Read;
             sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
             sercansData.Data[0] = (byte)data.ax.DriveIndex;
             sercansData.Data[1] = 0;
@@ -1544,7 +1544,7 @@ namespace WinNcTestApp
             parValue.ActLen = 2;
             // Опорная точка S-0-0147
             _Server.Sercans_Hmi_WriteSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 147,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 147,
                 0, 0, S3RefDriveAddress, parValue);
         }
         //..............................................................................................................
@@ -1581,7 +1581,7 @@ namespace WinNcTestApp
 
             // S-0-0146 is sent with SET before the move is loaded.
             UInt32 eidn3 = _Server.Sercans_GetEIDN3(
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD,
+                EvvaVo.SERCOS_PARAM_TYPE.S,
                 0, 146, 0, 0);
 
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
@@ -1620,7 +1620,7 @@ namespace WinNcTestApp
             // Sends S-0-0171 to the address cached in S3RefOnAxisChanged, then blocks the UI
             // thread for 1 s.
             UInt32 eidn3 = _Server.Sercans_GetEIDN3(
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD,
+                EvvaVo.SERCOS_PARAM_TYPE.S,
                 0, 171, 0, 0);
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
                 EvvaVo.SERCANS_COMMAND_TYPE.SET) !=
@@ -1637,7 +1637,7 @@ namespace WinNcTestApp
             EvvaVo.HMI_SERVICE_CHN parValue;
             // "Позиция метки 1"  S-0-0173
             if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 173,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 173,
                 0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
             // Marker positions, displacement and offset are read as signed 32-bit values. The
             // first failed read stops the refresh, so the later boxes keep their old text.
@@ -1647,7 +1647,7 @@ namespace WinNcTestApp
 
             // "Позиция метки 2"  S-0-0174
             if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 174,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 174,
                 0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
             Int32 markerPosB = parValue.Data.sLong[0];
             textBox_MarkerB.Text = markerPosB.ToString();
@@ -1655,7 +1655,7 @@ namespace WinNcTestApp
 
             // "Смещение отработанное приводом"  S-0-0176
             if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 176,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 176,
                 0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
             Int32 displacement = parValue.Data.sLong[0];
             textBox_Displacement.Text = displacement.ToString();
@@ -1663,7 +1663,7 @@ namespace WinNcTestApp
 
             // "Смещение нулевой отметки"  S-0-0178
             if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 178,
+                EvvaVo.SERCOS_PARAM_TYPE.S, 0, 178,
                 0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
             Int32 drvOffset = parValue.Data.sLong[0];
             textBox_DriveOffset.Text = drvOffset.ToString();
@@ -1685,7 +1685,7 @@ namespace WinNcTestApp
 
             // sercos_command Referiermarke setzen (START_PROCEDURE) S-0-0172
             UInt32 eidn3 = _Server.Sercans_GetEIDN3(
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD,
+                EvvaVo.SERCOS_PARAM_TYPE.S,
                 0, 172, 0, 0);
             // S-0-0172 is started with the drive deactivated and ended 5 s later. If a step from
             // here on fails, the method returns and the drive stays deactivated.
@@ -1700,7 +1700,7 @@ namespace WinNcTestApp
 
             // sercos_command Referiermarke setzen (END_PROCEDURE) S-0-0172
             eidn3 = _Server.Sercans_GetEIDN3(
-                EvvaVo.SERCOS_PARAM_TYPE.STANDARD,
+                EvvaVo.SERCOS_PARAM_TYPE.S,
                 0, 172, 0, 0);
             // The EIDN is recomputed for the end step with the same parameter S-0-0172 as the
             // start step.
@@ -1828,7 +1828,7 @@ namespace WinNcTestApp
                 // S-0-0148 is set only after the torque regulator is active; the drive address was
                 // captured when the task was created.
                 UInt32 eidn3 = _Server.Sercans_GetEIDN3(
-                    EvvaVo.SERCOS_PARAM_TYPE.STANDARD,
+                    EvvaVo.SERCOS_PARAM_TYPE.S,
                     0, 148, 0, 0);
                 if (_Server.Sercans_Hmi_SendCommand3(eidn3, driveAddress,
                     EvvaVo.SERCANS_COMMAND_TYPE.SET) !=
@@ -1852,7 +1852,7 @@ namespace WinNcTestApp
                     // Read S-0-0403, stop when bit 0 is set
                     var hmiErr = _Server.Sercans_Hmi_ReadSimpleValue(
                         EvvaVo.InterruptHandlerType.SERCOS_3,
-                        EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 0x193,
+                        EvvaVo.SERCOS_PARAM_TYPE.S, 0, 0x193,
                         0, 0, driveAddress, out parValue);
                     if (hmiErr != EvvaVo.ErrorCodes.ERR_NOERROR)
                         break;
@@ -1869,7 +1869,7 @@ namespace WinNcTestApp
                 // Write 0 to S-0-0148
                 if (_Server.Sercans_Hmi_WriteSimpleValue(
                     EvvaVo.InterruptHandlerType.SERCOS_3,
-                    EvvaVo.SERCOS_PARAM_TYPE.STANDARD, 0, 148,
+                    EvvaVo.SERCOS_PARAM_TYPE.S, 0, 148,
                     0, 0, driveAddress, parValue) != EvvaVo.ErrorCodes.ERR_NOERROR)
                 {
                     return;

@@ -363,7 +363,7 @@ namespace WinNcTestApp
             // goes to the driver with the reinit command.
             NcDriverSercansData sds = new NcDriverSercansData();
             sds.Reset();
-            sds.Command = SercansCommands.REINIT_DRIVES;
+            sds.Command = SercansCommands.ReInitDrives;
             sds.SercansType = InterruptHandlerType.SERCOS;
 
             if (((ISimpleSercosFunctions)client.NcFunctions).DriverHandleSercansData(NcDriverType.SERCANS, ref sds) != ErrorCodes.OK)
@@ -1161,17 +1161,17 @@ namespace WinNcTestApp
 
         private void button_sercans_clear_error_Click(object sender, EventArgs e)
         {
-            HandleSercansCommand(SercansCommands.CLEAR_ERROR);
+            HandleSercansCommand(SercansCommands.SysChan_ClearError);
         }
 
         private void button_sercans_clear_all_errors_Click(object sender, EventArgs e)
         {
-            HandleSercansCommand(SercansCommands.CLEAR_ALL_ERRORS);
+            HandleSercansCommand(SercansCommands.SysChan_ClearAllErrors);
         }
 
         private void button_store_sercans_params_Click(object sender, EventArgs e)
         {
-            HandleSercansCommand(SercansCommands.STORE_CUR_SERCOS_PARAMS_EX);
+            HandleSercansCommand(SercansCommands.SysChan_StoreParams);
         }
 
         private void button_set_at_interrupt_Click(object sender, EventArgs e)
@@ -1278,15 +1278,15 @@ namespace WinNcTestApp
 
         private void button_param_type_Click(object sender, EventArgs e)
         {
-            // The parameter type toggles between STANDARD and OPERATIONAL. Any other value goes
-            // back to STANDARD.
-            if (_param_type == SERCOS_PARAM_TYPE.STANDARD)
+            // The parameter type toggles between S and P. Any other value goes
+            // back to S.
+            if (_param_type == SERCOS_PARAM_TYPE.S)
             {
-                _param_type = SERCOS_PARAM_TYPE.OPERATIONAL;
+                _param_type = SERCOS_PARAM_TYPE.P;
             }
             else
             {
-                _param_type = SERCOS_PARAM_TYPE.STANDARD;
+                _param_type = SERCOS_PARAM_TYPE.S;
             }
 
             UpdateParamTypeButton();

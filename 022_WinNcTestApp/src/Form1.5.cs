@@ -831,7 +831,7 @@ namespace WinNcTestApp
 			}
 
 			sercansData.Reset();
-			sercansData.Command = SercansCommands.SCS_HANDLE_MEM_MAPPED_ADDR;
+			sercansData.Command = SercansCommands.Get_Sercans_2;
 			sercansData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
 
 			if ((client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref sercansData) != ErrorCodes.NO_ERROR) || sercansData.MappedAddress == 0)
@@ -856,7 +856,7 @@ namespace WinNcTestApp
 				return;
 			}
 
-			SercData.Command = SercansCommands.SCS_HANDLE_DRIVE_PHASE_SET;
+			SercData.Command = SercansCommands.SysChan_SetPhase;
 			SercData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
 
 			// The phase goes to the driver as 2 bytes in the machine's byte order, as BitConverter
@@ -878,7 +878,7 @@ namespace WinNcTestApp
 				return;
 			}
 
-			SercData.Command = SercansCommands.SCS_HANDLE_DRIVE_PHASE_GET;
+			SercData.Command = SercansCommands.SysChan_GetPhase;
 			SercData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
 
 			// Any reply that is not exactly 2 bytes is rejected, and phase keeps the value the

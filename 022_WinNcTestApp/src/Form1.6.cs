@@ -179,7 +179,7 @@ namespace WinNcTestApp
 
       NcDriverSercansData sercansData = new NcDriverSercansData();
       sercansData.Reset();
-      sercansData.Command = SercansCommands.SYSCC_GET;
+      sercansData.Command = SercansCommands.Get_Sercans_2;
       sercansData.SercansType = InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL;
 
 
@@ -338,7 +338,7 @@ namespace WinNcTestApp
 
 
       HMI_SERVICE_CHN hmiData = new HMI_SERVICE_CHN();
-      if (client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.SPT_ATTRIBUTE, 0, 0x1A8, 0, 0, minAddr, out hmiData) == ErrorCodes.ERR_NOERR)
+      if (client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData) == ErrorCodes.ERR_NOERR)
       {
         // Parameter 0x1A8 is read from the first drive; a zero first word is shown as OM, any
         // other value as PM, and a failed read as xM.
@@ -431,7 +431,7 @@ namespace WinNcTestApp
       }
 
       // The result of this second read is discarded and does not change the text.
-      client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.SPT_ATTRIBUTE, 0, 0x1A8, 0, 0, minAddr, out hmiData);
+      client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData);
     }
 
     private void UpdateMemInfo(UInt64 sercansAddress)
@@ -545,7 +545,7 @@ namespace WinNcTestApp
       NcDriverSercansData iData = new NcDriverSercansData();
       iData.Reset();
       iData.MappedAddress = sercansAddress;
-      iData.Command = SercansCommands.SYSCC_GET_PHASE;
+      iData.Command = SercansCommands.SysChan_GetPhase;
       iData.SercansType = InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL;
 
       // The phase is expected as exactly two bytes; any other size is treated as a failed read.

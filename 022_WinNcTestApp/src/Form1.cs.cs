@@ -64,7 +64,7 @@ namespace WinNcTestApp
                 this.client.FileManager.RemoveNcFile(fn);
 
             //Блокировка NC
-            Guid sessid = this.client.StartOfSession(SessionReasons.LoadProgramFile);
+            Guid sessid = this.client.StartOfSession(SessionReasons.LoadNcProgram);
 
             // Lets the window process pending messages before the copy call.
             Application.DoEvents();
@@ -94,7 +94,7 @@ namespace WinNcTestApp
 
 
             //Блокировка NC
-            sessid = this.client.StartOfSession(SessionReasons.TransferNcFileToPC);
+            sessid = this.client.StartOfSession(SessionReasons.CopyFileToPC);
 
             // The file is read back in a separate transfer session that is closed before the
             // result is examined.
@@ -1082,7 +1082,7 @@ namespace WinNcTestApp
 
             // The file is read inside a session that is closed before the result is checked.
             // Nothing is done with the content apart from checking its length.
-            Guid sessid = this.client.StartOfSession(SessionReasons.ReadNcFile);
+            Guid sessid = this.client.StartOfSession(SessionReasons.ReadFile);
             ErrorCodes res = this.client.FileManager.ReadNcFile(this._selectedFile.FileName, out ncFileContent, sessid, CancellationToken.None);
             this.client.EndOfSession(sessid);
 

@@ -269,7 +269,7 @@ namespace WinNcTestApp
       try
       {
         // начало сеанса записи в СЧПУ
-        sessionGuid = _server.StartOfSession(SessionReasons.CNC_FILE_WRITE);
+        sessionGuid = _server.StartOfSession(SessionReasons.CopyFileToNC);
 
         int countRefFrom1 = 0;
         ErrorCodes nc_err = _server.NcFunctions.IncrementUseCounter(_nc_filename, out countRefFrom1);

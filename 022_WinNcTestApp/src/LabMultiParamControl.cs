@@ -1492,21 +1492,21 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "VELRETOR DA\r\nSoE\r\nParam set " + (paramSet + 1));
             
-            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 19, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedIn0Mul", "");
-            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 22, 0x620001, 4, DriveParamDataType.IEEE754, "SpAccel", "(1/min)/s Default 40 000");
-            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 23, 0x620001, 4, DriveParamDataType.IEEE754, "SpDecel", "(1/min)/s Default 40 000");
+            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 19, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedIn0Mul", "");
+            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 22, 0x620001, 4, DriveParamDataType.IEEE754, "SpAccel", "(1/min)/s Default 40 000");
+            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), paramSet, 23, 0x620001, 4, DriveParamDataType.IEEE754, "SpDecel", "(1/min)/s Default 40 000");
 
-            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 18, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplL", "");
-            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 17, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstL", "ms");
+            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 18, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplL", "");
+            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 17, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstL", "ms");
 
-            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 27, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplH", "");
-            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 26, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstH", "ms");
+            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 27, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplH", "");
+            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 26, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstH", "ms");
 
-            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 30, 0x620001, 4, DriveParamDataType.IEEE754, "IGain", "");
-            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 31, 0x620001, 4, DriveParamDataType.IEEE754, "IIntTime", "ms");
+            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 30, 0x620001, 4, DriveParamDataType.IEEE754, "IGain", "");
+            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 31, 0x620001, 4, DriveParamDataType.IEEE754, "IIntTime", "ms");
 
-            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 40, 0x620001, 4, DriveParamDataType.IEEE754, "FluxGain", "");
-            this.SetSoECell(5, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), paramSet, 41, 0x620001, 4, DriveParamDataType.IEEE754, "FluxIntTime", "ms");
+            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 40, 0x620001, 4, DriveParamDataType.IEEE754, "FluxGain", "");
+            this.SetSoECell(5, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 41, 0x620001, 4, DriveParamDataType.IEEE754, "FluxIntTime", "ms");
         }
 
         protected virtual void SetVelretorDs()
@@ -1515,32 +1515,32 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "VELRETOR DS\r\nSoE");
 
-            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 132, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 0", "");
-            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 134, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 1", "");
-            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 135, 0x620000, 4, DriveParamDataType.IEEE754, "Speed PreControl", "");
-            this.SetSoECell(1, 5, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 136, 0x620000, 4, DriveParamDataType.IEEE754, "Accel PreControl", "");
+            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), 0, 132, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 0", "");
+            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), 0, 134, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 1", "");
+            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), 0, 135, 0x620000, 4, DriveParamDataType.IEEE754, "Speed PreControl", "");
+            this.SetSoECell(1, 5, false, (SERCOS_PARAM_TYPE.P), 0, 136, 0x620000, 4, DriveParamDataType.IEEE754, "Accel PreControl", "");
 
-            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 119, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop VL", "");
-            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 120, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop V", "");
-            this.SetSoECell(2, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 121, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop M", "");
-            this.SetSoECell(2, 5, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 122, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop H", "");
+            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), 0, 119, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop VL", "");
+            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), 0, 120, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop V", "");
+            this.SetSoECell(2, 4, false, (SERCOS_PARAM_TYPE.P), 0, 121, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop M", "");
+            this.SetSoECell(2, 5, false, (SERCOS_PARAM_TYPE.P), 0, 122, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop H", "");
             
-            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 123, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int VL", "");
-            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 124, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int V", "");
-            this.SetSoECell(3, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 125, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int M", "");
-            this.SetSoECell(3, 5, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 126, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int H", "");
+            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), 0, 123, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int VL", "");
+            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), 0, 124, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int V", "");
+            this.SetSoECell(3, 4, false, (SERCOS_PARAM_TYPE.P), 0, 125, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int M", "");
+            this.SetSoECell(3, 5, false, (SERCOS_PARAM_TYPE.P), 0, 126, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int H", "");
 
-            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 127, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff VL", "");
-            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 128, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff V", "");
-            this.SetSoECell(4, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 129, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff M", "");
-            this.SetSoECell(4, 5, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 130, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff H", "");
+            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), 0, 127, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff VL", "");
+            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), 0, 128, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff V", "");
+            this.SetSoECell(4, 4, false, (SERCOS_PARAM_TYPE.P), 0, 129, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff M", "");
+            this.SetSoECell(4, 5, false, (SERCOS_PARAM_TYPE.P), 0, 130, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff H", "");
 
-            this.SetSoECell(5, 1, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 131, 0x620000, 4, DriveParamDataType.IEEE754, "AntiWindUp gain", "");
+            this.SetSoECell(5, 1, false, (SERCOS_PARAM_TYPE.P), 0, 131, 0x620000, 4, DriveParamDataType.IEEE754, "AntiWindUp gain", "");
             // C# has no octal literals, so 040 here and 062, 063, 092 and 051 below are plain
             // decimal 40, 62, 63, 92 and 51.
-            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 040, 0x120000, 4, DriveParamDataType.UnsignedInteger, "Acceleration", "limit");
-            this.SetSoECell(5, 4, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 062, 0x620000, 4, DriveParamDataType.IEEE754, "Current Prop Gain", "");
-            this.SetSoECell(5, 5, false, (SERCOS_PARAM_TYPE.OptionCodeParameter), 0, 063, 0x620000, 4, DriveParamDataType.IEEE754, "Current Int Gain", "");
+            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), 0, 040, 0x120000, 4, DriveParamDataType.UnsignedInteger, "Acceleration", "limit");
+            this.SetSoECell(5, 4, false, (SERCOS_PARAM_TYPE.P), 0, 062, 0x620000, 4, DriveParamDataType.IEEE754, "Current Prop Gain", "");
+            this.SetSoECell(5, 5, false, (SERCOS_PARAM_TYPE.P), 0, 063, 0x620000, 4, DriveParamDataType.IEEE754, "Current Int Gain", "");
         }
 
         protected virtual void SetIndradriveS3()
@@ -1549,31 +1549,31 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "Indradrive\r\nSERCOS III");
 
-            this.SetSercos3Cell(1, 3, false, SERCOS_PARAM_TYPE.Standard, 0, 104, 0, 0, 0x2110001, 2,
+            this.SetSercos3Cell(1, 3, false, SERCOS_PARAM_TYPE.S, 0, 104, 0, 0, 0x2110001, 2,
                                 DriveParamDataType.UnsignedInteger, "Position loop Kv", "1000/min 0-655.35; def 1.00");
 
-            this.SetSercos3Cell(2, 2, false, SERCOS_PARAM_TYPE.OptionCodeParameter, 0, 180, 0, 0, 0x110001, 2,
+            this.SetSercos3Cell(2, 2, false, SERCOS_PARAM_TYPE.P, 0, 180, 0, 0, 0x110001, 2,
                                 DriveParamDataType.UnsignedInteger, "Acc feedforward smoot time", "0-10000 us; def 0");
-            this.SetSercos3Cell(2, 3, false, SERCOS_PARAM_TYPE.OptionCodeParameter, 0, 1126, 0, 0, 0x4120001, 2,
+            this.SetSercos3Cell(2, 3, false, SERCOS_PARAM_TYPE.P, 0, 1126, 0, 0, 0x4120001, 2,
                                 DriveParamDataType.UnsignedInteger, "Acc feedforward", "mNm/(rad/s²); def 0");
-            this.SetSercos3Cell(2, 4, false, SERCOS_PARAM_TYPE.Standard, 0, 348, 0, 0, 0x4120001, 2,
+            this.SetSercos3Cell(2, 4, false, SERCOS_PARAM_TYPE.S, 0, 348, 0, 0, 0x4120001, 2,
                                 DriveParamDataType.UnsignedInteger, "Acc feedforward gain", "mNm/(rad/s²); def 0");
             
-            this.SetSercos3Cell(3, 2, false, SERCOS_PARAM_TYPE.Standard, 0, 100, 0, 0, 0x4120001, 4,
+            this.SetSercos3Cell(3, 2, false, SERCOS_PARAM_TYPE.S, 0, 100, 0, 0, 0x4120001, 4,
                                 DriveParamDataType.UnsignedInteger, "Vel prop gain", "def 0.05");
-            this.SetSercos3Cell(3, 3, false, SERCOS_PARAM_TYPE.Standard, 0, 101, 0, 0, 0x1110001, 4,
+            this.SetSercos3Cell(3, 3, false, SERCOS_PARAM_TYPE.S, 0, 101, 0, 0, 0x1110001, 4,
                                 DriveParamDataType.UnsignedInteger, "Vel int time ms", "0-6553.5; def 100");
             
-            this.SetSercos3Cell(4, 2, false, SERCOS_PARAM_TYPE.Standard, 0, 106, 0, 0, 0x2110001, 4,
+            this.SetSercos3Cell(4, 2, false, SERCOS_PARAM_TYPE.S, 0, 106, 0, 0, 0x2110001, 4,
                                 DriveParamDataType.UnsignedInteger, "Current prop gain", "0-655; def 8");
-            this.SetSercos3Cell(4, 3, false, SERCOS_PARAM_TYPE.Standard, 0, 107, 0, 0, 0x1110001, 4,
+            this.SetSercos3Cell(4, 3, false, SERCOS_PARAM_TYPE.S, 0, 107, 0, 0, 0x1110001, 4,
                                 DriveParamDataType.UnsignedInteger, "Current int time", "ms; def 2");
-            this.SetSercos3Cell(4, 4, false, SERCOS_PARAM_TYPE.Standard, 0, 092, 0, 0, 0x1210001, 2,
+            this.SetSercos3Cell(4, 4, false, SERCOS_PARAM_TYPE.S, 0, 092, 0, 0, 0x1210001, 2,
                                 DriveParamDataType.UnsignedInteger, "Torque limit", "%; def 2");
 
-            this.SetSercos3Cell(5, 2, true, SERCOS_PARAM_TYPE.Standard, 0, 051, 0, 0, 0x74220001, 4,
+            this.SetSercos3Cell(5, 2, true, SERCOS_PARAM_TYPE.S, 0, 051, 0, 0, 0x74220001, 4,
                                 DriveParamDataType.SignedInteger, "Pos feedback", "");
-            this.SetSercos3Cell(5, 3, true, SERCOS_PARAM_TYPE.Standard, 0, 040, 0, 0, 0x74220001, 4,
+            this.SetSercos3Cell(5, 3, true, SERCOS_PARAM_TYPE.S, 0, 040, 0, 0, 0x74220001, 4,
                                 DriveParamDataType.SignedInteger, "Vel feedback", "");
 
         }

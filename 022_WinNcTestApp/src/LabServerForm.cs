@@ -188,10 +188,10 @@ namespace WinNcTestApp
 			string s = "";
 			switch( args.updateKind )
 			{
-				case SessionUpdateKind.suk_INIT:
+				case SessionUpdateKind.Start:
 					s = session.GetStringReasonValue(args.reason) + " (0 %)";
 					break;
-				case SessionUpdateKind.suk_CLOSE:
+				case SessionUpdateKind.End:
 					s = "";
 					break;
 				default:
@@ -205,7 +205,7 @@ namespace WinNcTestApp
 					s = session.GetStringReasonValue(args.reason) + " (" + percents.ToString() + " %)";
 					break;
 			}
-			// After suk_CLOSE the title is the base title plus one trailing space.
+			// After End the title is the base title plus one trailing space.
 			SetTitleText(_init_title + " " + s);
 		}
 

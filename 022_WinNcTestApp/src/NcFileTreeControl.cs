@@ -708,7 +708,7 @@ namespace WinNcTestApp
 			System.Guid session_id = System.Guid.Empty;
 			try
 			{
-				session_id = _server.StartOfSession(SessionReasons.ReadNcFile);
+				session_id = _server.StartOfSession(SessionReasons.ReadFile);
 				ErrorCodes result = _server.FileManager.ReadNcFile(fileData.FileName, out inner_file_data, out inner_file_binary_data, session_id, CancellationToken.None);
 				// The session is closed as soon as the read returns, before the result is checked.
 				_server.EndOfSession(session_id);
@@ -761,7 +761,7 @@ namespace WinNcTestApp
 					// leaves result as NoError, so no error is shown.
 					if (bSaveFile)
 					{
-						session_id = _server.StartOfSession(SessionReasons.DownloadFileDefault);
+						session_id = _server.StartOfSession(SessionReasons.CopyFileToPC);
 						result = _server.FileManager.CopyNcFileToPc(fileData.FileName, sfd.FileName, session_id);
 						_server.EndOfSession(session_id);
 					}
@@ -823,7 +823,7 @@ namespace WinNcTestApp
 				uint allBytes = 0;
 				int commonErrors = 0;
 
-				session_id = _server.StartOfSession(SessionReasons.RemoveNcDirectory);
+				session_id = _server.StartOfSession(SessionReasons.DeleteNcFiles);
 
 				// After sorting with FileExComparer, entries are removed from the last to the
 				// first.
@@ -957,7 +957,7 @@ namespace WinNcTestApp
 						return;
 					}
 					uint bcur = 0;
-					session_id = _server.StartOfSession(SessionReasons.DownloadFileDefault);
+					session_id = _server.StartOfSession(SessionReasons.CopyFileToPC);
 
 					foreach (FileDataEx d in files_list)
 					{
@@ -1043,7 +1043,7 @@ namespace WinNcTestApp
 
 					strPcPath = ofd.FileName;
 
-					session_id = _server.StartOfSession(SessionReasons.UploadFileDefault);
+					session_id = _server.StartOfSession(SessionReasons.CopyFileToNC);
 					Application.DoEvents();
 					ErrorCodes result = fileman.CopyPcFileToNc(strPcPath, strNcPath, session_id);
 					_server.EndOfSession(session_id);
@@ -1150,7 +1150,7 @@ namespace WinNcTestApp
 					}
 					#endregion
 
-					session_id = _server.StartOfSession(SessionReasons.UploadFileDefault);
+					session_id = _server.StartOfSession(SessionReasons.CopyFileToNC);
 					#region cycle
 					foreach (FileDataEx d in files_list)
 					{

@@ -187,10 +187,10 @@ namespace DravoTra
             String prgs = "";
             switch (args.updateKind)
             {
-                case SessionUpdateKind.BeginUpdatingLevel:
+                case SessionUpdateKind.Start:
                     prgs = ((AbstractTypedSession<SessionReasons>)_server.Session).GetStringReasonValue(args.reason) + " (0 %)";
                     break;
-                case SessionUpdateKind.FinishUpdatingLevel:
+                case SessionUpdateKind.End:
                     prgs = "";
                     break;
                 default:

@@ -105,10 +105,10 @@ namespace DravoTra
     {
       switch (args.updateKind)
       {
-        case SessionUpdateKind.SessionClosed:
+        case SessionUpdateKind.End:
           SafeSetEnabled(false);
           break;
-        case SessionUpdateKind.SessionOpened:
+        case SessionUpdateKind.Start:
           SafeSetEnabled(true);
           break;
       }

@@ -71,10 +71,10 @@ namespace DravoTra
       string s = "";
       switch (args.updateKind)
       {
-        case SessionUpdateKind.kind_start:
+        case SessionUpdateKind.Start:
           s = ((AbstractTypedSession<SessionReasons>)session).GetStringReasonValue((args).reason) + " (0 %)";
           break;
-        case SessionUpdateKind.kind_finish:
+        case SessionUpdateKind.End:
           s = "";
           break;
         default:

@@ -759,7 +759,7 @@ namespace DravoTra
 							}
 						}
 
-						sessionID = _Server.StartOfSession(SessionReasons.WriteProgramFile);
+						sessionID = _Server.StartOfSession(SessionReasons.SaveFile);
 
 						errorCode = _Server.FileManager.WriteNcFile(fileName, testNCText, sessionID);
 						// A failed write is only reported. The method still goes on to the

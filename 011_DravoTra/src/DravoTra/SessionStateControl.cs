@@ -51,11 +51,11 @@ namespace DravoTra
 			_Server.Session.NewSessionState += new ChangeSessionState(Session_NewSessionState);
             _Server.ServerDestroyed += new OnServerDestroyed(_Server_ServerDestroyed);
 			// A session already running when the control initialises gets a synthetic
-			// BeginSession. The bar stays at 0 until the next Progress event.
+			// Start. The bar stays at 0 until the next Update event.
 			if (_Server.Session.IsSessionInProgress())
 			{
 				SessionReasons reason = _Server.Session.GetReason(_Server.Session.ActiveSessionGuid);
-				SafeChangeSessionState(SessionUpdateKind.BeginSession, reason, 0, 0);
+				SafeChangeSessionState(SessionUpdateKind.Start, reason, 0, 0);
 			} // if
 
 			return (ErrorCodes.Success);
@@ -63,9 +63,9 @@ namespace DravoTra
 
         void _Server_ServerDestroyed(object sender, EventArgs args)
         {
-            // EndSession ignores the reason and the values, so these arguments only fill the
+            // End ignores the reason and the values, so these arguments only fill the
             // signature.
-            SafeChangeSessionState(SessionUpdateKind.EndSession, SessionReasons.FromFile, 0, 0);
+            SafeChangeSessionState(SessionUpdateKind.End, SessionReasons.FromFile, 0, 0);
         }
 
 		protected override void OnDestroyControl()
@@ -101,20 +101,20 @@ namespace DravoTra
 		{
             switch (updateKind)
 			{
-				case SessionUpdateKind.BeginSession:
+				case SessionUpdateKind.Start:
 				{
 					bIsSession = true;
                     ncProgressBar4.Enabled = true;
                     ncProgressBar4.Text = reason.ToString();
 					break;
 				}
-				case SessionUpdateKind.EndSession:
+				case SessionUpdateKind.End:
 				{
 					bIsSession = false;
 					ResetState();
 					break;
 				}
-				case SessionUpdateKind.Progress:
+				case SessionUpdateKind.Update:
 				{
 					// Progress events outside a session are dropped.
 					if (bIsSession)

@@ -1714,7 +1714,7 @@ namespace EvvaVo
                         // extraction leaves no session to close.
                         if (server != null)
                         {
-                            session_id = server.StartOfSession(SessionReasons.SesRead_File);
+                            session_id = server.StartOfSession(SessionReasons.ReadFile);
                         }
                         for (int i = 0; i < count; ++i)
                         {
