@@ -1,8 +1,222 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace EvvaVo
 {
+
+    /// <summary>
+    /// Машинные параметры ЧПУ: образ блока ядра (_NcMachParam_t), его чтение из ядра и запись в
+    /// ядро, файлы сериализации МП и дерево свойств (DataHolder) для редактирования.
+    /// </summary>
+    public class MachParamData
+    {
+        /// <summary>
+        /// Образ машинных параметров; свойства DataHolder читают и пишут прямо в него.
+        /// </summary>
+        public NcMachParam_t _NcMachParam_t;
+
+        protected AbstractServer _server;
+        protected NcMachParamHolder _DataHolder;
+        protected bool _dataLoadInProgress;
+        protected bool _areDataValid;
+
+        /// <summary>
+        /// Данные обновлены (прочитаны из ядра или заменены целиком).
+        /// </summary>
+        public event EventHandler OnUpdate;
+
+        /// <summary>
+        /// server == null даёт блок параметров по умолчанию без связи с ядром.
+        /// </summary>
+        public MachParamData(AbstractServer server)
+        {
+            _server = server;
+            _NcMachParam_t = NcMachParam_t.Create();
+            _DataHolder = new NcMachParamHolder(this);
+        }
+
+        public AbstractServer Server
+        {
+            get { return _server; }
+        }
+
+        public NcMachParamHolder DataHolder
+        {
+            get { return _DataHolder; }
+        }
+
+        public NcMachParam_t Data
+        {
+            get { return _NcMachParam_t; }
+            set
+            {
+                _NcMachParam_t = value;
+                FireUpdate();
+            }
+        }
+
+        /// <summary>
+        /// Идёт загрузка набора параметров: производные пересчёты в свойствах пропускаются.
+        /// </summary>
+        public bool DataLoadInProgress
+        {
+            get { return _dataLoadInProgress; }
+        }
+
+        /// <summary>
+        /// Данные прочитаны из ядра и их версия совпадает с версией клиента.
+        /// </summary>
+        public bool AreDataValid
+        {
+            get { return _areDataValid; }
+        }
+
+        public void OnDataLoad(bool start)
+        {
+            _dataLoadInProgress = start;
+        }
+
+        public ErrorCodes Connect()
+        {
+            return Update();
+        }
+
+        public void Disconnect()
+        {
+            _areDataValid = false;
+        }
+
+        public void DestroyData()
+        {
+            Disconnect();
+            OnUpdate = null;
+            _server = null;
+        }
+
+        /// <summary>
+        /// Читает машинные параметры из ядра порциями; размер и версия блока в ядре должны
+        /// совпадать с NcMachParam_t.
+        /// </summary>
+        public ErrorCodes Update()
+        {
+            if (_server == null || _server.NcFunctions == null)
+                return ErrorCodes.GenericError;
+
+            UInt32 size, majVer, minVer;
+            ErrorCodes ec = _server.NcFunctions.GetMachParamDataSize(out size, out majVer, out minVer);
+            if (ec != ErrorCodes.NoError)
+                return ec;
+
+            int buff_size = Marshal.SizeOf(typeof(NcMachParam_t));
+            if (size != buff_size || majVer != PcNcConstants.NC_MP_MAJOR_VERSION_C || minVer != PcNcConstants.NC_MP_MINOR_VERSION_C)
+            {
+                _areDataValid = false;
+                return ErrorCodes.VersionError;
+            }
+
+            byte[] buff = new byte[buff_size];
+            byte[] part = new byte[PcNcConstants.MaxTypTransmitDataSize_C];
+            for (int address = 0; address < buff_size; address += part.Length)
+            {
+                int count = Math.Min(part.Length, buff_size - address);
+                ec = _server.NcFunctions.GetMachParamData((UInt32)address, (UInt32)count, ref part);
+                if (ec != ErrorCodes.NoError)
+                    return ec;
+                Array.Copy(part, 0, buff, address, count);
+            }
+
+            NcMachParam_t mp = _NcMachParam_t;
+            ec = MarshalHelper.ByteArrayToStruct<NcMachParam_t>(buff, 0, ref mp);
+            if (ec != ErrorCodes.NoError)
+                return ec;
+
+            _areDataValid = true;
+            Data = mp;
+            return ErrorCodes.NoError;
+        }
+
+        /// <summary>
+        /// Записывает машинные параметры в ядро; без действительных данных ядра (другая версия
+        /// или нет связи) запись не выполняется.
+        /// </summary>
+        public ErrorCodes ApplyChanges()
+        {
+            if (_server == null || _server.NcFunctions == null)
+                return ErrorCodes.GenericError;
+            if (!_areDataValid)
+                return ErrorCodes.VersionError;
+
+            byte[] buff = new byte[Marshal.SizeOf(typeof(NcMachParam_t))];
+            ErrorCodes ec = MarshalHelper.StructToByteArray(_NcMachParam_t, ref buff, 0);
+            if (ec != ErrorCodes.NoError)
+                return ec;
+
+            for (int address = 0; address < buff.Length; address += PcNcConstants.MaxTypTransmitDataSize_C)
+            {
+                int count = Math.Min(PcNcConstants.MaxTypTransmitDataSize_C, buff.Length - address);
+                ec = _server.NcFunctions.SetMachParamData((UInt32)address, (UInt32)count, buff);
+                if (ec != ErrorCodes.NoError)
+                    return ec;
+            }
+            return ErrorCodes.NoError;
+        }
+
+        /// <summary>
+        /// Загружает файл сериализации МП (*.mch_bin).
+        /// </summary>
+        public bool Load(string filename)
+        {
+            try
+            {
+                BinaryFormatter b = new BinaryFormatter();
+                b.Binder = new MachParamBinder();
+                NcMachParam_t mp;
+                using (Stream stream = new FileStream(filename, FileMode.Open, FileAccess.Read))
+                {
+                    mp = (NcMachParam_t)b.Deserialize(stream);
+                }
+                mp.CorrectOldVersion();
+                Data = mp;
+                return true;
+            }
+            catch (Exception exc)
+            {
+                Logger.LogException(exc);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Сохраняет машинные параметры в файл сериализации МП (*.mch_bin).
+        /// </summary>
+        public bool SaveAs(string filename)
+        {
+            try
+            {
+                BinaryFormatter b = new BinaryFormatter();
+                using (Stream stream = new FileStream(filename, FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    b.Serialize(stream, _NcMachParam_t);
+                }
+                return true;
+            }
+            catch (Exception exc)
+            {
+                Logger.LogException(exc);
+            }
+            return false;
+        }
+
+        protected void FireUpdate()
+        {
+            EventHandler h = OnUpdate;
+            if (h != null)
+                h(this, EventArgs.Empty);
+        }
+    }
 
     /// <summary>
     /// класс конфигурируемой пользователем М - функции канала
