@@ -4,18 +4,6 @@ using System.Xml.Serialization;
 
 namespace EvvaVo
 {
-    // protocol phases
-    [FlagsAttribute]
-    public enum CommunicationPhases : byte
-    {
-        None = 0x0, // unknown
-        Init = 0x1, // COM init
-        Boot = 0x2, // drive config. phase (only CoE)
-        PreOp = 0x4, // pre-operational. (SERCOS 0x2,0x1B)
-        SafeOp = 0x8, // safe-operational. (SERCOS 0x3,0x1A, 0x4,0x1B)
-        Cycle = 0x10, // cyclic operation
-    };
-
     /// <summary>
     /// Static helpers that treat CommunicationPhases as a bit set; nothing else is stored.
     /// </summary>

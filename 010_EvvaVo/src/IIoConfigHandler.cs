@@ -2,9 +2,6 @@ using System;
 
 namespace EvvaVo
 {
-    // событие информирования об изменении данных конфигурации
-    public delegate void DlgVoid();
-
     /// <summary>
     /// Links the configuration model to the kernel.
     /// </summary>

@@ -6,8 +6,6 @@ namespace EvvaVo
 	/// Delegates used for the client's asynchronous events.
 	/// </summary>
 	public delegate void AsyncMessageReceived(INcClient sender, byte[] data);
-	public delegate void OnServerExit();
-	public delegate void OnChangeConnectState(object sender, ConnectStateEventArgs e);
 
 	/// <summary>
 	/// Connection to an NC server.

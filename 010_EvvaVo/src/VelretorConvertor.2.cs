@@ -1108,7 +1108,7 @@ namespace EvvaVo
                 {
                     return ErrorCodes.GenericError;
                 }
-                if (mandatory_phase == CommunicationPhases.No)
+                if (mandatory_phase == CommunicationPhases.None)
                 {
                     last_line += "Parameter";
                 }
@@ -1255,7 +1255,7 @@ namespace EvvaVo
                 CommunicationPhases writeAccess = parameter.WriteAccess;
                 // Phases are written separated by single spaces; the flag tracks whether a word
                 // has already been written, so the first one gets no leading space.
-                if (writeAccess == CommunicationPhases.No)
+                if (writeAccess == CommunicationPhases.None)
                 {
                     last_line += "Write protected";
                 }
@@ -1311,7 +1311,7 @@ namespace EvvaVo
             {
                 string last_line = pre_prop + "Startup list" + colon;
                 //
-                if (parameter.Startup == null || parameter.Startup.startup_phase == CommunicationPhases.No)
+                if (parameter.Startup == null || parameter.Startup.startup_phase == CommunicationPhases.None)
                 {
                     last_line += "-";
                 }

@@ -8,22 +8,6 @@ using System.Collections.Generic;
 
 namespace EvvaVo
 {
-    public delegate void OnChannelDestroyed(object sender, EventArgs e);
-
-    public delegate void OnChangeChanMode(object sender, ChangeChanModeEventArgs e);
-    public delegate void OnChangeChanMHS(object sender, ChangeChanMHSEventArgs e);
-    public delegate void OnChangeChanState(object sender, ChangeChanStateEventArgs e);
-    public delegate void OnChangeChanBool(object sender, ChangeChanBoolEventArgs e);
-    public delegate void OnChangeChanHwAssign(object sender, ChangeChanHwAssignEventArgs e);
-	public delegate void OnChangeChanContourInfo(object sender, ChanContourInfo e);
-	public delegate void OnChangeChannel(object sender, ChangeChannelEventArgs ea);
-	public delegate void OnChangeIpoParams(object sender, ChangeIpoParamsEventArgs ea);
-	public delegate void OnChangeWorkpieceParams(object sender, ChangeWorkpieceParamsEventArgs ea);
-	public delegate void OnChannelProbeMsg(object sender, ChannelProbeMsgEventArgs ea);
-	public delegate void OnChangeChanDblSyncVar(object sender, ChangeChanDblSyncVarEventArgs ea);
-	public delegate void OnChangeChanIntSyncVar(object sender, ChangeChanIntSyncVarEventArgs ea);
-	public delegate void OnChangeChanInt(object sender, ChangeChanIntEventArgs ea);
-
 	public class AbstractChannel
 	{
 		// Nc server
