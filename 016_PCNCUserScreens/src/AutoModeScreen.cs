@@ -1462,7 +1462,7 @@ namespace PCNCUserScreens
 
             // Only full test runs of a program are reported as run-time estimates. Other search
             // strategies leave the help text alone.
-            if (this._channelSearchData.Strategy != EvvaVo.SearchStrategy.TEST_FULL_PROGRAM_RUN)
+            if (this._channelSearchData.Strategy != EvvaVo.SearchStrategy.FromBeginingWithCalculations)
             {
                 return;
             }

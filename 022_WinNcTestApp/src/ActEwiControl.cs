@@ -309,7 +309,7 @@ namespace WinNcTestApp
     private void server_ChangeServerState(object sender, AbstractServer.ChangeServerStateArgs args)
     {
       // Any state other than READY empties both grids, so no stale messages stay on screen.
-      if( args.state == ServerStates.READY )
+      if( args.state == ServerStates.Active )
       { 
         // Только сервер перешел в нужное состояние - перечитываем список EWI сообщений с сервера.
         UpdateData();
@@ -319,7 +319,7 @@ namespace WinNcTestApp
         // Переходим в ненадежное состояние сервера - очищаем список EWI сообщений. 
         ResetData();
         ResetPulseData();
-      }//if( args.state == ServerStates.READY )
+      }//if( args.state == ServerStates.Active )
     }
     
     /// <summary>

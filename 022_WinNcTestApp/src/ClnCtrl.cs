@@ -72,7 +72,7 @@ namespace WinNcTestApp
         /// </summary>
         void server_ChangeServerState(object sender, AbstractServer.ChangeServerStateArgs args)
         {
-            if (args.state == ServerStates.Connected)
+            if (args.state == ServerStates.Active)
             {
                 UpdateData();
                 return;

@@ -806,7 +806,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.SearchWithoutPrehistory:
                         if (bFile)
                         {
-                            this.RunSearch(prop.fpi, SearchStrategy.WithoutPrehistory);
+                            this.RunSearch(prop.fpi, SearchStrategy.WithoutHistory);
                         }
 
                         break;
@@ -814,7 +814,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.SearchWithPrehistory:
                         if (bFile)
                         {
-                            this.RunSearch(prop.fpi, SearchStrategy.WithPrehistory);
+                            this.RunSearch(prop.fpi, SearchStrategy.WithHistory);
                         }
 
                         break;
@@ -822,7 +822,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.WorkTimeMeas:
                         if (bFile)
                         {
-                            this.RunSearch(prop.fpi, SearchStrategy.WorkingTimerMeas);
+                            this.RunSearch(prop.fpi, SearchStrategy.FromBeginingWithCalculations);
                         }
 
                         break;
@@ -835,7 +835,7 @@ namespace WinNcTestApp
                             // in an int can exceed. RunSearch then sends it as the uint
                             // 2147483647.
                             prop.fpi.filepos = int.MaxValue;
-                            this.RunSearch(prop.fpi, SearchStrategy.WorkingTimerMeas);
+                            this.RunSearch(prop.fpi, SearchStrategy.FromBeginingWithCalculations);
                         }
 
                         break;
@@ -853,7 +853,7 @@ namespace WinNcTestApp
                 return ErrorCodes.NullPointer;
             // Returns Code6 if the active channel changed since the menu was built, or if the line
             // is not valid.
-            if (_activeChannel.Number != fpi.chanNum || !fpi.IsLineValid || strategy == SearchStrategy.None)
+            if (_activeChannel.Number != fpi.chanNum || !fpi.IsLineValid || strategy == SearchStrategy.Unknown)
                 return ErrorCodes.Code6;
             if (_Server.ConnectState != ConnectStates.Connected)
                 return ErrorCodes.ConnectInvalid;

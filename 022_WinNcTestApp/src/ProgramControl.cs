@@ -804,7 +804,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.SearchWithoutPrehistory:
                         if (isFileAvail)
                         {
-                            RunSearch(menuItem.fpi, SearchStrategy.SeekLine);
+                            RunSearch(menuItem.fpi, SearchStrategy.WithoutHistory);
                         }
 
                         break;
@@ -812,7 +812,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.SearchWithPrehistory:
                         if (isFileAvail)
                         {
-                            RunSearch(menuItem.fpi, SearchStrategy.SeekAll);
+                            RunSearch(menuItem.fpi, SearchStrategy.WithHistory);
                         }
 
                         break;
@@ -820,7 +820,7 @@ namespace WinNcTestApp
                     case ContMenuItemTypes.WorkTimeMeas:
                         if (isFileAvail)
                         {
-                            RunSearch(menuItem.fpi, SearchStrategy.GetWorkingTime);
+                            RunSearch(menuItem.fpi, SearchStrategy.FromBeginingWithCalculations);
                         }
 
                         break;
@@ -834,7 +834,7 @@ namespace WinNcTestApp
                             // rebuilt on each right-click.
                             menuItem.fpi.filepos = int.MaxValue;
 
-                            RunSearch(menuItem.fpi, SearchStrategy.GetWorkingTime);
+                            RunSearch(menuItem.fpi, SearchStrategy.FromBeginingWithCalculations);
                         }
                         break;
                 }
@@ -864,7 +864,7 @@ namespace WinNcTestApp
             // connection checked.
             if (_activeChannel.Number != fpi.chanNum ||
                 !fpi.IsLineValid ||
-                strategy == SearchStrategy.NotDefined)
+                strategy == SearchStrategy.Unknown)
             {
                 return ErrorCodes.InvalidArgs;
             }
