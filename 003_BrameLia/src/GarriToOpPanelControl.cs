@@ -851,7 +851,7 @@ namespace BrameLia
 				// The out parameter replaces _plcButtonLEDs with the array returned by the read.
 				// If the read fails, the PLC button LEDs keep the value set earlier in this pass,
 				// which is off.
-				if (_client.NcFunctions.GetPlcData(PlcDeviceTypes.R_MEMORY, PlcDataKinds.BYTE, 0, PLCNC_PANEL40_FLAGS_SIZE, out _plcButtonLEDs) == EvvaVo.ErrorCodes.NONE)
+				if (_client.NcFunctions.GetPlcData(PlcDeviceTypes.PLC, PlcDataKinds.Marker, 0, PLCNC_PANEL40_FLAGS_SIZE, out _plcButtonLEDs) == EvvaVo.ErrorCodes.NONE)
 				{
 					plcBtns.ForEach(button =>
 					         	{
@@ -1147,7 +1147,7 @@ namespace BrameLia
 									// A PLC button is momentary. Press sets the bit here, and
 									// release clears it in ButtonUpHandler using the same byte/bit
 									// split.
-									_client.NcFunctions.SetPlcBit(PlcDeviceTypes.R_MEMORY, PlcDataKinds.BIT, plcbitidx, (byte)plcbitnum, true);
+									_client.NcFunctions.SetPlcBit(PlcDeviceTypes.PLC, PlcDataKinds.Marker, plcbitidx, (byte)plcbitnum, true);
 								}
 							}
 						}
@@ -1206,7 +1206,7 @@ namespace BrameLia
 								UInt32 plcbitidx = tmp / 8;  // PLC Address byte index 0..9 (Offset 0..9)
 								UInt32 plcbitnum = tmp % 8;	 // bit number 0..7
 
-								_client.NcFunctions.SetPlcBit(PlcDeviceTypes.R_MEMORY, PlcDataKinds.BIT, plcbitidx, (byte)plcbitnum, false);
+								_client.NcFunctions.SetPlcBit(PlcDeviceTypes.PLC, PlcDataKinds.Marker, plcbitidx, (byte)plcbitnum, false);
 							}
 						}
 					}

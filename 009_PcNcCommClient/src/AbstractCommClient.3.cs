@@ -613,7 +613,7 @@ namespace PcNcCommClient
             // known devices/objects
             switch (type)
             {
-                case PlcDeviceTypes.OP:
+                case PlcDeviceTypes.OpPanel:
                     if (obj_type == PlcObjectTypes.M_Keys)
                         return UnpackMKeyData(data, offset);
                     else if (obj_type == PlcObjectTypes.F_Keys)
@@ -624,7 +624,7 @@ namespace PcNcCommClient
                         return UnpackSKeyData(data, offset);
                     break;
                 //
-                case PlcDeviceTypes.NC:
+                case PlcDeviceTypes.NcPanel:
                     if (obj_type == PlcObjectTypes.NC_Keys)
                         return UnpackNcKeyData(data, offset);
                     else if (obj_type == PlcObjectTypes.NC_Selectors)

@@ -556,7 +556,7 @@ namespace PcNcCommClient
                 byte[] OpPanelDataBuffer = null;
                 // Reads GetSize() bytes of panel data from offset 0. A failed read leaves
                 // _OpPanelData unchanged and is not reported; only a rejected buffer is.
-                nRet = NcFunctions.GetPlcData(PlcDeviceTypes.Panel, 0, 0, (uint)_OpPanelData.GetSize(), out OpPanelDataBuffer);
+                nRet = NcFunctions.GetPlcData(PlcDeviceTypes.OpPanel, 0, 0, (uint)_OpPanelData.GetSize(), out OpPanelDataBuffer);
                 if (nRet == ErrorCodes.Success)
                 {
                     if (_OpPanelData.SetBytes(OpPanelDataBuffer) != true)

@@ -1311,7 +1311,7 @@ namespace PcNcTerminalCommon
 				{
 					byte currentBValue = new byte();
 
-					retVal = (ErrorCodes)Server.NcFunctions.GetPlcByte(PlcDeviceTypes.NCP_INT, PlcDataKinds.OUT_BIT, address, out currentBValue);
+					retVal = (ErrorCodes)Server.NcFunctions.GetPlcByte(PlcDeviceTypes.NcPanel, PlcDataKinds.Output, address, out currentBValue);
 					if (retVal != ErrorCodes.OK)
 					{
 						return;
@@ -1322,12 +1322,12 @@ namespace PcNcTerminalCommon
 					else
 						currentBValue = 1;
 
-					retVal = (ErrorCodes)Server.NcFunctions.SetPlcByte(PlcDeviceTypes.NCP_INT, PlcDataKinds.OUT_BIT, address, currentBValue);
+					retVal = (ErrorCodes)Server.NcFunctions.SetPlcByte(PlcDeviceTypes.NcPanel, PlcDataKinds.Output, address, currentBValue);
 				}
 				else							//Тип, отличный от коммутатора - однократное нажатие
 				{
 					// Any other command value is written as is to the command address.
-					retVal = (ErrorCodes)Server.NcFunctions.SetPlcByte(PlcDeviceTypes.NCP_INT, PlcDataKinds.OUT_BIT, address, command);
+					retVal = (ErrorCodes)Server.NcFunctions.SetPlcByte(PlcDeviceTypes.NcPanel, PlcDataKinds.Output, address, command);
 				}
 
 				//Полученный код ошибки - 0 - без ошибок, другое число - ошибка

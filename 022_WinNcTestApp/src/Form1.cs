@@ -558,7 +558,7 @@ namespace WinNcTestApp
             cycleTimeTestControl1.SetServer(null);
 			client.MotionBlockChanged -= 
 				new EventHandler<ChangeMotionBlockEventArgs>(client_MotionBlockChanged);
-			UpdateMotionBlock (PlcMotionBlockReason.PLC_BLOCK_INIT);
+			UpdateMotionBlock (PlcMotionBlockReason.ProgramLoaded_MovementDisabled);
 			client.DrivesStateChanged -= 
 				new EventHandler<ChangeDrivesStateEventArgs> (client_DrivesStateChanged);
 			UpdateDrivesState (NcDrivesStates.NC_DRIVES_STATE_INIT);

@@ -376,7 +376,7 @@ namespace WinNcTestApp
 
             // Toggles the state: when motion is not blocked it calls BlockMotion(false), otherwise
             // BlockMotion(true).
-            if (this.client.GetMotionBlockState() == PlcMotionBlockReason.None)
+            if (this.client.GetMotionBlockState() == PlcMotionBlockReason.PMBR_NoBlock)
                 this.client.BlockMotion(false);
             else
                 this.client.BlockMotion(true);
@@ -415,7 +415,7 @@ namespace WinNcTestApp
         {
             switch (state)
             {
-                case PlcMotionBlockReason.None:
+                case PlcMotionBlockReason.PMBR_NoBlock:
                     this.label_Mot_block.BackColor = Color.DarkGreen;
                     this.label_Mot_block.Text = "Норма";
                     break;
