@@ -3,7 +3,6 @@ using System;
 using System.Runtime.InteropServices;
 using EvvaVo;
 using System.Net.Sockets;
-using EvvaVo.Utils;
 #endregion
 
 namespace EvvaVo

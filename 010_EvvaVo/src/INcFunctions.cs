@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EvvaVo.Utility;
 
 namespace EvvaVo {
     /// <summary>
