@@ -142,7 +142,7 @@ namespace EvvaVo
         {
             if (_channel == null) return;
             if (_channel.Server == null) return;
-            EwiHandler ewiHandler = _channel.Server.EwiHandler;
+            AbstractHandlerEWI ewiHandler = _channel.Server.EwiHandler;
 
         }
 

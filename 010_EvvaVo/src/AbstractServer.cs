@@ -768,7 +768,7 @@ public class AbstractServer
                 error = (ErrorCodes) _iNcFunctions.GetClientInfo (i, out info_local);
                 // Slots that cannot be read, or that are reported Free, are skipped. This means
                 // list positions do not match core slot numbers.
-                if( error != ErrorCodes.NoError || info_local.State == ClientStates.Free)
+                if( error != ErrorCodes.NoError || info_local.State == NcClientStates.Empty)
                 {
                     continue;
                 }

@@ -139,7 +139,7 @@ namespace EvvaVo
                     _MachParamData._NcMachParam_t.COMPortMachParam[_index].port_address = 0;
                     // Property grids show the message of an exception thrown from a setter, so the
                     // wrapped warning is what the operator sees.
-                    throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_2);
+                    throw new PcNcSettingsException(PcNcConstants.warning_serial_port_2);
                 }
             }
         }
@@ -343,7 +343,7 @@ namespace EvvaVo
                     Logger.LogException(ex);
                     // A failed parse clears the stored ID to zero before the warning is thrown.
                     _MachParamData._NcMachParam_t.COMPortMachParam[_index].uint16_deviceID = 0;
-                    throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_2);
+                    throw new PcNcSettingsException(PcNcConstants.warning_serial_port_2);
                 }
             }
         }
@@ -380,7 +380,7 @@ namespace EvvaVo
                     Logger.LogException(ex);
                     // A failed parse clears the stored ID to zero before the warning is thrown.
                     _MachParamData._NcMachParam_t.COMPortMachParam[_index].uint16_vendorID = 0;
-                    throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_2);
+                    throw new PcNcSettingsException(PcNcConstants.warning_serial_port_2);
                 }
             }
         }

@@ -565,7 +565,7 @@ namespace EvvaVo
 
             // The packet must fit in the transmit buffer after the request header, so its size is
             // the buffer size minus the header size.
-            int freeBuffSize = CsExchangeData.PcNcConstants.TransmitBufferSize - request.GetSize();
+            int freeBuffSize = PcNcConstants.TransmitBufferSize - request.GetSize();
             if (freeBuffSize <= 4)
             {
                 return false;
@@ -669,7 +669,7 @@ namespace EvvaVo
             request.SetObjectType_Server(NcServerRequestType.NcXdata);
             request.AutoComplete();
 
-            int freeBuffSize = CsExchangeData.PcNcConstants.TransmitBufferSize - request.GetSize();
+            int freeBuffSize = PcNcConstants.TransmitBufferSize - request.GetSize();
             if (freeBuffSize <= 4)
             {
                 return false;
@@ -766,7 +766,7 @@ namespace EvvaVo
                 request.SetObjectType_Server(NcServerRequestType.NcXdata);
                 request.AutoComplete();
 
-                int freeBuffSize = CsExchangeData.PcNcConstants.TransmitBufferSize - request.GetSize();
+                int freeBuffSize = PcNcConstants.TransmitBufferSize - request.GetSize();
                 if (freeBuffSize <= 4)
                 {
                     return result;

@@ -101,7 +101,7 @@ namespace EvvaVo
             // A driver-level failure and a SERCOS command error are both checked. The block is
             // written only if both succeed, so it never records flags the drive rejected.
             if (retCode != ErrorCodes.NoError) return retCode;
-            if (cmd.CmdErrorCode != SercosError.NoError) return ErrorCodes.GenericError;
+            if (cmd.CmdErrorCode != DriveCmdErrorCodes.NoError) return ErrorCodes.GenericError;
 
             if (_physSwitches)
             {

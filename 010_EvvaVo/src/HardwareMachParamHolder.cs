@@ -124,7 +124,7 @@ namespace EvvaVo
                         // The text passed to ushort.Parse is never numeric, so this always raises
                         // a FormatException; it is logged here and then replaced by the settings
                         // exception, which is what the property grid shows to the user.
-                        throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_1);
+                        throw new PcNcSettingsException(PcNcConstants.warning_serial_port_1);
                     }
 
                 }
@@ -171,7 +171,7 @@ namespace EvvaVo
                     catch (Exception Ex)
                     {
                         Logger.LogException(Ex);
-                        throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_1);
+                        throw new PcNcSettingsException(PcNcConstants.warning_serial_port_1);
                     }
                     
                 }
@@ -676,7 +676,7 @@ namespace EvvaVo
                     catch (Exception Ex)
                     {
                         Logger.LogException(Ex);
-                        throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_1);
+                        throw new PcNcSettingsException(PcNcConstants.warning_serial_port_1);
                     }
 
                 }

@@ -400,7 +400,7 @@ public abstract class IoConfigItem : IIoConfigItem
             try
             {
                 //нет изменений доп.данных
-                if (ObjectsUtilities.ArrayEquals(value, _add_data))
+                if (LabObjUtilites.ArrayEquals(value, _add_data))
                     return;
                 if (value == null)
                 {

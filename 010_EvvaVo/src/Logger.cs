@@ -125,6 +125,22 @@ namespace EvvaVo
         #region ============ public functions ============
 
         /// <summary>
+        /// The same exception information as a log entry holds, inner exceptions included, as text.
+        /// </summary>
+        public static string GetExceptionString(Exception e)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("Source: " + e.Source);
+            sb.AppendLine("Message: " + e.Message);
+            if (e.TargetSite != null)
+                sb.AppendLine("TargetSite: " + e.TargetSite.DeclaringType.FullName + "." + e.TargetSite.Name + "()");
+            sb.AppendLine("StackTrace: " + e.StackTrace);
+            if (e.InnerException != null)
+                sb.AppendLine("Inner Exception").Append(GetExceptionString(e.InnerException));
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// The time is taken before the lock, so the entry shows when the exception was logged, not
         /// when the lock was acquired.
         /// </summary>

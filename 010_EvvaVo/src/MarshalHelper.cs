@@ -321,7 +321,7 @@ namespace EvvaVo
 
 				// The objects are compared by their serialized bytes, not by reference or by field
 				// values.
-				bool res = ObjectsUtilities.ArrayEquals(buffer1, buffer2);
+				bool res = LabObjUtilites.ArrayEquals(buffer1, buffer2);
 				return res;
 			} catch {
 				return false;

@@ -441,7 +441,7 @@ namespace EvvaVo
                 // product is truncated toward zero by the cast to long.
                 long ticks = (long)(_time * 1000 * 10000);
                 TimeSpan ts = new TimeSpan(ticks);
-                return FormatUtilities.GetStringTimeFromTimeSpan(ts);
+                return PcNcFormatUtilities.GetStringTimeFromTimeSpan(ts);
             }
         }
         /// <summary>

@@ -185,7 +185,7 @@ namespace EvvaVo
                     catch (Exception ex)
                     {
                         Logger.LogException(ex);
-                        throw new PcNcSettingsExceptionEvvaVo(PcNcConstants.warning_serial_port_1);
+                        throw new PcNcSettingsException(PcNcConstants.warning_serial_port_1);
                     }
                 }
             }

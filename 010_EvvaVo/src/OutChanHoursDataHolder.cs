@@ -23,7 +23,7 @@ namespace EvvaVo
     {
       get
       {
-        return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime);
+        return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime);
       }
     }
 
@@ -34,7 +34,7 @@ namespace EvvaVo
     {
       get
       {
-          return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime);
+          return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime);
       }
     }
 
@@ -49,7 +49,7 @@ namespace EvvaVo
             // instead of a converted date.
             if (_UnitHoursData.first_act_time == 0)
                 return "---";
-            return FormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
+            return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
         }
     }
 
@@ -62,7 +62,7 @@ namespace EvvaVo
         {
             if (_UnitHoursData.last_act_time == 0)
                 return "---";
-            return FormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
+            return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
         }
     }
 

@@ -27,14 +27,14 @@ namespace EvvaVo
         [Description("Суммарное время работы привода с момента установки системы ЧПУ или последнего сброса параметров времени.")]
         [PropertyOrder(1)]
         public string SumWorkTime
-        { get { return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime); } }
+        { get { return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime); } }
 
         //------------------------------------------------------------------------
         [DisplayName("Текущее время работы")]
         [Description("Суммарное время работы привода с момента запуска текущего сеанса системы ЧПУ.")]
         [PropertyOrder(2)]
         public string CurWorkTime
-        { get { return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime); } }
+        { get { return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime); } }
 
         //------------------------------------------------------------------------
         [DisplayName("Время первого запуска")]
@@ -48,7 +48,7 @@ namespace EvvaVo
                 // shown instead of formatting a zero timestamp.
                 if (_UnitHoursData.first_act_time == 0)
                     return "---";
-                return FormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
+                return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
             }
         }
 
@@ -63,7 +63,7 @@ namespace EvvaVo
                 // Same zero-means-unset rule as the first start time.
                 if (_UnitHoursData.last_act_time == 0)
                     return "---";
-                return FormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
+                return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
             }
         }
 

@@ -23,8 +23,8 @@ namespace EvvaVo
     {
         get
         {
-            // Formatting of the span is left to FormatUtilities.
-            return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime);
+            // Formatting of the span is left to PcNcFormatUtilities.
+            return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.SumWorkTime);
         }
     }
 
@@ -35,7 +35,7 @@ namespace EvvaVo
     {
       get
       {
-          return FormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime);
+          return PcNcFormatUtilities.GetStringTimeFromTimeSpan(_UnitHoursData.CurWorkTime);
       }
     }
 
@@ -50,7 +50,7 @@ namespace EvvaVo
             // instead of being converted.
             if (_UnitHoursData.first_act_time == 0)
                 return "---";
-            return FormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
+            return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.FirstActDateTime);
         }
     }
 
@@ -63,7 +63,7 @@ namespace EvvaVo
         {
             if (_UnitHoursData.last_act_time == 0)
                 return "---";
-            return FormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
+            return PcNcFormatUtilities.GetStringDataTime(_UnitHoursData.LastActDateTime);
         }
     }
 

@@ -11,6 +11,11 @@ namespace EvvaVo
     [StructLayout(LayoutKind.Sequential, Pack = 1), Serializable]
     public class SpecFileCommand_t
     {
+        // коды операции fileop (2 - создание, см. Create)
+        public enum FileOp : uint { Read = 0, Write = 1, Create = 2, IsFileExists, RemoveFile, GetNativeFileSize, EndIo, CreateNativeFileForWrite, SaveToMap, GetNativeFileName, ClearLogs, DeleteLogsDir }
+        // флаги op_params операции EndIo
+        [Flags] public enum EndIoFlags : uint { LockNcSave = 1, MpApply = 2, MpCancel = 4 }
+
         [MarshalAs(UnmanagedType.U4)] public uint fileop;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] public byte[] op_params;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32000)] public byte[] op_data;

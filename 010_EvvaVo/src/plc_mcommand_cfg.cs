@@ -71,7 +71,7 @@ namespace EvvaVo
             {
                 try
                 {
-                    if (ObjectsUtilities.ArrayEquals(value, _addData))
+                    if (LabObjUtilites.ArrayEquals(value, _addData))
                         return;
 
                     if (value == null)
@@ -322,7 +322,7 @@ namespace EvvaVo
             {
                 try
                 {
-                    if (ObjectsUtilities.ArrayEquals(value, _addData))
+                    if (LabObjUtilites.ArrayEquals(value, _addData))
                         return;
 
                     if (value == null)
@@ -578,7 +578,7 @@ namespace EvvaVo
             {
                 try
                 {
-                    if (ObjectsUtilities.ArrayEquals(value, _addData))
+                    if (LabObjUtilites.ArrayEquals(value, _addData))
                         return;
 
                     if (value == null)

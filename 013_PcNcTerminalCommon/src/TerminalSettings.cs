@@ -712,23 +712,4 @@ namespace PcNcTerminalCommon
         }
 
     }
-
-    /// <summary>
-    /// Thrown by IpConverter when the address text has the wrong format. The message is written for
-    /// the user to read.
-    /// </summary>
-    public class PcNcSettingsException : Exception
-    {
-        public PcNcSettingsException()
-            :
-            base()
-        {
-        }
-
-        public PcNcSettingsException(string message)
-            :
-            base(message)
-        {
-        }
-    }
 }

@@ -1202,13 +1202,13 @@ namespace EvvaVo
                 string s = "";
                 if (measureData.TimeTick)
                 {
-                    s = FormatUtilities.ConvertDoubleToString(tick_count, 12, ",", " ");
+                    s = PcNcFormatUtilities.ConvertDoubleToString(tick_count, 12, ",", " ");
                 }
                 else
                 {
                     // Time values are microseconds and are shown in seconds; for example 2500000
                     // becomes 2,5 сек.
-                    s = FormatUtilities.ConvertDoubleToString(tick_count / 1000000.0f, 12, ",", " ") + " сек";
+                    s = PcNcFormatUtilities.ConvertDoubleToString(tick_count / 1000000.0f, 12, ",", " ") + " сек";
                 }
 
                 gr.DrawString((string)s, _coords_font, _coords_brush, 
@@ -1463,7 +1463,7 @@ namespace EvvaVo
                 gr.DrawLine(measureData.oscCoordScalePen, (float)measureData.pix_left, y, (float)measureData.pix_right, y);
 
                 // текст с координатами в главной точке координат
-                string s = FormatUtilities.ConvertDoubleToString(x_tm_beg, 12, ",", " ");
+                string s = PcNcFormatUtilities.ConvertDoubleToString(x_tm_beg, 12, ",", " ");
                 // Each grid line shows the raw value and, in brackets, the value as the signal
                 // presents it.
                 s += " (";
