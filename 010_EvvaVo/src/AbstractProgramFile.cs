@@ -59,7 +59,7 @@ namespace EvvaVo
                         // connection ends the retries at once instead of waiting out the attempt
                         // budget.
                         ConnectStates state = _server.ConnectState;
-                        if ((state != ConnectStates.Working) && (state != ConnectStates.Releasing))
+                        if ((state != ConnectStates.Connected) && (state != ConnectStates.DisconnectInProgress))
                         {
                             return ErrorCodes.TransferError;
                         }

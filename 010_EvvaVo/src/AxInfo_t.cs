@@ -182,7 +182,7 @@ namespace EvvaVo
         public override string ToString()
         {
             return String.Format("Ax №{0}, {1}, {2}, Ch {3}, pos {4:F3}, vel {5:F1}", 
-                axIndex + 1, Name, MotionType.GetDescription(), chan_num, ax_pos_value, ax_vel_value);
+                axIndex + 1, Name, EnumUtilities.GetDescription(MotionType), chan_num, ax_pos_value, ax_vel_value);
         }
     }
 }

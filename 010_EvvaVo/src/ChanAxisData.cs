@@ -318,7 +318,7 @@ namespace EvvaVo
             
             if (channel != null)
                 return String.Format("Ch {0}, Ax {1}, {2}, pos {3:F3}, vel {4:F1}, is diam {5}",
-                    channel.Number, axname, chan_ax_kind.GetDescription(), d_cur_pos, d_cur_vel, is_diam_coords);
+                    channel.Number, axname, EnumUtilities.GetDescription(chan_ax_kind), d_cur_pos, d_cur_vel, is_diam_coords);
 
             return base.ToString();
         }

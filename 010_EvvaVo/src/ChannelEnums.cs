@@ -109,7 +109,19 @@ namespace EvvaVo
         /// <summary>
         /// Ручной
         /// </summary>
-        Manual = 8
+        Manual = 8,
+        /// <summary>
+        /// Режим Hbk: наладка
+        /// </summary>
+        HbkSetting = 9,
+        /// <summary>
+        /// Режим Hbk: программирование
+        /// </summary>
+        HbkProgramming = 10,
+        /// <summary>
+        /// Режим Hbk: симуляция
+        /// </summary>
+        HbkSimulation = 11
     }
 
     /// <summary>

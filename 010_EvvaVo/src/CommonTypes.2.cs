@@ -642,7 +642,17 @@ namespace EvvaVo
         /// </summary>
         String,
 
-        Enum
+        Enum,
+
+        /// <summary>
+        /// 64-bit and float kinds follow from 20, scalars then arrays.
+        /// </summary>
+        Int64,
+        UInt64,
+        Float,
+        Int64_Arr,
+        UInt64_Arr,
+        Float_Arr
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ namespace EvvaVo
             get
             {
                 // Activation is allowed only when no client error is recorded.
-                if (_cln_error == NcClientErrors.NoError)
+                if (_cln_error == NcClientErrors.OK)
                     return (true);
                 else
                     return (false);

@@ -51,10 +51,10 @@ namespace EvvaVo
 
                 switch (type)
                 {
-                    case DiagUserDataType.StringMessage:
-                    case DiagUserDataType.Boolean:
-                    case DiagUserDataType.Byte:
-                    case DiagUserDataType.SByte:
+                    case DiagUserDataType.String:
+                    case DiagUserDataType.Bool:
+                    case DiagUserDataType.UInt8:
+                    case DiagUserDataType.Int8:
                     case DiagUserDataType.Int16:
                     case DiagUserDataType.UInt16:
                     case DiagUserDataType.Int32:
@@ -63,16 +63,16 @@ namespace EvvaVo
                     case DiagUserDataType.UInt64:
                     case DiagUserDataType.Float:
                     case DiagUserDataType.Double:
-                    case DiagUserDataType.Byte_Array:
-                    case DiagUserDataType.SByte_Array:
-                    case DiagUserDataType.Int16_Array:
-                    case DiagUserDataType.UInt16_Array:
-                    case DiagUserDataType.Int32_Array:
-                    case DiagUserDataType.UInt32_Array:
-                    case DiagUserDataType.Int64_Array:
-                    case DiagUserDataType.UInt64_Array:
-                    case DiagUserDataType.Float_Array:
-                    case DiagUserDataType.Double_Array:
+                    case DiagUserDataType.UInt8_Arr:
+                    case DiagUserDataType.Int8_Arr:
+                    case DiagUserDataType.Int16_Arr:
+                    case DiagUserDataType.UInt16_Arr:
+                    case DiagUserDataType.Int32_Arr:
+                    case DiagUserDataType.UInt32_Arr:
+                    case DiagUserDataType.Int64_Arr:
+                    case DiagUserDataType.UInt64_Arr:
+                    case DiagUserDataType.Float_Arr:
+                    case DiagUserDataType.Double_Arr:
                         Array.Copy(data, offset, this.data, 0, size_in_bytes); 
                         offset += size_in_bytes;
                         break;

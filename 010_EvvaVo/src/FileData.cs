@@ -72,7 +72,7 @@ namespace EvvaVo
             // The parent is set before CopyFrom, and the child list is only created when Type is
             // exactly Directory, so a directory type with extra flags gets no list here.
             CopyFrom(fileInfo);
-            if (this.Type == NcFileInfo.FileTypes.Directory)
+            if (this.Type == FileTypes.Directory)
             {
                 this._childFileDataList = new FileDataList(this);
             }
@@ -290,7 +290,7 @@ namespace EvvaVo
             {
                 // A node counts as a directory only when its type is exactly Directory and it has
                 // a child list; flag combinations count as files here.
-                if (this.Type != NcFileInfo.FileTypes.Directory)
+                if (this.Type != FileTypes.Directory)
                 {
                     return false;
                 }
@@ -810,8 +810,8 @@ namespace EvvaVo
                 if (fd.Type.HasFlag(FileTypes.Protected) || fd.IsCyclesDirectory)
                 {
                     // Protected entries and the cycles directory are kept only for levels at or
-                    // below NCU_HMI_TOP_LEVEL in enum order.
-                    if (level > NcUserLevel.NCU_HMI_TOP_LEVEL)
+                    // below MachineDeveloper (the top HMI level) in enum order.
+                    if (level > NcUserLevel.MachineDeveloper)
                     {
                         this.RemoveChild(fd);
                     }

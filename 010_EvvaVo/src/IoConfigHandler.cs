@@ -1464,7 +1464,7 @@ namespace EvvaVo
                 slot.SlotType = SoftPlcSlotType.DigitalOutput;
                 // ItemSize is in bytes and slot lengths are kept in bits, so a 4-byte parameter
                 // gives OutLenBits 32.
-                slot.OutLenBits = attr.ItemSize * 8;
+                slot.OutLenBits = attr.ItemSize * 8u;
                 slot.InpLenBits = 0;
                 slot.InpOffset = 0;
                 slot.Description = SercosUtilites.Sercans_EidnToString (type, eidn);
@@ -1498,7 +1498,7 @@ namespace EvvaVo
                 IIoSlot slot = (IIoSlot)device.AddChild();
                 slot.InpOffset = byte_offset;
                 slot.SlotType = SoftPlcSlotType.DigitalInput;
-                slot.InpLenBits = attr.ItemSize * 8;
+                slot.InpLenBits = attr.ItemSize * 8u;
                 slot.OutLenBits = 0;
                 slot.OutOffset = 0;
 
@@ -1681,7 +1681,7 @@ namespace EvvaVo
                             slot.DataChanNum = 0;
                             slot.OutOffset = byte_offset;
                             slot.SlotType = SoftPlcSlotType.UnknownSlot;
-                            slot.OutLenBits = attr.ItemSize * 8;
+                            slot.OutLenBits = attr.ItemSize * 8u;
                             slot.InpLenBits = 0;
                             slot.InpOffset = 0;
                             slot.Description = SercosUtilites.Sercans_EidnToString(type, eidn);
@@ -1831,7 +1831,7 @@ namespace EvvaVo
                             slot.SlotType = SoftPlcSlotType.UnknownSlot;
                             slot.OutLenBits = 0;
                             slot.OutOffset = 0;
-                            slot.InpLenBits = attr.ItemSize * 8;
+                            slot.InpLenBits = attr.ItemSize * 8u;
                             slot.Description = SercosUtilites.Sercans_EidnToString(type, eidn);
 
                             byte_offset += attr.ItemSize;

@@ -81,7 +81,7 @@ public abstract class IoConfigItem : IIoConfigItem
             case CfgItemState.Error:
                 return new_state;
             // Ok never lowers a Warning or an Error that was already collected.
-            case CfgItemState.Ok:
+            case CfgItemState.OK:
                 return prev_state;
             default:
                 return prev_state;
