@@ -81,7 +81,7 @@ public abstract class IoConfigItem : IIoConfigItem
             case CfgItemState.Error:
                 return new_state;
             // Ok never lowers a Warning or an Error that was already collected.
-            case CfgItemState.Ok:
+            case CfgItemState.OK:
                 return prev_state;
             default:
                 return prev_state;
@@ -400,7 +400,7 @@ public abstract class IoConfigItem : IIoConfigItem
             try
             {
                 //нет изменений доп.данных
-                if (ObjectsUtilities.ArrayEquals(value, _add_data))
+                if (LabObjUtilites.ArrayEquals(value, _add_data))
                     return;
                 if (value == null)
                 {
