@@ -12,6 +12,7 @@ namespace GraphPlotter
 
     public enum GraphicAction
     {
-        Clear
+        Clear,
+        Add
     }
 }

@@ -696,7 +696,7 @@ namespace GraphPlotter
                     float oPixelValueX, oPixelValueY; // цена 1 точки в значениях координат
                     switch (mainPlotter.PlotterSettings.MovingType)
                     {
-                        case TypeMoving.ByPoints:
+                        case TypeMoving.ByValues:
                             // перемещение точками
                             oPixelValueX = mainPlotter.PlotterScale.GetValueInScale(1, DirectionAxis.Horizontal);
                             // The anchor moves only when a shift happens, so small moves add up
@@ -846,7 +846,7 @@ namespace GraphPlotter
         {
             // Switching back to automatic scope queues a resize; switching to manual keeps the
             // current view.
-            if (plotterSettings.ScopeGraph == ScopeGraph.AutoChange) { ResizePlotter(); }
+            if (plotterSettings.ScopeGraph == ScopeGraph.FullGraph) { ResizePlotter(); }
         }
 
         void settingsPlotterChangedPlotterType(object sender, EventArgs e)
@@ -871,7 +871,7 @@ namespace GraphPlotter
         void dataManagerGraphicDataChange(object sender, DataStorageEventArgs e)
         {
             // Only adding a graphic triggers a resize; other storage actions are ignored here.
-            if (e.ActionGraphic == DataStorageActionGraphic.Add)
+            if (e.ActionGraphic == GraphicAction.Add)
             {
                 ResizePlotter();
             }

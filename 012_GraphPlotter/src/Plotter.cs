@@ -463,7 +463,7 @@ namespace GraphPlotter
 
         /// <summary>
         /// Returns true when the visible range or the scale was changed in FixCountPoints mode. The
-        /// AutoChangeScopeChangeOffset path always returns false, even when it rescales.
+        /// FullGraph path always returns false, even when it rescales.
         /// </summary>
         public bool AutoScaleAndOffset()
         {
@@ -516,7 +516,7 @@ namespace GraphPlotter
                     drawingPlane.UpdateMinMaxScreenValuesOfAxis();
                 }
             }
-            else if (plotterSettings.ScopeGraph == ScopeGraph.AutoChangeScopeChangeOffset)
+            else if (plotterSettings.ScopeGraph == ScopeGraph.FullGraph)
             {
                 AutoScaleAndShiftTrajectory();
             }
@@ -813,7 +813,7 @@ namespace GraphPlotter
             if (graphData == null || !plotterSettings.GetGraphSettings(graphData.IndexGraphic).Active)
                 return false;
 
-            PointData pointData, curPointData = null;
+            PointData pointData, curPointData;
 
             bool new_value = false;
             var vIndex = plotterSettings.HorizontalAxisIndex;

@@ -33,7 +33,7 @@ namespace GraphPlotter
 
         public void Draw()
         {
-            if (plotterSettings.PlotterType == PlotterType.Process || plotterSettings.PlotterType == PlotterType.Motion2D)
+            if (plotterSettings.PlotterType == PlotterType.TimeDiagram || plotterSettings.PlotterType == PlotterType.Motion2D)
             {
                 int penWidth = (int)plotterSettings.VisualSettings.DrawingPlaneVisualSettings.PenBorder.Width;
                 if (axisDirection == DirectionAxis.Horizontal)

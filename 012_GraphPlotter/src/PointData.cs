@@ -39,7 +39,7 @@ namespace GraphPlotter
 
             values[(int)DirectionAxis.Horizontal] = x;
             values[(int)DirectionAxis.Vertical] = y;
-            values[(int)DirectionAxis.Depth] = z;
+            values[(int)DirectionAxis.Z] = z;
         }
 
         /// <summary>
