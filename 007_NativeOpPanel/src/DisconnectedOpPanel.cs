@@ -60,13 +60,13 @@ namespace NativeOpPanel
             // check if server isn't created
             if (_server == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // check connection
             if (CheckConnection() != ReaderErrorCodes.NO_ERROR)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // create pulling thread
@@ -77,16 +77,16 @@ namespace NativeOpPanel
             _pullingThread = new Thread(DisconnectedPanelPullingThreadProc);
             if (_pullingThread == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // connect to port
             if (!_opPortReader.Connect())
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         // show panel
@@ -163,7 +163,7 @@ namespace NativeOpPanel
                                     // handler is attached, and the outer catch then ends the
                                     // thread.
                                     OnKeyPressedAfterDisconnect.Invoke(this,
-                                                       new FKeyEventArgs(i, 0, 0, KeyStateFlags.KeyStateOff, 0));
+                                                       new FKeyEventArgs(i, 0, 0, KeyStateFlags.Empty, 0));
                                 }
 
                                 // if key is pressed
@@ -172,7 +172,7 @@ namespace NativeOpPanel
                                     // M keys use the same index range 0..7 and the same press-only
                                     // rule as F keys.
                                     OnKeyPressedAfterDisconnect.Invoke(this,
-                                                       new MKeyEventArgs(i, 0, 0, KeyStateFlags.KeyStateOff, 0));
+                                                       new MKeyEventArgs(i, 0, 0, KeyStateFlags.Empty, 0));
                                 }
                             }
                         }

@@ -141,7 +141,7 @@ namespace NativeOpPanel
         {
             get
             {
-                return NcPanelKind.DesktopPcNc;
+                return NcPanelKind.Native;
             }
         }
 
@@ -154,13 +154,13 @@ namespace NativeOpPanel
             // check if server isn't created
             if (_server == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // check connection
             if (CheckConnection() != ReaderErrorCodes.NO_ERROR)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // create thread to pull NPU info
@@ -170,16 +170,16 @@ namespace NativeOpPanel
             _pullingThread = new Thread(NativePanelPullingThreadProc);
             if (_pullingThread == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // connect to port
             if (!_opPortReader.Connect())
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         // show panel
