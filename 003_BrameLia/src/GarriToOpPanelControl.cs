@@ -509,7 +509,7 @@ namespace BrameLia
 
 		int GetSelectedHWLIndex()
 		{
-			if ((_client != null) && (_client.ConnectState == ConnectStates.CONNECTED))
+			if ((_client != null) && (_client.ConnectState == ConnectStates.Connected))
 			{
 				AbstractChannel clientChannel = GetClientChannel();
 
@@ -581,7 +581,7 @@ namespace BrameLia
 				SetAllLEDState(0, false);
 
 				// connected with NC?
-				if ((_client.ConnectState != ConnectStates.CONNECTED) || (_client.ClientInfo == null))
+				if ((_client.ConnectState != ConnectStates.Connected) || (_client.ClientInfo == null))
 				{
 					SetAllLEDState(0, _ledBlinkState);
 					return;
@@ -644,11 +644,11 @@ namespace BrameLia
 				// mode handling
 				switch (clientChannel.Mode)
 				{
-					case ChannelModes.AUTOMATIC:
+					case ChannelModes.Auto:
 						SetFuncLED(KeyFuncTypes.ChanMode_Auto, true);
 						break;
 
-					case ChannelModes.SINGLEBLOCK:
+					case ChannelModes.Step:
 						SetFuncLED(KeyFuncTypes.ChanMode_SingleBlock, true);
 						break;
 
@@ -656,21 +656,19 @@ namespace BrameLia
 						SetFuncLED(KeyFuncTypes.ChanMode_MDI, true);
 						break;
 
-					case ChannelModes.JOG:
+					case ChannelModes.Jog:
 						SetFuncLED(KeyFuncTypes.ChanMode_Jog, true);
 						break;
 
-					case ChannelModes.REFERENCE:
+					case ChannelModes.Reference:
 						SetFuncLED(KeyFuncTypes.ChanMode_Ref, true);
 						break;
 
-					case ChannelModes.REPOS:
+					case ChannelModes.ReturnToContour:
 						SetFuncLED(KeyFuncTypes.ChanMode_Repos, true);
 						break;
 
-					case ChannelModes.NONE:
-						// Fall-Through
-					case ChannelModes.UNKNOWN:
+					case ChannelModes.Inactive:
 						break;
 				}
 
@@ -691,42 +689,40 @@ namespace BrameLia
 				// process state handling
 				switch (clientChannel.State)
 				{
-					// These waiting or stopped states light Stop. WAIT_AUTO_START blinks Start
-					// instead, and BLOCK_END does both.
-					case ChannelStates.NOT_READY:
+					// These waiting or stopped states light Stop. ReadyForStart blinks Start
+					// instead, and Paused does both.
+					case ChannelStates.Init:
 						// Fall - Through
-					case ChannelStates.INTERRUPT:
+					case ChannelStates.Error:
 						// Fall - Through
-					case ChannelStates.RESET:
+					case ChannelStates.Ready:
 						// Fall - Through
-					case ChannelStates.JOG_WAIT:
+					case ChannelStates.Inactive:
 						// Fall - Through
-					case ChannelStates.WAIT_ON_EXT:
+					case ChannelStates.ExtOpPrep:
 						SetFuncLED(KeyFuncTypes.ChanControl_Stop, true);
 						break;
 
-					case ChannelStates.WAIT_AUTO_START:
+					case ChannelStates.ReadyForStart:
 						SetFuncLED(KeyFuncTypes.ChanControl_Start, _ledBlinkState);
 						break;
 
-					case ChannelStates.PROGRAM_RUN:
+					case ChannelStates.Run:
 						// Fall - Through
-					case ChannelStates.CYCLE_STOP:
+					case ChannelStates.Prepare:
 						// Fall - Through
-					case ChannelStates.JOG_RUN:
+					case ChannelStates.ExtOp:
 						// Fall - Through
-					case ChannelStates.MULTI_BLOCK:
+					case ChannelStates.RunHistory:
 						SetFuncLED(KeyFuncTypes.ChanControl_Start, true);
 						break;
 
-					case ChannelStates.BLOCK_END:
+					case ChannelStates.Paused:
 						SetFuncLED(KeyFuncTypes.ChanControl_Stop, true);
 						SetFuncLED(KeyFuncTypes.ChanControl_Start, _ledBlinkState);
 						break;
 
-					case ChannelStates.NONE:
-						// Fall - Through
-					case ChannelStates.UNKNOWN:
+					case ChannelStates.Unknown:
 						break;
 				}
 
@@ -763,7 +759,7 @@ namespace BrameLia
 				}
 
 				// JOG mode handling
-				if (clientChannel.Mode == ChannelModes.JOG)
+				if (clientChannel.Mode == ChannelModes.Jog)
 				{
 					// jog ratio
 					switch (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogRatio)
@@ -851,7 +847,7 @@ namespace BrameLia
 				// The out parameter replaces _plcButtonLEDs with the array returned by the read.
 				// If the read fails, the PLC button LEDs keep the value set earlier in this pass,
 				// which is off.
-				if (_client.NcFunctions.GetPlcData(PlcDeviceTypes.PLC, PlcDataKinds.Marker, 0, PLCNC_PANEL40_FLAGS_SIZE, out _plcButtonLEDs) == EvvaVo.ErrorCodes.NONE)
+				if (_client.NcFunctions.GetPlcData(PlcDeviceTypes.PLC, PlcDataKinds.Marker, 0, PLCNC_PANEL40_FLAGS_SIZE, out _plcButtonLEDs) == EvvaVo.ErrorCodes.NoError)
 				{
 					plcBtns.ForEach(button =>
 					         	{
@@ -903,7 +899,7 @@ namespace BrameLia
 		void ButtonPressedHandler(int buttonNumber)
 		{
 			// panel activation/deactivation
-			if ((_client != null) && (_client.ConnectState == ConnectStates.CONNECTED))
+			if ((_client != null) && (_client.ConnectState == ConnectStates.Connected))
 			{
 				if (_client.ClientInfo != null)
 				{
@@ -914,13 +910,13 @@ namespace BrameLia
 					{
 						// Jog continuous is stopped before the client state is sent, so no
 						// velocity jog keeps running across activation changes.
-						if ((_bVELRETORRemoteFunctionBlock == false) || (_client.ConnectState == ConnectStates.CONNECTED))
+						if ((_bVELRETORRemoteFunctionBlock == false) || (_client.ConnectState == ConnectStates.Connected))
 						{
 							// deactivate jog-continuous
 							LeaveJogCont();
 
 							_client.NcFunctions.SetClientState(_client.ClientInfo.Index, 
-							                                   _client.ClientInfo.IsActive ? NcClientStates.OPERATING_ACTIVE : NcClientStates.OPERATING_INACTIVE);
+							                                   _client.ClientInfo.IsActive ? NcClientStates.Connected : NcClientStates.Active);
 						}
 					}
 
@@ -938,11 +934,11 @@ namespace BrameLia
 							switch (function)
 							{
 								case KeyFuncTypes.ChanMode_Auto:
-									SetChannelMode(ChannelModes.AUTOMATIC);
+									SetChannelMode(ChannelModes.Auto);
 									break;
 
 								case KeyFuncTypes.ChanMode_Jog:
-									SetChannelMode(ChannelModes.JOG);
+									SetChannelMode(ChannelModes.Jog);
 									break;
 
 								case KeyFuncTypes.ChanMode_MDI:
@@ -950,15 +946,15 @@ namespace BrameLia
 									break;
 
 								case KeyFuncTypes.ChanMode_SingleBlock:
-									SetChannelMode(ChannelModes.SINGLEBLOCK);
+									SetChannelMode(ChannelModes.Step);
 									break;
 
 								case KeyFuncTypes.ChanMode_Repos:
-									SetChannelMode(ChannelModes.REPOS);
+									SetChannelMode(ChannelModes.ReturnToContour);
 									break;
 
 								case KeyFuncTypes.ChanMode_Ref:
-									SetChannelMode(ChannelModes.REFERENCE);
+									SetChannelMode(ChannelModes.Reference);
 									break;
 
 								case KeyFuncTypes.JogRatio_X1:
@@ -1003,7 +999,7 @@ namespace BrameLia
 									// Continuous jog can only be toggled while no continuous
 									// motion is running. Toggling always drops the held rapid
 									// flag.
-									if ((clientChannel.Mode == ChannelModes.JOG) && (_jogContActive == false))
+									if ((clientChannel.Mode == ChannelModes.Jog) && (_jogContActive == false))
 									{
 										clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].SetJogCont(!clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont);
 										_rapidContMovementEnabled = false;
@@ -1011,28 +1007,28 @@ namespace BrameLia
 									break;
 
 								case KeyFuncTypes.HWL1:
-									if (clientChannel.Mode == ChannelModes.JOG)
+									if (clientChannel.Mode == ChannelModes.Jog)
 									{
 										clientChannel.ChannelHandwheels[0].SetActive(true);
 									}
 									break;
 
 								case KeyFuncTypes.HWL2:
-									if (clientChannel.Mode == ChannelModes.JOG)
+									if (clientChannel.Mode == ChannelModes.Jog)
 									{
 										clientChannel.ChannelHandwheels[1].SetActive(true);
 									}
 									break;
 
 								case KeyFuncTypes.HWL3:
-									if (clientChannel.Mode == ChannelModes.JOG)
+									if (clientChannel.Mode == ChannelModes.Jog)
 									{
 										clientChannel.ChannelHandwheels[2].SetActive(true);
 									}
 									break;
 
 								case KeyFuncTypes.HWL4:
-									if (clientChannel.Mode == ChannelModes.JOG)
+									if (clientChannel.Mode == ChannelModes.Jog)
 									{
 										clientChannel.ChannelHandwheels[3].SetActive(true);
 									}
@@ -1072,11 +1068,11 @@ namespace BrameLia
 
 							case KeyFuncTypes.ChanControl_SpCW:
 								// Spindle 1 of the channel is always used.
-								_client.NcFunctions.StartChannelSpindel(clientChannel.Number, 1, SpindelMotionDirection.CLOCK_WISE);
+								_client.NcFunctions.StartChannelSpindel(clientChannel.Number, 1, SpindelMotionDirection.CW);
 								break;
 
 							case KeyFuncTypes.ChanControl_SpCCW:
-								_client.NcFunctions.StartChannelSpindel(clientChannel.Number, 1, SpindelMotionDirection.COUNTER_CLOCK_WISE);
+								_client.NcFunctions.StartChannelSpindel(clientChannel.Number, 1, SpindelMotionDirection.CCW);
 								break;
 
 							case KeyFuncTypes.ChanControl_SpStop:
@@ -1092,7 +1088,7 @@ namespace BrameLia
 								break;
 
 							case KeyFuncTypes.JogRapid:
-								if (clientChannel.Mode == ChannelModes.JOG)
+								if (clientChannel.Mode == ChannelModes.Jog)
 								{
 									if ((clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont == false)
 									    || (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].RemoteActive == true))
@@ -1113,7 +1109,7 @@ namespace BrameLia
 
 		void ButtonDownHandler(int buttonNumber)
 		{
-			if ((_client != null) && (_client.ConnectState == ConnectStates.CONNECTED))
+			if ((_client != null) && (_client.ConnectState == ConnectStates.Connected))
 			{
 				if ((_client.ClientInfo != null) && (_client.ClientInfo.IsActive))
 				{
@@ -1152,7 +1148,7 @@ namespace BrameLia
 							}
 						}
 
-						if (clientChannel.Mode == ChannelModes.JOG)
+						if (clientChannel.Mode == ChannelModes.Jog)
 						{
 							// In continuous jog, press starts motion and release (ButtonUpHandler)
 							// stops it. JogRapid speeds up the motion only while it is held.
@@ -1183,7 +1179,7 @@ namespace BrameLia
 
 		void ButtonUpHandler(int buttonNumber)
 		{
-			if ((_client != null) && (_client.ConnectState == ConnectStates.CONNECTED))
+			if ((_client != null) && (_client.ConnectState == ConnectStates.Connected))
 			{
 				if ((_client.ClientInfo != null) && (_client.ClientInfo.IsActive))
 				{
@@ -1229,7 +1225,7 @@ namespace BrameLia
 
 		void MultiswitchHandler()
 		{
-			if ((_client != null) && (_client.ConnectState == ConnectStates.CONNECTED))
+			if ((_client != null) && (_client.ConnectState == ConnectStates.Connected))
 			{
 				if ((_client.ClientInfo != null) && (_client.ClientInfo.IsActive))
 				{
@@ -1286,7 +1282,7 @@ namespace BrameLia
 						
 				if (clientChannel != null)
 				{
-					if (clientChannel.Mode == ChannelModes.JOG)
+					if (clientChannel.Mode == ChannelModes.Jog)
 					{
 						// find associated button and determine axis type
 						GarriToPanelButton btn = Buttons.Find(btn2 => 
@@ -1343,7 +1339,7 @@ namespace BrameLia
 			if (clientChannel == null)
 				return;
 
-			if (clientChannel.Mode == ChannelModes.JOG)
+			if (clientChannel.Mode == ChannelModes.Jog)
 			{
 				int j = (int)clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].ChanAxNumber;
 
@@ -1371,7 +1367,7 @@ namespace BrameLia
 						}
 
 						// convert axis number into 0-based index and jog
-						_client.NcFunctions.NcJogRelPos(NcAxAssignment.GEOMETRIC_AXIS, clientChannel.Number, j-1, jogVal);
+						_client.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx, clientChannel.Number, j-1, jogVal);
 					}
 				}
 			}
@@ -1386,7 +1382,7 @@ namespace BrameLia
 						
 				if (clientChannel != null)
 				{
-					if (clientChannel.Mode == ChannelModes.JOG)
+					if (clientChannel.Mode == ChannelModes.Jog)
 					{
 						// find associated button and determine axis type
 						GarriToPanelButton btn = Buttons.Find(
@@ -1464,7 +1460,7 @@ namespace BrameLia
 									}
 
 									// convert axis number into 0-based index and jog
-									_client.NcFunctions.NcJogRelPos(NcAxAssignment.GEOMETRIC_AXIS, clientChannel.Number, axnum-1, jogVal);
+									_client.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx, clientChannel.Number, axnum-1, jogVal);
 								}
 							}
 						}
@@ -1481,7 +1477,7 @@ namespace BrameLia
 						
 				if (clientChannel != null)
 				{
-					if ((clientChannel.Mode == ChannelModes.JOG) && (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont == true))
+					if ((clientChannel.Mode == ChannelModes.Jog) && (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont == true))
 					{
 						int j = (int)clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].ChanAxNumber;
 
@@ -1513,7 +1509,7 @@ namespace BrameLia
 								    int  contJogVal = _jogContDirection * jogVal;
 
 								    // convert axis number into 0-based index and jog
-							    	_client.NcFunctions.NcJogVel(NcAxAssignment.GEOMETRIC_AXIS, clientChannel.Number, j-1, contJogVal);
+							    	_client.NcFunctions.NcJogVel(NcAxAssignment.ChanAx, clientChannel.Number, j-1, contJogVal);
 								}
 							}
 						}
@@ -1530,7 +1526,7 @@ namespace BrameLia
 						
 				if (clientChannel != null)
 				{
-					if (clientChannel.Mode == ChannelModes.JOG)
+					if (clientChannel.Mode == ChannelModes.Jog)
 					{
 						int j = (int)clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].ChanAxNumber;
 
@@ -1542,7 +1538,7 @@ namespace BrameLia
 							_jogContDirection = 0;
 
 						    // convert axis number into 0-based index and jog
-						    _client.NcFunctions.NcJogVel(NcAxAssignment.GEOMETRIC_AXIS, clientChannel.Number, j-1, 0);
+						    _client.NcFunctions.NcJogVel(NcAxAssignment.ChanAx, clientChannel.Number, j-1, 0);
 						}
 					}
 				}
@@ -1557,7 +1553,7 @@ namespace BrameLia
 						
 				if (clientChannel != null)
 				{
-					if ((clientChannel.Mode == ChannelModes.JOG) && (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont == true)
+					if ((clientChannel.Mode == ChannelModes.Jog) && (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].JogCont == true)
 					    && (clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].ChanAxNumber > 0))
 					{
 						// activate rapid movement
@@ -1610,7 +1606,7 @@ namespace BrameLia
 				if (clientChannel == null)
 					return;
 
-				if (clientChannel.Mode == ChannelModes.JOG)
+				if (clientChannel.Mode == ChannelModes.Jog)
 				{
 					clientChannel.ChannelHandwheels[GetSelectedHWLIndex()].SetJogRatio(ratio);
 				}
