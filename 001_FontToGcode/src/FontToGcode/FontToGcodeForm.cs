@@ -467,7 +467,7 @@ namespace FontToGcode
             EndPoint = Path.GetLastPoint();
             f_GCodeGraphics.DrawLine(RemoveMaterial, EndPoint, SubStartPoint);
 
-            work += "G00 " + strFAxis + (SubStartPoint.X + propCfg.StartPlanePoint.StartF).ToString(CultureInfo.InvariantCulture)
+            work += "       " + strFAxis + (SubStartPoint.X + propCfg.StartPlanePoint.StartF).ToString(CultureInfo.InvariantCulture)
                  + " " + strGAxis + (-SubStartPoint.Y + boundTop + propCfg.StartPlanePoint.StartG).ToString(CultureInfo.InvariantCulture) + "\n";
             work += "G00 " + strNAxis + propCfg.SafeN.ToString(CultureInfo.InvariantCulture) + "\n";
 

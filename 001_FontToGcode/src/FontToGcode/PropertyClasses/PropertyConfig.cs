@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using EvvaVo;
 
 namespace FontToGcode.PropertyClasses
 {
