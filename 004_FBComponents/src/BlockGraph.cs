@@ -176,7 +176,7 @@ namespace FBComponents {
         /// </summary>
         public override void Draw(double scaleFactor, FBComponentsSettings settings) {
             // CONNECT objects are lines, not blocks, so nothing is drawn for them here.
-            if (ModelPlcObject == null || Model == null || Model.TypeObjectPLC == SoftPLCObjectType.UNKNOWN || Model.TypeObjectPLC == SoftPLCObjectType.CONNECT || settings == null)
+            if (ModelPlcObject == null || Model == null || Model.TypeObjectPLC == SoftPLCObjectType.EMPTY || Model.TypeObjectPLC == SoftPLCObjectType.CONNECT || settings == null)
                 return; // если нет свойств для отрисовки - выходим
 
             // смещение подписи контакта

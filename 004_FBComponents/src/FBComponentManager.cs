@@ -132,10 +132,10 @@ namespace FBComponents
                         if (Enum.IsDefined(typeof(SoftPLCObjectType), str))
                         {
                             SoftPLCObjectType typeObjectPLC = (SoftPLCObjectType)Enum.Parse(typeof(SoftPLCObjectType), str);
-                            // NONE and CONNECT are not blocks. The break stops reading this and
+                            // EMPTY and CONNECT are not blocks. The break stops reading this and
                             // every later entry, yet the method still returns true, so the
                             // resource is not tried.
-                            if (typeObjectPLC == SoftPLCObjectType.NONE ||
+                            if (typeObjectPLC == SoftPLCObjectType.EMPTY ||
                                 typeObjectPLC == SoftPLCObjectType.CONNECT)
                             { 
                                 System.Windows.Forms.MessageBox.Show("Ошибка чтения из XML файла!");
@@ -311,7 +311,7 @@ namespace FBComponents
         {
             // Non-block types return null after a message box, as does a type missing from the
             // catalogue.
-            if (blockType == SoftPLCObjectType.NONE || blockType == SoftPLCObjectType.CONNECT)
+            if (blockType == SoftPLCObjectType.EMPTY || blockType == SoftPLCObjectType.CONNECT)
             {
                 System.Windows.Forms.MessageBox.Show("Ошибка: тип добавляемого объекта не является блоком.");
                 return null;

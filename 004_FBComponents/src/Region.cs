@@ -2,6 +2,7 @@ using System;
 using System.Text;
 
 using System.Xml;
+using EvvaVo;
 
 namespace FBComponents
 {

@@ -126,7 +126,7 @@ public class BooleanTypeConverter : BooleanConverter
 }
 
 [AttributeUsage(AttributeTargets.Property, Inherited = true)]
-class DynamicPropertyFilterAttribute : Attribute
+public class DynamicPropertyFilterAttribute : Attribute
 {
     string _propertyName;
     public string PropertyName { get { return _propertyName; } }
