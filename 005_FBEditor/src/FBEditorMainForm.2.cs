@@ -20,7 +20,7 @@ namespace FBEditor
             {
                 // A throwaway user-type document is used only to parse the library file. The graph
                 // taken from it is imported, and the document is then disposed.
-                FBViewerControl tempDocument = new FBViewerControl(TypeFBDocument.User, componentsManager);
+                FBViewerControl tempDocument = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, componentsManager);
                 tempDocument.LoadModel(ofd.FileName, FileType.XML);
                 UserBlockGraphFull modelTemp = tempDocument.GetUserBlockHandler().GetUserBlockGraphFull();
                 componentsManager.ImportUserBlock(modelTemp, true, true);
@@ -52,7 +52,7 @@ namespace FBEditor
                 {
                     return;
                 }
-                FBViewerControl newFbvc = new FBViewerControl(TypeFBDocument.Fb, componentsManager);
+                FBViewerControl newFbvc = new FBViewerControl(TypeFBDocument.FBV_Project, componentsManager);
                 newFbvc.NewRegionCreatingEnd += OnNewRegionCreated;
                 newFbvc.IsSelectionMode = IsSelectionMode;
                 try
@@ -101,9 +101,9 @@ namespace FBEditor
             toolStripMenuBlocks.Items.Clear();
             foreach (GroupBlocks grB in Enum.GetValues(typeof(GroupBlocks)))
             {
-                // None gets no header. Each other group gets a separator followed by its header
+                // UNKNOWN gets no header. Each other group gets a separator followed by its header
                 // button.
-                if (grB.Equals(GroupBlocks.None))
+                if (grB.Equals(GroupBlocks.UNKNOWN))
                 {
                     continue;
                 }
@@ -119,28 +119,28 @@ namespace FBEditor
                 btnGr.Font = new System.Drawing.Font("Arial", 8, System.Drawing.FontStyle.Bold);
                 switch (grB)
                 {
-                    case GroupBlocks.InputOutput:
+                    case GroupBlocks.IN_OUT:
                         btnGr.Text = "Входы/выходы";
                         break;
-                    case GroupBlocks.Arithmetic:
+                    case GroupBlocks.ARITHMETIC:
                         btnGr.Text = "Арифметические";
                         break;
-                    case GroupBlocks.Logic:
+                    case GroupBlocks.LOGIC:
                         btnGr.Text = "Логические";
                         break;
-                    case GroupBlocks.Counter:
+                    case GroupBlocks.COUNTING:
                         btnGr.Text = "Счетные";
                         break;
-                    case GroupBlocks.Trigger:
+                    case GroupBlocks.TRIGGER:
                         btnGr.Text = "Триггеры";
                         break;
-                    case GroupBlocks.Functions:
+                    case GroupBlocks.FUNCTIONS:
                         btnGr.Text = "Функции";
                         break;
-                    case GroupBlocks.Movement:
+                    case GroupBlocks.MOTION:
                         btnGr.Text = "Движение";
                         break;
-                    case GroupBlocks.UserBlocks:
+                    case GroupBlocks.USERBLOCKS:
                         btnGr.Text = "Пользовательские";
                         // With no user blocks loaded, the user-block header is hidden.
                         if (componentsManager.ListUserObjects.Count == 0)
@@ -154,13 +154,13 @@ namespace FBEditor
                 toolStripMenuBlocks.Items.Add(btnGr);
                 if (showGroupBlocks[grB])
                 {
-                    if (grB != GroupBlocks.UserBlocks)
+                    if (grB != GroupBlocks.USERBLOCKS)
                     {
                         foreach (SoftPLCObjectType objTp in Enum.GetValues(typeof(SoftPLCObjectType)))
                         {
                             // These types are never offered in the menu, including the three
                             // listed by number.
-                            if (objTp == SoftPLCObjectType.None || objTp == SoftPLCObjectType.WaterMark || (int)objTp == 1000 || (int)objTp == 1100 || (int)objTp == 1200)
+                            if (objTp == SoftPLCObjectType.EMPTY || objTp == SoftPLCObjectType.CONNECT || (int)objTp == 1000 || (int)objTp == 1100 || (int)objTp == 1200)
                                 continue;
                             // A new standard block is built for each type on every rebuild, only
                             // to read which group it belongs to.
@@ -314,7 +314,7 @@ namespace FBEditor
         {
             // The temporary user document holds a copy of the block only so the normal Save As
             // path can write it out.
-            IPLC_Editor tempDocument = new FBViewerControl(TypeFBDocument.User, componentsManager);
+            IPLC_Editor tempDocument = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, componentsManager);
             tempDocument.GetUserBlockHandler().SetFromUserBlockGraphFull(userBlockGraphFull);
             SaveDocumentAs(tempDocument);
             tempDocument = null;
@@ -368,7 +368,7 @@ namespace FBEditor
             ofd.Filter = EditorCommon.LibraryFilesFilter;
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                FBViewerControl tempDocument = new FBViewerControl(TypeFBDocument.User, componentsManager);
+                FBViewerControl tempDocument = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, componentsManager);
                 tempDocument.LoadModel(ofd.FileName, FileType.XML);
                 newUserBlockGraphFull = tempDocument.GetUserBlockHandler().GetUserBlockGraphFull();
                 tempDocument.Dispose();
@@ -496,7 +496,7 @@ namespace FBEditor
 
         private void OpenFileOldVersionToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OpenDocument(FileType.Dat);
+            OpenDocument(FileType.Project_FBV_FBL);
         }
 
         private void SaveToolStripMenuItem_Click(object sender, System.EventArgs e)

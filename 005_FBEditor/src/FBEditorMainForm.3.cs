@@ -779,7 +779,7 @@ namespace FBEditor
                 CutToolStripButton.Enabled = false;
                 PasteToolStripButton.Enabled = false;
             }
-            else if (activeDocument.TypeDocument == TypeFBDocument.Library)
+            else if (activeDocument.TypeDocument == TypeFBDocument.FBL_Library_Edit)
             {
                 LibraryToolStripMenuItem.Visible = true;
                 ModelToolStripMenuItem.Visible = false;
@@ -813,7 +813,7 @@ namespace FBEditor
                 CutToolStripButton.Enabled = true;
                 PasteToolStripButton.Enabled = true;
             }
-            else if (activeDocument.TypeDocument == TypeFBDocument.Project)
+            else if (activeDocument.TypeDocument == TypeFBDocument.FBV_Project)
             {
                 LibraryToolStripMenuItem.Visible = false;
                 ModelToolStripMenuItem.Visible = true;
@@ -851,7 +851,7 @@ namespace FBEditor
                 CutToolStripButton.Enabled = true;
                 PasteToolStripButton.Enabled = true;
             }
-            else if (activeDocument.TypeDocument == TypeFBDocument.UserBlock)
+            else if (activeDocument.TypeDocument == TypeFBDocument.FBL_Library_View)
             {
                 // A user block document is read-only: it can be copied and viewed, but not saved,
                 // edited or printed.
@@ -927,8 +927,8 @@ namespace FBEditor
                 {
                     PropertyGridPlcModel.SelectedObject = graphModel.GetListSelectedObjects()[0].ModelPlcObject;
 
-                    if (activeDocument.TypeDocument == TypeFBDocument.UserBlock
-                        || (activeDocument.TypeDocument == TypeFBDocument.Project && debugModelOn))
+                    if (activeDocument.TypeDocument == TypeFBDocument.FBL_Library_View
+                        || (activeDocument.TypeDocument == TypeFBDocument.FBV_Project && debugModelOn))
                     {
                         PropertyGridPlcModel.ExpandAllGridItems();
                     }

@@ -395,7 +395,7 @@ namespace FBEditor
             }
             else if(dialogResult == DialogResult.Yes)
             {
-                OpenDocument(FileType.PlcProject);
+                OpenDocument(FileType.XML);
             }
             else if(dialogResult == DialogResult.Retry)
             {
@@ -445,11 +445,11 @@ namespace FBEditor
             if (activeDocument.GetStatusDocumentChange())
             {
                 string TypeDoc = "";
-                if (activeDocument.TypeDocument ==TypeFBDocument.PlcLibrary)
+                if (activeDocument.TypeDocument ==TypeFBDocument.FBL_Library_Edit)
                 {
                     TypeDoc = "Проект пользовательской библиотеки";
                 }
-                else if(activeDocument.TypeDocument == TypeFBDocument.PlcProject)
+                else if(activeDocument.TypeDocument == TypeFBDocument.FBV_Project)
                 {
                     TypeDoc = "Проект управляющей программы";
                 }
@@ -574,7 +574,7 @@ namespace FBEditor
                 // The document type given here is only a starting value; LoadModel reads the file
                 // into the control. The tab is added only after a load that does not throw, so a
                 // failed load leaves no empty tab.
-                var newFbDocument = new FBViewerControl(TypeFBDocument.TestMono, componentsManager);
+                var newFbDocument = new FBViewerControl(TypeFBDocument.FBV_Project, componentsManager);
                 newFbDocument.NewRegionCreatingEnd += OnNewRegionCreated;
                 newFbDocument.IsSelectionMode = IsSelectionMode;
                 try
@@ -613,7 +613,7 @@ namespace FBEditor
 
         /// <summary>
         /// The filter depends on the document type, and other types get no filter. The file is
-        /// always saved as FileType.PlcProject whatever the type. Cancelling the dialog leaves the
+        /// always saved as FileType.XML whatever the type. Cancelling the dialog leaves the
         /// document and the tab name unchanged.
         /// </summary>
         public virtual void SaveDocumentAs(IPLC_Editor plcEditor)
@@ -622,12 +622,12 @@ namespace FBEditor
             sfd.FileName = plcEditor.GetShortFileName();
             switch (plcEditor.TypeDocument)
             {
-                case TypeFBDocument.PlcProject:
+                case TypeFBDocument.FBV_Project:
                     {
                         sfd.Filter = EditorCommon.ProjectFilesFilter;
                         break;
                     }
-                case TypeFBDocument.PlcLibrary:
+                case TypeFBDocument.FBL_Library_Edit:
                     {
                         sfd.Filter = EditorCommon.LibraryFilesFilter;
                         break;
@@ -640,7 +640,7 @@ namespace FBEditor
           
             if (sfd.ShowDialog() == DialogResult.OK)
             {
-                plcEditor.SaveAs(sfd.FileName, FileType.PlcProject);
+                plcEditor.SaveAs(sfd.FileName, FileType.XML);
                 
                 updateNameTabAndMain();
             }

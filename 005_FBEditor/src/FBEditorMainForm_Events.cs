@@ -445,12 +445,12 @@ namespace FBEditor
 
 		private void StepToForwardToolStripMenuItemClick(object sender, EventArgs e)
 		{
-			activeDocument.ChangeZOrderOfSelectedBlocks(ZOrderDirection.ForwardByStep);
+			activeDocument.ChangeZOrderOfSelectedBlocks(ZOrderDirection.StepToForward);
 		}
 
 		private void StepToBackToolStripMenuItemClick(object sender, EventArgs e)
 		{
-			activeDocument.ChangeZOrderOfSelectedBlocks(ZOrderDirection.BackByStep);
+			activeDocument.ChangeZOrderOfSelectedBlocks(ZOrderDirection.StepToBack);
 		}
 
 		private void ToForwardToolStripMenuItemClick(object sender, EventArgs e)
@@ -742,7 +742,7 @@ namespace FBEditor
                     MessageBox.Show("Ошибка! Объект, на котором был двойной клик = null!");
                     return;
                 }
-                if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.UserBlockSimple)
+                if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.USER_BLOCK)
                 {
                     UserBlockGraphSimple userBlock = plcObject as UserBlockGraphSimple;
                     UserBlockGraphFull userBlockFull = componentsManager.GetBaseUserBlock(((Block)userBlock.Model).SystemID);
@@ -768,7 +768,7 @@ namespace FBEditor
                         // The new viewer takes the current pointer/region mode and registers as a
                         // linked viewer of the active document, so it can be found again on the
                         // next double-click.
-                        fbEditor = new FBViewerControl(TypeFBDocument.FbUsrBlockModel, componentsManager);
+                        fbEditor = new FBViewerControl(TypeFBDocument.FBL_Library_View, componentsManager);
                         fbEditor.NewRegionCreatingEnd += OnNewRegionCreated;
                         fbEditor.IsSelectionMode = IsSelectionMode;
                         activeDocument.ListLinkedViewers.Add(fbEditor);
@@ -798,10 +798,10 @@ namespace FBEditor
                     }
 
                 }
-                else if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.InputBinary ||
-                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OutputBinary ||
-                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.Constant ||
-                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.Variable       // переменная
+                else if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.IN ||
+                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUT ||
+                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.IN_SYNCH ||
+                         plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUT_SYNCH       // переменная
                     )
                     showFormForBindVar(plcObject as BlockGraph);
                 else showInfoPlcObject(plcObject);
@@ -992,7 +992,7 @@ namespace FBEditor
 		{
 			foreach (IPLC_Editor doc in listPlcEditors)
 			{
-				if (doc.TypeDocument == TypeFBDocument.FbUsrComponentModel || doc.TypeDocument == TypeFBDocument.FbPlcModel)
+				if (doc.TypeDocument == TypeFBDocument.FBL_Library_Edit || doc.TypeDocument == TypeFBDocument.FBV_Project)
 				{
 					// Only component and PLC models are autosaved.
 					if (!doc.Save())

@@ -115,13 +115,13 @@ namespace FBEditor
                     // Only bit and analog variables are read. Other types keep their last value.
                     switch (ioVar.TypeValue)
                     {
-                        case FBComponents.TypeValue.VTBit:
+                        case FBComponents.TypeValue.Bit:
                             bool valueBit = false;
                             plcMemoryWrapper.GetBit("MZ",ioVar.Address, ioVar.BitIndex, ref valueBit);
                             // The bit is shown as "0" or "1".
                             ioVar.Value = Convert.ToInt32(valueBit).ToString();
                             break;
-                        case FBComponents.TypeValue.VTAnalog:
+                        case FBComponents.TypeValue.Analog:
                             byte valueByte = 0;
                             // An analog value is read as one byte, so it shows as 0 to 255.
                             plcMemoryWrapper.GetByte("MZ",ioVar.Address, ref valueByte);

@@ -142,7 +142,7 @@ namespace FBEditor
                         ioVar.Name = device.Description + "_" + slot.Description + "_I" + inOutIndex.ToString();
                         ioVar.ReadOnly = true;
                         ioVar.Description = "Вход №" + inOutIndex.ToString() + " устройства №" + plcIndex.ToString();
-                        ioVar.Kind = FBComponents.IoKind.Input;
+                        ioVar.Kind = FBComponents.IoKind.CommonPlcMemory;
                         // Bit offsets map to byte address plus bit, e.g. offsetBitIndex 13 gives
                         // InpCplcmOffset + 1 and bit 5.
                         ioVar.Address = Convert.ToInt32(device.InpCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
@@ -151,15 +151,15 @@ namespace FBEditor
                         if (slot.SlotType == EvvaVo.SoftPlcSlotType.BDIn
                             || slot.SlotType == EvvaVo.SoftPlcSlotType.BDin32)
                         {
-                            ioVar.TypeValue = FBComponents.TypeValue.VT_BIT;
-                            // A bit slot advances by one bit per variable, while the VT_ULONG
+                            ioVar.TypeValue = FBComponents.TypeValue.Bit;
+                            // A bit slot advances by one bit per variable, while the Analog
                             // branch below advances by 4.
                             offsetBitIndex += 1;
                         }
                         else if (slot.SlotType == EvvaVo.SoftPlcSlotType.ADC32
                                || slot.SlotType == EvvaVo.SoftPlcSlotType.BDID32)
                         {
-                            ioVar.TypeValue = FBComponents.TypeValue.VT_ULONG;
+                            ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
                         }
 
@@ -176,20 +176,20 @@ namespace FBEditor
                         ioVar.Name = device.Description + "_" + slot.Description + "_I" + inOutIndex.ToString();
                         ioVar.ReadOnly = false;
                         ioVar.Description = "Выход №" + inOutIndex.ToString() + " устройства №" + plcIndex.ToString();
-                        ioVar.Kind = FBComponents.IoKind.Input;
+                        ioVar.Kind = FBComponents.IoKind.CommonPlcMemory;
                         ioVar.Address = Convert.ToInt32(device.OutCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
                         ioVar.BitIndex = offsetBitIndex - offsetBitIndex / 8 * 8;                      //Вычисление индекса бита
 
                         if (slot.SlotType == EvvaVo.SoftPlcSlotType.BDOut
                             || slot.SlotType == EvvaVo.SoftPlcSlotType.BDin32)
                         {
-                            ioVar.TypeValue = FBComponents.TypeValue.VT_BIT;
+                            ioVar.TypeValue = FBComponents.TypeValue.Bit;
                             offsetBitIndex += 1;
                         }
                         else if (slot.SlotType == EvvaVo.SoftPlcSlotType.DAC32
                             || slot.SlotType == EvvaVo.SoftPlcSlotType.BDID32)
                         {
-                            ioVar.TypeValue = FBComponents.TypeValue.VT_ULONG;
+                            ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
                         }
 
@@ -338,13 +338,13 @@ namespace FBEditor
                 {
                     switch (ioVar.TypeValue)
                     {
-                        case FBComponents.TypeValue.VT_ULONG://Аналоговый
+                        case FBComponents.TypeValue.Analog://Аналоговый
                             show = showAnalog;
                             break;
-                        case FBComponents.TypeValue.VT_BOOL://Цифровой
+                        case FBComponents.TypeValue.Digital://Цифровой
                             show = showDigital;
                             break;
-                        case FBComponents.TypeValue.VT_BIT://Битовый
+                        case FBComponents.TypeValue.Bit://Битовый
                             show = showBit;
                             break;
                     }
@@ -361,7 +361,7 @@ namespace FBEditor
                         case VarKind.User://Пользовательские
                             show = showUsers;
                             break;
-                        case VarKind.CNC://ЧПУ
+                        case VarKind.CNC_Var://ЧПУ
                             show = showCNCVars;
                             break;
                     }

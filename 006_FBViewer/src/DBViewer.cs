@@ -581,7 +581,7 @@ namespace FBViewer
             for (int i = 0; i < inputs.Count; i++)
             {
                 inOut = inputs[i];
-                cub = new ContactUserBlock(userBlockGraphFull.MainBlock.Model, IOType.INPUT)
+                cub = new ContactUserBlock(userBlockGraphFull.MainBlock.Model, IOType.Input)
                 {
                     Name = inOut.Name,
                     LevelBlock = inOut.Level,
@@ -589,7 +589,7 @@ namespace FBViewer
                     TypeValue = inOut.TypeValue,
                     Length = inOut.Length,
                 };
-                userBlockGraphFull.MainBlock.AddContactGraphAndModel(IOType.INPUT, true, inOut.Description, cub);
+                userBlockGraphFull.MainBlock.AddContactGraphAndModel(IOType.Input, true, inOut.Description, cub);
             }
             userBlockGraphFull.MainBlock.Outputs.Clear();
             userBlockGraphFull.MainBlock.Model.Outputs.Clear();
@@ -599,7 +599,7 @@ namespace FBViewer
             for (int i = 0; i < outputs.Count; i++)
             {
                 inOutOut = outputs[i];
-                cUB = new ContactUserBlock(userBlockGraphFull.MainBlock.Model, IOType.OUTPUT)
+                cUB = new ContactUserBlock(userBlockGraphFull.MainBlock.Model, IOType.Output)
                 {
                     Name = inOutOut.Name,
                     LevelBlock = inOutOut.Level,
@@ -607,7 +607,7 @@ namespace FBViewer
                     TypeValue = inOutOut.TypeValue,
                     Length = inOutOut.Length,
                 };
-                userBlockGraphFull.MainBlock.AddContactGraphAndModel(IOType.OUTPUT, true, inOutOut.Description, cUB);
+                userBlockGraphFull.MainBlock.AddContactGraphAndModel(IOType.Output, true, inOutOut.Description, cUB);
             }
             
             foreach (RegionGraph rg in plcModelHandler.GetListRegions())
@@ -643,7 +643,7 @@ namespace FBViewer
                 case IOType.Unknown:
                     MessageBox.Show("Ошибка привязки блока с типом Unknown!");
                     return;
-                case IOType.INPUT:
+                case IOType.Input:
                     if (block.TypeObjectPLC != SoftPLCObjectType.IN)
                     {
                         MessageBox.Show("Попытка привязки входного блока для пользовательской библиотеки объекта типа не IN!");
@@ -653,7 +653,7 @@ namespace FBViewer
                     // and gives it two contacts.
                     inputs.Add(block);
                     break;
-                case IOType.OUTPUT:
+                case IOType.Output:
                     if (block.TypeObjectPLC != SoftPLCObjectType.OUT)
                     {
                         MessageBox.Show("Попытка привязки выходного блока для пользовательской библиотеки объекта типа не OUT!");
@@ -683,9 +683,9 @@ namespace FBViewer
             }
             // Any type other than INPUT is treated as an output list here. Unknown has already
             // returned above.
-            List<InOutBlock> listReorder = typeBlock == IOType.INPUT ? inputs : outputs;
+            List<InOutBlock> listReorder = typeBlock == IOType.Input ? inputs : outputs;
             InOutBlock block = GetBlockByID(blockId);
-            if (typeBlock == IOType.INPUT)
+            if (typeBlock == IOType.Input)
             {
                 if (block.TypeObjectPLC != SoftPLCObjectType.IN)
                 {
@@ -693,7 +693,7 @@ namespace FBViewer
                     return false;
                 }
             }
-            else if (typeBlock == IOType.OUTPUT)
+            else if (typeBlock == IOType.Output)
             {
                 if (block.TypeObjectPLC != SoftPLCObjectType.OUT)
                 {
@@ -727,7 +727,7 @@ namespace FBViewer
                 case IOType.Unknown:
                     MessageBox.Show("Ошибка удаления блока с типом Unknown!");
                     return;
-                case IOType.INPUT:
+                case IOType.Input:
                     if (block.TypeObjectPLC != SoftPLCObjectType.IN)
                     {
                         MessageBox.Show("Попытка удаления входного блока для пользовательской библиотеки объекта типа не IN!");
@@ -735,7 +735,7 @@ namespace FBViewer
                     }
                     inputs.Remove(block);
                     break;
-                case IOType.OUTPUT:
+                case IOType.Output:
                     if (block.TypeObjectPLC != SoftPLCObjectType.OUT)
                     {
                         MessageBox.Show("Попытка удаления выходного блока для пользовательской библиотеки объекта типа не OUT!");
@@ -754,11 +754,11 @@ namespace FBViewer
         {
             switch (typeBlock)
             {
-                case IOType.INPUT:
+                case IOType.Input:
                     // Returns the handler's own list, so changes made by the caller change the
                     // chosen inputs directly.
                     return inputs;
-                case IOType.OUTPUT:
+                case IOType.Output:
                     return outputs;
                 case IOType.Unknown:
                     MessageBox.Show("Ошибка получения блоков с типом Unknown!");
@@ -786,7 +786,7 @@ namespace FBViewer
             // Добавим все входы
             switch (typeBlock)
             {
-                case IOType.INPUT:
+                case IOType.Input:
                     listRes = new List<InOutBlock>();
                     foreach (InOutBlock iob in plcModelHandler.GetInputs(false))
                     {
@@ -796,7 +796,7 @@ namespace FBViewer
                         }
                     }
                     break;
-                case IOType.OUTPUT:
+                case IOType.Output:
                     listRes = new List<InOutBlock>();
                     foreach (InOutBlock iob in plcModelHandler.GetOutputs(false))
                     {
@@ -870,7 +870,7 @@ namespace FBViewer
                             // Text that is not an integer makes Convert.ToInt32 throw a
                             // FormatException, which ends the whole load.
                             int id = Convert.ToInt32(inputIDsNode.ChildNodes[j].InnerText);
-                            AddInOutBlock(IOType.INPUT, id);
+                            AddInOutBlock(IOType.Input, id);
                         }
                     }
                 }
@@ -882,7 +882,7 @@ namespace FBViewer
                         if (outputIDsNode.ChildNodes[j].Name.Equals("ID"))
                         {
                             int id = Convert.ToInt32(outputIDsNode.ChildNodes[j].InnerText);
-                            AddInOutBlock(IOType.OUTPUT, id);
+                            AddInOutBlock(IOType.Output, id);
                         }
                     }
                 }

@@ -13,6 +13,7 @@ using EvvaVo;
 using FBComponents;
 using System.Runtime.InteropServices;
 using System.Drawing.Imaging;
+using Region = FBComponents.Region;
 
 namespace FBViewer
 { 
@@ -394,9 +395,9 @@ namespace FBViewer
                 SoftPLCObjectType objectType = (SoftPLCObjectType)Enum.Parse(typeof(SoftPLCObjectType), nameObject);
                 switch (objectType)
                 { 
-                    case SoftPLCObjectType.NONE:
+                    case SoftPLCObjectType.EMPTY:
                         break;
-                    case SoftPLCObjectType.UserBlock_Obsolete:
+                    case SoftPLCObjectType.USER_BLOCK:
                         break;
                     case SoftPLCObjectType.REGION:
                         break;
@@ -772,7 +773,7 @@ namespace FBViewer
         public bool Copy()
         {
             List<SoftPLCObjectGraph> listSelectedObjects = graphModelHandler.GetListSelectedObjects();
-            if (listSelectedObjects.Count <= 0 || (listSelectedObjects.Count == 1 && listSelectedObjects[0].ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.CONNECTION))
+            if (listSelectedObjects.Count <= 0 || (listSelectedObjects.Count == 1 && listSelectedObjects[0].ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.CONNECT))
                 return false;
             Clipboard.SetData("FBEditor", listSelectedObjects);
             
@@ -890,16 +891,16 @@ namespace FBViewer
                 {
                     plcObject = listSelectedObjects[i];
                     List<InOutBlock> listInOutBlocks = null;
-                    IOType ioType = IOType.NOT_IO;
-                    if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.INPUT)
+                    IOType ioType = IOType.Unknown;
+                    if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.IN)
                     {
-                        listInOutBlocks = userBlockHandler.GetListInOutBlocks(IOType.INPUT);
-                        ioType = IOType.INPUT;
+                        listInOutBlocks = userBlockHandler.GetListInOutBlocks(IOType.Input);
+                        ioType = IOType.Input;
                     }
-                    else if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUTPUT)
+                    else if (plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUT)
                     {
-                        listInOutBlocks = userBlockHandler.GetListInOutBlocks(IOType.OUTPUT);
-                        ioType = IOType.OUTPUT;
+                        listInOutBlocks = userBlockHandler.GetListInOutBlocks(IOType.Output);
+                        ioType = IOType.Output;
                     }
                     else
                         continue;
@@ -908,7 +909,7 @@ namespace FBViewer
                     foreach (InOutBlock inOutBlockLib in listInOutBlocks)
                         if (plcObject.ModelPlcObject.ID == inOutBlockLib.ID)
                         {
-                            string objectType = plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.INPUT ? "вход" : "выход";
+                            string objectType = plcObject.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.IN ? "вход" : "выход";
                             if (MessageBox.Show("Объект " + objectType + "а с идентификатором: " + inOutBlock.ID + ", и именем: " + inOutBlock.Name + ", содержится в списке привязанных в библиотеке " + objectType + "ов. Вы уверены, что хотите удалить его? Объект будет удален из привязки к контакту пользовательского блока тоже.",
                                                 "Подтверждение удаления привязанного объекта", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) ==
                                 DialogResult.Yes)
@@ -1349,7 +1350,7 @@ namespace FBViewer
                                                 SoftPLCObjectGraph plcObjectGraph =
                                                     CreatePlcObjectFromXmlNode(nodeChild);
 
-															if (plcObjectGraph.ModelPlcObject.TypeObjectPLC.Equals(SoftPLCObjectType.UserBlock_Obsolete))
+															if (plcObjectGraph.ModelPlcObject.TypeObjectPLC.Equals(SoftPLCObjectType.USER_BLOCK))
 															{
 																UserBlockGraphFull userPlcObject = CreateOldUserPlcObjectFullFromXmlNodeAndImport(nodeChild);
 																if(userPlcObject.ListGraphPlcObjects.Count == 0)
@@ -1421,7 +1422,7 @@ namespace FBViewer
                                             XmlNode nodeChild = subXmlRootNode.ChildNodes[j];
                                             SoftPLCObjectGraph plcObjectGraph =
                                                 CreatePlcObjectFromXmlNode(nodeChild);
-                                            if ((int)plcObjectGraph.ModelPlcObject.TypeObjectPLC == (int)SoftPLCObjectType.UserBlock_Obsolete)
+                                            if ((int)plcObjectGraph.ModelPlcObject.TypeObjectPLC == (int)SoftPLCObjectType.USER_BLOCK)
                                             { 
                                                 AddFbObject(plcObjectGraph, false);
                                             }
@@ -1479,7 +1480,7 @@ namespace FBViewer
         {
             SoftPLCObjectGraph softPlcObjectGraph = null;
 
-            SoftPLCObjectType typeObjectPLC = SoftPLCObjectType.NONE;
+            SoftPLCObjectType typeObjectPLC = SoftPLCObjectType.EMPTY;
             foreach (XmlNode child in nodePlcObject.ChildNodes)
             {
                 if (child.Name.Equals("TypeObjectPlc"))
@@ -1491,15 +1492,15 @@ namespace FBViewer
 
             switch (typeObjectPLC)
            {
-                case SoftPLCObjectType.CONNECTION:
+                case SoftPLCObjectType.CONNECT:
                     softPlcObjectGraph = new ConnectionGraph();
                     softPlcObjectGraph.ModelPlcObject = new Connection();
                     break;
-                case SoftPLCObjectType.UserBlock_Obsolete:
-                case SoftPLCObjectType.InsertModel:
+                case SoftPLCObjectType.USER_BLOCK:
+                case SoftPLCObjectType.USER_BLOCK_LIBRARY:
                    softPlcObjectGraph = new UserBlockGraphSimple();
                    break;
-               case SoftPLCObjectType.NONE:
+               case SoftPLCObjectType.EMPTY:
                 case SoftPLCObjectType.REGION:
                     softPlcObjectGraph = new RegionGraph();
                     softPlcObjectGraph.ModelPlcObject = new Region();
@@ -1580,7 +1581,7 @@ namespace FBViewer
                                     {
                                         SoftPLCObjectGraph objectGraphChild = CreatePlcObjectFromXmlNode(nodeChild);
                                         SoftPLCObjectType typeObject = objectGraphChild.ModelPlcObject.TypeObjectPLC;
-                                        if (typeObject.Equals(SoftPLCObjectType.UserBlock_Obsolete))
+                                        if (typeObject.Equals(SoftPLCObjectType.USER_BLOCK))
                                         {
                                             UserBlockGraphFull userBlockChild = CreateOldUserPlcObjectFullFromXmlNodeAndImport(nodeChild);
                                             UserBlockGraphSimple subUserBlockSimple = (UserBlockGraphSimple)componentsManager.GetNewBlockBySystemID(userBlockChild.SystemID);
@@ -1657,13 +1658,13 @@ namespace FBViewer
             }
             else if (mouseManipulation == ManipulationType.ResizeRegion)
             {
-                if (_regionResizeDirection == RegionResizeSide.RIGHT || _regionResizeDirection == RegionResizeSide.LEFT)
+                if (_regionResizeDirection == RegionResizeSide.Right || _regionResizeDirection == RegionResizeSide.Left)
                     Cursor = Cursors.SizeWE;
-                else if (_regionResizeDirection == RegionResizeSide.TOP || _regionResizeDirection == RegionResizeSide.BOTTOM)
+                else if (_regionResizeDirection == RegionResizeSide.Top || _regionResizeDirection == RegionResizeSide.Bottom)
                     Cursor = Cursors.SizeNS;
-                else if (_regionResizeDirection == RegionResizeSide.TOP_LEFT || _regionResizeDirection == RegionResizeSide.BOTTOM_RIGHT)
+                else if (_regionResizeDirection == RegionResizeSide.TopLeft || _regionResizeDirection == RegionResizeSide.BottomRight)
                     Cursor = Cursors.SizeNWSE;
-                else if (_regionResizeDirection == RegionResizeSide.TOP_RIGHT || _regionResizeDirection == RegionResizeSide.BOTTOM_LEFT)
+                else if (_regionResizeDirection == RegionResizeSide.TopRight || _regionResizeDirection == RegionResizeSide.BottomLeft)
                     Cursor = Cursors.SizeNESW;
                 if (!graphModelHandler.SetRegionResize(e.X + horizScrollBar.Value, e.Y + vertScrollBar.Value))
                 {
@@ -1765,15 +1766,15 @@ namespace FBViewer
                 if (IsSelectionMode && graphModelHandler.ActiveRegion != null && graphModelHandler.ActiveRegion.Selected)
                 {
                     RegionResizeSide resizeRegionSide = graphModelHandler.CheckMouseOnResizeRegion(e.X, e.Y, horizScrollBar.Value, vertScrollBar.Value);
-                    if (resizeRegionSide == RegionResizeSide.NONE)
+                    if (resizeRegionSide == RegionResizeSide.None)
                         Cursor = Cursors.Default;
-                    else if (resizeRegionSide == RegionResizeSide.RIGHT || resizeRegionSide == RegionResizeSide.LEFT)
+                    else if (resizeRegionSide == RegionResizeSide.Right || resizeRegionSide == RegionResizeSide.Left)
                         Cursor = Cursors.SizeWE;
-                    else if (resizeRegionSide == RegionResizeSide.TOP || resizeRegionSide == RegionResizeSide.BOTTOM)
+                    else if (resizeRegionSide == RegionResizeSide.Top || resizeRegionSide == RegionResizeSide.Bottom)
                         Cursor = Cursors.SizeNS;
-                    else if (resizeRegionSide == RegionResizeSide.TOP_LEFT || resizeRegionSide == RegionResizeSide.BOTTOM_RIGHT)
+                    else if (resizeRegionSide == RegionResizeSide.TopLeft || resizeRegionSide == RegionResizeSide.BottomRight)
                         Cursor = Cursors.SizeNWSE;
-                    else if (resizeRegionSide == RegionResizeSide.TOP_RIGHT || resizeRegionSide == RegionResizeSide.BOTTOM_LEFT)
+                    else if (resizeRegionSide == RegionResizeSide.TopRight || resizeRegionSide == RegionResizeSide.BottomLeft)
                         Cursor = Cursors.SizeNESW;
                 }
             }
@@ -1993,7 +1994,7 @@ namespace FBViewer
                 {
                     
                     _regionResizeDirection = graphModelHandler.CheckMouseOnResizeRegion(e.X, e.Y, horizScrollBar.Value, vertScrollBar.Value);
-                    if(_regionResizeDirection != RegionResizeSide.NONE)
+                    if(_regionResizeDirection != RegionResizeSide.None)
                     {
                         mouseManipulation = ManipulationType.ResizeRegion;
                     }

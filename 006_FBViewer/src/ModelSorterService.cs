@@ -85,7 +85,7 @@ namespace FBViewer
 
 			foreach (FBComponents.SoftPLCObjectGraph objectGraph in _modelStorage.GetListPlcObjectsGraph())
 			{
-				if (objectGraph.ModelPlcObject.TypeObjectPLC != FBComponents.SoftPLCObjectType.Comment)
+				if (objectGraph.ModelPlcObject.TypeObjectPLC != FBComponents.SoftPLCObjectType.CONNECT)
 				{
 					GraphVertex vertex = new GraphVertex();
 					vertex.block = objectGraph.ModelPlcObject;

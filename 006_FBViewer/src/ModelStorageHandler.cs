@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
+using Region = FBComponents.Region;
 
 namespace FBViewer
 {
@@ -136,14 +137,14 @@ namespace FBViewer
         {
             switch (e.EventBlock)
             {
-                case SoftPlcObjectEvent.StaticAdress:
+                case SoftPlcObjectEvent.InOutChangeStaticAdress:
                     {
                         if (e.PlcObject is InOutBlock)
                         {
                             BlockGraph block = GetBlockByIndex(e.PlcObject.ID);
                             if (e.NewValue)
                             {
-                                int contactID = e.PlcObject.TypeObjectPLC != SoftPLCObjectType.INPUT ? 1 : 0;
+                                int contactID = e.PlcObject.TypeObjectPLC != SoftPLCObjectType.IN ? 1 : 0;
                                 if(!block.RemoveContactGraphAndModel(IOType.Input, contactID))
                                 {
                                     (e.PlcObject as InOutBlock).InvertStaticAdress();
@@ -152,7 +153,7 @@ namespace FBViewer
                             }
                             else
                             {
-                                block.AddContactGraphAndModel(IOType.Input, "Adr", TypeValue.StringValue, true, "Значение адреса");
+                                block.AddContactGraphAndModel(IOType.Input, "Adr", TypeValue.Digital, true, "Значение адреса");
                             }
                         }
                         else
@@ -161,7 +162,7 @@ namespace FBViewer
                         }
                     }
                     break;
-                case SoftPlcObjectEvent.BindToVar:
+                case SoftPlcObjectEvent.InOutChangeBindToVar:
                     {
                         if(sender is InOutBlock)
                         {
@@ -174,7 +175,7 @@ namespace FBViewer
                         }
                     }
                     break;
-                case SoftPlcObjectEvent.Name:
+                case SoftPlcObjectEvent.InOutChangeName:
                     { 
                         if((sender is InOutBlock))
                         {
@@ -245,11 +246,11 @@ namespace FBViewer
 
             SoftPLCObjectType objectType = (SoftPLCObjectType)BitConverter.ToUInt32(data, offset);
 
-            if (objectType == SoftPLCObjectType.NONE)
+            if (objectType == SoftPLCObjectType.EMPTY)
             {
                 return null;
             }
-            if (objectType == SoftPLCObjectType.CONNECTION)
+            if (objectType == SoftPLCObjectType.CONNECT)
             {
                 ConnectionGraph conGraph = new ConnectionGraph();
                 conGraph.ModelPlcObject = new Connection();
@@ -261,7 +262,7 @@ namespace FBViewer
 
                 result = conGraph;
             }
-            else if (objectType == SoftPLCObjectType.USER_BLOCK_ACTION | objectType == SoftPLCObjectType.USER_BLOCK_CONDITION)
+            else if (objectType == SoftPLCObjectType.USER_BLOCK | objectType == SoftPLCObjectType.USER_BLOCK_LIBRARY)
             {
                 UserBlockGraphSimple userBlockGraph = new UserBlockGraphSimple();
                 userBlockGraph.ModelPlcObject.Create(data, offset);
@@ -395,7 +396,7 @@ namespace FBViewer
             //сначала удаляются связи
             for (int i = 0; i < plcObjects.Count; i++)
             {
-                if (plcObjects[i].ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.CONNECTION)
+                if (plcObjects[i].ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.CONNECT)
                 {
                     SoftPLCObjectGraph plcObject = plcObjects[i];
                     resultDelete = RemoveObject(plcObject, false);
@@ -822,7 +823,7 @@ namespace FBViewer
             List<InOutBlock> resultList = new List<InOutBlock>();
             foreach (BlockGraph fbBlockGraph in this.listFBBlocks)
             {
-                if (fbBlockGraph.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.INPUT)
+                if (fbBlockGraph.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.IN)
                 {
                     if (fbBlockGraph.ModelPlcObject is InOutBlock)
                     {
@@ -844,7 +845,7 @@ namespace FBViewer
             List<InOutBlock> resultList = new List<InOutBlock>();
             foreach (BlockGraph fbBlockGraph in this.listFBBlocks)
             {
-                if (fbBlockGraph.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUTPUT)
+                if (fbBlockGraph.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.OUT)
                 {
                     if (fbBlockGraph.ModelPlcObject is InOutBlock)
                     {
@@ -885,7 +886,7 @@ namespace FBViewer
             {
                 resultObjects.Add(plcObjectGraph.ModelPlcObject);
 
-                if (plcObjectGraph.ModelPlcObject.TypeObjectPLC.Equals(SoftPLCObjectType.USER_BLOCK_ACTION))
+                if (plcObjectGraph.ModelPlcObject.TypeObjectPLC.Equals(SoftPLCObjectType.USER_BLOCK))
                 {
                     UserBlockGraphFull userBlockGraph = componentManager.GetBaseUserBlock((plcObjectGraph.ModelPlcObject as UserBlock).SystemID);
                     SoftPLCObject model = plcObjectGraph.ModelPlcObject;
@@ -1112,7 +1113,7 @@ namespace FBViewer
                         UserBlockGraphSimple newUserBlockSimple = (UserBlockGraphSimple)FBComponentsCommon.DeepClone(newUserBlock.MainBlock);
 
                         //Перевод в simple
-                        newUserBlockSimple.Model.TypeObjectPLC = SoftPLCObjectType.USER_BLOCK_ACTION;
+                        newUserBlockSimple.Model.TypeObjectPLC = SoftPLCObjectType.USER_BLOCK;
                         //Передача свойств заменяемого блока новому блоку
                         newUserBlockSimple.Model.Name = replacedUserBlockGraph.Model.Name;
                         newUserBlockSimple.Model.ID = replacedUserBlockGraph.Model.ID;
@@ -1162,7 +1163,7 @@ namespace FBViewer
             for (int i = 0; i < listMainPlcObjects.Count; i++)
             {
                 SoftPLCObjectGraph objGraph = listMainPlcObjects[i];
-                if (objGraph.ModelPlcObject.TypeObjectPLC != SoftPLCObjectType.CONNECTION)
+                if (objGraph.ModelPlcObject.TypeObjectPLC != SoftPLCObjectType.CONNECT)
                 {
                     foreach (var connection in GetBlockConnections(objGraph.ModelPlcObject.ID))
                     {

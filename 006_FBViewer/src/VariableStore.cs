@@ -48,25 +48,25 @@ namespace FBViewer
             v1.TypeValue = TypeValue.Bool;
             v1.Address = 107400;
             v1.BitIndex = 5;
-            v1.Kind = IoKind.Input;
+            v1.Kind = IoKind.CommonPlcMemory;
             v1.VarConfig = VarKind.CNC_Var;
 
             IoVar v2 = new IoVar();
             v2.Name = "Q5.4";
             v2.Description = "2222222222222222222222222";
-            v2.TypeValue = TypeValue.DWORD;
+            v2.TypeValue = TypeValue.Digital;
             v2.Address = 276500;
             v2.BitIndex = 3;
-            v2.Kind = IoKind.Input;
+            v2.Kind = IoKind.CommonPlcMemory;
             v2.VarConfig = VarKind.Hardware;
 
             IoVar v3 = new IoVar();
             v3.Name = "Channel";
             v3.Description = "qwewrt";
-            v3.TypeValue = TypeValue.DWORD;
+            v3.TypeValue = TypeValue.Digital;
             v3.Address = 100500;
             v3.BitIndex = 5;
-            v3.Kind = IoKind.Input;
+            v3.Kind = IoKind.CommonPlcMemory;
             v3.VarConfig = VarKind.CNC_Var;
 
 
@@ -304,11 +304,11 @@ namespace FBViewer
         /// <param name="ioVar"></param>
         public void UpdateBlockByVar(InOutBlock block, IoVar ioVar)
         {
-            // Binding is dropped around SetParams and then restored. Kind is always set to Input
+            // Binding is dropped around SetParams and then restored. Kind is always set to CommonPlcMemory
             // regardless of the variable's Kind, and Address and BitIndex are cast to uint, so
             // negative values wrap.
             block.SetBind(false);
-            block.SetParams("@" + ioVar.Name, ioVar.Description, ioVar.TypeValue, IoKind.Input,
+            block.SetParams("@" + ioVar.Name, ioVar.Description, ioVar.TypeValue, IoKind.CommonPlcMemory,
             (uint)ioVar.Address, (uint)ioVar.BitIndex);
             block.SetBind(true);
         }
