@@ -1,0 +1,75 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests
+{
+    public class FontToGcodeTests
+    {
+        static readonly Type FormType = Assembly.Load("FontToGcode").GetType("FontToGcode.FontToGcodeForm");
+
+        static object Field(Form form, string name)
+        {
+            return FormType.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        static string Generate(Form form, string text, params Font[] wordFonts)
+        {
+            var box = (RichTextBox)Field(form, "textBox_StrLine");
+            box.Text = text;
+            int start = 0;
+            foreach (var font in wordFonts)
+            {
+                int end = text.IndexOf(' ', start);
+                if (end < 0) end = text.Length;
+                box.Select(start, end - start);
+                box.SelectionFont = font;
+                start = end + 1;
+            }
+            FormType.GetMethod("toolStripButton_DrawGCode_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(form, new object[] { null, EventArgs.Empty });
+            return ((RichTextBox)Field(form, "richTextBox_Gcode")).Text;
+        }
+
+        [Fact]
+        public void TwoWordsInTwoFontsFollowTheGlyphOutlines()
+        {
+            using (var form = (Form)Activator.CreateInstance(FormType, true))
+            {
+                string gcode = Generate(form, "Ab cd", new Font(FontFamily.GenericSansSerif, 14f), new Font(FontFamily.GenericSerif, 20f, FontStyle.Bold));
+                // The form empties its outline after writing the program: rebuild it for the check.
+                FormType.GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+                var path = (GraphicsPath)Field(form, "Path");
+                Assert.True(path.PointCount > 20);
+
+                var lines = gcode.Split('\n');
+                int figures = path.PathTypes.Count(t => (t & 0x7) == 0);
+                Assert.Equal(figures, lines.Count(l => l.StartsWith("G01 Z")));
+                Assert.Equal(figures + 1, lines.Count(l => l.StartsWith("G00 Z")));
+                Assert.Equal("M30", lines.Last(l => l.Trim().Length > 0).Trim());
+
+                foreach (var p in path.PathPoints)
+                {
+                    string xy = "X" + ((double)p.X).ToString(CultureInfo.InvariantCulture) + " Y" + (0.0 - p.Y).ToString(CultureInfo.InvariantCulture);
+                    Assert.True(lines.Any(l => l.Trim().EndsWith(xy)), xy);
+                }
+            }
+        }
+
+        [Fact]
+        public void EmptyTextGivesNoMoves()
+        {
+            using (var form = (Form)Activator.CreateInstance(FormType, true))
+            {
+                string gcode = Generate(form, "");
+                Assert.DoesNotContain("G00", gcode);
+                Assert.DoesNotContain("G01", gcode);
+            }
+        }
+    }
+}
