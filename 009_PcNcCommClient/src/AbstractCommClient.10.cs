@@ -21,6 +21,34 @@ namespace PcNcCommClient
         #region Interface INcFunctions
 
         /// <summary>
+        /// Получить флаги пустых и занятых конвейеров канала ЧПУ.
+        /// </summary>
+        public virtual ErrorCodes GetChannelPipesState(int channelNum, out ChannelPipesFlags empty, out ChannelPipesFlags busy)
+        {
+            empty = 0;
+            busy = 0;
+            byte[] sendBuf = null;
+            int emptyValue, busyValue;
+            try
+            {
+                NcRequest ncRequest = new NcRequest();
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanPipesState);
+                if (!ncRequest.Serialize(out sendBuf))
+                    return ErrorCodes.GenericError;
+                ErrorCodes ret = ReceiveTwoIntData(sendBuf, out emptyValue, out busyValue);
+                empty = (ChannelPipesFlags)emptyValue;
+                busy = (ChannelPipesFlags)busyValue;
+                return ret;
+            }
+            catch (Exception e)
+            {
+                Logger.LogException(e);
+                return ErrorCodes.GenericError;
+            }
+        }
+
+        /// <summary>
         /// Прервать процедуру слежения value во внутренней переменной смещения ручной коррекции перемещений оси.
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>

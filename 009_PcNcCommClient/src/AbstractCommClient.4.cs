@@ -1489,6 +1489,32 @@ namespace PcNcCommClient
                 return ErrorCodes.Error;
             }
         }
+
+        /// <summary>
+        /// Reads a one-byte server value; args, when given, go to the kernel as the request data.
+        /// </summary>
+        protected virtual ErrorCodes ReceiveServerByte(NcServerRequestType type, byte[] args, out byte value)
+        {
+            value = 0;
+            try
+            {
+                byte[] data = null;
+                NcRequest request = new NcRequest() { Kind = NcRequestKind.GetData };
+                request.SetObjectType_Server(type);
+                request.MainType.serverRequest.transferredToNcData = args;
+                request.MainType.serverRequest.transferredToNcDataSize = args == null ? 0 : (uint)args.Length;
+                if (!request.Serialize(out data))
+                {
+                    return ErrorCodes.GenericError;
+                }
+                return ReceiveByteData(data, out value);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+                return ErrorCodes.GenericError;
+            }
+        }
       
         #endregion
     }

@@ -300,6 +300,20 @@ namespace PcNcCommClient
             }
             return ErrorCodes.eOK;
         }
+        public virtual ErrorCodes GetMeasKind(out DiagMeasureKind measKind)
+        {
+            byte value;
+            ErrorCodes ret = ReceiveServerByte(NcServerRequestType.MeasKind, null, out value);
+            measKind = (DiagMeasureKind)value;
+            return ret;
+        }
+        public virtual ErrorCodes GetMeasDataType(out DiagDataType measType)
+        {
+            byte value;
+            ErrorCodes ret = ReceiveServerByte(NcServerRequestType.MeasDataType, null, out value);
+            measType = (DiagDataType)value;
+            return ret;
+        }
         public virtual ErrorCodes SetMeasKind(DiagMeasureKind measKind)
         {
             byte[] bs = null;
@@ -575,6 +589,67 @@ namespace PcNcCommClient
             if (ret == ErrorCodes.eOK)
                 count = (int)resCount;
             return ret;
+        }
+
+        // The reply holds an is_empty byte and then the record of an async EWI message.
+        public virtual ErrorCodes GetMessageAt(
+            int index, out bool is_empty, out EwiTypes type, out EwiKinds kind,
+            out int chanNum, out int ewiNum, out string text, out DateTime DateTime, out int msgData,
+            out EwiExDataKind exDataKind, out byte[] exData, out uint msgCounter)
+        {
+            is_empty = true; type = EwiTypes.Info; kind = EwiKinds.Pulse; chanNum = 0; ewiNum = 0; text = "";
+            DateTime = DateTime.MinValue; msgData = 0; exDataKind = EwiExDataKind.Null; exData = null; msgCounter = 0;
+            byte[] bs = null;
+            byte[] data = null;
+            int count = 0;
+            try
+            {
+                NcRequest ncRequest = new NcRequest();
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MessageAt);
+                ncRequest.MainType.serverRequest.transferredToNcDataSize = 4;
+                ncRequest.MainType.serverRequest.transferredToNcData = BitConverter.GetBytes(index);
+                if (!ncRequest.Serialize(out bs))
+                    return ErrorCodes.GenericError;
+                ErrorCodes ret = ReceiveNcData(bs, out data, out count);
+                if (ret != ErrorCodes.NoError)
+                    return ret;
+                int offset = 0;
+                is_empty = data[offset] != 0;
+                offset++;
+                if (is_empty)
+                    return ErrorCodes.NoError;
+                int textLength = BitConverter.ToUInt16(data, offset);
+                offset += 2;
+                type = (EwiTypes)BitConverter.ToUInt16(data, offset);
+                offset += 2;
+                kind = (EwiKinds)BitConverter.ToUInt16(data, offset);
+                offset += 2;
+                chanNum = BitConverter.ToUInt16(data, offset);
+                offset += 2;
+                ewiNum = BitConverter.ToInt32(data, offset);
+                offset += 4;
+                uint unixTime = BitConverter.ToUInt32(data, offset);
+                offset += 4;
+                msgData = BitConverter.ToInt32(data, offset);
+                offset += 4;
+                exDataKind = (EwiExDataKind)BitConverter.ToUInt16(data, offset);
+                offset += 2;
+                exData = new byte[64];
+                Array.Copy(data, offset, exData, 0, 64);
+                offset += 64;
+                msgCounter = BitConverter.ToUInt32(data, offset);
+                offset += 4;
+                if (textLength > 0)
+                    text = System.Text.Encoding.Unicode.GetString(data, offset, textLength);
+                TimeUtilites.UnixTimeToDateTime(unixTime, out DateTime);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+                return ErrorCodes.GenericError;
+            }
+            return ErrorCodes.NoError;
         }
 
         ////////////////////////////////////////////////////////////////////////

@@ -919,6 +919,28 @@ namespace PcNcCommClient
 		}
 
 		///<summary>
+		///Получить тип соединения с клиентом
+		///</summary>
+		public virtual ErrorCodes GetClientType(uint client_index, out NcClientTypes type)
+		{
+			byte value;
+			ErrorCodes error = ReceiveServerByte(NcServerRequestType.ClientType, BitConverter.GetBytes(client_index), out value);
+			type = (NcClientTypes)value;
+			return error;
+		}
+
+		///<summary>
+		///Получить состояние соединения с клиентом
+		///</summary>
+		public virtual ErrorCodes GetClientState(uint client_index, out NcClientStates state)
+		{
+			byte value;
+			ErrorCodes error = ReceiveServerByte(NcServerRequestType.ClientState, BitConverter.GetBytes(client_index), out value);
+			state = (NcClientStates)value;
+			return error;
+		}
+
+		///<summary>
 		///Задать состояние соединения с клиентом
 		///ЕСЛИ возвращается OK, то это значит, что при данном состоянии он получил бы оператора
 		///</summary>

@@ -438,6 +438,24 @@ namespace PcNcCommClient
             return SendServerCommand(NcServerRequestType.DRV_WIN_EMERG_BLOCK_MOTION);
         }
 
+        // Состояние шины приводов
+        public virtual ErrorCodes GetDrivesState(out NcDrivesStates drives_state)
+        {
+            byte value;
+            ErrorCodes ec = ReceiveServerByte(NcServerRequestType.DrivesState, null, out value);
+            drives_state = (NcDrivesStates)value;
+            return ec;
+        }
+
+        // Состояние обработчика устройства
+        public virtual ErrorCodes GetDevHandlerState(InterruptHandlerType dev_handler, out DevHandlerState dhs)
+        {
+            byte value;
+            ErrorCodes ec = ReceiveServerByte(NcServerRequestType.DevHandlerState, BitConverter.GetBytes((UInt32)dev_handler), out value);
+            dhs = (DevHandlerState)value;
+            return ec;
+        }
+
         // Выполнить команду обработчика устройства
         public virtual ErrorCodes HandleDevHandlerCommand(InterruptHandlerType dev_handler, DeviceHandlerCommands dhc_code)
         {
