@@ -21,7 +21,7 @@ namespace PcNcCommClient
             // A failed GetAxInfo does not stop the load: the out struct is still applied below and
             // only counted as an error.
             result = commClient.GetAxInfo (axIndex, out axinfo);
-            if (result != ErrorCodes.OK) iErrCnt++;
+            if (result != ErrorCodes.NoError) iErrCnt++;
             ChangeName (axinfo.Name);
             ChangeType (axinfo.Type);
             ChangeUnitType (axinfo.UnitType);
@@ -32,17 +32,17 @@ namespace PcNcCommClient
             _velDiscr = axinfo.nc_ax_info.axisVelDiscr;
             _accDiscr = axinfo.nc_ax_info.axisAccDiscr;
             result = ReceiveInitData (axinfo);
-            if (result != ErrorCodes.OK) iErrCnt++;
+            if (result != ErrorCodes.NoError) iErrCnt++;
 
             if (iErrCnt>0)
                 if (Server != null && Server.EwiHandler != null)
                 {
                     // When errors occurred and a warning handler exists, Connect returns here, so
                     // channel reassignment is skipped for this connect.
-                    Server.EwiHandler.OnEwiMessage (EwiTypes.Warning, EwiKinds.Q_Warnings_Batch, 0, 10,
+                    Server.EwiHandler.OnEwiMessage (EwiTypes.Warning, EwiKinds.Pulse, 0, 10,
                         "Ошибки при инициализации оси", DateTime.Now, axIndex);
                     // Connect always reports OK; problems reach the operator only as warnings.
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
             // Подчинение каналу
             AbstractChannel chOld = channel;
@@ -52,22 +52,22 @@ namespace PcNcCommClient
             chNew = commClient.ChanList.GetAt(chNewNum - 1);
             // Nothing to do when the axis had no channel and still has none, or keeps the same
             // channel number.
-            if (chOld == null && chNew == null) return ErrorCodes.OK;
+            if (chOld == null && chNew == null) return ErrorCodes.NoError;
             if (chOld != null && chNew != null)
-                if (chOld.Number == chNew.Number) return ErrorCodes.OK;
+                if (chOld.Number == chNew.Number) return ErrorCodes.NoError;
             // Detach from the old channel before attaching to the new one, so the axis is never
             // held by two channels.
             if (chOld != null)
-                if (chOld.DetachAxis(this) != ErrorCodes.OK) iErrCnt++;
+                if (chOld.DetachAxis(this) != ErrorCodes.NoError) iErrCnt++;
             if (chNew != null)
-                if (chNew.AttachAxis(this) != ErrorCodes.OK) iErrCnt++;
+                if (chNew.AttachAxis(this) != ErrorCodes.NoError) iErrCnt++;
             if (iErrCnt > 0)
             {
                 if (Server != null && Server.EwiHandler != null)
-                    Server.EwiHandler.OnEwiMessage(EwiTypes.Warning, EwiKinds.Q_Warnings_Batch, 0, 11,
+                    Server.EwiHandler.OnEwiMessage(EwiTypes.Warning, EwiKinds.Pulse, 0, 11,
                         "Ошибки при переподчинении оси", DateTime.Now, axIndex);
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         /// <summary>
         /// Also applies motion state and type, so it can refresh an already connected axis.
@@ -83,11 +83,11 @@ namespace PcNcCommClient
             ChangeAccel (axinfo.ax_acc_value);
             ChangeMotionState (axinfo.MotionState);
             ChangeMotionType (axinfo.MotionType);
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         internal ErrorCodes Disconnect ()
         {
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         public override string ToString()
         {

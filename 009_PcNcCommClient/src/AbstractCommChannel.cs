@@ -212,12 +212,12 @@ namespace PcNcCommClient
         /// </summary>
         internal ErrorCodes Connect()
         {
-            ChannelStates chanState = ChannelStates.CHNST_UNDEFINED;
-            ChannelModes mode = ChannelModes.CHMD_UNDEFINED;
+            ChannelStates chanState = ChannelStates.Unknown;
+            ChannelModes mode = ChannelModes.Inactive;
             bool auto_prog_reselect = false;
             bool auto_prog_start = false;
             bool optional_stop = false;
-            drv_channel_MHS mhs = drv_channel_MHS.CMHS_NONE;
+            drv_channel_MHS mhs = drv_channel_MHS.DRV_CMHS_INIT;
 
             // error count
             int ec_count = 0;
@@ -226,13 +226,13 @@ namespace PcNcCommClient
             int cycle_version = 0;
 
             // 1.1) состояние канала
-            if (commClient.GetChannelState(this._chanNumber, out chanState, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelState(this._chanNumber, out chanState, out cycle_version) == ErrorCodes.NoError)
             {
                 // The snapshot is applied before the watch is registered. Reordering these two
                 // would let a later change event be overwritten by the older snapshot.
                 this.ChangeState(chanState, cycle_version);
 
-                if (commClient.WatchChanState(this._chanNumber, AsyncChangeChannelState) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanState(this._chanNumber, AsyncChangeChannelState) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -243,11 +243,11 @@ namespace PcNcCommClient
             }
 
             // 1.2) режим работы канала
-            if (commClient.GetChannelMode(this._chanNumber, out mode, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelMode(this._chanNumber, out mode, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeMode(mode, cycle_version);
 
-                if (commClient.WatchChanMode(this._chanNumber, AsyncChangeChannelMode) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanMode(this._chanNumber, AsyncChangeChannelMode) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -258,21 +258,21 @@ namespace PcNcCommClient
             }
 
             // 1.3) режим работы автомата смены паллет канала
-            if (commClient.GetChannelMHS(this._chanNumber, out mhs, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelMHS(this._chanNumber, out mhs, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeMHS(mhs, cycle_version);
 
-                if (commClient.WatchChanMHS(this._chanNumber, AsyncChangeChannelMHS) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanMHS(this._chanNumber, AsyncChangeChannelMHS) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
             }
 
-            if (commClient.GetChannelAutoProgReselectFlag(this._chanNumber, out auto_prog_reselect, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelAutoProgReselectFlag(this._chanNumber, out auto_prog_reselect, out cycle_version) == ErrorCodes.NoError)
             {
                 this.OnChangeAutoProgReselectFlag(auto_prog_reselect, cycle_version);
 
-                if (commClient.WatchChanAutoProgReselectFlag(this._chanNumber, AsyncChangeAutoProgReselectFlag) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanAutoProgReselectFlag(this._chanNumber, AsyncChangeAutoProgReselectFlag) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -282,11 +282,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelAutoProgStartFlag(this._chanNumber, out auto_prog_start, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelAutoProgStartFlag(this._chanNumber, out auto_prog_start, out cycle_version) == ErrorCodes.NoError)
             {
                 this.OnChangeAutoProgStartFlag(auto_prog_start, cycle_version);
 
-                if (commClient.WatchChanAutoProgStartFlag(this._chanNumber, AsyncChangeAutoProgStartFlag) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanAutoProgStartFlag(this._chanNumber, AsyncChangeAutoProgStartFlag) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -296,11 +296,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelOptStopFlag(this._chanNumber, out optional_stop, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelOptStopFlag(this._chanNumber, out optional_stop, out cycle_version) == ErrorCodes.NoError)
             {
                 this.OnChangeOptStopFlag(optional_stop, cycle_version);
 
-                if (commClient.WatchChanOptStopFlag(this._chanNumber, AsyncChangeOptStopFlag) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanOptStopFlag(this._chanNumber, AsyncChangeOptStopFlag) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -344,11 +344,11 @@ namespace PcNcCommClient
             uint hw_num = 0;
 
             bool feedStop = false;
-            if (commClient.GetChannelFeedStop(this._chanNumber, out feedStop, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelFeedStop(this._chanNumber, out feedStop, out cycle_version) == ErrorCodes.NoError)
             {
                 this.OnChangeFeedStop(feedStop, cycle_version);
 
-                if (commClient.WatchChanFeedStop(this._chanNumber, AsyncChangeChannelFeedStop) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanFeedStop(this._chanNumber, AsyncChangeChannelFeedStop) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -359,11 +359,11 @@ namespace PcNcCommClient
             }
 
             int hand_m_func = 0;
-            if (commClient.GetChannelHandledMFuncNum(this._chanNumber, out hand_m_func, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelHandledMFuncNum(this._chanNumber, out hand_m_func, out cycle_version) == ErrorCodes.NoError)
             {
                 this.OnChangeHandledMFuncNum(hand_m_func, cycle_version);
 
-                if (commClient.WatchChanHandledMFuncNum(this._chanNumber, AsyncChangeChannelHandledMFuncNum) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanHandledMFuncNum(this._chanNumber, AsyncChangeChannelHandledMFuncNum) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -373,11 +373,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetFilePosition(this._chanNumber, out filename, out filepos, out level, out subprog_version, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetFilePosition(this._chanNumber, out filename, out filepos, out level, out subprog_version, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeFilePosition(filename, filepos, level, subprog_version, cycle_version);
 
-                if (commClient.WatchChannelFilePosition(this._chanNumber, AsyncChangeChannelFilePos) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChannelFilePosition(this._chanNumber, AsyncChangeChannelFilePos) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -387,11 +387,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelSpindleOverride(this._chanNumber, out chanSpindleOverride, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelSpindleOverride(this._chanNumber, out chanSpindleOverride, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeSpindleOverride(chanSpindleOverride, cycle_version);
 
-                if (commClient.WatchChanSpindleOverride(this._chanNumber, AsyncChangeChannelSpindleOverride) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanSpindleOverride(this._chanNumber, AsyncChangeChannelSpindleOverride) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -403,11 +403,11 @@ namespace PcNcCommClient
 
             // chanFeedrateOverride is reused below for the external override. Each value is
             // applied before the variable is overwritten, so the two reads stay independent.
-            if (commClient.GetChannelFeedOverride(this._chanNumber, out chanFeedrateOverride, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelFeedOverride(this._chanNumber, out chanFeedrateOverride, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeFeedrateOverride(chanFeedrateOverride, cycle_version);
 
-                if (commClient.WatchChanFeedOverride(this._chanNumber, AsyncChangeChannelFeedrateOverride) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanFeedOverride(this._chanNumber, AsyncChangeChannelFeedrateOverride) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -417,11 +417,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelExternFeedOverride(this._chanNumber, out chanFeedrateOverride, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelExternFeedOverride(this._chanNumber, out chanFeedrateOverride, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeFeedrateExternalOverride(chanFeedrateOverride, cycle_version);
 
-                if (commClient.WatchChanExternFeedOverride(this._chanNumber, AsyncChangeChannelFeedrateExternalOverride) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanExternFeedOverride(this._chanNumber, AsyncChangeChannelFeedrateExternalOverride) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -431,11 +431,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelFeedrate(this._chanNumber, out chanFeedrate, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelFeedrate(this._chanNumber, out chanFeedrate, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeFeedrate(chanFeedrate, cycle_version);
 
-                if (commClient.WatchChanFeedrate(this._chanNumber, AsyncChangeChannelFeedrate) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanFeedrate(this._chanNumber, AsyncChangeChannelFeedrate) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -445,11 +445,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelIpdBufferState(this._chanNumber, out FreeInternalBufferInfinity, out FreeDataBufferInfinity, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelIpdBufferState(this._chanNumber, out FreeInternalBufferInfinity, out FreeDataBufferInfinity, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeIpdBufferState(FreeInternalBufferInfinity, FreeDataBufferInfinity, cycle_version);
 
-                if (commClient.WatchChanIpdBufferState(this._chanNumber, AsyncChangeChannelIpdBufferState) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanIpdBufferState(this._chanNumber, AsyncChangeChannelIpdBufferState) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -459,11 +459,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelIpoData(this._chanNumber, out imode, out istate, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelIpoData(this._chanNumber, out imode, out istate, out cycle_version) == ErrorCodes.NoError)
             {
                 this.ChangeIpoData(imode, istate, cycle_version);
 
-                if (commClient.WatchChanIpoData(this._chanNumber, AsyncChangeChannelIpoData) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanIpoData(this._chanNumber, AsyncChangeChannelIpoData) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -475,11 +475,11 @@ namespace PcNcCommClient
 
             // The message snapshot goes through _Msg with the cycle version as its first argument,
             // the same method the change handler uses.
-            if (commClient.GetChannelMsg(this._chanNumber, out msgFileindex, out msgBuf, out msgDatalen, out msgFilepos, out msgStacklevel, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelMsg(this._chanNumber, out msgFileindex, out msgBuf, out msgDatalen, out msgFilepos, out msgStacklevel, out cycle_version) == ErrorCodes.NoError)
             {
                 this._Msg.ChangeChannelMessage(cycle_version, msgDatalen, msgFilepos, msgStacklevel, msgFileindex, msgBuf);
 
-                if (commClient.WatchChanMsg(this._chanNumber, AsyncChangeChannelMsg) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanMsg(this._chanNumber, AsyncChangeChannelMsg) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -489,11 +489,11 @@ namespace PcNcCommClient
                 ec_count++;
             }
 
-            if (commClient.GetChannelMdiString(this._chanNumber, out mdiString, out cycle_version) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelMdiString(this._chanNumber, out mdiString, out cycle_version) == ErrorCodes.NoError)
             {
                 this._MdiString.ChangeChannelMdiString(cycle_version, mdiString);
 
-                if (commClient.WatchChanMdiString(this._chanNumber, AsyncChangeChannelMdiString) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanMdiString(this._chanNumber, AsyncChangeChannelMdiString) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -506,11 +506,11 @@ namespace PcNcCommClient
             // The initial interpolation parameters go through the same handler as later events.
             // The args carry this channel, so the channel-number check in the handler passes.
             InterpolationParams_t ip = new InterpolationParams_t();
-            if (commClient.GetChannelIpoParams(this._chanNumber, out ip) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelIpoParams(this._chanNumber, out ip) == ErrorCodes.NoError)
             {
                 this.AsyncChangeChannelIpoParams(this, new ChangeIpoParamsEventArgs(this, ip));
 
-                if (commClient.WatchChannelIpoParams(this._chanNumber, AsyncChangeChannelIpoParams) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChannelIpoParams(this._chanNumber, AsyncChangeChannelIpoParams) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -523,11 +523,11 @@ namespace PcNcCommClient
             // The workpiece parameters are applied through their change handler in the same way as
             // the interpolation parameters above.
             WorkpieceParams_t wp = new WorkpieceParams_t();
-            if (commClient.GetChannelWorkpieceParams(this._chanNumber, out wp) == ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelWorkpieceParams(this._chanNumber, out wp) == ErrorCodes.NoError)
             {
                 this.AsyncChangeChannelWorkpieceParams(this, new ChangeWorkpieceParamsEventArgs(this, wp));
 
-                if (commClient.WatchChannelWorkpieceParams(this._chanNumber, AsyncChangeChannelWorkpieceParams) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChannelWorkpieceParams(this._chanNumber, AsyncChangeChannelWorkpieceParams) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -538,7 +538,7 @@ namespace PcNcCommClient
             }
 
             // 1.9) вектора смещения нуля и коррекции на длину инструмента
-            if (commClient.GetChannelMTDVector(this._chanNumber, out g54_g59MtdVector, out g5455MtdVectorAdd) == ErrorCodes.ERR_NOERROR &&
+            if (commClient.GetChannelMTDVector(this._chanNumber, out g54_g59MtdVector, out g5455MtdVectorAdd) == ErrorCodes.NoError &&
                 g54_g59MtdVector != null && g54_g59MtdVector.Length == 24 &&
                 g5455MtdVectorAdd != null && g5455MtdVectorAdd.Length == 24)
             {
@@ -549,7 +549,7 @@ namespace PcNcCommClient
                     this._MtdVector.SetAt(idx, g54_g59MtdVector[idx], g5455MtdVectorAdd[idx]);
                 }
 
-                if (commClient.WatchChanMTDVector(this._chanNumber, AsyncChangeChannelMTDVector) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanMTDVector(this._chanNumber, AsyncChangeChannelMTDVector) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -560,7 +560,7 @@ namespace PcNcCommClient
             }
 
             // 1.10) G -функции
-            if (commClient.GetChannelGVector(this._chanNumber, out gVector, out g5455MtdVectorAdd) == ErrorCodes.ERR_NOERROR &&
+            if (commClient.GetChannelGVector(this._chanNumber, out gVector, out g5455MtdVectorAdd) == ErrorCodes.NoError &&
                 gVector != null && gVector.Length == 64 &&
                 g5455MtdVectorAdd != null && g5455MtdVectorAdd.Length == 64)
             {
@@ -569,7 +569,7 @@ namespace PcNcCommClient
                     this._GVector.SetAt(idx, gVector[idx], g5455MtdVectorAdd[idx]);
                 }
 
-                if (commClient.WatchChanGVector(this._chanNumber, AsyncChangeChannelGVector) != ErrorCodes.ERR_NOERROR)
+                if (commClient.WatchChanGVector(this._chanNumber, AsyncChangeChannelGVector) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -582,7 +582,7 @@ namespace PcNcCommClient
             // 1.11 axis handwheel assignation
             for (idx = 0; idx < 4; idx++)
             {
-                if (commClient.GetChannelHandwheelAxNum(this.Number, (uint)idx, out hw_num) == ErrorCodes.ERR_NOERROR)
+                if (commClient.GetChannelHandwheelAxNum(this.Number, (uint)idx, out hw_num) == ErrorCodes.NoError)
                     this._ChannelHandwheels[idx].InternalSetChanHwAssign(this, (uint)idx, hw_num);
                 else
                 {
@@ -595,7 +595,7 @@ namespace PcNcCommClient
             for (idx = 0; idx < 4; idx++)
             {
                 ChannelHandwheel_t chw = new ChannelHandwheel_t();
-                if (commClient.GetChannelHandwheelData(this._chanNumber, (uint)idx, out chw) == ErrorCodes.ERR_NOERROR)
+                if (commClient.GetChannelHandwheelData(this._chanNumber, (uint)idx, out chw) == ErrorCodes.NoError)
                     this.ChannelHandwheels[idx].InternalSetChanHwData(chw);
                 else
                 {
@@ -605,13 +605,13 @@ namespace PcNcCommClient
 
             // The watch is registered with a null handler. Disconnect breaks it with null as well,
             // so the two calls stay paired.
-            if (commClient.WatchChanHandwheelData(this._chanNumber, null) != ErrorCodes.ERR_NOERROR)
+            if (commClient.WatchChanHandwheelData(this._chanNumber, null) != ErrorCodes.NoError)
             {
                 ec_count++;
             }
 
             // 0) аксесы канала
-            if (commClient.GetChannelAxesInfo(this._chanNumber, out _nc_chan_axes_info) != ErrorCodes.ERR_NOERROR)
+            if (commClient.GetChannelAxesInfo(this._chanNumber, out _nc_chan_axes_info) != ErrorCodes.NoError)
             {
                 ec_count++;
             }
@@ -621,7 +621,7 @@ namespace PcNcCommClient
             {
                 double tmp = 0;
 
-                if (commClient.GetChanDblSyncVar(this._chanNumber, idx, out tmp) != ErrorCodes.ERR_NOERROR)
+                if (commClient.GetChanDblSyncVar(this._chanNumber, idx, out tmp) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -634,7 +634,7 @@ namespace PcNcCommClient
             {
                 long tmp = 0;
 
-                if (commClient.GetChanIntSyncVar(this._chanNumber, idx, out tmp) != ErrorCodes.ERR_NOERROR)
+                if (commClient.GetChanIntSyncVar(this._chanNumber, idx, out tmp) != ErrorCodes.NoError)
                 {
                     ec_count++;
                 }
@@ -646,13 +646,13 @@ namespace PcNcCommClient
             // is no server or handler to receive it.
             if (ec_count > 0 && this.Server != null && this.Server.EwiHandler != null)
             {
-                this.Server.EwiHandler.OnEwiMessage(EwiTypes.EWI_NOTIFICATION, EwiKinds.EWK_UNDEFINED,
+                this.Server.EwiHandler.OnEwiMessage(EwiTypes.Info, EwiKinds.Pulse,
                     this._chanNumber,
                     9, "Ошибки при инициализации канала",
                     DateTime.Now);
             }
 
-            return ErrorCodes.ERR_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -691,7 +691,7 @@ namespace PcNcCommClient
             commClient.BreakWatchChannelIpoParams(this._chanNumber, AsyncChangeChannelIpoParams);
             commClient.BreakWatchChanHandwheelData(this._chanNumber, null);
 
-            return ErrorCodes.ERR_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace PcNcCommClient
         /// </summary>
         public override ErrorCodes InitAxesAndSpindlesLists()
         {
-            ErrorCodes ec = ErrorCodes.ERR_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             ChanAxesData nc_chaxes_data = null;
             NcChannelAxesData nc_axes_data = new NcChannelAxesData();
 
@@ -712,7 +712,7 @@ namespace PcNcCommClient
                     this._server.NcFunctions == null ||
                     this._server.AxesList == null)
                 {
-                    return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                    return ErrorCodes.GenericError;
                 }
 
                 nc_chaxes_data = new ChanAxesData(this);
@@ -735,26 +735,26 @@ namespace PcNcCommClient
                 this._spindlesList.DestroyData();
 
                 ec = this._server.NcFunctions.GetChannelAxesInfo(this._chanNumber, out this._nc_chan_axes_info);
-                if (ec != ErrorCodes.ERR_NOERROR)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
 
                 ec = nc_chaxes_data.SetInfo(this._nc_chan_axes_info);
-                if (ec != ErrorCodes.ERR_NOERROR)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
 
                 // Axis data is requested in CCS_UCS coordinates and applied under the same
                 // coordinate type.
-                ec = this._server.NcFunctions.GetChannelAxesData(this._chanNumber, CoordinateSystemType.CCS_UCS, out nc_axes_data);
-                if (ec != ErrorCodes.ERR_NOERROR)
+                ec = this._server.NcFunctions.GetChannelAxesData(this._chanNumber, CoordinateSystemType.UCS, out nc_axes_data);
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
 
-                nc_chaxes_data.SetData(nc_axes_data, CoordinateSystemType.CCS_UCS);
+                nc_chaxes_data.SetData(nc_axes_data, CoordinateSystemType.UCS);
 
                 // axis
                 AbstractAxis ax = null;
@@ -802,10 +802,10 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -815,7 +815,7 @@ namespace PcNcCommClient
         /// </summary>
         protected override ErrorCodes InternalExecuteCommand_Reset(object args)
         {
-            ErrorCodes ec = ErrorCodes.ERR_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             try
             {
                 ec = commClient.ChannelReset(this._chanNumber);
@@ -823,14 +823,14 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
             // When the controller rejects the reset, no session is started and the method does not
             // wait.
-            if (ec != ErrorCodes.ERR_NOERROR)
+            if (ec != ErrorCodes.NoError)
             {
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
             Guid SessioGuid = this._server.StartOfSession(SessionReasons.ChanReset);
@@ -846,7 +846,7 @@ namespace PcNcCommClient
             }
 
             int cv = 0;
-            ChannelStates cstate = ChannelStates.CHNST_UNDEFINED;
+            ChannelStates cstate = ChannelStates.Unknown;
 
             try
             {
@@ -863,10 +863,10 @@ namespace PcNcCommClient
 
                     // A fatal state ends the session here and fails at once, without waiting for
                     // the rest of the budget.
-                    if (cstate == ChannelStates.CHNST_FATAL_ERROR)
+                    if (cstate == ChannelStates.Error)
                     {
                         this._server.EndOfSession(SessioGuid);
-                        return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                        return ErrorCodes.GenericError;
                     }
 
                     bool reset_done = false;
@@ -876,20 +876,19 @@ namespace PcNcCommClient
                     // other mode never completes early and waits out the whole budget.
                     switch (this._mode)
                     {
-                        case ChannelModes.CHMD_JOG:
-                        case ChannelModes.CHMD_HANDWHEEL:
-                            if (cstate == ChannelStates.CHNST_READY ||
-                                cstate == ChannelStates.CHNST_POSTPROCESSING_2)
+                        case ChannelModes.Jog:
+                        case ChannelModes.Manual:
+                            if (cstate == ChannelStates.Ready ||
+                                cstate == ChannelStates.ReadyForStart)
                             {
                                 reset_done = true;
                             }
                             break;
-                        case ChannelModes.CHMD_AUTO:
-                        case ChannelModes.CHMD_MDI:
-                        case ChannelModes.CHMD_SUBPROG:
-                        case ChannelModes.CHMD_USERMACRO:
-                            if (cstate == ChannelStates.CHNST_READY ||
-                                cstate == ChannelStates.CHNST_STOPPED)
+                        case ChannelModes.Auto:
+                        case ChannelModes.MDI:
+                        case ChannelModes.Step:
+                            if (cstate == ChannelStates.Ready ||
+                                cstate == ChannelStates.Paused)
                             {
                                 reset_done = true;
                             }
@@ -911,41 +910,40 @@ namespace PcNcCommClient
 
             // The final result reads the cached _state and _mode, which the change events keep up
             // to date, and not the last polled cstate.
-            if (this._state == ChannelStates.CHNST_FATAL_ERROR)
+            if (this._state == ChannelStates.Error)
             {
-                return ErrorCodes.ERR_NOERROR;
+                return ErrorCodes.NoError;
             }
 
             switch (this._mode)
             {
-                case ChannelModes.CHMD_JOG:
-                case ChannelModes.CHMD_HANDWHEEL:
+                case ChannelModes.Jog:
+                case ChannelModes.Manual:
                     switch (this._state)
                     {
-                        case ChannelStates.CHNST_READY:
-                        case ChannelStates.CHNST_EXECUTION:
-                        case ChannelStates.CHNST_STOPPED:
-                        case ChannelStates.CHNST_POSTPROCESSING_2:
-                            return ErrorCodes.ERR_NOERROR;
+                        case ChannelStates.Ready:
+                        case ChannelStates.Run:
+                        case ChannelStates.Paused:
+                        case ChannelStates.ReadyForStart:
+                            return ErrorCodes.NoError;
                         default:
-                            return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                            return ErrorCodes.GenericError;
                     }
-                case ChannelModes.CHMD_AUTO:
-                case ChannelModes.CHMD_MDI:
-                case ChannelModes.CHMD_SUBPROG:
-                case ChannelModes.CHMD_USERMACRO:
+                case ChannelModes.Auto:
+                case ChannelModes.MDI:
+                case ChannelModes.Step:
                     switch (this._state)
                     {
-                        case ChannelStates.CHNST_READY:
-                        case ChannelStates.CHNST_EXECUTION:
-                        case ChannelStates.CHNST_STOPPED:
-                        case ChannelStates.CHNST_POSTPROCESSING_2:
-                            return ErrorCodes.ERR_NOERROR;
+                        case ChannelStates.Ready:
+                        case ChannelStates.Run:
+                        case ChannelStates.Paused:
+                        case ChannelStates.ReadyForStart:
+                            return ErrorCodes.NoError;
                         default:
-                            return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                            return ErrorCodes.GenericError;
                     }
                 default:
-                    return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                    return ErrorCodes.GenericError;
             }
         }
 
@@ -958,7 +956,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -971,7 +969,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -987,13 +985,13 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
         }
 
         protected override ErrorCodes InternalExecuteCommand_LoadPcFile(object args)
         {
-            return ErrorCodes.ERR_CL_SVR_EXECUTION;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -1004,10 +1002,10 @@ namespace PcNcCommClient
         {
             if (args == null)
             {
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes ec = ErrorCodes.ERR_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             Guid loadSessionId = this._server.AddSession(SessionReasons.LoadNcProgram);
             try
             {
@@ -1017,18 +1015,18 @@ namespace PcNcCommClient
             {
                 Logger.LogException(e);
                 this._server.EndOfSession(loadSessionId);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
-            if (ec != ErrorCodes.ERR_NOERROR)
+            if (ec != ErrorCodes.NoError)
             {
                 this._server.EndOfSession(loadSessionId);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
             this._server.EndOfSession(loadSessionId);
 
-            return ErrorCodes.ERR_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1038,7 +1036,7 @@ namespace PcNcCommClient
         {
             if (args == null)
             {
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
             try
@@ -1048,7 +1046,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -1062,17 +1060,17 @@ namespace PcNcCommClient
         {
             if (args == null)
             {
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
-            ChannelModes chanModes = ChannelModes.CHMD_UNDEFINED;
-            ErrorCodes ec = ErrorCodes.ERR_NOERROR;
+            ChannelModes chanModes = ChannelModes.Inactive;
+            ErrorCodes ec = ErrorCodes.NoError;
 
             try
             {
                 ec = commClient.SetChannelMode(this._chanNumber, (ChannelModes)args);
 
-                if (ec != ErrorCodes.ERR_NOERROR)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
@@ -1081,13 +1079,13 @@ namespace PcNcCommClient
 
                 if (chanModes == (ChannelModes)args)
                 {
-                    return ErrorCodes.ERR_NOERROR;
+                    return ErrorCodes.NoError;
                 }
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERR_CL_SVR_EXECUTION;
+                return ErrorCodes.GenericError;
             }
 
             Guid SessioGuid = this._server.StartOfSession(SessionReasons.ChangeChanMode);
@@ -1130,10 +1128,10 @@ namespace PcNcCommClient
             // ERR_CL_SVR_EXECUTION.
             if (chanModes == (ChannelModes)args)
             {
-                return ErrorCodes.ERR_NOERROR;
+                return ErrorCodes.NoError;
             }
 
-            return ErrorCodes.ERR_CL_SVR_EXECUTION;
+            return ErrorCodes.GenericError;
         }
     }
 }

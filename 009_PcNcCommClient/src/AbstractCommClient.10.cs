@@ -53,19 +53,19 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelDoubleData, которая зарегистрирована.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanFeedOverride(int channelNum, OnChangeChannelDoubleData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanFeedOver);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrateOverride);
                 if (!ncRequest.Serialize(out sendBuf)) 
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The local delegate is removed only after the controller confirms the watch was
                 // stopped. If the request fails, dlg stays subscribed and the method returns
                 // EcUnknownError.
@@ -74,9 +74,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -84,12 +84,12 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="over">value (0 .. 2.55).</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes SetChannelExternFeedOverride(int channelNum, double over)
         {
             // A negative override cannot be represented by the unsigned value sent to the
             // controller, so it is rejected before any request is built.
-            if (over < 0) return ErrorCodes.EcUnknownError;
+            if (over < 0) return ErrorCodes.GenericError;
             byte[] sendBuf = null;
             UInt32 ucOver = 0;
             try
@@ -100,20 +100,20 @@ namespace PcNcCommClient
                 // rejected above.
                 ucOver = (UInt32)Math.Ceiling(over * PcNcConstants.ExternalFeedOver_1_C - 0.5);
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqSetData;
-                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanExtFeedOver))
-                    return ErrorCodes.EcUnknownError;
+                ncRequest.Kind = NcRequestKind.SetData;
+                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanExternFeedOver))
+                    return ErrorCodes.GenericError;
                 // The scaled override goes to the controller as the 4 bytes of a UInt32 in host
                 // byte order, and the declared size below must match that length.
                 ncRequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(ucOver);
                 ncRequest.MainType.channelRequest.transferredToNcDataSize = 4;
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(sendBuf);
         }
@@ -124,7 +124,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="over">value (0 .. 2.55).</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelExternFeedOverride(int channelNum, out double over, out int version)
         {
             over = 0;
@@ -133,16 +133,16 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanExtFeedOver);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanExternFeedOver);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             int over_int;
             // The controller returns the override as a scaled integer together with a data version
@@ -160,7 +160,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="over">value (0 .. 2.55).</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelExternFeedOverride(int channelNum, out double over)
         {
             int version;
@@ -174,19 +174,19 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelDoubleData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanExternFeedOverride(int channelNum, OnChangeChannelDoubleData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanExtFeedOver);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanExternFeedOver);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The callback is subscribed only after the controller accepts the watch request,
                 // so a rejected request leaves no handler attached. Calling this twice with the
                 // same dlg subscribes it twice.
@@ -195,9 +195,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -205,19 +205,19 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelDoubleData, которая зарегистрирована.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanExternFeedOverride(int channelNum, OnChangeChannelDoubleData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanExtFeedOver);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanExternFeedOver);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is unsubscribed only on a confirmed break. Removing a delegate that
                 // was never added leaves the event unchanged.
                 ChangeChannelExternFeedOver -= dlg;
@@ -225,9 +225,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="d_value">Текущая feedrate обработки.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelFeedrate(int channelNum, out double d_value, out int version)
         {
             d_value = 0;
@@ -245,16 +245,16 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanFeedrate);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrate);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             // Feedrate comes back directly as a double with an int version, so no scaling is
             // applied on this side.
@@ -266,7 +266,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="d_value">Текущая feedrate обработки.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelFeedrate(int channelNum, out double d_value)
         {
             int version;
@@ -280,19 +280,19 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelDoubleData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanFeedrate(int channelNum, OnChangeChannelDoubleData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanFeedrate);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrate);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // Watch handlers are stored in client-side events; the controller only starts or
                 // stops sending changes.
                 ChangeChannelFeedrate += dlg;
@@ -300,9 +300,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -311,27 +311,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelDoubleData, которая зарегистрирована.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanFeedrate(int channelNum, OnChangeChannelDoubleData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanFeedrate);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrate);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelFeedrate -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace PcNcCommClient
         /// <param name="sizeInBytes">Размер блока предварительной подготовки, байт.</param>
         /// <param name="dataSizeInBytes">Количество байт записанных в блок предварительной подготовки.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelIpdBufferState(int channelNum, out uint sizeInBytes, out uint dataSizeInBytes, out int version)
         {
             sizeInBytes = 0;
@@ -351,16 +351,16 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpdBufferState);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpdBufferState);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             // The first value is the buffer capacity and the second is how many bytes it holds,
             // both in bytes, followed by the version.
@@ -373,7 +373,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="sizeInBytes">Размер блока предварительной подготовки, байт.</param>
         /// <param name="dataSizeInBytes">Количество байт записанных в блок предварительной подготовки.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelIpdBufferState(int channelNum, out uint sizeInBytes, out uint dataSizeInBytes)
         {
             int version;
@@ -386,28 +386,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelIpdBuffer.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanIpdBufferState(int channelNum, OnChangeChannelIpdBuffer dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpdBufferState);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpdBufferState);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelIpdBuffer += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -415,27 +415,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelIpdBuffer, которая зарегистрирована.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanIpdBufferState(int channelNum, OnChangeChannelIpdBuffer dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpdBufferState);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpdBufferState);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelIpdBuffer -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -445,7 +445,7 @@ namespace PcNcCommClient
         /// <param name="ipoMode">Режим канала обработки данных.</param>
         /// <param name="ipoState">Состояние канала обработки данных.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelIpoData(int channelNum, out IpoModes ipoMode, out IpoStates ipoState, out int version)
         {
             ipoMode = 0;
@@ -455,16 +455,16 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpoData);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpoData);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             // Mode and state are decoded together from a single reply, so a watcher fires on a
             // change to either one.
@@ -477,7 +477,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала обработки данных.</param>
         /// <param name="ipoMode">Режим канала обработки данных.</param>
         /// <param name="ipoState">Состояние канала обработки данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelIpoData(int channelNum, out IpoModes ipoMode, out IpoStates ipoState)
         {
             int version;
@@ -491,28 +491,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала обработки данных.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelIpoData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanIpoData(int channelNum, OnChangeChannelIpoData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpoData);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpoData);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelIpoData += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -520,27 +520,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала обработки данных.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelIpoData, которая зарегистрирована.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanIpoData(int channelNum, OnChangeChannelIpoData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanIpoData);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpoData);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelIpoData -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пересброса.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelAutoProgReselectFlag(int channelNum, out bool flag)
         {
             int version;
@@ -562,7 +562,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пересброса.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelAutoProgReselectFlag(int channelNum, out bool flag, out int version)
         {
             flag = false;
@@ -572,15 +572,15 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgReselectFlag);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoReselect);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The flag travels as a 4-byte integer; any nonzero value counts as true.
                 ErrorCodes ret = ReceiveIntDataVers(sendBuf, out flagInt, out version);
-                if (ret == ErrorCodes.EcOk)
+                if (ret == ErrorCodes.NoError)
                 {
                     if (flagInt == 0) flag = false;
                     else flag = true;
@@ -590,9 +590,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -600,7 +600,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пересброса.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes SetChannelAutoProgReselectFlag(int channelNum, bool flag)
         {
             byte[] sendBuf = null;
@@ -611,18 +611,18 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqSetData;
-                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgReselectFlag))
-                    return ErrorCodes.EcUnknownError;
+                ncRequest.Kind = NcRequestKind.SetData;
+                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoReselect))
+                    return ErrorCodes.GenericError;
                 ncRequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(flagInt);
                 ncRequest.MainType.channelRequest.transferredToNcDataSize = 4;
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(sendBuf);
         }
@@ -632,28 +632,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanAutoProgReselectFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgReselectFlag);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoReselect);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelAutoProgReselect += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -661,27 +661,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanAutoProgReselectFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgReselectFlag);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoReselect);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelAutoProgReselect -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -689,7 +689,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пуска.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelAutoProgStartFlag(int channelNum, out bool flag)
         {
             int version;
@@ -703,7 +703,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пуска.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelAutoProgStartFlag(int channelNum, out bool flag, out int version)
         {
             flag = false;
@@ -713,14 +713,14 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgStartFlag);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoStart);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
 
                 ErrorCodes ret = ReceiveIntDataVers(sendBuf, out flagInt, out version);
-                if (ret == ErrorCodes.EcOk)
+                if (ret == ErrorCodes.NoError)
                 {
                     if (flagInt == 0) flag = false;
                     else flag = true;
@@ -731,7 +731,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -740,7 +740,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value флага отработки пуска.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes SetChannelAutoProgStartFlag(int channelNum, bool flag)
         {
             byte[] sendBuf = null;
@@ -750,18 +750,18 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqSetData;
-                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgStartFlag))
-                    return ErrorCodes.EcUnknownError;
+                ncRequest.Kind = NcRequestKind.SetData;
+                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoStart))
+                    return ErrorCodes.GenericError;
                 ncRequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(flagInt);
                 ncRequest.MainType.channelRequest.transferredToNcDataSize = 4;
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(sendBuf);
         }
@@ -771,28 +771,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanAutoProgStartFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgStartFlag);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoStart);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelAutoProgStart += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -800,27 +800,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanAutoProgStartFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanAutoProgStartFlag);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAutoStart);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelAutoProgStart -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -828,7 +828,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value состояния флага.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelOptStopFlag(int channelNum, out bool flag)
         {
             int version;
@@ -842,7 +842,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value состояния флага.</param>
         /// <param name="version">version данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelOptStopFlag(int channelNum, out bool flag, out int version)
         {
             flag = false;
@@ -852,16 +852,16 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanOptStopFlag);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanM1Active);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unlike the start and reselect flags, the optional-stop flag travels as a single
                 // byte; any nonzero byte counts as true.
                 ErrorCodes ret = ReceiveByteData(sendBuf, out flagByte);
-                if (ret == ErrorCodes.EcOk)
+                if (ret == ErrorCodes.NoError)
                 {
                     if (flagByte == 0) flag = false;
                     else flag = true;
@@ -871,7 +871,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -880,7 +880,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="flag">value состояния флага.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes SetChannelOptStopFlag(int channelNum, bool flag)
         {
             byte[] sendBuf = null;
@@ -889,20 +889,20 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqSetData;
-                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanOptStopFlag))
-                    return ErrorCodes.EcUnknownError;
+                ncRequest.Kind = NcRequestKind.SetData;
+                if (!ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanM1Active))
+                    return ErrorCodes.GenericError;
                 // A one-byte payload with size 1 matches the byte-wide read in
                 // GetChannelOptStopFlag; sending 4 bytes here would not match that layout.
                 ncRequest.MainType.channelRequest.transferredToNcData = new[] { flagByte };
                 ncRequest.MainType.channelRequest.transferredToNcDataSize = 1;
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(sendBuf);
         }
@@ -912,28 +912,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanOptStopFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanOptStopFlag);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanM1Active);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelOptStop += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -941,27 +941,27 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelBoolData.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanOptStopFlag(int channelNum, OnChangeChannelBoolData dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanOptStopFlag);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanM1Active);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 ChangeChannelOptStop -= dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -970,7 +970,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="GVector">Статусный вектор, значения кодов.</param>
         /// <param name="version">versia данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelGVector(int channelNum, out short[] GVector, out int[] version)
         {
             // The outputs start as null and are replaced by zero-filled arrays of GVectorSize only
@@ -978,31 +978,31 @@ namespace PcNcCommClient
             GVector = null;
             version = null;
             byte[] sendBuf = null;
-            ErrorCodes ret = ErrorCodes.EcOk;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] ncDataBuf = null;
             int ofs = 0;
             try
             {
-                GVector = new short[PcNcConstants.GVectorSize];
-                version = new int[PcNcConstants.GVectorSize];
+                GVector = new short[PcNcConstants.GVectSize];
+                version = new int[PcNcConstants.GVectSize];
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanGVector);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGVector);
 
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Each of the GVectorSize entries takes 2 bytes for the Int16 code plus 4 bytes
                 // for its Int32 version, so 6 bytes per entry; the parse loop below reads exactly
                 // this layout.
-                uint recvSize = (PcNcConstants.GVectorSize * 2) + (PcNcConstants.GVectorSize * 4);
+                uint recvSize = (PcNcConstants.GVectSize * 2) + (PcNcConstants.GVectSize * 4);
                 // The parse below runs whatever ret holds; if ncDataBuf is not filled,
                 // BitConverter throws, and the catch turns that into EcUnknownError.
                 ret = ReceiveNcData(sendBuf, recvSize, out ncDataBuf);
 
                 // Entries are interleaved: code, then version, for each index in turn. The offset
                 // grows by 6 each pass, and the last read ends exactly at recvSize.
-                for (int i = 0; i < PcNcConstants.GVectorSize; i++)
+                for (int i = 0; i < PcNcConstants.GVectSize; i++)
                 {
                     GVector[i] = BitConverter.ToInt16(ncDataBuf, ofs);
                     ofs += sizeof(Int16);
@@ -1013,7 +1013,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                ret = ErrorCodes.EcUnknownError;
+                ret = ErrorCodes.GenericError;
             }
             return ret;
         }
@@ -1023,7 +1023,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="GVector">Статусный вектор, значения кодов.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelGVector(int channelNum, out short[] GVector)
         {
             int[] version = null;
@@ -1036,28 +1036,28 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelGVector.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes WatchChanGVector(int channelNum, OnChangeChannelGVector dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanGVector);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGVector);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
-                if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
+                if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // The handler is subscribed only once the controller accepts the watch.
                 ChangeChannelGVector += dlg;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1065,31 +1065,31 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="dlg">Адрес процедуры типа OnChangeChannelGVector.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes BreakWatchChanGVector(int channelNum, OnChangeChannelGVector dlg)
         {
             byte[] sendBuf = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqBreakWatchChannelData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanGVector);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGVector);
                 if (!ncRequest.Serialize(out sendBuf))
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             // Here the break request is sent outside the try block, so an exception thrown by
             // ReceiveVoid propagates to the caller instead of being logged and mapped to
             // EcUnknownError.
-            if (ReceiveVoid(sendBuf) != ErrorCodes.EcOk)
-                return ErrorCodes.EcUnknownError;
+            if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
             // The handler is removed only when the controller confirms the break.
             ChangeChannelGVector -= dlg;
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1098,7 +1098,7 @@ namespace PcNcCommClient
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="MTDVector">Статусный вектор, значения кодов.</param>
         /// <param name="version">versia данных.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelMTDVector(int channelNum, out short[] MTDVector, out int[] version)
         {
             MTDVector = null;
@@ -1108,13 +1108,13 @@ namespace PcNcCommClient
             // itself fails.
             try
             {
-                MTDVector = new short[PcNcConstants.MTVectorSize];
-                version = new int[PcNcConstants.MTVectorSize];
+                MTDVector = new short[PcNcConstants.MTDVectSize];
+                version = new int[PcNcConstants.MTDVectSize];
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
             byte[] sendBuf = null;
             byte[] ncDataBuf = null;
@@ -1122,27 +1122,27 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.NrqGetData;
-                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.NcrGChanMTDVector);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMTDVector);
 
                 // послать запрос
                 if (!ncRequest.Serialize(out sendBuf))
                 {
-                    return ErrorCodes.EcUnknownError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // проверить код ответа сервера
-                uint recvSize = (PcNcConstants.MTVectorSize * 2) + (PcNcConstants.MTVectorSize * 4);
+                uint recvSize = (PcNcConstants.MTDVectSize * 2) + (PcNcConstants.MTDVectSize * 4);
                 ErrorCodes res = ReceiveNcData(sendBuf, recvSize, out ncDataBuf);
                 // Unlike GetChannelGVector, a failed receive returns its own code here before the
                 // buffer is parsed.
-                if (res != ErrorCodes.EcOk)
+                if (res != ErrorCodes.NoError)
                 {
                     return res;
                 }
 
                 // разобать запрошенные данные
-                for (int i = 0; i < PcNcConstants.MTVectorSize; i++)
+                for (int i = 0; i < PcNcConstants.MTDVectSize; i++)
                 {
                     // The offset steps of 2 and 4 must stay in step with the sizes in recvSize;
                     // changing one without the other shifts every later entry.
@@ -1155,9 +1155,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.EcUnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.EcOk;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1165,7 +1165,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelNum">Номер канала ЧПУ.</param>
         /// <param name="MTDVector">Статусный вектор, значения кодов.</param>
-        /// <returns>ErrorCodes.EcOk, если операции выполнена. Иначе ErrorCodes.EcUnknownError.</returns>
+        /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelMTDVector(int channelNum, out short[] MTDVector)
         {
             int[] version = null;

@@ -25,20 +25,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSubscribeForChanges;
+                req.Kind = NcRequestKind.Watch;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMTDVector);
+                  NcChannelRequestType.ChanMTDVector);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The handler is added only after the controller has accepted the subscription; on
@@ -48,9 +48,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChanMTDVector(int channelNum,
@@ -61,20 +61,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindUnsubscribeFromChanges;
+                req.Kind = NcRequestKind.Break;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMTDVector);
+                  NcChannelRequestType.ChanMTDVector);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The handler is removed only when the unsubscribe succeeds, so after a failed
@@ -84,9 +84,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         /* Channel cooling */
@@ -100,14 +100,14 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCooling);
+                  NcChannelRequestType.ChanCooling);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 int result;
@@ -120,7 +120,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -135,28 +135,28 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSubscribeForChanges;
+                req.Kind = NcRequestKind.Watch;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCooling);
+                  NcChannelRequestType.ChanCooling);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChanCooling(int channelNum,
@@ -167,28 +167,28 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindUnsubscribeFromChanges;
+                req.Kind = NcRequestKind.Break;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCooling);
+                  NcChannelRequestType.ChanCooling);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         /* Tool magazine information */
@@ -217,14 +217,14 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCurrentMagazineState);
+                  NcChannelRequestType.ChanToolMag);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Sixteen bytes are expected: four 4-byte fields. The reply is decoded by fixed
@@ -236,7 +236,7 @@ namespace PcNcCommClient
                 Int32 dataPosition = 0;
                 ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
                                                       out individualData);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -259,9 +259,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes WatchChanToolMag(int channelNum, OnChangeTool dlg)
@@ -271,20 +271,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSubscribeForChanges;
+                req.Kind = NcRequestKind.Watch;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCurrentMagazineState);
+                  NcChannelRequestType.ChanToolMag);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeTool += dlg;
@@ -292,9 +292,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChanToolMag(int channelNum, OnChangeTool dlg)
@@ -304,20 +304,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindUnsubscribeFromChanges;
+                req.Kind = NcRequestKind.Break;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestCurrentMagazineState);
+                  NcChannelRequestType.ChanToolMag);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeTool -= dlg;
@@ -325,9 +325,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         /* Channel Message */
@@ -361,14 +361,14 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMsgData);
+                  NcChannelRequestType.ChanMsg);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Only eight bytes are requested here, yet the reads below go on past offset 8 to
@@ -378,16 +378,16 @@ namespace PcNcCommClient
                                  4 /* version */;
                 byte[] individualData = null;
                 ErrorCodes err = SendSyncCheck(request, out individualData, dataSize);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The first four bytes of the reply carry the controller's own result code; a
                 // non-OK value is returned as is, before any further field is decoded.
                 err = (ErrorCodes)BitConverter.ToInt32(individualData, dataPosition);
                 dataPosition += 4;
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -420,9 +420,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes WatchChanMsg(int channelNum, OnChangeChannelMsg dlg)
@@ -432,20 +432,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSubscribeForChanges;
+                req.Kind = NcRequestKind.Watch;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMsgData);
+                  NcChannelRequestType.ChanMsg);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeChannelMsg += dlg;
@@ -453,9 +453,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChanMsg(int channelNum, OnChangeChannelMsg dlg)
@@ -465,20 +465,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindUnsubscribeFromChanges;
+                req.Kind = NcRequestKind.Break;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMsgData);
+                  NcChannelRequestType.ChanMsg);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeChannelMsg -= dlg;
@@ -486,25 +486,25 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         /* MDI string */
         public virtual ErrorCodes SetChannelMdiString(int channelNum, string mdiString)
         {
-            ErrorCodes err = ErrorCodes.ResultOk;
+            ErrorCodes err = ErrorCodes.NoError;
 
             // Null and empty strings are rejected before the file is written.
             if (String.IsNullOrEmpty(mdiString))
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             string filename;
             err = GetMdiFilename(channelNum, out filename);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -512,7 +512,7 @@ namespace PcNcCommClient
             // The MDI text goes through the file manager first; the request below is sent only
             // after the write succeeds, and it carries no string of its own.
             err = _fileManager.WriteNcFile(filename, mdiString);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -522,29 +522,29 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSeparateBGChange;
+                req.Kind = NcRequestKind.Command;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMdiString);
+                  NcChannelRequestType.ChanMdiString);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             err = ReceiveVoid(request);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelMdiString(int channelNum, out string mdiString)
@@ -559,11 +559,11 @@ namespace PcNcCommClient
             mdiString = "";
             version = 0;
 
-            ErrorCodes err = ErrorCodes.ResultOk;
+            ErrorCodes err = ErrorCodes.NoError;
 
             string filename;
             err = GetMdiFilename(channelNum, out filename);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -572,12 +572,12 @@ namespace PcNcCommClient
             // version out value stays 0.
             err = _fileManager.ReadNcFile(filename, out mdiString,
                                         System.Threading.CancellationToken.None);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes WatchChanMdiString(int channelNum, OnChangeChannelMdiString dlg)
@@ -587,20 +587,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSubscribeForChanges;
+                req.Kind = NcRequestKind.Watch;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMdiString);
+                  NcChannelRequestType.ChanMdiString);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeChannelMdiString += dlg;
@@ -608,9 +608,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChanMdiString(int channelNum, OnChangeChannelMdiString dlg)
@@ -620,20 +620,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindUnsubscribeFromChanges;
+                req.Kind = NcRequestKind.Break;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestMdiString);
+                  NcChannelRequestType.ChanMdiString);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Send request, receive result
-                if (ReceiveVoid(request) != ErrorCodes.ResultOk)
+                if (ReceiveVoid(request) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 ChangeChannelMdiString -= dlg;
@@ -641,9 +641,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         /* TransIpoCommand related */
@@ -658,14 +658,14 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestTransferData);
+                  NcChannelRequestType.ChanTransData);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The struct instance is created first so that its marshalled size gives the
@@ -674,14 +674,14 @@ namespace PcNcCommClient
                 UInt32 dataSize = MarshalHelper.SizeOf(transCommand);
                 ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
                                                     out individualData);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 err = MarshalHelper.ByteArrayToStruct<TransIpoCommand>(individualData, 0,
                                                                        ref transCommand);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -689,9 +689,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChannelTransData(int channelNum,
@@ -704,7 +704,7 @@ namespace PcNcCommClient
                 (MarshalHelper.SizeOf(transCommand) > PcNcConstants.TransmitBufferSize -
                         (NcRequest.GetFixedSize() + 20)))
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             byte[] request = null;
@@ -712,9 +712,9 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindVoidChange;
+                req.Kind = NcRequestKind.SetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestTransferData);
+                  NcChannelRequestType.ChanTransData);
                 // The declared size and the array length must match, since both are taken from the
                 // same SizeOf value.
                 req.MainType.channelRequest.transferredToNcDataSize =
@@ -724,7 +724,7 @@ namespace PcNcCommClient
 
                 ErrorCodes err = MarshalHelper.StructToByteArray(transCommand,
                                                 ref req.MainType.channelRequest.transferredToNcData, 0);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -732,13 +732,13 @@ namespace PcNcCommClient
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(request);
@@ -755,20 +755,20 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSeparateBGChange;
+                req.Kind = NcRequestKind.Command;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestTransferData);
+                  NcChannelRequestType.ChanTransData);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(request);
@@ -789,28 +789,28 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestTransDataAndClearReadyFlag);
+                  NcChannelRequestType.ChanTransDataClearFlag);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 transCommand = new TransIpoCommand();
                 UInt32 dataSize = MarshalHelper.SizeOf(transCommand);
                 ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
                                                     out individualData);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 err = MarshalHelper.ByteArrayToStruct<TransIpoCommand>(individualData, 0,
                                                                        ref transCommand);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -818,9 +818,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         // Free size, maximal data size and the "can add data" flag are obtained
@@ -840,14 +840,14 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
+                req.Kind = NcRequestKind.GetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestOutDataBufferState);
+                  NcChannelRequestType.ChanOutBuffer);
 
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Nine bytes: free size at offset 0, max data size at 4, and a one-byte flag at 8
@@ -857,7 +857,7 @@ namespace PcNcCommClient
                                  1 /* can add data */;
                 ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
                                                       out individualData);
-                if (err != ErrorCodes.ResultOk)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -880,9 +880,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes AddChannelOutData(int channelNum, byte[] data)
@@ -893,7 +893,7 @@ namespace PcNcCommClient
                 data.Length > (PcNcConstants.TransmitBufferSize -
                 (NcRequest.GetFixedSize() + 20)))
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             byte[] request = null;
@@ -901,9 +901,9 @@ namespace PcNcCommClient
             {
                 // Set header data
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindVoidChange;
+                req.Kind = NcRequestKind.SetData;
                 req.SetObjectType_Channel(channelNum,
-                  NcChannelRequestType.chanrequestOutDataBufferState);
+                  NcChannelRequestType.ChanOutBuffer);
                 req.MainType.channelRequest.transferredToNcDataSize = (UInt32)data.Length;
                 // The caller's array is placed into the request as given and is not copied.
                 req.MainType.channelRequest.transferredToNcData = data;
@@ -911,13 +911,13 @@ namespace PcNcCommClient
                 // Serialize header
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(request);
@@ -931,29 +931,29 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.chanrequestVariable);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVarCount);
 
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             // The count is read outside the try block, so any exception thrown by ReceiveUIntData
             // reaches the caller instead of being logged.
             ErrorCodes err = ReceiveUIntData(request, out var_count);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelVarAt(int channelNum, Int32 var_index,
@@ -967,8 +967,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindOneTimeRequest;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.chanrequestVariableOp);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
                 // The payload is only the 4-byte variable index; the reply is expected to be
                 // exactly ChannelVariable.SizeInBytes long.
                 req.MainType.channelRequest.transferredToNcDataSize = sizeof(UInt32);
@@ -977,17 +977,17 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize, out individualData);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -1003,10 +1003,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChannelVar(int channelNum, ChannelVariable var)
@@ -1015,8 +1015,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindVoidChange;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.chanrequestVariableOp);
+                req.Kind = NcRequestKind.SetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 // A null var throws here, and the catch turns that into ResultError.
                 req.MainType.channelRequest.transferredToNcDataSize = (UInt32)var.GetSizeInBytes();
@@ -1024,22 +1024,22 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = ReceiveVoid(request);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChannelVarAlias(int channelNum,
@@ -1048,7 +1048,7 @@ namespace PcNcCommClient
             // An empty name or a negative index is rejected before any request is built.
             if (String.IsNullOrEmpty(progName) || var_index < 0)
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             byte[] request = null;
@@ -1059,8 +1059,8 @@ namespace PcNcCommClient
                 varName.Name = progName;
 
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSeparateBGChange;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.chanrequestVariableOp);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 // Execute operation: set alias
                 using (System.IO.MemoryStream data = new System.IO.MemoryStream())
@@ -1091,22 +1091,22 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = ReceiveVoid(request);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes AddChannelVar(int channelNum, ChannelVariable var,
@@ -1117,7 +1117,7 @@ namespace PcNcCommClient
             // Check input param var
             if (var == null || var.VarLength == 0 || !var.CanBeWrite)
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             byte[] request = null;
@@ -1125,8 +1125,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.kindSeparateBGChange;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.chanrequestVariableOp);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 // Execute operation: add new variable without alias
                 using (System.IO.MemoryStream data = new System.IO.MemoryStream())
@@ -1150,13 +1150,13 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out request))
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
             Int32 dataPosition = 0;
@@ -1164,7 +1164,7 @@ namespace PcNcCommClient
             // The reply holds two integers; the first must equal 4 for the add to count as done,
             // and the second is the new variable index, which must not be negative.
             ErrorCodes err = ReceiveTwoIntData(request, out dataPosition, out var_index);
-            if (err != ErrorCodes.ResultOk)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -1173,10 +1173,10 @@ namespace PcNcCommClient
             // call fails.
             if (var_index < 0 || dataPosition != 4)
             {
-                return ErrorCodes.ResultError;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ResultOk;
+            return ErrorCodes.NoError;
         }
 
         // High level - intended for external use
@@ -1188,10 +1188,10 @@ namespace PcNcCommClient
             {
                 ChannelVariable tmp;
                 if (FindChannelVarForProgName(channelNum, progName,
-                                                out tmp, out var_index) != ErrorCodes.ResultOk ||
+                                                out tmp, out var_index) != ErrorCodes.NoError ||
                     tmp == null || !tmp.CanBeRead || var_index < 0)
                 {
-                    return ErrorCodes.ResultError;
+                    return ErrorCodes.GenericError;
                 }
             }
 

@@ -24,7 +24,7 @@ namespace PcNcCommClient
         {
             // Negative indices are rejected before anything is sent, because the index goes onto
             // the wire as four raw bytes and the server would read -1 as 0xFFFFFFFF.
-            if (var_index < 0) return ErrorCodes.ERROR_INTERNAL;
+            if (var_index < 0) return ErrorCodes.GenericError;
 
             byte[] buf = null;
 
@@ -34,11 +34,11 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                // Channel variable operations all share sub-index GenSubIndex + 2; the first uint
+                req.Kind = NcRequestKind.Command;
+                // Channel variable operations all share sub-index ChanVariable; the first uint
                 // of the payload selects the operation (3 delete, 4 write, 5 find by alias, 7 find
                 // by program name).
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 2);
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -58,21 +58,21 @@ namespace PcNcCommClient
                     req.MainType.channelRequest.transferredToNcData = ms.ToArray();
                 }
 
-                if (!req.Serialize(out buf)) return ErrorCodes.ERROR_INTERNAL;
+                if (!req.Serialize(out buf)) return ErrorCodes.GenericError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
             // Sending happens outside the try block, so transport errors come back as their own
             // error codes rather than being flattened to ERROR_INTERNAL.
             ErrorCodes err = this.ReceiveVoid(buf);
-            if (err != ErrorCodes.ERROR_SUCCESS) return err;
+            if (err != ErrorCodes.NoError) return err;
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -88,11 +88,11 @@ namespace PcNcCommClient
             ErrorCodes err = FindChannelVarForProgName(channelNum, progName, out varTmp, out var_index);
             // A success code is not enough on its own. The lookup can succeed yet give an
             // unreadable variable or a negative index, and both count as failures here.
-            if (err != ErrorCodes.ERROR_SUCCESS ||
+            if (err != ErrorCodes.NoError ||
                 varTmp == null || !varTmp.CanBeRead ||
                 var_index < 0)
             {
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
             return GetChannelVarAt(channelNum, var_index, out var);
@@ -107,16 +107,16 @@ namespace PcNcCommClient
             // A zero VarLength would send an index with no value, so it is refused here before the
             // name lookup costs a round trip.
             if (var == null || var.VarLength == 0)
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
 
             ChannelVariable varTmp = null;
             int var_index = -1;
             ErrorCodes err = FindChannelVarForProgName(channelNum, var.VarName, out varTmp, out var_index);
-            if (err != ErrorCodes.ERROR_SUCCESS ||
+            if (err != ErrorCodes.NoError ||
                 varTmp == null || !varTmp.CanBeWrite ||
                 var_index < 0)
             {
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
             return WriteChannelVarValue(channelNum, var_index, var);
@@ -130,7 +130,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes WriteChannelVarValue(int channelNum, int var_index, ChannelVariable var)
         {
             if (var == null || var.VarLength == 0 || !var.CanBeWrite)
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
 
             byte[] buf = null;
 
@@ -140,8 +140,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 2);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -166,21 +166,21 @@ namespace PcNcCommClient
                 }
 
                 if (!req.Serialize(out buf))
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
 
             ErrorCodes err = this.ReceiveVoid(buf);
-            if (err != ErrorCodes.ERROR_SUCCESS)
+            if (err != ErrorCodes.NoError)
                 return err;
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -206,8 +206,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 2);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -228,19 +228,19 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
 
             // die AW beim Server anfordern
             ErrorCodes err = ReceiveNcData(buf, (uint)size_needed, out data);
-            if (err != ErrorCodes.ERROR_SUCCESS)
+            if (err != ErrorCodes.NoError)
                 return err;
 
             int pos = 0;
@@ -252,7 +252,7 @@ namespace PcNcCommClient
                 // ReadFromBuffer advances pos past the variable, and the index is read from that
                 // position. The order of these two reads must match the server's reply layout.
                 err = var.ReadFromBuffer(data, ref pos);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // index einlesen
@@ -262,10 +262,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -290,8 +290,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 2);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -312,19 +312,19 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
 
             // die AW beim Server anfordern
             ErrorCodes err = ReceiveNcData(buf, (uint)size_needed, out data);
-            if (err != ErrorCodes.ERROR_SUCCESS)
+            if (err != ErrorCodes.NoError)
                 return err;
 
             int pos = 0;
@@ -334,7 +334,7 @@ namespace PcNcCommClient
                 // var_name
                 var = new ChannelVariable();
                 err = var.ReadFromBuffer(data, ref pos);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // index einlesen
@@ -344,10 +344,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         #endregion
@@ -357,7 +357,7 @@ namespace PcNcCommClient
 
         /// <summary>
         /// Kinematics travel as an opaque block of KINEMATIC_SIZE_C bytes. The same sub-index,
-        /// GenSubIndex + 3, serves reading with GET and writing with SET.
+        /// ChanKinematic, serves reading with GET and writing with SET.
         /// </summary>
         public virtual ErrorCodes GetChannelKinematic(int channelNum, out byte[] data)
         {
@@ -372,31 +372,31 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 3);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanKinematic);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 int size_needed = PcNcConstants.KINEMATIC_SIZE_C;
 
                 // die Daten anfordern
                 ErrorCodes err = this.ReceiveNcData(buf, (uint)size_needed, out data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChannelKinematic(int channelNum, byte[] data)
@@ -404,7 +404,7 @@ namespace PcNcCommClient
             // The server expects exactly the block read by GetChannelKinematic, so a buffer of any
             // other length is rejected before sending.
             if (data == null || data.Length != PcNcConstants.KINEMATIC_SIZE_C)
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
 
             byte[] buf = null;
 
@@ -413,10 +413,10 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_SET;
-                if (!req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 3))
+                req.Kind = NcRequestKind.SetData;
+                if (!req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanKinematic))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Die Parameter kopieren
@@ -427,13 +427,13 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(buf);
@@ -449,13 +449,13 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 4);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpCount);
 
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveUIntData(buf, out count);
@@ -463,7 +463,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -480,15 +480,15 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 5);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpAxNum);
 
                 req.MainType.channelRequest.transferredToNcDataSize = sizeof(uint); // Der Index ist SIZE_OF(uint)
                 req.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(sp_index);
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveUIntData(buf, out ax_num);
@@ -497,7 +497,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -513,15 +513,15 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 8);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGoToHomePosition);
 
                 req.MainType.channelRequest.transferredToNcDataSize = sizeof(uint); // Der Index ist SIZE_OF(uint)
                 req.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(hp_index);
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveVoid(buf);
@@ -530,7 +530,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -547,15 +547,15 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 8);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGoToHomePosition);
 
                 req.MainType.channelRequest.transferredToNcDataSize = sizeof(uint); // Der Index ist SIZE_OF(uint)
                 req.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(hp_index);
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveVoid(buf);
@@ -564,7 +564,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -578,8 +578,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 9);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanHandwheelAxAssignment);
 
                 req.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(handwheel_index);
                 // The hard-coded 4 equals sizeof(uint), the length of the handwheel index bytes.
@@ -587,13 +587,13 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveUIntData(buf, out chan_ax_num);
@@ -613,10 +613,10 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_SET;
-                if (!req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 9))
+                req.Kind = NcRequestKind.SetData;
+                if (!req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanHandwheelAxAssignment))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 using (MemoryStream ms = new MemoryStream())
@@ -637,30 +637,30 @@ namespace PcNcCommClient
 
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
 
             err = ReceiveUIntData(buf, out handle2);
-            if (err != ErrorCodes.ERROR_SUCCESS) return err;
+            if (err != ErrorCodes.NoError) return err;
 
             // Rückgabewert muss gleich sein, wie der Set-Parameter
-            if (handle2 != chan_ax_num) return ErrorCodes.ERROR_INTERNAL;
+            if (handle2 != chan_ax_num) return ErrorCodes.GenericError;
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelContourInfo(int channelNum, out ChanContourInfo cci)
         {
             cci = null;
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] data = null;
 
@@ -675,14 +675,14 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 10);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanContourInfo);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The expected reply length is the marshalled size of NcContourInfo_t, so the
@@ -691,12 +691,12 @@ namespace PcNcCommClient
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<NcContourInfo_t>(ref data, 0, ref info);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // Channel numbers are 1-based while ChanList is 0-based. For example, channel 1
@@ -706,10 +706,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -719,7 +719,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetChannelContourData(int channelNum, uint line_index, out DrivesReposCmdData_t data)
         {
             data = new DrivesReposCmdData_t();
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] databuf = null;
             try
@@ -727,8 +727,8 @@ namespace PcNcCommClient
                 // Requestobjekt erzeugen
                 NcRequest req = new NcRequest();
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 11);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanContourData);
 
                 req.MainType.channelRequest.transferredToNcDataSize = sizeof(uint);
                 req.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(line_index);
@@ -736,34 +736,34 @@ namespace PcNcCommClient
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(data);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out databuf);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<DrivesReposCmdData_t>(ref databuf, 0, ref data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelStopData(int channelNum, out CH_STOP_DATA stop_data)
         {
             stop_data = null;
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] data = null;
 
@@ -778,26 +778,26 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 12);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanStopData);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(info);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<CH_STOP_DATA_T>(ref data, 0, ref info);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 stop_data = new CH_STOP_DATA(info);
@@ -805,10 +805,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -817,7 +817,7 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes CheckChannelStopData(int channelNum, CH_STOP_DATA stop_data)
         {
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
 
             try
@@ -826,8 +826,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_SET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 12);
+                req.Kind = NcRequestKind.SetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanStopData);
 
                 // die Größe muss auch im Header angegeben werden
                 uint size_needed = MarshalHelper.SizeOf(stop_data.GetData());
@@ -837,31 +837,31 @@ namespace PcNcCommClient
                 req.MainType.channelRequest.transferredToNcData = new byte[size_needed];
 
                 err = MarshalHelper.StructToByteArray(stop_data.GetData(), ref req.MainType.channelRequest.transferredToNcData, 0);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 err = ReceiveVoid(buf);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes RunChannelStopData(int channelNum, CH_STOP_DATA stop_data)
         {
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
 
             try
@@ -870,8 +870,8 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_EXECUTE;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 12);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanStopData);
 
                 // die Größe muss auch im Header angegeben werden
                 uint size_needed = MarshalHelper.SizeOf(stop_data.GetData());
@@ -879,32 +879,32 @@ namespace PcNcCommClient
                 req.MainType.channelRequest.transferredToNcData = new byte[size_needed];
 
                 err = MarshalHelper.StructToByteArray(stop_data.GetData(), ref req.MainType.channelRequest.transferredToNcData, 0);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 err = ReceiveVoid(buf);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelAxesInfo(int channelNum, out NcChannelAxesInfo info)
         {
             info = new NcChannelAxesInfo();
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] data = null;
 
@@ -917,50 +917,50 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                // The sub-index is GenSubIndex + 13. The reply carries size_of_struct, which is
+                req.Kind = NcRequestKind.GetData;
+                // The sub-index is ChanAxesInfo. The reply carries size_of_struct, which is
                 // checked after unmarshalling.
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 13);
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAxesInfo);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(info);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<NcChannelAxesInfo>(ref data, 0, ref info);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
 
                 // Hier wird das Struktur-Size gecheckt, weil auf der Gegenseite das Size mit einer
                 // Versionsnummer verrechnet wird.
                 if (info.size_of_struct != size_needed)
-                    return ErrorCodes.ERROR_VERSION_MISMATCH;
+                    return ErrorCodes.VersionError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChannelAxesData(int channelNum, CoordinateSystemType cst, out NcChannelAxesData data)
         {
             data = new NcChannelAxesData();
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] databuf = null;
 
@@ -969,8 +969,8 @@ namespace PcNcCommClient
                 // Requestobjekt erzeugen
                 NcRequest req = new NcRequest();
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 14);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanAxesData);
 
                 // The coordinate system is sent as a single byte, so CoordinateSystemType values
                 // must fit in 0 to 255.
@@ -981,45 +981,45 @@ namespace PcNcCommClient
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(data);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out databuf);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<NcChannelAxesData>(ref databuf, 0, ref data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
 
                 // Hier wird das Struktur-Size gecheckt, weil auf der Gegenseite das Size mit einer
                 // Versionsnummer verrechnet wird.
                 if (data.size_of_struct != size_needed)
-                    return ErrorCodes.ERROR_VERSION_MISMATCH;
+                    return ErrorCodes.VersionError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
-        /// Uses sub-index GenSubIndex + 24 with the same one-byte coordinate system payload as
+        /// Uses sub-index ChanToolPosAndOriData with the same one-byte coordinate system payload as
         /// GetChannelAxesData, but without the size_of_struct version check.
         /// </summary>
         public virtual ErrorCodes GetChannelToolPosAndOriData(int channelNum, CoordinateSystemType cst, out NcChannelToolPosAndOriData data)
         {
             data = new NcChannelToolPosAndOriData();
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] databuf = null;
 
@@ -1028,8 +1028,8 @@ namespace PcNcCommClient
                 // Requestobjekt erzeugen
                 NcRequest req = new NcRequest();
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 24);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanToolPosAndOriData);
 
                 req.MainType.channelRequest.transferredToNcData = new byte[1];
                 req.MainType.channelRequest.transferredToNcData[0] = (byte)cst;
@@ -1038,38 +1038,38 @@ namespace PcNcCommClient
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(data);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out databuf);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<NcChannelToolPosAndOriData>(ref databuf, 0, ref data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
-        /// GET on GenSubIndex + 15 reads the parameters once. WatchChannelIpoParams uses the same
+        /// GET on ChanIpoParams reads the parameters once. WatchChannelIpoParams uses the same
         /// sub-index with WATCH to subscribe to changes.
         /// </summary>
         public virtual ErrorCodes GetChannelIpoParams(int channelNum, out InterpolationParams_t ipo_params)
         {
             ipo_params = new InterpolationParams_t();
-            ErrorCodes err = ErrorCodes.ERROR_SUCCESS;
+            ErrorCodes err = ErrorCodes.NoError;
             byte[] buf = null;
             byte[] data = null;
 
@@ -1079,35 +1079,35 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_GET;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 15);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpoParams);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out buf))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint size_needed = MarshalHelper.SizeOf(ipo_params);
 
                 // die Daten anfordern
                 err = ReceiveNcData(buf, size_needed, out data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
 
                 // in die NC-Struktur umwandeln
                 err = MarshalHelper.ByteArrayToStruct<InterpolationParams_t>(ref data, 0, ref ipo_params);
-                if (err != ErrorCodes.ERROR_SUCCESS)
+                if (err != ErrorCodes.NoError)
                     return err;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes WatchChannelIpoParams(int channelNum,  // Die NC SubIndex
@@ -1121,21 +1121,21 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
 
                 // Setzen der grundlegenden Datenelmente
-                req.Kind = NcRequestKind.NCR_WATCH;
-                req.SetObjectType_Channel(channelNum, NcChannelRequestType.GenSubIndex + 15);
+                req.Kind = NcRequestKind.Watch;
+                req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIpoParams);
 
 
                 // Daten in den Puffer serialisieren
                 if (!req.Serialize(out req_data))
                 {
-                    return ErrorCodes.ERROR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Any server error is reported as ERROR_INTERNAL, so the caller does not see the
                 // original code.
                 ErrorCodes err = this.ReceiveVoid(req_data);
-                if (err != ErrorCodes.ERROR_SUCCESS)
-                    return ErrorCodes.ERROR_INTERNAL;
+                if (err != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
 
 
                 // den Watchvorgang beim Server anmelden heißt in diesem Fall die Requesthandhabe erhalten
@@ -1145,10 +1145,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERROR_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         #endregion

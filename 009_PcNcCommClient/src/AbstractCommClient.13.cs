@@ -12,13 +12,13 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eBreakWatch;
+                r.Kind = NcRequestKind.Break;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanIpoParams);
+                    NcChannelRequestType.ChanIpoParams);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The local handler is removed only after the controller acknowledges the break.
                 // If the request fails, dlg stays subscribed.
                 this.ChangeChannelIpoParams -= dlg;
@@ -26,9 +26,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -37,29 +37,29 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetChannelWorkpieceParams(int channelNum, out WorkpieceParams_t w_params)
         {
             w_params = new WorkpieceParams_t();
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] bytesData = null;
             byte[] bytesNcOut = null;
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanWorkpiece);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanWorkpieceParams);
 
                 if (!r.Serialize(out bytesData))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 // The reply is requested with exactly the marshaled size of the struct and decoded
                 // from offset 0. The struct layout must match the controller's.
                 uint size = MarshalHelper.SizeOf(w_params);
                 ret = this.ReceiveNcData(bytesData, size, out bytesNcOut);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
                 ret = MarshalHelper.ByteArrayToStruct(ref bytesNcOut, 0, ref w_params);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -67,9 +67,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes WatchChannelWorkpieceParams(int channelNum, OnChangeWorkpieceParams dlg)
@@ -78,13 +78,13 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eWatch;
+                r.Kind = NcRequestKind.Watch;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanWorkpiece);
+                    NcChannelRequestType.ChanWorkpieceParams);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is attached only after the controller accepts the watch, so a failed
                 // request never leaves a local subscription behind. Call
                 // BreakWatchChannelWorkpieceParams with the same dlg to undo it.
@@ -93,9 +93,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes BreakWatchChannelWorkpieceParams(int channelNum, OnChangeWorkpieceParams dlg)
@@ -104,13 +104,13 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eBreakWatch;
+                r.Kind = NcRequestKind.Break;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanWorkpiece);
+                    NcChannelRequestType.ChanWorkpieceParams);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is removed only after a successful break. On failure the delegate
                 // remains attached and can still be called.
                 this.ChangeChannelWorkpieceParams -= dlg;
@@ -118,9 +118,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -129,26 +129,26 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetChannelInfo(int channelNum, out OperChannelData_t info)
         {
             info = new OperChannelData_t();
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] bytesData = null;
             byte[] bytesNcOut = null;
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanInfo);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanGetChanInfo);
                 if (!r.Serialize(out bytesData))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 uint size = MarshalHelper.SizeOf(info);
                 ret = this.ReceiveNcData(bytesData, size, out bytesNcOut);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
                 ret = MarshalHelper.ByteArrayToStruct(ref bytesNcOut, 0, ref info);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -156,9 +156,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -168,27 +168,27 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetSearchData(int channelNum, out ChannelSearchData_t data)
         {
             data = null;
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] bytesNcOut = null;
             try
             {
                 data = new ChannelSearchData_t();
                 byte[] bytesData = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanSearch);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanRunSearch);
                 if (!r.Serialize(out bytesData))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 uint size = MarshalHelper.SizeOf(data);
                 ret = this.ReceiveNcData(bytesData, size, out bytesNcOut);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
                 ret = MarshalHelper.ByteArrayToStruct(ref bytesNcOut, 0, ref data);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -197,21 +197,21 @@ namespace PcNcCommClient
             {
                 EvvaVo.Logger.LogException(e);
                 // Exceptions in this method are reported as eSearchInternalError, not err.
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes RunSearch(int channelNum, DRV_DATA_FPOS_T filedata, SearchStrategy strategy)
         {
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 byte[] pReqBytes = null;
 
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eExecute;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanSearch);
+                r.Kind = NcRequestKind.Command;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanRunSearch);
 
                 ChannelSearchData_t data = new ChannelSearchData_t();
                 // The strategy enum is sent as a 32-bit unsigned value inside the search struct.
@@ -223,17 +223,17 @@ namespace PcNcCommClient
                 r.MainType.channelRequest.transferredToNcDataSize = data.uint32_size_of_struct;
                 r.MainType.channelRequest.transferredToNcData = new byte[data.uint32_size_of_struct];
                 ret = MarshalHelper.StructToByteArray(data, ref r.MainType.channelRequest.transferredToNcData, 0);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
 
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 ret = this.ReceiveVoid(pReqBytes);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -241,9 +241,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         #endregion
@@ -265,14 +265,14 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanFeedStop);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedStop);
                 if (!r.Serialize(out bytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 ErrorCodes result_code = this.ReceiveIntDataVers(bytes, out s, out version);
-                if (result_code == ErrorCodes.noerr)
+                if (result_code == ErrorCodes.NoError)
                 {
                     // Any nonzero value from the controller means feed stop is active, not just 1.
                     if (s == 0)
@@ -292,9 +292,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes SetChannelFeedStop(int channelNum, bool stop)
         {
@@ -308,22 +308,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eSet;
-                if (!r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanFeedStop))
-                { return ErrorCodes.err; }
+                r.Kind = NcRequestKind.SetData;
+                if (!r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedStop))
+                { return ErrorCodes.GenericError; }
 
                 r.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(bstop);
                 r.MainType.channelRequest.transferredToNcDataSize = sizeof(uint);
 
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
             // The request is sent outside the try, so exceptions thrown while sending are not
             // caught here.
@@ -335,22 +335,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eWatch;
+                r.Kind = NcRequestKind.Watch;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanFeedStop);
+                    NcChannelRequestType.ChanFeedStop);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is attached only once the watch request succeeds.
                 this.ChangeChannelFeedStop += dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes BreakWatchChanFeedStop(int channelNum, OnChangeChannelBoolData dlg)
         {
@@ -358,22 +358,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eBreakWatch;
+                r.Kind = NcRequestKind.Break;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanFeedStop);
+                    NcChannelRequestType.ChanFeedStop);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is detached only once the break request succeeds.
                 this.ChangeChannelFeedStop -= dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -395,11 +395,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanHandledMFuncNum);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanHandledMFunc);
                 if (!r.Serialize(out bytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 // m_func_num and version are passed straight through from the reply. The return
                 // code tells whether they are valid.
@@ -408,7 +408,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
         }
         public virtual ErrorCodes WatchChanHandledMFuncNum(int channelNum, OnChangeChannelIntData dlg)
@@ -417,22 +417,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eWatch;
+                r.Kind = NcRequestKind.Watch;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanHandledMFuncNum);
+                    NcChannelRequestType.ChanHandledMFunc);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is attached only once the watch request succeeds.
                 this.ChangeChannelHandledMFuncNum += dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes BreakWatchChanHandledMFuncNum(int channelNum, OnChangeChannelIntData dlg)
         {
@@ -440,22 +440,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eBreakWatch;
+                r.Kind = NcRequestKind.Break;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanHandledMFuncNum);
+                    NcChannelRequestType.ChanHandledMFunc);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is detached only once the break request succeeds.
                 this.ChangeChannelHandledMFuncNum -= dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         #endregion
@@ -469,17 +469,17 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanMdiFilename);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMdiFilename);
                 if (!r.Serialize(out bytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
             // The request is sent outside the try, so exceptions thrown while sending propagate to
             // the caller.
@@ -492,7 +492,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetChannelHandwheelData(int channelNum, uint handwheel_index, out ChannelHandwheel_t hwlData)
         {
             hwlData = null;
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] bytesNcOut = null;
             try
             {
@@ -500,24 +500,24 @@ namespace PcNcCommClient
 
                 byte[] bytesData = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanHandwheel);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanHandwheelData);
                 // The handwheel index is the only payload of the get: 4 bytes.
                 r.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(handwheel_index);
                 r.MainType.channelRequest.transferredToNcDataSize = sizeof(uint);
 
                 if (!r.Serialize(out bytesData))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 uint size = MarshalHelper.SizeOf(hwlData);
                 ret = this.ReceiveNcData(bytesData, size, out bytesNcOut);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
                 ret = MarshalHelper.ByteArrayToStruct(ref bytesNcOut, 0, ref hwlData);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -526,9 +526,9 @@ namespace PcNcCommClient
             {
                 EvvaVo.Logger.LogException(e);
                 // Exceptions in this method are reported as eSearchInternalError, not err.
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChannelHandwheelData(int channelNum, uint handwheel_index, ChanHandwheelProperty property, object value)
@@ -540,21 +540,21 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eSet;
-                if (!r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanHandwheel))
-                { return ErrorCodes.err; }
+                r.Kind = NcRequestKind.SetData;
+                if (!r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanHandwheelData))
+                { return ErrorCodes.GenericError; }
 
                 uint data_size = SIZE_OF_INDEX_AND_TYPE;
                 byte[] pData = new byte[0];
                 switch (property)
                 {
-                    case ChanHandwheelProperty.eAlwaysActive:
-                    case ChanHandwheelProperty.eIsValid:
-                    case ChanHandwheelProperty.eIsClockwise:
-                    case ChanHandwheelProperty.eIsActive:
-                    case ChanHandwheelProperty.eUseSoftPulsCount:
-                    case ChanHandwheelProperty.eRotDist:
-                    case ChanHandwheelProperty.eUseKeybSim:
+                    case ChanHandwheelProperty.Enabled:
+                    case ChanHandwheelProperty.Present:
+                    case ChanHandwheelProperty.Remote_Active:
+                    case ChanHandwheelProperty.Active:
+                    case ChanHandwheelProperty.Jog_cont:
+                    case ChanHandwheelProperty.Jog_rapid:
+                    case ChanHandwheelProperty.Jog_var:
                         // All these flag properties expect value to be a boxed bool. Any other
                         // type throws InvalidCastException, which the catch below turns into err.
                         byte bval = ((bool)value) ? (byte)1 : (byte)0;
@@ -562,14 +562,14 @@ namespace PcNcCommClient
                         data_size += 1;
                         break;
 
-                    case ChanHandwheelProperty.eMember:
+                    case ChanHandwheelProperty.Chan_ax_num:
                         // value must be a boxed byte (unboxing an int here throws). It is widened
                         // to a 2-byte short, so the payload for eMember is 2 bytes.
                         pData = BitConverter.GetBytes((short)((byte)value));
                         data_size += 2;
                         break;
 
-                    case ChanHandwheelProperty.eSensingAxis:
+                    case ChanHandwheelProperty.FullStruct:
                         // value is a marshalable struct. Its marshaled size sets both the buffer
                         // length and the data_size increment, so the two stay equal.
                         pData = new byte[MarshalHelper.SizeOf(value)];
@@ -577,7 +577,7 @@ namespace PcNcCommClient
                         data_size += MarshalHelper.SizeOf(value);
                         break;
 
-                    case ChanHandwheelProperty.eSoftPulsCount:
+                    case ChanHandwheelProperty.Jog_mult:
                         // value must be a boxed uint. The payload is 4 bytes.
                         pData = BitConverter.GetBytes((uint)value);
                         data_size += 4;
@@ -585,7 +585,7 @@ namespace PcNcCommClient
 
                     // Properties with no encoding here are rejected before anything is sent.
                     default:
-                        return ErrorCodes.err;
+                        return ErrorCodes.GenericError;
                 }
 
                 byte[] mydata = new byte[data_size];
@@ -612,13 +612,13 @@ namespace PcNcCommClient
 
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
             // The request is sent outside the try, so exceptions thrown while sending are not
             // caught or logged here.
@@ -630,22 +630,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eWatch;
+                r.Kind = NcRequestKind.Watch;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanHandwheel);
+                    NcChannelRequestType.ChanHandwheelData);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is attached only once the watch request succeeds.
                 this.ChangeChannelHandwheelData += dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes BreakWatchChanHandwheelData(int channelNum, OnChangeChannelHandwheelData dlg)
         {
@@ -653,22 +653,22 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eBreakWatch;
+                r.Kind = NcRequestKind.Break;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanHandwheel);
+                    NcChannelRequestType.ChanHandwheelData);
                 if (!r.Serialize(out data))
-                { return ErrorCodes.err; }
-                if (this.ReceiveVoid(data) != ErrorCodes.noerr)
-                { return ErrorCodes.err; }
+                { return ErrorCodes.GenericError; }
+                if (this.ReceiveVoid(data) != ErrorCodes.NoError)
+                { return ErrorCodes.GenericError; }
                 // The handler is detached only once the break request succeeds.
                 this.ChangeChannelHandwheelData -= dlg;
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -677,13 +677,13 @@ namespace PcNcCommClient
         public virtual ErrorCodes GetChanDblSyncVar(int channelNum, int index, out double value)
         {
             value = 0.0;
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 byte[] pReqBytes = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanVarDbl);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanDblSyncVar);
                 // A negative index is reinterpreted as a large uint by this cast. Example: -1
                 // becomes 4294967295.
                 r.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes((uint)index);
@@ -691,10 +691,10 @@ namespace PcNcCommClient
 
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 ret = this.ReceiveDoubleData(pReqBytes, out value);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -702,20 +702,20 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChanDblSyncVar(int channelNum, int index, ref double value)
         {
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 byte[] pReqBytes = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eSet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanVarDbl);
+                r.Kind = NcRequestKind.SetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanDblSyncVar);
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
                     r.MainType.channelRequest.transferredToNcDataSize = 0;
@@ -733,13 +733,13 @@ namespace PcNcCommClient
                 }
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 // The controller's reply is read back into value, so on success the caller's
                 // variable holds whatever the controller returned for the write. This can differ
                 // from the value that was sent.
                 ret = this.ReceiveDoubleData(pReqBytes, out value);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -747,30 +747,30 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetChanIntSyncVar(int channelNum, int index, out long value)
         {
             value = 0;
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 byte[] pReqBytes = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanVarInt64);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIntSyncVar);
                 r.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes((uint)index);
                 r.MainType.channelRequest.transferredToNcDataSize = sizeof(uint);
 
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 ret = this.ReceiveInt64Data(pReqBytes, out value);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -778,20 +778,20 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes SetChanIntSyncVar(int channelNum, int index, ref long value)
         {
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 byte[] pReqBytes = null;
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eSet;
-                r.SetObjectType_Channel(channelNum, NcChannelRequestType.eChanVarInt64);
+                r.Kind = NcRequestKind.SetData;
+                r.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanIntSyncVar);
 
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
@@ -809,12 +809,12 @@ namespace PcNcCommClient
                 }
                 if (!r.Serialize(out pReqBytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 // As in the double setter, value is overwritten with the controller's reply on
                 // success.
                 ret = this.ReceiveInt64Data(pReqBytes, out value);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -822,9 +822,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.eSearchInternalError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
         #endregion
 
@@ -834,28 +834,28 @@ namespace PcNcCommClient
         {
             tparams = new ToolParam_t();
             is_tool_active = false;
-            ErrorCodes ret = ErrorCodes.noerr;
+            ErrorCodes ret = ErrorCodes.NoError;
             byte[] bytesData = null;
             byte[] bytesNcOut = null;
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
+                r.Kind = NcRequestKind.GetData;
                 r.SetObjectType_Channel(channelNum,
-                    NcChannelRequestType.eChanToolParams);
+                    NcChannelRequestType.ChanToolData);
 
                 if (!r.Serialize(out bytesData))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 uint size = MarshalHelper.SizeOf(tparams);
                 ret = this.ReceiveNcData(bytesData, size, out bytesNcOut);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
                 ret = MarshalHelper.ByteArrayToStruct(ref bytesNcOut, 0, ref tparams);
-                if (ret != ErrorCodes.noerr)
+                if (ret != ErrorCodes.NoError)
                 {
                     return ret;
                 }
@@ -866,9 +866,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.noerr;
+            return ErrorCodes.NoError;
         }
 
         #endregion
@@ -882,17 +882,17 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Axis(axisIndex, NcAxisRequestType.eAxisName);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Axis(axisIndex, NcAxisRequestType.AxisName);
                 if (!r.Serialize(out bytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
             // The name arrives as UTF-16 text, and the request is sent outside the try.
             return this.ReceiveStringDataUTF16(bytes, out name);
@@ -905,11 +905,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest r = new NcRequest();
-                r.Kind = NcRequestKind.eGet;
-                r.SetObjectType_Axis(axisIndex, NcAxisRequestType.eAxisType);
+                r.Kind = NcRequestKind.GetData;
+                r.SetObjectType_Axis(axisIndex, NcAxisRequestType.AxisType);
                 if (!r.Serialize(out bytes))
                 {
-                    return ErrorCodes.err;
+                    return ErrorCodes.GenericError;
                 }
                 int val = 0;
                 ErrorCodes res = this.ReceiveIntData(bytes, out val);
@@ -921,7 +921,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 EvvaVo.Logger.LogException(e);
-                return ErrorCodes.err;
+                return ErrorCodes.GenericError;
             }
         }
 

@@ -20,12 +20,12 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.MotionType);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisMotionType);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
 
                 int mt = 0;
                 EvvaVo.ErrorCodes res = ReceiveIntDataVers(response, out mt, out version);
@@ -38,7 +38,7 @@ namespace PcNcCommClient
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
         }
 
@@ -61,12 +61,12 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxUnit);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisUnitType);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
 
                 int unit = 0;
                 EvvaVo.ErrorCodes res = ReceiveIntDataVers(response, out unit, out version);
@@ -77,7 +77,7 @@ namespace PcNcCommClient
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
         }
@@ -101,17 +101,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.ChannelNum);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisChannel);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             // The request is sent outside the try block, so any exception from the receive path is
@@ -133,17 +133,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
                 req.SetObjectType_Axis(axisIndex, reqType);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
             // Serialization errors are caught above, but the send and receive are outside the try
             // block. The int that comes back is handed to the caller as version.
@@ -166,19 +166,19 @@ namespace PcNcCommClient
                 req.SetObjectType_Axis(axisIndex, reqType);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
 
                 // Any non-Ok reply is reduced to Failed, so the caller loses the specific error
                 // code.
-                if (ReceiveVoid(response) != EvvaVo.ErrorCodes.Ok)
-                    return EvvaVo.ErrorCodes.Failed;
+                if (ReceiveVoid(response) != EvvaVo.ErrorCodes.NoError)
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
-            return EvvaVo.ErrorCodes.Ok;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -193,23 +193,23 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.BreakWatch,
+                    Kind = EvvaVo.NcRequestKind.Break,
                 };
                 req.SetObjectType_Axis(axisIndex, reqType);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
-            if (ReceiveVoid(response) != EvvaVo.ErrorCodes.Ok)
-                return EvvaVo.ErrorCodes.Failed;
+            if (ReceiveVoid(response) != EvvaVo.ErrorCodes.NoError)
+                return EvvaVo.ErrorCodes.GenericError;
 
-            return EvvaVo.ErrorCodes.Ok;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
 
@@ -224,7 +224,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisActPosValue(int axisIndex, out double pos, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.ActPos, out pos, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisPosition, out pos, out version);
         }
 
         // Коды ошибок:
@@ -238,7 +238,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisEndPosValue(int axisIndex, out double pos, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.EndPos, out pos, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisEndPosition, out pos, out version);
         }
 
         // Коды ошибок:
@@ -252,7 +252,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisActVelValue(int axisIndex, out double vel, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.ActVel, out vel, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisVel, out vel, out version);
         }
 
         // Коды ошибок:
@@ -266,7 +266,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisEndVelValue(int axisIndex, out double vel, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.EndVel, out vel, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisEndVel, out vel, out version);
         }
 
         // Коды ошибок:
@@ -280,7 +280,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisAccelValue(int axisIndex, out double accel, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.Accel, out accel, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisAcc, out accel, out version);
         }
 
 
@@ -295,7 +295,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisDrPosValue(int axisIndex, out double pos, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.DrPos, out pos, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisDrPosition, out pos, out version);
         }
 
         // Коды ошибок:
@@ -309,7 +309,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisEncPosValue(int axisIndex, out double pos, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.EncPos, out pos, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisEncPosition, out pos, out version);
         }
 
         // Коды ошибок:
@@ -323,7 +323,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisDrVelValue(int axisIndex, out double vel, out int version)
         {
-            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.DrVel, out vel, out version);
+            return GetAxisValue(axisIndex, EvvaVo.NcAxisRequestType.AxisDrVel, out vel, out version);
         }
 
         // Коды ошибок:
@@ -345,12 +345,12 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.MotionState);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisMotionState);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
 
                 int _state = 0;
                 EvvaVo.ErrorCodes _res = ReceiveIntDataVers(response, out _state, out version);
@@ -361,7 +361,7 @@ namespace PcNcCommClient
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
         }
 
@@ -370,7 +370,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisLeftEndPos(int axisIndex, out double pos, out int posDiscr)
         {
-            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.LeftEndPos, out pos, out posDiscr);
+            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.AxisLeftEndPos, out pos, out posDiscr);
         }
 
         // Коды ошибок:
@@ -378,7 +378,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisRightEndPos(int axisIndex, out double pos, out int posDiscr)
         {
-            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.RightEndPos, out pos, out posDiscr);
+            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.AxisRightEndPos, out pos, out posDiscr);
         }
 
         // Коды ошибок:
@@ -386,7 +386,7 @@ namespace PcNcCommClient
 
         public virtual EvvaVo.ErrorCodes GetAxisMaxVel(int axisIndex, out double vel, out int velDiscr)
         {
-            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.MaxVel, out vel, out velDiscr);
+            return GetAxis_DoubleInt(axisIndex, EvvaVo.NcAxisRequestType.AxisMaxVel, out vel, out velDiscr);
         }
 
         // Коды ошибок:
@@ -402,17 +402,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
                 req.SetObjectType_Axis(axisIndex, type);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             return ReceiveDoubleDataInt(response, out valDouble, out valDiscr);
@@ -430,21 +430,21 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Set,
+                    Kind = EvvaVo.NcRequestKind.SetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.RefAxPos);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisSetRefPoint);
                 // The position is sent as the 8 raw bytes of a double in the local byte order, and
                 // the size field must stay 8 to match them.
                 req.MainType.axisRequest.transferredToNcData = BitConverter.GetBytes(axPos);
                 req.MainType.axisRequest.transferredToNcDataSize = (uint)8;
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
             return ReceiveVoid(response);
         }
@@ -460,17 +460,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.IsAxReferenced);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisIsRef);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             byte ref_byte = 0;
@@ -478,7 +478,7 @@ namespace PcNcCommClient
 
             // Any nonzero byte means referenced. On failure the out flag stays false and the error
             // code is passed through unchanged.
-            if (res == EvvaVo.ErrorCodes.Ok)
+            if (res == EvvaVo.ErrorCodes.NoError)
             {
                 if (ref_byte == 0)
                 {
@@ -511,21 +511,21 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxDiscr);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisDiscr);
 
                 if (!req.Serialize(out requestBytes))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
 
                 EvvaVo.ErrorCodes res = ReceiveNcData(requestBytes, size, out responseBytes);
-                if (res != EvvaVo.ErrorCodes.Ok)
+                if (res != EvvaVo.ErrorCodes.NoError)
                     return res;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             // The reply is decoded in its own try block so that a short or null buffer, which
@@ -543,9 +543,9 @@ namespace PcNcCommClient
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
-            return EvvaVo.ErrorCodes.Ok;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         // Коды ошибок:
@@ -559,17 +559,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.IsAxSpindle);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisIsSpindle);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             byte spindle_byte = 0;
@@ -577,7 +577,7 @@ namespace PcNcCommClient
 
             // Any nonzero byte means spindle. On failure is_ax_spindle stays false and the error
             // is returned as received.
-            if (res == EvvaVo.ErrorCodes.Ok)
+            if (res == EvvaVo.ErrorCodes.NoError)
             {
                 if (spindle_byte == 0)
                 {
@@ -600,17 +600,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.IsAxFeed);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisIsFeed);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             byte feed_byte = 0;
@@ -618,7 +618,7 @@ namespace PcNcCommClient
 
             // Any nonzero byte means feed axis. On failure is_ax_feed stays false and the error is
             // returned as received.
-            if (res == EvvaVo.ErrorCodes.Ok)
+            if (res == EvvaVo.ErrorCodes.NoError)
             {
                 if (feed_byte == 0)
                 {
@@ -638,7 +638,7 @@ namespace PcNcCommClient
         public virtual EvvaVo.ErrorCodes GetNcAxInfo(int axisIndex, out EvvaVo.NcAxisInfo_t ncaxinfo)
         {
             ncaxinfo = new EvvaVo.NcAxisInfo_t();
-            EvvaVo.ErrorCodes res = EvvaVo.ErrorCodes.Ok;
+            EvvaVo.ErrorCodes res = EvvaVo.ErrorCodes.NoError;
             byte[] requestBytes = null;
             byte[] responseBytes = null;
 
@@ -646,32 +646,32 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.NcAxInfo);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisInfoEx);
 
                 if (!req.Serialize(out requestBytes))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
                 
                 // The expected reply length is the marshalled size of NcAxisInfo_t. A change to
                 // the struct's layout on either side must be matched, or the decode below reads
                 // fields at the wrong offsets.
                 uint size = EvvaVo.MarshalHelper.SizeOf(ncaxinfo);
                 res = ReceiveNcData(requestBytes, size, out responseBytes);
-                if (res != EvvaVo.ErrorCodes.Ok)
+                if (res != EvvaVo.ErrorCodes.NoError)
                     return res;
 
                 res = EvvaVo.MarshalHelper.ByteArrayToStruct(ref responseBytes, 0, ref ncaxinfo);
-                if (res != EvvaVo.ErrorCodes.Ok)
+                if (res != EvvaVo.ErrorCodes.NoError)
                     return res;
 
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
-            return EvvaVo.ErrorCodes.Ok;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
 
@@ -681,7 +681,7 @@ namespace PcNcCommClient
         public virtual EvvaVo.ErrorCodes GetAxInfo(int axisIndex, out EvvaVo.AxInfo_t axinfo)
         {
             axinfo = new EvvaVo.AxInfo_t();
-            EvvaVo.ErrorCodes res = EvvaVo.ErrorCodes.Ok;
+            EvvaVo.ErrorCodes res = EvvaVo.ErrorCodes.NoError;
             byte[] requestBytes = null;
             byte[] responseBytes = null;
 
@@ -689,30 +689,30 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxInfo);
+                req.SetObjectType_Axis(axisIndex, EvvaVo.NcAxisRequestType.AxisInfo);
 
                 if (!req.Serialize(out requestBytes))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
                     
                 // The expected reply length is the marshalled size of AxInfo_t, and it must match
                 // the controller's layout of the same structure.
                 uint size = EvvaVo.MarshalHelper.SizeOf(axinfo);
                 res = ReceiveNcData(requestBytes, size, out responseBytes);
-                if (res != EvvaVo.ErrorCodes.Ok)
+                if (res != EvvaVo.ErrorCodes.NoError)
                     return res;
 
                 res = EvvaVo.MarshalHelper.ByteArrayToStruct(ref responseBytes, 0, ref axinfo);
-                if (res != EvvaVo.ErrorCodes.Ok)
+                if (res != EvvaVo.ErrorCodes.NoError)
                     return res;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
-            return EvvaVo.ErrorCodes.Ok;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
 
@@ -727,7 +727,7 @@ namespace PcNcCommClient
                 return false;
 
             EvvaVo.NcFileInfo fileInfo;
-            if (GetFileInfo(strNcFilename, out fileInfo) == EvvaVo.ErrorCodes.Ok)
+            if (GetFileInfo(strNcFilename, out fileInfo) == EvvaVo.ErrorCodes.NoError)
                 return true;
 
             return false;
@@ -742,7 +742,7 @@ namespace PcNcCommClient
                 return false;
 
             EvvaVo.NcFileInfo fileInfo;
-            if (GetDirInfo(strNcFilename, out fileInfo) == EvvaVo.ErrorCodes.Ok)
+            if (GetDirInfo(strNcFilename, out fileInfo) == EvvaVo.ErrorCodes.NoError)
                 return true;
 
             return false;
@@ -757,10 +757,10 @@ namespace PcNcCommClient
         protected virtual EvvaVo.ErrorCodes WaitForFileOperation(EvvaVo.EwiFileKinds kind, string filename)
         {
             if (!IsConnected)
-                return EvvaVo.ErrorCodes.NoConnection;
+                return EvvaVo.ErrorCodes.TransferError;
 
             if (string.IsNullOrEmpty(filename))
-                return EvvaVo.ErrorCodes.BadPath;
+                return EvvaVo.ErrorCodes.Error_file_name;
 
             int schedulerSpinCount = EvvaVo.PcNcConstants.max_file_op_wait_ms / EvvaVo.PcNcConstants.wait_quantum_low_ms;
             if (schedulerSpinCount <= 0)
@@ -774,12 +774,12 @@ namespace PcNcCommClient
                 // _fileManager is read again on every pass because it can become null while
                 // waiting. That case is reported as NoMemory, not as a timeout.
                 if (_fileManager == null)
-                    return EvvaVo.ErrorCodes.NoMemory;
+                    return EvvaVo.ErrorCodes.Error_mem_alloc;
 
                 // A connection lost partway through the wait ends it at once with NoConnection
                 // instead of spinning until the timeout.
                 if (!IsConnected)
-                    return EvvaVo.ErrorCodes.NoConnection;
+                    return EvvaVo.ErrorCodes.TransferError;
 
                 // The refresh task is fire-and-forget and is never awaited, so a refresh may still
                 // be running when the cache is checked after the sleep. A slow refresh only pushes
@@ -795,50 +795,50 @@ namespace PcNcCommClient
                 // once.
                 switch (kind)
                 {
-                    case EvvaVo.EwiFileKinds.DirToAdd:
+                    case EvvaVo.EwiFileKinds.CreateFile:
                         if (_fileManager.ContainsFile(filename))
-                            return EvvaVo.ErrorCodes.Ok;
+                            return EvvaVo.ErrorCodes.NoError;
                         break;
-                    case EvvaVo.EwiFileKinds.DirNew:
+                    case EvvaVo.EwiFileKinds.CreateDir:
                         if (_fileManager.ContainsDirectory(filename))
-                            return EvvaVo.ErrorCodes.Ok;
+                            return EvvaVo.ErrorCodes.NoError;
                         break;
-                    case EvvaVo.EwiFileKinds.DirToDelete:
+                    case EvvaVo.EwiFileKinds.RemoveFile:
                         if (!_fileManager.ContainsFile(filename))
-                            return EvvaVo.ErrorCodes.Ok;
+                            return EvvaVo.ErrorCodes.NoError;
                         break;
-                    case EvvaVo.EwiFileKinds.DirDeleted:
+                    case EvvaVo.EwiFileKinds.RemoveDir:
                         if (!_fileManager.ContainsDirectory(filename))
-                            return EvvaVo.ErrorCodes.Ok;
+                            return EvvaVo.ErrorCodes.NoError;
                         break;
                     default:
-                        return EvvaVo.ErrorCodes.Ok;
+                        return EvvaVo.ErrorCodes.NoError;
                 }
             }
 
             switch (kind)
             {
-                case EvvaVo.EwiFileKinds.DirToAdd:
+                case EvvaVo.EwiFileKinds.CreateFile:
                     if (IsNcFileExist(filename))
-                        return EvvaVo.ErrorCodes.Ok;
+                        return EvvaVo.ErrorCodes.NoError;
                     break;
-                case EvvaVo.EwiFileKinds.DirNew:
+                case EvvaVo.EwiFileKinds.CreateDir:
                     if (IsNcDirectoryExist(filename))
-                        return EvvaVo.ErrorCodes.Ok;
+                        return EvvaVo.ErrorCodes.NoError;
                     break;
-                case EvvaVo.EwiFileKinds.DirToDelete:
+                case EvvaVo.EwiFileKinds.RemoveFile:
                     if (!IsNcFileExist(filename))
-                        return EvvaVo.ErrorCodes.Ok;
+                        return EvvaVo.ErrorCodes.NoError;
                     break;
-                case EvvaVo.EwiFileKinds.DirDeleted:
+                case EvvaVo.EwiFileKinds.RemoveDir:
                     if (!IsNcDirectoryExist(filename))
-                        return EvvaVo.ErrorCodes.Ok;
+                        return EvvaVo.ErrorCodes.NoError;
                     break;
                 default:
-                    return EvvaVo.ErrorCodes.Ok;
+                    return EvvaVo.ErrorCodes.NoError;
             }
 
-            return EvvaVo.ErrorCodes.FileOperationTimeOut;
+            return EvvaVo.ErrorCodes.TimeoutError;
         }
 
         // Коды ошибок:
@@ -852,17 +852,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.NcRootDir);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.RootDirName);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             // The root folder name comes back as UTF-16. filename stays empty if the request could
@@ -883,17 +883,17 @@ namespace PcNcCommClient
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.RootFsInfo);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.RootNcFsInfo);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             // totalSize and freeSize are left at 0.0 if the request fails before it is sent.
@@ -910,7 +910,7 @@ namespace PcNcCommClient
 
             // A null or empty name is refused before any encoding or sending.
             if (string.IsNullOrEmpty(filename))
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
 
             // The name is sent as UTF-16, so the byte count is about twice the character count,
             // and four bytes for each surrogate pair. It must fit in the transmit buffer after the
@@ -918,16 +918,16 @@ namespace PcNcCommClient
             // 200 bytes.
             int byte_cnt = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (byte_cnt > EvvaVo.PcNcConstants.TransmitBufferSize - (EvvaVo.NcRequest.GetFixedSize() + 20))
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
 
             byte[] response = null;
             try
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.FsInfoOfFile);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.NcFsInfo);
                 // The name goes out as UTF-16 with no terminator, and its length travels in
                 // transferredToNcDataSize. The size field must equal the byte array length, which
                 // is why the same Unicode encoding gives both values.
@@ -935,12 +935,12 @@ namespace PcNcCommClient
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)byte_cnt;
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             return ReceiveTwoDoubleData(response, out totalSize, out freeSize);
@@ -950,16 +950,16 @@ namespace PcNcCommClient
         {
             fileInfo = null;
             if (string.IsNullOrEmpty(filename))
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
 
             byte[] response = null;
             try
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.InfoOfDir);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.DirInfo);
                 // Unlike GetNcFsInfo, this path has no check of the name's length against the
                 // transmit buffer before serializing, so an over-long name fails or throws in
                 // Serialize.
@@ -967,12 +967,12 @@ namespace PcNcCommClient
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)System.Text.Encoding.Unicode.GetByteCount(filename);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
             EvvaVo.ErrorCodes err = ReceiveNcFileInfo(response, out fileInfo);
 
@@ -981,7 +981,7 @@ namespace PcNcCommClient
             if (_dnmp.trace_filesystem_events != 0)
             {
                 string s = "FS (GetDirInfo): " + filename + ", ";
-                if (err != EvvaVo.ErrorCodes.Ok)
+                if (err != EvvaVo.ErrorCodes.NoError)
                     s += err.ToString();
                 else
                 {
@@ -1001,26 +1001,26 @@ namespace PcNcCommClient
         {
             fileInfo = null;
             if (string.IsNullOrEmpty(filename))
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
 
             byte[] response = null;
             try
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.InfoOfFile);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.FileInfo);
                 req.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)System.Text.Encoding.Unicode.GetByteCount(filename);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             EvvaVo.ErrorCodes err = ReceiveNcFileInfo(response, out fileInfo);
@@ -1030,7 +1030,7 @@ namespace PcNcCommClient
             if (_dnmp.trace_filesystem_events != 0)
             {
                 string s = "FS (GetFileInfo): " + filename + ", ";
-                if (err != EvvaVo.ErrorCodes.Ok)
+                if (err != EvvaVo.ErrorCodes.NoError)
                     s += err.ToString();
                 else
                 {
@@ -1049,26 +1049,26 @@ namespace PcNcCommClient
         {
             count = 0;
             if (string.IsNullOrEmpty(filename))
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
 
             byte[] response = null;
             try
             {
                 var req = new EvvaVo.NcRequest()
                 {
-                    Kind = EvvaVo.NcRequestKind.Get,
+                    Kind = EvvaVo.NcRequestKind.GetData,
                 };
-                req.SetObjectType_File(EvvaVo.NcFileRequestType.ChildFilesCount);
+                req.SetObjectType_File(EvvaVo.NcFileRequestType.ChildFileCount);
                 req.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)System.Text.Encoding.Unicode.GetByteCount(filename);
 
                 if (!req.Serialize(out response))
-                    return EvvaVo.ErrorCodes.Failed;
+                    return EvvaVo.ErrorCodes.GenericError;
             }
             catch (Exception x)
             {
                 EvvaVo.Logger.LogException(x);
-                return EvvaVo.ErrorCodes.Failed;
+                return EvvaVo.ErrorCodes.GenericError;
             }
 
             // The child count is decoded as a single int with no version field.

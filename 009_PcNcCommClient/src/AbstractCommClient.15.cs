@@ -18,7 +18,7 @@ namespace PcNcCommClient
             fileInfo = null;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             byte[] sendBuff = null;
 
@@ -26,8 +26,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrGetChildFromListByIndex);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_File(NcFileRequestType.ChildFileInfo);
                 // This is the UTF-16 byte count, not the character count; "DIR" gives 6.
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
@@ -49,12 +49,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // fileInfo stays null unless the controller returns a child entry for this index.
@@ -63,14 +63,14 @@ namespace PcNcCommClient
         public virtual ErrorCodes CreateDirectory(string filename)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             // The name must fit in the transmit buffer after the fixed request header and five
             // ints. The size is in UTF-16 bytes, so each character counts as 2 bytes; a
             // 10-character name is 20 bytes.
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
 
@@ -78,17 +78,17 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrCreateDirectory);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.CreateDir);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // The controller first has to accept the request. Only then does the method wait for
@@ -100,7 +100,7 @@ namespace PcNcCommClient
 
             // Blocks until the controller reports the new-directory event for this name, or
             // returns that wait's error code.
-            functionRC = WaitForFileOperation(EwiFileKinds.ewiFilecNewDir, filename);
+            functionRC = WaitForFileOperation(EwiFileKinds.CreateDir, filename);
             if (functionRC != ErrorCodes.NoError)
                 return functionRC;
 
@@ -109,11 +109,11 @@ namespace PcNcCommClient
         public virtual ErrorCodes RemoveDirectory(string filename)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
 
@@ -121,17 +121,17 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrDeleteDirectory);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.RemoveDir);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes functionRC = ReceiveVoid(sendBuff);
@@ -140,7 +140,7 @@ namespace PcNcCommClient
 
             // This waits for the controller's delete-directory event. Without the wait, a caller
             // could go on before the directory is gone.
-            functionRC = WaitForFileOperation(EwiFileKinds.ewiFileDeleteDir, filename);
+            functionRC = WaitForFileOperation(EwiFileKinds.RemoveDir, filename);
             if (functionRC != ErrorCodes.NoError)
                 return functionRC;
 
@@ -149,28 +149,28 @@ namespace PcNcCommClient
         public virtual ErrorCodes CreateFile(string filename)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
             byte[] sendBuff = null;
 
             try
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrCreateFile);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.CreateFile);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes functionRC = ReceiveVoid(sendBuff);
@@ -179,7 +179,7 @@ namespace PcNcCommClient
 
             // This waits for the file-create event, so the file exists on the controller before
             // the method returns NoError.
-            functionRC = WaitForFileOperation(EwiFileKinds.ewiFileCreate, filename);
+            functionRC = WaitForFileOperation(EwiFileKinds.CreateFile, filename);
             if (functionRC != ErrorCodes.NoError)
                 return functionRC;
 
@@ -191,30 +191,30 @@ namespace PcNcCommClient
             counter = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
             byte[] sendBuff = null;
 
             try
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrGetUseCounter);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_File(NcFileRequestType.GetFileCounter);
                 // For these single-name requests the payload is the raw UTF-16 name, with no
                 // length prefix. The size field alone tells the controller where the name ends.
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // The controller's answer is a single int, the current use counter.
@@ -225,28 +225,28 @@ namespace PcNcCommClient
             counter = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
             try
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrIncrementUseCounter);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.IncFileCounter);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // counter receives the value the controller returns after the increment.
@@ -257,11 +257,11 @@ namespace PcNcCommClient
             counter = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
 
@@ -269,17 +269,17 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrDecrementUseCounter);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.DecFileCounter);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // counter receives the value the controller returns after the decrement.
@@ -288,11 +288,11 @@ namespace PcNcCommClient
         public virtual ErrorCodes DeleteFile(string filename)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
 
@@ -300,17 +300,17 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrDeleteNcFile);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.RemoveFile);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes functionRC = ReceiveVoid(sendBuff);
@@ -319,7 +319,7 @@ namespace PcNcCommClient
 
             // This waits for the delete event, so the caller does not see NoError before the file
             // is removed.
-            functionRC = WaitForFileOperation(EwiFileKinds.ewiFileDelete, filename);
+            functionRC = WaitForFileOperation(EwiFileKinds.RemoveFile, filename);
             if (functionRC != ErrorCodes.NoError)
                 return functionRC;
 
@@ -331,11 +331,11 @@ namespace PcNcCommClient
             size = 0;
             
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
             if (bytesInFName > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 5 * NcRequest.INTSIZE))
-                return ErrorCodes.Failed; //name is too long
+                return ErrorCodes.GenericError; //name is too long
 
             byte[] sendBuff = null;
 
@@ -343,17 +343,17 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrOpenFileForReading);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.OpenFileForReading);
                 request.MainType.fileRequest.transferredToNcData = System.Text.Encoding.Unicode.GetBytes(filename);
                 request.MainType.fileRequest.transferredToNcDataSize = (uint)bytesInFName;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // The controller returns two ints, the read handle and the file size in bytes, which
@@ -366,7 +366,7 @@ namespace PcNcCommClient
             received_count = 0;
             
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             byte[] sendBuff = null;
 
@@ -374,8 +374,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrReadFile);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_File(NcFileRequestType.Read);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -396,12 +396,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             // count, data_offset and data tell the receive where to place the returned bytes.
@@ -412,7 +412,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes EndFileReading(string filename, int handle)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             byte[] sendBuff = null;
 
@@ -420,8 +420,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrEndFileReading);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.EndReading);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -438,12 +438,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(sendBuff);
@@ -453,15 +453,15 @@ namespace PcNcCommClient
             handle = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             try
             {
                 // prepare and serialise request
                 byte[] sendBuff = null;
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrOpenFileForWriting);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.OpenFileForWriting);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -478,7 +478,7 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
 
                 // The receive is inside the try here, so exceptions during the exchange are also
                 // logged and reported as Failed.
@@ -489,7 +489,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -500,15 +500,15 @@ namespace PcNcCommClient
             saved_count = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             try
             {
                 // prepare and serialise request
                 byte[] sendBuff = null;
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTOANDFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrWriteFile);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_File(NcFileRequestType.Write);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -543,7 +543,7 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
 
                 // saved_count is the byte count the controller reports as stored, and it may be
                 // less than count.
@@ -554,7 +554,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -562,7 +562,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes EndFileWriting(string filename, int handle)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             byte[] sendBuff = null;
 
@@ -570,8 +570,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrEndFileWriting);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.EndWriting);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -586,12 +586,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(sendBuff);
@@ -602,15 +602,15 @@ namespace PcNcCommClient
             handle = 0;
 
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             try
             {
                 // prepare and serialise request
                 byte[] sendBuff = null;
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrOpenFileForWritingDirect);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.OpenFileForWritingDirect);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -625,7 +625,7 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
 
                 // The controller answers with a 64-bit handle, unlike OpenFileForWriting, which
                 // receives a 32-bit int.
@@ -636,7 +636,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -651,8 +651,8 @@ namespace PcNcCommClient
                 // prepare and serialise request
                 byte[] sendBuff = null;
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTOANDFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrWriteFileDirect);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_File(NcFileRequestType.WriteDirect);
                 using (MemoryStream ms = new MemoryStream())
                 {
                     request.MainType.fileRequest.transferredToNcDataSize = 0;
@@ -675,7 +675,7 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
 
                 ErrorCodes res = ReceiveIntData(sendBuff, out saved_count);
                 if (res != ErrorCodes.NoError)
@@ -684,7 +684,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -698,8 +698,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrEndFileWritingDirect);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.EndWritingDirect);
                 using (MemoryStream ms = new MemoryStream())
                 {
                     request.MainType.fileRequest.transferredToNcDataSize = 0;
@@ -709,12 +709,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(sendBuff);
@@ -723,7 +723,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes ChangeNcFileType(string filename, FileTypes newType)
         {
             if (String.IsNullOrEmpty(filename))
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
 
             byte[] sendBuff = null;
 
@@ -731,8 +731,8 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqTONC;
-                request.SetObjectType_File(NcFileRequestType.ncfrChangeNcFileType);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_File(NcFileRequestType.ChangeType);
                 int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -749,12 +749,12 @@ namespace PcNcCommClient
                     request.MainType.fileRequest.transferredToNcData = ms.ToArray();
                 }
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveVoid(sendBuff);
@@ -770,18 +770,18 @@ namespace PcNcCommClient
             {
                 // prepare and serialise request
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.ncrqFROMNC;
-                request.SetObjectType_File(NcFileRequestType.ncfrGetMessageCounters);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_File(NcFileRequestType.MessagesInfo);
                 // This query carries no payload, so the declared size is zero and no data array is
                 // set.
                 request.MainType.fileRequest.transferredToNcDataSize = 0;
                 if (!request.Serialize(out sendBuff))
-                    return ErrorCodes.Failed;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
             
             // The two ints are the message count and the free count, in that order.
@@ -797,19 +797,19 @@ namespace PcNcCommClient
         	// Valid table positions are 1 to 64. Zero and anything above 64 are rejected before
         	// any request is built.
         	if (number == 0 || number > 64)
-        		return ErrorCodes.Failed;
+        		return ErrorCodes.GenericError;
         	try
         	{
         		// prepare and serialise request
         		NcRequest request = new NcRequest();
-        		request.Kind = NcRequestKind.ncrqFROMNC;
-        		request.SetObjectType_File(NcFileRequestType.ncfrGetProgTableItem);
+        		request.Kind = NcRequestKind.GetData;
+        		request.SetObjectType_File(NcFileRequestType.ProgTable);
         		// The payload is only the table position, written as a 4-byte unsigned int in
         		// machine byte order, so the declared size is exactly one INTSIZE.
         		request.MainType.fileRequest.transferredToNcDataSize = NcRequest.INTSIZE;
         		request.MainType.fileRequest.transferredToNcData = BitConverter.GetBytes(number);
         		if (!request.Serialize(out sendBuff))
-        			return ErrorCodes.Failed;
+        			return ErrorCodes.GenericError;
         		
         		// On success, filename holds the UTF-16 string the controller returned for this
         		// table position. On early failure it stays String.Empty.
@@ -821,7 +821,7 @@ namespace PcNcCommClient
         		// A failure here is reported as SocketValidationError, not Failed. This covers
         		// serialisation and also the receive on the line above, because that receive is
         		// inside the try.
-        		return ErrorCodes.SocketValidationError;
+        		return ErrorCodes.TransferError;
         	}
         	
             return retCode;
@@ -833,13 +833,13 @@ namespace PcNcCommClient
         	
         	// This uses the same 1 to 64 range as GetProgTableItem.
         	if (number == 0 || number > 64)
-        		return ErrorCodes.Failed;
+        		return ErrorCodes.GenericError;
         	try
         	{
         		// prepare and serialise request
         		NcRequest request = new NcRequest();
-        		request.Kind = NcRequestKind.ncrqTOANDFROMNC;
-        		request.SetObjectType_File(NcFileRequestType.ncfrGetProgTableItem);
+        		request.Kind = NcRequestKind.Command;
+        		request.SetObjectType_File(NcFileRequestType.ProgTable);
         		int bytesInFName = System.Text.Encoding.Unicode.GetByteCount(filename);
         		using (MemoryStream ms = new MemoryStream())
 				{
@@ -856,7 +856,7 @@ namespace PcNcCommClient
 					request.MainType.fileRequest.transferredToNcData = ms.ToArray();
 				}
         		if (!request.Serialize(out sendBuff))
-        			return ErrorCodes.Failed;
+        			return ErrorCodes.GenericError;
         		
         		// The receive is inside the try, so an exception during the exchange is logged and
         		// reported as SocketValidationError.
@@ -866,7 +866,7 @@ namespace PcNcCommClient
         	catch (Exception ex)
         	{
         		Logger.LogException(ex);
-        		return ErrorCodes.SocketValidationError;
+        		return ErrorCodes.TransferError;
         	}
         	
 

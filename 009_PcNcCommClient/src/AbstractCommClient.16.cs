@@ -21,20 +21,20 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.RequestKind_ReadWrite;
-                req.SetObjectType_File(NcFileRequestType.FileRequestType_HandleScfFile);
+                req.Kind = NcRequestKind.Command;
+                req.SetObjectType_File(NcFileRequestType.HandleSpecFile);
                 // The payload is the marshalled struct. Its length comes from Marshal.SizeOf, so
                 // the struct layout decides what the controller receives.
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(cmd);
                 req.MainType.fileRequest.transferredToNcData = new byte[req.MainType.fileRequest.transferredToNcDataSize];
                 MarshalHelper.StructToByteArray(cmd, ref req.MainType.fileRequest.transferredToNcData);
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
                 return ReceiveNcData(package, out data, out received_count);
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_EXCEPTION;
+                return ErrorCodes.ExceptionError;
             }
         }
 
@@ -49,7 +49,7 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Bit, address);
                 // BitConverter gives 2 bytes in host byte order, and the size field declares only
@@ -57,24 +57,24 @@ namespace PcNcCommClient
                 req.MainType.plcRequest.transferredToNcData = BitConverter.GetBytes((short)bitIndex);
                 req.MainType.plcRequest.transferredToNcDataSize = 1;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
-                if (ReceiveByteData(package, out scratch) != ErrorCodes.ERR_OK)
+                if (ReceiveByteData(package, out scratch) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ERR_PCNC_DATA_READ;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Any nonzero reply byte is read as a set bit.
                 if(scratch != 0) data = true;
 
-                return ErrorCodes.ERR_OK;
+                return ErrorCodes.NoError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.RequestKind_Write;
+                req.Kind = NcRequestKind.SetData;
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Bit, address);
                 req.MainType.plcRequest.transferredToNcData = new byte[2];
@@ -99,7 +99,7 @@ namespace PcNcCommClient
                 if (data) req.MainType.plcRequest.transferredToNcData[1] = 0xFF;
                 else req.MainType.plcRequest.transferredToNcData[1] = 0x00;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveVoid(package);
             }
@@ -108,7 +108,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -121,11 +121,11 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Byte, address);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveByteData(package, out data);
             }
@@ -134,7 +134,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         public virtual ErrorCodes SetPlcByte(PlcDeviceTypes deviceType, PlcDataKinds dataKind, uint address, byte data)
@@ -143,14 +143,14 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Write }; ;
+                NcRequest req = new NcRequest { Kind = NcRequestKind.SetData }; ;
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Byte, address);
                 req.MainType.plcRequest.transferredToNcData = new byte[1];
                 req.MainType.plcRequest.transferredToNcDataSize = 1;
                 req.MainType.plcRequest.transferredToNcData[0] = data;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveVoid(package);
             }
@@ -159,7 +159,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -177,18 +177,18 @@ namespace PcNcCommClient
             // - (64 + 20) = 940.
             if (count <= 0 || count > (PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 20)))
             {
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Data, address);
                 req.MainType.plcRequest.transferredToNcData = BitConverter.GetBytes(count);
                 req.MainType.plcRequest.transferredToNcDataSize = 4;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveNcData(package, count, out data);
             }
@@ -197,7 +197,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         public virtual ErrorCodes SetPlcData(PlcDeviceTypes deviceType, PlcDataKinds dataKind, uint address, uint count, Byte[] data)
@@ -206,14 +206,14 @@ namespace PcNcCommClient
             // only the first count bytes are sent.
             if ((data == null) || (count <= 0) || (count > (PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 20))) || (data.Length < count))
             {
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
             byte[] package = null;
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Write };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.SetData };
 
                 req.SetObjectType_Plc(deviceType, dataKind, PlcDataTypes.PlcDataTypes_Data, address);
 
@@ -231,12 +231,12 @@ namespace PcNcCommClient
                     req.MainType.plcRequest.transferredToNcData = ms.ToArray();
                 }
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
             // This call is outside the try block, so an exception thrown while receiving is not
@@ -251,17 +251,17 @@ namespace PcNcCommClient
         public virtual ErrorCodes ReadPlcModelFromKernel(string path)
         {
             // Returns before any request when disconnected, so no partial file is written.
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
             byte[] model_data = null;
-            ErrorCodes error = ErrorCodes.ERR_OK;
+            ErrorCodes error = ErrorCodes.NoError;
 
             string path_on_kernel = "";
-            error = SpecFilesHandler.GetNativeFileName(this, NativeFileNames.NFN_SPECFILE_PLC_MODEL_KERNEL, out path_on_kernel);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            error = SpecFilesHandler.GetNativeFileName(this, NativeFileNames.SoftPlcModelFile, out path_on_kernel);
+            if (error != ErrorCodes.NoError) { return error; }
 
             error = SpecFilesHandler.ReadNativeFile(this, path_on_kernel, out model_data);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             try
             {
@@ -271,10 +271,10 @@ namespace PcNcCommClient
             }
             catch
             {
-                return ErrorCodes.ERR_PCNC_DATA_WRITE;
+                return ErrorCodes.Error_file_write;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -283,25 +283,25 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes SendPlcModelToKernel(string path)
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            if (!File.Exists(path)) { return ErrorCodes.ERR_PCNC_FILE_NOT_FOUND; }
+            if (!File.Exists(path)) { return ErrorCodes.Error_file_absent; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             // A running or stopping PLC blocks the upload. After a load error, the model is
             // cleared first so that the new file can be loaded.
             switch (plc_state)
             {
-                case SoftPlcStates.PLC_STATE_RUNNING:
-                case SoftPlcStates.PLC_STATE_STOPPING:
-                    return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                case SoftPlcStates.SOFT_PLC_RUN_C:
+                case SoftPlcStates.SOFT_PLC_SHUTDOWN_C:
+                    return ErrorCodes.TransferError;
 
-                case SoftPlcStates.PLC_STATE_LOAD_ERROR:
+                case SoftPlcStates.SOFT_PLC_ERROR_C:
                     error = PlcModelClear();
-                    if (error != ErrorCodes.ERR_OK) { return error; }
+                    if (error != ErrorCodes.NoError) { return error; }
                     break;
             }
 
@@ -313,21 +313,21 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_EXCEPTION;
+                return ErrorCodes.ExceptionError;
             }
 
             // The model is always written to the fixed kernel file name.
             // ReloadModelInKernelFromBinFile loads from that file.
             error = SpecFilesHandler.WriteNativeFile(this, PcNcConstants.ModelFileKernelName, model_data, false);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             error = GetPlcModelState(out plc_state);
             error = ReloadModelInKernelFromBinFile();
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             error = GetPlcModelState(out plc_state);
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -335,27 +335,27 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes ReloadModelInKernelFromBinFile()
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             switch (plc_state)
             {
-                case SoftPlcStates.PLC_STATE_RUNNING:
-                case SoftPlcStates.PLC_STATE_STOPPING:
-                    return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                case SoftPlcStates.SOFT_PLC_RUN_C:
+                case SoftPlcStates.SOFT_PLC_SHUTDOWN_C:
+                    return ErrorCodes.TransferError;
 
                 // A model left in the load-error state is cleared before a new load is requested.
-                case SoftPlcStates.PLC_STATE_LOAD_ERROR:
+                case SoftPlcStates.SOFT_PLC_ERROR_C:
                     error = PlcModelClear();
-                    if (error != ErrorCodes.ERR_OK) { return error; }
+                    if (error != ErrorCodes.NoError) { return error; }
                     break;
             }
 
-            error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_LOAD_FROM_BIN);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            error = SendCommandSoftPLC(SoftPlcOpCodes.PrepareReloadSoftPlcModelFromFile);
+            if (error != ErrorCodes.NoError) { return error; }
 
             // This counter is only decremented when a status read fails. While reads succeed and
             // the state stays CLEARING, CLEAR or LOADING, polling continues every 100 ms with no
@@ -366,7 +366,7 @@ namespace PcNcCommClient
                 Thread.Sleep(100);
 
                 error = GetPlcModelState(out plc_state);
-                if (error != ErrorCodes.ERR_OK)
+                if (error != ErrorCodes.NoError)
                 {
                     reload_states_tries--;
                     // Failed status reads are retried until the counter goes below zero, which
@@ -379,21 +379,21 @@ namespace PcNcCommClient
                 // state ends the wait with an error.
                 switch (plc_state)
                 {
-                    case SoftPlcStates.PLC_STATE_CLEARING:
-                    case SoftPlcStates.PLC_STATE_CLEAR:
-                    case SoftPlcStates.PLC_STATE_LOADING:
+                    case SoftPlcStates.SOFT_PLC_PREPARE_C:
+                    case SoftPlcStates.SOFT_PLC_NO_CFG_C:
+                    case SoftPlcStates.SOFT_PLC_CREATE_CFG_C:
                         continue;
 
-                    case SoftPlcStates.PLC_STATE_LOADED:
-                    case SoftPlcStates.PLC_STATE_RUNNING:
-                    case SoftPlcStates.PLC_STATE_STOPPED:
+                    case SoftPlcStates.SOFT_PLC_READY_C:
+                    case SoftPlcStates.SOFT_PLC_RUN_C:
+                    case SoftPlcStates.SOFT_PLC_PAUSE_C:
                         return error;
 
-                    case SoftPlcStates.PLC_STATE_LOAD_ERROR:
-                        return ErrorCodes.ERR_PCNC_DATA_READ;
+                    case SoftPlcStates.SOFT_PLC_ERROR_C:
+                        return ErrorCodes.GenericError;
 
                     default:
-                        return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                        return ErrorCodes.TransferError;
                 }
             }
         }
@@ -404,61 +404,61 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes PlcModelRun()
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
-            if(plc_state == SoftPlcStates.PLC_STATE_RUNNING ||
-                plc_state == SoftPlcStates.PLC_STATE_STOPPING)
+            if(plc_state == SoftPlcStates.SOFT_PLC_RUN_C ||
+                plc_state == SoftPlcStates.SOFT_PLC_SHUTDOWN_C)
             {
-                return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                return ErrorCodes.TransferError;
             }
 
             uint obj_cnt = 0;
             error = GetPlcObjectsCount(false, out obj_cnt);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
             // With zero program objects, nothing is sent and a read error is returned.
-            if (obj_cnt <= 0) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+            if (obj_cnt <= 0) { return ErrorCodes.GenericError; }
 
-            error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_REQUIRE_EXECUTION);
+            error = SendCommandSoftPLC(SoftPlcOpCodes.RunPlcObjects);
             return error;
         }
 
         public virtual ErrorCodes PlcModelPause()
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             // Pause is only requested from the RUNNING state.
-            if(plc_state != SoftPlcStates.PLC_STATE_RUNNING)
+            if(plc_state != SoftPlcStates.SOFT_PLC_RUN_C)
             {
-                return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                return ErrorCodes.TransferError;
             }
 
-            error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_REQUIRE_PAUSE);
+            error = SendCommandSoftPLC(SoftPlcOpCodes.PausePlcObjects);
             return error;
         }
 
         public virtual ErrorCodes PlcModelStop()
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             // Stop is accepted from RUNNING or STOPPED, and rejected from every other state.
-            if (plc_state != SoftPlcStates.PLC_STATE_RUNNING && plc_state != SoftPlcStates.PLC_STATE_STOPPED)
+            if (plc_state != SoftPlcStates.SOFT_PLC_RUN_C && plc_state != SoftPlcStates.SOFT_PLC_PAUSE_C)
             {
-                return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                return ErrorCodes.TransferError;
             }
 
-            error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_REQUIRE_PLC_STOP);
+            error = SendCommandSoftPLC(SoftPlcOpCodes.StopPlcObjects);
             return error;
         }
 
@@ -468,21 +468,21 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes PlcModelClear()
         {
-            if (!IsConnected) { return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED; }
+            if (!IsConnected) { return ErrorCodes.TransferError; }
 
-            SoftPlcStates plc_state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            SoftPlcStates plc_state = SoftPlcStates.SOFT_PLC_UNK_C;
             ErrorCodes error = GetPlcModelState(out plc_state);
-            if (error != ErrorCodes.ERR_OK) { return error; }
+            if (error != ErrorCodes.NoError) { return error; }
 
             switch (plc_state)
             {
-                case SoftPlcStates.PLC_STATE_RUNNING:
-                case SoftPlcStates.PLC_STATE_STOPPING:
-                    return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                case SoftPlcStates.SOFT_PLC_RUN_C:
+                case SoftPlcStates.SOFT_PLC_SHUTDOWN_C:
+                    return ErrorCodes.TransferError;
 
                 default:
-                    error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_CLEAR);
-                    if (error != ErrorCodes.ERR_OK) { return error; }
+                    error = SendCommandSoftPLC(SoftPlcOpCodes.ClearModel);
+                    if (error != ErrorCodes.NoError) { return error; }
                     // Here both failed reads and states other than CLEAR use up the tries.
                     // Starting from 10, the loop polls at most 11 times, about 1.1 s of sleeping
                     // plus round trips.
@@ -491,7 +491,7 @@ namespace PcNcCommClient
                     {
                         Thread.Sleep(100);
                         error = GetPlcModelState(out plc_state);
-                        if (error != ErrorCodes.ERR_OK)
+                        if (error != ErrorCodes.NoError)
                         {
                             if ((--clear_tries) >= 0) continue;
                             return error;
@@ -499,10 +499,10 @@ namespace PcNcCommClient
 
                         // Only CLEAR counts as success. A state such as CLEARING that is still in
                         // progress just uses up a try.
-                        if (plc_state == SoftPlcStates.PLC_STATE_CLEAR) return ErrorCodes.ERR_OK;
+                        if (plc_state == SoftPlcStates.SOFT_PLC_NO_CFG_C) return ErrorCodes.NoError;
                         if ((--clear_tries) < 0) break;
                     }
-                    return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+                    return ErrorCodes.TransferError;
             }
         }
 
@@ -512,24 +512,24 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes GetPlcModelState(out SoftPlcStates state)
         {
-            state = SoftPlcStates.PLC_STATE_NOT_INITIALIZED;
+            state = SoftPlcStates.SOFT_PLC_UNK_C;
             byte[] answer = null;
 
-            if (!IsConnected) return ErrorCodes.ERR_PCNC_COMM_NC_DISCONNECTED;
+            if (!IsConnected) return ErrorCodes.TransferError;
 
-            ErrorCodes error = SendCommandSoftPLC(SoftPlcOpCodes.OPCODE_GET_STATUS, out answer);
-            if (error != ErrorCodes.ERR_OK) return ErrorCodes.ERR_PCNC_DATA_READ;
+            ErrorCodes error = SendCommandSoftPLC(SoftPlcOpCodes.GetSoftPlcState, out answer);
+            if (error != ErrorCodes.NoError) return ErrorCodes.GenericError;
             // A missing reply, or one shorter than 4 bytes, is treated as a read error.
-            if (answer == null || answer.Length < 4) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+            if (answer == null || answer.Length < 4) { return ErrorCodes.GenericError; }
 
             // The state is taken from the first 4 bytes of the reply. Values outside SoftPlcStates
             // are rejected, so callers only ever switch on defined states.
             uint plc_state = BitConverter.ToUInt32(answer, 0);
-            if (!Enum.IsDefined(typeof(SoftPlcStates), (SoftPlcStates)plc_state)) return ErrorCodes.ERR_PCNC_DATA_READ;
+            if (!Enum.IsDefined(typeof(SoftPlcStates), (SoftPlcStates)plc_state)) return ErrorCodes.GenericError;
 
             state = (SoftPlcStates)plc_state;
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetPlcObjectsCount(bool fullCount, out uint count)
@@ -539,15 +539,15 @@ namespace PcNcCommClient
 
             // When fullCount is true, all objects are counted. Otherwise only program objects are
             // counted.
-            SoftPlcOpCodes code = fullCount ? SoftPlcOpCodes.OPCODE_GET_COUNT : SoftPlcOpCodes.OPCODE_GET_COUNT_PROGRAMS;
+            SoftPlcOpCodes code = fullCount ? SoftPlcOpCodes.GetSoftPlcObjectsCount : SoftPlcOpCodes.GetSoftPlcObjectsWithLevel0Count;
 
-            if (SendCommandSoftPLC(code, out answer) != ErrorCodes.ERR_OK) return ErrorCodes.ERR_PCNC_DATA_READ;
-            if (answer == null || answer.Length < 4) return ErrorCodes.ERR_PCNC_DATA_READ;
+            if (SendCommandSoftPLC(code, out answer) != ErrorCodes.NoError) return ErrorCodes.GenericError;
+            if (answer == null || answer.Length < 4) return ErrorCodes.GenericError;
 
             // The count is the first 4 bytes of the reply. Any extra reply bytes are ignored.
             count = BitConverter.ToUInt32(answer, 0);
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -560,11 +560,11 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_Valid);
+                req.SetObjectType_Driver(type, NcDriverRequestType.DriverTypeValid);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveVoid(package);
             }
@@ -573,7 +573,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -586,11 +586,11 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_WrapperCreated);
+                req.SetObjectType_Driver(type, NcDriverRequestType.WrapperCreate);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveVoid(package);
             }
@@ -599,7 +599,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.ERR_PCNC_DATA_READ;
+            return ErrorCodes.GenericError;
         }
 
         public virtual ErrorCodes CreateDriverWrapper(NcDriverType type)
@@ -627,20 +627,20 @@ namespace PcNcCommClient
                 if (load) load_data[0] = 1;
                 else load_data[0] = 0;
 
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Write };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.SetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_WrapperCreated);
+                req.SetObjectType_Driver(type, NcDriverRequestType.WrapperCreate);
                 req.MainType.driverRequest.transferredToNcDataSize = 1;
                 req.MainType.driverRequest.transferredToNcData = load_data;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 return ReceiveVoid(package);
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -655,16 +655,16 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_Loaded);
+                req.SetObjectType_Driver(type, NcDriverRequestType.DriverLoad);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
             // This receive is outside the try block, so an exception thrown while receiving is not
@@ -697,18 +697,18 @@ namespace PcNcCommClient
                 byte[] driver_data = new byte[1];
                 if (load) driver_data[0] = 1;
                 else driver_data[0] = 0;
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Write };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.SetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_Loaded);
+                req.SetObjectType_Driver(type, NcDriverRequestType.DriverLoad);
                 req.MainType.driverRequest.transferredToNcDataSize = 1;
                 req.MainType.driverRequest.transferredToNcData = driver_data;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
             return ReceiveIntData(package, out linkCounter);
@@ -726,30 +726,30 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_DoTest);
+                req.SetObjectType_Driver(type, NcDriverRequestType.DiagData);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 byte[] answer = null;
                 driverData = new NcDriverDiagData();
                 int driver_data_size = driverData.GetSizeInBytes();
                 // The expected reply length is the fixed serialized size of NcDriverDiagData.
                 ErrorCodes error = ReceiveNcData(package, (uint)driver_data_size, out answer);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 int index = 0;
                 error = driverData.ReadFromBuffer(answer, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -763,29 +763,29 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest req = new NcRequest { Kind = NcRequestKind.RequestKind_Read };
+                NcRequest req = new NcRequest { Kind = NcRequestKind.GetData };
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_GetDiagData);
+                req.SetObjectType_Driver(type, NcDriverRequestType.DiagData);
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 byte[] answer = null;
                 driverData = new NcDriverDiagData();
                 int driver_data_size = driverData.GetSizeInBytes();
                 ErrorCodes error = ReceiveNcData(package, (uint)driver_data_size, out answer);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 int index = 0;
                 error = driverData.ReadFromBuffer(answer, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -794,46 +794,46 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes DriverWrite(NcDriverType type, ref NcDriverPortData portData)
         {
-            if (portData == null || !portData.IsRequestValid) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+            if (portData == null || !portData.IsRequestValid) { return ErrorCodes.GenericError; }
 
             byte[] package = null;
             int index = 0;
-            ErrorCodes error = ErrorCodes.ERR_OK;
+            ErrorCodes error = ErrorCodes.NoError;
 
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.RequestKind_Write;
+                req.Kind = NcRequestKind.SetData;
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_WriteData);
+                req.SetObjectType_Driver(type, NcDriverRequestType.PortData);
 
                 // The buffer is sized from portData itself, so the request and the expected reply
                 // are always the same length.
                 int data_size = portData.GetSizeInBytes();
                 byte[] port_package = new byte[data_size];
                 error = portData.WriteToBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 req.MainType.driverRequest.transferredToNcDataSize = (uint)data_size;
                 req.MainType.driverRequest.transferredToNcData = port_package;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 error = ReceiveNcData(package, (uint)data_size, out port_package);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 // index is reset so that parsing starts at the beginning of the reply buffer.
                 index = 0;
                 error = portData.ReadFromBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -842,43 +842,43 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes DriverRead(NcDriverType type, ref NcDriverPortData portData)
         {
-            if (portData == null || !portData.IsRequestValid) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+            if (portData == null || !portData.IsRequestValid) { return ErrorCodes.GenericError; }
 
             byte[] package = null;
             int index = 0;
-            ErrorCodes error = ErrorCodes.ERR_OK;
+            ErrorCodes error = ErrorCodes.NoError;
 
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.RequestKind_Read;
+                req.Kind = NcRequestKind.GetData;
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_WriteData);
+                req.SetObjectType_Driver(type, NcDriverRequestType.PortData);
 
                 int data_size = portData.GetSizeInBytes();
                 byte[] port_package = new byte[data_size];
                 error = portData.WriteToBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 req.MainType.driverRequest.transferredToNcDataSize = (uint)data_size;
                 req.MainType.driverRequest.transferredToNcData = port_package;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 error = ReceiveNcData(package, (uint)data_size, out port_package);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 index = 0;
                 error = portData.ReadFromBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -887,44 +887,44 @@ namespace PcNcCommClient
         /// </summary>
         public virtual ErrorCodes DriverFindPci(NcDriverType type, ref NcDriverPciData pciData)
         {
-            if (pciData == null || !pciData.IsRequestValid) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+            if (pciData == null || !pciData.IsRequestValid) { return ErrorCodes.GenericError; }
 
             byte[] package = null;
             int index = 0;
-            ErrorCodes error = ErrorCodes.ERR_OK;
+            ErrorCodes error = ErrorCodes.NoError;
 
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.RequestKind_Read;
+                req.Kind = NcRequestKind.GetData;
 
-                req.SetObjectType_Driver(type, NcDriverRequestType.DriverRequestType_FindPci);
+                req.SetObjectType_Driver(type, NcDriverRequestType.PciData);
 
                 int data_size = pciData.GetSizeInBytes();
                 byte[] port_package = new byte[data_size];
                 error = pciData.WriteToBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 req.MainType.driverRequest.transferredToNcDataSize = (uint)data_size;
                 req.MainType.driverRequest.transferredToNcData = port_package;
 
-                if (!req.Serialize(out package)) { return ErrorCodes.ERR_PCNC_DATA_READ; }
+                if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
 
                 error = ReceiveNcData(package, (uint)data_size, out port_package);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
 
                 // index is reset so that parsing starts at the beginning of the reply buffer.
                 index = 0;
                 error = pciData.ReadFromBuffer(port_package, ref index);
-                if (error != ErrorCodes.ERR_OK) { return error; }
+                if (error != ErrorCodes.NoError) { return error; }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERR_PCNC_DATA_READ;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ERR_OK;
+            return ErrorCodes.NoError;
         }
     }
 }

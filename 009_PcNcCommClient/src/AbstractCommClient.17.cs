@@ -17,7 +17,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverGetInterrupt(NcDriverType type, ref NcDriverInterruptData interruptData)
         {
             if (interruptData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -27,8 +27,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_Interrupt);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.InterruptData);
 
                 // The reply length passed to ReceiveNcData equals the request payload size, so the
                 // reply must fit the same layout the object serialized.
@@ -45,7 +45,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 // transferredData is replaced here by the reply buffer. The request buffer is not
                 // reused.
@@ -65,7 +65,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -79,7 +79,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverSetInterrupt(NcDriverType type, ref NcDriverInterruptData interruptData)
         {
             if (interruptData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -89,8 +89,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_Interrupt);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.InterruptData);
 
                 int iSize = interruptData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -103,7 +103,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -117,7 +117,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -130,7 +130,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverGetMemMap(NcDriverType type, ref NcDriverMemMap memMap)
         {
             if (memMap == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -140,8 +140,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_MemMap);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.MemMap);
 
                 int iSize = memMap.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -154,7 +154,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -168,7 +168,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -180,7 +180,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverSetMemMap(NcDriverType type, ref NcDriverMemMap memMap)
         {
             if (memMap == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -190,8 +190,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_MemMap);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.MemMap);
 
                 int iSize = memMap.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -204,7 +204,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -218,7 +218,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -231,7 +231,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverMemMapRead(NcDriverType type, ref NcDriverMemMapData memMapData)
         {
             if (memMapData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -241,8 +241,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_MemMapData);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.MemMapData);
 
                 int iSize = memMapData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -255,7 +255,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -269,7 +269,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -281,7 +281,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverMemMapWrite(NcDriverType type, ref NcDriverMemMapData memMapData)
         {
             if (memMapData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             
             byte[] requestBuffer = null;
 
@@ -291,8 +291,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_MemMapData);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.MemMapData);
 
                 int iSize = memMapData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -305,7 +305,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -319,7 +319,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -332,7 +332,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverReadDrvStdData(NcDriverType type, ref NcDriverDrvStdData drvStdData)
         {
             if (drvStdData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -342,8 +342,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_DrvStdData);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.DrvStdData);
 
                 int iSize = drvStdData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -356,7 +356,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -370,7 +370,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -382,7 +382,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverWriteDrvStdData(NcDriverType type, ref NcDriverDrvStdData drvStdData)
         {
             if (drvStdData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -392,8 +392,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_DrvStdData);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Driver(type, NcDriverRequestType.DrvStdData);
 
                 int iSize = drvStdData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -406,7 +406,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -420,7 +420,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -440,11 +440,11 @@ namespace PcNcCommClient
 
             try
             {
-                NcRequest request = new NcRequest() { Kind = NcRequestKind.NcRequKind_ReadData };
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_KernelTime);
+                NcRequest request = new NcRequest() { Kind = NcRequestKind.GetData };
+                request.SetObjectType_Driver(type, NcDriverRequestType.KernelTime);
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveUInt64(requestBuffer, out mks);
                 if (ret != ErrorCodes.NoError)
@@ -453,7 +453,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -471,7 +471,7 @@ namespace PcNcCommClient
         protected virtual ErrorCodes InternalDriverHandleDriveCommand(NcDriverType type, ref NcDriverDriveCommand driveCommand)
         {
             if (driveCommand == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -481,8 +481,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData_And_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_DriveCommand);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_Driver(type, NcDriverRequestType.ExecuteDrvCommand);
 
                 int iSize = driveCommand.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -495,7 +495,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -509,7 +509,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -530,10 +530,10 @@ namespace PcNcCommClient
             // A command that finishes on the first exchange is not followed by the closing
             // NotValid exchange below. Only commands that went through the polling loop get that
             // closing exchange.
-            if (driveCommand.CmdErrorCode != DriveCmdErrorCodes.InProgress)
+            if (driveCommand.CmdErrorCode != DriveCmdErrorCodes.Run)
                 return ErrorCodes.NoError;
 
-            while (driveCommand.CmdErrorCode == DriveCmdErrorCodes.InProgress)
+            while (driveCommand.CmdErrorCode == DriveCmdErrorCodes.Run)
             {
                 ret = InternalDriverHandleDriveCommand(type, ref driveCommand);
                 
@@ -549,7 +549,7 @@ namespace PcNcCommClient
             // Once the command has left InProgress, Command is set to NotValid and one more
             // exchange is made. The driver then sees no active command. The final CmdErrorCode and
             // any other fields come from that last reply, not from the reply that ended the loop.
-            driveCommand.Command = DriveCmdCodes.NotValid;
+            driveCommand.Command = DriveCmdCodes.Empty;
 
             // The result of this closing exchange becomes the method's result. A transfer error
             // here is reported even if the command itself completed.
@@ -563,7 +563,7 @@ namespace PcNcCommClient
         protected virtual ErrorCodes InternalDriverHandleNcCommand(NcDriverType type, ref NcDriverNcCommand ncCommand)
         {
             if (ncCommand == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -573,8 +573,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData_And_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_NcCommand);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_Driver(type, NcDriverRequestType.ExecuteNcCommand);
 
                 int iSize = ncCommand.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -587,7 +587,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -601,7 +601,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -620,10 +620,10 @@ namespace PcNcCommClient
                 return ret;
 
             // A command that finishes on the first exchange skips the closing NotValid exchange.
-            if (ncCommand.CmdErrorCode != NcCmdErrorCodes.InProgress)
+            if (ncCommand.CmdErrorCode != NcCmdErrorCodes.Run)
                 return ErrorCodes.NoError;
 
-            while (ncCommand.CmdErrorCode == NcCmdErrorCodes.InProgress)
+            while (ncCommand.CmdErrorCode == NcCmdErrorCodes.Run)
             {
                 ret = InternalDriverHandleNcCommand(type, ref ncCommand);
 
@@ -635,7 +635,7 @@ namespace PcNcCommClient
 
             // The closing exchange tells the driver the command is no longer active. Its reply
             // overwrites ncCommand.
-            ncCommand.Command = NcCmdCodes.NotValid;
+            ncCommand.Command = NcCmdCodes.Empty;
 
             return InternalDriverHandleNcCommand(type, ref ncCommand);
         }
@@ -647,7 +647,7 @@ namespace PcNcCommClient
         public override ErrorCodes DriverHandleVarCommand(NcDriverType type, ref NcDriverVarCommand varCommand)
         {
             if (varCommand == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -657,8 +657,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData_And_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_VarCommand);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_Driver(type, NcDriverRequestType.ExecuteVarCommand);
 
                 int iSize = varCommand.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -671,7 +671,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -685,7 +685,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;
@@ -698,7 +698,7 @@ namespace PcNcCommClient
         public virtual ErrorCodes DriverHandleSercansData(NcDriverType type, ref NcDriverSercansData drvSercansData)
         {
             if (drvSercansData == null)
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
 
             byte[] requestBuffer = null;
 
@@ -708,8 +708,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NcRequKind_WriteData_And_ReadData;
-                request.SetObjectType_Driver(type, NcDriverRequestType.NcDriverRequType_SercosData);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_Driver(type, NcDriverRequestType.DrvSercansData);
 
                 int iSize = drvSercansData.GetSizeInBytes();
                 byte[] transferredData = new byte[iSize];
@@ -722,7 +722,7 @@ namespace PcNcCommClient
                 request.MainType.driverRequest.transferredToNcData = transferredData;
 
                 if (!request.Serialize(out requestBuffer))
-                    return ErrorCodes.NcFuncErr_TransferError;
+                    return ErrorCodes.TransferError;
 
                 ret = ReceiveNcData(requestBuffer, (uint)iSize, out transferredData);
                 if (ret != ErrorCodes.NoError)
@@ -736,7 +736,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NcFuncErr_TransferError;
+                return ErrorCodes.TransferError;
             }
 
             return ErrorCodes.NoError;

@@ -163,7 +163,7 @@ namespace PcNcCommClient
                         Logger.LogException(ex);
                     }
                     break;
-                case NcObjectType.Plc:
+                case NcObjectType.PLC:
                     try
                     {
                         UnpackPlcData(msg.message, msg.data_offset);
@@ -207,7 +207,7 @@ namespace PcNcCommClient
 
         protected virtual ErrorCodes UnpackFileData(NcFileMessageType type, byte[] data, int offset)
         {
-            if (type == NcFileMessageType.FileEvent)
+            if (type == NcFileMessageType.Update)
             {
                 string fileName = "";
 
@@ -246,7 +246,7 @@ namespace PcNcCommClient
                 Trace.Assert(false);
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected virtual ErrorCodes UnpackServerData(byte[] data, int offset)
@@ -299,7 +299,7 @@ namespace PcNcCommClient
                         AsyncEwiMessage(ewiType, ewiKind, ewiNumber, ewiParam, ewiText, ewiTime, ewiVersion, exDataKind, exData, exDataValue);
                     }
                     break;
-                case NcServerMessageType.Measure:
+                case NcServerMessageType.Diag:
                     try
                     {
                         DiagMeasureState measState = (DiagMeasureState)data[offset];
@@ -315,7 +315,7 @@ namespace PcNcCommClient
                         Logger.LogException(ex);
                     }
                     break;
-                case NcServerMessageType.Tool:
+                case NcServerMessageType.Tools:
                     try
                     {
                         uint magazinIndex = BitConverter.ToUInt32(data, offset);
@@ -343,7 +343,7 @@ namespace PcNcCommClient
                         Logger.LogException(ex);
                     }
                     break;
-                case NcServerMessageType.MachParams:
+                case NcServerMessageType.MachParam:
                     try
                     {
                         AsyncChangeMachParams();
@@ -353,7 +353,7 @@ namespace PcNcCommClient
                         Logger.LogException(ex);
                     }
                     break;
-                case NcServerMessageType.NcPanelChannel:
+                case NcServerMessageType.NcPanelChanNum:
                     {
                         // Fields here are read outside the try block, so a short message throws
                         // out to the caller, where it is logged.
@@ -371,7 +371,7 @@ namespace PcNcCommClient
                         }
                     }
                     break;
-                case NcServerMessageType.ClientsInfo:
+                case NcServerMessageType.CommClients:
                     {
                         int version = BitConverter.ToInt32(data, offset);
                         offset += 4;
@@ -413,10 +413,10 @@ namespace PcNcCommClient
                     Trace.Assert(false);
                     // Only unknown server message types return an error; every handler exception
                     // is logged and still yields Ok.
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected virtual ErrorCodes UnpackXdata(byte[] data, int offset)
@@ -462,7 +462,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected void AsyncXDataMessage(int version, uint relTime_in_mks, uint data_ID, uint data_len, byte[] data)
@@ -532,7 +532,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Error;
+                return ErrorCodes.GenericError;
             }
             offset += 4;
 

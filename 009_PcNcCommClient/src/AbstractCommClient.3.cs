@@ -16,14 +16,14 @@ namespace PcNcCommClient
         protected virtual ErrorCodes UnpackChannelData(
             int channelNum, NcChannelMessageType type, byte[] data, int offset)
         {
-            ErrorCodes res = ErrorCodes.ReturnOk;
+            ErrorCodes res = ErrorCodes.NoError;
 
             // channelNum is 1-based on the wire while _chanList is 0-based, so channel 1 maps to
             // list index 0; a missing channel or a non-AbstractCommChannel entry fails the whole
             // message before any payload byte is read.
             AbstractCommChannel chan = _chanList.GetAt(channelNum - 1) as AbstractCommChannel;
             if (chan == null)
-                return ErrorCodes.Hmi32Error;
+                return ErrorCodes.GenericError;
 
             // These locals are shared across the switch cases so every case can reuse them; each
             // case reads its own fields from offset in the fixed order the sender wrote them, and
@@ -31,9 +31,9 @@ namespace PcNcCommClient
             int chanState = 0;
             double dblVal1 = 0.0, dblVal2 = 0.0;
             uint uintVal1 = 0, uintVal2 = 0;
-            IpoModes ipoMode = IpoModes.ModeInvalid;
-            IpoStates ipoState = IpoStates.StateInIdle;
-            ChanFuncTypes funcType = ChanFuncTypes.NoChanFunc;
+            IpoModes ipoMode = IpoModes.Init;
+            IpoStates ipoState = IpoStates.Init;
+            ChanFuncTypes funcType = ChanFuncTypes.ChanFuncEmpty;
             byte vectorIndex = 0;
             short axIndex = -1;
             uint boolState = 0;
@@ -66,7 +66,7 @@ namespace PcNcCommClient
                         ChangeChannelMode(this, new ChangeChannelModeEventArgs(channelNum, newMode, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanFilePos:
+                case NcChannelMessageType.FilePos:
                     // Unlike ChanMsg and ChanMdiString, the file name length comes first, then
                     // four ints: buffer, program, line and channel state. So the string starts at
                     // offset + 20.
@@ -93,7 +93,7 @@ namespace PcNcCommClient
                         // bytes decode to 5 characters. The bounds check returns an error before
                         // GetString can throw on a short buffer.
                         if (fileLenCount > data.Length - offset)
-                            return ErrorCodes.Hmi32Error;
+                            return ErrorCodes.GenericError;
                         UnicodeEncoding enc = new UnicodeEncoding();
                         newFile = enc.GetString(data, offset, fileLenCount);
                         offset += fileLenCount;
@@ -104,7 +104,7 @@ namespace PcNcCommClient
                             channelNum, newFile, bufIndex, progIndex, lineIndex, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanSpindleOver:
+                case NcChannelMessageType.SpindleOverride:
                     // Spindle and feed overrides arrive as an 8-byte double followed by the 4-byte
                     // channel state, 12 bytes in all.
                     dblVal1 = BitConverter.ToDouble(data, offset);
@@ -117,7 +117,7 @@ namespace PcNcCommClient
                             channelNum, dblVal1, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanFeedOver:
+                case NcChannelMessageType.FeedOverride:
                     dblVal1 = BitConverter.ToDouble(data, offset);
                     offset += 8;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -128,7 +128,7 @@ namespace PcNcCommClient
                             channelNum, dblVal1, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanExternOver:
+                case NcChannelMessageType.ExternFeedOverride:
                     // The external override is sent as an unsigned integer and scaled here by
                     // PcNcConstants.ExternalFeedOver_1_C. For example, if that constant is 100.0,
                     // a raw 250 becomes 2.5. The division is floating point only if that constant
@@ -144,7 +144,7 @@ namespace PcNcCommClient
                             channelNum, dblVal1, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanIpdBuffer:
+                case NcChannelMessageType.IpoBufferState:
                     uintVal1 = BitConverter.ToUInt32(data, offset);
                     offset += 4;
                     uintVal2 = BitConverter.ToUInt32(data, offset);
@@ -156,7 +156,7 @@ namespace PcNcCommClient
                             channelNum, uintVal1, uintVal2, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanIpo:
+                case NcChannelMessageType.IpoData:
                     ipoMode = (IpoModes)BitConverter.ToUInt32(data, offset);
                     offset += 4;
                     ipoState = (IpoStates)BitConverter.ToUInt32(data, offset);
@@ -169,7 +169,7 @@ namespace PcNcCommClient
                             channelNum, ipoMode, ipoState, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanVector:
+                case NcChannelMessageType.ChanFunc:
                     // The payload is packed as 1 byte of function type, 1 byte of vector index, a
                     // 2-byte signed axis index and a 4-byte state, 8 bytes in all. Function types
                     // other than GVector and MFunction are read but raise no event.
@@ -182,13 +182,13 @@ namespace PcNcCommClient
                     chanState = BitConverter.ToInt32(data, offset);
                     offset += 4;
                     //
-                    if (funcType == ChanFuncTypes.GVector)
+                    if (funcType == ChanFuncTypes.ChanFunc_G)
                     {
                         if (ChangeChannelGVector != null)
                             ChangeChannelGVector(this, new ChangeChannelGMTDVectorEventArgs(
                                 channelNum, vectorIndex, axIndex, chanState));
                     }
-                    else if (funcType == ChanFuncTypes.MFunction)
+                    else if (funcType == ChanFuncTypes.ChanFunc_MT)
                     {
                         if (ChangeChannelMTDVector != null)
                             ChangeChannelMTDVector(this, new ChangeChannelGMTDVectorEventArgs(
@@ -201,7 +201,7 @@ namespace PcNcCommClient
                     // payload or raising an event.
                     break;
                 //
-                case NcChannelMessageType.ChanFeedrate:
+                case NcChannelMessageType.Feed:
                     dblVal1 = BitConverter.ToDouble(data, offset);
                     offset += 8;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -212,7 +212,7 @@ namespace PcNcCommClient
                             channelNum, dblVal1, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanAutoProgReselect:
+                case NcChannelMessageType.AutoProgSel:
                     // A 4-byte word carries the flag; any non-zero value is passed on as true.
                     boolState = BitConverter.ToUInt32(data, offset);
                     offset += 4;
@@ -224,7 +224,7 @@ namespace PcNcCommClient
                             channelNum, boolState != 0, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanAutoProgStart:
+                case NcChannelMessageType.AutoProgStart:
                     boolState = BitConverter.ToUInt32(data, offset);
                     offset += 4;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -235,7 +235,7 @@ namespace PcNcCommClient
                             channelNum, boolState != 0, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanOptStop:
+                case NcChannelMessageType.M1Active:
                     boolState = BitConverter.ToUInt32(data, offset);
                     offset += 4;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -246,7 +246,7 @@ namespace PcNcCommClient
                             channelNum, boolState != 0, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanMsg:
+                case NcChannelMessageType.Msg:
                     // In message payloads the channel state comes first, unlike the status cases
                     // above where it comes last.
                     chanState = BitConverter.ToInt32(data, offset);
@@ -265,7 +265,7 @@ namespace PcNcCommClient
                         // allocating. When the length is zero, buffer stays null and the event
                         // receives null with length 0.
                         if (binDataLength > (uint)(data.Length - offset))
-                            return ErrorCodes.Hmi32Error;
+                            return ErrorCodes.GenericError;
                         buffer = new byte[binDataLength];
                         Array.Copy(data, offset, buffer, 0, (int)binDataLength);
                     }
@@ -275,7 +275,7 @@ namespace PcNcCommClient
                             channelNum, chanState, dataListenerId, textIndex, imageIndex, binDataLength, buffer));
                     break;
                 //
-                case NcChannelMessageType.ChanMdiString:
+                case NcChannelMessageType.MdiString:
                     chanState = BitConverter.ToInt32(data, offset);
                     offset += 4;
                     binDataLength = BitConverter.ToUInt32(data, offset);
@@ -285,7 +285,7 @@ namespace PcNcCommClient
                     if (binDataLength > 0)
                     {
                         if (binDataLength > (uint)(data.Length - offset))
-                            return ErrorCodes.Hmi32Error;
+                            return ErrorCodes.GenericError;
                         UnicodeEncoding enc = new UnicodeEncoding();
                         text = enc.GetString(data, offset, (int)binDataLength);
                     }
@@ -304,7 +304,7 @@ namespace PcNcCommClient
                         ChangeChannelMHS(this, new ChangeChannelMHSEventArgs(channelNum, mhs, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanHwAssign:
+                case NcChannelMessageType.ChanHandAxAssign:
                     // The try block confines a short or malformed buffer to a logged exception, so
                     // the method still returns OK.
                     try
@@ -339,7 +339,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanContourInfo:
+                case NcChannelMessageType.ContourInfo:
                     try
                     {
                         NcContourInfo_t contourInfo = new NcContourInfo_t();
@@ -351,7 +351,7 @@ namespace PcNcCommClient
                         // the try, before the channel is updated.
                         offset += (int)MarshalHelper.SizeOf(contourInfo);
                         //
-                        if (res != ErrorCodes.ReturnOk)
+                        if (res != ErrorCodes.NoError)
                             return res;
                         //
                         chan.InternalChangeChanContourInfo(contourInfo);
@@ -362,7 +362,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanAxisInfo:
+                case NcChannelMessageType.AxesInfo:
                     try
                     {
                         // This message carries no payload; it only triggers the channel to refresh
@@ -375,7 +375,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanIpoParams:
+                case NcChannelMessageType.IpoParams:
                     try
                     {
                         InterpolationParams_t ipoParams = new InterpolationParams_t();
@@ -384,7 +384,7 @@ namespace PcNcCommClient
                             ref data, offset, ref ipoParams);
                         offset += (int)MarshalHelper.SizeOf(ipoParams);
                         //
-                        if (res != ErrorCodes.ReturnOk)
+                        if (res != ErrorCodes.NoError)
                             return res;
                         //
                         chan.InternalChangeIpoParams(ipoParams);
@@ -399,7 +399,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanFeedStop:
+                case NcChannelMessageType.FeedStop:
                     boolState = BitConverter.ToUInt32(data, offset);
                     offset += 4;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -410,7 +410,7 @@ namespace PcNcCommClient
                             channelNum, boolState != 0, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanHandledMFuncNum:
+                case NcChannelMessageType.MFuncHandled:
                     int handledMFuncNum = BitConverter.ToInt32(data, offset);
                     offset += 4;
                     chanState = BitConverter.ToInt32(data, offset);
@@ -420,7 +420,7 @@ namespace PcNcCommClient
                             this, new ChangeChannelIntDataEventArgs(channelNum, handledMFuncNum, chanState));
                     break;
                 //
-                case NcChannelMessageType.ChanProbeMsg:
+                case NcChannelMessageType.ProbeMsg:
                     try
                     {
                         ChProbeMsg probeMsg = new ChProbeMsg();
@@ -429,7 +429,7 @@ namespace PcNcCommClient
                             ref data, offset, ref probeMsg);
                         offset += (int)MarshalHelper.SizeOf(probeMsg);
                         //
-                        if (res != ErrorCodes.ReturnOk)
+                        if (res != ErrorCodes.NoError)
                             return res;
                         //
                         chan.InternalFireProbeMsg(probeMsg);
@@ -444,7 +444,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanHWData:
+                case NcChannelMessageType.ChanHandwheelData:
                     try
                     {
                         int hwCount = BitConverter.ToInt32(data, offset);
@@ -513,7 +513,7 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanWorkpieceInfo:
+                case NcChannelMessageType.WorkpieceParams:
                     try
                     {
                         WorkpieceParams_t workpieceParams = new WorkpieceParams_t();
@@ -522,7 +522,7 @@ namespace PcNcCommClient
                             ref data, offset, ref workpieceParams);
                         offset += (int)MarshalHelper.SizeOf(workpieceParams);
                         //
-                        if (res != ErrorCodes.ReturnOk)
+                        if (res != ErrorCodes.NoError)
                             return res;
                         //
                         chan.InternalChangeWorkpieceParams(workpieceParams);
@@ -541,10 +541,10 @@ namespace PcNcCommClient
                     // An unknown message type asserts in debug builds and is reported as an error
                     // rather than silently skipped.
                     Trace.Assert(false);
-                    return ErrorCodes.Hmi32Error;
+                    return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -560,7 +560,7 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.Hmi32Error;
+                return ErrorCodes.GenericError;
             }
             offset += 4;
             //
@@ -573,7 +573,7 @@ namespace PcNcCommClient
         // -------------------------------------------------------------------
         protected virtual ErrorCodes UnpackAxisData(int axIndex, NcAxisMessageType type, byte[] data, int offset)
         {
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -607,7 +607,7 @@ namespace PcNcCommClient
                     break;
                 //
                 default:
-                    return ErrorCodes.Hmi32Error;
+                    return ErrorCodes.GenericError;
             }
 
             // known devices/objects
@@ -634,13 +634,13 @@ namespace PcNcCommClient
                     break;
                 //
                 case PlcDeviceTypes.Electric:
-                    return ErrorCodes.Hmi32Error;
+                    return ErrorCodes.GenericError;
                 //
                 default:
-                    return ErrorCodes.Hmi32Error;
+                    return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.Hmi32Error;
+            return ErrorCodes.GenericError;
         }
 
         // -------------------------------------------------------------------
@@ -669,7 +669,7 @@ namespace PcNcCommClient
             // M and F key updates addressed to another client are consumed and ignored. They
             // return OK so the caller does not treat them as errors.
             if (clientId != ClientID)
-                return ErrorCodes.ReturnOk;
+                return ErrorCodes.NoError;
 
             // set new key values if GUI
             if (PanelHandler.ActiveOpPanel != null)
@@ -678,7 +678,7 @@ namespace PcNcCommClient
             // fire event
             OnMKeyChanged(new MKeyEventArgs(textIndex, imageIndex, groupIndex, state, keyboardOffset));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -705,7 +705,7 @@ namespace PcNcCommClient
             offset += 4;
 
             if (client != ClientID)
-                return ErrorCodes.ReturnOk;
+                return ErrorCodes.NoError;
 
             // set new key values if GUI
             if (PanelHandler.ActiveOpPanel != null)
@@ -714,7 +714,7 @@ namespace PcNcCommClient
             // fire event
             OnFKeyChanged(new FKeyEventArgs(text, img, sel, state, keyBoardOffset));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -747,7 +747,7 @@ namespace PcNcCommClient
             // fire event
             OnSKeyChanged(new MKeyEventArgs(textIndex, imageIndex, groupIndex, state, keyboardOffset));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -769,7 +769,7 @@ namespace PcNcCommClient
             // fire event
             OnInfoStringChanged(new InfoStringEventArgs(textIndex, imageIndex, version));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -796,7 +796,7 @@ namespace PcNcCommClient
             // fire event
             OnNcKeyChanged(new NcKeyEventArgs(text, img, sel, state, assignment, keyBoardOffset));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -820,7 +820,7 @@ namespace PcNcCommClient
             // fire event
             OnNcSelectorChanged(new NcSelectorEventArgs(index, img, sel, assignment, keyboardOffset));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -854,7 +854,7 @@ namespace PcNcCommClient
             OnNcHandWheelChanged(new NcHandWheelEventArgs(
                 index, dispPosition, dispIncrement, assignment, text, img, dispPosition2, dispIncrement2));
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------
@@ -893,7 +893,7 @@ namespace PcNcCommClient
                 virtualOpPanel = null;
             }
 
-            return ErrorCodes.ReturnOk;
+            return ErrorCodes.NoError;
         }
 
         // -------------------------------------------------------------------

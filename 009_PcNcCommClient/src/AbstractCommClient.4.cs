@@ -185,10 +185,10 @@ namespace PcNcCommClient
             int dataIndex = 0;
             uint rCount = 0;
             if (!IsConnected)
-                return ErrorCodes.NotConnected;
+                return ErrorCodes.TransferError;
 
             NcRequest request = new NcRequest();
-            request.SetObjectType_Server(NcServerRequestType.SoftPlcInterface);
+            request.SetObjectType_Server(NcServerRequestType.NcXdata);
             request.AutoComplete();
 
             // The payload fills whatever space the request header leaves in the transmit buffer,
@@ -227,10 +227,10 @@ namespace PcNcCommClient
             int dataIndex = 0;
             uint rCount = 0;
             if (!IsConnected)
-                return ErrorCodes.NotConnected;
+                return ErrorCodes.TransferError;
 
             NcRequest request = new NcRequest();
-            request.SetObjectType_Server(NcServerRequestType.SoftPlcInterface);
+            request.SetObjectType_Server(NcServerRequestType.NcXdata);
             request.AutoComplete();
 
             int dataSize = PcNcConstants.TransmitBufferSize - request.GetSize();
@@ -262,9 +262,9 @@ namespace PcNcCommClient
             // Only the status is passed on; any reply data from HandleXdata is discarded in this
             // overload.
             iErr = HandleXdata((uint)dataSize, dataSend, out dataRec, out rCount);
-            if (iErr != ErrorCodes.None)
+            if (iErr != ErrorCodes.NoError)
                 return iErr;
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -284,10 +284,10 @@ namespace PcNcCommClient
             int dataIndex = 0;
             uint rCount = 0;
             if (!IsConnected)
-                return ErrorCodes.NotConnected;
+                return ErrorCodes.TransferError;
 
             NcRequest request = new NcRequest();
-            request.SetObjectType_Server(NcServerRequestType.SoftPlcInterface);
+            request.SetObjectType_Server(NcServerRequestType.NcXdata);
             request.AutoComplete();
 
             int dataSize = PcNcConstants.TransmitBufferSize - request.GetSize();
@@ -319,9 +319,9 @@ namespace PcNcCommClient
             // On failure recData is left as HandleXdata set it, so callers should inspect it only
             // when None is returned.
             iErr = HandleXdata((uint)dataSize, dataSend, out recData, out rCount);
-            if (iErr != ErrorCodes.None)
+            if (iErr != ErrorCodes.NoError)
                 return iErr;
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
       
         /// <summary>
@@ -333,7 +333,7 @@ namespace PcNcCommClient
         /// <returns>Error code.</returns>
         protected virtual ErrorCodes SendSyncCheck(byte[] request, out byte[] response, int minDataSize)
         {
-            ErrorCodes result = ErrorCodes.Error;
+            ErrorCodes result = ErrorCodes.GenericError;
 
             int iCount = PcNcConstants.maxTransferErrorCount;
             response = null;
@@ -352,7 +352,7 @@ namespace PcNcCommClient
                 result = SendSync(request, out response);
                 // A failed send, or no reply at all, is returned at once without using up further
                 // retries.
-                if ((result != ErrorCodes.None) || (response == null))
+                if ((result != ErrorCodes.NoError) || (response == null))
                     return result;
 
                 // A reply shorter than the header leaves result unchanged and is retried; if every
@@ -366,7 +366,7 @@ namespace PcNcCommClient
                     {
                         Trace.WriteLine("SendSyncCheck --- TransferError, response.Length = " + response.Length.ToString());
                     }
-                    else if (result != ErrorCodes.TryAgain)
+                    else if (result != ErrorCodes.Error_TryAgain)
                     {
                         break;
                     }
@@ -375,9 +375,9 @@ namespace PcNcCommClient
 
             // Once retries run out the last TransferError or TryAgain status is handed back
             // unchanged to the caller.
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
             {
-                if (result == ErrorCodes.TryAgain)
+                if (result == ErrorCodes.Error_TryAgain)
                 {
                     Trace.WriteLine("SendSyncCheck --- Error_TryAgain, response.Length = " + response.Length.ToString());
                 }
@@ -389,7 +389,7 @@ namespace PcNcCommClient
             if (response.Length < minDataSize)
                 return ErrorCodes.TransferError;
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -399,13 +399,13 @@ namespace PcNcCommClient
         /// <returns>Error code.</returns>
         protected virtual ErrorCodes ReceiveVoid(byte[] request)
         {
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -416,10 +416,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -432,7 +432,7 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             // The minimum length is the status header plus the single payload byte read at offset
@@ -440,7 +440,7 @@ namespace PcNcCommClient
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(byte);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -449,7 +449,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -458,10 +458,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -474,13 +474,13 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (int)PcNcConstants.DataSize;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -489,7 +489,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -499,10 +499,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -515,13 +515,13 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (int)PcNcConstants.DataSize;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -530,7 +530,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -542,10 +542,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -572,14 +572,14 @@ namespace PcNcCommClient
             data = 0;
             data2 = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             // Two four-byte values follow the header, so the shift doubles DataSize.
             int minDataSize = (int)PcNcConstants.DataHeaderSize + ((int)PcNcConstants.DataSize << 1);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -588,7 +588,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -601,10 +601,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace PcNcCommClient
             data2 = 0;
             version = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             // Three four-byte values follow the header: two unsigned values and then a signed
@@ -629,7 +629,7 @@ namespace PcNcCommClient
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (3 * (int)PcNcConstants.DataSize);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -638,7 +638,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -654,10 +654,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -688,13 +688,13 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(Int64);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -703,7 +703,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -713,10 +713,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -729,13 +729,13 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(Double);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -744,7 +744,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -754,10 +754,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -772,13 +772,13 @@ namespace PcNcCommClient
             data = 0;
             version = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(Double) + sizeof(Int32);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -787,7 +787,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -800,10 +800,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -825,7 +825,7 @@ namespace PcNcCommClient
             version = -1;
             int namesize = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             // The fixed part is the name length and four int fields; the UTF-16 name follows and
@@ -833,7 +833,7 @@ namespace PcNcCommClient
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (5 * (int)PcNcConstants.DataSize);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -842,7 +842,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -862,7 +862,7 @@ namespace PcNcCommClient
                 // would run past the buffer returns Error rather than throwing.
                 if ((namesize + dataIndex) > response.Length)
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
 
                 // A zero or negative name length yields an empty filename instead of reaching
@@ -881,10 +881,10 @@ namespace PcNcCommClient
             }
             catch
             {
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -900,12 +900,12 @@ namespace PcNcCommClient
             filepos = -1;
             int namesize = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (2 * (int)PcNcConstants.DataSize);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -914,7 +914,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -926,7 +926,7 @@ namespace PcNcCommClient
 
                 if ((namesize + dataIndex) > response.Length)
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
 
                 if (namesize <= 0)
@@ -941,10 +941,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -958,13 +958,13 @@ namespace PcNcCommClient
             filename = "";
             int namesize = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
             byte[] response = null;
 
             int minDataSize = (int)PcNcConstants.DataHeaderSize + ((int)PcNcConstants.DataSize);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -973,7 +973,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -983,7 +983,7 @@ namespace PcNcCommClient
 
                 if ((namesize + dataIndex) > response.Length)
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
 
                 if (namesize <= 0)
@@ -998,10 +998,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1014,14 +1014,14 @@ namespace PcNcCommClient
         {
             data = "";
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int datasize = 0;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (int)PcNcConstants.DataSize;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1030,7 +1030,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1054,10 +1054,10 @@ namespace PcNcCommClient
             {
                 Logger.LogException(ex);
                 data = "";
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1072,13 +1072,13 @@ namespace PcNcCommClient
             data1 = 0;
             data2 = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (sizeof(Double) << 1);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1087,7 +1087,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1100,10 +1100,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1116,7 +1116,7 @@ namespace PcNcCommClient
         {
             fileInfo = null;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
 
@@ -1127,14 +1127,14 @@ namespace PcNcCommClient
             catch (System.Exception E)
             {
                 Logger.LogException(E);
-                return ErrorCodes.InputMemory;
+                return ErrorCodes.Error_mem_alloc;
             }
             // The minimum reply length is the header plus the marshalled size of NcFileInfo, so
             // the struct can be read straight after the status word.
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (int)MarshalHelper.SizeOf(fileInfo);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1143,14 +1143,14 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
 
                 result = MarshalHelper.ByteArrayToStruct<NcFileInfo>(ref response, dataIndex, ref fileInfo);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1158,10 +1158,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1175,7 +1175,7 @@ namespace PcNcCommClient
         /// <returns>Error code.</returns>
         protected virtual ErrorCodes ReceiveNcData(byte[] request, int count, int data_offset, ref byte[] data, out int received_count)
         {
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
 
@@ -1185,7 +1185,7 @@ namespace PcNcCommClient
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(Int32) + count;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1194,7 +1194,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1210,9 +1210,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1226,7 +1226,7 @@ namespace PcNcCommClient
         {
             data = null;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
 
@@ -1236,7 +1236,7 @@ namespace PcNcCommClient
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (int)PcNcConstants.DataSize + (int)count;
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1245,7 +1245,7 @@ namespace PcNcCommClient
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
 
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1255,14 +1255,14 @@ namespace PcNcCommClient
 
                 if (received_count <= 0)
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Only an exact match with the requested count is accepted, so a short or long
                 // reply fails with Error and data stays null.
                 if (received_count != count)
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
 
                 data = new byte[received_count];
@@ -1272,10 +1272,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1290,14 +1290,14 @@ namespace PcNcCommClient
             data = null;
             received_count = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
 
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(Int32);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1305,7 +1305,7 @@ namespace PcNcCommClient
             {
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1317,7 +1317,7 @@ namespace PcNcCommClient
                 // OutputValue is returned.
                 if (received_count == 0)
                 {
-                    return ErrorCodes.None;
+                    return ErrorCodes.NoError;
                 }
                 data = new byte[received_count];
                 Array.Copy(response, dataIndex, data, 0, received_count);
@@ -1325,9 +1325,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1340,18 +1340,18 @@ namespace PcNcCommClient
         /// <returns>Error code.</returns>
         protected virtual ErrorCodes ReceiveChannelIpoData(byte[] request, out IpoModes ipoMode, out IpoStates ipoState, out int version)
         {
-            ipoMode = IpoModes.notxyz;
-            ipoState = IpoStates.NotActive;
+            ipoMode = IpoModes.Init;
+            ipoState = IpoStates.Init;
             version = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
 
             int minDataSize = (int)PcNcConstants.DataHeaderSize + (3 * (int)PcNcConstants.DataSize);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataIndex = 0;
@@ -1359,7 +1359,7 @@ namespace PcNcCommClient
             {
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataIndex);
                 dataIndex += sizeof(Int32);
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1376,10 +1376,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1392,13 +1392,13 @@ namespace PcNcCommClient
         {
             data = 0;
 
-            ErrorCodes result = ErrorCodes.None;
+            ErrorCodes result = ErrorCodes.NoError;
 
             byte[] response = null;
             int minDataSize = (int)PcNcConstants.DataHeaderSize + sizeof(UInt64);
 
             result = SendSyncCheck(request, out response, minDataSize);
-            if (result != ErrorCodes.None)
+            if (result != ErrorCodes.NoError)
                 return result;
 
             int dataOffset = 0;
@@ -1407,7 +1407,7 @@ namespace PcNcCommClient
                 // The status is checked before the offset moves past it, unlike the other readers;
                 // the resulting offsets are the same.
                 result = (ErrorCodes)BitConverter.ToInt32(response, dataOffset);
-                if (result != ErrorCodes.None)
+                if (result != ErrorCodes.NoError)
                 {
                     return result;
                 }
@@ -1417,10 +1417,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.OutputValue;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.None;
+            return ErrorCodes.NoError;
         }
       
 
@@ -1436,11 +1436,11 @@ namespace PcNcCommClient
                 byte[] data = null;
                 // The request is serialized without AutoComplete; only the kind and server type
                 // are set.
-                NcRequest request = new NcRequest() { Kind = NcRequestKind.Request_Server };
+                NcRequest request = new NcRequest() { Kind = NcRequestKind.Command };
                 request.SetObjectType_Server(type);
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
                 // Server commands return no data, so only the status from the retry loop reaches
                 // the caller.
@@ -1449,7 +1449,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Error;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -1466,7 +1466,7 @@ namespace PcNcCommClient
             {
                 byte[] data = null;
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Request_Server;
+                request.Kind = NcRequestKind.Command;
                 request.SetObjectType_Server(type);
                 using (System.IO.MemoryStream stream = new MemoryStream())
                 {
@@ -1479,14 +1479,14 @@ namespace PcNcCommClient
                 }
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.Error;
+                    return ErrorCodes.GenericError;
                 }
                 return ReceiveVoid(data);
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.Error;
+                return ErrorCodes.GenericError;
             }
         }
 

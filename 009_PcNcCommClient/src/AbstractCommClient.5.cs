@@ -27,23 +27,23 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eCL_Login);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.CanLogin);
                 ncRequest.MainType.serverRequest.transferredToNcData = hashData;
                 // A null hash is rejected here, before serialization, so no login request is sent
                 // without one.
                 if (ncRequest.MainType.serverRequest.transferredToNcData == null)
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 // The size is fixed at 16 bytes whatever the array length is, so hashData must
                 // hold at least 16 bytes.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4 * 4; // Hash
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             // The request is sent outside the try block, so errors during sending are handled
             // inside ReceiveIntData.
@@ -55,8 +55,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eCL_ChangePassw);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.ChangePassword);
                 {
                     using (MemoryStream stream = new MemoryStream())
                     {
@@ -70,12 +70,12 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -87,15 +87,15 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_ChanCount);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.ChannelCount);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveIntData(bs, out chanCount);
         }
@@ -107,32 +107,32 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_AxesCount);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.AxesCount);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveIntData(bs, out axesCount);
         }
 
         public virtual ErrorCodes SystemReset()
         {
-            return SendServerCommand(NcServerRequestType.eNC_SystemReset);
+            return SendServerCommand(NcServerRequestType.SystemReset);
         }
 
         public virtual ErrorCodes NcStart()
         {
-            return SendServerCommand(NcServerRequestType.eNC_Start);
+            return SendServerCommand(NcServerRequestType.NcStart);
         }
 
         public virtual ErrorCodes NcStop()
         {
-            return SendServerCommand(NcServerRequestType.eNC_Stop);
+            return SendServerCommand(NcServerRequestType.NcStop);
         }
 
         public virtual ErrorCodes NcJogRelPos(NcAxAssignment assignment, int channelNum, int axisIndex, int value)
@@ -141,9 +141,9 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliCom;
+                ncRequest.Kind = NcRequestKind.Command;
 
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_JogRelPos);
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcJogRelPos);
                 // The declared size 13 must match the bytes written below: 1 assignment byte plus
                 // channel, axis index and value at 4 bytes each (1 + 3 * 4 = 13).
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4 * 3 + 1;
@@ -161,12 +161,12 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -176,9 +176,9 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliCom;
+                ncRequest.Kind = NcRequestKind.Command;
 
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_JogAbsPos);
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcJogAbsPos);
                 // Same 13-byte layout as the relative jog: 1 assignment byte, then channel, axis
                 // and target position as 4-byte integers.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4 * 3 + 1;
@@ -193,12 +193,12 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -208,9 +208,9 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliCom;
+                ncRequest.Kind = NcRequestKind.Command;
 
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_JogVel);
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcJogVel);
                 // Same 13-byte layout as the other jog requests, with the velocity in place of the
                 // position.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4 * 3 + 1;
@@ -225,12 +225,12 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -242,10 +242,10 @@ namespace PcNcCommClient
             {
                 byte[] bs = null;
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_DiagGetMeasInfo);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.GetMeasInfo);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 uint receive_size = 4 * 5;
 
@@ -253,16 +253,16 @@ namespace PcNcCommClient
                 // Reply is 20 bytes: a 4-byte status, three 4-byte sizes and four 1-byte fields (4
                 // + 12 + 4 = 20), so this length must follow any change to the fields read below.
                 ErrorCodes res = SendSyncCheck(bs, out recData, (int)receive_size);
-                if (res != ErrorCodes.eOK)
+                if (res != ErrorCodes.NoError)
                 {
                     return res;
                 }
                 int pos = 0;
                 // 4 byte type
                 res = (ErrorCodes)BitConverter.ToInt32(recData, pos);
-                if (res != ErrorCodes.eOK)
+                if (res != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 }
                 pos += 4;
 
@@ -296,9 +296,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes GetMeasKind(out DiagMeasureKind measKind)
         {
@@ -320,19 +320,19 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliSet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_DiagSetMeasKind);
+                ncRequest.Kind = NcRequestKind.SetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MeasKind);
                 // A single byte carries the enum, so only values from 0 to 255 survive the cast.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 1;
                 ncRequest.MainType.serverRequest.transferredToNcData = new byte[1];
                 ncRequest.MainType.serverRequest.transferredToNcData[0] = (byte)measKind;
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -342,19 +342,19 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliSet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_DiagSetMeasDataType);
+                ncRequest.Kind = NcRequestKind.SetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MeasDataType);
                 // Same one-byte layout as SetMeasKind.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 1;
                 ncRequest.MainType.serverRequest.transferredToNcData = new byte[1];
                 ncRequest.MainType.serverRequest.transferredToNcData[0] = (byte)measType;
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -364,19 +364,19 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliSet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_DiagMeasControl);
+                ncRequest.Kind = NcRequestKind.SetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.SetMeasControl);
                 // Same one-byte layout as SetMeasKind.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 1;
                 ncRequest.MainType.serverRequest.transferredToNcData = new byte[1];
                 ncRequest.MainType.serverRequest.transferredToNcData[0] = (byte)measControl;
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -390,8 +390,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_DiagReadMeasData);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.ReadMeasInfo);
                 {
                     using (MemoryStream stream = new MemoryStream())
                     {
@@ -406,12 +406,12 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             // data is filled from data_offset onward, and received_count reports how many bytes
             // arrived.
@@ -422,14 +422,14 @@ namespace PcNcCommClient
         {
             errorCode = 0;
             byte[] bs = null;
-            ErrorCodes ret = ErrorCodes.eOK;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_GetError);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcError);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 
                 // Unlike most getters, the send happens inside the try block, so an exception
                 // thrown while sending also yields errValue.
@@ -438,7 +438,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ret;
         }
@@ -454,13 +454,13 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eCS_PlcBlockMotionReason);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MotionBlock);
                 if (!ncRequest.Serialize(out bs))
                     return PlcMotionBlockReason.PlcErrValue;
 
                 ErrorCodes eres = ReceiveIntData(bs, out res);
-                if (eres != ErrorCodes.eOK)
+                if (eres != ErrorCodes.NoError)
                 {
                     return PlcMotionBlockReason.PlcErrValue;
                 }
@@ -485,19 +485,19 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliSet;
+                ncRequest.Kind = NcRequestKind.SetData;
                 // The same request type as GetMotionBlockState is used; the eCliSet kind is what
                 // makes it a write.
-                ncRequest.SetObjectType_Server(NcServerRequestType.eCS_PlcBlockMotionReason);
+                ncRequest.SetObjectType_Server(NcServerRequestType.MotionBlock);
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4;
                 ncRequest.MainType.serverRequest.transferredToNcData = BitConverter.GetBytes(param);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
@@ -506,14 +506,14 @@ namespace PcNcCommClient
             majorVersion = 0;
             minorVersion = 0;
             byte[] bs = null;
-            ErrorCodes ret = ErrorCodes.eOK;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_NcVersion);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcGetVersion);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 // The reply carries two integers, major first and then minor.
                 ret = ReceiveTwoIntData(bs, out majorVersion, out minorVersion);
@@ -523,7 +523,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
                 // An exception here returns errOne2, unlike the other methods, which return
                 // errValue.
-                return ErrorCodes.errOne2;
+                return ErrorCodes.ExceptionError;
             }
             return ret;
         }
@@ -532,15 +532,15 @@ namespace PcNcCommClient
         {
             // noExit sends nothing and reports success at once, so the controller never sees that
             // code.
-            if (exitCode == NcExitCodes.noExit) // no send if nc app do nothing
-                return ErrorCodes.eOK;
+            if (exitCode == NcExitCodes.NcExit_NOP) // no send if nc app do nothing
+                return ErrorCodes.NoError;
 
             byte[] bs = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliCom;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_Exit);
+                ncRequest.Kind = NcRequestKind.Command;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcExit);
                 {
                     using (MemoryStream stream = new MemoryStream())
                     {
@@ -553,17 +553,17 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
         public virtual ErrorCodes NcStartUpdate()
-        { return SendServerCommand(NcServerRequestType.nc_upd_start); }
+        { return SendServerCommand(NcServerRequestType.NcStartUpdate); }
 
         public virtual ErrorCodes GetMaxMessagesCount(out int count)
         {
@@ -573,20 +573,20 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_MaxMessagesCount);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MessagesCount);
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 0;
                 ncRequest.MainType.serverRequest.transferredToNcData = null;
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             ErrorCodes ret = ReceiveUIntData(bs, out resCount);
-            if (ret == ErrorCodes.eOK)
+            if (ret == ErrorCodes.NoError)
                 count = (int)resCount;
             return ret;
         }
@@ -661,14 +661,14 @@ namespace PcNcCommClient
             majVer = 0;
             minVer = 0;
             byte[] bs = null;
-            ErrorCodes ret = ErrorCodes.eOK;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_MachParamAttr);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.MachParamSize);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 // The reply carries the table size and then the major and minor format versions.
                 ret = ReceiveMachParamAttr(bs, out size, out majVer, out minVer);
@@ -676,7 +676,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ret;
         }
@@ -691,12 +691,12 @@ namespace PcNcCommClient
             if (count <= 0 || count > (PcNcConstants.TransmitBufferSize -
                         (NcRequest.GetFixedSize() + 4 * 5)) || data == null ||
                         data.Length < count) // не преодулеем количество
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
 
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
+                ncRequest.Kind = NcRequestKind.GetData;
                 ncRequest.SetObjectType_Server(req_type);
                 {
                     using (MemoryStream stream = new MemoryStream())
@@ -713,11 +713,11 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 byte[] recData = null;
                 ErrorCodes res = ReceiveNcData(bs, count, out recData);
-                if (res != ErrorCodes.eOK)
+                if (res != ErrorCodes.NoError)
                     return res;
 
                 // Received bytes always land at the start of data, whatever address was requested.
@@ -726,9 +726,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes SetCommonConfigNcData(NcServerRequestType req_type,
             uint address, uint count, byte[] data)
@@ -738,13 +738,13 @@ namespace PcNcCommClient
             if (data == null || count <= 0 ||
                 count > PcNcConstants.TransmitBufferSize - NcRequest.GetFixedSize() ||
                 data.Length < (address + count)) // не преодулеем количество
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
 
             byte[] bs = null;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliSet;
+                ncRequest.Kind = NcRequestKind.SetData;
                 ncRequest.SetObjectType_Server(req_type);
                 {
                     using (MemoryStream stream = new MemoryStream())
@@ -766,47 +766,47 @@ namespace PcNcCommClient
                     }
                 }
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(bs);
         }
         // specific functions
         public virtual ErrorCodes GetMachParamData(uint address, uint count, ref byte[] data)
-        { return GetCommonConfigNcData(NcServerRequestType.nc_MachParamData,
+        { return GetCommonConfigNcData(NcServerRequestType.MachParamData,
                                     address, count, ref data); }
         public virtual ErrorCodes SetMachParamData(uint address, uint count, byte[] data)
-        { return SetCommonConfigNcData(NcServerRequestType.nc_MachParamData,
+        { return SetCommonConfigNcData(NcServerRequestType.MachParamData,
                                     address, count, data); }
         ////////////////////////////////////////////////////////////////////////
         /// IToolTableFunctions
         ////////////////////////////////////////////////////////////////////////
         public virtual ErrorCodes GetToolTableData(uint address, uint count, ref byte[] data)
-        { return GetCommonConfigNcData(NcServerRequestType.nc_ToolTableData,
+        { return GetCommonConfigNcData(NcServerRequestType.ToolTable,
                                     address, count, ref data); }
         public virtual ErrorCodes SetToolTableData(uint address, uint count, byte[] data)
-        { return SetCommonConfigNcData(NcServerRequestType.nc_ToolTableData,
+        { return SetCommonConfigNcData(NcServerRequestType.ToolTable,
                                     address, count, data); }
 
         public virtual ErrorCodes GetToolContainersData(uint address, uint count, ref byte[] data)
-        { return GetCommonConfigNcData(NcServerRequestType.nc_ToolContain,
+        { return GetCommonConfigNcData(NcServerRequestType.ToolContainers,
                                     address, count, ref data); }
         public virtual ErrorCodes SetToolContainersData(uint address, uint count, byte[] data)
-        { return SetCommonConfigNcData(NcServerRequestType.nc_ToolContain,
+        { return SetCommonConfigNcData(NcServerRequestType.ToolContainers,
                                     address, count, data); }
         ////////////////////////////////////////////////////////////////////////
         /// IZeroShiftTableFunctions
         ////////////////////////////////////////////////////////////////////////
         public virtual ErrorCodes GetZeroShiftTableData(uint address, uint count, ref byte[] data)
-        { return GetCommonConfigNcData(NcServerRequestType.nc_ZeroShiftTableData,
+        { return GetCommonConfigNcData(NcServerRequestType.ZeroShiftTable,
                                     address, count, ref data); }
         public virtual ErrorCodes SetZeroShiftTableData(uint address, uint count, byte[] data)
-        { return SetCommonConfigNcData(NcServerRequestType.nc_ZeroShiftTableData,
+        { return SetCommonConfigNcData(NcServerRequestType.ZeroShiftTable,
                                     address, count, data); }
 
         ////////////////////////////////////////////////////////////////////////
@@ -814,7 +814,7 @@ namespace PcNcCommClient
         ////////////////////////////////////////////////////////////////////////
         public virtual ErrorCodes NcReset()
         {
-            return SendServerCommand(NcServerRequestType.eNC_Reset);
+            return SendServerCommand(NcServerRequestType.NcReset);
         }
         ////////////////////////////////////////////////////////////////////////
         /// IXdataFunctions
@@ -830,24 +830,24 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliCom;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eXD_Handle);
+                ncRequest.Kind = NcRequestKind.Command;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcXdata);
                 // send_count is used as the declared size without being checked against send_data.
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = send_count;
                 ncRequest.MainType.serverRequest.transferredToNcData = send_data;
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 // Only the 8-byte header (status and length) is required from the reply. Any data
                 // after it is optional.
                 uint receive_size = 4 + 4;
 
                 ErrorCodes res = SendSyncCheck(bs, out recData, (int)receive_size);
-                if (res != ErrorCodes.eOK)
-                    return ErrorCodes.errValue;
+                if (res != ErrorCodes.NoError)
+                    return ErrorCodes.GenericError;
                 // 4 byte type
                 res = (ErrorCodes)BitConverter.ToInt32(recData, pos);
                 pos += 4;
-                if (res != ErrorCodes.eOK)
+                if (res != ErrorCodes.NoError)
                 {
                     return res;
                 }
@@ -856,13 +856,13 @@ namespace PcNcCommClient
                 rec_count = BitConverter.ToUInt32(recData, pos);
                 pos += 4;
                 if (rec_count <= 0)
-                    return ErrorCodes.eOK;
+                    return ErrorCodes.NoError;
                 rec_data = new byte[rec_count];
 
                 int buf_size = recData.Length - pos;
                 if (buf_size + pos != (int)rec_count && buf_size <= 0)
                 {
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 }
 
                 Array.Copy(recData, pos, rec_data, 0, buf_size);
@@ -870,9 +870,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes WatchXdata(OnChangeXdata dlg)
         {
@@ -882,14 +882,14 @@ namespace PcNcCommClient
                 NcRequest ncRequest = new NcRequest();
                 // eCliAdd on eXD_Handle registers for change notifications; eCliDel below removes
                 // that registration.
-                ncRequest.Kind = NcRequestKind.eCliAdd;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eXD_Handle);
+                ncRequest.Kind = NcRequestKind.Watch;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcXdata);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
-                if (ReceiveVoid(bs) != ErrorCodes.eOK)
+                if (ReceiveVoid(bs) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 }
                 // The handler is attached only after the controller acknowledges the watch, so a
                 // failed request leaves no local subscriber.
@@ -898,9 +898,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes BreakWatchXdata(OnChangeXdata dlg)
         {
@@ -908,14 +908,14 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliDel;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eXD_Handle);
+                ncRequest.Kind = NcRequestKind.Break;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcXdata);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
-                if (ReceiveVoid(bs) != ErrorCodes.eOK)
+                if (ReceiveVoid(bs) != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
                 }
                 // The handler is removed only when the controller acknowledges. If the request
                 // fails, dlg stays subscribed.
@@ -924,9 +924,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetNcTime(out DateTime dt)
@@ -935,25 +935,25 @@ namespace PcNcCommClient
             dt = DateTime.Now;
             UInt64 resTime = 0;
             byte[] bs = null;
-            ErrorCodes ret = ErrorCodes.eOK;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_GetNcTime);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcTime);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 ret = ReceiveUInt64(bs, out resTime);
                 // Only the low 32 bits of the 64-bit reply are passed on as Unix seconds. The
                 // conversion runs even when ret is not eOK.
                 if (!TimeUtilites.UnixTimeToDateTime((uint)resTime, out dt))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ret;
         }
@@ -963,25 +963,25 @@ namespace PcNcCommClient
             dt = DateTime.Now;
             UInt64 resTime = 0;
             byte[] bs = null;
-            ErrorCodes ret = ErrorCodes.eOK;
+            ErrorCodes ret = ErrorCodes.NoError;
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                ncRequest.Kind = NcRequestKind.eCliGet;
-                ncRequest.SetObjectType_Server(NcServerRequestType.eNC_GetNcStartTime);
+                ncRequest.Kind = NcRequestKind.GetData;
+                ncRequest.SetObjectType_Server(NcServerRequestType.NcStartTime);
                 if (!ncRequest.Serialize(out bs))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
 
                 ret = ReceiveUInt64(bs, out resTime);
                 // As in GetNcTime, the 64-bit value is cut to 32-bit Unix seconds before
                 // conversion.
                 if (!TimeUtilites.UnixTimeToDateTime((uint)resTime, out dt))
-                    return ErrorCodes.errValue;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.errValue;
+                return ErrorCodes.GenericError;
             }
             return ret;
         }

@@ -14,16 +14,16 @@ namespace PcNcCommClient
             mks = 0;
             
             byte[] send_buffer = null;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetNcWorkTimeMks);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.NcWorkTimeMks);
 
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The run time comes back as one 64-bit unsigned value in microseconds.
@@ -34,7 +34,7 @@ namespace PcNcCommClient
                 Logger.LogException(ex);
                 // Every exception, including errors while receiving, is reported as
                 // CantSerializeRequest.
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
             return err;            
@@ -46,8 +46,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Write;
-                req.SetObjectType_Server(NcServerRequestType.SetDrRefPos);
+                req.Kind = NcRequestKind.SetData;
+                req.SetObjectType_Server(NcServerRequestType.SetDrRef);
 
                 using (var stream = new System.IO.MemoryStream())
                 {
@@ -70,14 +70,14 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
             return ReceiveVoid(send_buffer);
         }
@@ -88,13 +88,13 @@ namespace PcNcCommClient
             can_be_activate = false;
             can_be_deactivate = false;
             byte[] send_buffer = null;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
 
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.IsDrActiveEnabled);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.DrAct);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // индекс привода
@@ -108,13 +108,13 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 // результат
                 byte[] rec_buffer = null;
                 err = ReceiveNcData(send_buffer, 3, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -127,9 +127,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes IsDriveEnabled(int drIndex, out bool is_enabled, out bool can_be_enabled, out bool can_be_disabled)
@@ -138,13 +138,13 @@ namespace PcNcCommClient
             can_be_enabled = false;
             can_be_disabled = false;
             byte[] send_buffer = null;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
 
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.IsDrColumnEnabled);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.DrEn);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // индекс привода
@@ -158,13 +158,13 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 // результат
                 byte[] rec_buffer = null;
                 err = ReceiveNcData(send_buffer, 3, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -177,9 +177,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -189,10 +189,10 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.ExecuteAuto;
+                req.Kind = NcRequestKind.Command;
                 // This uses the same request type as the IsDriveActive query. Only Kind
                 // ExecuteAuto, instead of Read, makes it an action.
-                req.SetObjectType_Server(NcServerRequestType.IsDrActiveEnabled);
+                req.SetObjectType_Server(NcServerRequestType.DrAct);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // индекс привода
@@ -209,7 +209,7 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveVoid(send_buffer);
@@ -217,7 +217,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -229,13 +229,13 @@ namespace PcNcCommClient
         {
             bool is_active = false, can_be_activate = false, can_be_deactivate = false;
             ErrorCodes err = IsDriveActive(drIndex, out is_active, out can_be_activate, out can_be_deactivate);
-            if (err != ErrorCodes.OK)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
             // The direction picks which permission flag counts: can-activate for true,
             // can-deactivate for false.
-            return  activate ? (can_be_activate ? ErrorCodes.OK : ErrorCodes.CantSerializeRequest) : (can_be_deactivate ? ErrorCodes.OK : ErrorCodes.CantSerializeRequest);            
+            return  activate ? (can_be_activate ? ErrorCodes.NoError : ErrorCodes.GenericError) : (can_be_deactivate ? ErrorCodes.NoError : ErrorCodes.GenericError);            
         }
 
         public virtual ErrorCodes EnableDrive(int drIndex, bool enable)
@@ -244,10 +244,10 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.ExecuteAuto;
+                req.Kind = NcRequestKind.Command;
                 // This uses the same request type as the IsDriveEnabled query. Only Kind
                 // ExecuteAuto, instead of Read, makes it an action.
-                req.SetObjectType_Server(NcServerRequestType.IsDrColumnEnabled);
+                req.SetObjectType_Server(NcServerRequestType.DrEn);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // индекс привода
@@ -264,7 +264,7 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 return ReceiveVoid(send_buffer);
@@ -272,7 +272,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -284,11 +284,11 @@ namespace PcNcCommClient
         {
             bool is_enabled_ = false, can_be_enabled_ = false, can_be_disable = false;
             ErrorCodes err = IsDriveEnabled(drIndex, out is_enabled_, out can_be_enabled_, out can_be_disable);
-            if (err != ErrorCodes.OK)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
-            return enable ? (can_be_enabled_ ? ErrorCodes.OK : ErrorCodes.CantSerializeRequest) : (can_be_disable ? ErrorCodes.OK : ErrorCodes.CantSerializeRequest);
+            return enable ? (can_be_enabled_ ? ErrorCodes.NoError : ErrorCodes.GenericError) : (can_be_disable ? ErrorCodes.NoError : ErrorCodes.GenericError);
         }
 
         public virtual ErrorCodes DriverGetDrivesMotData(ref NcDriverAllDrivesMotData data)
@@ -297,13 +297,13 @@ namespace PcNcCommClient
             // than replaced.
             if(data == null)
             {
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
             var cmd = new NcDriverNcCommand();
-            cmd.Command = NcCmdCodes.Drv_GetAllMotData;
-            ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-            if (err != ErrorCodes.OK)
+            cmd.Command = NcCmdCodes.GetAllDrivesMotData;
+            ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
@@ -311,28 +311,28 @@ namespace PcNcCommClient
             int offset = 0;
             // The whole reply is decoded from offset 0 by the object's own reader.
             err = data.ReadFromBuffer(cmd.Data, ref offset);
-            if (err != ErrorCodes.OK)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes DriverGetDrivesBaseData(ref ALL_DRIVES_BASE_T data)
         {
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetAllBaseData;
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                cmd.Command = NcCmdCodes.GetAllDrivesBaseData;
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
                 // The reply is mapped onto the struct from offset 0. Its marshalled layout must
                 // match the controller's reply.
                 err = MarshalHelper.ByteArrayToStruct(cmd.Data, 0, ref data);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -340,9 +340,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -351,14 +351,14 @@ namespace PcNcCommClient
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetAllMiscData;
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                cmd.Command = NcCmdCodes.GetAllDrivesMiscData;
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
                 err = MarshalHelper.ByteArrayToStruct(cmd.Data, 0, ref data);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -366,10 +366,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes DriverGetDrivesRegData(ref ALL_DRIVE_REG_VALUES_T data)
@@ -377,7 +377,7 @@ namespace PcNcCommClient
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetAllRegValues;
+                cmd.Command = NcCmdCodes.GetAllDrivesRegData;
                 // The current contents of data go out as the request parameters, so the caller
                 // must fill in the selection fields before calling. The reply then overwrites the
                 // same struct.
@@ -385,13 +385,13 @@ namespace PcNcCommClient
                 MarshalHelper.StructToByteArray(data, ref inparams, 0);
                 cmd.WriteData(inparams, 0, inparams.Length);
 
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
                 err = MarshalHelper.ByteArrayToStruct(cmd.Data, 0, ref data);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -399,10 +399,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -411,14 +411,14 @@ namespace PcNcCommClient
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetAllJogData;
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                cmd.Command = NcCmdCodes.GetAllDrivesJogData;
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
                 err = MarshalHelper.ByteArrayToStruct(cmd.Data, 0, ref data);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -426,10 +426,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -438,15 +438,15 @@ namespace PcNcCommClient
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_SetIO_DBG;
+                cmd.Command = NcCmdCodes.SetIoDbgParams;
                 // The struct is sent in its marshalled layout, which Marshal.SizeOf measures, so
                 // its declaration must match what the controller expects byte for byte.
                 byte[] inparams = new byte[System.Runtime.InteropServices.Marshal.SizeOf(param)];
                 MarshalHelper.StructToByteArray(param, ref inparams, 0);
                 cmd.WriteData(inparams, 0, inparams.Length);
 
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -454,10 +454,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -466,14 +466,14 @@ namespace PcNcCommClient
             try
             {
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetIO_DBG;
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                cmd.Command = NcCmdCodes.GetIoDbgParams;
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
                 err = MarshalHelper.ByteArrayToStruct(cmd.Data, 0, ref param);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -481,10 +481,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -499,11 +499,11 @@ namespace PcNcCommClient
                 data_list = new List<IO_DBG_DATA_T>();
 
                 var cmd = new NcDriverNcCommand();
-                cmd.Command = NcCmdCodes.Drv_GetStackIO_DBG;
+                cmd.Command = NcCmdCodes.GetIoDbgData;
                 // The record index is sent as a 4-byte unsigned value in host byte order.
                 cmd.WriteData(BitConverter.GetBytes(index), 0, sizeof(UInt32));
-                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.Drivers, ref cmd);
-                if (err != ErrorCodes.OK)
+                ErrorCodes err = this.DriverHandleNcCommand(NcDriverType.SERCOS, ref cmd);
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -514,7 +514,7 @@ namespace PcNcCommClient
                 // empty list.
                 if ((cmd.Data == null) || (cmd.Data.Length < data.GetSizeInBytes()))
                 {
-                    return ErrorCodes.CorruptedBinaryData;
+                    return ErrorCodes.TransferError;
                 }
                 // Only whole records are decoded. Trailing bytes shorter than one record are left
                 // unread: with 12-byte records and a 30-byte reply, two records are read and 6
@@ -523,7 +523,7 @@ namespace PcNcCommClient
                 {
                     data = new IO_DBG_DATA_T();
                     err = data.ReadFromBuffer(cmd.Data, ref offset);
-                    if (err != ErrorCodes.OK)
+                    if (err != ErrorCodes.NoError)
                     {
                         return err;
                     }
@@ -533,10 +533,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.LogicExceptionOnCommand;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetNcInfoData(out NcInfoData info)
@@ -550,24 +550,24 @@ namespace PcNcCommClient
 
                 byte[] send_buffer = null;
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetNcInfoData);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.NcInfoData);
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
                 int len = info.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = info.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -575,16 +575,16 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         public virtual ErrorCodes ResetNcInfoData()
         {
             // This reuses the request type of GetNcInfoData. GetNcInfoData sends that type with
             // Kind Read, while this one goes through SendServerCommand.
-            return SendServerCommand(NcServerRequestType.GetNcInfoData);
+            return SendServerCommand(NcServerRequestType.NcInfoData);
         }
 
 
@@ -596,24 +596,24 @@ namespace PcNcCommClient
             {
                 info = new NcInfoChanData();
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetNcInfoChanData);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.NcChanData);
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
                 int len = info.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = info.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -621,17 +621,17 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes ResetNcInfoChanData()
         {
             // This reuses the request type of GetNcInfoChanData and goes through SendServerCommand
             // instead of a Read request.
-            return SendServerCommand(NcServerRequestType.GetNcInfoChanData);
+            return SendServerCommand(NcServerRequestType.NcChanData);
         }
 
         public virtual ErrorCodes GetNcInfoClientsData(uint index, ref NC_Client_Info_Data_t info)
@@ -641,8 +641,8 @@ namespace PcNcCommClient
             {
 
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetNcInfoClientsData);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.NcClientsData);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     req.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -658,7 +658,7 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
@@ -666,14 +666,14 @@ namespace PcNcCommClient
                 // must send exactly that layout.
                 int len = info.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = info.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -681,16 +681,16 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetNcInfoClientsData(out NcInfoClientsData info)
         {
             info = null;
-            ErrorCodes err = ErrorCodes.OK; 
+            ErrorCodes err = ErrorCodes.NoError; 
             try
             {
 
@@ -702,7 +702,7 @@ namespace PcNcCommClient
                     // The record comes from info and is filled in place by the per-index overload.
                     NC_Client_Info_Data_t data = info.GetAt((int)i);
                     err = GetNcInfoClientsData(i, ref data);
-                    if (err != ErrorCodes.OK)
+                    if (err != ErrorCodes.NoError)
                     {
                         return err;
                     }
@@ -711,17 +711,17 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes ResetNcInfoClientsData()
         {
             // This reuses the request type of the clients read and goes through SendServerCommand
             // instead of a Read request.
-            return SendServerCommand(NcServerRequestType.GetNcInfoClientsData);
+            return SendServerCommand(NcServerRequestType.NcClientsData);
         }
 
         public virtual ErrorCodes GetPlcInfo(out PlcInfoData info)
@@ -735,24 +735,24 @@ namespace PcNcCommClient
 
                 byte[] send_buffer = null;
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetPlcInfo);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.PlcInfoData);
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
                 int len = info.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = info.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -760,10 +760,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetCommonPlcMemInfo(out CommonPlcMemInfoData info)
@@ -776,24 +776,24 @@ namespace PcNcCommClient
                 info = new CommonPlcMemInfoData();
                 byte[] send_buffer = null;
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetCommonPlcMemInfo);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.CommonPlcMemInfo);
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
                 int len = info.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = info.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -801,10 +801,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes GetCommonPlcMemData(UInt32 address, UInt32 count, out Byte[] data)
@@ -817,8 +817,8 @@ namespace PcNcCommClient
             {
 
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetCommonPlcMemData);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.CommonPlcMemData);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     req.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -836,18 +836,18 @@ namespace PcNcCommClient
                 // rejected.
                 if(count <= 0 || count > (PcNcConstants.TransmitBufferSize - req.GetSize()))
                 {
-                    return ErrorCodes.CantSerializeRequest;  
+                    return ErrorCodes.GenericError;  
                 }
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
             // The reply must be exactly count bytes, and data is null if the request could not be
@@ -861,7 +861,7 @@ namespace PcNcCommClient
             // shorter one or a count of zero is rejected before anything is built.
             if(data == null || count <= 0 || data.Length < count)
             {
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
             byte[] send_buffer = null;
@@ -870,10 +870,10 @@ namespace PcNcCommClient
             {
 
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Write;
+                req.Kind = NcRequestKind.SetData;
                 // This is the same request type as GetCommonPlcMemData. Kind Write makes the
                 // controller store the bytes instead of returning them.
-                req.SetObjectType_Server(NcServerRequestType.GetCommonPlcMemData);
+                req.SetObjectType_Server(NcServerRequestType.CommonPlcMemData);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     req.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -893,18 +893,18 @@ namespace PcNcCommClient
                 // bytes themselves, so req.GetSize() grows with count.
                 if (count > (PcNcConstants.TransmitBufferSize - req.GetSize()))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
 
             return this.ReceiveVoid(send_buffer);
@@ -922,8 +922,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetSensorsCount);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.SensorsCount);
                 if (!req.Serialize(out send_buffer))
                 {
                     return 0;
@@ -933,7 +933,7 @@ namespace PcNcCommClient
                 try
                 {
                     ErrorCodes err = this.ReceiveUIntData(send_buffer, out count);
-                    if (err != ErrorCodes.OK)
+                    if (err != ErrorCodes.NoError)
                     {
                         count = 0;
                     }
@@ -960,8 +960,8 @@ namespace PcNcCommClient
             {
                 sensordata = new NcSensorData();
                 NcRequest req = new NcRequest();
-                req.Kind = NcRequestKind.Read;
-                req.SetObjectType_Server(NcServerRequestType.GetSensorData);
+                req.Kind = NcRequestKind.GetData;
+                req.SetObjectType_Server(NcServerRequestType.SensorData);
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // индекс сенсора
@@ -978,7 +978,7 @@ namespace PcNcCommClient
                 //сериализуем нц команду
                 if (!req.Serialize(out send_buffer))
                 {
-                    return ErrorCodes.CantSerializeRequest;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] rec_buffer = null;
@@ -986,14 +986,14 @@ namespace PcNcCommClient
                 // controller's sensor record layout.
                 int len = sensordata.GetSizeInBytes();
                 ErrorCodes err = ReceiveNcData(send_buffer, (UInt32)len, out rec_buffer);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
 
                 int offset = 0;
                 err = sensordata.ReadFromBuffer(rec_buffer, ref offset);
-                if (err != ErrorCodes.OK)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -1001,9 +1001,9 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.CantSerializeRequest;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
     }
 }

@@ -20,13 +20,13 @@ namespace PcNcCommClient
 		public virtual ErrorCodes SetSensorData(uint sensor_index, NcSensorData sensordata)
 		{
 			// A null argument is reported as DriverError and nothing is sent.
-			if (sensordata == null) return ErrorCodes.DriverError;
+			if (sensordata == null) return ErrorCodes.GenericError;
 			byte[] message = null;
 			try
 			{		
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_DATA);
+				request.SetObjectType_Server(NcServerRequestType.SensorData);
 
 				// The buffer is sized exactly: 4 bytes of index followed by the sensor's own
 				// serialized size. WriteToBuffer must fill it starting at offset 4.
@@ -34,7 +34,7 @@ namespace PcNcCommClient
 				byte[] buf = new byte[bufsize];
 
 				int curpos = 0;
-				ErrorCodes err = ErrorCodes.OK;
+				ErrorCodes err = ErrorCodes.NoError;
 
 				//индекс
 				Array.Copy(BitConverter.GetBytes(sensor_index), 0, buf, curpos, 4);
@@ -44,7 +44,7 @@ namespace PcNcCommClient
 				err = sensordata.WriteToBuffer(buf, ref curpos);
 				// If serialization of the sensor data fails, return its error code and send
 				// nothing.
-				if (err != ErrorCodes.OK) return err;
+				if (err != ErrorCodes.NoError) return err;
 
 
 				request.MainType.serverRequest.transferredToNcDataSize = (uint)bufsize;
@@ -52,11 +52,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				err = ReceiveVoid(message);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -64,10 +64,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -84,7 +84,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_ENABLE);
+				request.SetObjectType_Server(NcServerRequestType.SensorEnable);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -99,11 +99,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveVoid(message);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -115,10 +115,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -134,7 +134,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_ENABLE);
+				request.SetObjectType_Server(NcServerRequestType.SensorEnable);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -159,11 +159,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveVoid(message);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -171,10 +171,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -191,7 +191,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_VALUE);
+				request.SetObjectType_Server(NcServerRequestType.SensorValue);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -206,11 +206,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveIntData(message, out value);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -218,10 +218,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -240,8 +240,8 @@ namespace PcNcCommClient
 				// The object type and index layout match GetSensorValue, and only the request kind
 				// MethodCall differs. That kind is what asks for the reading synchronized with the
 				// user axis.
-				request.Kind = NcRequestKind.MethodCall;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_VALUE);
+				request.Kind = NcRequestKind.Command;
+				request.SetObjectType_Server(NcServerRequestType.SensorValue);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -256,11 +256,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveIntData(message, out value);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -268,10 +268,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -287,7 +287,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_VALUE);
+				request.SetObjectType_Server(NcServerRequestType.SensorValue);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -306,11 +306,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveVoid(message);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -318,10 +318,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -338,7 +338,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_SHIFT);
+				request.SetObjectType_Server(NcServerRequestType.SensorShift);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -353,11 +353,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveIntData(message, out shift);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -365,10 +365,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -384,7 +384,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_SHIFT);
+				request.SetObjectType_Server(NcServerRequestType.SensorShift);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -403,11 +403,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				ErrorCodes err = ReceiveVoid(message);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -415,10 +415,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -436,7 +436,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_DESCR);
+				request.SetObjectType_Server(NcServerRequestType.SensorInfo);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -451,7 +451,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				//тут данные - строка 
@@ -461,7 +461,7 @@ namespace PcNcCommClient
 				ErrorCodes err = ReceiveNcData(message, size, pos, ref buf2,
 					out bufsize);
 
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -474,10 +474,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		///<summary>
@@ -519,7 +519,7 @@ namespace PcNcCommClient
 
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_SENSOR_DESCR);
+				request.SetObjectType_Server(NcServerRequestType.SensorInfo);
 
 				using (MemoryStream buf2 = new MemoryStream())
 				{
@@ -539,23 +539,23 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
 			// The request is sent after the try block, so an exception thrown while receiving is
 			// not caught or logged here.
 			ErrorCodes err2 = ReceiveVoid(message);
-			if (err2 != ErrorCodes.OK)
+			if (err2 != ErrorCodes.NoError)
 			{
 				return err2;
 			}
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		#endregion
@@ -577,7 +577,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_DRVDEV_COUNT);
+				request.SetObjectType_Server(NcServerRequestType.DrvDeviceCount);
 
 				if (!request.Serialize(out message))
 				{
@@ -586,7 +586,7 @@ namespace PcNcCommClient
 				try
 				{
 					ErrorCodes err = this.ReceiveUIntData(message, out result);
-					if (err != ErrorCodes.OK)
+					if (err != ErrorCodes.NoError)
 					{
 						// Reset to 0 because the receive call may have written a value even though
 						// it reported an error.
@@ -627,7 +627,7 @@ namespace PcNcCommClient
 				devdata = new DrvDeviceData();
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_DRVDEV_DATA);
+				request.SetObjectType_Server(NcServerRequestType.DrvDeviceData);
 
 				// записываем индекс устройства
 				using (MemoryStream buf = new MemoryStream())
@@ -642,7 +642,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				byte[] bufdata = null;
@@ -651,14 +651,14 @@ namespace PcNcCommClient
 				// starting at offset 0.
 				ErrorCodes err = ReceiveNcData(message, (uint)bufsize, out bufdata);
 
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
 
 				int curpos = 0;
 				err = devdata.ReadFromBuffer(bufdata, ref curpos);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -666,9 +666,9 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		#endregion
@@ -684,17 +684,17 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_COUNT);
+				request.SetObjectType_Server(NcServerRequestType.ClientsCount);
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
 			// The receive runs outside the try block, so an exception thrown there reaches the
@@ -713,7 +713,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_INFO);
+				request.SetObjectType_Server(NcServerRequestType.ClientInfo);
 
 				//индекс
 				request.MainType.serverRequest.transferredToNcDataSize = sizeof(UInt32);
@@ -726,7 +726,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				//данные
@@ -740,24 +740,24 @@ namespace PcNcCommClient
 				ErrorCodes err = ReceiveNcData(message, (UInt32)bufsize,
 					out buf2);
 
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
 
 				int pos = 0;
 				err = data.ReadFromBuffer(buf2, ref pos);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
 
-				return ErrorCodes.OK;
+				return ErrorCodes.NoError;
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -777,7 +777,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_DESCR);
+				request.SetObjectType_Server(NcServerRequestType.ClientDescr);
 
 				//индекс
 				request.MainType.serverRequest.transferredToNcDataSize = sizeof(UInt32);
@@ -790,7 +790,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				//данные
@@ -803,19 +803,19 @@ namespace PcNcCommClient
 				ErrorCodes err = ReceiveNcData(message, bufsize,
 					out buf2);
 
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
 
 				descr = TextUtilites.GetUnicodeString(buf2);
 
-				return ErrorCodes.OK;
+				return ErrorCodes.NoError;
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -841,7 +841,7 @@ namespace PcNcCommClient
 
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_DESCR);
+				request.SetObjectType_Server(NcServerRequestType.ClientDescr);
 
 				using (MemoryStream buf2 = new MemoryStream())
 				{
@@ -862,7 +862,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 
@@ -872,7 +872,7 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -890,7 +890,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_TYPE);
+				request.SetObjectType_Server(NcServerRequestType.ClientType);
 
 				// The size is set before the buffer is filled and must match it: a 4-byte index
 				// plus a 1-byte type, 5 bytes.
@@ -907,14 +907,14 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 				return ReceiveVoid(message);
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -956,8 +956,8 @@ namespace PcNcCommClient
 				// The state change is sent as a MethodCall, not SetData. CanClientActivate uses
 				// SetData on the same object type, so changing the kind here would change which
 				// operation the server performs.
-				request.Kind = NcRequestKind.MethodCall;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_STATE);
+				request.Kind = NcRequestKind.Command;
+				request.SetObjectType_Server(NcServerRequestType.ClientState);
 
 				// The declared size must match the bytes written below: a 4-byte index plus a
 				// 1-byte state, 5 in total.
@@ -973,7 +973,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				return ReceiveVoid(message);
@@ -981,7 +981,7 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -997,13 +997,13 @@ namespace PcNcCommClient
 			byte[] message = null;
 			UInt32 result = 0;
 
-			ErrorCodes error = ErrorCodes.OK;
+			ErrorCodes error = ErrorCodes.NoError;
 
 			try
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_CHANNEL);
+				request.SetObjectType_Server(NcServerRequestType.ClientChannel);
 
 				// The declared size of 4 bytes must match the single index written below.
 				request.MainType.serverRequest.transferredToNcDataSize = sizeof(UInt32);
@@ -1016,19 +1016,19 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				error = this.ReceiveUIntData(message, out result);
 				// channelNumber is set only when the receive succeeds. Otherwise it stays 0 and
 				// the error is returned.
-				if (error == ErrorCodes.OK)
+				if (error == ErrorCodes.NoError)
 					channelNumber = result;
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
 			return error;
@@ -1048,7 +1048,7 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_CHANNEL);
+				request.SetObjectType_Server(NcServerRequestType.ClientChannel);
 
 				// The payload is index then channel, two 4-byte values, 8 bytes.
 				request.MainType.serverRequest.transferredToNcDataSize = sizeof(UInt32) * 2;
@@ -1062,7 +1062,7 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				return ReceiveVoid(message);
@@ -1070,7 +1070,7 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 		}
 
@@ -1089,17 +1089,17 @@ namespace PcNcCommClient
 			{
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_INDEX);
+				request.SetObjectType_Server(NcServerRequestType.ClientID);
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
 			// The request carries no payload. The server itself works out which client is asking.
@@ -1110,10 +1110,10 @@ namespace PcNcCommClient
 		//выдаёт информацию о текущей попытке, почему не получается и пр..
 		public virtual ErrorCodes CanClientActivate(uint client_index, out NcClientErrors cln_error)
 		{
-			cln_error = NcClientErrors.ACTIVATE_OK;
+			cln_error = NcClientErrors.OK;
 			byte[] message = null;
 			uint ready = 0;
-			ErrorCodes error = ErrorCodes.OK;
+			ErrorCodes error = ErrorCodes.NoError;
 
 			try
 			{
@@ -1123,7 +1123,7 @@ namespace PcNcCommClient
 				// kind and the payload length are what mark this as an activation check and not a
 				// state change.
 				request.Kind = NcRequestKind.SetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_STATE);
+				request.SetObjectType_Server(NcServerRequestType.ClientState);
 
 				// The 4 here is the index size. It must match the single Write below.
 				request.MainType.serverRequest.transferredToNcDataSize = 4;
@@ -1136,11 +1136,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				error = ReceiveUIntData(message, out ready);
-				if (error != ErrorCodes.OK)
+				if (error != ErrorCodes.NoError)
 				{
 					return error;
 				}
@@ -1150,7 +1150,7 @@ namespace PcNcCommClient
 				// ACTIVATE_OK.
 				if (!Enum.IsDefined(typeof(NcClientErrors), (NcClientErrors)(int)ready))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				// The reply is stored only after it has been checked, so the caller never sees an
@@ -1160,7 +1160,7 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 			return error;
 		}
@@ -1174,20 +1174,20 @@ namespace PcNcCommClient
 			try
 			{
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.MethodCall;
+				request.Kind = NcRequestKind.Command;
 				// The request carries no payload. The 64-bit reply is the activation time, which
 				// the method names in microseconds.
-				request.SetObjectType_Server(NcServerRequestType.OT_CLIENT_CONFIRM);
+				request.SetObjectType_Server(NcServerRequestType.ClientConfirm);
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 			}
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
 			// Errors from the receive step are returned as they are, not turned into DriverError.
@@ -1210,7 +1210,7 @@ namespace PcNcCommClient
 
 				NcRequest request = new NcRequest();
 				request.Kind = NcRequestKind.GetData;
-				request.SetObjectType_Server(NcServerRequestType.OT_COMPENS_GET_TABLE_COUNT);
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 
 				using (MemoryStream buf = new MemoryStream())
 				{
@@ -1230,12 +1230,12 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out message))
 				{
-					return ErrorCodes.DriverError;
+					return ErrorCodes.GenericError;
 				}
 
 				uint bufCount = 0;
 				ErrorCodes err = ReceiveUIntData(message, out bufCount);
-				if (err != ErrorCodes.OK)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -1247,10 +1247,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.DriverError;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		#endregion

@@ -14,27 +14,27 @@ namespace PcNcCommClient
         // Получить информацию о НЦ
         public virtual ErrorCodes GetNcVersionEx(ref NC_VERSION_T nc_version)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetVersion);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcGetVersionEx);
                 // A serialisation failure is reported as the general error code, with nothing
                 // sent.
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 // The reply is expected to be exactly the marshalled size of the structure.
                 uint recvCount = MarshalHelper.SizeOf(nc_version);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref nc_version);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
@@ -42,53 +42,53 @@ namespace PcNcCommClient
                 // Any exception is logged and turned into the general error code instead of being
                 // thrown to the caller.
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Сбросить информацию об осях
         public virtual ErrorCodes ResetNcDrivesInfoData()
         {
             // Reset is done by sending the drives-info request type as a plain server command.
-            return SendServerCommand(NcServerRequestType.NCGetDrivesInfo);
+            return SendServerCommand(NcServerRequestType.NcDrvInfoData);
         }
 
         // Получить информацию об осях
         public virtual ErrorCodes GetNcDrivesInfoData(out NcDrivesInfoData info)
         {
             info = new NcDrivesInfoData();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetDrivesInfo);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcDrvInfoData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(info);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref info);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию об устройствах
         public virtual ErrorCodes GetNcInfoDevData(out ALL_DEV_DATA_T data)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             data = new ALL_DEV_DATA_T();
             try
             {
@@ -98,21 +98,21 @@ namespace PcNcCommClient
                 for (uint i = 0; i < 128; i++)
                 {
                     ec = GetNcInfoDevData(i, out data.devices[i]);
-                    if (ec != ErrorCodes.DRVWIN_NOERROR)
+                    if (ec != ErrorCodes.NoError)
                         return ec;
                     // A slot that comes back with every field zero, the type UNPRESENT_DEVICE and
                     // the handler HANDLER_UNREACHABLE ends the scan with success; later slots are
                     // not requested and stay default.
-                    if (data.devices[i].b_enabled == 0 && data.devices[i].device_bus_address == 0 && data.devices[i].device_number == 0 && data.devices[i].DevType == DeviceTypes.UNPRESENT_DEVICE && data.devices[i].HandlerType == InterruptHandlerType.HANDLER_UNREACHABLE)
-                        return ErrorCodes.DRVWIN_NOERROR;
+                    if (data.devices[i].b_enabled == 0 && data.devices[i].device_bus_address == 0 && data.devices[i].device_number == 0 && data.devices[i].DevType == DeviceTypes.Unknown && data.devices[i].HandlerType == InterruptHandlerType.Empty)
+                        return ErrorCodes.NoError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию об устройстве по индексу
@@ -120,13 +120,13 @@ namespace PcNcCommClient
         {
             byte[] send_buf = null;
             byte[] recv_buf = null;
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             dev_data = new DEVICE_DATA_T();
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_GET_DEV_DATA);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcInfoDevData);
                 using (MemoryStream stream = new MemoryStream())
                 {
                     request.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -137,28 +137,28 @@ namespace PcNcCommClient
                     request.MainType.serverRequest.transferredToNcData = stream.ToArray();
                 }
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(dev_data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref dev_data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию об интерфейсе связи
         public virtual ErrorCodes GetNcInfoOutIfaceData(out ALL_OUT_IFACE_DATA_T info)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             info = new ALL_OUT_IFACE_DATA_T();
             try
             {
@@ -169,16 +169,16 @@ namespace PcNcCommClient
                 for (uint i = 0; i < 32; i++)
                 {
                     ec = GetNcInfoOutIfaceData(i, out info.ifaces[i]);
-                    if (ec != ErrorCodes.DRVWIN_NOERROR)
+                    if (ec != ErrorCodes.NoError)
                         return ec;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию об интерфейсе связи по индексу
@@ -186,13 +186,13 @@ namespace PcNcCommClient
         {
             byte[] send_buf = null;
             byte[] recv_buf = null;
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             info_data = new OUT_IFACE_DATA_T();
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_GET_OUT_IFACE_INFO);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcInfoOutIfaceData);
                 using (MemoryStream stream = new MemoryStream())
                 {
                     request.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -203,34 +203,34 @@ namespace PcNcCommClient
                     request.MainType.serverRequest.transferredToNcData = stream.ToArray();
                 }
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(info_data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref info_data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
 		// Сбросить ошибку привода
         public virtual ErrorCodes ClearDriveError(int drIndex)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] buf = null;
             try
             {
                 NcRequest request = new NcRequest();
                 request.Kind = NcRequestKind.Command;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_CLEAR_DR_ERROR);
+                request.SetObjectType_Server(NcServerRequestType.ClearDriveError);
                 using (MemoryStream stream = new MemoryStream())
                 {
                     request.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -243,119 +243,119 @@ namespace PcNcCommClient
                     request.MainType.serverRequest.transferredToNcData = stream.ToArray();
                 }
                 if (!request.Serialize(out buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 ec = ReceiveVoid(buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию о источнике бесперебойного питания
         public virtual ErrorCodes GetNcUPSInfoData(out NcUPSInformation_t info)
         {
             info = new NcUPSInformation_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCUpsGetInfo);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcUPSInfoData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(info);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref info);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию о текущем состоянии источника бесперебойного питания
         public virtual ErrorCodes GetNcUPSStateData(out NcUPSStateData_t info)
         {
             info = new NcUPSStateData_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCUpsGetState);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcUPSStateData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(info);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref info);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить часы работы
         public virtual ErrorCodes GetNcHours(out OutNcHoursData data)
         {
             data = new OutNcHoursData();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetHours);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.Hours);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Сбросить часы работы
         public virtual ErrorCodes ResetNcHours()
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             try
             {
@@ -363,29 +363,29 @@ namespace PcNcCommClient
                 request.Kind = NcRequestKind.Command;
                 // The same request type as the hours read is used; only the Command kind tells the
                 // controller to reset rather than report.
-                request.SetObjectType_Server(NcServerRequestType.NCGetHours);
+                request.SetObjectType_Server(NcServerRequestType.Hours);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 ec = ReceiveVoid(send_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Добавить запись в лог ошибок
         public virtual ErrorCodes AddLogRecord(uint chanNum, string text)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             // Null or empty text is refused before anything is sent.
             if (string.IsNullOrEmpty(text))
-                return ErrorCodes.DRVWIN_BAD_PARAM;
+                return ErrorCodes.BadArgs;
             try
             {
                 // The length is counted in ASCII bytes, one per character, so it matches what
@@ -396,7 +396,7 @@ namespace PcNcCommClient
                 if (textLen > 491) textLen = 491;
                 NcRequest request = new NcRequest();
                 request.Kind = NcRequestKind.Command;
-                request.SetObjectType_Server(NcServerRequestType.NCAddLogRecord);
+                request.SetObjectType_Server(NcServerRequestType.AddLogRecord);
                 using (MemoryStream stream = new MemoryStream())
                 {
                     request.MainType.serverRequest.transferredToNcDataSize = 0;
@@ -413,29 +413,29 @@ namespace PcNcCommClient
                     request.MainType.serverRequest.transferredToNcData = stream.ToArray();
                 }
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 ec = ReceiveVoid(send_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Снять аварийную блокировку движения
         public virtual ErrorCodes ResetEmergencyBlockMotion()
         {
-            return SendServerCommand(NcServerRequestType.DRV_WIN_RESET_EMERG_BLOCK_MOTION);
+            return SendServerCommand(NcServerRequestType.ResetEmergencyBlockMotion);
         }
 
         // Выдать аварийную блокировку движения
         public virtual ErrorCodes EmergencyBlockMotion()
         {
-            return SendServerCommand(NcServerRequestType.DRV_WIN_EMERG_BLOCK_MOTION);
+            return SendServerCommand(NcServerRequestType.EmergencyBlockMotion);
         }
 
         // Состояние шины приводов
@@ -459,7 +459,7 @@ namespace PcNcCommClient
         // Выполнить команду обработчика устройства
         public virtual ErrorCodes HandleDevHandlerCommand(InterruptHandlerType dev_handler, DeviceHandlerCommands dhc_code)
         {
-            return SendServerCommand(NcServerRequestType.DRV_WIN_HANDLE_DEV_HANDLER_CMD, dev_handler, (uint)dhc_code);
+            return SendServerCommand(NcServerRequestType.DevHandlerState, dev_handler, (uint)dhc_code);
         }
 
 
@@ -468,53 +468,53 @@ namespace PcNcCommClient
         // Обработка данных интерфейса
         public virtual ErrorCodes HandleIfaceData(NcRequestKind kind, ref IFACE_DATA_T iface_data)
         {
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 // Only request kinds up to Command are accepted; anything beyond it is rejected
                 // before a request is built.
-                if ((uint)kind > (uint)NcRequestKind.Command) return ErrorCodes.DRVWIN_GTC;
+                if ((uint)kind > (uint)NcRequestKind.Command) return ErrorCodes.GenericError;
                 // The same structure size is used both for the data sent and for the reply
                 // expected, so the reply overwrites iface_data in place.
                 uint dataSize = MarshalHelper.SizeOf(iface_data);
                 NcRequest request = new NcRequest();
                 request.Kind = kind;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_IFACE_INTERFACE_ASYNC);
+                request.SetObjectType_Server(NcServerRequestType.IfaceData);
                 request.MainType.serverRequest.transferredToNcDataSize = dataSize;
                 request.MainType.serverRequest.transferredToNcData = new byte[dataSize];
                 // The structure is packed into a buffer of exactly its marshalled size; a failure
                 // here stops the call before anything is sent.
                 ec = MarshalHelper.StructToByteArray(iface_data, ref request.MainType.serverRequest.transferredToNcData);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 ec = ReceiveNcData(send_buf, dataSize, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref iface_data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         public virtual  ErrorCodes ReadIfaceData(ref IFACE_DATA_T iface_data)
         {
-            return HandleIfaceData(NcRequestKind.Read, ref iface_data);
+            return HandleIfaceData(NcRequestKind.GetData, ref iface_data);
         }
 
         public virtual ErrorCodes WriteIfaceData(ref IFACE_DATA_T iface_data)
         {
-            return HandleIfaceData(NcRequestKind.Write, ref iface_data);
+            return HandleIfaceData(NcRequestKind.SetData, ref iface_data);
         }
 
         public virtual ErrorCodes SendIfaceCommand(ref IFACE_DATA_T iface_data)
@@ -532,18 +532,18 @@ namespace PcNcCommClient
             {
                 NcRequest request = new NcRequest();
                 request.Kind = NcRequestKind.Command;
-                request.SetObjectType_Server(NcServerRequestType.NCSetParametersDefault);
+                request.SetObjectType_Server(NcServerRequestType.SetDefault);
                 // The options are sent as one 4-byte value in machine byte order.
                 request.MainType.serverRequest.transferredToNcData = BitConverter.GetBytes((uint)options);
                 request.MainType.serverRequest.transferredToNcDataSize = sizeof(uint);
                 if (!request.Serialize(out buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 return ReceiveVoid(buf);
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -552,36 +552,36 @@ namespace PcNcCommClient
         {
             // Получим путь в формат и проверим его длину
             if (string.IsNullOrEmpty(filename))
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             // The path is sent as UTF-16, two bytes per character, so a 100-character name takes
             // 200 bytes.
             int byteCount = Encoding.Unicode.GetByteCount(filename);
             // The name must fit in the transmit buffer after the fixed request header and a
             // further 20 bytes; longer names are refused without sending.
             if (byteCount > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 20))
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             byte[] buf = null;
             try
             {
                 NcRequest request = new NcRequest();
                 request.Kind = NcRequestKind.Command;
-                request.SetObjectType_Server(NcServerRequestType.NCRunApp);
+                request.SetObjectType_Server(NcServerRequestType.NcRunApp);
                 request.MainType.serverRequest.transferredToNcData = Encoding.Unicode.GetBytes(filename);
                 request.MainType.serverRequest.transferredToNcDataSize = (uint)byteCount;
                 if (!request.Serialize(out buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
             // Sending happens outside the try block, so an exception thrown while sending is not
             // caught or logged here.
             ErrorCodes ec = ReceiveVoid(buf);
-            if (ec != ErrorCodes.DRVWIN_NOERROR)
+            if (ec != ErrorCodes.NoError)
                 return ec;
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить всю отладочную информацию из НЦ
@@ -591,32 +591,32 @@ namespace PcNcCommClient
             // for the expected reply.
             if (data == null)
                 data = new AllDbgData_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetDebugData);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.AllDbgData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
 
@@ -627,32 +627,32 @@ namespace PcNcCommClient
             // reply.
             if (data == null)
                 data = new TestData_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetTestData);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.RunTest);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Провести тестирование (teset_dbg_info)
@@ -661,7 +661,7 @@ namespace PcNcCommClient
             // With a null argument a default instance is sent as the test input.
             if (data == null)
                 data = new TestData_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
@@ -670,32 +670,32 @@ namespace PcNcCommClient
                 request.Kind = NcRequestKind.Command;
                 // The same request type as GetTestData is used; the Command kind and the attached
                 // structure make it run the test rather than just read.
-                request.SetObjectType_Server(NcServerRequestType.NCGetTestData);
+                request.SetObjectType_Server(NcServerRequestType.RunTest);
                 // The reply is expected to be the same size as the structure sent and replaces
                 // data on success.
                 uint dataSize = MarshalHelper.SizeOf(data);
                 request.MainType.serverRequest.transferredToNcDataSize = dataSize;
                 request.MainType.serverRequest.transferredToNcData = new byte[dataSize];
                 ec = MarshalHelper.StructToByteArray(data, ref request.MainType.serverRequest.transferredToNcData);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, dataSize, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить информацию о внешней связи, используемой НЦ
@@ -704,94 +704,94 @@ namespace PcNcCommClient
             // A null argument is replaced by a fresh instance before its size is measured.
             if (info == null)
                 info = new OuterCommInfo();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.NCGetOuterCommInfo);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.OuterCommInfo);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint dataSize = MarshalHelper.SizeOf(info);
                 ec = ReceiveNcData(send_buf, dataSize, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref info);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить оперативную информацию обо всех приводах
         public virtual ErrorCodes GetAllDrvOperData(out ALL_DRIVES_OPER_T data)
         {
             data = new ALL_DRIVES_OPER_T();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_GET_ALL_DRIVES_INFO);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.AllDrvOperData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить оперативную информацию обо всех буферах НЦ
         public virtual ErrorCodes GetAllBuffersData(out NC_Buffers_Info_Data_t data)
         {
             data = new NC_Buffers_Info_Data_t();
-            ErrorCodes ec = ErrorCodes.DRVWIN_NOERROR;
+            ErrorCodes ec = ErrorCodes.NoError;
             byte[] send_buf = null;
             byte[] recv_buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Server(NcServerRequestType.DRV_WIN_GET_BUFFERS_INFO);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.AllBuffersData);
                 if (!request.Serialize(out send_buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
                 uint recvCount = MarshalHelper.SizeOf(data);
                 // Отправим и получим данные
                 ec = ReceiveNcData(send_buf, recvCount, out recv_buf);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
                 // Преобразуем байты в структуру
                 ec = MarshalHelper.ByteArrayToStruct(ref recv_buf, 0, ref data);
-                if (ec != ErrorCodes.DRVWIN_NOERROR)
+                if (ec != ErrorCodes.NoError)
                     return ec;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.DRVWIN_NOERROR;
+            return ErrorCodes.NoError;
         }
 
         // Получить глубину стека вызовов
@@ -802,15 +802,15 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Channel(channelNum, NcChannelRequestType.NCStackDeep);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanStackDeep);
                 if (!request.Serialize(out buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
             // Sending and decoding happen outside the try block, so their exceptions are not
             // caught here; deep stays 0 unless the read succeeds.
@@ -825,24 +825,24 @@ namespace PcNcCommClient
             // Negative levels are refused before they would turn into large unsigned values in the
             // request.
             if (level_index < 0)
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             byte[] buf = null;
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.Read;
-                request.SetObjectType_Channel(channelNum, NcChannelRequestType.NCStackData);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanStackData);
                 // The level travels as a 4-byte unsigned value in the channel request, not the
                 // server request used elsewhere in this file.
                 request.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes((uint)level_index);
                 request.MainType.channelRequest.transferredToNcDataSize = sizeof(uint);
                 if (!request.Serialize(out buf))
-                    return ErrorCodes.DRVWIN_GTC;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.DRVWIN_GTC;
+                return ErrorCodes.GenericError;
             }
             // Sending happens outside the try block; on failure filename stays empty and filepos
             // stays 0 unless the decoder sets them.

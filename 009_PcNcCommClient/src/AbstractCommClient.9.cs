@@ -32,20 +32,20 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
                 // The same FilePositions channel type serves for read, write, watch and release.
                 // Only Kind tells them apart.
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FilePositions);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFilePos);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 // Exceptions while building or serializing the request are logged and turned into
                 // UnknownError. No request is sent in that case.
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // rcv answer and parse it according to return type
@@ -72,16 +72,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FileCount);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanProgFileCount);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // rcv answer and parse it according to return type
@@ -94,7 +94,7 @@ namespace PcNcCommClient
             filename = "";
             // A negative level index is refused locally and no request is sent.
             if (level_index < 0)
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
 
             byte[] reqData = null;
 
@@ -103,20 +103,20 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.filename_byLevel);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanProgFileAt);
                 // The level index is sent as a 4-byte integer, which is why the size below is 4.
                 ncrequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(level_index);
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 4;   // length of bytestream above
 
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // rcv answer and parse it according to return type
@@ -141,8 +141,8 @@ namespace PcNcCommClient
                 // Kind Wr with FilePositions writes the position that the channel will use next,
                 // not the one it is running now.
                 NcRequest ncrequest = new NcRequest();
-                ncrequest.Kind = NcRequestKind.Wr;
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FilePositions);
+                ncrequest.Kind = NcRequestKind.SetData;
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFilePos);
 
                 using (MemoryStream reqMem = new MemoryStream())
                 {
@@ -174,12 +174,12 @@ namespace PcNcCommClient
                 }
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -211,11 +211,11 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.MHS);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMHS);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 int cmhs_num = 0;
                 // cmhs is assigned from cmhs_num whatever errcode says, so a caller must check the
@@ -230,7 +230,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -244,17 +244,17 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.MHS);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMHS);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The delegate is bound only after the controller has accepted the watch request.
                 // A refused request leaves no handler attached. Any code other than NoError is
                 // reported as UnknownError.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelMHS += dlg;
@@ -263,7 +263,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
         // ISimpleNcFunctions - Stop watching the information about state of the channel 'channelNum'
@@ -276,16 +276,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rel
+                    Kind = NcRequestKind.Break
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.MHS);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMHS);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // If the release fails, the delegate stays bound and the method returns
                 // UnknownError, so local and remote watch state remain matched.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unbind the given delegate
                 ChangeChannelMHS -= dlg;
@@ -294,21 +294,21 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
         // ISimpleNcFunctions - Get the current state of the channel 'channelNum'
         public virtual ErrorCodes GetChannelState(int channelNum, out ChannelStates state)
         {
-            state = ChannelStates.Undefined;
+            state = ChannelStates.Unknown;
             int version = 0;
             return GetChannelState(channelNum, out state, out version);
         }
         // ISimpleNcFunctions - Get the current state and version of the channel 'channelNum'
         public virtual ErrorCodes GetChannelState(int channelNum, out ChannelStates state, out int version)
         {
-            state = ChannelStates.Undefined;
+            state = ChannelStates.Unknown;
             // version stays 0 if the request cannot be built.
             version = 0;
             byte[] reqData = null;
@@ -318,11 +318,11 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.State);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanState);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 int state_num = 0;
                 // As in GetChannelMHS, state is assigned even when errcode reports failure, and
@@ -334,7 +334,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
         // ISimpleNcFunctions - Watch and manage the current state of the channel 'channelNum'
@@ -347,14 +347,14 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.State);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanState);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelState += dlg;
@@ -363,7 +363,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
         // ISimpleNcFunctions - Stop watching the current state of the channel 'channelNum'
@@ -376,14 +376,14 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rel
+                    Kind = NcRequestKind.Break
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.State);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanState);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unbind the given delegate
                 ChangeChannelState -= dlg;
@@ -392,7 +392,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -406,21 +406,21 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wr
+                    Kind = NcRequestKind.SetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.State);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanState);
 
                 // The state enum is sent as a 4-byte unsigned value.
                 ncrequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes((UInt32)state);
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 4;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -436,23 +436,23 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncrequest = new NcRequest();
-                ncrequest.Kind = NcRequestKind.Wr;
+                ncrequest.Kind = NcRequestKind.SetData;
                 // If the channel target cannot be set, the request is dropped before anything is
                 // serialized or sent.
-                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Mode))
-                    return ErrorCodes.UnknownError;
+                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMode))
+                    return ErrorCodes.GenericError;
 
                 // The mode enum is sent as 4 bytes, the same as the state.
                 ncrequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes((UInt32)mode);
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 4;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -471,11 +471,11 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Mode);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMode);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 int iMode = 0;
                 // mode is cast from the received integer with no range check and is set regardless
@@ -487,7 +487,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
         // ISimpleNcFunctions - Get the current mode of the channel 'channelNum'
@@ -507,14 +507,14 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Mode);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMode);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelMode += dlg;
@@ -523,7 +523,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
         // ISimpleNcFunctions - Stop watching the current mode of the channel 'channelNum'
@@ -536,14 +536,14 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rel
+                    Kind = NcRequestKind.Break
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Mode);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanMode);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unbind the given delegate
                 ChangeChannelMode -= dlg;
@@ -552,7 +552,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -574,16 +574,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Server(NcServerRequestType.NcPanelActiveChannel);
+                ncrequest.SetObjectType_Server(NcServerRequestType.NcPanelActChanNum);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // This reads a server-level value, not a channel one, so no channel number goes into
@@ -600,11 +600,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncrequest = new NcRequest();
-                ncrequest.Kind = NcRequestKind.Wr;
+                ncrequest.Kind = NcRequestKind.SetData;
                 // If the server target cannot be set, the request is abandoned before it is
                 // serialized.
-                if (!ncrequest.SetObjectType_Server(NcServerRequestType.NcPanelActiveChannel))
-                    return ErrorCodes.UnknownError;
+                if (!ncrequest.SetObjectType_Server(NcServerRequestType.NcPanelActChanNum))
+                    return ErrorCodes.GenericError;
 
                 // The channel number is sent as UInt32, so a negative number arrives as its
                 // two's-complement value, for example -1 becomes 0xFFFFFFFF.
@@ -612,12 +612,12 @@ namespace PcNcCommClient
                 ncrequest.MainType.serverRequest.transferredToNcDataSize = 4;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -637,7 +637,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -655,7 +655,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -675,16 +675,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FilePositions);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFilePos);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The watch must be accepted before ChangeChannelFilePosition gets the handler.
                 // Otherwise the handler would be bound with no notifications registered.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelFilePosition += dlg;
@@ -692,7 +692,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -707,15 +707,15 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rel
+                    Kind = NcRequestKind.Break
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FilePositions);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFilePos);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The handler is detached only once the controller confirms the release.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unbind the given delegate
                 ChangeChannelFilePosition -= dlg;
@@ -723,7 +723,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -735,14 +735,14 @@ namespace PcNcCommClient
             // Null and empty names are rejected here, before the byte count, which would otherwise
             // be taken on them.
             if (string.IsNullOrEmpty(fileName))
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
 
             // The name is sent as UTF-16, so each character takes at least 2 bytes. "abc" gives 6.
             int unicodeBytesCount = Encoding.Unicode.GetByteCount(fileName);
             // The name has to fit in the transmit buffer after the fixed request part and a
             // further 20 bytes are reserved. A longer name is refused before any request is built.
             if (unicodeBytesCount > PcNcConstants.TransmitBufferSize - (NcRequest.GetFixedSize() + 20))
-                return ErrorCodes.UnknownError; // file name too long
+                return ErrorCodes.GenericError; // file name too long
 
 
             byte[] ncrequestbytes = null;
@@ -752,21 +752,21 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.SelectProgram);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanProgSelect);
                 ncrequest.MainType.channelRequest.transferredToNcData = Encoding.Unicode.GetBytes(fileName);
                 // This must equal the length of the byte array set on the line above, since both
                 // come from the same string in the same encoding.
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = (UInt32)unicodeBytesCount;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // rcv answer and parse it according to return type
@@ -782,18 +782,18 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
                 // Start carries no payload. The channel and the Go request type are all it sends.
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Go);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanProcStart);
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // rcv answer and parse it according to return type
@@ -810,18 +810,18 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
                 // Stop carries no payload, only the channel and the request type.
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Stop);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanProcStop);
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -838,18 +838,18 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
                 // Reset carries no payload, only the channel and the request type.
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.Reset);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanReset);
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -868,9 +868,9 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.StartSpindle);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpStart);
 
                 // The payload is the spindle number (4 bytes) followed by the direction (1 byte),
                 // 5 bytes in total.
@@ -892,12 +892,12 @@ namespace PcNcCommClient
                 }
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -914,9 +914,9 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wredt
+                    Kind = NcRequestKind.SetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.StopSpindle);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpStop);
 
                 // Only the 4-byte spindle number is sent. There is no direction byte, unlike the
                 // start request.
@@ -924,13 +924,13 @@ namespace PcNcCommClient
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 4;   // length of bytestream above
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -943,7 +943,7 @@ namespace PcNcCommClient
         {
             // Negative overrides are refused locally. Zero is allowed through.
             if (over < 0)
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
 
             byte[] ncrequestbytes = null;
 
@@ -951,21 +951,21 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncrequest = new NcRequest();
-                ncrequest.Kind = NcRequestKind.Wr;
-                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.SpindleOverride))
-                    return ErrorCodes.UnknownError;
+                ncrequest.Kind = NcRequestKind.SetData;
+                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpindleOverride))
+                    return ErrorCodes.GenericError;
 
                 // The override goes as an 8-byte double, which is why the size is 8 and not 4.
                 ncrequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(over);
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 8;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -986,16 +986,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.SpindleOverride);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpindleOverride);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -1019,16 +1019,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.SpindleOverride);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpindleOverride);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The handler is bound to ChangeChannelSpindleOver only after a successful watch
                 // request.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelSpindleOver += dlg;
@@ -1036,7 +1036,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -1051,15 +1051,15 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rel
+                    Kind = NcRequestKind.Break
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.SpindleOverride);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanSpindleOverride);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // A failed release keeps the handler on ChangeChannelSpindleOver.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Unbind the given delegate
                 ChangeChannelSpindleOver -= dlg;
@@ -1067,7 +1067,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -1079,7 +1079,7 @@ namespace PcNcCommClient
         {
             // Negative feed overrides are refused before any request is built. Zero is accepted.
             if (over < 0)
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
 
             byte[] ncrequestbytes = null;
 
@@ -1087,21 +1087,21 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncrequest = new NcRequest();
-                ncrequest.Kind = NcRequestKind.Wr;
-                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FeedOverride))
-                    return ErrorCodes.UnknownError;
+                ncrequest.Kind = NcRequestKind.SetData;
+                if (!ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrateOverride))
+                    return ErrorCodes.GenericError;
 
                 // The feed override is an 8-byte double, the same as the spindle override.
                 ncrequest.MainType.channelRequest.transferredToNcData = BitConverter.GetBytes(over);
                 ncrequest.MainType.channelRequest.transferredToNcDataSize = 8;
 
                 if (!ncrequest.Serialize(out ncrequestbytes))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -1122,16 +1122,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Rd
+                    Kind = NcRequestKind.GetData
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FeedOverride);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrateOverride);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // receive answer and parse it according to return type
@@ -1155,16 +1155,16 @@ namespace PcNcCommClient
             {
                 NcRequest ncrequest = new NcRequest
                 {
-                    Kind = NcRequestKind.Wa
+                    Kind = NcRequestKind.Watch
                 };
-                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.FeedOverride);
+                ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFeedrateOverride);
                 if (!ncrequest.Serialize(out reqData))
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // The handler is bound to ChangeChannelFeedOver only after the controller accepts
                 // the watch.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
 
                 // Bind the given delegate
                 ChangeChannelFeedOver += dlg;
@@ -1172,7 +1172,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;

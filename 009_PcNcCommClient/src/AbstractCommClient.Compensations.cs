@@ -22,7 +22,7 @@ namespace PcNcCommClient
 
 			if (index < 0)
 			{
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			CompensationTable t = new CompensationTable();
@@ -31,8 +31,8 @@ namespace PcNcCommClient
 			{
 				byte[] request_data = null;
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.NetRequestKind_GetValue;
-				request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Compensations);
+				request.Kind = NcRequestKind.GetData;
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 				int compensation_header_length = CompensationTableHeader.GetSizeInBytes();
 
 				using (MemoryStream ms = new MemoryStream())
@@ -54,14 +54,14 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out request_data))
 				{
-					return ErrorCodes.ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				byte[] decodedData;
 				// The first round trip fetches only the table header, and its measure count sizes
 				// every later request.
 				ErrorCodes res = ReceiveNcData(request_data, (uint)compensation_header_length, out decodedData);
-				if (res != ErrorCodes.E_SUCCESS)
+				if (res != ErrorCodes.NoError)
 				{
 					return res;
 				}
@@ -117,12 +117,12 @@ namespace PcNcCommClient
 
 					if (!request.Serialize(out request_data))
 					{
-						return ErrorCodes.ERROR;
+						return ErrorCodes.GenericError;
 					}
 					// Each chunk reply is expected to hold exactly the requested values back to
 					// back.
 					res = ReceiveNcData(request_data, (uint)(actual_read * CompensationValue.GetSizeInBytes()), out decodedData);
-					if (res != ErrorCodes.E_SUCCESS)
+					if (res != ErrorCodes.NoError)
 					{
 						return res;
 					}
@@ -146,10 +146,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.E_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -164,7 +164,7 @@ namespace PcNcCommClient
 			// the chunk loop and the controller sizes the table from the header.
 			if (index < 0 || table == null || table.measure_data == null || table.measure_data.Length != table.header.GetMeasureCount())
 			{
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			try
@@ -172,8 +172,8 @@ namespace PcNcCommClient
 				byte[] transmit = null;
 
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.NetRequestKind_SetValue;
-				request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Compensations);
+				request.Kind = NcRequestKind.SetData;
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 				ErrorCodes res;
 				int value_length = CompensationValue.GetSizeInBytes();
 				using (MemoryStream ms = new MemoryStream())
@@ -198,13 +198,13 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out transmit))
 				{
-					return ErrorCodes.ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				// The header is sent first and acknowledged before any values, so the controller
 				// knows the table before data arrives.
 				res = ReceiveVoid(transmit);
-				if (res != ErrorCodes.E_SUCCESS)
+				if (res != ErrorCodes.NoError)
 				{
 					return res;
 				}
@@ -259,13 +259,13 @@ namespace PcNcCommClient
 
 					if (!request.Serialize(out transmit))
 					{
-						return ErrorCodes.ERROR;
+						return ErrorCodes.GenericError;
 					}
 
 					// A failure part-way returns at once; chunks already sent stay on the
 					// controller.
 					res = ReceiveVoid(transmit);
-					if (res != ErrorCodes.E_SUCCESS)
+					if (res != ErrorCodes.NoError)
 					{
 						return res;
 					}
@@ -277,10 +277,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.E_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -294,8 +294,8 @@ namespace PcNcCommClient
 			try
 			{
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.NetRequestKind_SetValue;
-				request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Compensations);
+				request.Kind = NcRequestKind.SetData;
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 				ErrorCodes res;
 
 				using (MemoryStream ms = new MemoryStream())
@@ -314,11 +314,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out data))
 				{
-					return ErrorCodes.ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				res = ReceiveVoid(data);
-				if (res != ErrorCodes.E_SUCCESS)
+				if (res != ErrorCodes.NoError)
 				{
 					return res;
 				}
@@ -326,10 +326,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.E_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -341,7 +341,7 @@ namespace PcNcCommClient
 		{
 			if (index < 0)
 			{
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			byte[] data = null;
@@ -349,8 +349,8 @@ namespace PcNcCommClient
 			try
 			{
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.NetRequestKind_SetValue;
-				request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Compensations);
+				request.Kind = NcRequestKind.SetData;
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 				ErrorCodes res;
 
 				using (MemoryStream ms = new MemoryStream())
@@ -368,11 +368,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out data))
 				{
-					return ErrorCodes.ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				res = ReceiveVoid(data);
-				if (res != ErrorCodes.E_SUCCESS)
+				if (res != ErrorCodes.NoError)
 				{
 					return res;
 				}
@@ -380,10 +380,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.E_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -396,7 +396,7 @@ namespace PcNcCommClient
 		{
 			if (index < 0)
 			{
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			byte[] data = null;
@@ -404,8 +404,8 @@ namespace PcNcCommClient
 			try
 			{
 				NcRequest request = new NcRequest();
-				request.Kind = NcRequestKind.NetRequestKind_SetValue;
-				request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Compensations);
+				request.Kind = NcRequestKind.SetData;
+				request.SetObjectType_Server(NcServerRequestType.CompensationTableData);
 				ErrorCodes res;
 
 				using (MemoryStream ms = new MemoryStream())
@@ -426,11 +426,11 @@ namespace PcNcCommClient
 
 				if (!request.Serialize(out data))
 				{
-					return ErrorCodes.ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				res = ReceiveVoid(data);
-				if (res != ErrorCodes.E_SUCCESS)
+				if (res != ErrorCodes.NoError)
 				{
 					return res;
 				}
@@ -438,10 +438,10 @@ namespace PcNcCommClient
 			catch (Exception ex)
 			{
 				Logger.LogException(ex);
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
-			return ErrorCodes.E_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 		#endregion
 	}

@@ -18,7 +18,7 @@ namespace PcNcCommClient
             // Channels are numbered 1 to 8; anything else is rejected before any request is sent.
             if (channelNumber < 1 || channelNumber > 8)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             byte[] data;
@@ -27,8 +27,8 @@ namespace PcNcCommClient
                 ErrorCodes e;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
 
                 // The 6-byte request is a 4-byte channel number followed by a 2-byte channel type
                 // that selects which parameter set comes back.
@@ -40,7 +40,7 @@ namespace PcNcCommClient
 
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The caller's array must hold at least four entries; the reply is expected to be
@@ -48,35 +48,35 @@ namespace PcNcCommClient
                 uint sizeof_channelVariables = 4 * MarshalHelper.SizeOf(channelVariables[0]);
 
                 e = ReceiveNcData(data, sizeof_channelVariables, out byte[] channelResponse);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 // Each struct is read at offset n times the struct size, in order 0 to 3.
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, 0, ref channelVariables[0]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)MarshalHelper.SizeOf(channelVariables[0]), ref channelVariables[1]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)(2 * MarshalHelper.SizeOf(channelVariables[0])), ref channelVariables[2]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)(3 * MarshalHelper.SizeOf(channelVariables[0])), ref channelVariables[3]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace PcNcCommClient
         {
             if (channelNumber < 1 || channelNumber > 8)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             byte[] data;
@@ -99,8 +99,8 @@ namespace PcNcCommClient
                 ErrorCodes e;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
 
                 request.MainType.serverRequest.transferredToNcDataSize = 6;
                 request.MainType.serverRequest.transferredToNcData = new byte[6];
@@ -110,27 +110,27 @@ namespace PcNcCommClient
                 e = MarshalHelper.StructToByteArray((ushort)ChannelType.ChannelType_Touch_Probe_Way, ref request.MainType.serverRequest.transferredToNcData, sizeof(int));
 
                 if (!request.Serialize(out data))
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
 
                 uint MeasurementChannelVariable_tSize = MarshalHelper.SizeOf(probeLegth[0]);
 
                 e = ReceiveNcData(data, MeasurementChannelVariable_tSize, out byte[] channelResponse);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, 0, ref probeLegth[0]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace PcNcCommClient
         {
             if (channelNumber < 1 || channelNumber > 8)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             byte[] data;
@@ -153,8 +153,8 @@ namespace PcNcCommClient
                 ErrorCodes e;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
 
                 request.MainType.serverRequest.transferredToNcDataSize = 6;
                 request.MainType.serverRequest.transferredToNcData = new byte[6];
@@ -165,40 +165,40 @@ namespace PcNcCommClient
 
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 uint sizeof_channelVariables = 4 * MarshalHelper.SizeOf(channelVariables[0]);
 
                 e = ReceiveNcData(data, sizeof_channelVariables, out byte[] channelResponse);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, 0, ref channelVariables[0]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)MarshalHelper.SizeOf(channelVariables[0]), ref channelVariables[1]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)(2 * MarshalHelper.SizeOf(channelVariables[0])), ref channelVariables[2]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)(3 * MarshalHelper.SizeOf(channelVariables[0])), ref channelVariables[3]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace PcNcCommClient
         {
             if (channelNumber < 1 || channelNumber > 8)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             byte[] data;
@@ -221,8 +221,8 @@ namespace PcNcCommClient
                 ErrorCodes e;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
 
                 request.MainType.serverRequest.transferredToNcDataSize = 6;
                 request.MainType.serverRequest.transferredToNcData = new byte[6];
@@ -232,7 +232,7 @@ namespace PcNcCommClient
 
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The spindle offset reply holds two structs, so the caller's array needs at least
@@ -240,26 +240,26 @@ namespace PcNcCommClient
                 uint sizeof_channelVariables = 2 * MarshalHelper.SizeOf(channelVariables[0]);
 
                 e = ReceiveNcData(data, sizeof_channelVariables, out byte[] channelResponse);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, 0, ref channelVariables[0]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 e = MarshalHelper.ByteArrayToStruct(ref channelResponse, (int)MarshalHelper.SizeOf(channelVariables[0]), ref channelVariables[1]);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -270,21 +270,21 @@ namespace PcNcCommClient
         {
             try
             {
-                ErrorCodes e = ErrorCodes.E_SUCCESS;
+                ErrorCodes e = ErrorCodes.NoError;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
 
                 // This request carries no payload and expects only an acknowledgement, without
                 // data.
                 if (!request.Serialize(out byte[] data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 e = ReceiveVoid(data);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
@@ -292,10 +292,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -306,19 +306,19 @@ namespace PcNcCommClient
         {
             try
             {
-                ErrorCodes e = ErrorCodes.E_SUCCESS;
+                ErrorCodes e = ErrorCodes.NoError;
 
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_SetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Param_Channel);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Server(NcServerRequestType.ChannelMeasurement);
                 // No payload is sent; the controller stores its current parameters.
                 if (!request.Serialize(out byte[] data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 e = ReceiveVoid(data);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
@@ -326,10 +326,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -345,11 +345,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Params);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.Measurement);
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The expected reply length is the marshalled size of the struct, so the
@@ -357,23 +357,23 @@ namespace PcNcCommClient
                 uint sizeOfmeasurementParam = MarshalHelper.SizeOf(measurementParam);
 
                 ErrorCodes e = ReceiveNcData(data, sizeOfmeasurementParam, out receive);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref receive, 0, ref measurementParam);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -383,13 +383,13 @@ namespace PcNcCommClient
         /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes SetMeasurementParam(MeasurementParam_t measurementParam)
         {
-            ErrorCodes e = ErrorCodes.E_SUCCESS;
+            ErrorCodes e = ErrorCodes.NoError;
 
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_SetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Measurement_Params);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Server(NcServerRequestType.Measurement);
 
                 uint sizeOfmeasurementParam = MarshalHelper.SizeOf(measurementParam);
                 request.MainType.serverRequest.transferredToNcDataSize = sizeOfmeasurementParam;
@@ -398,16 +398,16 @@ namespace PcNcCommClient
                 // The struct is marshalled into a buffer of exactly its own size and sent as the
                 // whole payload.
                 e = MarshalHelper.StructToByteArray(measurementParam, ref request.MainType.serverRequest.transferredToNcData, 0);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 if (!request.Serialize(out byte[] data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 e = ReceiveVoid(data);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
@@ -415,10 +415,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -433,11 +433,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Debug_NcMachParams);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.DebugMP);
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 byte[] receive;
@@ -446,26 +446,26 @@ namespace PcNcCommClient
                 uint sizeofMachineParam = MarshalHelper.SizeOf(dnmp);
 
                 e = ReceiveNcData(data, sizeofMachineParam, out receive);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref receive, 0, ref dnmp);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // The cached copy is updated only after a successful read.
             _dnmp = dnmp;
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -475,14 +475,14 @@ namespace PcNcCommClient
         /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes SetDebugMp(DebugNcMachParam_t dnmp)
         {
-            ErrorCodes e = ErrorCodes.E_SUCCESS;
+            ErrorCodes e = ErrorCodes.NoError;
 
             try
             {
                 NcRequest request = new NcRequest();
 
-                request.Kind = NcRequestKind.NetRequestKind_SetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_Debug_NcMachParams);
+                request.Kind = NcRequestKind.SetData;
+                request.SetObjectType_Server(NcServerRequestType.DebugMP);
 
                 uint sizedNmp = MarshalHelper.SizeOf(dnmp);
 
@@ -490,16 +490,16 @@ namespace PcNcCommClient
                 request.MainType.serverRequest.transferredToNcData = new byte[sizedNmp];
 
                 e = MarshalHelper.StructToByteArray(dnmp, ref request.MainType.serverRequest.transferredToNcData, 0);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
 
                 if (!request.Serialize(out byte[] data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 e = ReceiveVoid(data);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
@@ -507,13 +507,13 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // The cache is updated only after the controller has acknowledged the write.
             _dnmp = dnmp;
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -528,11 +528,11 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_GetValue;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_NcUsage);
+                request.Kind = NcRequestKind.GetData;
+                request.SetObjectType_Server(NcServerRequestType.NcUsage);
                 if (!request.Serialize(out data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 ErrorCodes e;
@@ -541,22 +541,22 @@ namespace PcNcCommClient
                 uint sizedNmp = MarshalHelper.SizeOf(nud);
 
                 e = ReceiveNcData(data, sizedNmp, out receive);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
 
                 e = MarshalHelper.ByteArrayToStruct(ref receive, 0, ref nud);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                     return e;
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -569,8 +569,8 @@ namespace PcNcCommClient
             try
             {
                 NcRequest request = new NcRequest();
-                request.Kind = NcRequestKind.NetRequestKind_Command;
-                request.SetObjectType_Server(NcServerRequestType.ServerRequestType_NcUsage);
+                request.Kind = NcRequestKind.Command;
+                request.SetObjectType_Server(NcServerRequestType.NcUsage);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -588,11 +588,11 @@ namespace PcNcCommClient
 
                 if (!request.Serialize(out byte[] data))
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 ErrorCodes e = ReceiveVoid(data);
-                if (e != ErrorCodes.E_SUCCESS)
+                if (e != ErrorCodes.NoError)
                 {
                     return e;
                 }
@@ -600,10 +600,10 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.E_SUCCESS;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -614,7 +614,7 @@ namespace PcNcCommClient
         {
             NcUsageData_t ncu = new NcUsageData_t();
             // A failed query counts as monitoring off.
-            if (GetNcUsage(ref ncu) != ErrorCodes.E_SUCCESS)
+            if (GetNcUsage(ref ncu) != ErrorCodes.NoError)
             {
                 return false;
             }

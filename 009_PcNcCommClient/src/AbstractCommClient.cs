@@ -120,19 +120,19 @@ namespace PcNcCommClient
         {
             if (_iNcClient == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             asyncRecBuffer = new AsyncRecBuffer();
-            if (asyncRecBuffer.Init() != ErrorCodes.Success)
+            if (asyncRecBuffer.Init() != ErrorCodes.NoError)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             _async_mutex = new Mutex();
             if (_async_mutex == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             // Subscribed only after the buffer and mutex exist. Before that,
             // InternalAsyncDataRecFunction would drop the data on its null check.
@@ -143,7 +143,7 @@ namespace PcNcCommClient
             AbstractCommFileManager fileManager = new AbstractCommFileManager(this);
             if (fileManager == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             // Data held by a file manager from an earlier init is released before it is replaced.
             if (FileManager != null)
@@ -156,18 +156,18 @@ namespace PcNcCommClient
             {
                 _iNcClient.Session = _session;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         protected override ErrorCodes PostConnect()
         {
-            ErrorCodes nRet = ErrorCodes.Success;
+            ErrorCodes nRet = ErrorCodes.NoError;
             try
             {
                 // The queue and its thread are created only after the base part of the connect
                 // succeeded.
                 nRet = base.PostConnect();
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     return nRet;
                 }
@@ -182,9 +182,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ConnectionWithServerBreaks;
+                return ErrorCodes.TransferError;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
 
@@ -267,22 +267,22 @@ namespace PcNcCommClient
             }
             if (_iNcClient == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             if (_MachParamData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             if (_ToolTableData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             if (_ToolContainersData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes nRet = ErrorCodes.Success;
+            ErrorCodes nRet = ErrorCodes.NoError;
             AbstractCommChannel channel = null;
             Guid stateOfConnect = Guid.Empty;
             int channelCount = 0, axesCount = 0;
@@ -294,7 +294,7 @@ namespace PcNcCommClient
             try
             {
                 nRet = _iNcClient.Connect(_targetName, out clientID);
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     EndOfSession(stateOfConnect);
                     return nRet;
@@ -304,19 +304,19 @@ namespace PcNcCommClient
                 nRet = GetNcVersion(out _majorNcVersion, out _minorNcVersion);
                 // Only a broken link stops the connect here; any other version failure is reported
                 // and the connect goes on.
-                if (nRet == ErrorCodes.ConnectionWithServerBreaks)
+                if (nRet == ErrorCodes.TransferError)
                 {
                     EndOfSession(stateOfConnect);
                     return nRet;
                 }
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.GettingNcVersionFailed, "");
                 }
 
                 // время инициализации ядра
                 nRet = GetNcStartTime(out _dtNcStart);
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.GettingNcStartTimeFailed, "");
                 }
@@ -329,7 +329,7 @@ namespace PcNcCommClient
             {
                 // An exception here is only logged; loading continues with the tool table below.
                 Logger.LogException(e);
-                nRet = ErrorCodes.ConnectionWithServerBreaks;
+                nRet = ErrorCodes.TransferError;
             }
 
             // инструменты
@@ -340,10 +340,10 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                nRet = ErrorCodes.ConnectionWithServerBreaks;
+                nRet = ErrorCodes.TransferError;
             }
             // Each loading step reports its own failure, and the next step still runs.
-            if (nRet != ErrorCodes.Success)
+            if (nRet != ErrorCodes.NoError)
             {
                 FireCriticalError(CriticalErrors.LoadingToolsFailed, "");
             }
@@ -356,9 +356,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                nRet = ErrorCodes.ConnectionWithServerBreaks;
+                nRet = ErrorCodes.TransferError;
             }
-            if (nRet != ErrorCodes.Success)
+            if (nRet != ErrorCodes.NoError)
             {
                 FireCriticalError(CriticalErrors.LoadingToolContainersFailed, "");
             }
@@ -371,9 +371,9 @@ namespace PcNcCommClient
             catch (Exception e)
             {
                 Logger.LogException(e);
-                nRet = ErrorCodes.ConnectionWithServerBreaks;
+                nRet = ErrorCodes.TransferError;
             }
-            if (nRet != ErrorCodes.Success)
+            if (nRet != ErrorCodes.NoError)
             {
                 FireCriticalError(CriticalErrors.LoadingParametersFailed, "");
             }
@@ -392,22 +392,22 @@ namespace PcNcCommClient
                 catch (Exception e)
                 {
                     Logger.LogException(e);
-                    nRet = ErrorCodes.ConnectionWithServerBreaks;
+                    nRet = ErrorCodes.TransferError;
                 }
 
                 EndOfSession(stateOfConnect);
 
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.LoadingXmlDataFailed, "");
                 }
             }
 
-            NcDrivesStates driveState = NcDrivesStates.Blocked;
+            NcDrivesStates driveState = NcDrivesStates.Init;
             nRet = GetDrivesState(out driveState);
             // Drive state starts as Blocked and is published only when it was read, so a failed
             // read changes nothing.
-            if (nRet == ErrorCodes.Success)
+            if (nRet == ErrorCodes.NoError)
             {
                 OnChangeDrivesState(driveState);
             }
@@ -417,7 +417,7 @@ namespace PcNcCommClient
             // succeeds.
             if (_MachParamData != null && _MachParamData.DataHolder != null && _MachParamData.DataHolder.Global.SoftPlcOnly)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
 
 
@@ -427,7 +427,7 @@ namespace PcNcCommClient
             // reported but the connect goes on.
             nRet = GetChanCount(out channelCount);
 
-            if (nRet != ErrorCodes.Success)
+            if (nRet != ErrorCodes.NoError)
             {
                 FireCriticalError(CriticalErrors.GettingChannelsCountFailed, "");
                 channelCount = 0;
@@ -444,7 +444,7 @@ namespace PcNcCommClient
                 // reported as 3.
                 channel = new AbstractCommChannel(this, i + 1);
                 nRet = channel.Init();
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.ChannelInitFailed, i + 1, 0, "");
                     // A channel that fails any step is not added, so _chanList can hold fewer
@@ -453,14 +453,14 @@ namespace PcNcCommClient
                 }
 
                 nRet = channel.Connect();
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.ChannelInitFailed, i + 1, 0, "");
                     continue;
                 }
 
                 nRet = _chanList.AddChannel(channel);
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.ChannelInitFailed, i + 1, 0, "");
                     continue;
@@ -479,7 +479,7 @@ namespace PcNcCommClient
 
             axesCount = 0;
             nRet = GetAxesCount(out axesCount);
-            if (nRet != ErrorCodes.Success)
+            if (nRet != ErrorCodes.NoError)
             {
                 FireCriticalError(CriticalErrors.GettingAxesCountFailed, "");
                 axesCount = 0;
@@ -498,21 +498,21 @@ namespace PcNcCommClient
             {
                 axis = new AbstractCommAxis(this, i);
                 nRet = axis.Init();
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.AxisInitFailed, 0, i + 1, "");
                     continue;
                 }
 
                 nRet = axis.Connect();
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.AxisInitFailed, 0, i + 1, "");
                     continue;
                 }
 
                 nRet = _axesList.AddAxis(axis);
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
                     FireCriticalError(CriticalErrors.AxisInitFailed, 0, i + 1, "");
                     continue;
@@ -538,11 +538,11 @@ namespace PcNcCommClient
             // still succeeds.
             if (_chanList == null || _chanList.GetCount() < 1)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
             if (_panelless)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
 
             // ctl_panel data
@@ -557,7 +557,7 @@ namespace PcNcCommClient
                 // Reads GetSize() bytes of panel data from offset 0. A failed read leaves
                 // _OpPanelData unchanged and is not reported; only a rejected buffer is.
                 nRet = NcFunctions.GetPlcData(PlcDeviceTypes.Panel, 0, 0, (uint)_OpPanelData.GetSize(), out OpPanelDataBuffer);
-                if (nRet == ErrorCodes.Success)
+                if (nRet == ErrorCodes.NoError)
                 {
                     if (_OpPanelData.SetBytes(OpPanelDataBuffer) != true)
                     {
@@ -574,15 +574,15 @@ namespace PcNcCommClient
 
                 // The first panel found in the order OpDisplayA, Neutral, Automation is used;
                 // virtualOpPanel stays null if none exists.
-                virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.OpDisplayA);
+                virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Virtual);
                 if (virtualOpPanel == null)
                 {
                     // Neutral это тоже виртуальный пульт!
-                    virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Neutral);
+                    virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Native);
                 }
                 if (virtualOpPanel == null)
                 {
-                    virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Automation);
+                    virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Embedded);
                 }
 
                 UpdateSessionState(stateOfConnect, (uint)5, (uint)4); // 5
@@ -591,7 +591,7 @@ namespace PcNcCommClient
                 if (_iNcFunctions != null)
                 {
                     nRet = _iNcFunctions.GetNcPanelActChannel(out actChannel);
-                    if (nRet == ErrorCodes.Success)
+                    if (nRet == ErrorCodes.NoError)
                     {
                         // The active channel number is 1-based, and 0 or below means no channel is
                         // active.
@@ -618,7 +618,7 @@ namespace PcNcCommClient
             }
 
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -655,7 +655,7 @@ namespace PcNcCommClient
         {
             if (_iNcClient == null)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
 
             // Disconnected returns Success and Connected returns UnknownError, both without any
@@ -663,15 +663,15 @@ namespace PcNcCommClient
             switch (_iNcClient.ConnectState)
             {
                 case ConnectStates.Disconnected:
-                    return ErrorCodes.Success;
+                    return ErrorCodes.NoError;
                 case ConnectStates.Connected:
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
             }
 
-            ErrorCodes nRet = ErrorCodes.Success;
+            ErrorCodes nRet = ErrorCodes.NoError;
             if (_iNcClient == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             if (_panelHandler != null)
@@ -680,9 +680,9 @@ namespace PcNcCommClient
                 // does not see a partial set.
                 lock (_panelHandler)
                 {
-                    DestroyOpPanel(NcPanelKind.OpDisplayA);
-                    DestroyOpPanel(NcPanelKind.Automation);
-                    DestroyOpPanel(NcPanelKind.Neutral);
+                    DestroyOpPanel(NcPanelKind.Virtual);
+                    DestroyOpPanel(NcPanelKind.Embedded);
+                    DestroyOpPanel(NcPanelKind.Native);
                 }
             }
 
@@ -749,24 +749,24 @@ namespace PcNcCommClient
                 catch (Exception e)
                 {
                     Logger.LogException(e);
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
                 }
                 // If the transport disconnect fails, UnknownError is returned and the server state
                 // is left unchanged.
-                if (nRet != ErrorCodes.Success)
+                if (nRet != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
                 }
             }
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
             // The flag is cleared and Stopped is set only after a successful transport disconnect.
             isServerExit = false;
             InternalChangeServerState(ServerStates.Stopped);
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
  
         protected virtual ErrorCodes SendSync(byte[] request, out byte[] response)
@@ -774,21 +774,21 @@ namespace PcNcCommClient
             response = null;
             if (_iNcClient == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             if (request == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // No request is sent while a server exit is being handled.
             if (isServerExit)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes nRet = ErrorCodes.Success;
+            ErrorCodes nRet = ErrorCodes.NoError;
             try
             {
                 nRet = _iNcClient.SendSync(request, out response);
@@ -797,7 +797,7 @@ namespace PcNcCommClient
             {
                 Logger.LogException(e);
                 // Any exception from the transport is returned as a lost link.
-                return ErrorCodes.ConnectionWithServerBreaks;
+                return ErrorCodes.TransferError;
             }
             return nRet;
         }
@@ -828,7 +828,7 @@ namespace PcNcCommClient
                 pos = req.GetSize() - req.GetDataSize();
                 msg += ", данных запроса " + req.Size.ToString();
 
-                if (error != ErrorCodes.Success)
+                if (error != ErrorCodes.NoError)
                 {
                     msg += ", error = " + error.ToString();
                 }
@@ -865,23 +865,19 @@ namespace PcNcCommClient
                     msg += ", ";
                     switch (req.ObjectType)
                     {
-                        case NcObjectType.NcServer:
+                        case NcObjectType.Server:
 
-                            if (error != ErrorCodes.Success)
+                            if (error != ErrorCodes.NoError)
                             {
                                 break;
                             }
                             msg += req.MainType.serverRequest.requestType.ToString();
                             switch (req.MainType.serverRequest.requestType)
                             {
-                                case NcServerRequestType.CompensationsTable:
-                                case NcServerRequestType.CompensationsTableFast:
-                                case NcServerRequestType.CompensationsQuad:
-                                case NcServerRequestType.CollectionsSoftLimits:
-                                case NcServerRequestType.SuppVectors:
+                                case NcServerRequestType.CompensationTableData:
                                     return;
 
-                                case NcServerRequestType.SoftPlcApi:
+                                case NcServerRequestType.NcXdata:
                                     {
                                         uint id;
                                         SoftPlcOpCodes cop;
@@ -899,7 +895,7 @@ namespace PcNcCommClient
 
                                         switch (cop)
                                         {
-                                            case SoftPlcOpCodes.spOpCodeStatsGetAll_Res:
+                                            case SoftPlcOpCodes.GetSoftPlcModelInfo:
                                                 {
                                                     if (resRemainingSize >= sizeof(uint)) // mem_size
                                                     {
@@ -911,12 +907,12 @@ namespace PcNcCommClient
                                                 }
                                                 break;
 
-                                            case SoftPlcOpCodes.spOpCodeReqSetKernelDebugOptionsEx:
+                                            case SoftPlcOpCodes.GetSoftPlcValuesUpdate:
                                                 // НЕ отображаем флаги нормальной работы
                                                 return;
 
                                             // _sock_sendbuf_compress = spOpCode(Reply_uint32_uint32_uint32);
-                                            case SoftPlcOpCodes.spOpCodePlcReadMem:
+                                            case SoftPlcOpCodes.GetSoftPlcValues:
                                                 {
                                                     SoftPlcOpCodes ret_cop;
 
@@ -953,29 +949,29 @@ namespace PcNcCommClient
                                     break;
                             }
                             break;
-                        case NcObjectType.NcChannel:
-                            if (error == ErrorCodes.Success)
+                        case NcObjectType.Channel:
+                            if (error == ErrorCodes.NoError)
                             {
                                 return;
                             }
                             msg += req.MainType.channelRequest.requestType.ToString();
                             break;
-                        case NcObjectType.NcAxis:
-                            if (error == ErrorCodes.Success)
+                        case NcObjectType.Axis:
+                            if (error == ErrorCodes.NoError)
                             {
                                 return;
                             }
                             msg += req.MainType.axisRequest.requestType.ToString();
                             break;
-                        case NcObjectType.NcFile:
-                            if (error == ErrorCodes.Success)
+                        case NcObjectType.File:
+                            if (error == ErrorCodes.NoError)
                             {
                                 return;
                             }
                             msg += req.MainType.fileRequest.requestType.ToString();
                             break;
-                        case NcObjectType.NcPlc:
-                            if (error == ErrorCodes.Success)
+                        case NcObjectType.PLC:
+                            if (error == ErrorCodes.NoError)
                             {
                                 return;
                             }
@@ -984,8 +980,8 @@ namespace PcNcCommClient
                         case NcObjectType.Xdata:
                             msg += "Xdata";
                             break;
-                        case NcObjectType.NcDriver:
-                            if (error == ErrorCodes.Success)
+                        case NcObjectType.Driver:
+                            if (error == ErrorCodes.NoError)
                             {
                                 return;
                             }

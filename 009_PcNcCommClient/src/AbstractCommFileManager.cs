@@ -53,7 +53,7 @@ namespace PcNcCommClient {
             // The manager only works over a server object that is an AbstractCommClient; with any
             // other server the cast in the constructor leaves _client null and nothing is set up.
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             String rootDir = "";
@@ -65,31 +65,31 @@ namespace PcNcCommClient {
                 _FileMessageThread.CycleTimeMs = PcNcConstants.wait_quantum_ms;
             } catch (Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
             // The tree's root is the server's NC root directory, so every full name later looked
             // up must lie under it.
-            if (_client.GetNcRootDirectoryName(out rootDir) != ErrorCodes.OK) {
-                return ErrorCodes.NOT_INITED;
+            if (_client.GetNcRootDirectoryName(out rootDir) != ErrorCodes.NoError) {
+                return ErrorCodes.NullPointer;
             }
 
             // определяем корневую директорию дерева файлов, которая должна соответствовать корню НЦ (slot)
             NcFileInfo dirInfo;
-            if (_client.GetDirInfo(rootDir, out dirInfo) != ErrorCodes.OK) {
-                return ErrorCodes.NOT_INITED;
+            if (_client.GetDirInfo(rootDir, out dirInfo) != ErrorCodes.NoError) {
+                return ErrorCodes.NullPointer;
             }
 
             // создаем запись файла сразу с информацией о корневой директории:
             _rootNcFileData = new FileData(dirInfo, null);
             if (_rootNcFileData == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
 
             // у корневой директории создаем список вложенных файлов:
             if (_rootNcFileData.ChildFileDataList == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
 
@@ -107,17 +107,17 @@ namespace PcNcCommClient {
             // reported as an error message and skipped, but a failure to add a record or to fill a
             // subdirectory stops the whole fill with NOT_INITED.
             if (dirInfo == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             Int32 childFilesCount = 0;
             try {
-                if (_client.GetChildFilesCount(dirInfo.FileName, out childFilesCount) != ErrorCodes.OK) {
-                    return ErrorCodes.NOT_INITED;
+                if (_client.GetChildFilesCount(dirInfo.FileName, out childFilesCount) != ErrorCodes.NoError) {
+                    return ErrorCodes.NullPointer;
                 }
 
                 if (childFilesCount == 0) {
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
 
                 // получаем информацию обо всех дочерних файлах и записываем ее в FileData-объекты:
@@ -126,11 +126,11 @@ namespace PcNcCommClient {
                 // between the count and the last request can shift the indexes and skip or repeat
                 // an entry.
                 for (Int32 i = 0; i < childFilesCount; i++) {
-                    if (_client.GetChildFileInfo(dirInfo.FileName, i, out childDirInfo) != ErrorCodes.OK) {
+                    if (_client.GetChildFileInfo(dirInfo.FileName, i, out childDirInfo) != ErrorCodes.NoError) {
                         if (_client.EwiHandler != null) {
                             _client.EwiHandler.OnEwiMessage(
-                                    EwiTypes.OKO, EwiKinds.ERROR_MESS, 0, 8,
-                                    dirInfo.FileName, DateTime.Now, i, EwiExDataKind.NO_EW_INFO, null, 0);
+                                    EwiTypes.Error, EwiKinds.Pulse, 0, 8,
+                                    dirInfo.FileName, DateTime.Now, i, EwiExDataKind.Null, null, 0);
                         }
                         // дальше продолжаем
                     } else {
@@ -139,18 +139,18 @@ namespace PcNcCommClient {
                         FileData f = new FileData(childDirInfo, dirInfo);
 
                         // проверяем, что файл не виртуальный:
-                        if (!f.Type.HasFlag(FileTypes.VirtualMask)) {
+                        if (!f.Type.HasFlag(FileTypes.Invisible)) {
                             // добавляем запись о файле в структуру дерева файлов:
-                            if (dirInfo.ChildFileDataList.Add(f) != ErrorCodes.OK) {
-                                return ErrorCodes.NOT_INITED;
+                            if (dirInfo.ChildFileDataList.Add(f) != ErrorCodes.NoError) {
+                                return ErrorCodes.NullPointer;
                             }
 
                             // Only entries whose type equals Directory exactly are descended into;
                             // a directory type with extra flags is kept as a record but its
                             // contents are not loaded.
                             if (f.Type == FileTypes.Directory) { // рекурсивно заполняем дочерние директории:
-                                if (FillNcDir(f) != ErrorCodes.OK) {
-                                    return ErrorCodes.NOT_INITED;
+                                if (FillNcDir(f) != ErrorCodes.NoError) {
+                                    return ErrorCodes.NullPointer;
                                 }
                             }
                         }
@@ -159,10 +159,10 @@ namespace PcNcCommClient {
 
             } catch(Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
@@ -254,53 +254,53 @@ namespace PcNcCommClient {
 
             // обрабатываем в соответствии с типом события:
             switch(kind) {
-                case EwiFileKinds.NC_SET_USE_COUNT:
-                    if (FindNcFile(filename, out f) != ErrorCodes.OK) {
+                case EwiFileKinds.ChangeUseCounter:
+                    if (FindNcFile(filename, out f) != ErrorCodes.NoError) {
                         return;
                     }
                     SetUseCounter(f, fileInfoValue);
                     break;
-                case EwiFileKinds.NC_CREATE_DIRECTORY:
+                case EwiFileKinds.CreateDir:
                     InternalCreateNcDirectoryIfNecessary(filename);
                     break;
-                case EwiFileKinds.NC_DELETE_DIRECTORY:
+                case EwiFileKinds.RemoveDir:
                     InternalRemoveNcDirectoryIfNecessary(filename);
                     break;
-                case EwiFileKinds.NC_CREATE_FILE:
+                case EwiFileKinds.CreateFile:
                     InternalCreateNcFileIfNecessary(filename);
                     break;
-                case EwiFileKinds.NC_DELETE_FILE:
+                case EwiFileKinds.RemoveFile:
                     InternalRemoveNcFileIfNecessary(filename);
                     break;
-                case EwiFileKinds.NC_SET_FILE_INFO: // изменение информации о файле (но не о его размере)
-                    if (FindNcFile(filename, out f) != ErrorCodes.OK) {
+                case EwiFileKinds.ChangeType: // изменение информации о файле (но не о его размере)
+                    if (FindNcFile(filename, out f) != ErrorCodes.NoError) {
                         return;
                     }
 
                     // Only a change of the file type is applied; any other info type under this
                     // kind leaves the record unchanged.
-                    if (fileInfoType == EwiFileInfoTypes.FILE_TYPE) { // изменение типа файла -- основная информация
+                    if (fileInfoType == EwiFileInfoTypes.FileType) { // изменение типа файла -- основная информация
                         SetType(f, fileInfoValue);
                     }
                     break;
-                case EwiFileKinds.NC_SET_SIZE: // <= размер
-                    if (FindNcFile(filename, out f) != ErrorCodes.OK) {
+                case EwiFileKinds.ChangeFile: // <= размер
+                    if (FindNcFile(filename, out f) != ErrorCodes.NoError) {
                         return;
                     }
 
-                    if (fileInfoType == EwiFileInfoTypes.FILE_SIZE) {
+                    if (fileInfoType == EwiFileInfoTypes.FileSize) {
                         // The server sends the size as Int32 and it is reinterpreted as UInt32, so
                         // a negative value such as -1 becomes 4294967295 rather than being
                         // rejected.
                         SetSize(f, (UInt32)fileInfoValue, dateTime); // с записью времени модификации файла
                     }
                     break;
-                case EwiFileKinds.NC_SET_DIRECTORY_SIZE:
-                    if (FindNcDirectory(filename, out f) != ErrorCodes.OK) {
+                case EwiFileKinds.ChangeDir:
+                    if (FindNcDirectory(filename, out f) != ErrorCodes.NoError) {
                         return;
                     }
 
-                    if (fileInfoType == EwiFileInfoTypes.FILE_SIZE) {
+                    if (fileInfoType == EwiFileInfoTypes.FileSize) {
                         SetSize(f, (uint)fileInfoValue, dateTime);
                     }
                     break;
@@ -311,43 +311,43 @@ namespace PcNcCommClient {
         // если директория не найдена в дереве, то создаем запись о ней в родительской директории:
         // запись о файле может не существовать, так что мы делаем запрос к серверу, чтобы получить реальное значение
         protected virtual ErrorCodes InternalCreateNcDirectoryIfNecessary(string filename) {
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             FileData pNcFileData = null;
             FileData ch = null;
             string dirname, shortName;
             NcFileInfo dirInfo = null;
 
             if (_rootNcFileData == null) {
-                return ErrorCodes.NO_RUN;
+                return ErrorCodes.NullPointer;
             }
 
             try {
                 // проверяем, сущствует ли уже такой файл:
                 pNcFileData = _rootNcFileData.FindNcFile(filename, true);
                 if (pNcFileData != null) { // если запись уже существует, то не нужно создавать:
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
 
                 if (!TextUtilites.GetNcDirAndFileName(filename, out dirname, out shortName)) {
-                    return ErrorCodes.NOT_INITED;
+                    return ErrorCodes.NullPointer;
                 }
 
                 // ищем родительскую директорию:
                 err = FindNcDirectory(dirname, out pNcFileData);
                 // The parent must already be in the tree; a notice for a directory whose parent is
                 // not known yet fails here and the directory is not added.
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                    // если родительской директории нет, тогда не может быть и той, что нужно создать
                    return err;
                 }
 
                 if (pNcFileData.ChildFileDataList == null) {
-                    return ErrorCodes.GENERAL_ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // запрашиваем информацию об этой директории прямо с сервера:
                 err = _client.GetDirInfo(filename, out dirInfo);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
 
@@ -356,7 +356,7 @@ namespace PcNcCommClient {
 
                 // добавляем эту информацию в свое дерево файлов:
                 err = AddChildToFile(pNcFileData, ch);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     // A record that could not be linked into the parent is destroyed so it does
                     // not hang on with a parent pointer into the tree.
                     ch.DestroyData(); // расходимся миром
@@ -364,36 +364,36 @@ namespace PcNcCommClient {
                 }
             } catch (Exception exc) {
                  Logger.LogException(exc);
-                 return ErrorCodes.NO_MEMORY;
+                 return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         } // InternalCreateNcDirectoryIfNecessary
 
 
         // если директория найдена в своем дереве файлов, то из родителя удаляем указатель на нее, а саму запись уничтожаем:
         protected virtual ErrorCodes InternalRemoveNcDirectoryIfNecessary(string filename) {
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             FileData pNcFileData = null;
 
             try {
                 err = FindNcDirectory(filename, out pNcFileData);
                 // A directory that is not in the tree counts as already removed, so repeated
                 // delete notices return OK.
-                if (err != ErrorCodes.OK || pNcFileData == null) {
+                if (err != ErrorCodes.NoError || pNcFileData == null) {
                     // если директории нет, тогда не может быть и той, что нужно удалить
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
 
                 // проверяем, что у нее есть родитель:
                 if (pNcFileData.ParentFileData == null) {
-                    return ErrorCodes.GENERAL_ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // The record is unlinked from its parent before it is destroyed, so the tree never
                 // points at a destroyed record.
                 err = RemoveChildFromFile(pNcFileData.ParentFileData, pNcFileData);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
 
@@ -402,49 +402,49 @@ namespace PcNcCommClient {
 
             } catch(Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
         // берем информацию об этом файле прямо с сервера и добавляем запись о нем в дерево:
         protected virtual ErrorCodes InternalCreateNcFileIfNecessary(string filename) {
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             FileData pNcFileData = null;
             FileData ch = null;
             string dirname, shortName;
             NcFileInfo fileInfo = null;
 
             if (_rootNcFileData == null) {
-                return ErrorCodes.NO_RUN;
+                return ErrorCodes.NullPointer;
             }
 
             try {
                 // проверяем, сущствует ли уже такой файл:
                 pNcFileData = _rootNcFileData.FindNcFile(filename, false);
                 if (pNcFileData != null) { // если запись уже существует, то не нужно создавать:
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
 
                 if (!TextUtilites.GetNcDirAndFileName(filename, out dirname, out shortName)) {
-                    return ErrorCodes.NOT_INITED;
+                    return ErrorCodes.NullPointer;
                 }
 
                 // ищем родительскую директорию:
                 err = FindNcDirectory(dirname, out pNcFileData);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
 
                 if (pNcFileData.ChildFileDataList == null) {
-                    return ErrorCodes.GENERAL_ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // запрашиваем информацию об этом файле прямо с сервера:
                 err = _client.GetFileInfo(filename, out fileInfo);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
 
@@ -453,41 +453,41 @@ namespace PcNcCommClient {
 
                 // добавляем эту информацию в свое дерево файлов:
                 err = AddChildToFile(pNcFileData, ch);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     ch.DestroyData(); // расходимся миром
                     return err;
                 }
 
             } catch (Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
         // если файл найден в своем дереве файлов, то из родителя удаляем указатель на него, а саму запись уничтожаем:
         protected virtual ErrorCodes InternalRemoveNcFileIfNecessary(string filename) {
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             FileData pNcFileData = null;
 
             try {
                 err = FindNcFile(filename, out pNcFileData);
                 // Missing files return OK, so a delete notice that follows a local removal, or
                 // vice versa, is harmless.
-                if (err != ErrorCodes.OK || pNcFileData == null) {
+                if (err != ErrorCodes.NoError || pNcFileData == null) {
                     // если файла нет, тогда и удалять вроде как не нужно. Еще ОК возвращается при вызовах «UseNcFile» с декрементом.
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
 
                 // проверяем, что у него есть родитель:
                 if (pNcFileData.ParentFileData == null) {
-                    return ErrorCodes.GENERAL_ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 err = RemoveChildFromFile(pNcFileData.ParentFileData, pNcFileData);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
 
@@ -495,29 +495,29 @@ namespace PcNcCommClient {
                 pNcFileData.DestroyData();
             } catch(Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
         // должны создаваться и директория на сервере и информация о ней в дереве
         public override ErrorCodes CreateNcDirectory(string parentFullNcDirName, string shortNewNcDirName) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             string fullNcDirName;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             if (!TextUtilites.GetFullNcFileName(parentFullNcDirName, shortNewNcDirName, out fullNcDirName)) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // создаем новую директорию на сервере
             if (!_client.IsNcDirectoryExist(fullNcDirName)) {
                 err = _client.CreateDirectory(fullNcDirName);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
             }
@@ -525,47 +525,47 @@ namespace PcNcCommClient {
 
             // создаем он-лайн запись в своем дереве файлов
             err = InternalCreateNcDirectoryIfNecessary(fullNcDirName);
-            if (err != ErrorCodes.OK) {
+            if (err != ErrorCodes.NoError) {
                 return err;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
         // должны удаляться и вся информация о ней в дереве и удаляется директория из NC
         public override ErrorCodes RemoveNcDirectory(string fullNcDirName) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // A directory that is already gone returns OK without touching the tree; its record
             // goes when the delete notice arrives.
             if (!_client.IsNcDirectoryExist(fullNcDirName)) { // уже удалена
-                return ErrorCodes.OK;
+                return ErrorCodes.NoError;
             }
 
 
             Int32 count = 0;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             err = _client.GetChildFilesCount(fullNcDirName, out count);
-            if (err != ErrorCodes.OK) {
+            if (err != ErrorCodes.NoError) {
                 // A failed count is taken as success only if the directory has vanished in the
                 // meantime; otherwise the error is passed on.
                 if (!_client.IsNcDirectoryExist(fullNcDirName)) { // странно, но уже удалено
                     InternalRemoveNcDirectoryIfNecessary(fullNcDirName); // удаляем свое дерево
-                    return ErrorCodes.OK;
+                    return ErrorCodes.NoError;
                 }
                 return err;
             }
             
             if (count <= 0) { // пустая директория, поэтому ее можно удалить
                 err = _client.RemoveDirectory(fullNcDirName);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
                 InternalRemoveNcDirectoryIfNecessary(fullNcDirName); // удаляем свое дерево
-                return ErrorCodes.OK;
+                return ErrorCodes.NoError;
             }
 
             try {
@@ -577,7 +577,7 @@ namespace PcNcCommClient {
                 // получаем информацию обо всех файлах данной директории и удаляем их:
                 for (Int32 i = 0; i < count; i++) {
                     err = _client.GetChildFileInfo(fullNcDirName, i, out childInfo);
-                    if (err != ErrorCodes.OK) {
+                    if (err != ErrorCodes.NoError) {
                         return err;
                     }
                     children.Add(childInfo);
@@ -594,7 +594,7 @@ namespace PcNcCommClient {
                         }
                         // The first failing child stops the removal, leaving the children already
                         // deleted gone and the rest in place.
-                        if (err != ErrorCodes.OK) {
+                        if (err != ErrorCodes.NoError) {
                             return err;
                         }
                     }
@@ -602,35 +602,35 @@ namespace PcNcCommClient {
 
                 // теперь директория пуста, удаляем и ее саму:
                 err = _client.RemoveDirectory(fullNcDirName);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
                 InternalRemoveNcDirectoryIfNecessary(fullNcDirName); // удаляем свое дерево
             } catch (Exception exc) {
                 Logger.LogException(exc);
-                return ErrorCodes.NO_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         } // RemoveNcDirectory
 
 
         // должен создаваться и файл и запись в дереве:
         public override ErrorCodes CreateNcFile(string parentFullNcDirName, string shortNewNcFileName) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             string fullNcFileName;
-            ErrorCodes err = ErrorCodes.OK;
+            ErrorCodes err = ErrorCodes.NoError;
             if (!TextUtilites.GetFullNcFileName(parentFullNcDirName, shortNewNcFileName, out fullNcFileName)) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // создаем файл:
             if (!_client.IsNcFileExist(fullNcFileName)) {
                 err = _client.CreateFile(fullNcFileName);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
             }
@@ -639,33 +639,33 @@ namespace PcNcCommClient {
             // создаем он-лайн запись в своем дереве файлов
             InternalCreateNcFileIfNecessary(fullNcFileName);
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
 
         // должны удаляться и файл и запись в дереве
         public override ErrorCodes RemoveNcFile(string fullNcFileName) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             if (_client.IsNcFileExist(fullNcFileName)) {
                 ErrorCodes err = _client.DeleteFile(fullNcFileName);
-                if (err != ErrorCodes.OK) {
+                if (err != ErrorCodes.NoError) {
                     return err;
                 }
             }
 
             // удаляем запись из своего дерева:
             InternalRemoveNcFileIfNecessary(fullNcFileName);
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         // операция передается на сервер, а дерево здесь не обновляется:
         // сервер сделает все сам, а обновление в дерево придет через сообщение «файлы», которое обработается в «HandleFileMessage»
         public override ErrorCodes ChangeNcFileType(string fullNcFileName, FileTypes newType) {
             if (_rootNcFileData == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // ищем сам файл:
@@ -673,20 +673,20 @@ namespace PcNcCommClient {
             // Files in use are not retyped; a missing file and an in-use file both give
             // NOT_INITED.
             if (dataFile == null || dataFile.IsInUse) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // Asking for the current type is a success without a server call.
             if (newType == dataFile.Type) {
-                return ErrorCodes.OK;
+                return ErrorCodes.NoError;
             }
 
             // можно превращать только основные и программируемые типы
-            if (!dataFile.Type.HasFlag(FileTypes.MASK_PROGRAMMABLE)) {
-                return ErrorCodes.NOT_INITED;
+            if (!dataFile.Type.HasFlag(FileTypes.ReadWrite)) {
+                return ErrorCodes.NullPointer;
             }
-            if (!newType.HasFlag(FileTypes.MASK_PROGRAMMABLE)) {
-                return ErrorCodes.NOT_INITED;
+            if (!newType.HasFlag(FileTypes.ReadWrite)) {
+                return ErrorCodes.NullPointer;
             }
 
             return _client.ChangeNcFileType(fullNcFileName, newType);
@@ -696,7 +696,7 @@ namespace PcNcCommClient {
         // отвечает за увеличение/уменьшение счетчика использования NC-файла на сервере
         public override ErrorCodes UseNcFile(string fullNcFileName, bool incCounter) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             // The new counter value from the server is not used here; the tree's counter is
@@ -716,7 +716,7 @@ namespace PcNcCommClient {
             totalSize = 0;
             freeSize = 0;
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
             return _client.GetNcFsInfo(filename, out totalSize, out freeSize);
         }
@@ -731,7 +731,7 @@ namespace PcNcCommClient {
             size = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.OpenFileForReading(fileName, out handle, out size);
@@ -744,7 +744,7 @@ namespace PcNcCommClient {
             received_count = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.ReadFile(fileName, handle, startPos, count, data_offset, ref data, out received_count);
@@ -754,7 +754,7 @@ namespace PcNcCommClient {
         // конец чтения файла с сервера:
         public override ErrorCodes EndFileReading(string fileName, int handle) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.EndFileReading(fileName, handle);
@@ -768,7 +768,7 @@ namespace PcNcCommClient {
             handle = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
             return _client.OpenFileForWriting(fileName, out handle, size);
         }
@@ -778,7 +778,7 @@ namespace PcNcCommClient {
             saved_count = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.WriteFile(fileName, handle, startPos, count, data_offset, data, out saved_count);
@@ -788,7 +788,7 @@ namespace PcNcCommClient {
         // закрытие файла на запись с сервера:
         public override ErrorCodes EndFileWriting(string fileName, int handle) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.EndFileWriting(fileName, handle);
@@ -801,7 +801,7 @@ namespace PcNcCommClient {
             handle = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.OpenFileForWritingDirect(fileName, out handle, size);
@@ -813,7 +813,7 @@ namespace PcNcCommClient {
             saved_count = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.WriteFileDirect(handle, startPos, count, data_offset, data, out saved_count);
@@ -823,7 +823,7 @@ namespace PcNcCommClient {
         // закрывает открытый на запись NC-файл:
         public override ErrorCodes EndFileWritingDirect(ulong handle) {
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.EndFileWritingDirect(handle);
@@ -836,7 +836,7 @@ namespace PcNcCommClient {
             free_count = 0;
 
             if (_client == null) {
-                return ErrorCodes.NOT_INITED;
+                return ErrorCodes.NullPointer;
             }
 
             return _client.GetFileMessagesInfo(out count, out free_count);

@@ -46,7 +46,7 @@ namespace PcNcCommClient
 			_send_sync_locker = new Object();
 
 			_clientID = 0;
-			connectState = ConnectStates.Disconnect;
+			connectState = ConnectStates.Disconnected;
 			session = null;
 			onLocalHost = false;
 			_debug_obj = null;
@@ -155,26 +155,26 @@ namespace PcNcCommClient
 				Disconnect();
 			}
 
-			if (ConnectState != ConnectStates.Disconnect)
+			if (ConnectState != ConnectStates.Disconnected)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::Connect", "... can't connect - not in disconnected state");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
-			InternalChangeConnectState(ConnectStates.Connecting);
+			InternalChangeConnectState(ConnectStates.ConnectInProgress);
 
 			ErrorCodes error = InternalConnect(targetName, out clientID);
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::Connect", "... can't connect - seting state to Disconnected");
-				InternalChangeConnectState(ConnectStates.Disconnect);
+				InternalChangeConnectState(ConnectStates.Disconnected);
 				return error;
 			}
 
 			InternalChangeConnectState(ConnectStates.Connected);
 			Logger.Trace("AbstractCommTcpClientLink::Connect", "... connected successfully!");
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -190,12 +190,12 @@ namespace PcNcCommClient
 			SyncPort = 55555;
 
 			int recvResult = 0;
-			ErrorCodes error = ErrorCodes.OK;
+			ErrorCodes error = ErrorCodes.NoError;
 
 			if (ProcessUtilites.IsNcExist(targetName, out onLocalHost) == false)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed. Target process not exists.");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			//строим синхронный метод для SyncSocket
@@ -209,7 +209,7 @@ namespace PcNcCommClient
 				Logger.LogException(e);
 				Trace.TraceError("Не получилось создать синхронный сокет");
 				Trace.TraceError(e.ToString());
-				return ErrorCodes.CREATE_SOCKET_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			DateTime dt = DateTime.Now;
@@ -251,7 +251,7 @@ namespace PcNcCommClient
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... connecting failed, timeout elapsed");
 				Trace.TraceError("Не удалось выполнить Connect() для SincSocket");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... connected ...");
@@ -260,7 +260,7 @@ namespace PcNcCommClient
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... retrieving clientGUID ...");
 			byte[] bufferClientGUID = new byte[4];
 			recvResult = SocketUtilites.Receive(SyncSocket, bufferClientGUID, session, out error);
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't receive data");
 				return error;
@@ -270,7 +270,7 @@ namespace PcNcCommClient
 			{
 				Trace.TraceError("Не удалось получить ClientGUID");
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Data size mismatch");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			_clientID = BitConverter.ToInt32(bufferClientGUID, 0);
@@ -279,14 +279,14 @@ namespace PcNcCommClient
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Server refuses a connection");
 				Trace.TraceInformation("Подключение отвергнуто сервером");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			// получаем номер асинхронного порта
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... retrieving async port number ...");
 			byte[] bufferAsyncPort = new byte[4];
 			recvResult = SocketUtilites.Receive(SyncSocket, bufferAsyncPort, session, out error);
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't receive data");
 				return error;
@@ -296,7 +296,7 @@ namespace PcNcCommClient
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Data size mismatch");
 				Trace.TraceError("Не удалось получить номер асинхронного порта");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 			AsyncPort = BitConverter.ToInt32(bufferAsyncPort, 0);
 
@@ -312,7 +312,7 @@ namespace PcNcCommClient
 				Logger.LogException(e);
 				Trace.TraceError("Не удалось создать AsincSoket");
 				Trace.TraceError(e.ToString());
-				return ErrorCodes.CREATE_SOCKET_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			//коннектимся
@@ -333,21 +333,21 @@ namespace PcNcCommClient
 				Logger.LogException(e);
 				Trace.TraceError("Не удалось выполнить Connect() для AsincSoket");
 				Trace.TraceError(e.ToString());
-				return ErrorCodes.UNKNOWN_ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			if (AsyncSocket.Connected == false)
 			{
 				Trace.TraceError("Не удалось выполнить Connect() для AsincSoket");
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't connect");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			// получаем номер UDP порта
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... retrieving UDP port number ...");
 			byte[] bufferUDPPort = new byte[4];
 			recvResult = SocketUtilites.Receive(SyncSocket, bufferUDPPort, session, out error);
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can' receive data");
 				return error;
@@ -357,7 +357,7 @@ namespace PcNcCommClient
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Data size mismatch");
 				Trace.TraceError("Не удалось получить номер UDP порта");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 			UDPPortNum = BitConverter.ToInt32(bufferUDPPort, 0);
 
@@ -365,7 +365,7 @@ namespace PcNcCommClient
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... waiting for server ready ...");
 			byte[] tmpbuf = new byte[PcNcConstants.TransmitBufferSize];
 			recvResult = SocketUtilites.Receive(SyncSocket, tmpbuf, session, out error);
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't receive data");
 				return error;
@@ -375,7 +375,7 @@ namespace PcNcCommClient
 			{
 				Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Server not answered");
 				Trace.TraceError("Не удалось получить подтверждение готовности сервера");
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... retrieving communication version ...");
@@ -391,7 +391,7 @@ namespace PcNcCommClient
 				else
 				{
 					error = MarshalHelper.ByteArrayToStruct<NcCommClientData_t>(tmpbuf, 0, ref cdata);
-					if (error != ErrorCodes.OK)
+					if (error != ErrorCodes.NoError)
 					{
 						Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't marshal NcCommClientData_t structure");
 						return error;
@@ -408,7 +408,7 @@ namespace PcNcCommClient
 				if (AsyncSocketThread == null)
 				{
 					Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... failed! Can't create thread");
-					return ErrorCodes.CONNECT_ERROR;
+					return ErrorCodes.TransferError;
 				}
 				AsyncSocketThread.Priority = ThreadPriority.BelowNormal;
 				AsyncSocketThread.Start(AsyncSocketThreadCancel.Token);
@@ -417,13 +417,13 @@ namespace PcNcCommClient
 			{
 				Logger.LogException(e);
 				_clientID = -1;
-				return ErrorCodes.UNKNOWN_ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			clientID = _clientID;
 
 			Logger.Trace("AbstractCommTcpClientLink::InternalConnect", "... success! ClientID = " + clientID.ToString());
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		//отсоединяемся
@@ -434,10 +434,10 @@ namespace PcNcCommClient
 			if (ConnectState != ConnectStates.Connected)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::Disconnect", "... failed! Not connected. CurrentState = " + ConnectState.ToString());
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
-			InternalChangeConnectState(ConnectStates.Disconnecting);
+			InternalChangeConnectState(ConnectStates.DisconnectInProgress);
 
 			if(_socket_mutex != null)
 			{
@@ -449,19 +449,19 @@ namespace PcNcCommClient
 				_socket_mutex.ReleaseMutex();
 			}
 
-			if (error != ErrorCodes.OK)
+			if (error != ErrorCodes.NoError)
 			{
 				Logger.Trace("AbstractCommTcpClientLink::Disconnect", "... failed! Can't disconnect. Setting Connected state");
 				InternalChangeConnectState(ConnectStates.Connected);
-				return ErrorCodes.CONNECT_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
-			InternalChangeConnectState(ConnectStates.Disconnect);
+			InternalChangeConnectState(ConnectStates.Disconnected);
 			onLocalHost = false;
 
 			Logger.Trace("AbstractCommTcpClientLink::Disconnect", "... success!");
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		public virtual ErrorCodes InternalDisconnect()
@@ -557,38 +557,38 @@ namespace PcNcCommClient
 			}
 
 			Logger.Trace("AbstractCommTcpClientLink::InternalDisconnect", "... success!");
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		//передача данных 
 		public virtual ErrorCodes SendSync(byte[] request, out byte[] response)
 		{
 			response = null;
-			ErrorCodes error = ErrorCodes.OK;
+			ErrorCodes error = ErrorCodes.NoError;
 
 			if (request == null || request.Length > PcNcConstants.TransmitBufferSize)
 			{
 				Trace.TraceError("Слишком много хочется послать");
-				return ErrorCodes.SYNC_BUFFER_LENGTH_ERROR;
+				return ErrorCodes.TransferError;
 			}
 
 			if (ConnectState != ConnectStates.Connected)
 			{
 				Trace.TraceError("Соединение не установлено");
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			// проверка на существование и состояние сокета
 			if (SyncSocket == null || SyncSocket.IsDisposed == true || SyncSocket.Connected != true)
 			{
 				Trace.TraceError("Сокет не существует");
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			if (Monitor.TryEnter(_send_sync_locker, PcNcConstants.max_send_sync_wait_ms) == false)
 			{
 				Trace.TraceError("Ожидание объекта синхронизации вышло по таймауту");
-				return ErrorCodes.SYNC_OBJECT_WAIT_TIMEOUT;
+				return ErrorCodes.TimeoutError;
 			}
 
 			try
@@ -599,7 +599,7 @@ namespace PcNcCommClient
 			{
 				Logger.LogException(exc);
 				Monitor.Exit(_send_sync_locker);
-				return ErrorCodes.UNKNOWN_ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			Monitor.Exit(_send_sync_locker);
@@ -656,7 +656,7 @@ namespace PcNcCommClient
 			{
 				Logger.LogException(exc);
 				Trace.TraceError("Некуда принимать");
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			int sendResult = 0;
@@ -668,7 +668,7 @@ namespace PcNcCommClient
 				{
 					Trace.TraceError("Сокет не существует");
 					AsyncDisconnect();
-					return ErrorCodes.SOCKET_NOT_CONNECTED;
+					return ErrorCodes.TransferError;
 				}
 
 				SyncSocket.SendTimeout = PcNcConstants.syncTimeout_ms;
@@ -677,7 +677,7 @@ namespace PcNcCommClient
 				if (error != SocketError.Success)
 				{
 					Trace.TraceError("Ошибка передачи");
-					return ErrorCodes.SOCKET_NOT_CONNECTED;
+					return ErrorCodes.TransferError;
 				}
 			}
 			catch (Exception exc)
@@ -685,21 +685,21 @@ namespace PcNcCommClient
 				Logger.LogException(exc);
 				Trace.TraceError("Не получилось отправить синхронный запрос");
 				Trace.TraceError(exc.ToString());
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			//проверка на размер переданного запроса
 			if (sendResult != request.Length)
 			{
 				Trace.TraceError("Количество отправленных байт не совпадает с длиной буфера");
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			// принимаем ответ
 			int rec_count = 0;
-			ErrorCodes act_error = ErrorCodes.OK;
+			ErrorCodes act_error = ErrorCodes.NoError;
 			act_error = InternalReceiveSync(SyncSocket, ref answer, out rec_count);
-			if (act_error != ErrorCodes.OK)
+			if (act_error != ErrorCodes.NoError)
 			{
 				return act_error;
 			}
@@ -710,18 +710,18 @@ namespace PcNcCommClient
 			// копируем
 			Array.Copy(answer, response, rec_count);
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		protected virtual ErrorCodes InternalReceiveSync(Socket socket, ref byte[] data, out int rec_count)
 		{
 			rec_count = 0;
-			ErrorCodes act_error = ErrorCodes.OK;
+			ErrorCodes act_error = ErrorCodes.NoError;
 
 			//проверка на состояние сокета
 			if (SyncSocket.Connected == false)
 			{
-				return ErrorCodes.SOCKET_NOT_CONNECTED;
+				return ErrorCodes.TransferError;
 			}
 
 			if (_commVersion < 2)
@@ -734,7 +734,7 @@ namespace PcNcCommClient
 					// returns, so a reply split across TCP segments can arrive truncated; the
 					// length-prefixed path below exists to avoid that.
 					rec_count = SocketUtilites.DirectReceive(SyncSocket, data, out act_error);
-					if (act_error != ErrorCodes.OK)
+					if (act_error != ErrorCodes.NoError)
 					{
 						return act_error;
 					}
@@ -744,31 +744,31 @@ namespace PcNcCommClient
 					Logger.LogException(exc);
 					Trace.TraceError("Не получилось получить синхронный ответ");
 					Trace.TraceError(exc.ToString());
-					return ErrorCodes.UNKNOWN_ERROR;
+					return ErrorCodes.GenericError;
 				}
 
 				if (rec_count <= 0)
 				{
 					if (SocketUtilites.WaitData((Socket)SyncSocket) == false)
 					{
-						return ErrorCodes.SOCKET_NOT_CONNECTED;
+						return ErrorCodes.TransferError;
 					}
 
 					//приём синхронного ответа
 					SyncSocket.ReceiveTimeout = PcNcConstants.syncTimeout_ms;
 					rec_count = SocketUtilites.DirectReceive(SyncSocket, data, out act_error);
-					if (act_error != ErrorCodes.OK)
+					if (act_error != ErrorCodes.NoError)
 					{
 						return act_error;
 					}
 
 					if (rec_count <= 0)
 					{
-						return ErrorCodes.SOCKET_NOT_CONNECTED;
+						return ErrorCodes.TransferError;
 					}
 				}
 
-				return ErrorCodes.OK; // !!! только для старой версии !!!
+				return ErrorCodes.NoError; // !!! только для старой версии !!!
 			}
 
 			// в последней версии 2 пакеты нельзя считать сразу
@@ -784,7 +784,7 @@ namespace PcNcCommClient
 			catch(Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.GENERAL_ERROR;
+				return ErrorCodes.GenericError;
 			}
 			while (left_data_length > 0)
 			{
@@ -797,7 +797,7 @@ namespace PcNcCommClient
 					if (err != SocketError.Success)
 					{
 						Trace.TraceError("Не получилось получить синхронный ответ");
-						return ErrorCodes.SOCKET_NOT_CONNECTED;
+						return ErrorCodes.TransferError;
 					}
 
 					if (rec_count <= 0)
@@ -808,7 +808,7 @@ namespace PcNcCommClient
 						// runs on a separate task because this code may be running under the send
 						// lock that InternalDisconnect also waits for.
 						AsyncDisconnect();
-						return ErrorCodes.SOCKET_NOT_CONNECTED;
+						return ErrorCodes.TransferError;
 					}
 
 					rec_data_length += (uint)(rec_count);
@@ -825,7 +825,7 @@ namespace PcNcCommClient
 						{
 							Logger.Trace("AbstractCommTcpClientLink::InternalReceiveSync", "... too many data to receive");
 							Trace.TraceError("Слишком много данных хотим получить");
-							return ErrorCodes.SYNC_BUFFER_LENGTH_ERROR;
+							return ErrorCodes.TransferError;
 						}
 					}
 
@@ -838,7 +838,7 @@ namespace PcNcCommClient
 					Logger.LogException(exc);
 					Trace.TraceError("Не получилось получить синхронный ответ");
 					Trace.TraceError(exc.ToString());
-					return ErrorCodes.SOCKET_NOT_CONNECTED;
+					return ErrorCodes.TransferError;
 				}
 			}
 
@@ -846,7 +846,7 @@ namespace PcNcCommClient
 			rec_count = (int)wait_data_length - sizeof(uint);
 			Array.Copy(buf, sizeof(uint), data, 0, rec_count);
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		//метод для Делегата на чтение асинхронных сокетов

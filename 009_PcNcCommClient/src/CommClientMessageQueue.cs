@@ -64,7 +64,7 @@ namespace PcNcCommClient
                 _queueAccessObject.Release();
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /* public interface for popping a message off the queue */
@@ -74,7 +74,7 @@ namespace PcNcCommClient
             // WARN_NO_DATA at once and leaves the event unchanged.
             if (_messageQueue == null || _messageQueue.Count <= 0)
             {
-                return ErrorCodes.WARN_NO_DATA;
+                return ErrorCodes.Error_no_data;
             }
 
             try
@@ -96,7 +96,7 @@ namespace PcNcCommClient
                     Logger.LogException(ex);
                     // Returning here still runs the finally block, so the semaphore is released
                     // and the event updated.
-                    return ErrorCodes.WARN_NO_DATA;
+                    return ErrorCodes.Error_no_data;
                 }
             }
             finally
@@ -114,7 +114,7 @@ namespace PcNcCommClient
                 _queueAccessObject.Release();
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /* just clear everything */
@@ -133,7 +133,7 @@ namespace PcNcCommClient
                 _queueAccessObject.Release();
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /* variables */

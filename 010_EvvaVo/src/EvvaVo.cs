@@ -124,6 +124,8 @@ namespace EvvaVo {
         protected UInt16 requestCheckCode;
 
         protected NcRequestType requestMainType;     // 공용체 메모리
+        public const int INTSIZE = sizeof(Int32);     // size of an int field in request data
+        public const int LNGSIZE = sizeof(Int64);     // size of a long field (file handle) in request data
 
         //
         // property 호출, 일부 public 멤버들은 property를 사용하도록 합니다.

@@ -16,6 +16,8 @@ namespace EvvaVo
 		public const string NoValue = "---";
 
 
+		public const uint DataHeaderSize = 4;						//размер заголовка ответа (код ошибки ядра)
+		public const uint DataSize = 4;								//размер одного значения int в ответе
 		public static int TransmitBufferSize = 32768;					//размер буфера передачи
 		public static int FileBufferSize = 32000;						//размер буфера для записи на диск/чтения с диска
 		//Константы, управляющие режимом работы и стадиями жизненного цикла панели
