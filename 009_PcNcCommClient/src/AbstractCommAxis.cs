@@ -40,13 +40,13 @@ namespace PcNcCommClient
                     // When errors occurred and a warning handler exists, Connect returns here, so
                     // channel reassignment is skipped for this connect.
                     Server.EwiHandler.OnEwiMessage (EwiTypes.Warning, EwiKinds.Pulse, 0, 10,
-                        "Ошибки при инициализации оси", DateTime.Now, axIndex);
+                        "Ошибки при инициализации оси", DateTime.Now, axIndex, EwiExDataKind.Null, null, 0);
                     // Connect always reports OK; problems reach the operator only as warnings.
                     return ErrorCodes.NoError;
                 }
             // Подчинение каналу
             AbstractChannel chOld = channel;
-            int chNewNum = axinfo.chan_num;
+            int chNewNum = (int)axinfo.chan_num;
             AbstractChannel chNew = null;
             // chan_num is 1-based while the channel list is 0-based, so channel 1 is GetAt(0).
             chNew = commClient.ChanList.GetAt(chNewNum - 1);
@@ -65,7 +65,7 @@ namespace PcNcCommClient
             {
                 if (Server != null && Server.EwiHandler != null)
                     Server.EwiHandler.OnEwiMessage(EwiTypes.Warning, EwiKinds.Pulse, 0, 11,
-                        "Ошибки при переподчинении оси", DateTime.Now, axIndex);
+                        "Ошибки при переподчинении оси", DateTime.Now, axIndex, EwiExDataKind.Null, null, 0);
             }
             return ErrorCodes.NoError;
         }

@@ -649,7 +649,7 @@ namespace PcNcCommClient
                 this.Server.EwiHandler.OnEwiMessage(EwiTypes.Info, EwiKinds.Pulse,
                     this._chanNumber,
                     9, "Ошибки при инициализации канала",
-                    DateTime.Now);
+                    DateTime.Now, 0, EwiExDataKind.Null, null, 0);
             }
 
             return ErrorCodes.NoError;

@@ -27,7 +27,7 @@ namespace PcNcCommClient
                 // the struct layout decides what the controller receives.
                 req.MainType.fileRequest.transferredToNcDataSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(cmd);
                 req.MainType.fileRequest.transferredToNcData = new byte[req.MainType.fileRequest.transferredToNcDataSize];
-                MarshalHelper.StructToByteArray(cmd, ref req.MainType.fileRequest.transferredToNcData);
+                MarshalHelper.StructToByteArray(cmd, ref req.MainType.fileRequest.transferredToNcData, 0);
                 if (!req.Serialize(out package)) { return ErrorCodes.GenericError; }
                 return ReceiveNcData(package, out data, out received_count);
             }

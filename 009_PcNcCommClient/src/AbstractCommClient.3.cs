@@ -196,11 +196,6 @@ namespace PcNcCommClient
                     }
                     break;
                 //
-                case NcChannelMessageType.ChanSpindleSpeed:
-                    // A spindle speed message is accepted and returns OK without reading its
-                    // payload or raising an event.
-                    break;
-                //
                 case NcChannelMessageType.Feed:
                     dblVal1 = BitConverter.ToDouble(data, offset);
                     offset += 8;

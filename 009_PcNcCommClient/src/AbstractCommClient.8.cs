@@ -486,7 +486,7 @@ namespace PcNcCommClient
                 request.MainType.serverRequest.transferredToNcData = new byte[dataSize];
                 // The structure is packed into a buffer of exactly its marshalled size; a failure
                 // here stops the call before anything is sent.
-                ec = MarshalHelper.StructToByteArray(iface_data, ref request.MainType.serverRequest.transferredToNcData);
+                ec = MarshalHelper.StructToByteArray(iface_data, ref request.MainType.serverRequest.transferredToNcData, 0);
                 if (ec != ErrorCodes.NoError)
                     return ec;
                 if (!request.Serialize(out send_buf))
@@ -676,7 +676,7 @@ namespace PcNcCommClient
                 uint dataSize = MarshalHelper.SizeOf(data);
                 request.MainType.serverRequest.transferredToNcDataSize = dataSize;
                 request.MainType.serverRequest.transferredToNcData = new byte[dataSize];
-                ec = MarshalHelper.StructToByteArray(data, ref request.MainType.serverRequest.transferredToNcData);
+                ec = MarshalHelper.StructToByteArray(data, ref request.MainType.serverRequest.transferredToNcData, 0);
                 if (ec != ErrorCodes.NoError)
                     return ec;
                 if (!request.Serialize(out send_buf))

@@ -1004,7 +1004,7 @@ namespace PcNcCommClient
 
 
 
-        void iNcClient_AsyncDataReceived(byte[] data)
+        void iNcClient_AsyncDataReceived(INcClient sender, byte[] data)
         {
             // Null or empty data is ignored. Processing works on a copy, so it does not depend on
             // the caller's array.

@@ -1036,7 +1036,7 @@ namespace PcNcCommClient
 		{
 			if (AsyncDataReceived != null)
 			{
-				AsyncDataReceived(newData);
+				AsyncDataReceived(this, newData);
 			}
 		}
 
