@@ -3,15 +3,21 @@ using System.Windows.Forms;
 namespace EvvaVo
 {
     /// <summary>
-    /// Application-wide helpers used while waiting for the kernel.
+    /// Приложение, в котором работает клиент ЧПУ: обработка очереди сообщений и каталог запуска.
     /// </summary>
     public static class NcApplication
     {
+        /// <summary>
+        /// Обработать сообщения, ожидающие в очереди.
+        /// </summary>
         public static void DoEvents()
         {
             Application.DoEvents();
         }
 
+        /// <summary>
+        /// Каталог исполняемого файла приложения.
+        /// </summary>
         public static string StartupPath
         {
             get { return Application.StartupPath; }
