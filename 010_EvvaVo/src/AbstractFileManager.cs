@@ -60,6 +60,17 @@ namespace EvvaVo
             }
         }
 
+        #region изменение дерева файлов по сообщениям ядра (для наследника)
+        private readonly object _contentLock = new object();
+        protected void LockContent() { System.Threading.Monitor.Enter(_contentLock); }
+        protected void UnlockContent() { System.Threading.Monitor.Exit(_contentLock); }
+        protected void SetUseCounter(FileData f, int useCounter) { f.SetUseCounter(useCounter); }
+        protected void SetType(FileData f, int type) { f.ChangeType((FileTypes)type); }
+        protected void SetSize(FileData f, uint size, DateTime dateTime) { f.ChangeContent(size, dateTime); }
+        protected ErrorCodes AddChildToFile(FileData parent, FileData child) { return parent.AddChild(child); }
+        protected ErrorCodes RemoveChildFromFile(FileData parent, FileData child) { return parent.RemoveChild(child); }
+        #endregion
+
         #region операции ядра (выполняет наследник)
         public virtual void OnFileMessage(EwiFileKinds kind, string filename, EwiFileInfoTypes fileInfoType, int fileInfoValue, DateTime dateTime) { }
         public virtual ErrorCodes CreateNcDirectory(string parentFullNcDirName, string shortNewNcDirName) { return ErrorCodes.GenericError; }
