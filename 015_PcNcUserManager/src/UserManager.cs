@@ -13,7 +13,7 @@ namespace PcNcUserManager
 		
 		public UserManager()
 		{
-			currentLevel = NcUserLevel.ObserverLevel;
+			currentLevel = NcUserLevel.Spectator;
 		}
 		
 		byte[] GetHashForPassword(string password)
@@ -31,32 +31,32 @@ namespace PcNcUserManager
 		{
 			switch (inLevel) {
 				case 0:
-					return NcUserLevel.DeveloperLevel;
+					return NcUserLevel.NcDeveloper;
 				case 1:
-					return NcUserLevel.ManufacturerLevel;
+					return NcUserLevel.MachineDeveloper;
 				case 2:
-					return NcUserLevel.SetterLevel;
+					return NcUserLevel.TechnicalSpecialist;
 				case 3:
-					return NcUserLevel.ProgrammerLevel;
+					return NcUserLevel.Programmer;
 				case 4:
-					return NcUserLevel.OperatorLevel;
+					return NcUserLevel.Operator;
 				default:
-					return NcUserLevel.ObserverLevel;
+					return NcUserLevel.Spectator;
 			}
 		}
 		
 		int GetIntForUserLevel(NcUserLevel level)
 		{
 			switch (level) {
-				case NcUserLevel.DeveloperLevel:
+				case NcUserLevel.NcDeveloper:
 					return 0;
-				case NcUserLevel.ManufacturerLevel:
+				case NcUserLevel.MachineDeveloper:
 					return 1;
-				case NcUserLevel.SetterLevel:
+				case NcUserLevel.TechnicalSpecialist:
 					return 2;
-				case NcUserLevel.ProgrammerLevel:
+				case NcUserLevel.Programmer:
 					return 3;
-				case NcUserLevel.OperatorLevel:
+				case NcUserLevel.Operator:
 					return 4;
 				default:
 					return 5;
@@ -95,7 +95,7 @@ namespace PcNcUserManager
 		
 		public void Logout()
 		{
-			currentLevel = NcUserLevel.ObserverLevel;
+			currentLevel = NcUserLevel.Spectator;
 			if (UserLevelChanged != null) {
 				UserLevelChanged(this, new UserLevelChangedEventArgs(currentLevel));
 			}
@@ -110,7 +110,7 @@ namespace PcNcUserManager
 		
 		public bool SetPasswordForUserLevel(NcUserLevel level, string password)
 		{
-			if ((currentLevel > NcUserLevel.OperatorLevel) || (currentLevel > level)) {
+			if ((currentLevel > NcUserLevel.Operator) || (currentLevel > level)) {
 				return false;
 			}
 			byte[] hash = GetHashForPassword(password);
@@ -124,15 +124,15 @@ namespace PcNcUserManager
 		public string GetMaskForCurLevel()
 		{
 			switch (currentLevel) {
-				case NcUserLevel.DeveloperLevel:
+				case NcUserLevel.NcDeveloper:
 					return "Разработчик системы управления";
-				case NcUserLevel.ManufacturerLevel:
+				case NcUserLevel.MachineDeveloper:
 					return "Станкостроитель";
-				case NcUserLevel.SetterLevel:
+				case NcUserLevel.TechnicalSpecialist:
 					return "Наладчик оборудования";
-				case NcUserLevel.ProgrammerLevel:
+				case NcUserLevel.Programmer:
 					return "Разработчик УП";
-				case NcUserLevel.OperatorLevel:
+				case NcUserLevel.Operator:
 					return "Оператор";
 				default:
 					return "Наблюдатель";
