@@ -419,7 +419,7 @@ namespace PcNcCommClient
                 return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.NoError;
+            return result;
         }
 
         /// <summary>
