@@ -208,7 +208,7 @@ namespace PcNcCommClient
         /// subscribes to changes for a property only after that property was read successfully. A
         /// failed read or subscribe does not stop the remaining steps; it only raises ec_count. All
         /// failures are reported together as one notification at the end, and Connect returns
-        /// ERR_NOERROR whatever ec_count is.
+        /// NoError whatever ec_count is.
         /// </summary>
         internal ErrorCodes Connect()
         {
@@ -659,7 +659,7 @@ namespace PcNcCommClient
         /// Axes are detached and spindle data is cleared before the watches are broken. Each
         /// BreakWatch call passes the same handler that Connect registered, so the two methods must
         /// be kept in step when a property is added or removed. Disconnect always returns
-        /// ERR_NOERROR.
+        /// NoError.
         /// </summary>
         internal ErrorCodes Disconnect()
         {
@@ -697,7 +697,7 @@ namespace PcNcCommClient
         /// <summary>
         /// Rebuilds the axis and spindle lists for this channel from the controller. Existing list
         /// objects are reused and cleared instead of replaced. Any missing server part returns
-        /// ERR_CL_SVR_EXECUTION before anything is cleared. After clearing, a failed info or data
+        /// GenericError before anything is cleared. After clearing, a failed info or data
         /// read returns that error code and leaves the lists empty.
         /// </summary>
         public override ErrorCodes InitAxesAndSpindlesLists()
@@ -746,7 +746,7 @@ namespace PcNcCommClient
                     return ec;
                 }
 
-                // Axis data is requested in CCS_UCS coordinates and applied under the same
+                // Axis data is requested in UCS coordinates and applied under the same
                 // coordinate type.
                 ec = this._server.NcFunctions.GetChannelAxesData(this._chanNumber, CoordinateSystemType.UCS, out nc_axes_data);
                 if (ec != ErrorCodes.NoError)
@@ -1125,7 +1125,7 @@ namespace PcNcCommClient
             this._server.EndOfSession(SessioGuid);
 
             // Success requires that the mode read last equals the requested one. A timeout returns
-            // ERR_CL_SVR_EXECUTION.
+            // GenericError.
             if (chanModes == (ChannelModes)args)
             {
                 return ErrorCodes.NoError;

@@ -68,7 +68,7 @@ namespace PcNcCommClient
                     return ErrorCodes.GenericError;
                 // The local delegate is removed only after the controller confirms the watch was
                 // stopped. If the request fails, dlg stays subscribed and the method returns
-                // EcUnknownError.
+                // GenericError.
                 ChangeChannelFeedOver -= dlg;
             }
             catch (Exception e)
@@ -973,7 +973,7 @@ namespace PcNcCommClient
         /// <returns>ErrorCodes.NoError, если операции выполнена. Иначе ErrorCodes.GenericError.</returns>
         public virtual ErrorCodes GetChannelGVector(int channelNum, out short[] GVector, out int[] version)
         {
-            // The outputs start as null and are replaced by zero-filled arrays of GVectorSize only
+            // The outputs start as null and are replaced by zero-filled arrays of GVectSize only
             // once the try block is entered.
             GVector = null;
             version = null;
@@ -992,12 +992,12 @@ namespace PcNcCommClient
                 if (!ncRequest.Serialize(out sendBuf))
                     return ErrorCodes.GenericError;
 
-                // Each of the GVectorSize entries takes 2 bytes for the Int16 code plus 4 bytes
+                // Each of the GVectSize entries takes 2 bytes for the Int16 code plus 4 bytes
                 // for its Int32 version, so 6 bytes per entry; the parse loop below reads exactly
                 // this layout.
                 uint recvSize = (PcNcConstants.GVectSize * 2) + (PcNcConstants.GVectSize * 4);
                 // The parse below runs whatever ret holds; if ncDataBuf is not filled,
-                // BitConverter throws, and the catch turns that into EcUnknownError.
+                // BitConverter throws, and the catch turns that into GenericError.
                 ret = ReceiveNcData(sendBuf, recvSize, out ncDataBuf);
 
                 // Entries are interleaved: code, then version, for each index in turn. The offset
@@ -1084,7 +1084,7 @@ namespace PcNcCommClient
             }
             // Here the break request is sent outside the try block, so an exception thrown by
             // ReceiveVoid propagates to the caller instead of being logged and mapped to
-            // EcUnknownError.
+            // GenericError.
             if (ReceiveVoid(sendBuf) != ErrorCodes.NoError)
                 return ErrorCodes.GenericError;
             // The handler is removed only when the controller confirms the break.

@@ -1018,7 +1018,7 @@ namespace PcNcCommClient
                 req.Kind = NcRequestKind.SetData;
                 req.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanVariable);
 
-                // A null var throws here, and the catch turns that into ResultError.
+                // A null var throws here, and the catch turns that into GenericError.
                 req.MainType.channelRequest.transferredToNcDataSize = (UInt32)var.GetSizeInBytes();
                 req.MainType.channelRequest.transferredToNcData = var.GetBytes();
 

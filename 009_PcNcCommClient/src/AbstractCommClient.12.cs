@@ -68,7 +68,7 @@ namespace PcNcCommClient
             }
 
             // Sending happens outside the try block, so transport errors come back as their own
-            // error codes rather than being flattened to ERROR_INTERNAL.
+            // error codes rather than being flattened to GenericError.
             ErrorCodes err = this.ReceiveVoid(buf);
             if (err != ErrorCodes.NoError) return err;
 
@@ -535,7 +535,7 @@ namespace PcNcCommClient
         }
 
         /// <summary>
-        /// Only an error code comes back. ERROR_SUCCESS means the channel is at that home position;
+        /// Only an error code comes back. NoError means the channel is at that home position;
         /// any other code means it is not, or that the query failed.
         /// </summary>
         public virtual ErrorCodes IsChannelInHomePosition(int channelNum, uint hp_index)
@@ -1131,7 +1131,7 @@ namespace PcNcCommClient
                     return ErrorCodes.GenericError;
                 }
 
-                // Any server error is reported as ERROR_INTERNAL, so the caller does not see the
+                // Any server error is reported as GenericError, so the caller does not see the
                 // original code.
                 ErrorCodes err = this.ReceiveVoid(req_data);
                 if (err != ErrorCodes.NoError)

@@ -564,7 +564,7 @@ namespace PcNcCommClient
 
                     case ChanHandwheelProperty.Chan_ax_num:
                         // value must be a boxed byte (unboxing an int here throws). It is widened
-                        // to a 2-byte short, so the payload for eMember is 2 bytes.
+                        // to a 2-byte short, so the payload for Chan_ax_num is 2 bytes.
                         pData = BitConverter.GetBytes((short)((byte)value));
                         data_size += 2;
                         break;
@@ -599,7 +599,7 @@ namespace PcNcCommClient
                 Array.Copy(BitConverter.GetBytes((short)property), 0, mydata, offset, sizeof(byte));
                 offset += sizeof(byte);
                 // The length field holds pData.Length, the size of the value bytes only. Example:
-                // for eSoftPulsCount it is 4 and the whole buffer is 9 + 4 = 13 bytes.
+                // for Jog_mult it is 4 and the whole buffer is 9 + 4 = 13 bytes.
                 Array.Copy(BitConverter.GetBytes((uint)pData.Length), 0, mydata, offset, sizeof(uint));
                 offset += sizeof(uint);
                 // The payload starts at offset 9, straight after the header. The header order

@@ -750,8 +750,8 @@ namespace PcNcCommClient
 
         /// <summary>
         /// Waits until the controller's file system shows the effect of a file operation of the
-        /// given kind on filename. It returns NoConnection, BadPath, NoMemory, Ok or
-        /// FileOperationTimeOut. It blocks the calling thread for up to about max_file_op_wait_ms,
+        /// given kind on filename. It returns TransferError, Error_file_name, Error_mem_alloc, Ok or
+        /// TimeoutError. It blocks the calling thread for up to about max_file_op_wait_ms,
         /// plus one direct query at the end.
         /// </summary>
         protected virtual EvvaVo.ErrorCodes WaitForFileOperation(EvvaVo.EwiFileKinds kind, string filename)
@@ -772,11 +772,11 @@ namespace PcNcCommClient
             while (schedulerSpinCount-- > 0)
             {
                 // _fileManager is read again on every pass because it can become null while
-                // waiting. That case is reported as NoMemory, not as a timeout.
+                // waiting. That case is reported as Error_mem_alloc, not as a timeout.
                 if (_fileManager == null)
                     return EvvaVo.ErrorCodes.Error_mem_alloc;
 
-                // A connection lost partway through the wait ends it at once with NoConnection
+                // A connection lost partway through the wait ends it at once with TransferError
                 // instead of spinning until the timeout.
                 if (!IsConnected)
                     return EvvaVo.ErrorCodes.TransferError;
@@ -789,8 +789,8 @@ namespace PcNcCommClient
                 task.Start();
                 System.Threading.Thread.Sleep(EvvaVo.PcNcConstants.wait_quantum_low_ms);
 
-                // DirToAdd and DirToDelete test for a file in the cache, while DirNew and
-                // DirDeleted test for a directory. Add and new kinds succeed once the entry
+                // CreateFile and RemoveFile test for a file in the cache, while CreateDir and
+                // RemoveDir test for a directory. Add and new kinds succeed once the entry
                 // appears; delete kinds succeed once it is gone. Any other kind counts as done at
                 // once.
                 switch (kind)

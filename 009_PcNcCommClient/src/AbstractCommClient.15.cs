@@ -818,7 +818,7 @@ namespace PcNcCommClient
         	catch (Exception ex)
         	{
         		Logger.LogException(ex);
-        		// A failure here is reported as SocketValidationError, not Failed. This covers
+        		// A failure here is reported as TransferError, not Failed. This covers
         		// serialisation and also the receive on the line above, because that receive is
         		// inside the try.
         		return ErrorCodes.TransferError;
@@ -859,7 +859,7 @@ namespace PcNcCommClient
         			return ErrorCodes.GenericError;
         		
         		// The receive is inside the try, so an exception during the exchange is logged and
-        		// reported as SocketValidationError.
+        		// reported as TransferError.
         		return ReceiveVoid(sendBuff);
 
         	}

@@ -79,7 +79,7 @@ namespace PcNcCommClient
 
         /// <summary>
         /// Writes one PLC bit. Serialization failures and exceptions are both reported as
-        /// ERR_PCNC_DATA_READ.
+        /// GenericError.
         /// </summary>
         public virtual ErrorCodes SetPlcBit(PlcDeviceTypes deviceType, PlcDataKinds dataKind, uint address, byte bitIndex, bool data)
         {
@@ -266,7 +266,7 @@ namespace PcNcCommClient
             try
             {
                 // Any existing file at path is overwritten. Every I/O failure maps to
-                // ERR_PCNC_DATA_WRITE.
+                // Error_file_write.
                 File.WriteAllBytes(path, model_data);
             }
             catch
@@ -507,7 +507,7 @@ namespace PcNcCommClient
         }
 
         /// <summary>
-        /// Queries the soft PLC status. When disconnected, state stays PLC_STATE_NOT_INITIALIZED
+        /// Queries the soft PLC status. When disconnected, state stays SOFT_PLC_UNK_C
         /// and no request is sent.
         /// </summary>
         public virtual ErrorCodes GetPlcModelState(out SoftPlcStates state)

@@ -11,7 +11,7 @@ namespace PcNcCommClient
         /// <summary>
         /// Reads the driver interrupt data. The current contents of interruptData are sent as the
         /// request payload, and the reply is parsed back into the same object. All driver methods
-        /// in this file follow the same pattern: a null argument returns NcFuncErr_TransferError,
+        /// in this file follow the same pattern: a null argument returns TransferError,
         /// and any exception is logged and mapped to that same code.
         /// </summary>
         public virtual ErrorCodes DriverGetInterrupt(NcDriverType type, ref NcDriverInterruptData interruptData)
@@ -693,7 +693,7 @@ namespace PcNcCommClient
 
         /// <summary>
         /// One write-then-read exchange of Sercos data. The request type is
-        /// NcDriverRequType_SercosData, and the object is overwritten in place with the reply.
+        /// DrvSercansData, and the object is overwritten in place with the reply.
         /// </summary>
         public virtual ErrorCodes DriverHandleSercansData(NcDriverType type, ref NcDriverSercansData drvSercansData)
         {

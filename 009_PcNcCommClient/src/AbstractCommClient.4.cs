@@ -344,7 +344,7 @@ namespace PcNcCommClient
             {
                 return ErrorCodes.TransferError;
             }
-            // Each pass sends the request again; TransferError and TryAgain statuses loop until
+            // Each pass sends the request again; TransferError and Error_TryAgain statuses loop until
             // the budget from maxTransferErrorCount runs out, and any other status stops at once.
             while (iCount > 0)
             {
@@ -373,7 +373,7 @@ namespace PcNcCommClient
                 }
             }
 
-            // Once retries run out the last TransferError or TryAgain status is handed back
+            // Once retries run out the last TransferError or Error_TryAgain status is handed back
             // unchanged to the caller.
             if (result != ErrorCodes.NoError)
             {
@@ -1039,7 +1039,7 @@ namespace PcNcCommClient
                 dataIndex += sizeof(Int32);
 
                 // Unlike the filename readers, datasize is not checked against the reply length;
-                // an oversized value makes GetString throw, and the method returns OutputValue
+                // an oversized value makes GetString throw, and the method returns ExceptionError
                 // with data reset to empty.
                 if (datasize > 0)
                 {
@@ -1204,7 +1204,7 @@ namespace PcNcCommClient
 
                 // The copy length comes from the reply, not from count; if received_count exceeds
                 // what the reply or the destination holds past data_offset, Array.Copy throws and
-                // the method returns OutputValue.
+                // the method returns ExceptionError.
                 Array.Copy(response, dataIndex, data, data_offset, received_count);
             }
             catch (Exception ex)
@@ -1314,7 +1314,7 @@ namespace PcNcCommClient
                 dataIndex += sizeof(Int32);
                 // A zero count returns None with data still null, so callers must test for null
                 // before reading; a negative count reaches the array allocation, which throws, and
-                // OutputValue is returned.
+                // ExceptionError is returned.
                 if (received_count == 0)
                 {
                     return ErrorCodes.NoError;

@@ -62,7 +62,7 @@ namespace PcNcCommClient
                     {
                         // The payload is the 2-byte level followed by the 16-byte hash, 18 bytes
                         // in all, which matches the size set below. hashData must hold at least 16
-                        // bytes or Write throws and errValue is returned.
+                        // bytes or Write throws and GenericError is returned.
                         stream.Write(BitConverter.GetBytes(level), 0, 2);
                         stream.Write(hashData, 0, 16);
                         ncRequest.MainType.serverRequest.transferredToNcData = stream.ToArray();
@@ -432,7 +432,7 @@ namespace PcNcCommClient
                     return ErrorCodes.GenericError;
                 
                 // Unlike most getters, the send happens inside the try block, so an exception
-                // thrown while sending also yields errValue.
+                // thrown while sending also yields GenericError.
                 ret = ReceiveIntData(bs, out errorCode);
             }
             catch (Exception ex)
@@ -486,7 +486,7 @@ namespace PcNcCommClient
             {
                 NcRequest ncRequest = new NcRequest();
                 ncRequest.Kind = NcRequestKind.SetData;
-                // The same request type as GetMotionBlockState is used; the eCliSet kind is what
+                // The same request type as GetMotionBlockState is used; the SetData kind is what
                 // makes it a write.
                 ncRequest.SetObjectType_Server(NcServerRequestType.MotionBlock);
                 ncRequest.MainType.serverRequest.transferredToNcDataSize = 4;
@@ -521,8 +521,8 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                // An exception here returns errOne2, unlike the other methods, which return
-                // errValue.
+                // An exception here returns ExceptionError, unlike the other methods, which return
+                // GenericError.
                 return ErrorCodes.ExceptionError;
             }
             return ret;
@@ -530,7 +530,7 @@ namespace PcNcCommClient
 
         public virtual ErrorCodes NcExit(NcExitCodes exitCode)
         {
-            // noExit sends nothing and reports success at once, so the controller never sees that
+            // NcExit_NOP sends nothing and reports success at once, so the controller never sees that
             // code.
             if (exitCode == NcExitCodes.NcExit_NOP) // no send if nc app do nothing
                 return ErrorCodes.NoError;
@@ -852,7 +852,7 @@ namespace PcNcCommClient
                     return res;
                 }
                 // rec_count is the payload length reported by the controller. When it is zero,
-                // rec_data stays null and the call still returns eOK.
+                // rec_data stays null and the call still returns NoError.
                 rec_count = BitConverter.ToUInt32(recData, pos);
                 pos += 4;
                 if (rec_count <= 0)
@@ -880,7 +880,7 @@ namespace PcNcCommClient
             try
             {
                 NcRequest ncRequest = new NcRequest();
-                // eCliAdd on eXD_Handle registers for change notifications; eCliDel below removes
+                // Watch on NcXdata registers for change notifications; Break below removes
                 // that registration.
                 ncRequest.Kind = NcRequestKind.Watch;
                 ncRequest.SetObjectType_Server(NcServerRequestType.NcXdata);
@@ -946,7 +946,7 @@ namespace PcNcCommClient
 
                 ret = ReceiveUInt64(bs, out resTime);
                 // Only the low 32 bits of the 64-bit reply are passed on as Unix seconds. The
-                // conversion runs even when ret is not eOK.
+                // conversion runs even when ret is not NoError.
                 if (!TimeUtilites.UnixTimeToDateTime((uint)resTime, out dt))
                     return ErrorCodes.GenericError;
             }

@@ -33,7 +33,7 @@ namespace PcNcCommClient
             {
                 Logger.LogException(ex);
                 // Every exception, including errors while receiving, is reported as
-                // CantSerializeRequest.
+                // GenericError.
                 return ErrorCodes.GenericError;
             }
 
@@ -191,7 +191,7 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
                 req.Kind = NcRequestKind.Command;
                 // This uses the same request type as the IsDriveActive query. Only Kind
-                // ExecuteAuto, instead of Read, makes it an action.
+                // Command, instead of Read, makes it an action.
                 req.SetObjectType_Server(NcServerRequestType.DrAct);
                 using (var stream = new System.IO.MemoryStream())
                 {
@@ -223,7 +223,7 @@ namespace PcNcCommClient
 
         /// <summary>
         /// This only queries the controller and never changes the drive. A refused transition
-        /// returns CantSerializeRequest, while a query failure returns its own code.
+        /// returns GenericError, while a query failure returns its own code.
         /// </summary>
         public virtual ErrorCodes CanBeActivateDrive(int drIndex, bool activate)
         {
@@ -246,7 +246,7 @@ namespace PcNcCommClient
                 NcRequest req = new NcRequest();
                 req.Kind = NcRequestKind.Command;
                 // This uses the same request type as the IsDriveEnabled query. Only Kind
-                // ExecuteAuto, instead of Read, makes it an action.
+                // Command, instead of Read, makes it an action.
                 req.SetObjectType_Server(NcServerRequestType.DrEn);
                 using (var stream = new System.IO.MemoryStream())
                 {
@@ -277,7 +277,7 @@ namespace PcNcCommClient
         }
 
         /// <summary>
-        /// This only queries the controller. A refused transition returns CantSerializeRequest,
+        /// This only queries the controller. A refused transition returns GenericError,
         /// while a query failure returns its own code.
         /// </summary>
         public virtual ErrorCodes CanBeEnableDrive(int drIndex, bool enable)

@@ -19,7 +19,7 @@ namespace PcNcCommClient
 		///<returns>Код ошибки</returns>
 		public virtual ErrorCodes SetSensorData(uint sensor_index, NcSensorData sensordata)
 		{
-			// A null argument is reported as DriverError and nothing is sent.
+			// A null argument is reported as GenericError and nothing is sent.
 			if (sensordata == null) return ErrorCodes.GenericError;
 			byte[] message = null;
 			try
@@ -1146,8 +1146,8 @@ namespace PcNcCommClient
 				}
 
 				// The server replies with a raw 32-bit value. Any value that is not a defined
-				// NcClientErrors member is reported as DriverError, and cln_error then stays
-				// ACTIVATE_OK.
+				// NcClientErrors member is reported as GenericError, and cln_error then stays
+				// OK.
 				if (!Enum.IsDefined(typeof(NcClientErrors), (NcClientErrors)(int)ready))
 				{
 					return ErrorCodes.GenericError;
@@ -1190,7 +1190,7 @@ namespace PcNcCommClient
 				return ErrorCodes.GenericError;
 			}
 
-			// Errors from the receive step are returned as they are, not turned into DriverError.
+			// Errors from the receive step are returned as they are, not turned into GenericError.
 			// time_mks keeps whatever that call wrote.
 			return ReceiveUInt64(message, out time_mks);
 		}

@@ -100,8 +100,8 @@ namespace PcNcCommClient
                     ec = GetNcInfoDevData(i, out data.devices[i]);
                     if (ec != ErrorCodes.NoError)
                         return ec;
-                    // A slot that comes back with every field zero, the type UNPRESENT_DEVICE and
-                    // the handler HANDLER_UNREACHABLE ends the scan with success; later slots are
+                    // A slot that comes back with every field zero, the type Unknown and
+                    // the handler Empty ends the scan with success; later slots are
                     // not requested and stay default.
                     if (data.devices[i].b_enabled == 0 && data.devices[i].device_bus_address == 0 && data.devices[i].device_number == 0 && data.devices[i].DevType == DeviceTypes.Unknown && data.devices[i].HandlerType == InterruptHandlerType.Empty)
                         return ErrorCodes.NoError;

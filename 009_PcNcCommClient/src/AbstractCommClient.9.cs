@@ -34,7 +34,7 @@ namespace PcNcCommClient
                 {
                     Kind = NcRequestKind.GetData
                 };
-                // The same FilePositions channel type serves for read, write, watch and release.
+                // The same ChanFilePos channel type serves for read, write, watch and release.
                 // Only Kind tells them apart.
                 ncrequest.SetObjectType_Channel(channelNum, NcChannelRequestType.ChanFilePos);
                 if (!ncrequest.Serialize(out reqData))
@@ -43,7 +43,7 @@ namespace PcNcCommClient
             catch (Exception ex)
             {
                 // Exceptions while building or serializing the request are logged and turned into
-                // UnknownError. No request is sent in that case.
+                // GenericError. No request is sent in that case.
                 Logger.LogException(ex);
                 return ErrorCodes.GenericError;
             }
@@ -138,7 +138,7 @@ namespace PcNcCommClient
             // Create the nc-request for file-set
             try
             {
-                // Kind Wr with FilePositions writes the position that the channel will use next,
+                // Kind Wr with ChanFilePos writes the position that the channel will use next,
                 // not the one it is running now.
                 NcRequest ncrequest = new NcRequest();
                 ncrequest.Kind = NcRequestKind.SetData;
@@ -252,7 +252,7 @@ namespace PcNcCommClient
 
                 // The delegate is bound only after the controller has accepted the watch request.
                 // A refused request leaves no handler attached. Any code other than NoError is
-                // reported as UnknownError.
+                // reported as GenericError.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
                     return ErrorCodes.GenericError;
 
@@ -283,7 +283,7 @@ namespace PcNcCommClient
                     return ErrorCodes.GenericError;
 
                 // If the release fails, the delegate stays bound and the method returns
-                // UnknownError, so local and remote watch state remain matched.
+                // GenericError, so local and remote watch state remain matched.
                 if (ReceiveVoid(reqData) != ErrorCodes.NoError)
                     return ErrorCodes.GenericError;
 

@@ -12,7 +12,7 @@ namespace PcNcCommClient
         /// <summary>
         /// Liest die Hardware Parameter des Touch Probe für den angegebenen Kanal.
         /// </summary>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetChannelMeasurementParams(ref MeasurementChannelVariable_t[] channelVariables, int channelNumber)
         {
             // Channels are numbered 1 to 8; anything else is rejected before any request is sent.
@@ -84,7 +84,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="probeLegth">Länge und Richtung des Antastweges</param>
         /// <param name="channelNumber">Kanalnummer des Touch-Antasters</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public ErrorCodes GetProbeLength(ref MeasurementChannelVariable_t[] probeLegth, int channelNumber)
         {
             if (channelNumber < 1 || channelNumber > 8)
@@ -138,7 +138,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelVariables">Kanalnummer und Durchmesser des Touch-Antasters</param>
         /// <param name="channelNumber">Kanalnummer des Touch-Antasters</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public ErrorCodes GetRadiusOfBall(ref MeasurementChannelVariable_t[] channelVariables, int channelNumber)
         {
             if (channelNumber < 1 || channelNumber > 8)
@@ -206,7 +206,7 @@ namespace PcNcCommClient
         /// </summary>
         /// <param name="channelVariables">Achsversätze der Messspindel</param>
         /// <param name="channelNumber">Kanalnummer des Touch-Antasters</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetSpindleDevations(ref MeasurementChannelVariable_t[] channelVariables, int channelNumber)
         {
             if (channelNumber < 1 || channelNumber > 8)
@@ -265,7 +265,7 @@ namespace PcNcCommClient
         /// <summary>
         /// Setzt die Hardware Parameter, welche vom Touch Probe verwendet werden.(Speichern aller Parameter im BA-Speicher)
         /// </summary>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetChannelMeasurementParams()
         {
             try
@@ -301,7 +301,7 @@ namespace PcNcCommClient
         /// <summary>
         /// Setzt die Hardware Parameter, welche vom Touch Probe verwendet werden.(Speichern aller Parameter EEPROM)
         /// </summary>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes SetChannelMeasurementParams()
         {
             try
@@ -336,7 +336,7 @@ namespace PcNcCommClient
         /// Lesen den Messparameter für die Messung von Werkzeug und Werkstück.
         /// </summary>
         /// <param name="measurementParam">Struktur der Parameter</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetMeasurementParam(ref MeasurementParam_t measurementParam)
         {
             byte[] data;
@@ -380,7 +380,7 @@ namespace PcNcCommClient
         /// Setzt die Messparameter für die Messung am Werkzeug und Werkstück.
         /// </summary>
         /// <param name="measurementParam">Struktur der Parameter</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes SetMeasurementParam(MeasurementParam_t measurementParam)
         {
             ErrorCodes e = ErrorCodes.NoError;
@@ -425,7 +425,7 @@ namespace PcNcCommClient
         /// Fragt wichtige Maschinen-Parmeter lt. Auflistung in Debug_NC_Mach_Param_t ab.
         /// </summary>
         /// <param name="dnmp">Ergebnisvariable</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetDebugMp(ref DebugNcMachParam_t dnmp)
         {
             byte[] data;
@@ -472,7 +472,7 @@ namespace PcNcCommClient
         /// Setzt die Tracelog-Parameter innerhalb der Steuerung.
         /// </summary>
         /// <param name="dnmp">Konfigurationsdaten der Tracelog-Funktion</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes SetDebugMp(DebugNcMachParam_t dnmp)
         {
             ErrorCodes e = ErrorCodes.NoError;
@@ -520,7 +520,7 @@ namespace PcNcCommClient
         /// Fragt die Auslastung der CPU, der Speichernutzung und der Performance der Maschine ab.
         /// </summary>
         /// <param name="nud"> Ergebnisvariable</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes GetNcUsage(ref NcUsageData_t nud)
         {
             byte[] data;
@@ -563,7 +563,7 @@ namespace PcNcCommClient
         /// Ein- oder Ausschaltung der Performance-Kennzahl-Überwachung
         /// </summary>
         /// <param name="b_on">ein: true, aus: false</param>
-        /// <returns>E_SUCCESS wenn kein Fehler; ansonsten ein Fehlercode</returns>
+        /// <returns>NoError wenn kein Fehler; ansonsten ein Fehlercode</returns>
         public virtual ErrorCodes OnOffNcUsageMonitor(bool b_on)
         {
             try

@@ -572,12 +572,12 @@ namespace PcNcCommClient
 
                 UpdateSessionState(stateOfConnect, (uint)5, (uint)3); // 5
 
-                // The first panel found in the order OpDisplayA, Neutral, Automation is used;
+                // The first panel found in the order Virtual, Native, Embedded is used;
                 // virtualOpPanel stays null if none exists.
                 virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Virtual);
                 if (virtualOpPanel == null)
                 {
-                    // Neutral это тоже виртуальный пульт!
+                    // Native это тоже виртуальный пульт!
                     virtualOpPanel = _panelHandler.GetOpPanel(NcPanelKind.Native);
                 }
                 if (virtualOpPanel == null)
@@ -658,7 +658,7 @@ namespace PcNcCommClient
                 return ErrorCodes.NoError;
             }
 
-            // Disconnected returns Success and Connected returns UnknownError, both without any
+            // Disconnected returns Success and Connected returns GenericError, both without any
             // teardown; every other state goes on below.
             switch (_iNcClient.ConnectState)
             {
@@ -751,7 +751,7 @@ namespace PcNcCommClient
                     Logger.LogException(e);
                     return ErrorCodes.GenericError;
                 }
-                // If the transport disconnect fails, UnknownError is returned and the server state
+                // If the transport disconnect fails, GenericError is returned and the server state
                 // is left unchanged.
                 if (nRet != ErrorCodes.NoError)
                 {
@@ -882,7 +882,7 @@ namespace PcNcCommClient
                                         uint id;
                                         SoftPlcOpCodes cop;
 
-                                        // The SoftPlcApi payload starts with a uint32 id and a
+                                        // The NcXdata payload starts with a uint32 id and a
                                         // uint32 op code. These reads do not check the length, so
                                         // a short request throws and ends up in the catch below.
                                         id = BitConverter.ToUInt32(request, pos);

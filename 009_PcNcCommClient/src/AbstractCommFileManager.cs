@@ -105,7 +105,7 @@ namespace PcNcCommClient {
         private ErrorCodes FillNcDir(FileData dirInfo) {
             // Builds the subtree depth first. One child that the server cannot describe is
             // reported as an error message and skipped, but a failure to add a record or to fill a
-            // subdirectory stops the whole fill with NOT_INITED.
+            // subdirectory stops the whole fill with NullPointer.
             if (dirInfo == null) {
                 return ErrorCodes.NullPointer;
             }
@@ -671,7 +671,7 @@ namespace PcNcCommClient {
             // ищем сам файл:
             FileData dataFile = _rootNcFileData.FindNcFile(fullNcFileName, false);
             // Files in use are not retyped; a missing file and an in-use file both give
-            // NOT_INITED.
+            // NullPointer.
             if (dataFile == null || dataFile.IsInUse) {
                 return ErrorCodes.NullPointer;
             }
@@ -700,7 +700,7 @@ namespace PcNcCommClient {
             }
 
             // The new counter value from the server is not used here; the tree's counter is
-            // updated by the NC_SET_USE_COUNT notice.
+            // updated by the ChangeUseCounter notice.
             Int32 count = 0; // новый счетчик используемости
             if (incCounter) {
                 return _client.IncrementUseCounter(fullNcFileName, out count);

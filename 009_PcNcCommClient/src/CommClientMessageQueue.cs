@@ -71,7 +71,7 @@ namespace PcNcCommClient
         public ErrorCodes PopMessage(ref CommClientMessage msg)
         {
             // This emptiness check runs before the semaphore is taken, so an empty queue returns
-            // WARN_NO_DATA at once and leaves the event unchanged.
+            // Error_no_data at once and leaves the event unchanged.
             if (_messageQueue == null || _messageQueue.Count <= 0)
             {
                 return ErrorCodes.Error_no_data;
@@ -85,7 +85,7 @@ namespace PcNcCommClient
                 try
                 {
                     outputMessage = _messageQueue.Dequeue();
-                    // A null entry leaves msg unchanged, yet the call still returns NO_ERROR.
+                    // A null entry leaves msg unchanged, yet the call still returns NoError.
                     if (outputMessage != null)
                     {
                         msg = outputMessage;
