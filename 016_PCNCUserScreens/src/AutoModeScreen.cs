@@ -80,7 +80,7 @@ namespace PCNCUserScreens
             PcNcTerminalCommon.PCNCmode mainView = EvvaVo.Singleton<PcNcTerminalCommon.SettingsContainer>.Instance.LayoutSettings.PCNCAutoModeInitialView;
 
             PcNcTerminalCommon.BaseUserScreen view;
-            if (_Layout == PcNcTerminalCommon.PCNCLayout.Milling)
+            if (_Layout == PcNcTerminalCommon.PCNCLayout.Standard)
             {
                 view = new PCNCUserScreens.AutoModeViews.AutoMode_tuners();
             }
@@ -98,7 +98,7 @@ namespace PCNCUserScreens
 
             // Views start in the part-related system. OnShowUserScreen resets to it each time the
             // screen is shown.
-            currentCoordSystem = EvvaVo.CoordinateSystemType.RCS_RELATED_TO_PART;
+            currentCoordSystem = EvvaVo.CoordinateSystemType.WCS;
             foreach (var item in ScreenViews)
             {
                 ((IAutoModeView)item).CurrentCoordinateSystem = currentCoordSystem;
@@ -122,8 +122,8 @@ namespace PCNCUserScreens
         private void InitGraphicSettings()
         {
             plotterSettings = new PlotterSettings();
-            plotterSettings.PlotterType = PlotterType.Plane2D;
-            plotterSettings.ScopeGraph = ScopeGraph.NC_GTD;
+            plotterSettings.PlotterType = PlotterType.Motion2D;
+            plotterSettings.ScopeGraph = ScopeGraph.FullGraph;
             // createPlanesForGraph and updateAxesName read this channel's axes, so it must be set
             // before them.
             graphicActiveChannel = this._ScreenManager.ActiveChannel;
@@ -174,7 +174,7 @@ namespace PCNCUserScreens
             new PrepareScreenDlg(this.PrepareScreen).BeginInvoke(null, null);
             _bInSearchState = false;
             _channelSearchData = new EvvaVo.ChannelSearchData_t();
-            return EvvaVo.ErrorCodes.OK;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         #endregion
@@ -255,7 +255,7 @@ namespace PCNCUserScreens
         private void PrepareAutoModeFPanelCommonButtons(PcNcTerminalCommon.IPCNCPanel fPanel)
         {
             fPanel.Buttons[0].ButtonText = _Resources.GetString("SelectProgram");
-            fPanel.Buttons[0].ButtonEnabled = this._active_channel_mode == EvvaVo.ChannelModes.Automatic;
+            fPanel.Buttons[0].ButtonEnabled = this._active_channel_mode == EvvaVo.ChannelModes.Auto;
             fPanel.Buttons[1].ButtonText = "3D визуализация\nобработки";
             fPanel.Buttons[3].ButtonText = "Смещения нуля";
             fPanel.Buttons[4].ButtonText = "Коррекция инструмента";
@@ -264,9 +264,9 @@ namespace PCNCUserScreens
             // Start from a given block is offered only in Automatic mode with the program stopped.
             fPanel.Buttons[6].ButtonEnabled = 
                 this._ScreenManager.ActiveChannel.Mode ==
-                EvvaVo.ChannelModes.Automatic &&
+                EvvaVo.ChannelModes.Auto &&
                 this._ScreenManager.ActiveChannel.State ==
-                EvvaVo.ChannelStates.PROGRAM_STOPPED;
+                EvvaVo.ChannelStates.ReadyForStart;
             fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Возврат";
         }
 
@@ -388,7 +388,7 @@ namespace PCNCUserScreens
 
         private void PrepareAutoModeSPanelCommonButtons(PcNcTerminalCommon.IPCNCPanel sPanel)
         {
-            sPanel.Buttons[0].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            sPanel.Buttons[0].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             sPanel.Buttons[0].ButtonText = "Нумерация";
             sPanel.Buttons[0].Checked = ShowNumbers;
             sPanel.Buttons[1].ButtonText = ShowDistanceInsteadEndPosition ? "Показывать кон. позицию" : "Показывать остаток пути";
@@ -399,7 +399,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[5].ButtonText = "Привязка...";
             // Set zero here and referencing are available only in the current-support coordinate
             // system. Button 3 triggers UpdatePanels so these follow the cycle.
-            if (currentCoordSystem == EvvaVo.CoordinateSystemType.RCS_CURRENT_SUPPORT)
+            if (currentCoordSystem == EvvaVo.CoordinateSystemType.PCS)
             {
                 sPanel.Buttons[4].ButtonEnabled = true;
                 sPanel.Buttons[5].ButtonEnabled = true;
@@ -611,17 +611,17 @@ namespace PCNCUserScreens
                 case 3:
                     {
                         // смена система координат
-                        if (currentCoordSystem == EvvaVo.CoordinateSystemType.RCS_RELATED_TO_PART)
+                        if (currentCoordSystem == EvvaVo.CoordinateSystemType.WCS)
                         {
-                            currentCoordSystem = EvvaVo.CoordinateSystemType.RCS_RELATED_TO_TABLE;
+                            currentCoordSystem = EvvaVo.CoordinateSystemType.MCS;
                         }
-                        else if (currentCoordSystem == EvvaVo.CoordinateSystemType.RCS_RELATED_TO_TABLE)
+                        else if (currentCoordSystem == EvvaVo.CoordinateSystemType.MCS)
                         {
-                            currentCoordSystem = EvvaVo.CoordinateSystemType.RCS_CURRENT_SUPPORT;
+                            currentCoordSystem = EvvaVo.CoordinateSystemType.PCS;
                         }
                         else
                         {
-                            currentCoordSystem = EvvaVo.CoordinateSystemType.RCS_RELATED_TO_PART;
+                            currentCoordSystem = EvvaVo.CoordinateSystemType.WCS;
                         }
                         // All views get the new system, hidden ones too, so switching views shows
                         // the same system.
@@ -660,17 +660,17 @@ namespace PCNCUserScreens
         /// </summary>
         private void RotateFeedrateUnits()
         {
-            if (EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType == EvvaVo.FeedUnitsType.FPM)
+            if (EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType == EvvaVo.FeedUnitsType.MM_Per_Minute)
             {
-                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.FPT;
+                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.MM_Per_Turn;
             }
-            else if (EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType == EvvaVo.FeedUnitsType.FPT)
+            else if (EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType == EvvaVo.FeedUnitsType.MM_Per_Turn)
             {
-                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.FPPT;
+                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.MM_Per_Tooth;
             }
             else
             {
-                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.FPM;
+                EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.feedUnitsType = EvvaVo.FeedUnitsType.MM_Per_Minute;
             }
             _ScreenManager.SettingsContainer.FirePropertiesChanged();
         }
@@ -734,27 +734,27 @@ namespace PCNCUserScreens
             // The last button is left alone because it stays the return key.
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                fPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
             fPanel.Buttons[1].ButtonText = "Очистить графику";
             fPanel.Buttons[2].ButtonText = "Выбор плоскости";
-            fPanel.Buttons[2].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            fPanel.Buttons[2].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             // Plane selection shows as active in both the standard and the additional change-view
             // states.
             fPanel.Buttons[2].Checked = graphicControlState == GraphicMainPanelState.ChangeViewStandart || graphicControlState == GraphicMainPanelState.ChangeViewAdditional;
 
             fPanel.Buttons[3].ButtonText = "Масштаб";
-            fPanel.Buttons[3].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            fPanel.Buttons[3].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             fPanel.Buttons[3].Checked = graphicControlState == GraphicMainPanelState.Scale;
 
             fPanel.Buttons[4].ButtonText = "Перемещение изображения";
-            fPanel.Buttons[4].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            fPanel.Buttons[4].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             // Panning is offered only with autoscale off.
             fPanel.Buttons[4].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             fPanel.Buttons[4].Checked = graphicControlState == GraphicMainPanelState.Moving;
 
             fPanel.Buttons[5].ButtonText = "Отображать координаты";
-            fPanel.Buttons[5].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            fPanel.Buttons[5].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             fPanel.Buttons[5].Checked = plotterSettings.ShowCoordinatesNearMouse;
 
             fPanel.Buttons[6].ButtonText = EvvaVo.Singleton<PcNcTerminalCommon.GraphMotionManager>.Instance.Enable ? "Отключить графику" : "Включить графику";
@@ -900,7 +900,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
 
             for (int i = 0; i < 3; i++)
@@ -911,7 +911,7 @@ namespace PCNCUserScreens
                     {
                         sPanel.Buttons[i].ButtonText = graphPlanes[i].namePlane;
                         sPanel.Buttons[i].ButtonEnabled = true;
-                        sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+                        sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
                         sPanel.Buttons[i].Checked = !_GraphManualSelectAxis && plotterSettings.HorizontalAxisIndex == graphPlanes[i].indexAxisHorizontal && plotterSettings.VerticalAxisIndex == graphPlanes[i].indexAxisVertical;
                     }
                     else
@@ -930,7 +930,7 @@ namespace PCNCUserScreens
             if (graphPlanes.Count > 2)
             {
                 sPanel.Buttons[3].ButtonText = "Назначенная плоскость";
-                sPanel.Buttons[3].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+                sPanel.Buttons[3].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
                 sPanel.Buttons[3].Checked = _GraphManualSelectAxis;
                 sPanel.Buttons[3].ButtonEnabled = true;
             }
@@ -942,7 +942,7 @@ namespace PCNCUserScreens
             if (graphPlanes.Count > 2)
             {
                 sPanel.Buttons[4].ButtonText = "Горизонтальная ось";
-                sPanel.Buttons[4].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[4].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
                 sPanel.Buttons[4].ButtonEnabled = _GraphManualSelectAxis;
             }
             else
@@ -953,7 +953,7 @@ namespace PCNCUserScreens
             if (graphPlanes.Count > 2)
             {
                 sPanel.Buttons[5].ButtonText = "Вертикальная ось";
-                sPanel.Buttons[5].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[5].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
                 sPanel.Buttons[5].ButtonEnabled = _GraphManualSelectAxis;
             }
             else
@@ -963,11 +963,11 @@ namespace PCNCUserScreens
 
             // Real and calculated trajectory show their state but cannot be toggled here.
             sPanel.Buttons[6].ButtonText = "Реальная траектория";
-            sPanel.Buttons[6].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            sPanel.Buttons[6].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             sPanel.Buttons[6].Checked = graphicScreenSettings.ShowCurGraph;
             sPanel.Buttons[6].ButtonEnabled = false;
             sPanel.Buttons[7].ButtonText = "Рассчитанная траектория";
-            sPanel.Buttons[7].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            sPanel.Buttons[7].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             sPanel.Buttons[7].Checked = graphicScreenSettings.ShowCmdGraph;
             sPanel.Buttons[7].ButtonEnabled = false;
         }
@@ -1041,7 +1041,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             }
             // Channel_ID is the channel number minus 1, so this assumes EnabledChannelsList is in
             // channel-number order.
@@ -1117,7 +1117,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
 
             // The fixed-scale button is labelled and checked against 100 %. The check needs an
@@ -1138,7 +1138,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[4].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             sPanel.Buttons[5].ButtonEnabled = !graphicScreenSettings.AutoScalling;
 
-            float scaleTxt = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(DirectionAxis.XAxis);
+            float scaleTxt = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(DirectionAxis.Horizontal);
             if (scaleTxt.Equals(currentScale))
             {
                 sPanel.Buttons[4].Checked = true;
@@ -1202,7 +1202,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
 
             PcNcTerminalCommon.ButtonHelpers.SetStandartSKey(sPanel, EvvaVo.StandartSKeys.Left, true);
@@ -1227,25 +1227,25 @@ namespace PCNCUserScreens
                 case 1:
                     if (graphMoveConrol != null)
                     {
-                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.UP);
+                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.Up);
                     }
                     break;
                 case 2:
                     if (graphMoveConrol != null)
                     {
-                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.DOWN);
+                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.Down);
                     }
                     break;
                 case 3:
                     if (graphMoveConrol != null)
                     {
-                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.RIGHT);
+                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.Right);
                     }
                     break;
                 case 4:
                     if (graphMoveConrol != null)
                     {
-                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.LEFT);
+                        graphMoveConrol.GraphPlotter.MoveOneStep(MoveDirection.Left);
                     }
                     break;
                 default:
@@ -1347,7 +1347,7 @@ namespace PCNCUserScreens
         /// </summary>
         private void LoadFile(EvvaVo.FileData file)
         {
-            this._ScreenManager.ActiveChannel.ExecuteCommand(EvvaVo.ChannelCommandTypes.COMMAND_SELECT_FILE, ((EvvaVo.NcFileInfo)file).FileName);
+            this._ScreenManager.ActiveChannel.ExecuteCommand(EvvaVo.ChannelCommandTypes.LoadNcFile, ((EvvaVo.NcFileInfo)file).FileName);
         }
 
         public void ReceiveFile(EvvaVo.FileData file)
@@ -1364,7 +1364,7 @@ namespace PCNCUserScreens
         {
             base.OnShowUserScreen();
             base.HelpText = "Режим Авто";
-            currentCoordSystem = EvvaVo.CoordinateSystemType.RCS_RELATED_TO_PART;
+            currentCoordSystem = EvvaVo.CoordinateSystemType.WCS;
             foreach (var item in ScreenViews)
             {
                 ((IAutoModeView)item).CurrentCoordinateSystem = currentCoordSystem;
@@ -1385,7 +1385,7 @@ namespace PCNCUserScreens
                 ScreenViews.Remove(toRemove);
                 ((PcNcTerminalCommon.BaseUserControl)toRemove).DestroyControl();
                 PcNcTerminalCommon.BaseUserScreen view;
-                if (_Layout == PcNcTerminalCommon.PCNCLayout.Milling)
+                if (_Layout == PcNcTerminalCommon.PCNCLayout.Standard)
                 {
                     view = new PCNCUserScreens.AutoModeViews.AutoMode_tuners();
                 }
@@ -1446,16 +1446,16 @@ namespace PCNCUserScreens
             // The method acts only on an edge into or out of SEARCHING. Two SEARCHING states in a
             // row, or two non-searching ones, return here without reading search data, so the
             // start and end messages each appear once per search.
-            if (this._bInSearchState && state != EvvaVo.ChannelStates.SEARCHING)
+            if (this._bInSearchState && state != EvvaVo.ChannelStates.Search)
                 this._bInSearchState = false;
-            else if (!_bInSearchState && state == EvvaVo.ChannelStates.SEARCHING)
+            else if (!_bInSearchState && state == EvvaVo.ChannelStates.Search)
                 this._bInSearchState = true;
             else return;
 
             // The search data is read once on each edge. A non-OK result leaves the help text as
             // it was.
             if (this.Server.NcFunctions.GetSearchData(EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.ActiveChannel.Number, out this._channelSearchData) !=
-                EvvaVo.ErrorCodes.OK)
+                EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1511,7 +1511,7 @@ namespace PCNCUserScreens
                 int chNum = EvvaVo.Singleton<PcNcTerminalCommon.ScreenManager>.Instance.ActiveChannel.Number - 1;
                 // Both a failed call and a missing channel entry end the text with the "not
                 // determined" marker instead of a time.
-                if (this._Server.NcFunctions.GetNcInfoChanData(out chData) != EvvaVo.ErrorCodes.OK || chData == null)
+                if (this._Server.NcFunctions.GetNcInfoChanData(out chData) != EvvaVo.ErrorCodes.NoError || chData == null)
                 {
                     txt += "не определено";
                     base.HelpText = txt;
@@ -1685,10 +1685,10 @@ namespace PCNCUserScreens
 
         private void PrepareChangeAdditionalViewGraphSPanel(PcNcTerminalCommon.IPCNCPanel sPanel)
         {
-            sPanel.Buttons[0].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+            sPanel.Buttons[0].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
             for (int i = 1; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
 
             if (graphicScreenSettings.View3D)
@@ -1709,7 +1709,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Switch;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Checkbox;
                 sPanel.Buttons[i].Checked = false;
             }
             int numButtons = this._Server.EnabledChannelsList.Count;
@@ -1730,7 +1730,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; i++)
             {
-                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Clickable;
+                sPanel.Buttons[i].ButtonType = PcNcTerminalCommon.PCNCButtonType.Button;
             }
 
             sPanel.Buttons[0].ButtonText = "Вверх";

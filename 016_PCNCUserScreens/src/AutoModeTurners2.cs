@@ -39,7 +39,7 @@ namespace PCNCUserScreens.AutoMode
 		/// <summary>
 		/// Kept even before the designer controls exist; starts at machine coordinates.
 		/// </summary>
-		CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.MachineCoordSystem;
+		CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.MCS;
 
         public AutoModeTurners2()
         {
@@ -82,12 +82,12 @@ namespace PCNCUserScreens.AutoMode
             this.programViewControl1.InitControl(server, activate);
             // Set after InitControl so the small font overrides the Large kind chosen in the
             // designer.
-            this.programViewControl1.CurrentCtrlFontSizeKind = FontSizeKind.Small;
+            this.programViewControl1.CurrentCtrlFontSizeKind = FontSizeKind.SmallSize;
 			this._ChildControls.Add(this.programViewControl1);
             this.gVectorControl1.InitControl(server, activate);
-            this.gVectorControl1.CurrentCtrlFontSizeKind = FontSizeKind.Small;
+            this.gVectorControl1.CurrentCtrlFontSizeKind = FontSizeKind.SmallSize;
             this._ChildControls.Add(this.gVectorControl1);
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 		public void UpdateView()
 		{
@@ -189,7 +189,7 @@ namespace PCNCUserScreens.AutoMode
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -199,7 +199,7 @@ namespace PCNCUserScreens.AutoMode
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 110;
             this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.None;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -226,7 +226,7 @@ namespace PCNCUserScreens.AutoMode
             this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -252,7 +252,7 @@ namespace PCNCUserScreens.AutoMode
             this.gVectorControl1.ControlFontLargeSize = 1.25F;
             this.gVectorControl1.ControlFontSmallSize = 0.75F;
             this.gVectorControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.gVectorControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.gVectorControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.gVectorControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.gVectorControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.gVectorControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -276,7 +276,7 @@ namespace PCNCUserScreens.AutoMode
             this.baseControlPanel3.ControlFontLargeSize = 1.25F;
             this.baseControlPanel3.ControlFontSmallSize = 0.75F;
             this.baseControlPanel3.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.baseControlPanel3.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.baseControlPanel3.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.baseControlPanel3.Dock = System.Windows.Forms.DockStyle.Top;
             this.baseControlPanel3.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.baseControlPanel3.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -299,7 +299,7 @@ namespace PCNCUserScreens.AutoMode
             this.programViewControl1.ControlFontLargeSize = 1.25F;
             this.programViewControl1.ControlFontSmallSize = 0.75F;
             this.programViewControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.programViewControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.programViewControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.programViewControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));

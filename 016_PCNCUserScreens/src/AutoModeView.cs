@@ -25,7 +25,7 @@ namespace PCNCUserScreens
 		    base.InitControl(server, activate);
 		    _ParentScreen = parentScreen;
 
-		    return ErrorCodes.INTC_NONE;
+		    return ErrorCodes.NoError;
 		}
 
 		public virtual void SetUserZeroOffset()

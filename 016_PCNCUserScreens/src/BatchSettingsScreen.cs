@@ -48,7 +48,7 @@ namespace PCNCUserScreens
 			// Unsubscribed in DestroyControl, so the control does not keep calling into a
 			// destroyed screen.
 			_batchSettingsControl.StateChanged += this._batchSettingsControl_StateChanged;
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -108,27 +108,27 @@ namespace PCNCUserScreens
 			// the previous enabled flags as they were.
 			switch (_state)
 			{
-				case ExpImpState.Import:
-					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.csConnected;
+				case ExpImpState.Empty:
+					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.Connected;
 					fPanel.Buttons[4].ButtonEnabled = false;
 					fPanel.Buttons[1].ButtonEnabled = true;
 					fPanel.Buttons[2].ButtonEnabled = false;
 					break;											
-				case ExpImpState.Wait:
+				case ExpImpState.Progress:
 					fPanel.Buttons[3].ButtonEnabled = false;
 					fPanel.Buttons[4].ButtonEnabled = false;
 					fPanel.Buttons[1].ButtonEnabled = false;
 					fPanel.Buttons[2].ButtonEnabled = false;
 					break;
-				case ExpImpState.Ready:
-					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.csConnected;
-					fPanel.Buttons[4].ButtonEnabled = Server.ConnectState == ConnectStates.csConnected;
+				case ExpImpState.Sync:
+					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.Connected;
+					fPanel.Buttons[4].ButtonEnabled = Server.ConnectState == ConnectStates.Connected;
 					fPanel.Buttons[1].ButtonEnabled = true;
 					fPanel.Buttons[2].ButtonEnabled = true;
 					break;
-				case ExpImpState.Export:
-					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.csConnected;
-					fPanel.Buttons[4].ButtonEnabled = Server.ConnectState == ConnectStates.csConnected;
+				case ExpImpState.Edit:
+					fPanel.Buttons[3].ButtonEnabled = Server.ConnectState == ConnectStates.Connected;
+					fPanel.Buttons[4].ButtonEnabled = Server.ConnectState == ConnectStates.Connected;
 					fPanel.Buttons[1].ButtonEnabled = true;
 					fPanel.Buttons[2].ButtonEnabled = true;
 					break;
@@ -213,7 +213,7 @@ namespace PCNCUserScreens
 				case 7:
 					// Asks the controller to restart its core. It is not gated on the connection
 					// state.
-					_Server.NcFunctions.NcExit(NcExitCodes.encRestartCnC);
+					_Server.NcFunctions.NcExit(NcExitCodes.NcExit_SoftReset);
 					break;
 			}
 		}
@@ -365,7 +365,7 @@ namespace PCNCUserScreens
                 this._batchSettingsControl.ControlFontLargeSize = 1.25F;
                 this._batchSettingsControl.ControlFontSmallSize = 0.75F;
                 this._batchSettingsControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-                this._batchSettingsControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+                this._batchSettingsControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
                 this._batchSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
                 this._batchSettingsControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this._batchSettingsControl.ForeColor = System.Drawing.SystemColors.ControlText;

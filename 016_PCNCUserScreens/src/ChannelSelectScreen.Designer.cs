@@ -39,7 +39,7 @@ namespace PCNCUserScreens
       this.channelSelectControl1.ControlFontLargeSize = 1.25F;
       this.channelSelectControl1.ControlFontSmallSize = 0.75F;
       this.channelSelectControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-      this.channelSelectControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+      this.channelSelectControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
       this.channelSelectControl1.Dock = System.Windows.Forms.DockStyle.Fill;
       this.channelSelectControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
       this.channelSelectControl1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -24,7 +24,7 @@ namespace PCNCUserScreens
 
       channelSelectControl1.ChangeScreenPanel+=new OnChangeScreenPanel(channelSelectControl1_ChangeScreenPanel);
 
-      return ErrorCodes.OK;
+      return ErrorCodes.NoError;
     }
 
     void channelSelectControl1_ChangeScreenPanel(object sender, EventArgs args)
@@ -45,9 +45,9 @@ namespace PCNCUserScreens
       fPanel.Buttons[0].ButtonText = "Выбрать канал";
       // The exit label always goes on the last F key, whatever the panel length.
       fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Выход";
-      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.R1Down, true);
-      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.R1Up, true);
-      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Select, true);
+      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+      ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
       sPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
       // A null ChannelVirtMode means there is no mode to switch, so the key is blanked, unchecked
       // and disabled.

@@ -134,9 +134,9 @@ namespace PCNCUserScreens
                 fPanel.Buttons[0].ButtonEnabled = true;
 
 			// These keys match cases 1, 4 and 7 in OnSPanelButtonClicked.
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.sk1, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.sk4, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.sk7, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Tab, true);
 		}
 		/// <summary>
 		/// Handle click on F panel.
@@ -308,7 +308,7 @@ namespace PCNCUserScreens
 			this.baseControlPanel1.ControlFontLargeSize = 1.25F;
 			this.baseControlPanel1.ControlFontSmallSize = 0.75F;
 			this.baseControlPanel1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.baseControlPanel1.Dock = System.Windows.Forms.DockStyle.Top;
 			this.baseControlPanel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.baseControlPanel1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -144,7 +144,7 @@ namespace PCNCUserScreens
 					{
 						// Replaces the controller's whole set. m_bChanged stays set on failure, so
 						// leaving the screen still offers to send.
-						if (_server.Compensations.SendAllToKernel() != ErrorCodes.NO_ERROR)
+						if (_server.Compensations.SendAllToKernel() != ErrorCodes.NoError)
 						{
 							PCNCMessageBox.Show("Не удалось отправить таблицы на станок. В связи с возможностью потери информации рекомендуется сохранить таблицы в файл");
 						}
@@ -166,7 +166,7 @@ namespace PCNCUserScreens
 							// 3 binary.
 							if (dlg.FilterIndex == 1)
 							{
-								if (_server.Compensations.LoadTableFromText(dlg.FileName) != ErrorCodes.NO_ERROR)
+								if (_server.Compensations.LoadTableFromText(dlg.FileName) != ErrorCodes.NoError)
 								{
 									PCNCMessageBox.Show("Ошибка при загрузке таблицы. Файл имеет неправильный формат или содежит неполные данные о таблице");
 									// Leaves the switch, so a failed load changes neither
@@ -176,7 +176,7 @@ namespace PCNCUserScreens
 							}
 							else if (dlg.FilterIndex == 2)
 							{
-								if (_server.Compensations.LoadTableFromRtl(dlg.FileName) != ErrorCodes.NO_ERROR)
+								if (_server.Compensations.LoadTableFromRtl(dlg.FileName) != ErrorCodes.NoError)
 								{
 									PCNCMessageBox.Show("Ошибка при загрузке таблицы. Файл имеет неправильный формат или содежит неполные данные для таблицы");
 									break;
@@ -184,7 +184,7 @@ namespace PCNCUserScreens
 							}
 							else
 							{
-								if (_server.Compensations.LoadFromBinary(dlg.FileName) != ErrorCodes.NO_ERROR)
+								if (_server.Compensations.LoadFromBinary(dlg.FileName) != ErrorCodes.NoError)
 								{
 									PCNCMessageBox.Show("Ошибка при загрузке таблиц: неверный формат файла");
 									break;
@@ -200,7 +200,7 @@ namespace PCNCUserScreens
 					dlg2.Filter = "Бинарные файлы таблиц компенсаций (*.cmpn_bin)|*.cmpn_bin";
 					if (dlg2.ShowDialog() == DialogResult.OK)
 					{
-						if (_server.Compensations.SaveToBinary(dlg2.FileName) != ErrorCodes.NO_ERROR)
+						if (_server.Compensations.SaveToBinary(dlg2.FileName) != ErrorCodes.NoError)
 						{
 							PCNCMessageBox.Show("Не удалось сохранить таблицы в файл");
 						}
@@ -212,7 +212,7 @@ namespace PCNCUserScreens
 						dlg.Filter = "Текстовые файлы (*.cmpn_txt)|*.cmpn_txt";
 						if (dlg.ShowDialog() == DialogResult.OK)
 						{
-							if (_server.Compensations.SaveTableToText(m_nActiveTableIndex, dlg.FileName) != ErrorCodes.NO_ERROR)
+							if (_server.Compensations.SaveTableToText(m_nActiveTableIndex, dlg.FileName) != ErrorCodes.NoError)
 							{
 								PCNCMessageBox.Show("Ошибка при сохранении таблицы");
 							}
@@ -220,7 +220,7 @@ namespace PCNCUserScreens
 					}
 					break;
 				case 5:
-					if (_server.Compensations.GetAllFromKernel() == ErrorCodes.NO_ERROR)
+					if (_server.Compensations.GetAllFromKernel() == ErrorCodes.NoError)
 					{
 						m_bChanged = false;
 					}
@@ -233,7 +233,7 @@ namespace PCNCUserScreens
 				case 6:
 					if (PCNCMessageBox.Show("Выбранная таблица будет удалена. Продолжить?", MessageBoxButtons.YesNo) == DialogResult.Yes)
 					{
-						if (_server.Compensations.DeleteTable(m_nActiveTableIndex) != ErrorCodes.NO_ERROR)
+						if (_server.Compensations.DeleteTable(m_nActiveTableIndex) != ErrorCodes.NoError)
 						{
 							PCNCMessageBox.Show("Не удалось удалить таблицу");
 						}
@@ -256,7 +256,7 @@ namespace PCNCUserScreens
 			if (m_bLockUpload)
 				return;
 			// After this the grid reflects the controller, so pending changes are considered gone.
-			if (_server.Compensations.GetAllFromKernel() != ErrorCodes.NO_ERROR)
+			if (_server.Compensations.GetAllFromKernel() != ErrorCodes.NoError)
 			{
 				PCNCMessageBox.Show("Не удалось загрузить таблицы из станка");
 			}
@@ -274,7 +274,7 @@ namespace PCNCUserScreens
 			{
 				if (PCNCMessageBox.Show("Применить внесенные изменения?", MessageBoxButtons.YesNo) == DialogResult.Yes)
 				{
-					if (_server.Compensations.SendAllToKernel() != ErrorCodes.NO_ERROR)
+					if (_server.Compensations.SendAllToKernel() != ErrorCodes.NoError)
 					{
 						PCNCMessageBox.Show("Не удалось отправить таблицы на станок. В связи с возможностью потери информации рекомендуется сохранить таблицы в файл");
 						return false;
@@ -319,22 +319,22 @@ namespace PCNCUserScreens
 
 				switch (curTable.header.type)
 				{
-					case CompensationTableType.AXIAL:
+					case CompensationTableType.COMPENS_TABLE_LSEC:
 						strType = "Осевая компенсация";
 						break;
-					case CompensationTableType.CROSS:
+					case CompensationTableType.COMPENS_TABLE_CCOMP:
 						strType = "Перекрестная компенсация";
 						break;
-					case CompensationTableType.TEMPERATURE:
+					case CompensationTableType.COMPENS_TABLE_TEMP:
 						strType = "Температурная компенсация";
 						break;
-					case CompensationTableType.PROBELENGTH:
+					case CompensationTableType.COMPENS_TABLE_TOOLLEN:
 						strType = "Компенсация вылета инструмента";
 						break;
 				}
 
 				dataRow.Cells["tableType"].Value = strType;
-				if (curTable.header.type == CompensationTableType.CROSS)
+				if (curTable.header.type == CompensationTableType.COMPENS_TABLE_CCOMP)
 				{
 					// Cross tables map a source axis (ax_num1) to a target axis (ax_num2), both
 					// 1-based.

@@ -155,7 +155,7 @@ namespace PCNCUserScreens
             // The channel's workpiece parameters overwrite the local settings each time the screen
             // is shown. They also become the baseline for the version checks in the watching
             // timer.
-            if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out m_WParams) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out m_WParams) == ErrorCodes.NoError)
             {
                 UpdateWPSettings(m_WParams);
                 SetDefaultCameraOri(m_Settings.CuttingMode);
@@ -314,7 +314,7 @@ namespace PCNCUserScreens
                 fPanel.Buttons[4].ButtonText = "";
 
                 fPanel.Buttons[5].ButtonText = "Демо\nрежим";
-                fPanel.Buttons[5].ButtonType = PCNCButtonType.OnOff;
+                fPanel.Buttons[5].ButtonType = PCNCButtonType.Checkbox;
                 fPanel.Buttons[5].Checked = modelView.DemoMode;
                 // Demo mode can only be switched in milling; the other modes clear it when the
                 // camera is set.
@@ -325,11 +325,11 @@ namespace PCNCUserScreens
             }
             else
             {
-                ChannelModes chanMode = ChannelModes.ModeManual;
+                ChannelModes chanMode = ChannelModes.Manual;
                 if (_ScreenManager.ActiveChannel != null) chanMode = _ScreenManager.ActiveChannel.Mode;
 
                 fPanel.Buttons[0].ButtonText = _Resources.GetString("SelectProgram");
-                fPanel.Buttons[0].ButtonEnabled = !m_bCycleActive && chanMode == ChannelModes.ModeAuto;
+                fPanel.Buttons[0].ButtonEnabled = !m_bCycleActive && chanMode == ChannelModes.Auto;
 
                 fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Возврат";
 
@@ -340,7 +340,7 @@ namespace PCNCUserScreens
                 fPanel.Buttons[2].ButtonEnabled = !m_bCycleActive && !m_bSaveLoadInProgress;
 
                 fPanel.Buttons[3].ButtonText = "Установить\nзаготовку...";
-                fPanel.Buttons[3].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[3].ButtonType = PCNCButtonType.Button;
                 fPanel.Buttons[3].ButtonEnabled = !m_bCycleActive && !m_bSaveLoadInProgress;
 
                 fPanel.Buttons[4].ButtonText = "Параметры\nсимуляции...";
@@ -366,10 +366,10 @@ namespace PCNCUserScreens
                     break;
             }
 
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[1], StandartSKeys.S1, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[2], StandartSKeys.S2, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[3], StandartSKeys.S3, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[4], StandartSKeys.S4, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[1], StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[2], StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[3], StandartSKeys.Right, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[4], StandartSKeys.Down, true);
 
             sPanel.Buttons[5].ButtonText = "Сброс вида";
             sPanel.Buttons[6].ButtonText = m_bFullScreen ? "Стандартный\nвид" : "Полноэкранный\nвид";
@@ -864,7 +864,7 @@ namespace PCNCUserScreens
         /// 100x100x100 model, so the view is never left without one; the error kind is returned as
         /// the result.
         /// </summary>
-        private Task<CuttingSimulationError> CreateModel(Point3DF size, WorkpieceShape shape = WorkpieceShape.Rectangle,
+        private Task<CuttingSimulationError> CreateModel(Point3DF size, WorkpieceShape shape = WorkpieceShape.Parallelepiped,
             int scale = 8, int[] param = null)
         {
             Task<CuttingSimulationError> t = new Task<CuttingSimulationError>(() =>
@@ -889,7 +889,7 @@ namespace PCNCUserScreens
                 {
                     modelView.Model = new VoxelModel(new Point3DF(100.0f, 100.0f, 100.0f));
 
-                    CuttingSimulationError res = CuttingSimulationError.Exception;
+                    CuttingSimulationError res = CuttingSimulationError.GenericException;
                     if (ex is InsufficientMemoryException)
                     {
                         res = CuttingSimulationError.InsufficientMemory;
@@ -907,7 +907,7 @@ namespace PCNCUserScreens
                     modelView.UnlockModel();
                 }
 
-                return CuttingSimulationError.NoErrors;
+                return CuttingSimulationError.OK;
             },
             m_ThreadCancelationSource.Token
             );
@@ -963,7 +963,7 @@ namespace PCNCUserScreens
                 m_Settings.CuttingMode = (CuttingSimulationMode)w_params.mode;
                 Task createTask = CreateModel(size, (WorkpieceShape)w_params.shape, scale, param).ContinueWith(t =>
                 {
-                    if (t.Result != CuttingSimulationError.NoErrors)
+                    if (t.Result != CuttingSimulationError.OK)
                     {
                         Stop(t.Result);
                         UpdatePanels();
@@ -1022,7 +1022,7 @@ namespace PCNCUserScreens
         /// simulation thread itself, where waiting for that thread's own monitor would never
         /// finish.
         /// </summary>
-        private void Stop(CuttingSimulationError error = CuttingSimulationError.NoErrors)
+        private void Stop(CuttingSimulationError error = CuttingSimulationError.OK)
         {
             m_bCycleActive = false;
             modelView.SuspendControlEventsDraw = false;
@@ -1041,7 +1041,7 @@ namespace PCNCUserScreens
         /// their monitors. Only after that is the queue drained, so no point added by an in-flight
         /// read survives into the next run.
         /// </summary>
-        private async Task AsyncStop(CuttingSimulationError error = CuttingSimulationError.NoErrors)
+        private async Task AsyncStop(CuttingSimulationError error = CuttingSimulationError.OK)
         {
             m_bCycleActive = false;
             modelView.SuspendControlEventsDraw = false;
@@ -1067,7 +1067,7 @@ namespace PCNCUserScreens
 
         /// <summary>
         /// Error messages are posted to the UI thread with BeginInvoke, because this is called from
-        /// worker threads. NoErrors and unlisted codes show nothing.
+        /// worker threads. OK and unlisted codes show nothing.
         /// </summary>
         private void DisplayError(CuttingSimulationError error)
         {
@@ -1077,23 +1077,23 @@ namespace PCNCUserScreens
                 {
                     switch (error)
                     {
-                        case CuttingSimulationError.InvalidOrientation:
+                        case CuttingSimulationError.ParamError:
                             ShowMessageBox("Процесс обработки прерван: заданы ошибочные параметры функции",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.InvalidToolGroupForMode:
+                        case CuttingSimulationError.WrongToolType:
                             ShowMessageBox("Процесс обработки прерван: выбран инструмент,\nтип которого не подходит для заданного вида обработки",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.InvalidToolParams:
+                        case CuttingSimulationError.ToolNotReady:
                             ShowMessageBox("Процесс обработки прерван: инструмент не выбран\n" +
                                           "или неправильно сконфигурирован",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.RoughTooltip:
+                        case CuttingSimulationError.SmallRadius:
                             // Smallest tool radius shown to the user: MaxSize * 0.5^Scale.
                             // Example: 100 mm at scale 8 gives 100 / 256 ≈ 0.39 mm.
                             string res = ((modelView.Model.MaxSize) * (float)Math.Pow((0.5), modelView.Model.Scale)).ToString() + " мм";
@@ -1119,7 +1119,7 @@ namespace PCNCUserScreens
 
                             break;
 
-                        case CuttingSimulationError.Exception:
+                        case CuttingSimulationError.GenericException:
                             ShowMessageBox("Процесс обработки прерван: исключение в процессе обработки",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
@@ -1142,7 +1142,7 @@ namespace PCNCUserScreens
                 {
                     m_WatchingTimer.Enabled = false;
                     w_params = new WorkpieceParams_t();
-                    if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out w_params) != ErrorCodes.Success)
+                    if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out w_params) != ErrorCodes.NoError)
                     {
                         return;
                     }
@@ -1194,7 +1194,7 @@ namespace PCNCUserScreens
                         CuttingPoint pt;
                         if (m_CuttingPointsBlocked.TryTake(out pt, m_Settings.DrawingPeriod, ct))
                         {
-                            CuttingSimulationError res = CuttingSimulationError.NoErrors;
+                            CuttingSimulationError res = CuttingSimulationError.OK;
                             try
                             {
                                 // MemoryFailPoint reserves 16 MB up front. If that much is not
@@ -1220,14 +1220,14 @@ namespace PCNCUserScreens
                             // .Wait() keeps this thread from taking the next point before the new
                             // model exists.
                             if (res == CuttingSimulationError.OutOfMemory ||
-                                res == CuttingSimulationError.Exception ||
+                                res == CuttingSimulationError.GenericException ||
                                 res == CuttingSimulationError.InsufficientMemory)
                             {
                                 Stop(res);
                                 CreateModel(new Point3DF(100.0f, 100.0f, 100.0f)).Wait();
                             }
                             else
-                            if (res != CuttingSimulationError.NoErrors && m_Settings.StopOnErrors)
+                            if (res != CuttingSimulationError.OK && m_Settings.StopOnErrors)
                             {
                                 Stop(res);
                             }
@@ -1375,7 +1375,7 @@ namespace PCNCUserScreens
                 return CuttingSimulationError.TrajectoryError;
             }
 
-            CuttingSimulationError res = CuttingSimulationError.NoErrors;
+            CuttingSimulationError res = CuttingSimulationError.OK;
 
             try
             {
@@ -1407,12 +1407,12 @@ namespace PCNCUserScreens
                         break;
                 }
 
-                // A collision is only shown in the view. It is turned into NoErrors here, so it
+                // A collision is only shown in the view. It is turned into OK here, so it
                 // never stops the cycle, not even when StopOnErrors is set.
-                if (res == CuttingSimulationError.CollisionDetected)
+                if (res == CuttingSimulationError.Collision)
                 {
                     modelView.IndicateCollision = true;
-                    res = CuttingSimulationError.NoErrors;
+                    res = CuttingSimulationError.OK;
                 }
 
                 if (IsShown)
@@ -1442,7 +1442,7 @@ namespace PCNCUserScreens
             }
             catch
             {
-                return CuttingSimulationError.Exception;
+                return CuttingSimulationError.GenericException;
             }
             finally
             {
@@ -1489,8 +1489,8 @@ namespace PCNCUserScreens
 
             NcChannelToolPosAndOriData data = new NcChannelToolPosAndOriData();
 
-            if (_Server.NcFunctions.GetChannelToolPosAndOriData(chan.Number, CoordinateSystemType.MachiningSystem, out data)
-                != ErrorCodes.Success)
+            if (_Server.NcFunctions.GetChannelToolPosAndOriData(chan.Number, CoordinateSystemType.MCS, out data)
+                != ErrorCodes.NoError)
             {
                 return false;
             }
@@ -1842,7 +1842,7 @@ namespace PCNCUserScreens
             this.modelView.ControlFontLargeSize = 1.25F;
             this.modelView.ControlFontSmallSize = 0.75F;
             this.modelView.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.modelView.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.modelView.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.modelView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.modelView.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.modelView.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -1866,7 +1866,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -1876,7 +1876,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 0;
             this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.LittleAxisPositions;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -1905,7 +1905,7 @@ namespace PCNCUserScreens
             this.programViewControl1.ControlFontLargeSize = 1.25F;
             this.programViewControl1.ControlFontSmallSize = 0.75F;
             this.programViewControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.programViewControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.programViewControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.programViewControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -1931,7 +1931,7 @@ namespace PCNCUserScreens
             this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));

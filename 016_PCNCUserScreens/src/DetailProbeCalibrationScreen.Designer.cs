@@ -95,7 +95,7 @@ namespace PCNCUserScreens
             this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -123,7 +123,7 @@ namespace PCNCUserScreens
             this.Header4.ControlFontLargeSize = 1.25F;
             this.Header4.ControlFontSmallSize = 0.75F;
             this.Header4.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.Header4.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.Header4.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.Header4.Dock = System.Windows.Forms.DockStyle.Top;
             this.Header4.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.Header4.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -168,7 +168,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -178,7 +178,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 110;
             this.channelAxisControl1.Icon = new global::PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.LinearAngularImages;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -263,7 +263,7 @@ namespace PCNCUserScreens
             this.Header1.ControlFontLargeSize = 1.25F;
             this.Header1.ControlFontSmallSize = 0.75F;
             this.Header1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.Header1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.Header1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.Header1.Dock = System.Windows.Forms.DockStyle.Top;
             this.Header1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.Header1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));

@@ -76,7 +76,7 @@ namespace PCNCUserScreens
           FillTableWithCalibrationParameters();
           ReadMeasurementParameters();
           UpdateResults(Singleton<ScreenManager>.Instance.ActiveChannel.Number);
-          return ErrorCodes.Success;
+          return ErrorCodes.NoError;
         }
 
         private void ReadMeasurementParameters()
@@ -86,7 +86,7 @@ namespace PCNCUserScreens
             // and rows 11–12, column 3. Probe length goes to row 13, column 3.
             // CompareResultsAndParamaters pairs these cells with result rows 6–9 and 6–8. Each of
             // the first two blocks is written only when its read returns Success.
-            if (_Server.NcFunctions.GetSpindleDevations(ref spindleDeviations, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetSpindleDevations(ref spindleDeviations, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.NoError)
             {
                 if (dataGridViewVars.RowCount > 0)
                 {
@@ -96,7 +96,7 @@ namespace PCNCUserScreens
             }
 
             MeasurementChannelVariable_t[] ballDeviations = new MeasurementChannelVariable_t[4];
-            if (_Server.NcFunctions.GetRadiusOfBall(ref ballDeviations, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetRadiusOfBall(ref ballDeviations, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.NoError)
             {
                 if (dataGridViewVars.RowCount > 0)
                 {
@@ -538,9 +538,9 @@ namespace PCNCUserScreens
             AbstractChannel channel = Singleton<ScreenManager>.Instance.ActiveChannel;
             // The generated program is loaded and started in MDI mode; a reset into MDI is issued
             // only when the channel is in another mode.
-            if (channel.Mode != ChannelModes.Mdi)
+            if (channel.Mode != ChannelModes.MDI)
             {
-                channel.ExecuteCommand(ChannelCommandTypes.ResetChannel, ChannelModes.Mdi);
+                channel.ExecuteCommand(ChannelCommandTypes.Reset, ChannelModes.MDI);
             }
 
             switch (_activeCycle)
@@ -568,7 +568,7 @@ namespace PCNCUserScreens
                 // On failure the method returns, but the finally block still removes the file,
                 // clears the processing flag and refreshes the panels.
                 ErrorCodes result = _Server.FileManager.CreateNcFile(_measurementFilePath, _forCycleFileName);
-                if (result != ErrorCodes.Success)
+                if (result != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -608,11 +608,11 @@ namespace PCNCUserScreens
 
                 Thread.Sleep(1000);
                 
-                result = channel.ExecuteCommand(ChannelCommandTypes.LoadProgram, _forCycleFullFileName);
+                result = channel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, _forCycleFullFileName);
                 // Starts as Error so that, if loading fails, the check after the loop fetches no
                 // results.
                 ChannelStates state = ChannelStates.Error;
-                if (result == ErrorCodes.Success)
+                if (result == ErrorCodes.NoError)
                 {
                     Thread.Sleep(1000);
                     Server.NcFunctions.ProcessStart(channel.Number);
@@ -620,12 +620,12 @@ namespace PCNCUserScreens
                     Thread.Sleep(3000); // задержка для того, чтобы считать состояние in_process, иначе state примет состояние останова, и цикл обращения к каналу не начнеться
                     // Polls every 100 ms until the channel leaves InProcess or the state query
                     // fails; the last state read decides whether results are fetched.
-                    while (result == ErrorCodes.Success)
+                    while (result == ErrorCodes.NoError)
                     {
                         int value;
                         result = _Server.NcFunctions.GetChannelState(channel.Number, out state, out value);
 
-                        if (state != ChannelStates.InProcess)
+                        if (state != ChannelStates.Run)
                         {
                             break;
                         }
@@ -635,7 +635,7 @@ namespace PCNCUserScreens
 
                 // Results are read only when the program stopped or finished; any other final
                 // state leaves the table as it was.
-                if (state == ChannelStates.Stopped || state == ChannelStates.Finished)
+                if (state == ChannelStates.ReadyForStart || state == ChannelStates.Ready)
                 {
                     UpdateResults(channel.Number);
                 }
@@ -671,7 +671,7 @@ namespace PCNCUserScreens
             uint varCount;
 
             ErrorCodes result = _Server.NcFunctions.GetChannelVarCount(channelNum, out varCount);
-            if (result != ErrorCodes.Success)
+            if (result != ErrorCodes.NoError)
             {
                 return;
             }
@@ -681,7 +681,7 @@ namespace PCNCUserScreens
             {
                 ChannelVariable channelVariable;
                 result = _Server.NcFunctions.GetChannelVarAt(channelNum, i, out channelVariable);
-                if (result == ErrorCodes.Success)
+                if (result == ErrorCodes.NoError)
                 {
                     if (channelVariable.VarName == _axis1DeviationFromSpindleCenter)
                     {

@@ -52,7 +52,7 @@ namespace PCNCUserScreens
             // Button captions and help text are refreshed whenever the manager reports a new
             // state.
             Singleton<DiagnosticManager>.Instance.ChangedDiagnosticState += new EventHandler(diagnosticChangedState);
-            return EvvaVo.ErrorCodes.ERROR_OK;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         private void diagnosticChangedState(object sender, EventArgs e)
@@ -68,25 +68,25 @@ namespace PCNCUserScreens
         {
             switch (Singleton<DiagnosticManager>.Instance.DiagnosticState)
             {
-                case ExDiagStates.DIAGCHNLSTATE_NONE:
+                case ExDiagStates.Unknown:
                     this.HelpText = "Состояние диагностики не определено";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_CLOSED:
+                case ExDiagStates.Closed:
                     this.HelpText = "Диагностика закрыта";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_CLOSING:
+                case ExDiagStates.Destroying:
                     this.HelpText = "Диагностика закрывается...";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_ERROR:
+                case ExDiagStates.Error:
                     this.HelpText = "Ошибка в подсистеме диагностики";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_PAUSED:
+                case ExDiagStates.Paused:
                     this.HelpText = "Пауза в работе диагностики";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_STARTED:
+                case ExDiagStates.Run:
                     this.HelpText = "Диагностика запущена";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_STARTING:
+                case ExDiagStates.Started:
                     this.HelpText = "Запуск диагностики...";
                     break;
             }
@@ -99,15 +99,15 @@ namespace PCNCUserScreens
             // "start" call Start, and STARTING and STARTED, captioned "stop", call Stop.
             switch (Singleton<DiagnosticManager>.Instance.DiagnosticState)
             {
-                case ExDiagStates.DIAGCHNLSTATE_NONE:
-                case ExDiagStates.DIAGCHNLSTATE_CLOSING:
-                case ExDiagStates.DIAGCHNLSTATE_CLOSED:
-                case ExDiagStates.DIAGCHNLSTATE_ERROR:
-                case ExDiagStates.DIAGCHNLSTATE_PAUSED:
+                case ExDiagStates.Unknown:
+                case ExDiagStates.Destroying:
+                case ExDiagStates.Closed:
+                case ExDiagStates.Error:
+                case ExDiagStates.Paused:
                     fPanel.Buttons[0].ButtonText = "Запуск диагностики";
                     break;
-                case ExDiagStates.DIAGCHNLSTATE_STARTING:
-                case ExDiagStates.DIAGCHNLSTATE_STARTED:
+                case ExDiagStates.Started:
+                case ExDiagStates.Run:
                     fPanel.Buttons[0].ButtonText = "Останов диагностики";
                     break;
             }
@@ -124,15 +124,15 @@ namespace PCNCUserScreens
                     // diagnostics.
                     switch (Singleton<DiagnosticManager>.Instance.DiagnosticState)
                     {
-                        case ExDiagStates.DIAGCHNLSTATE_NONE:
-                        case ExDiagStates.DIAGCHNLSTATE_CLOSING:
-                        case ExDiagStates.DIAGCHNLSTATE_CLOSED:
-                        case ExDiagStates.DIAGCHNLSTATE_ERROR:
-                        case ExDiagStates.DIAGCHNLSTATE_PAUSED:
+                        case ExDiagStates.Unknown:
+                        case ExDiagStates.Destroying:
+                        case ExDiagStates.Closed:
+                        case ExDiagStates.Error:
+                        case ExDiagStates.Paused:
                             Singleton<DiagnosticManager>.Instance.Start();
                             break;
-                        case ExDiagStates.DIAGCHNLSTATE_STARTING:
-                        case ExDiagStates.DIAGCHNLSTATE_STARTED:
+                        case ExDiagStates.Started:
+                        case ExDiagStates.Run:
                             Singleton<DiagnosticManager>.Instance.Stop();
                             break;
                     }

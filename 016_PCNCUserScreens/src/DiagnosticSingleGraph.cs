@@ -47,7 +47,7 @@ namespace PCNCUserScreens
             // than once.
             this._ChildControls.Clear();
             this._ChildControls.Add(diagnosticGraphControl1);
-            return ErrorCodes.ERROR_OK;
+            return ErrorCodes.NoError;
 		}
 
         /// <summary> 
@@ -84,7 +84,7 @@ namespace PCNCUserScreens
             this.diagnosticGraphControl1.ControlFontLargeSize = 1.25F;
             this.diagnosticGraphControl1.ControlFontSmallSize = 0.75F;
             this.diagnosticGraphControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.diagnosticGraphControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.diagnosticGraphControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.diagnosticGraphControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.diagnosticGraphControl1.HeaderBackColor = System.Drawing.Color.Empty;
             this.diagnosticGraphControl1.HeaderFont = null;

@@ -42,7 +42,7 @@ namespace PCNCUserScreens
             _ChildControls.Add(diagnosticGraphControl1);
             _ChildControls.Add(diagnosticGraphControl2);
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public override void OnShowUserScreen()
@@ -138,7 +138,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -148,7 +148,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 0;
             this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Named;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -175,7 +175,7 @@ namespace PCNCUserScreens
             this.diagnosticGraphControl1.ControlFontLargeSize = 1.25F;
             this.diagnosticGraphControl1.ControlFontSmallSize = 0.75F;
             this.diagnosticGraphControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.diagnosticGraphControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.diagnosticGraphControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.diagnosticGraphControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.diagnosticGraphControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.diagnosticGraphControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -196,7 +196,7 @@ namespace PCNCUserScreens
             this.diagnosticGraphControl2.ControlFontLargeSize = 1.25F;
             this.diagnosticGraphControl2.ControlFontSmallSize = 0.75F;
             this.diagnosticGraphControl2.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.diagnosticGraphControl2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.diagnosticGraphControl2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.diagnosticGraphControl2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.diagnosticGraphControl2.HeaderBackColor = System.Drawing.Color.Empty;
             this.diagnosticGraphControl2.HeaderFont = null;

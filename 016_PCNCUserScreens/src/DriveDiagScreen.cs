@@ -113,7 +113,7 @@ namespace PCNCUserScreens
             driveDiagControl1.ControlFontLargeSize = 1.25F;
             driveDiagControl1.ControlFontSmallSize = 0.75F;
             driveDiagControl1.ControlForeColor = SystemColors.ControlText;
-            driveDiagControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            driveDiagControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             driveDiagControl1.Dock = DockStyle.Fill;
             driveDiagControl1.HeaderBackColor = Color.Empty;
             driveDiagControl1.HeaderFont = null;

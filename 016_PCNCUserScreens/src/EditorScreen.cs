@@ -117,8 +117,8 @@ namespace PCNCUserScreens {
 				fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Выход";
 			}
 
-			sPanel.SetStandartSKey(StandartSKeys.SPanelDel, true);
-			sPanel.SetStandartSKey(StandartSKeys.SPanelPrevPage, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
 			sPanel.Buttons[0].ButtonText = "Нумерация";
 			sPanel.Buttons[0].ButtonEnabled = true;
 			sPanel.Buttons[0].Checked = _ncCodeEditor.NumberEnable;

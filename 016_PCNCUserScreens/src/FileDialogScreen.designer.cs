@@ -41,7 +41,7 @@ namespace PCNCUserScreens
 			this.fileManagerControl1.ControlFontLargeSize = 1.25F;
 			this.fileManagerControl1.ControlFontSmallSize = 0.75F;
 			this.fileManagerControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.fileManagerControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.fileManagerControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.fileManagerControl1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.fileManagerControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.fileManagerControl1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -64,7 +64,7 @@ namespace PCNCUserScreens
 			this.panelName.ControlFontLargeSize = 1.25F;
 			this.panelName.ControlFontSmallSize = 0.75F;
 			this.panelName.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.panelName.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.panelName.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.panelName.Dock = System.Windows.Forms.DockStyle.Top;
 			this.panelName.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.panelName.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));

@@ -41,7 +41,7 @@ namespace PCNCUserScreens
             this.ncFileManagerControl1.ControlFontSmallSize = 0.75F;
             this.ncFileManagerControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
             this.ncFileManagerControl1.CopyToNcView = false;
-            this.ncFileManagerControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.ncFileManagerControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.ncFileManagerControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.ncFileManagerControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.ncFileManagerControl1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -61,7 +61,7 @@ namespace PCNCUserScreens
             // selection run the handler twice.
             ncFileManagerControl1.FileSelected += NcFileManagerControl1_FileSelected;
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace PCNCUserScreens
             this.graphicMotionControl.ControlFontLargeSize = 1.25f;
             this.graphicMotionControl.ControlFontSmallSize = 0.75f;
             this.graphicMotionControl.ControlForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
-            this.graphicMotionControl.CurrentCtrlFontSizeKind = FontSizeKind.Midle;
+            this.graphicMotionControl.CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
             this.graphicMotionControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.graphicMotionControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.graphicMotionControl.ForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
@@ -132,7 +132,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25f;
             this.channelAxisControl1.ControlFontSmallSize = 0.75f;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = FontSizeKind.Midle;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -142,7 +142,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 0;
             this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Grey;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -172,7 +172,7 @@ namespace PCNCUserScreens
             this.programViewControl1.ControlFontLargeSize = 1.25f;
             this.programViewControl1.ControlFontSmallSize = 0.75f;
             this.programViewControl1.ControlForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
-            this.programViewControl1.CurrentCtrlFontSizeKind = FontSizeKind.Midle;
+            this.programViewControl1.CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
             this.programViewControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.programViewControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.programViewControl1.ForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
@@ -199,7 +199,7 @@ namespace PCNCUserScreens
             this.channelSpindleControl1.ControlFontLargeSize = 1.25f;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75f;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(224, 224, 224);
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = FontSizeKind.Midle;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(224, 224, 224);

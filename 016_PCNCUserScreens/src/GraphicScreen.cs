@@ -34,8 +34,8 @@ namespace PCNCUserScreens
             // them, and before the per-graph profiles are filled in.
             plotterSettings = new GraphPlotter.PlotterSettings();
 
-            plotterSettings.PlotterType = GraphPlotter.PlotterType.Scope2D; //режим отображения графики от 3.0 (до трехмерной)
-            plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.Multi; //множество графиков от 3.0 (для свойства Single использовать обработчик события AxisChanged)
+            plotterSettings.PlotterType = GraphPlotter.PlotterType.Motion2D; //режим отображения графики от 3.0 (до трехмерной)
+            plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.FullGraph; //множество графиков от 3.0 (для свойства Single использовать обработчик события AxisChanged)
 
             //Профили графиков
             for (var n = 0; n < GraphMotionManager.Instance.DataStorage.CountGraphics; n++)
@@ -86,7 +86,7 @@ namespace PCNCUserScreens
             foreach (var view in this.ScreenViews)
                 view.InitControl(_Server, true);
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         //Обновляет правую панель
@@ -352,7 +352,7 @@ namespace PCNCUserScreens
         //загрузка выбранной программы в активный канал
         private void LoadFile(FileData file)
         {
-            _ScreenManager.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadProgram, file.FileName);
+            _ScreenManager.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, file.FileName);
         }
 
         public void ReceiveFile(FileData file)
@@ -370,7 +370,7 @@ namespace PCNCUserScreens
         private void setStandartFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             fPanel.Buttons[0].ButtonText = "Выбор программы";
             fPanel.Buttons[1].ButtonText = "Нумерация";
@@ -381,7 +381,7 @@ namespace PCNCUserScreens
             fPanel.Buttons[6].ButtonText = "Параметры графики";
             fPanel.Buttons[7].ButtonText = "Возврат";
 
-            fPanel.Buttons[1].ButtonType = PCNCButtonType.CheckButton;
+            fPanel.Buttons[1].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[1].Checked = showNumbers;
 
             fPanel.Buttons[3].ButtonText = showDistanceInsteadEndPosition ? "Показывать кон. позицию" : "Показывать дистанцию";
@@ -415,7 +415,7 @@ namespace PCNCUserScreens
         private void setGraphParametersFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             fPanel.Buttons[1].ButtonText = "Траектория";
             fPanel.Buttons[2].ButtonText = "Отображать координаты";
@@ -426,16 +426,16 @@ namespace PCNCUserScreens
             fPanel.Buttons[3].ButtonEnabled = false;
             fPanel.Buttons[0].ButtonEnabled = false;
 
-            fPanel.Buttons[2].ButtonType = PCNCButtonType.CheckButton;
+            fPanel.Buttons[2].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[2].Checked = plotterSettings.ShowCoordinatesNearMouse;
         }
 
         private void setTrajectoryFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
-            fPanel.Buttons[4].ButtonType = PCNCButtonType.CheckButton;
+            fPanel.Buttons[4].ButtonType = PCNCButtonType.Checkbox;
 
             fPanel.Buttons[0].ButtonText = "Смена плоскости";
             fPanel.Buttons[1].ButtonText = "Масштаб";
@@ -450,7 +450,7 @@ namespace PCNCUserScreens
             // offset would not stay in place.
             fPanel.Buttons[2].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             // Rotation is enabled only for the 3D plotter type. The constructor sets Scope2D.
-            fPanel.Buttons[3].ButtonEnabled = graphicScreenSettings.PlotterSettings.PlotterType == GraphPlotter.PlotterType.Scope3D;
+            fPanel.Buttons[3].ButtonEnabled = graphicScreenSettings.PlotterSettings.PlotterType == GraphPlotter.PlotterType.Motion3D;
 
             fPanel.Buttons[4].ButtonEnabled = false;
             fPanel.Buttons[5].ButtonEnabled = false;
@@ -460,7 +460,7 @@ namespace PCNCUserScreens
         {
             for (var n = 0; n < 7; n++)
             {
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.CheckButton;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Checkbox;
                 fPanel.Buttons[n].Checked = false;
             }
 
@@ -485,7 +485,7 @@ namespace PCNCUserScreens
         private void setChangeViewStandartFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.CheckButton;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Checkbox;
 
             fPanel.Buttons[0].ButtonText = "XY";
             fPanel.Buttons[1].ButtonText = "XZ";
@@ -525,9 +525,9 @@ namespace PCNCUserScreens
 
         private void setChangeViewAdditionalFPanel(IPCNCPanel fPanel)
         {
-            fPanel.Buttons[0].ButtonType = PCNCButtonType.CheckButton;
+            fPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
             for (int n = 1; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             fPanel.Buttons[0].ButtonText = "3D режим";
             fPanel.Buttons[0].Checked = graphicScreenSettings.View3D;
@@ -550,7 +550,7 @@ namespace PCNCUserScreens
         private void setAxisFPanel(IPCNCPanel fPanel)
         {
             for (int n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.CheckButton;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Checkbox;
 
             var axisChannel = _Server.EnabledChannelsList[graphicScreenSettings.Channel_ID];
             var axisCount = axisChannel.AxesListWithoutSpindles.Count;
@@ -578,7 +578,7 @@ namespace PCNCUserScreens
         private void setScaleFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             var value_1 = 25f;
             var value_2 = 50f;
@@ -631,7 +631,7 @@ namespace PCNCUserScreens
         private void setMovingFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             fPanel.Buttons[0].ButtonText = "Вверх";
             fPanel.Buttons[1].ButtonText = "Вниз";
@@ -653,7 +653,7 @@ namespace PCNCUserScreens
         private void setRotateFPanel(IPCNCPanel fPanel)
         {
             for (var n = 0; n < 7; n++)
-                fPanel.Buttons[n].ButtonType = PCNCButtonType.Standart;
+                fPanel.Buttons[n].ButtonType = PCNCButtonType.Button;
 
             fPanel.Buttons[0].ButtonText = "Вверх";
             fPanel.Buttons[1].ButtonText = "Вниз";

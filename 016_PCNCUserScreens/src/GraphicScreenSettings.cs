@@ -156,11 +156,11 @@ namespace PCNCUserScreens
                 {
                     // The flag and the plotter's ScopeGraph are kept in step here; setting
                     // ScopeGraph directly on plotterSettings would let them disagree.
-                    plotterSettings.ScopeGraph = ScopeGraph.Scalling;
+                    plotterSettings.ScopeGraph = ScopeGraph.FullGraph;
                 }
                 else
                 {
-                    plotterSettings.ScopeGraph = ScopeGraph.Visible;
+                    plotterSettings.ScopeGraph = ScopeGraph.ManualChange;
                 }
                
             }

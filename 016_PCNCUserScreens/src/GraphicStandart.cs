@@ -64,7 +64,7 @@ namespace PCNCUserScreens
 			_ChildControls.Clear();
 			_ChildControls.Add(graphicMotionControl);
 
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 		}
 		public void UpdateView(bool showDistance, bool showNumbers)
 		{
@@ -102,7 +102,7 @@ namespace PCNCUserScreens
 			this.graphicMotionControl.ControlFontLargeSize = 1.25F;
 			this.graphicMotionControl.ControlFontSmallSize = 0.75F;
 			this.graphicMotionControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.graphicMotionControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.graphicMotionControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.graphicMotionControl.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.graphicMotionControl.HeaderBackColor = System.Drawing.Color.Empty;
 			this.graphicMotionControl.HeaderFont = null;

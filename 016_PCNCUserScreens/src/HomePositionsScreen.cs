@@ -33,7 +33,7 @@ namespace PCNCUserScreens
             // Any change of the active channel overrides a channel picked with Channel - or
             // Channel +.
             _ScreenManager.ActiveChannelChanged += new ActiveChannelChangedEventHandler(_ScreenManager_ActiveChannelChanged);
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         void _ScreenManager_ActiveChannelChanged(object sender, ActiveChannelChangedEventArgs e)
         {
@@ -81,9 +81,9 @@ namespace PCNCUserScreens
             // A null channel, a null axes list or no axes disables navigation and the space key.
             bool hasAxes = _hpControl.ActiveChannel != null && _hpControl.ActiveChannel.AxesList != null && _hpControl.ActiveChannel.AxesList.GetCount() > 0;
             
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Home, hasAxes);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, hasAxes);
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, hasAxes);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.End, hasAxes);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, hasAxes);
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, hasAxes);
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, hasAxes);
             
@@ -162,7 +162,7 @@ namespace PCNCUserScreens
             this._hpControl.ControlFontLargeSize = 1.25F;
             this._hpControl.ControlFontSmallSize = 0.75F;
             this._hpControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this._hpControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this._hpControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this._hpControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this._hpControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this._hpControl.ForeColor = System.Drawing.SystemColors.ControlText;

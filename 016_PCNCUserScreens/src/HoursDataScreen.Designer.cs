@@ -39,7 +39,7 @@ namespace PCNCUserScreens
             this.hoursControl1.ControlFontLargeSize = 1.25F;
             this.hoursControl1.ControlFontSmallSize = 0.75F;
             this.hoursControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.hoursControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+            this.hoursControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.hoursControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.hoursControl1.HeaderBackColor = System.Drawing.Color.Empty;
             this.hoursControl1.HeaderFont = null;

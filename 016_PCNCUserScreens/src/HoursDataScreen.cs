@@ -25,10 +25,10 @@ namespace PCNCUserScreens
         {
             base.InitControl(server, activate);
             _Server = server;
-            if (_Server == null) return ErrorCodes.BadParams;
+            if (_Server == null) return ErrorCodes.BadArgs;
             hoursControl1.AttachServer(_Server);
             _ChildControls.Add(hoursControl1);
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace PCNCUserScreens
 
             if (sPanel != null)
             {
-                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.UpArrow, true);
-                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DownArrow, true);
-                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.LeftArrow, true);
-                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.RightArrow, true);
+                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
+                ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
                 ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
                 ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
                 ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
@@ -105,7 +105,7 @@ namespace PCNCUserScreens
                         UpdatePanels();
                         // Сброс счетчика отработанных часов происходит при выключении ядра, поэтому его нужно перезагрузить после сброса
                         if (_Server != null && _Server.NcFunctions != null && _Server.ConnectState == ConnectStates.Connected)
-                            _Server.NcFunctions.NcExit(NcExitCodes.Reboot);
+                            _Server.NcFunctions.NcExit(NcExitCodes.NcExit_SoftReset);
                     }
                     break;
                 default:

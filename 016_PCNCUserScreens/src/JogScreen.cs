@@ -37,7 +37,7 @@ namespace PCNCUserScreens
             get { return plotterSettings; }
             set { plotterSettings = value; }
         }
-        CoordinateSystemType currentCoordSystem = CoordinateSystemType.Mcs;
+        CoordinateSystemType currentCoordSystem = CoordinateSystemType.MCS;
 
         private GraphicMainPanelState graphicFPanelState;
         private GraphicMainPanelState graphicFPanelStateLast;
@@ -91,7 +91,7 @@ namespace PCNCUserScreens
 
             UpdateHandWheels();
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public override void OnActivateUserScreen(bool bActivating)
@@ -513,7 +513,7 @@ namespace PCNCUserScreens
             try
             {
                 _Server.MachParams.DataHolder.Axes[axis].DefaultJogImpValueDbl = val;
-                if (_Server.MachParams.ApplyChanges() != ErrorCodes.Ok)
+                if (_Server.MachParams.ApplyChanges() != ErrorCodes.NoError)
                 {
                     PCNCMessageBox.Show("Ошибка установки значения шага!");
                 }
@@ -541,13 +541,13 @@ namespace PCNCUserScreens
             }
             else if (button.Index == 3)
             {
-                if (currentCoordSystem == CoordinateSystemType.Mcs)
+                if (currentCoordSystem == CoordinateSystemType.MCS)
                 {
-                    currentCoordSystem = CoordinateSystemType.Wcs;
+                    currentCoordSystem = CoordinateSystemType.WCS;
                 }
                 else
                 {
-                    currentCoordSystem = CoordinateSystemType.Mcs;
+                    currentCoordSystem = CoordinateSystemType.MCS;
                 }
 
                 // Every view is cast to IJogModeView, so all views registered by InitControl must
@@ -580,7 +580,7 @@ namespace PCNCUserScreens
         public override void OnShowUserScreen()
         {
             // устанавливаем ц.к. MCS фиксировано на открытии экрана
-            currentCoordSystem = CoordinateSystemType.Mcs;
+            currentCoordSystem = CoordinateSystemType.MCS;
             foreach (BaseUserScreen screen in ScreenViews)
             {
                 (screen as IJogModeView).CurrentCoordinateSystem = currentCoordSystem;
@@ -620,9 +620,9 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
-            fPanel.Buttons[4].ButtonType = PCNCButtonType.CheckBox;
+            fPanel.Buttons[4].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[0].ButtonText = "Выбор плоскости";
             fPanel.Buttons[1].ButtonText = "Масштаб";
             fPanel.Buttons[2].ButtonText = "Перемещение";
@@ -633,7 +633,7 @@ namespace PCNCUserScreens
             // Panning is only offered when autoscale is off, since autoscale would reset the view.
             fPanel.Buttons[2].ButtonEnabled = !graphicScreenSettings.AutoScalling;
 
-            fPanel.Buttons[5].ButtonType = PCNCButtonType.CheckBox;
+            fPanel.Buttons[5].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[5].Checked = plotterSettings.ShowCoordinatesNearMouse;
 
         }
@@ -643,7 +643,7 @@ namespace PCNCUserScreens
 
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.CheckBox;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Checkbox;
                 fPanel.Buttons[i].Checked = false;
             }
 
@@ -668,7 +668,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.CheckBox;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Checkbox;
             }
             fPanel.Buttons[0].ButtonText = "XY";
             fPanel.Buttons[1].ButtonText = "XZ";
@@ -718,10 +718,10 @@ namespace PCNCUserScreens
         }
         private void setChangeViewAdditionalFPanel(IPCNCPanel fPanel)
         {
-            fPanel.Buttons[0].ButtonType = PCNCButtonType.CheckBox;
+            fPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
             for (int i = 1; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             fPanel.Buttons[0].ButtonText = "3D режим";
             fPanel.Buttons[0].Checked = graphicScreenSettings.View3D;
@@ -744,7 +744,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.CheckBox;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Checkbox;
             }
 
             AbstractChannel channelOnMonitor = _Server.EnabledChannelsList[graphicScreenSettings.Channel_ID];
@@ -779,7 +779,7 @@ namespace PCNCUserScreens
 
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
 
             vv1 = 25f;
@@ -806,7 +806,7 @@ namespace PCNCUserScreens
 
             // Only the X-axis scale is compared with the preset values, and the comparison is
             // exact, so a scale reached by Increase or Decrease checks no preset.
-            currScale = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(GraphPlotter.DirectionAxis.Xaxis);
+            currScale = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(GraphPlotter.DirectionAxis.Horizontal);
 
             if (currScale.Equals(vv1))
             {
@@ -839,7 +839,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             fPanel.Buttons[0].ButtonText = "Вверх";
             fPanel.Buttons[1].ButtonText = "Вниз";
@@ -859,7 +859,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; i++)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             fPanel.Buttons[0].ButtonText = "Вверх";
             fPanel.Buttons[1].ButtonText = "Вниз";
@@ -1124,8 +1124,8 @@ namespace PCNCUserScreens
         private void InitGraphicSettings()
         {
             this.plotterSettings = new GraphPlotter.PlotterSettings();
-            this.plotterSettings.PlotterType = GraphPlotter.PlotterType.XY;
-            this.plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.Static;
+            this.plotterSettings.PlotterType = GraphPlotter.PlotterType.Motion2D;
+            this.plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.ManualChange;
 
             this._ScreenManager.ActiveChannelChanged +=
                 new ActiveChannelChangedEventHandler(_ScreenManager_ActiveChannelChanged);

@@ -242,7 +242,7 @@ namespace PCNCUserScreens
             this.kinematicsParamControl.ControlFontLargeSize = 1.25f;
             this.kinematicsParamControl.ControlFontSmallSize = 0.75f;
             this.kinematicsParamControl.ControlForeColor = SystemColors.ControlText;
-            this.kinematicsParamControl.CurrentCtrlFontSizeKind = FontSizeKind.Normal;
+            this.kinematicsParamControl.CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
             this.kinematicsParamControl.Dock = DockStyle.Fill;
             this.kinematicsParamControl.HeaderBackColor = System.Drawing.Color.Empty;
             this.kinematicsParamControl.HeaderFont = null;

@@ -43,7 +43,7 @@ namespace PCNCUserScreens
             this.logControl1.ControlFontLargeSize = 1.25F;
             this.logControl1.ControlFontSmallSize = 0.75F;
             this.logControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.logControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.logControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.logControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.logControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.logControl1.ForeColor = System.Drawing.SystemColors.ControlText;

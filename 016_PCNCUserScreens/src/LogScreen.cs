@@ -35,7 +35,7 @@ namespace PCNCUserScreens
 			// for each selection change.
 			logControl1.LogSelectionChanged += logControl1_LogSelectionChanged;
 
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		private void logControl1_LogSelectionChanged(object sender, EventArgs e)
@@ -54,11 +54,11 @@ namespace PCNCUserScreens
 			base.UpdatePanels(fPanel, mPanel, sPanel);
 
 			// Button 0 shows the mode it switches to, not the current mode.
-			fPanel.Buttons[0].ButtonText = logControl1.LogMode == MessageLogs.Active ? "Журнал сообщений" :
+			fPanel.Buttons[0].ButtonText = logControl1.LogMode == MessageLogs.ActiveMessages ? "Журнал сообщений" :
 				"Активные сообщения";
 			// The debug button is labelled only at user level Off. The click handler checks the
 			// same level, so at other levels the blank button changes nothing.
-			if (Singleton<ConnectionManager>.Instance.userManager.CurrentLevel != NcUserLevel.Off)
+			if (Singleton<ConnectionManager>.Instance.userManager.CurrentLevel != NcUserLevel.NcDeveloper)
 				fPanel.Buttons[1].ButtonText = "";
 			else
 				fPanel.Buttons[1].ButtonText = "Отладочные сообщения";
@@ -77,16 +77,16 @@ namespace PCNCUserScreens
 				case LogControl.EwiFilter.All:
 					ind = 3;
 					break;
-				case LogControl.EwiFilter.Info:
+				case LogControl.EwiFilter.DevInfo:
 					ind = 1;
 					break;
 				case LogControl.EwiFilter.Error:
 					ind = 4;
 					break;
-				case LogControl.EwiFilter.Messages:
+				case LogControl.EwiFilter.DevInfo:
 					ind = 6;
 					break;
-				case LogControl.EwiFilter.Warnings:
+				case LogControl.EwiFilter.Warning:
 					ind = 5;
 					break;
 			}
@@ -96,14 +96,14 @@ namespace PCNCUserScreens
 			// The clear, number filter and filter toggle S-buttons get their labels only in Log
 			// mode, and the click handler repeats that mode check. Clear is enabled only when the
 			// message list is not empty.
-			if (logControl1.LogMode == MessageLogs.Log)
+			if (logControl1.LogMode == MessageLogs.MessageHistory)
 			{
 				sPanel.Buttons[2].ButtonText = "Очистить журнал";
 				sPanel.Buttons[2].ButtonEnabled = Singleton<MessageLog>.Instance.MessageList.Count != 0;
 				sPanel.Buttons[6].ButtonText = "Фильтр по номерам...";
 				sPanel.Buttons[7].ButtonText = logControl1.UseFilter ? "Выключить фильтр" : "Включить фильтр";
 			}
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Escape, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
 			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
 		}
 
@@ -117,22 +117,22 @@ namespace PCNCUserScreens
 			switch (button.Index)
 			{
 				case 0: //Режим отображения
-					logControl1.LogMode = logControl1.LogMode == MessageLogs.Log ? MessageLogs.Active :
-						MessageLogs.Log;
+					logControl1.LogMode = logControl1.LogMode == MessageLogs.MessageHistory ? MessageLogs.ActiveMessages :
+						MessageLogs.MessageHistory;
 					break;
 				case 1: //Отображение отладочных сообщений
-					if (Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.Off)
-						logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Info;
+					if (Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.NcDeveloper)
+						logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.DevInfo;
 					break;
 				case 2:
 					SaveFileDialog dialog = new SaveFileDialog();
 					dialog.Filter = "Файлы csv (*.csv)|*.csv";
 					dialog.FileName =
-						logControl1.LogMode == MessageLogs.Active ? "Активные сообщения.csv" : "Журнал сообщений.csv";
+						logControl1.LogMode == MessageLogs.ActiveMessages ? "Активные сообщения.csv" : "Журнал сообщений.csv";
 					if (dialog.ShowDialog() == DialogResult.OK)
 					{
 						// The exported list depends on the mode: active messages or the full log.
-						List<AbstractEWI> list = logControl1.LogMode == MessageLogs.Active
+						List<AbstractEWI> list = logControl1.LogMode == MessageLogs.ActiveMessages
 						                         	? Singleton<MessageLog>.Instance.ActiveMessagesList
 						                         	: Singleton<MessageLog>.Instance.MessageList;
 						foreach (AbstractEWI ewi in list)
@@ -158,10 +158,10 @@ namespace PCNCUserScreens
 					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Error;
 					break;
 				case 5:
-					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Warnings;
+					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Warning;
 					break;
 				case 6:
-					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Messages;
+					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.DevInfo;
 					break;
 			}
 
@@ -180,17 +180,17 @@ namespace PCNCUserScreens
 			switch (button.Index)
 			{
 				case 2:
-					if (logControl1.LogMode == MessageLogs.Log)
+					if (logControl1.LogMode == MessageLogs.MessageHistory)
 						logControl1.ClearLogMessagesIfLogActive();
 					// These cases return early, so the panel is not redrawn. Only the filter
 					// toggle redraws it itself.
 					return;
 				case 6:
-					if (logControl1.LogMode == MessageLogs.Log)
+					if (logControl1.LogMode == MessageLogs.MessageHistory)
 						ShowFilterDialog();
 					return;
 				case 7: //включить/выключить фильтр
-					if (logControl1.LogMode == MessageLogs.Log)
+					if (logControl1.LogMode == MessageLogs.MessageHistory)
 					{
 						logControl1.UseFilter = !logControl1.UseFilter;
 						UpdatePanels();
@@ -251,12 +251,12 @@ namespace PCNCUserScreens
 		{
 			String text = "";
 			// The server is checked for null before its members are read.
-			if (_Server == null || _Server.ConnectState != ConnectStates.ConnectionOk || _Server.NcFunctions==null)
+			if (_Server == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions==null)
 				text = "Нет соединения";
 			else
 			{
 				DateTime dt;
-				if (_Server.NcFunctions.GetNcTime(out dt) != ErrorCodes.OK)
+				if (_Server.NcFunctions.GetNcTime(out dt) != ErrorCodes.NoError)
 					text = "Ошибка получения NcTime";
 				else
 				{

@@ -54,7 +54,7 @@ namespace PCNCUserScreens
         /// </summary>
         public IList<string> MdiStrings = new List<string> { string.Empty };
         public bool ShowNumbers = true;
-        private CoordinateSystemType currentCoordSystem = CoordinateSystemType.Machine;
+        private CoordinateSystemType currentCoordSystem = CoordinateSystemType.MCS;
 
         private System.ComponentModel.IContainer components = null;
 
@@ -74,7 +74,7 @@ namespace PCNCUserScreens
                 ControlFontLargeSize = 1.25F,
                 ControlFontSmallSize = 0.75F,
                 ForeColor = Color.FromArgb(0xe0, 0xe0, 0xe0),
-                CurrentCtrlFontSizeKind = FontSizeKind.SmallFontSize,
+                CurrentCtrlFontSizeKind = FontSizeKind.SmallSize,
                 Dock = DockStyle.Fill,
                 Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, 204),
 
@@ -94,7 +94,7 @@ namespace PCNCUserScreens
             };
 
             this.InitGraphicSettings();
-            this.currentCoordSystem = CoordinateSystemType.Machine;
+            this.currentCoordSystem = CoordinateSystemType.MCS;
             StandartLastButton = false;
         }
         #endregion
@@ -139,8 +139,8 @@ namespace PCNCUserScreens
         void InitGraphicSettings()
         {
             plotterSettings = new GraphPlotter.PlotterSettings();
-            plotterSettings.PlotterType = GraphPlotter.PlotterType.GraphPlotter2D;
-            plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.MotionGraph;
+            plotterSettings.PlotterType = GraphPlotter.PlotterType.Motion2D;
+            plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.FullGraph;
 
             _ScreenManager.ActiveChannelChanged += new ActiveChannelChangedEventHandler(_ScreenManager_ActiveChannelChanged);
             // This must be set before updateAxesName below, which reads its axis list.
@@ -213,7 +213,7 @@ namespace PCNCUserScreens
                 Icc.InitControl(_Server, true);
                 (Icc as IMDIModeView).CurrentCoordinateSystem = currentCoordSystem;
             }
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -327,17 +327,17 @@ namespace PCNCUserScreens
         {
             // Cycles mm/min -> inch/min -> mm/rev -> mm/min, and any other value restarts at
             // mm/min. FirePropertiesChanged lets listeners pick up the new units.
-            if (Singleton<ScreenManager>.Instance.feedUnitsType == FeedUnitsType.mm_per_min)
+            if (Singleton<ScreenManager>.Instance.feedUnitsType == FeedUnitsType.MM_Per_Minute)
             {
-                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.inch_per_min;
+                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.MM_Per_Tooth;
             }
-            else if (Singleton<ScreenManager>.Instance.feedUnitsType == FeedUnitsType.inch_per_min)
+            else if (Singleton<ScreenManager>.Instance.feedUnitsType == FeedUnitsType.MM_Per_Tooth)
             {
-                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.mm_per_rev;
+                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.MM_Per_Turn;
             }
             else
             {
-                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.mm_per_min;
+                Singleton<ScreenManager>.Instance.feedUnitsType = FeedUnitsType.MM_Per_Minute;
             }
             _ScreenManager.SettingsContainer.FirePropertiesChanged();
         }
@@ -349,7 +349,7 @@ namespace PCNCUserScreens
         public override void OnShowUserScreen()
         {
             _programViewControl1.ActiveChannel = _ScreenManager.ActiveChannel;
-            currentCoordSystem = CoordinateSystemType.Machine;
+            currentCoordSystem = CoordinateSystemType.MCS;
             foreach (ICommonControl Icc in _ScreenManager.ActiveScreenViews)
             {
                 if (Icc is IMDIModeView)
@@ -390,7 +390,7 @@ namespace PCNCUserScreens
 
             if (Chan.Mode == ChannelModes.MDI)
             {
-                Chan.ExecuteCommand(ChannelCommandTypes.SendMdiString, strMDI);
+                Chan.ExecuteCommand(ChannelCommandTypes.LoadMDI, strMDI);
             }
         }
         public override void UpdateInterfaceSettings(InterfaceSettings interfaceSettings)
@@ -438,8 +438,8 @@ namespace PCNCUserScreens
             // Activation is offered only in MDI mode while the channel waits for a command or has
             // finished. ActivateMDIBlock itself checks only the mode.
             fPanel.Buttons[0].ButtonEnabled = _ScreenManager.ActiveChannel.Mode == ChannelModes.MDI &&
-                  (_ScreenManager.ActiveChannel.State == ChannelStates.WaitCommand ||
-                  _ScreenManager.ActiveChannel.State == ChannelStates.Finish);
+                  (_ScreenManager.ActiveChannel.State == ChannelStates.Ready ||
+                  _ScreenManager.ActiveChannel.State == ChannelStates.ReadyForStart);
 
             fPanel.Buttons[1].ButtonText = "3D визуализация\nобработки";
 
@@ -481,7 +481,7 @@ namespace PCNCUserScreens
         /// </summary>
         private void PrepareMdiModeSPanelForActiveView(IPCNCPanel sPanel, int activeViewIndex)
         {
-            sPanel.Buttons[0].ButtonType = PCNCButtonType.StateButton;
+            sPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
             sPanel.Buttons[0].ButtonText = "Нумерация";
             sPanel.Buttons[0].Checked = ShowNumbers;
 
@@ -493,7 +493,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[3].ButtonText = "Сменить систему координат";
             sPanel.Buttons[4].ButtonText = "Установить\n\"0\"в текущей\nпозиции";
             sPanel.Buttons[5].ButtonText = "Привязка...";
-            if (currentCoordSystem == CoordinateSystemType.Program)
+            if (currentCoordSystem == CoordinateSystemType.PCS)
             {
                 sPanel.Buttons[4].ButtonEnabled = true;
                 sPanel.Buttons[5].ButtonEnabled = true;
@@ -690,17 +690,17 @@ namespace PCNCUserScreens
             {
                 // Cycles Machine -> Actual -> Program -> Machine. Panels are redrawn because
                 // buttons 4 and 5 depend on the result.
-                if (currentCoordSystem == CoordinateSystemType.Machine)
+                if (currentCoordSystem == CoordinateSystemType.MCS)
                 {
-                    currentCoordSystem = CoordinateSystemType.Actual;
+                    currentCoordSystem = CoordinateSystemType.WCS;
                 }
-                else if (currentCoordSystem == CoordinateSystemType.Actual)
+                else if (currentCoordSystem == CoordinateSystemType.WCS)
                 {
-                    currentCoordSystem = CoordinateSystemType.Program;
+                    currentCoordSystem = CoordinateSystemType.PCS;
                 }
                 else
                 {
-                    currentCoordSystem = CoordinateSystemType.Machine;
+                    currentCoordSystem = CoordinateSystemType.MCS;
                 }
 
                 foreach (ICommonControl Icc in _ScreenManager.ActiveScreenViews)
@@ -747,26 +747,26 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < fPanel.Buttons.Length - 1; ++i)
             {
-                fPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                fPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             fPanel.Buttons[0].ButtonText = "Активировать блок";
             fPanel.Buttons[0].ButtonEnabled = _ScreenManager.ActiveChannel.Mode == ChannelModes.MDI &&
-                  (_ScreenManager.ActiveChannel.State == ChannelStates.WaitCommand ||
-                  _ScreenManager.ActiveChannel.State == ChannelStates.Finish);
+                  (_ScreenManager.ActiveChannel.State == ChannelStates.Ready ||
+                  _ScreenManager.ActiveChannel.State == ChannelStates.ReadyForStart);
             fPanel.Buttons[1].ButtonText = "Очистить графику";
             fPanel.Buttons[2].ButtonText = "Выбор плоскости";
-            fPanel.Buttons[2].ButtonType = PCNCButtonType.DependentStateButton;
+            fPanel.Buttons[2].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[2].Checked = graphicControlState == GraphicMainPanelState.ChangeViewStandart ||
                 graphicControlState == GraphicMainPanelState.ChangeViewAdditional;
             fPanel.Buttons[3].ButtonText = "Масштаб";
-            fPanel.Buttons[3].ButtonType = PCNCButtonType.DependentStateButton;
+            fPanel.Buttons[3].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[3].Checked = graphicControlState == GraphicMainPanelState.Scale;
             fPanel.Buttons[4].ButtonText = "Перемещение";
-            fPanel.Buttons[4].ButtonType = PCNCButtonType.DependentStateButton;
+            fPanel.Buttons[4].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[4].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             fPanel.Buttons[4].Checked = graphicControlState == GraphicMainPanelState.Moving;
             fPanel.Buttons[5].ButtonText = "Отображать координаты";
-            fPanel.Buttons[5].ButtonType = PCNCButtonType.DependentStateButton;
+            fPanel.Buttons[5].ButtonType = PCNCButtonType.Checkbox;
             fPanel.Buttons[5].Checked = plotterSettings.ShowCoordinatesNearMouse;
             fPanel.Buttons[6].ButtonText = Singleton<GraphMotionManager>.Instance.Enable ? "Отключить графику" : "Включить графику";
             fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Возврат";
@@ -883,25 +883,25 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             sPanel.Buttons[0].ButtonText = "XY";
-            sPanel.Buttons[0].ButtonType = PCNCButtonType.DependentStateButton;
+            sPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
             sPanel.Buttons[0].Checked = !_GraphManualSelectAxis && plotterSettings.HorizontalAxisIndex == 0 && plotterSettings.VerticalAxisIndex == 1;
             sPanel.Buttons[1].ButtonText = "ZX";
-            sPanel.Buttons[1].ButtonType = PCNCButtonType.DependentStateButton;
+            sPanel.Buttons[1].ButtonType = PCNCButtonType.Checkbox;
             sPanel.Buttons[1].Checked = !_GraphManualSelectAxis && plotterSettings.HorizontalAxisIndex == 2 && plotterSettings.VerticalAxisIndex == 0;
             sPanel.Buttons[2].ButtonText = "YZ";
-            sPanel.Buttons[2].ButtonType = PCNCButtonType.DependentStateButton;
+            sPanel.Buttons[2].ButtonType = PCNCButtonType.Checkbox;
             sPanel.Buttons[2].Checked = !_GraphManualSelectAxis && plotterSettings.HorizontalAxisIndex == 1 && plotterSettings.VerticalAxisIndex == 2;
             sPanel.Buttons[3].ButtonText = "Назначенная плоскость";
-            sPanel.Buttons[3].ButtonType = PCNCButtonType.DependentStateButton;
+            sPanel.Buttons[3].ButtonType = PCNCButtonType.Checkbox;
             sPanel.Buttons[3].Checked = _GraphManualSelectAxis;
             sPanel.Buttons[4].ButtonText = "Горизонтальная ось";
-            sPanel.Buttons[4].ButtonType = PCNCButtonType.NormalButton;
+            sPanel.Buttons[4].ButtonType = PCNCButtonType.Button;
             sPanel.Buttons[4].ButtonEnabled = _GraphManualSelectAxis;
             sPanel.Buttons[5].ButtonText = "Вертикальная ось";
-            sPanel.Buttons[5].ButtonType = PCNCButtonType.NormalButton;
+            sPanel.Buttons[5].ButtonType = PCNCButtonType.Button;
             sPanel.Buttons[5].ButtonEnabled = _GraphManualSelectAxis;
         }
 
@@ -959,7 +959,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.StateButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Checkbox;
             }
             AbstractChannel activeChannel = _Server.EnabledChannelsList[graphicScreenSettings.Channel_ID];
             int axesCount = activeChannel.AxesListWithoutSpindles.Count;
@@ -1029,7 +1029,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             float maxScal = 100.0F;
             sPanel.Buttons[0].ButtonText = "Автомасштаб";
@@ -1044,7 +1044,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[3].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             sPanel.Buttons[4].ButtonEnabled = !graphicScreenSettings.AutoScalling;
             sPanel.Buttons[5].ButtonEnabled = !graphicScreenSettings.AutoScalling;
-            float graphPlotterScale = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(GraphPlotter.DirectionAxis.X);
+            float graphPlotterScale = MainGraphicMotionControl.GraphPlotter.MainPlotter.PlotterScale.GetScaleAxis(GraphPlotter.DirectionAxis.Horizontal);
             // The 100% button is checked only when the X scale equals 100 exactly.
             if (graphPlotterScale.Equals(maxScal))
             {
@@ -1114,12 +1114,12 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
-            sPanel.SetStandartSKey(StandartSKeys.UpArrow, true);
-            sPanel.SetStandartSKey(StandartSKeys.DownArrow, true);
-            sPanel.SetStandartSKey(StandartSKeys.LeftArrow, true);
-            sPanel.SetStandartSKey(StandartSKeys.RightArrow, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
             sPanel.Buttons[1].ButtonEnabled = true;
             sPanel.Buttons[2].ButtonEnabled = true;
             sPanel.Buttons[3].ButtonEnabled = true;
@@ -1137,25 +1137,25 @@ namespace PCNCUserScreens
                 case 1:
                     if (graph != null)
                     {
-                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.UpDirection);
+                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.Up);
                     }
                     break;
                 case 2:
                     if (graph != null)
                     {
-                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.RightDirection);
+                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.Right);
                     }
                     break;
                 case 3:
                     if (graph != null)
                     {
-                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.LeftDirection);
+                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.Left);
                     }
                     break;
                 case 4:
                     if (graph != null)
                     {
-                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.DownDirection);
+                        graph.GraphPlotter.MoveOneStep(GraphPlotter.MoveDirection.Down);
                     }
                     break;
                 default:
@@ -1304,10 +1304,10 @@ namespace PCNCUserScreens
         /// </summary>
         private void PrepareChangeAdditionalViewGraphSPanel(IPCNCPanel sPanel)
         {
-            sPanel.Buttons[0].ButtonType = PCNCButtonType.StateButton;
+            sPanel.Buttons[0].ButtonType = PCNCButtonType.Checkbox;
             for (int i = 1; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             if (graphicScreenSettings.View3D)
             {
@@ -1331,7 +1331,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.StateButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Checkbox;
                 sPanel.Buttons[i].Checked = false;
             }
             int activeChannelCount = _Server.EnabledChannelsList.Count;
@@ -1351,7 +1351,7 @@ namespace PCNCUserScreens
         {
             for (int i = 0; i < sPanel.Buttons.Length - 1; ++i)
             {
-                sPanel.Buttons[i].ButtonType = PCNCButtonType.NormalButton;
+                sPanel.Buttons[i].ButtonType = PCNCButtonType.Button;
             }
             sPanel.Buttons[0].ButtonText = "Вверх";
             sPanel.Buttons[1].ButtonText = "Вниз";

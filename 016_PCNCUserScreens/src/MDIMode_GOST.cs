@@ -39,7 +39,7 @@ namespace PCNCUserScreens
         /// </summary>
         protected readonly Point _codeEditorLocation = new Point(0, 32);
 
-        CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.Local;
+        CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.UCS;
 
 
         public MDIMode_GOST()
@@ -83,7 +83,7 @@ namespace PCNCUserScreens
                 _codeEditor.TextStringsForEdit = lst;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
 
@@ -232,10 +232,10 @@ namespace PCNCUserScreens
             {
                 switch (_ScreenManager.ActiveChannel.State)
                 {
-                    case ChannelStates.Move:
-                    case ChannelStates.Thread:
-                    case ChannelStates.Cycle:
-                    case ChannelStates.Wait:
+                    case ChannelStates.Run:
+                    case ChannelStates.ExtOp:
+                    case ChannelStates.RunHistory:
+                    case ChannelStates.Prepare:
                             SwithcToProgrammViewer();
                         break;
                     default:
@@ -427,7 +427,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.channelAxisControl1.CurrentValueWidth = 314;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -458,7 +458,7 @@ namespace PCNCUserScreens
             this.panelHeader1_Header1.ControlFontLargeSize = 1.25F;
             this.panelHeader1_Header1.ControlFontSmallSize = 0.75F;
             this.panelHeader1_Header1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.panelHeader1_Header1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.panelHeader1_Header1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.panelHeader1_Header1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panelHeader1_Header1.Font = new System.Drawing.Font("Microsoft Sans Serif", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.panelHeader1_Header1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -483,7 +483,7 @@ namespace PCNCUserScreens
             this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -507,7 +507,7 @@ namespace PCNCUserScreens
             this.baseControlPanel2.ControlFontLargeSize = 1.25F;
             this.baseControlPanel2.ControlFontSmallSize = 0.75F;
             this.baseControlPanel2.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.baseControlPanel2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.baseControlPanel2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.baseControlPanel2.Dock = System.Windows.Forms.DockStyle.Top;
             this.baseControlPanel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.baseControlPanel2.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -530,7 +530,7 @@ namespace PCNCUserScreens
             this.baseControlPanel3.ControlFontLargeSize = 1.25F;
             this.baseControlPanel3.ControlFontSmallSize = 0.75F;
             this.baseControlPanel3.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.baseControlPanel3.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.baseControlPanel3.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.baseControlPanel3.Dock = System.Windows.Forms.DockStyle.Top;
             this.baseControlPanel3.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.baseControlPanel3.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -553,7 +553,7 @@ namespace PCNCUserScreens
             this._codeEditor.ControlFontLargeSize = 1.25F;
             this._codeEditor.ControlFontSmallSize = 0.75F;
             this._codeEditor.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this._codeEditor.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this._codeEditor.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this._codeEditor.Dock = System.Windows.Forms.DockStyle.Fill;
             this._codeEditor.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this._codeEditor.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -26,7 +26,7 @@ namespace PCNCUserScreens
 		private GraphicMotionControl graphicMotionControl1;
 		private ChannelAxisControl channelAxisControl1;
 		protected readonly Point _codeEditorLocation = new Point(0, 32);
-		private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.Shift;
+		private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.UCS;
 
 		public MDIModeScreen ParentScreen
 		{
@@ -80,7 +80,7 @@ namespace PCNCUserScreens
 				_codeEditor.TextStringsForEdit = temp;
 			}
 
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 		}
 
 		public override void OnShowUserScreen()
@@ -204,7 +204,7 @@ namespace PCNCUserScreens
 				return;
 			}
 			// Leaving MDI mode always restores the editor, whatever the channel state.
-			if (_ScreenManager.ActiveChannel.Mode != ChannelModes.Mdi)
+			if (_ScreenManager.ActiveChannel.Mode != ChannelModes.MDI)
 			{
 				SwitchToCodeEditor();
 				return;
@@ -213,10 +213,10 @@ namespace PCNCUserScreens
 			// editor; any other state hands the editor back for typing.
 			switch (_ScreenManager.ActiveChannel.State)
 			{
-				case ChannelStates.Start:
+				case ChannelStates.Run:
 				case ChannelStates.Ready:
-				case ChannelStates.Interrupted:
-				case ChannelStates.Wait:
+				case ChannelStates.Paused:
+				case ChannelStates.Prepare:
 					{
 						SwithcToProgrammViewer();
 						break;
@@ -415,7 +415,7 @@ namespace PCNCUserScreens
 			this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
 			this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
 			this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+			this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -443,7 +443,7 @@ namespace PCNCUserScreens
 			this.baseControlPanel4.ControlFontLargeSize = 1.25F;
 			this.baseControlPanel4.ControlFontSmallSize = 0.75F;
 			this.baseControlPanel4.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.baseControlPanel4.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+			this.baseControlPanel4.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.baseControlPanel4.Dock = System.Windows.Forms.DockStyle.Top;
 			this.baseControlPanel4.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.baseControlPanel4.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -466,7 +466,7 @@ namespace PCNCUserScreens
 			this.baseControlPanel2.ControlFontLargeSize = 1.25F;
 			this.baseControlPanel2.ControlFontSmallSize = 0.75F;
 			this.baseControlPanel2.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.baseControlPanel2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+			this.baseControlPanel2.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.baseControlPanel2.Dock = System.Windows.Forms.DockStyle.Top;
 			this.baseControlPanel2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.baseControlPanel2.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -489,7 +489,7 @@ namespace PCNCUserScreens
 			(this._codeEditor as BaseUserControl).ControlFontLargeSize = 1.25F;
 			(this._codeEditor as BaseUserControl).ControlFontSmallSize = 0.75F;
 			(this._codeEditor as BaseUserControl).ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			(this._codeEditor as BaseUserControl).CurrentCtrlFontSizeKind = FontSizeKind.Medium;
+			(this._codeEditor as BaseUserControl).CurrentCtrlFontSizeKind = FontSizeKind.NormalSize;
 			this._codeEditor.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._codeEditor.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this._codeEditor.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -519,7 +519,7 @@ namespace PCNCUserScreens
 			this.channelAxisControl1.ControlFontLargeSize = 1.25F;
 			this.channelAxisControl1.ControlFontSmallSize = 0.75F;
 			this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+			this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.channelAxisControl1.CurrentValueWidth = 0;
 			this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -529,7 +529,7 @@ namespace PCNCUserScreens
 			this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
 			this.channelAxisControl1.HeaderWidth = 110;
 			this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-			this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Channel;
+			this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
 			this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
 			this.channelAxisControl1.MaxAxisNumber = 0;
 			this.channelAxisControl1.Name = "channelAxisControl1";
@@ -557,7 +557,7 @@ namespace PCNCUserScreens
 			this.graphicMotionControl1.ControlFontLargeSize = 1.25F;
 			this.graphicMotionControl1.ControlFontSmallSize = 0.75F;
 			this.graphicMotionControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-			this.graphicMotionControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Medium;
+			this.graphicMotionControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.graphicMotionControl1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.graphicMotionControl1.HeaderBackColor = System.Drawing.Color.Empty;
 			this.graphicMotionControl1.HeaderFont = null;

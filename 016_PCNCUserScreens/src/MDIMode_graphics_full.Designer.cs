@@ -39,7 +39,7 @@ namespace PCNCUserScreens
       this.graphicMotionControl.ControlFontLargeSize = 1.25F;
       this.graphicMotionControl.ControlFontSmallSize = 0.75F;
       this.graphicMotionControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-      this.graphicMotionControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+      this.graphicMotionControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
       this.graphicMotionControl.Dock = System.Windows.Forms.DockStyle.Fill;
       this.graphicMotionControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
       this.graphicMotionControl.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -22,7 +22,7 @@ namespace PCNCUserScreens
       InitializeComponent();
     }
 
-    private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.PART_COORD_SYSTEM;
+    private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.WCS;
 
     public void SetUserZeroOffset()
     {
@@ -46,7 +46,7 @@ namespace PCNCUserScreens
       _ChildControls.Clear();
       _ChildControls.Add(graphicMotionControl);
 
-      return ErrorCodes.OK;
+      return ErrorCodes.NoError;
     }
 
     public void SetProgramViewCtrl(ProgramViewControl progCtrl)

@@ -94,9 +94,9 @@ namespace PCNCUserScreens
 			// When this fails, the control is not added to the child controls. The base call and
 			// the _Server assignment have already happened.
 			if (null == _Server || null == _Server.MachParams || !_Server.MachParams.AreDataValid)
-				return ErrorCodes.NoMachParams;
+				return ErrorCodes.Error_no_data;
 			_ChildControls.Add(machParamControl1);
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 		}
         /// <summary>
 		/// Обновление панелей и экранных элементов.
@@ -364,7 +364,7 @@ namespace PCNCUserScreens
             // keystrokes to the control.
             if (button.Index == 7)
             {
-                _Server.NcFunctions.NcExit(NcExitCodes.Reload);
+                _Server.NcFunctions.NcExit(NcExitCodes.NcExit_SoftReset);
                 return;
             }
             string keys;
@@ -421,7 +421,7 @@ namespace PCNCUserScreens
             this.machParamControl1.ControlFontLargeSize = 1.25F;
             this.machParamControl1.ControlFontSmallSize = 0.75F;
             this.machParamControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.machParamControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.fsBase;
+            this.machParamControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.machParamControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.machParamControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.machParamControl1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -86,7 +86,7 @@ namespace PCNCUserScreens
             ReadMeasurementParameters();
             UpdateResults(ScreenManager.Instance.ActiveChannel.Number);
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         private void ReadMeasurementParameters()
@@ -96,7 +96,7 @@ namespace PCNCUserScreens
             meas[0] = new MeasurementChannelVariable_t();
             meas[1] = new MeasurementChannelVariable_t();
 
-            if (_Server.NcFunctions.GetSpindleDevations(ref meas, ScreenManager.Instance.ActiveChannel.Number) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetSpindleDevations(ref meas, ScreenManager.Instance.ActiveChannel.Number) == ErrorCodes.NoError)
             {
                 // Cells are written only once FillTableWithCalibrationParameters has added the
                 // rows.
@@ -114,7 +114,7 @@ namespace PCNCUserScreens
             measures[2] = new MeasurementChannelVariable_t();
             measures[3] = new MeasurementChannelVariable_t();
 
-            if (_Server.NcFunctions.GetRadiusOfBall(ref measures, ScreenManager.Instance.ActiveChannel.Number) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetRadiusOfBall(ref measures, ScreenManager.Instance.ActiveChannel.Number) == ErrorCodes.NoError)
             {
                 if (dataGridViewVars.RowCount > 0)
                 {
@@ -542,7 +542,7 @@ namespace PCNCUserScreens
             {
                 // The channel is put in Manual mode before the cycle program is written and
                 // selected.
-                channel.ExecuteCommand(ChannelCommandTypes.SetMode, ChannelModes.Manual);
+                channel.ExecuteCommand(ChannelCommandTypes.ChangeMode, ChannelModes.Manual);
             }
             // Picks the cycle file names from the active cycle. The names must match the cases of
             // the text switch below.
@@ -567,7 +567,7 @@ namespace PCNCUserScreens
             try
             {
                 var edtErrorCode = _Server.FileManager.CreateNcFile(_measurementFilePath, _forCycleFileName);
-                if (edtErrorCode != ErrorCodes.Success)
+                if (edtErrorCode != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -627,13 +627,13 @@ namespace PCNCUserScreens
                 _Server.EndOfSession(sessionControlGuid);
                 Thread.Sleep(1000); 
 
-                edtErrorCode = channel.ExecuteCommand(ChannelCommandTypes.ProgramSelect, _forCycleFullFileName);
+                edtErrorCode = channel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, _forCycleFullFileName);
 
                 // Starts as Processing, so the result check below fails when the program could not
                 // be selected and the polling loop never ran.
-                var state = ChannelStates.Processing;
+                var state = ChannelStates.Run;
 
-                if (edtErrorCode == ErrorCodes.Success)
+                if (edtErrorCode == ErrorCodes.NoError)
                 {
                     Thread.Sleep(1000);             
                     Server.NcFunctions.ProcessStart(channel.Number);
@@ -642,11 +642,11 @@ namespace PCNCUserScreens
                     // Polls every 100 ms and stops on the first state other than Active or on a
                     // failed query. The 3 s wait comes first; a channel that is not yet Active on
                     // the first poll ends the loop at once.
-                    while (edtErrorCode == ErrorCodes.Success)
+                    while (edtErrorCode == ErrorCodes.NoError)
                     {
                         int line;                       
                         edtErrorCode = _Server.NcFunctions.GetChannelState(channel.Number, out state, out line);
-                        if (state != ChannelStates.Active)
+                        if (state != ChannelStates.Run)
                         {
                             break;                            
                         }                        
@@ -655,7 +655,7 @@ namespace PCNCUserScreens
                 }
 
                 // Results are read back only when the channel ended Paused or Off.
-                if (state == ChannelStates.Paused || state == ChannelStates.Off)
+                if (state == ChannelStates.Paused || state == ChannelStates.Ready)
                 {
                     UpdateResults(channel.Number);
                 }
@@ -680,7 +680,7 @@ namespace PCNCUserScreens
             ChannelVariable axis1Dev = null, axis2Dev = null, ball1Dev_pos = null, ball1Dev_neg = null, ball2Dev_pos = null, ball2Dev_neg = null, probeLength = null;
 
             uint varCount;
-            if (_Server.NcFunctions.GetChannelVarCount(channelNum, out varCount) != ErrorCodes.Success)
+            if (_Server.NcFunctions.GetChannelVarCount(channelNum, out varCount) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -691,7 +691,7 @@ namespace PCNCUserScreens
             for (int index = (int)(varCount - 1); index >= 0; index--)
             {
                 ChannelVariable var;
-                if (_Server.NcFunctions.GetChannelVarAt(channelNum, index, out var) == ErrorCodes.Success)
+                if (_Server.NcFunctions.GetChannelVarAt(channelNum, index, out var) == ErrorCodes.NoError)
                 {
                     if (var.VarName == _axis1DeviationFromSpindleCenter)
                     {

@@ -29,7 +29,7 @@ namespace PCNCUserScreens
 			this.measControl1.ControlFontLargeSize = 1.25F;
 			this.measControl1.ControlFontSmallSize = 0.75F;
 			this.measControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.measControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.measControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.measControl1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.measControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
 			this.measControl1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -103,7 +103,7 @@ namespace PCNCUserScreens
 			// only in MEAS_STATE_PROC. Clear is offered in STOP and START.
 			switch (measureState)
 			{
-			case DiagMeasureState.MEAS_STATE_STOP:
+			case DiagMeasureState.End:
 				fPanel.Buttons[0].ButtonEnabled = false;
 				fPanel.Buttons[1].ButtonEnabled = true;
 				fPanel.Buttons[2].ButtonEnabled = false;
@@ -117,7 +117,7 @@ namespace PCNCUserScreens
 					fPanel.Buttons[3].ButtonEnabled = false;
 				}
 				break;
-			case DiagMeasureState.MEAS_STATE_START:
+			case DiagMeasureState.Ready:
 				fPanel.Buttons[0].ButtonEnabled = true;
 				fPanel.Buttons[1].ButtonEnabled = true;
 				fPanel.Buttons[2].ButtonEnabled = false;
@@ -130,7 +130,7 @@ namespace PCNCUserScreens
 					fPanel.Buttons[3].ButtonEnabled = false;
 				}
 				break;
-			case DiagMeasureState.MEAS_STATE_PROC:
+			case DiagMeasureState.Run:
 				fPanel.Buttons[0].ButtonEnabled = false;
 				fPanel.Buttons[1].ButtonEnabled = false;
 				fPanel.Buttons[2].ButtonEnabled = true;

@@ -102,7 +102,7 @@ namespace PCNCUserScreens
             ReadMeasurementParameters();
             UpdateResults(Singleton<ScreenManager>.Instance.ActiveChannel.Number);
 
-            return ErrorCodes.NONE;
+            return ErrorCodes.NoError;
         }
 
         public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)
@@ -180,7 +180,7 @@ namespace PCNCUserScreens
             // [2] to row 10/col 3 and [3] to row 12/col 1.
             MeasurementChannelVariable_t[] Params = new MeasurementChannelVariable_t[4];
 
-            if (_Server.NcFunctions.GetChannelMeasurementParams(ref Params, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.NONE)
+            if (_Server.NcFunctions.GetChannelMeasurementParams(ref Params, Singleton<ScreenManager>.Instance.ActiveChannel.Number) == ErrorCodes.NoError)
             {
                 if (dataGridViewVars.RowCount > 0)
                 {
@@ -246,13 +246,13 @@ namespace PCNCUserScreens
         {
             //Переходим в режим Cycle
             AbstractChannel activeChannel = Singleton<ScreenManager>.Instance.ActiveChannel;
-            if (activeChannel.Mode != ChannelModes.CYCLE)
-                activeChannel.ExecuteCommand(ChannelCommandTypes.CHANGE_MODE, ChannelModes.CYCLE);
+            if (activeChannel.Mode != ChannelModes.Auto)
+                activeChannel.ExecuteCommand(ChannelCommandTypes.ChangeMode, ChannelModes.Auto);
             
             //Создаем файл с измерениями
             ErrorCodes bRes = _Server.FileManager.CreateNcFile(_measurementFilePath, _forCycleFileName);
             // If the file cannot be created, the button is re-enabled and no program runs.
-            if (bRes != ErrorCodes.NONE)
+            if (bRes != ErrorCodes.NoError)
             {
                 _measurementIsProcessing = false;
                 Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels();
@@ -287,10 +287,10 @@ namespace PCNCUserScreens
             //Уходим от переключения
             Thread.Sleep(1000);
 
-            bRes = activeChannel.ExecuteCommand(ChannelCommandTypes.RUN, _forCycleFullFileName);
+            bRes = activeChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, _forCycleFullFileName);
             // The initial value is not COMPLETE, so if RUN fails the results are not read.
-            ChannelStates channelState = ChannelStates.POWER;
-            if (bRes == ErrorCodes.NONE)
+            ChannelStates channelState = ChannelStates.Unknown;
+            if (bRes == ErrorCodes.NoError)
             {
                 Thread.Sleep(1000);
                 if (BeginMeasurement != null)
@@ -301,12 +301,12 @@ namespace PCNCUserScreens
                 Thread.Sleep(3000);
                 // Polling continues only while the channel reports PAUSE. Any other state, or a
                 // failed query, ends the wait.
-                while (bRes == ErrorCodes.NONE)
+                while (bRes == ErrorCodes.NoError)
                 {
                     int tabPos;
                     bRes = _Server.NcFunctions.GetChannelState(activeChannel.Number, out channelState, out tabPos); 
                    
-                    if (channelState != ChannelStates.PAUSE)
+                    if (channelState != ChannelStates.Run)
                         break;
                     Thread.Sleep(100);
                 }
@@ -318,7 +318,7 @@ namespace PCNCUserScreens
 
             // Results are taken only after a COMPLETE state. Here UpdateResults runs on the
             // measurement thread.
-            if (channelState == ChannelStates.COMPLETE)
+            if (channelState == ChannelStates.Ready)
                 UpdateResults(activeChannel.Number);
 
             Thread.Sleep(1000);
@@ -341,14 +341,14 @@ namespace PCNCUserScreens
             ChannelVariable yValue = null;
 
             uint nCount;
-            if (_Server.NcFunctions.GetChannelVarCount(channelNum, out nCount) == ErrorCodes.NONE)
+            if (_Server.NcFunctions.GetChannelVarCount(channelNum, out nCount) == ErrorCodes.NoError)
             {
                 // The list is walked from the end, so if a name occurs more than once, the entry
                 // with the lowest index is the one kept.
                 for (int i = (int)nCount - 1; i >= 0; i--)
                 {
                     ChannelVariable channelVariable;
-                    if (_Server.NcFunctions.GetChannelVarAt(channelNum, i, out channelVariable) == ErrorCodes.NONE)
+                    if (_Server.NcFunctions.GetChannelVarAt(channelNum, i, out channelVariable) == ErrorCodes.NoError)
                     {
                         if (channelVariable.VarName == _axis1MinusName)
                             xValue = channelVariable;

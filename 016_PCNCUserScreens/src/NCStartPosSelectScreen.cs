@@ -141,8 +141,8 @@ namespace PCNCUserScreens
             // previous one.
             bool workAvaliable = true;
             if (_Server == null || _Server.NcFunctions == null || _activeChannel == null
-               || _Server.ConnectState != ConnectStates.Client_OPC
-               || _activeChannel.State != ChannelStates.Reset)
+               || _Server.ConnectState != ConnectStates.Connected
+               || _activeChannel.State != ChannelStates.Ready)
                workAvaliable = false;
 
             fPanel.Buttons[5].ButtonText = "Поиск без предыстории";
@@ -388,7 +388,7 @@ namespace PCNCUserScreens
          this._ncStartPosSelectControl.ControlFontLargeSize = 1.25F;
          this._ncStartPosSelectControl.ControlFontSmallSize = 0.75F;
          this._ncStartPosSelectControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-         this._ncStartPosSelectControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+         this._ncStartPosSelectControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
          this._ncStartPosSelectControl.Dock = System.Windows.Forms.DockStyle.Fill;
          this._ncStartPosSelectControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
          this._ncStartPosSelectControl.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -128,7 +128,7 @@ namespace PCNCUserScreens
          this._variablesControl.ControlFontLargeSize = 1.25F;
          this._variablesControl.ControlFontSmallSize = 0.75F;
          this._variablesControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-         this._variablesControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+         this._variablesControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
          this._variablesControl.Dock = System.Windows.Forms.DockStyle.Fill;
          this._variablesControl.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
          this._variablesControl.ForeColor = System.Drawing.SystemColors.ControlText;

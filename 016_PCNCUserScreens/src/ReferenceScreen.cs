@@ -76,7 +76,7 @@ namespace PCNCUserScreens
 
             UpdateActiveChannel();
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[7].ButtonText = "0 в тек. позиции";
             // Referencing actions are allowed only in JOG mode. Button 7 stays disabled in both
             // modes.
-            if (_ScreenManager.ActiveChannel.Mode != ChannelModes.JOG)
+            if (_ScreenManager.ActiveChannel.Mode != ChannelModes.Jog)
             {
                 sPanel.Buttons[0].ButtonEnabled = false;
                 sPanel.Buttons[6].ButtonEnabled = false;
@@ -232,7 +232,7 @@ namespace PCNCUserScreens
             ButtonHelpers.FillAxesButtons(fPanel);
             // Outside JOG every axis button is disabled. The last F button is never touched,
             // because the loop stops one short of the panel length.
-            if (_ScreenManager.ActiveChannel.Mode != ChannelModes.JOG)
+            if (_ScreenManager.ActiveChannel.Mode != ChannelModes.Jog)
             {
                 var axes = Singleton<ScreenManager>.Instance.ActiveChannel.AxesListWithoutSpindles;
                 var index = 0;
@@ -289,7 +289,7 @@ namespace PCNCUserScreens
             {
                 // The command runs only in the Reset state; in any other state the button does
                 // nothing and shows no message.
-                if (_ScreenManager.ActiveChannel.State == ChannelStates.Reset)
+                if (_ScreenManager.ActiveChannel.State == ChannelStates.Ready)
                 {
                     // The task is created unstarted so the continuation is attached before the
                     // work can finish.
@@ -303,7 +303,7 @@ namespace PCNCUserScreens
                         // If AutoRefChannelS3Spindel throws, reading Result rethrows it as an
                         // AggregateException inside the continuation.
                         var res = result.Result;
-                        if (res.result != ErrorCodes.Success)
+                        if (res.result != ErrorCodes.NoError)
                         {
                             PCNCMessageBox.Show(res.errorText, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
@@ -355,13 +355,13 @@ namespace PCNCUserScreens
             // The current regulator is read first so that only its type changes and every other
             // field is written back unchanged.
             var reg = new BaseDrvRegulator();
-            if (DrvCommandUtilites.GetRegulator(_Server.NcFunctions, (ushort)driveIndex, ref reg) != ErrorCodes.Success)
+            if (DrvCommandUtilites.GetRegulator(_Server.NcFunctions, (ushort)driveIndex, ref reg) != ErrorCodes.NoError)
             {
                 return false;
             }
 
-            reg.type = DriveRegulatorTypes.SL3_S4S;
-            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, (ushort)driveIndex, ref reg) != ErrorCodes.Success)
+            reg.type = DriveRegulatorTypes.OuterPosVelSimple;
+            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, (ushort)driveIndex, ref reg) != ErrorCodes.NoError)
             {
                 return false;
             }
@@ -377,7 +377,7 @@ namespace PCNCUserScreens
         {
             // Starts as a failure with "spindle not found". It stays that way unless an S4 spindle
             // is reached.
-            var result = new RefS3SpindelResult() { result = ErrorCodes.Common, errorText = "Шпиндель не найден", 
+            var result = new RefS3SpindelResult() { result = ErrorCodes.GenericError, errorText = "Шпиндель не найден", 
                 regWrong = false, driveIndex = -1 };
 
             // A run that is already in progress makes a second request return at once. The flag is
@@ -397,7 +397,7 @@ namespace PCNCUserScreens
                 if (axis.IsSpindle)
                 {
                     // Referencing is refused while the spindle is moving.
-                    if (axis.MotionState != CommonAxisMotionState.Idle)
+                    if (axis.MotionState != CommonAxisMotionState.Stopped)
                     {
                         result.errorText = "Шпиндель не остановлен. Остановите шпиндель";
                         RefSpindelExecuted = false;
@@ -409,7 +409,7 @@ namespace PCNCUserScreens
                     // DriveIndex is narrowed to ushort. The same index is reused for the regulator
                     // calls.
                     drvData.DriveIndex = (ushort)axis.DriveIndex;
-                    if (_Server.NcFunctions.DriverReadDrvStdData(NcDriverType.StandardDrive, ref drvData) != ErrorCodes.Success)
+                    if (_Server.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drvData) != ErrorCodes.NoError)
                     {
                         result.errorText = "Не удалось получить данные привода";
                         RefSpindelExecuted = false;
@@ -418,11 +418,11 @@ namespace PCNCUserScreens
 
                     // Only the first spindle whose drive reports the S4 handler type is
                     // referenced. Other spindles are skipped.
-                    if (drvData.DriveType == InterruptHandlerType.S4)
+                    if (drvData.DriveType == InterruptHandlerType.Sercos3)
                     {
                         result.driveIndex = axis.DriveIndex;
                         var reg = new BaseDrvRegulator();
-                        if (DrvCommandUtilites.GetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.Success)
+                        if (DrvCommandUtilites.GetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.NoError)
                         {
                             result.errorText = "Не удалось получить данные регулятора";
                             RefSpindelExecuted = false;
@@ -432,7 +432,7 @@ namespace PCNCUserScreens
                         // The saved type is restored in finally, whether the command succeeds or
                         // fails.
                         var old_driveType = reg.type;
-                        if (old_driveType == DriveRegulatorTypes.S4)
+                        if (old_driveType == DriveRegulatorTypes.RefZeroVel)
                         {
                             result.regWrong = true;
                         }
@@ -441,15 +441,15 @@ namespace PCNCUserScreens
                         {
                             // The regulator is switched to S4 only for the duration of the
                             // command.
-                            reg.type = DriveRegulatorTypes.S4;
-                            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.Success)
+                            reg.type = DriveRegulatorTypes.RefZeroVel;
+                            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.NoError)
                             {
                                 result.errorText = "Не удалось записать данные регулятора";
                                 return result;
                             }
 
                             uint eidn = _Server.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, 148, 0, 0);
-                            if (_Server.Sercans_Hmi_SendCommand3(eidn, drvData.DriveAddress, SERCANS_COMMAND_TYPE.AUTO) != ErrorCodes.Success)
+                            if (_Server.Sercans_Hmi_SendCommand3(eidn, drvData.DriveAddress, SERCANS_COMMAND_TYPE.AUTO) != ErrorCodes.NoError)
                             {
                                 result.errorText = "Ошибка выполнения команды реферирования";
                                 return result;
@@ -460,17 +460,17 @@ namespace PCNCUserScreens
                             // blocks the worker thread, not the UI thread.
                             System.Threading.Thread.Sleep(3000);
                             result.errorText = "Команда реферирования выполнена успешно";
-                            result.result = ErrorCodes.Success;
+                            result.result = ErrorCodes.NoError;
                         }
                         finally
                         {
                             // A failed restore overrides any earlier success, so the operator sees
                             // an error.
                             reg.type = old_driveType;
-                            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.Success)
+                            if (DrvCommandUtilites.SetRegulator(_Server.NcFunctions, drvData.DriveIndex, ref reg) != ErrorCodes.NoError)
                             {
                                 result.errorText = "Не удалось записать данные регулятора";
-                                result.result = ErrorCodes.Common;
+                                result.result = ErrorCodes.GenericError;
                             }
                             // The flag is cleared here for every path that entered the try block.
                             RefSpindelExecuted = false;

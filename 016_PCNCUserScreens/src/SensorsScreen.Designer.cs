@@ -35,7 +35,7 @@ namespace PCNCUserScreens
             this.sensorsControl1.ControlFontLargeSize = 1.25F;
             this.sensorsControl1.ControlFontSmallSize = 0.75F;
             this.sensorsControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.sensorsControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.sensorsControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.sensorsControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sensorsControl1.HeaderBackColor = System.Drawing.Color.Empty;
             this.sensorsControl1.HeaderFont = null;

@@ -25,7 +25,7 @@ namespace PCNCUserScreens
         /// </summary>
         /// <param name="server">Ссылка на сервер</param>
         /// <param name="activate">Флаг активации экрана</param>
-        /// <returns>ErrorCodes.Success - в случае успешной инициализации, != 0 - код ошибки</returns>
+        /// <returns>ErrorCodes.NoError - в случае успешной инициализации, != 0 - код ошибки</returns>
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             base.InitControl(server, activate);
@@ -35,7 +35,7 @@ namespace PCNCUserScreens
             // deactivation on to it.
             _ChildControls.Add(sensorsControl1);
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

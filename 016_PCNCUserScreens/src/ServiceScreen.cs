@@ -76,7 +76,7 @@ namespace PCNCUserScreens {
 				fPanel.Buttons[1].ButtonText = "Маш. параметры";
 				// Machine parameters are enabled only up to level Second; any level above it in
 				// enum order disables the key.
-				if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel > NcUserLevel.Second) {
+				if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel > NcUserLevel.MachineDeveloper) {
 					fPanel.Buttons[1].ButtonEnabled = false;
 				}
 				else {
@@ -111,7 +111,7 @@ namespace PCNCUserScreens {
 			sPanel.Buttons[4].ButtonEnabled = bUPSInUseAtStart; // делаем кнопку с ИБП доступной только в том случае, если в начале работы использовался ИБП
 			// Side key 3 has no label here and does nothing in UserManagerHandler. It is enabled
 			// only at Guest or below in enum order.
-			if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel > NcUserLevel.Guest) {
+			if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel > NcUserLevel.Spectator) {
 				sPanel.Buttons[3].ButtonEnabled = false;
 			}
 			else {
@@ -119,7 +119,7 @@ namespace PCNCUserScreens {
 			}
 
 			// At Embedded level, logout and password change are both disabled.
-			if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.Embedded) {
+			if(Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.NcDeveloper) {
 				sPanel.Buttons[1].ButtonEnabled = sPanel.Buttons[2].ButtonEnabled = false;
 			}
 			else {

@@ -45,7 +45,7 @@ namespace PCNCUserScreens
 
 			// A failed load from the machine is reported but does not stop initialisation. The
 			// handler is then built from whatever table the server already holds.
-			if (_Server.ToolContainersTable.LoadFromKernel() != ErrorCodes.NO_ERROR)
+			if (_Server.ToolContainersTable.LoadFromKernel() != ErrorCodes.NoError)
 			{
 				PCNCMessageBox.Show("Не удалось загрузить таблицу из станка");
 			}
@@ -115,12 +115,12 @@ namespace PCNCUserScreens
 			fPanel.Buttons[5].ButtonText = "Загрузить из станка";
 
 
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.INS, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DEL, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.UP, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DOWN, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.RIGHT, true);
-			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.LEFT, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
+			ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
 
 			sPanel.Buttons[0].ButtonText = "Изменить значение";
 			sPanel.Buttons[0].ButtonEnabled = viewControl.CanToggleValue;
@@ -203,7 +203,7 @@ namespace PCNCUserScreens
 			}
 			else if (button.Index == 5) // Загрузить из станка
 			{
-				if (_Server.ToolContainersTable.LoadFromKernel() != ErrorCodes.NO_ERROR)
+				if (_Server.ToolContainersTable.LoadFromKernel() != ErrorCodes.NoError)
 				{
 					PCNCMessageBox.Show("Не удалось загрузить таблицу из станка");
 				}
@@ -276,7 +276,7 @@ namespace PCNCUserScreens
 			this.viewControl.ControlFontLargeSize = 1.25F;
 			this.viewControl.ControlFontSmallSize = 0.75F;
 			this.viewControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.viewControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.viewControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.viewControl.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.viewControl.HeaderBackColor = System.Drawing.Color.Empty;
 			this.viewControl.HeaderFont = null;

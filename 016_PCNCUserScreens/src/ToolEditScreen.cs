@@ -121,7 +121,7 @@ namespace PCNCUserScreens
 
             _server.ToolTable.SetTool(toolParam, _ToolIndex);
             // Only a result other than Ok is reported, and the screen stays open either way.
-            if (_server.ToolTable.SendToKernel() != ErrorCodes.Ok)
+            if (_server.ToolTable.SendToKernel() != ErrorCodes.NoError)
             {
                 PCNCMessageBox.Show("Не удалось сохранить изменения в станке");
             }
@@ -166,7 +166,7 @@ namespace PCNCUserScreens
             // The control is registered after base initialization so it is handled along with the
             // other child controls.
             _ChildControls.Add(toolEditControl1);
-            return (ErrorCodes.Ok);
+            return (ErrorCodes.NoError);
         }
 
 
@@ -216,12 +216,12 @@ namespace PCNCUserScreens
             fPanel.Buttons[2].ButtonEnabled = toolEditControl1.CuttingEdgeCount < 4;
 
             // These standard S keys are forwarded to the editor by OnSPanelButtonClicked.
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left_Char, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right_Char, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Backspase, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Delete_Char, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Home_Char, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.End_Char, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
 
             sPanel.Buttons[0].ButtonText = "Сменить группу";
             sPanel.Buttons[0].ButtonEnabled = true;
@@ -483,7 +483,7 @@ namespace PCNCUserScreens
             toolEditControl1.ControlFontLargeSize = 1.25F;
             toolEditControl1.ControlFontSmallSize = 0.75F;
             toolEditControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            toolEditControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            toolEditControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             toolEditControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             toolEditControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             toolEditControl1.ForeColor = System.Drawing.SystemColors.ControlText;

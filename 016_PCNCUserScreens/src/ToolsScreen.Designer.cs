@@ -26,7 +26,7 @@ namespace PCNCUserScreens
             this.toolsControl1.ControlFontLargeSize = 1.25F;
             this.toolsControl1.ControlFontSmallSize = 0.75F;
             this.toolsControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.toolsControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.toolsControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.toolsControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.toolsControl1.HeaderBackColor = System.Drawing.Color.Empty;
             this.toolsControl1.HeaderFont = null;

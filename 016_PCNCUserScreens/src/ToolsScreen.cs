@@ -228,9 +228,9 @@ namespace PCNCUserScreens
             sPanel.Buttons[3].ButtonText = bTools ? "Вставить" : "";
             sPanel.Buttons[3].ButtonEnabled = toolsControl1.CanPaste && bTools;
 
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Home, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.End, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Ins,true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Tab,true);
 
             // These are set after the standard keys. Whatever those calls set, buttons 1 and 4 end
             // up enabled by CanMoveUp and CanMoveDown.
@@ -336,7 +336,7 @@ namespace PCNCUserScreens
             else if (button.Index == 3)
             {
                 // Only the tool table is reloaded here; the containers table is left as it is.
-                if (_Server.ToolTable.LoadFromKernel() == EvvaVo.ErrorCodes.NO_ERROR)
+                if (_Server.ToolTable.LoadFromKernel() == EvvaVo.ErrorCodes.NoError)
                 {
                     RefreshOnDataChanged(true);
                 }   else
@@ -392,7 +392,7 @@ namespace PCNCUserScreens
                 // The screen closes after either answer.
                 if(!AskForCommit())
                 {
-                    if( _Server.ToolTable.LoadFromKernel() == ErrorCodes.NO_ERROR)
+                    if( _Server.ToolTable.LoadFromKernel() == ErrorCodes.NoError)
                         OnToolTableDataChanged();
                 }
 

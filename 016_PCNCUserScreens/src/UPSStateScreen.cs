@@ -36,7 +36,7 @@ namespace PCNCUserScreens
 			_ChildControls.Clear();
 			_ChildControls.Add(upsStateControl);
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)

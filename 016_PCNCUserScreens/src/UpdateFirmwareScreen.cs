@@ -40,7 +40,7 @@ namespace PCNCUserScreens
 			_ChildControls.Clear();
 			_ChildControls.Add(updateFirmwareControl);
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)
@@ -86,7 +86,7 @@ namespace PCNCUserScreens
 			// Перезапуск ядра ЧПУ
 			if (button.Index == 7)
 			{
-				_Server.NcFunctions.NcExit(NcExitCodes.EXIT_MRV);
+				_Server.NcFunctions.NcExit(NcExitCodes.NcExit_HardReset);
 			}
 		}
 
@@ -319,19 +319,19 @@ namespace PCNCUserScreens
 
 		private ErrorCodes InternalSendFirmwareToNcDirect(byte[] firmwareData)
 		{
-			ErrorCodes err = ErrorCodes.NO_ERROR;
+			ErrorCodes err = ErrorCodes.NoError;
 
 			// Передавать будем в корень
 			FileData rootDir;
 
 			err = _Server.FileManager.GetNcRootDirectory(out rootDir);
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 			{
 				return err;
 			}
 			if (rootDir == null)
 			{
-				return ErrorCodes.ERR_UNKNOWN;
+				return ErrorCodes.GenericError;
 			}
 
 			string ncFileName = "GarriToFirmware";
@@ -341,7 +341,7 @@ namespace PCNCUserScreens
 			err = _Server.FileManager.WriteNcFileDirect(ncFileName, firmwareData, sessionID);
 			_Server.EndOfSession(sessionID);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 			{
 				PCNCMessageBox.Show("Не удалось скопировать прошивку в МРВ",
 					MessageBoxButtons.OK,
@@ -352,7 +352,7 @@ namespace PCNCUserScreens
 
 			// The kernel is exited with EXIT_MRV, and the screen marked for refresh, only after a
 			// successful write.
-			_Server.NcFunctions.NcExit(NcExitCodes.EXIT_MRV);
+			_Server.NcFunctions.NcExit(NcExitCodes.NcExit_HardReset);
 
 			_NeedRefresh = true;
 
@@ -378,14 +378,14 @@ namespace PCNCUserScreens
 
 		private ErrorCodes CopyFileToNcDirect(FileData fileData, string file)
 		{
-			ErrorCodes err = ErrorCodes.NO_ERROR;
+			ErrorCodes err = ErrorCodes.NoError;
 
 			// Null means the root directory of the controller.
 			if (fileData == null)
 			{
 				// Передавать будем в корень
 				err = _Server.FileManager.GetNcRootDirectory(out fileData);
-				if (err != ErrorCodes.NO_ERROR)
+				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
@@ -393,7 +393,7 @@ namespace PCNCUserScreens
 
 			if (fileData == null)
 			{
-				return ErrorCodes.ERR_UNKNOWN;
+				return ErrorCodes.GenericError;
 			}
 
 			string pcDir;
@@ -401,7 +401,7 @@ namespace PCNCUserScreens
 			// Найти ПУТЬ из полного имени файла на ПК
 			if (!TextUtilites.GetPcDirAndFileName(file, out pcDir, out pcFile))
 			{
-				return ErrorCodes.ERR_UNKNOWN;
+				return ErrorCodes.GenericError;
 			}
 			string srcPcFileName = System.IO.Path.Combine(pcDir, file);
 			string ncFileName = pcFile;
@@ -410,7 +410,7 @@ namespace PCNCUserScreens
 			err = _Server.FileManager.CopyPcFileToNcDirect(srcPcFileName, ncFileName, sessionID);
 			_Server.EndOfSession(sessionID);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 			{
 				PCNCMessageBox.Show("Не удалось скопировать файл " + ncFileName + " в МРВ",
 					MessageBoxButtons.OK,
@@ -420,7 +420,7 @@ namespace PCNCUserScreens
 			}
 
 			// This runs once for each successfully copied file.
-			_Server.NcFunctions.NcExit(NcExitCodes.EXIT_MRV);
+			_Server.NcFunctions.NcExit(NcExitCodes.NcExit_HardReset);
 
 			_NeedRefresh = true;
 

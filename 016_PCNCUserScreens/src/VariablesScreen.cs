@@ -66,25 +66,25 @@ namespace PCNCUserScreens
         /// </summary>
         private string GetPermVarValue(bool intVar, int index)
         {
-            var errorCode = ErrorCodes.E_FAIL;
-            var type = intVar ? SysVarTypes.SVT_INT : SysVarTypes.SVT_DOUBLE;
+            var errorCode = ErrorCodes.GenericError;
+            var type = intVar ? SysVarTypes.SINT_64 : SysVarTypes.DOUBLE;
             var cnt = (uint)index;
             switch (type)
             {
-                case SysVarTypes.SVT_INT:
+                case SysVarTypes.SINT_64:
                     {
                         var value = 0L;
                         errorCode = SysVarUtilites.ReadIntPermVar(base._Server, cnt, ref value);
-                        if (errorCode == ErrorCodes.E_OK)
+                        if (errorCode == ErrorCodes.NoError)
                             return value.ToString();
                         else
                             return "Error";
                     }
-                case SysVarTypes.SVT_DOUBLE:
+                case SysVarTypes.DOUBLE:
                     {
                         var value = 0d;
                         errorCode = SysVarUtilites.ReadDblPermVar(base._Server, cnt, ref value);
-                        if (errorCode == ErrorCodes.E_OK)
+                        if (errorCode == ErrorCodes.NoError)
                             return value.ToString();
                         else
                             return "Error";
@@ -126,7 +126,7 @@ namespace PCNCUserScreens
             {
                 var value = GetPermVarValue(true, i);
                 dataGridViewVars.Rows[currentrow].Cells["cValue"].Value = value;
-                dataGridViewVars.Rows[currentrow].Cells["cType"].Value = SysVarTypes.SVT_INT;
+                dataGridViewVars.Rows[currentrow].Cells["cType"].Value = SysVarTypes.SINT_64;
                 dataGridViewVars.Rows[currentrow].Cells["cAttribute"].Value = "[R][W]";
                 _NcVariables.PermIntVars[i].SetValue(value);
                 currentrow++;
@@ -137,7 +137,7 @@ namespace PCNCUserScreens
             {
                 var value = GetPermVarValue(false, i);
                 dataGridViewVars.Rows[currentrow].Cells["cValue"].Value = value;
-                dataGridViewVars.Rows[currentrow].Cells["cType"].Value = SysVarTypes.SVT_DOUBLE;
+                dataGridViewVars.Rows[currentrow].Cells["cType"].Value = SysVarTypes.DOUBLE;
                 dataGridViewVars.Rows[currentrow].Cells["cAttribute"].Value = "[R][W]";
                 _NcVariables.PermDoubleVars[i].SetValue(value);
                 currentrow++;
@@ -295,7 +295,7 @@ namespace PCNCUserScreens
         {
             var aCl = (AbstractCommClient)_Server;
             uint nCount = 0;
-            if (aCl.GetChannelVarCount(channelNumber, out nCount) != ErrorCodes.E_OK)
+            if (aCl.GetChannelVarCount(channelNumber, out nCount) != ErrorCodes.NoError)
                 return currentrow;
 
             var i = 0;
@@ -307,7 +307,7 @@ namespace PCNCUserScreens
 
             for (i = 0; i < (long)nCount; i++)
             {
-                if (aCl.GetChannelVarAt(channelNumber, i, out pV) != ErrorCodes.E_OK)
+                if (aCl.GetChannelVarAt(channelNumber, i, out pV) != ErrorCodes.NoError)
                 {
                     throw new InvalidOperationException("Cannot load channel variables");
                 }
@@ -409,17 +409,17 @@ namespace PCNCUserScreens
                 return;
 
             uint typeValue=0;
-            SysVarTypes type= SysVarTypes.SVT_RESERVE;
+            SysVarTypes type= SysVarTypes.Unknown;
             // Rows 2 to N_int + 1 are integers, at index row - 2. Later rows are doubles, at index
             // row - (N_int + 3). For example, with 2 integers, row 5 is $dPerm[0].
             if (e.RowIndex <= PcNcConstants.PERM_INT_VARS_COUNT_C + 1)
             {
-                type = SysVarTypes.SVT_INT;
+                type = SysVarTypes.SINT_64;
                 typeValue = (uint)(e.RowIndex - 2);
             }
             else
             {
-                type = SysVarTypes.SVT_DOUBLE;
+                type = SysVarTypes.DOUBLE;
                 typeValue = (uint)(e.RowIndex - (PcNcConstants.PERM_INT_VARS_COUNT_C + 3));
             }
             var str = "";
@@ -431,7 +431,7 @@ namespace PCNCUserScreens
 
                 switch (type)
                 {
-                    case SysVarTypes.SVT_INT:
+                    case SysVarTypes.SINT_64:
                         {
                             long value = 0L;
                             // Text that does not parse under the current culture stays in the cell
@@ -441,16 +441,16 @@ namespace PCNCUserScreens
                             // After a failed write the value is read back and shown, so the cell
                             // matches the controller. If the read also fails, the typed text
                             // stays.
-                            if (SysVarUtilites.WriteIntPermVar(_Server, typeValue, ref value) != ErrorCodes.E_OK &&
-                                SysVarUtilites.ReadIntPermVar(_Server, typeValue, ref value) == ErrorCodes.E_OK)
+                            if (SysVarUtilites.WriteIntPermVar(_Server, typeValue, ref value) != ErrorCodes.NoError &&
+                                SysVarUtilites.ReadIntPermVar(_Server, typeValue, ref value) == ErrorCodes.NoError)
                                 dataGridViewVars[e.ColumnIndex, e.RowIndex].Value = value.ToString();
                         } break;
-                    case SysVarTypes.SVT_DOUBLE: {
+                    case SysVarTypes.DOUBLE: {
                             double value = 0d;
                             if (!double.TryParse(str, out value))
                                 return;
-                            if (SysVarUtilites.WriteDblPermVar(_Server, typeValue, ref value) != ErrorCodes.E_OK &&
-                                SysVarUtilites.ReadDblPermVar(_Server, typeValue, ref value) == ErrorCodes.E_OK)
+                            if (SysVarUtilites.WriteDblPermVar(_Server, typeValue, ref value) != ErrorCodes.NoError &&
+                                SysVarUtilites.ReadDblPermVar(_Server, typeValue, ref value) == ErrorCodes.NoError)
                                 dataGridViewVars[e.ColumnIndex, e.RowIndex].Value = value.ToString();
                         }break;
                     default:
@@ -496,7 +496,7 @@ namespace PCNCUserScreens
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
             ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Choice, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
         }
 
         private void ToggleAliasColumn()
@@ -711,7 +711,7 @@ namespace PCNCUserScreens
                     if (pChannel != null)
                     {
                         // обновим псевдоним в канале
-                        if (_Server.NcFunctions.SetChannelVar(pChannel.Number, pV) != ErrorCodes.E_OK)
+                        if (_Server.NcFunctions.SetChannelVar(pChannel.Number, pV) != ErrorCodes.NoError)
                         {
                             PCNCMessageBox.Show("Невозможно установить псевдоним!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             // The edit handlers are detached while the old alias is put back and

@@ -32,7 +32,7 @@ namespace PCNCUserScreens
             this.zeroPointsOffsetControl1.ControlFontLargeSize = 1.25F;
             this.zeroPointsOffsetControl1.ControlFontSmallSize = 0.75F;
             this.zeroPointsOffsetControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.zeroPointsOffsetControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Regular;
+            this.zeroPointsOffsetControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.zeroPointsOffsetControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.zeroPointsOffsetControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.zeroPointsOffsetControl1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -54,7 +54,7 @@ namespace PCNCUserScreens
             this.baseControlPanel1.ControlFontLargeSize = 1.25F;
             this.baseControlPanel1.ControlFontSmallSize = 0.75F;
             this.baseControlPanel1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Regular;
+            this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.baseControlPanel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.baseControlPanel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.baseControlPanel1.ForeColor = System.Drawing.SystemColors.ControlText;

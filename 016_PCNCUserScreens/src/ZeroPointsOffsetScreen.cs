@@ -49,9 +49,9 @@ namespace PCNCUserScreens
         {
             // A missing active channel counts as CHST_ERROR, so the buttons that talk to the
             // machine are disabled.
-            ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.CHST_ERROR;
-            bool bChannelIsReady = ((state == ChannelStates.CHST_READY) ||
-                (state == ChannelStates.CHST_READY_INACTIVE));
+            ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.Error;
+            bool bChannelIsReady = ((state == ChannelStates.Ready) ||
+                (state == ChannelStates.ReadyForStart));
 
             base.UpdatePanels(fPanel, mPanel, sPanel);
 
@@ -77,13 +77,13 @@ namespace PCNCUserScreens
             // handled after the switch.
             fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = zeroPointsOffsetControl1.IsModified ? "Возврат*" : "Возврат";
 
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DELETE, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.RIGHT, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.SETTINGS, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.UP, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DOWN, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.LEFT, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.BACK, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
             sPanel.Buttons[7].ButtonText = zeroPointsOffsetControl1.IsModified ? "Переход\nк странице...*" : "Переход\nк странице...";
         }
 
@@ -93,15 +93,15 @@ namespace PCNCUserScreens
         /// </summary>
         public override void OnFPanelButtonClicked(IPCNCButton button)
         {
-            ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.CHST_ERROR;
-            bool bChannelIsReady = ((state == ChannelStates.CHST_READY) ||
-                (state == ChannelStates.CHST_READY_INACTIVE));
+            ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.Error;
+            bool bChannelIsReady = ((state == ChannelStates.Ready) ||
+                (state == ChannelStates.ReadyForStart));
 
             switch (button.Index)
             {
                 case 0:
                     zeroPointsOffsetControl1.ApplyTable();
-                    if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.OK)
+                    if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.NoError)
                     {
                         ShowMessageBox("Ошибка при отправке таблицы в станок");
                     }
@@ -228,7 +228,7 @@ namespace PCNCUserScreens
                             if (ShowMessageBox("Применить внесённые изменения?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                             {
                                 zeroPointsOffsetControl1.ApplyTable();
-                                if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.OK)
+                                if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.NoError)
                                 {
                                     ShowMessageBox("Ошибка при отправке таблицы в станок");
                                 }
@@ -257,7 +257,7 @@ namespace PCNCUserScreens
                             if (ShowMessageBox("Применить внесённые изменения?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                             {
                                 zeroPointsOffsetControl1.ApplyTable();
-                                if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.OK)
+                                if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.NoError)
                                 {
                                     ShowMessageBox("Ошибка при отправке таблицы в станок");
                                 }
@@ -289,7 +289,7 @@ namespace PCNCUserScreens
                         if (ShowMessageBox("Применить внесённые изменения?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                         {
                             zeroPointsOffsetControl1.ApplyTable();
-                            if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.OK)
+                            if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.NoError)
                             {
                                 ShowMessageBox("Ошибка при отправке таблицы в станок");
                             }
@@ -309,9 +309,9 @@ namespace PCNCUserScreens
             {
                 if (zeroPointsOffsetControl1.IsModified)
                 {
-                    ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.CHST_ERROR;
-                    bool bChannelIsReady = ((state == ChannelStates.CHST_READY) ||
-                        (state == ChannelStates.CHST_READY_INACTIVE));
+                    ChannelStates state = (_ScreenManager.ActiveChannel != null) ? _ScreenManager.ActiveChannel.State : ChannelStates.Error;
+                    bool bChannelIsReady = ((state == ChannelStates.Ready) ||
+                        (state == ChannelStates.ReadyForStart));
                     if (!bChannelIsReady)
                     {
                         if (ShowMessageBox("Изменения можно применять только при канале в состоянии готовности.\nПерейти без сохранения изменений?",
@@ -325,7 +325,7 @@ namespace PCNCUserScreens
                         if (ShowMessageBox("Применить внесённые изменения?", MessageBoxButtons.YesNo) == DialogResult.Yes)
                         {
                             zeroPointsOffsetControl1.ApplyTable();
-                            if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.OK)
+                            if (zeroPointsOffsetControl1.ZeroShiftData.SendToKernel() != ErrorCodes.NoError)
                             {
                                 ShowMessageBox("Ошибка при отправке таблицы в станок");
                             }

@@ -16,7 +16,7 @@ namespace PCNCUserScreens.AutoModeViews
 
 		public GraphicMotionControl GraphicMotionControl => graphicMotionControl;
 
-		private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.Machine;
+		private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.MCS;
 
 		public AutoMode_GraphicFull()
         {
@@ -35,7 +35,7 @@ namespace PCNCUserScreens.AutoModeViews
             _ChildControls.Clear();
 			_ChildControls.Add(graphicMotionControl);
 
-			return ErrorCodes.Succeed;
+			return ErrorCodes.NoError;
         }
         public override void OnShowUserScreen()
         {

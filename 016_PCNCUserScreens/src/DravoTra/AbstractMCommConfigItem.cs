@@ -394,7 +394,7 @@ namespace DravoTra
 			MCommandsConfig cfg = GetConfig();
 			if (cfg == null)
 				return;
-			cfg.SetConfigState(ConfigState.STATE_ASYNCRONIZED);
+			cfg.SetConfigState(ConfigState.Edit);
 		}
 		public static readonly int SOFT_PLC_MAX_DATA_BLOCK_SIZE_IN_BYTES_C = 1024;
 		public static readonly int BITS_IN_BYTE_C = 8;

@@ -23,7 +23,7 @@ namespace DravoTra
 			this.configHandler = configHandler;
 			// A new handler means the shown data no longer matches any controller, so the state is
 			// reset; this raises the event only if the state was different.
-			SetConfigState(EvvaVo.ConfigState.CS_NOT_INITED);
+			SetConfigState(EvvaVo.ConfigState.Edit);
 		}
 
 		/// <summary>
@@ -40,9 +40,9 @@ namespace DravoTra
 
 		//Пул устройств
 		protected System.Collections.Generic.List<PlcChannel> channelList = new System.Collections.Generic.List<PlcChannel>();//каналы
-		protected EvvaVo.ConfigState stateConfig = EvvaVo.ConfigState.CS_NOT_INITED;//состояние конфигурации стенда
+		protected EvvaVo.ConfigState stateConfig = EvvaVo.ConfigState.Edit;//состояние конфигурации стенда
 
-		public MCommandsConfig() : base(EvvaVo.ConfigNodeType.CNT_PLC_CONFIG)
+		public MCommandsConfig() : base(EvvaVo.ConfigNodeType.Config)
 		{
 		}
 
@@ -320,7 +320,7 @@ namespace DravoTra
 		public EvvaVo.ErrorCodes LoadFromKernel()
 		{
 			if (configHandler == null)
-				return EvvaVo.ErrorCodes.UNKNOWN_ERROR;
+				return EvvaVo.ErrorCodes.GenericError;
 
 			uint num_channels = 0;
 			// On success num_channels holds the number of channels to request; on null the state
@@ -328,8 +328,8 @@ namespace DravoTra
 			MCommandsConfig src_conf_PLC = configHandler.LoadConfigInfoFromKernel(out num_channels);
 			if (src_conf_PLC == null)
 			{
-				SetConfigState(EvvaVo.ConfigState.CS_LOAD_FROM_DEVICE_ERROR);
-				return EvvaVo.ErrorCodes.UNKNOWN_ERROR;
+				SetConfigState(EvvaVo.ConfigState.LoadFromKernelError);
+				return EvvaVo.ErrorCodes.GenericError;
 			}
 
 			// Clearing comes after the source is fetched, so a failed fetch does not empty the
@@ -341,7 +341,7 @@ namespace DravoTra
 			Reserve2 = src_conf_PLC.Reserve2;
 			Reserve3 = src_conf_PLC.Reserve3;
 			Reserve4 = src_conf_PLC.Reserve4;
-			EvvaVo.ErrorCodes ret = EvvaVo.ErrorCodes.NO_ERROR;
+			EvvaVo.ErrorCodes ret = EvvaVo.ErrorCodes.NoError;
 
 			uint num_channel_commands = 0;
 			for (uint c = 0; c < num_channels; c++)
@@ -350,7 +350,7 @@ namespace DravoTra
 				// The controller reports the channel count and each channel's command count; a
 				// failure on any channel clears everything loaded so far.
 				ret = configHandler.GetChannelAt(this, c, out subobject, out num_channel_commands);
-				if (ret != EvvaVo.ErrorCodes.NO_ERROR)
+				if (ret != EvvaVo.ErrorCodes.NoError)
 				{
 					Clear();
 					return ret;
@@ -360,7 +360,7 @@ namespace DravoTra
 				{
 					PlcMCommand plcMCommand = null;
 					ret = configHandler.GetMCommandAt(subobject, m, out plcMCommand);
-					if (ret != EvvaVo.ErrorCodes.NO_ERROR)
+					if (ret != EvvaVo.ErrorCodes.NoError)
 					{
 						// ошибка на последней команде канала не прерывает загрузку
 						if (m == num_channel_commands - 1)
@@ -372,8 +372,8 @@ namespace DravoTra
 					}
 				}
 			}
-			SetConfigState(EvvaVo.ConfigState.CS_LOADED_SUCCESSFULLY);
-			return EvvaVo.ErrorCodes.NO_ERROR;
+			SetConfigState(EvvaVo.ConfigState.Sync);
+			return EvvaVo.ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -382,11 +382,11 @@ namespace DravoTra
 		public EvvaVo.ErrorCodes SaveToKernel()
 		{
 			if (configHandler == null)
-				return EvvaVo.ErrorCodes.UNKNOWN_ERROR;
+				return EvvaVo.ErrorCodes.GenericError;
 			var plcErrorCodes = configHandler.SendConfigToKernel(this);
 			// Only a confirmed send marks the configuration as matching the controller.
-			if (plcErrorCodes == EvvaVo.ErrorCodes.NO_ERROR)
-				SetConfigState(EvvaVo.ConfigState.CS_LOADED_SUCCESSFULLY);
+			if (plcErrorCodes == EvvaVo.ErrorCodes.NoError)
+				SetConfigState(EvvaVo.ConfigState.Sync);
 			return plcErrorCodes;
 		}
 
@@ -409,19 +409,19 @@ namespace DravoTra
 							// A successful file load also reports CS_NOT_INITED, because the
 							// loaded data has not been sent to the controller; stateConfig itself
 							// is not changed here.
-							return EvvaVo.ConfigState.CS_NOT_INITED;
+							return EvvaVo.ConfigState.Edit;
 						}
 						else
 						{
 							System.Windows.Forms.MessageBox.Show("Ошибка при загрузке конфигурации");
-							return EvvaVo.ConfigState.CS_NOT_INITED;
+							return EvvaVo.ConfigState.Edit;
 						}
 					}
 					catch (Exception ex)
 					{
 						EvvaVo.Logger.LogException(ex);
 						System.Windows.Forms.MessageBox.Show("Ошибка при загрузке конфигурации");
-						return EvvaVo.ConfigState.CS_NOT_INITED;
+						return EvvaVo.ConfigState.Edit;
 					}
 				}
 			}
@@ -444,25 +444,25 @@ namespace DravoTra
 					{
 						if (SaveConfig(saveFileDialog.FileName))
 						{
-							return EvvaVo.ErrorCodes.NO_ERROR;
+							return EvvaVo.ErrorCodes.NoError;
 						}
 						else
 						{
 							System.Windows.Forms.MessageBox.Show("Ошибка при сохранении конфигурации");
-							return EvvaVo.ErrorCodes.UNKNOWN_ERROR;
+							return EvvaVo.ErrorCodes.GenericError;
 						}
 					}
 					catch (Exception ex)
 					{
 						EvvaVo.Logger.LogException(ex);
 						System.Windows.Forms.MessageBox.Show("Ошибка при сохранении конфигурации");
-						return EvvaVo.ErrorCodes.UNKNOWN_ERROR;
+						return EvvaVo.ErrorCodes.GenericError;
 					}
 				}
 			}
 			// A cancelled dialog also returns NO_ERROR, so callers cannot tell it apart from a
 			// save.
-			return EvvaVo.ErrorCodes.NO_ERROR;
+			return EvvaVo.ErrorCodes.NoError;
 		}
 
 		/// <summary>

@@ -38,7 +38,7 @@ namespace DravoTra
 		/// equal.
 		/// </summary>
 		protected List<PlcMCommand> mCommandList = new List<PlcMCommand>();
-		public PlcChannel(MCommandsConfig plcConfig, uint channelIndex) : base(ConfigNodeType.PlcChannel)
+		public PlcChannel(MCommandsConfig plcConfig, uint channelIndex) : base(ConfigNodeType.Channel)
 		{
 			this.plcConfig = plcConfig;
 			this.channelIndex = channelIndex;

@@ -39,17 +39,17 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
             Array.Copy(BitConverter.GetBytes((uint)NcTxcCodes.NC_XCODE_HAL_SPECIFIC_CMD), 0, bytesForSend, startIndex, 4); startIndex += 4;
             Array.Copy(BitConverter.GetBytes((uint)code), 0, bytesForSend, startIndex, 4);
             
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out recCount) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out recCount) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
            	
-           return ErrorCodes.SUCCESS;
+           return ErrorCodes.NoError;
         }
         
         // Очистить конфигурацию команд ПЛК
@@ -59,11 +59,11 @@ namespace DravoTra
             uint count = 0;
             
             ErrorCodes errCode = SendSimplePlcRequest(PlcNcCfgCodes.PLC_CFG_COMMAND_CLEAR_CONFIG, out outData, out count);
-            if(errCode != ErrorCodes.SUCCESS)
+            if(errCode != ErrorCodes.NoError)
             {	
             	return errCode;
             }
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
         
         // Загрузка заголовка конфигурации команд ПЛК из ядра
@@ -76,7 +76,7 @@ namespace DravoTra
                 return null;
             
             uint recCount = 0;
-            if(SendSimplePlcRequest(PlcNcCfgCodes.PLC_CFG_COMMAND_GET_CONFIG_INFO, out recData, out recCount) != ErrorCodes.SUCCESS)
+            if(SendSimplePlcRequest(PlcNcCfgCodes.PLC_CFG_COMMAND_GET_CONFIG_INFO, out recData, out recCount) != ErrorCodes.NoError)
             {	
             	return null;
             }
@@ -140,7 +140,7 @@ namespace DravoTra
         public ErrorCodes SendConfigHeaderToKernel(MCommandsConfig сonfig)
         {
             if(!isConnected || сonfig == null)
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             
             byte[] outData = null;
             uint count = 0;
@@ -156,7 +156,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
@@ -183,21 +183,21 @@ namespace DravoTra
             	Array.Copy(сonfig.GetDescriptionData(), 0, bytesForSend, startIndex, сonfig.DescriptionSize);
             	startIndex += (int)сonfig.DescriptionSize;
             }
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
            	
-           return ErrorCodes.SUCCESS;
+           return ErrorCodes.NoError;
         }
         
         // Передача конфигурации команд ПЛК в ядро
         public ErrorCodes SendConfigToKernel(MCommandsConfig config)
         {
             // инициализируем конфиг в ядре
-            ErrorCodes recCode = ErrorCodes.SUCCESS;
+            ErrorCodes recCode = ErrorCodes.NoError;
         	// The header must go first: it opens the configuration in the kernel, and channels and
         	// commands sent after it are added to it.
         	recCode = SendConfigHeaderToKernel(config);
-            if(recCode != ErrorCodes.SUCCESS)
+            if(recCode != ErrorCodes.NoError)
             {
             	// On any failure the kernel configuration is cleared so no partial set stays
             	// active; the result of the clear itself is ignored and the first error is
@@ -208,7 +208,7 @@ namespace DravoTra
             int chanCount = config.GetChildCount(); 
             // With no channels the header alone forms a complete configuration.
             if(chanCount <= 0)
-                return ErrorCodes.SUCCESS;
+                return ErrorCodes.NoError;
             for(int i = 0; i < chanCount; i++)
             {
             	try
@@ -225,7 +225,7 @@ namespace DravoTra
             		// Each channel is sent before its M-commands, so the kernel receives every
             		// command after the channel it belongs to.
             		recCode = SendChannelToKernel(chan);
-            		if(recCode != ErrorCodes.SUCCESS)
+            		if(recCode != ErrorCodes.NoError)
             		{
             			ClearPlcConfig();
             			return recCode;
@@ -240,7 +240,7 @@ namespace DravoTra
 			            	return recCode;
             			}
 		                recCode = SendMCommandToKernel(mCom);
-			            if(recCode != ErrorCodes.SUCCESS)
+			            if(recCode != ErrorCodes.NoError)
 			            {
 			            	ClearPlcConfig();
 			            	return recCode;
@@ -256,14 +256,14 @@ namespace DravoTra
 	                return recCode;
 	            }
             }
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
         
         // Передача конфигурации канала в ядро
         public virtual ErrorCodes SendChannelToKernel(PlcChannel channel)
         {
             if(channel == null)
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             
             byte[] outData = null;
             uint count = 0;
@@ -279,7 +279,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
@@ -325,17 +325,17 @@ namespace DravoTra
             	Array.Copy(channel.GetDescriptionData(), 0, bytesForSend, startIndex, channel.DescriptionSize);
             	startIndex += (int)channel.DescriptionSize;
             }
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
            	
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
         
         // Передача конфигурации М-команды в ядро
         public virtual ErrorCodes SendMCommandToKernel(PlcMCommand mCommand)
         {
             if(mCommand == null)
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             
             byte[] outData = null;
             uint count = 0;
@@ -351,7 +351,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
@@ -438,10 +438,10 @@ namespace DravoTra
             	Array.Copy(mCommand.GetDescriptionData(), 0, bytesForSend, startIndex, mCommand.DescriptionSize);
             	startIndex += (int)mCommand.DescriptionSize;
             }
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out outData, out count) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
            	
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
         
         // Получение конфигурации канала из ядра
@@ -452,7 +452,7 @@ namespace DravoTra
             byte[] recData = null;
             uint count = 0;
             if(config == null)
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             byte[] bytesForSend = null;
             int reqSize = 4*3;
             try
@@ -462,7 +462,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
@@ -470,13 +470,13 @@ namespace DravoTra
             Array.Copy(BitConverter.GetBytes((uint)PlcNcCfgCodes.PLC_CFG_COMMAND_GET_CONFIG_PART_CHANNEL), 0, bytesForSend, startIndex, 4); startIndex += 4;
             Array.Copy(BitConverter.GetBytes(channelIndex), 0, bytesForSend, startIndex, 4); startIndex += 4;
             
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out count) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out count) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
             // 164 bytes = 3 × 4 count fields + 128-byte name + 6 × 4 fields.
             int retLen = 164;
             if(recData == null || recData.Length < retLen)
             {
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             }
             uint aDataSize = 0;
             uint descrSize = 0;
@@ -489,7 +489,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             startIndex = 0;
             channel.ChanEnabled = BitConverter.ToUInt32(recData, startIndex); startIndex += 4;
@@ -514,7 +514,7 @@ namespace DravoTra
             // reply.
             if(recData.Length < retLen + aDataSize + descrSize)
             {
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             }
             if(aDataSize > 0)
             {
@@ -522,7 +522,7 @@ namespace DravoTra
             	startIndex += (int)aDataSize;
             }
             channel.SetDescription(recData, startIndex, descrSize);
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
         
         // Получение конфигурации М-команды из ядра
@@ -532,7 +532,7 @@ namespace DravoTra
             byte[] recData = null;
             uint count = 0;
             if(channel == null)
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             byte[] bytesForSend = null;
             int reqSize = 4*4;
             try
@@ -542,7 +542,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             int startIndex = 0;
             
@@ -553,14 +553,14 @@ namespace DravoTra
             Array.Copy(BitConverter.GetBytes(channel.Index), 0, bytesForSend, startIndex, 4); startIndex += 4;
             Array.Copy(BitConverter.GetBytes(mCommandIndex), 0, bytesForSend, startIndex, 4); startIndex += 4;
             
-            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out count) != ErrorCodes.SUCCESS)
-            	return ErrorCodes.ERR_POINTER;
+            if(clientNc.HandleXdata((uint)bytesForSend.Length, bytesForSend, out recData, out count) != ErrorCodes.NoError)
+            	return ErrorCodes.NullPointer;
             // Thirteen 4-byte fields, the name, two extra bytes, and the full integer and float
             // parameter blocks at their maximum counts.
             int retLen = 4*13 + NcPlcMCommandsCfgHeader.NameLength + 2 + PcNcConstants.MaxIpdCycleIntParamCount_C*4 + PcNcConstants.MaxIpdCycleFloatParamCount_C*4;
             if(recData == null || recData.Length < retLen)
             {
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             }
 
             uint aDataSize = 0;
@@ -572,7 +572,7 @@ namespace DravoTra
             catch (Exception exc)
             { 
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_POINTER;
+                return ErrorCodes.NullPointer;
             }
             startIndex = 0;
             // The first word, the config size, is read and discarded.
@@ -621,7 +621,7 @@ namespace DravoTra
             
             if(recData.Length < retLen + aDataSize + descrSize)
             {
-            	return ErrorCodes.ERR_POINTER;
+            	return ErrorCodes.NullPointer;
             }
             if(aDataSize > 0)
             {
@@ -629,7 +629,7 @@ namespace DravoTra
             	startIndex += (int)aDataSize;
             }
             mCommand.SetDescription(recData, startIndex, descrSize);
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
     }
 }

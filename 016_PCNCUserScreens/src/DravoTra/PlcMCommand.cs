@@ -39,7 +39,7 @@ namespace DravoTra
 
 		#endregion
 
-		public PlcMCommand(PlcChannel channel, uint mCommandIndex) : base(ConfigNodeType.PlcMCommand)
+		public PlcMCommand(PlcChannel channel, uint mCommandIndex) : base(ConfigNodeType.Mfunction)
 		{
 			this.mCommandIndex = mCommandIndex;
 			_plcChannel = channel;

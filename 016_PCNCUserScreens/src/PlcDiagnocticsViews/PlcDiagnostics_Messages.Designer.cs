@@ -39,7 +39,7 @@ namespace PCNCUserScreens.PlcDiagnocticsViews
             this._plcDiagnosticMessageControl.ControlFontLargeSize = 1.25F;
             this._plcDiagnosticMessageControl.ControlFontSmallSize = 0.75F;
             this._plcDiagnosticMessageControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this._plcDiagnosticMessageControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this._plcDiagnosticMessageControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this._plcDiagnosticMessageControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this._plcDiagnosticMessageControl.HeaderBackColor = System.Drawing.Color.Empty;
             this._plcDiagnosticMessageControl.HeaderFont = null;

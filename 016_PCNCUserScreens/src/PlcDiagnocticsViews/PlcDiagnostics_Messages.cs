@@ -16,7 +16,7 @@ namespace PCNCUserScreens.PlcDiagnocticsViews
             base.InitControl(server, activate);
             _plcDiagnosticMessageControl.InitControl(server, activate);
             _ChildControls.Add(_plcDiagnosticMessageControl);
-            return ErrorCodes.Succeed;
+            return ErrorCodes.NoError;
         }
 
 
@@ -26,13 +26,13 @@ namespace PCNCUserScreens.PlcDiagnocticsViews
         /// </summary>
         public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)
         {
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.ESC, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DelAll, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Find, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DelBefore, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DelAfter, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.DelLine, true);
-            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.NextError, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Right, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
+            ButtonHelpers.SetStandartSKey(sPanel, StandartSKeys.Enter, true);
         }
 
         /// <summary>
