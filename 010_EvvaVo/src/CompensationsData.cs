@@ -225,5 +225,52 @@ namespace EvvaVo
             _tables.Add(table);
             return ErrorCodes.NoError;
         }
+
+        /// <summary>
+        /// Добавляет таблицу осевой компенсации из файла измерений лазерного интерферометра (.rtl).
+        /// Берутся строки из двух чисел "позиция отклонение" (через пробел, табуляцию или ';'),
+        /// прочие строки пропускаются. Позиции должны идти с постоянным шагом; значение
+        /// компенсации - отклонение с обратным знаком. Номер оси задаётся потом в таблице.
+        /// </summary>
+        public ErrorCodes LoadTableFromRtl(string filename)
+        {
+            List<double[]> points = new List<double[]>();
+            try
+            {
+                foreach (string line in File.ReadAllLines(filename))
+                {
+                    string[] f = line.Split(new char[] { ' ', '\t', ';' }, StringSplitOptions.RemoveEmptyEntries);
+                    double pos, dev;
+                    if (f.Length == 2 && double.TryParse(f[0].Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out pos)
+                        && double.TryParse(f[1].Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out dev))
+                        points.Add(new double[] { pos, dev });
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.LogException(ex);
+                return ErrorCodes.Error_file_read;
+            }
+            if (points.Count < 2 || points.Count > ushort.MaxValue)
+                return ErrorCodes.Error_no_data;
+            double step = points[1][0] - points[0][0];
+            for (int i = 1; i < points.Count; i++)
+                if (step == 0 || Math.Abs(points[i][0] - points[i - 1][0] - step) > Math.Abs(step) * 1e-6)
+                    return ErrorCodes.Error_no_data;
+            CompensationTable table = new CompensationTable();
+            CompensationTableHeader h = table.header;
+            h.type = CompensationTableType.COMPENS_TABLE_LSEC;
+            h.start_point[0] = points[0][0];
+            h.increment[0] = step;
+            h.measures_count[0] = (ushort)points.Count;
+            table.measure_data = new CompensationValue[points.Count];
+            for (int i = 0; i < points.Count; i++)
+            {
+                table.measure_data[i] = new CompensationValue();
+                table.measure_data[i].v1 = -points[i][1];
+            }
+            _tables.Add(table);
+            return ErrorCodes.NoError;
+        }
     }
 }

@@ -77,7 +77,7 @@ namespace PCNCUserScreens
             InitGraphicSettings();
 
             _Layout = EvvaVo.Singleton<PcNcTerminalCommon.SettingsContainer>.Instance.LayoutSettings.PCNCLayout;
-            PcNcTerminalCommon.PCNCmode mainView = EvvaVo.Singleton<PcNcTerminalCommon.SettingsContainer>.Instance.LayoutSettings.PCNCAutoModeInitialView;
+            PcNcTerminalCommon.PCNCAutoModeView mainView = EvvaVo.Singleton<PcNcTerminalCommon.SettingsContainer>.Instance.LayoutSettings.PCNCAutoModeInitialView;
 
             PcNcTerminalCommon.BaseUserScreen view;
             if (_Layout == PcNcTerminalCommon.PCNCLayout.Standard)

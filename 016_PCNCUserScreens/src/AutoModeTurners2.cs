@@ -3,7 +3,7 @@ using DravoTra;
 using PcNcTerminalCommon;
 using PcNcCommClient;
 using System.Windows.Forms;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using VoxelModeling;
 using System.Drawing;
 using System.ComponentModel;

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Media;
 using DravoTra;
 using PcNcTerminalCommon;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using PCNCUserScreens.Properties;
 using EvvaVo;
 

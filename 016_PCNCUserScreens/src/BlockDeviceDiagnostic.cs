@@ -1,6 +1,5 @@
 using System;
 using System.Net.Sockets;
-using PcNcCommService;
 using EvvaVo;
 using GraphPlotter;
 using System.Drawing;

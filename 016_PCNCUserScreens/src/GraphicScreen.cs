@@ -38,7 +38,7 @@ namespace PCNCUserScreens
             plotterSettings.ScopeGraph = GraphPlotter.ScopeGraph.FullGraph; //множество графиков от 3.0 (для свойства Single использовать обработчик события AxisChanged)
 
             //Профили графиков
-            for (var n = 0; n < GraphMotionManager.Instance.DataStorage.CountGraphics; n++)
+            for (var n = 0; n < Singleton<GraphMotionManager>.Instance.DataStorage.CountGraphics; n++)
             {
                 // All graphs start inactive. Graphs alternate between two colours by index, so
                 // even-numbered graphs are black and odd-numbered ones light slate gray.
@@ -228,7 +228,7 @@ namespace PCNCUserScreens
                     // This toggles the shared GraphMotionManager, not only this screen. The
                     // secondary panel caption and the status bar show the new value after
                     // UpdatePanels.
-                    GraphMotionManager.Instance.Enable = !GraphMotionManager.Instance.Enable;
+                    Singleton<GraphMotionManager>.Instance.Enable = !Singleton<GraphMotionManager>.Instance.Enable;
 
                     break;
             }
@@ -341,7 +341,7 @@ namespace PCNCUserScreens
         {
             // The plane is the two axis names joined, for example "X" + "Z" gives "XZ", or "X-"
             // when the vertical axis is missing.
-            HelpText = "Состояние графики: " + (GraphMotionManager.Instance.Enable ? "активна" : "неактивна") +
+            HelpText = "Состояние графики: " + (Singleton<GraphMotionManager>.Instance.Enable ? "активна" : "неактивна") +
                 ". Канал: " + graphicActiveChannel.Number + ". " + "Плоскость: " + plotterSettings.HorizontalAxisName + plotterSettings.VerticalAxisName + ". ";
         }
 
@@ -672,7 +672,7 @@ namespace PCNCUserScreens
         private void setSPanel(IPCNCPanel sPanel)
         {
             sPanel.Buttons[6].ButtonText = "Выбор канала";
-            sPanel.Buttons[7].ButtonText = GraphMotionManager.Instance.Enable ? "Отключить графику" : "Включить графику";
+            sPanel.Buttons[7].ButtonText = Singleton<GraphMotionManager>.Instance.Enable ? "Отключить графику" : "Включить графику";
         }
 
         //***********************************************************************************
@@ -735,7 +735,7 @@ namespace PCNCUserScreens
                 case 6: //Очистить
                     // Clearing removes only the stored graph of the channel shown, selected by the
                     // 0-based Channel_ID.
-                    GraphMotionManager.Instance.Clear(graphicScreenSettings.Channel_ID);
+                    Singleton<GraphMotionManager>.Instance.Clear(graphicScreenSettings.Channel_ID);
                     break;
                 case 7: //Возврат
                     fPanelState = GraphicMainPanelState.DefaultPanel;
@@ -811,7 +811,7 @@ namespace PCNCUserScreens
                     PCNCMessageBox.Show("Экспорт изображения");
                     break;
                 case 6: //Очистить
-                    GraphMotionManager.Instance.Clear(graphicScreenSettings.Channel_ID);
+                    Singleton<GraphMotionManager>.Instance.Clear(graphicScreenSettings.Channel_ID);
                     break;
                 case 7: //Возврат
                     fPanelState = GraphicMainPanelState.GraphParameters;

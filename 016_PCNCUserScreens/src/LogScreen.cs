@@ -83,7 +83,7 @@ namespace PCNCUserScreens
 				case LogControl.EwiFilter.Error:
 					ind = 4;
 					break;
-				case LogControl.EwiFilter.DevInfo:
+				case LogControl.EwiFilter.Info:
 					ind = 6;
 					break;
 				case LogControl.EwiFilter.Warning:
@@ -161,7 +161,7 @@ namespace PCNCUserScreens
 					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Warning;
 					break;
 				case 6:
-					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.DevInfo;
+					logControl1.EwiTypeFilter = logControl1.EwiTypeFilter = LogControl.EwiFilter.Info;
 					break;
 			}
 

@@ -6,7 +6,6 @@ using EvvaVo;
 using PcNcTerminalCommon;
 using DravoTra;
 using System.ComponentModel;
-using PCNCUserScreens.MDIModes;
 
 namespace PCNCUserScreens
 {

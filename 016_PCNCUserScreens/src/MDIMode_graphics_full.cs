@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using EvvaVo.PCNCItem;
 using EvvaVo;
-using EvvaVo.PCNCItem.Interface;
 using PcNcTerminalCommon;
 using DravoTra;
 

@@ -156,17 +156,17 @@ namespace PCNCUserScreens
 				// Without a server the click is ignored.
 				if ((_Server == null) || (_Server.NcFunctions == null))
 					return;
-				Server.NcFunctions.SetMeasControl(DiagMeasureControl.DIAG_CTRL_PROCESS);
+				Server.NcFunctions.SetMeasControl(DiagMeasureControl.Start);
 				break;
 			case 1:
 				if ((_Server == null) || (_Server.NcFunctions == null))
 					return;
-				Server.NcFunctions.SetMeasControl(DiagMeasureControl.DIAG_CTRL_INIT);
+				Server.NcFunctions.SetMeasControl(DiagMeasureControl.Clear);
 				break;
 			case 2:
 				if ((_Server == null) || (_Server.NcFunctions == null))
 					return;
-				Server.NcFunctions.SetMeasControl(DiagMeasureControl.DIAG_CTRL_STOP);
+				Server.NcFunctions.SetMeasControl(DiagMeasureControl.Stop);
 				break;
 			case 3:
 				measControl1.ReadMeasDataFromNc();

@@ -48,7 +48,7 @@ namespace PCNCUserScreens {
 
 		public ServiceScreen() {
 			InitializeComponent();
-			this.BackgroundImage = Singleton<CommonResourceManager>.Instance.GetObject("garrito");
+			this.BackgroundImage = (Image)Singleton<CommonResourceManager>.Instance.GetObject("garrito");
 			bUPSInUseAtStart = false;
 			ShowLogButton = false;
 			_currentMenuLevel = ServiceScreenMenuLevel.MainMenu;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using PcNcCommClient;
 using EvvaVo;
 using DravoTra;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using PcNcTerminalCommon;
 using VoxelModeling;
 using System.Drawing;

@@ -1,6 +1,6 @@
 using EvvaVo;
 using DravoTra;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using PcNcTerminalCommon;
 
 namespace PCNCUserScreens.AutoModeViews

@@ -1,6 +1,5 @@
 using PcNcCommClient;
-using PcNcCommClientApp;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using PcNcTerminalCommon;
 using System;
 using System.ComponentModel.Design;
