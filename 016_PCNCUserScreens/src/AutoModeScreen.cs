@@ -399,7 +399,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[5].ButtonText = "Привязка...";
             // Set zero here and referencing are available only in the current-support coordinate
             // system. Button 3 triggers UpdatePanels so these follow the cycle.
-            if (currentCoordSystem == EvvaVo.CoordinateSystemType.PCS)
+            if (currentCoordSystem == EvvaVo.CoordinateSystemType.UCS)
             {
                 sPanel.Buttons[4].ButtonEnabled = true;
                 sPanel.Buttons[5].ButtonEnabled = true;
@@ -617,7 +617,7 @@ namespace PCNCUserScreens
                         }
                         else if (currentCoordSystem == EvvaVo.CoordinateSystemType.MCS)
                         {
-                            currentCoordSystem = EvvaVo.CoordinateSystemType.PCS;
+                            currentCoordSystem = EvvaVo.CoordinateSystemType.UCS;
                         }
                         else
                         {

@@ -493,7 +493,7 @@ namespace PCNCUserScreens
             sPanel.Buttons[3].ButtonText = "Сменить систему координат";
             sPanel.Buttons[4].ButtonText = "Установить\n\"0\"в текущей\nпозиции";
             sPanel.Buttons[5].ButtonText = "Привязка...";
-            if (currentCoordSystem == CoordinateSystemType.PCS)
+            if (currentCoordSystem == CoordinateSystemType.UCS)
             {
                 sPanel.Buttons[4].ButtonEnabled = true;
                 sPanel.Buttons[5].ButtonEnabled = true;
@@ -696,7 +696,7 @@ namespace PCNCUserScreens
                 }
                 else if (currentCoordSystem == CoordinateSystemType.WCS)
                 {
-                    currentCoordSystem = CoordinateSystemType.PCS;
+                    currentCoordSystem = CoordinateSystemType.UCS;
                 }
                 else
                 {
