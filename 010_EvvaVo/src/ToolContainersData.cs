@@ -56,6 +56,15 @@ namespace EvvaVo
             return ec;
         }
 
+        public ErrorCodes SendToKernel()
+        {
+            byte[] data = new byte[MarshalHelper.SizeOf(_table)];
+            ErrorCodes ec = MarshalHelper.StructToByteArray(_table, ref data, 0);
+            if (ec != ErrorCodes.NoError)
+                return ec;
+            return ToolTableData.KernelExchange(_server, true, true, data);
+        }
+
         public bool Load(string filename)
         {
             try

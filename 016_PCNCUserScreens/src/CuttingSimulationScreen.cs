@@ -1476,7 +1476,7 @@ namespace PCNCUserScreens
             }
 
             ToolParam_t tool = new ToolParam_t();
-            if (tool_edge_index >= 4 || !_Server.ToolTable.GetTool(tool_index, ref tool))
+            if (tool_edge_index >= 4 || !_Server.ToolTable.GetTool((int)tool_index, ref tool))
             {
                 p.tool_ready = false;
             }
@@ -1500,7 +1500,7 @@ namespace PCNCUserScreens
 
             // In turning mode a MillingLatheTool gets a fixed orientation (theta = pi/2) in place
             // of the programmed angles.
-            if (p.tool_ready && p.tool.tool_group == ToolGroupType.MillingLatheTool
+            if (p.tool_ready && p.tool.tool_group == ToolGroupType.MillingCutters
                 && m_Settings.CuttingMode == CuttingSimulationMode.Turning)
             {
                 OriAnglesF ori = new OriAnglesF(0.0f, (float)Math.PI / 2, 0.0f);
