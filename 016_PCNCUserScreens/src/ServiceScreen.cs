@@ -240,7 +240,7 @@ namespace PCNCUserScreens {
 				}
 				case ServiceModes.SETTINGS: {
 					// Settings gets a new ThemesScreen each time rather than a persistent screen.
-					_ScreenManager.NewScreen(new ThemesScreen());
+					_ScreenManager.NewScreen(new SettingsScreen());
 					break;
 				}
 				case ServiceModes.DRIVEDIAGNOSTICS: {
