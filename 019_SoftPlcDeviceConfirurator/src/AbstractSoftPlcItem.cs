@@ -5,18 +5,6 @@ using EvvaVo;
 
 namespace SoftPlcDeviceConfirurator
 {
-	public class SoftPlcMsgEventArgs : EventArgs
-	{
-		public SoftPlcMsgTypes msgType;
-		public SoftPlcOpCodes opcode;
-
-		public SoftPlcMsgEventArgs(SoftPlcMsgTypes msgType, SoftPlcOpCodes opcode)
-		{
-			this.msgType = msgType;
-			this.opcode = opcode;
-		}
-	}
-
 	/// <summary>
 	/// Абстрактный класс элемента конфигурации устройства ПЛК
 	/// </summary>
@@ -475,7 +463,7 @@ namespace SoftPlcDeviceConfirurator
 			{
 				return;
 			}
-			config.SetConfigState(CfgState.MODIFIED);
+			config.SetConfigState(CfgState.Edit);
 		}
 
 

@@ -127,7 +127,7 @@ namespace SoftPlcDeviceConfirurator
 				Logger.LogException(exc);
 			}
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -186,7 +186,7 @@ namespace SoftPlcDeviceConfirurator
             recCount = 0;
 
             if (!this.isConnected || this.clientNc == null)
-                return ErrorCodes.LOGIC_ERR;
+                return ErrorCodes.GenericError;
 
 			byte[] sndData = null;
             try
@@ -196,7 +196,7 @@ namespace SoftPlcDeviceConfirurator
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.LOGIC_ERR;
+                return ErrorCodes.GenericError;
             }
 
             int sndOffset = 0;
@@ -208,74 +208,74 @@ namespace SoftPlcDeviceConfirurator
 
 
             ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 		#endregion
 
 		#region Функции-заготовки
 		/// <summary>
-		/// On any failure state is left as STARTUP_ERROR. At least 4 reply bytes are required,
+		/// On any failure state is left as SOFT_PLC_UNK_C. At least 4 reply bytes are required,
 		/// although only the low 16 bits are decoded as the state.
 		/// </summary>
 		public ErrorCodes GetSoftPlcState(out SoftPlcStates state)
 		{
-			state = SoftPlcStates.STARTUP_ERROR;
+			state = SoftPlcStates.SOFT_PLC_UNK_C;
 
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(    SoftPlcOpCodes.GET_PLC_STATE,
+			ErrorCodes err = SendSimpleSoftPlcRequest(    SoftPlcOpCodes.GetSoftPlcState,
 														  out recData,
 														  out recCount);
 			
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
 			if (recData == null || recData.Length < sizeof(UInt32))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			UInt32 newStateVal = BitConverter.ToUInt16(recData, 0);
 
 			if (!Enum.IsDefined(typeof(SoftPlcStates), (SoftPlcStates)newStateVal))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			state = (SoftPlcStates)newStateVal;
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
 		/// Same reply format as GetSoftPlcState, but asks for the model state with
-		/// GET_PLC_MODEL_STATE.
+		/// GetModelState.
 		/// </summary>
 		public ErrorCodes GetSoftPlcModelState(out SoftPlcStates state)
 		{
-			state = SoftPlcStates.STARTUP_ERROR;
+			state = SoftPlcStates.SOFT_PLC_UNK_C;
 
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.GET_PLC_MODEL_STATE,
+			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.GetModelState,
 														  out recData,
 														  out recCount);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
 			if (recData == null || recData.Length < sizeof(UInt32))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			UInt32 newStateVal = BitConverter.ToUInt16(recData, 0);
 
 			if (!Enum.IsDefined(typeof(SoftPlcStates), (SoftPlcStates)newStateVal))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			state = (SoftPlcStates)newStateVal;
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		public ErrorCodes StartSoftPlc()
@@ -283,14 +283,14 @@ namespace SoftPlcDeviceConfirurator
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.START_PLC,
+			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.RunPlcObjects,
 														out recData,
 														out recCount);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		public ErrorCodes StopSoftPlc()
@@ -298,14 +298,14 @@ namespace SoftPlcDeviceConfirurator
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.STOP_PLC,
+			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.StopPlcObjects,
 														out recData,
 														out recCount);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 		
 		public ErrorCodes ClearPlcConfig()
@@ -313,14 +313,14 @@ namespace SoftPlcDeviceConfirurator
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.CLEAR_PLC,
+			ErrorCodes err = SendSimpleSoftPlcRequest(  SoftPlcOpCodes.ResetAll,
 														out recData,
 														out recCount);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -337,11 +337,11 @@ namespace SoftPlcDeviceConfirurator
 			
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.GET_PLC_INFO,
+			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.SendCfgHeader,
 														  out recData,
 														  out recCount);
 
-			if (err !=  ErrorCodes.NO_ERROR)
+			if (err !=  ErrorCodes.NoError)
 				return null;
 
 			if (recData == null || recData.Length < 32)
@@ -418,23 +418,23 @@ namespace SoftPlcDeviceConfirurator
 
 		#region Подготовка Soft PLC к настройкам и передача настроек ситемы на ядро
 		/// <summary>
-		/// Only a model state of STARTED leads to a stop. Any other state is left as it is, and a
+		/// Only a model state of SOFT_PLC_RUN_C leads to a stop. Any other state is left as it is, and a
 		/// failed state query stops the sequence.
 		/// </summary>
 		public ErrorCodes StopSoftPlcIfNecessary()
 		{
-			ErrorCodes err = ErrorCodes.NO_ERROR;
+			ErrorCodes err = ErrorCodes.NoError;
 
-			SoftPlcStates state = SoftPlcStates.STARTUP_ERROR;
+			SoftPlcStates state = SoftPlcStates.SOFT_PLC_UNK_C;
 
 			err = GetSoftPlcModelState(out state);
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
-			if (state == SoftPlcStates.STARTED)
+			if (state == SoftPlcStates.SOFT_PLC_RUN_C)
 				return StopSoftPlc();
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 		
 		/// <summary>
@@ -445,7 +445,7 @@ namespace SoftPlcDeviceConfirurator
 		public ErrorCodes SendConfigHeaderToKernel(SoftPlcConfig plcConfig)
 		{
 			if (!this.isConnected || this.clientNc == null || plcConfig == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			byte[] recData = null;
 			UInt32 recCount = 0;
@@ -475,7 +475,7 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 
 			int sndOffset = 0;
@@ -483,7 +483,7 @@ namespace SoftPlcDeviceConfirurator
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.LOAD_PLC_INFO), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveCfgHeader), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			// The packet has a slot for the link_plc result, but nothing is written there. The
@@ -533,10 +533,10 @@ namespace SoftPlcDeviceConfirurator
             }
 
             ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -548,20 +548,20 @@ namespace SoftPlcDeviceConfirurator
 		/// </summary>
 		public ErrorCodes SendConfigToKernel(SoftPlcConfig plcConfig)
 		{
-			ErrorCodes err = ErrorCodes.NO_ERROR;
+			ErrorCodes err = ErrorCodes.NoError;
 
 			err = StopSoftPlcIfNecessary();
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
 			err = ClearPlcConfig();
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
 
 
 			err = SendConfigHeaderToKernel(plcConfig);
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 			{
 				ClearPlcConfig();
 				return err;
@@ -572,7 +572,7 @@ namespace SoftPlcDeviceConfirurator
 			int deviceCount = plcConfig.GetChildCount();
 			// A configuration with no devices is complete once the header has been sent.
 			if (deviceCount <= 0)
-				return ErrorCodes.NO_ERROR;
+				return ErrorCodes.NoError;
 
 			for (int i = 0; i < deviceCount; i++)
 			{
@@ -586,7 +586,7 @@ namespace SoftPlcDeviceConfirurator
 					}
 
 					err = SendDeviceToKernel(device);
-					if (err != ErrorCodes.NO_ERROR)
+					if (err != ErrorCodes.NoError)
 					{
 						ClearPlcConfig();
 						return err;
@@ -604,7 +604,7 @@ namespace SoftPlcDeviceConfirurator
 						}
 
 						err = SendSlotToKernel(slot );
-						if (err != ErrorCodes.NO_ERROR)
+						if (err != ErrorCodes.NoError)
 						{
 							ClearPlcConfig();
 							return err;
@@ -619,7 +619,7 @@ namespace SoftPlcDeviceConfirurator
 				}
 			}
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
         /// <summary>
@@ -630,7 +630,7 @@ namespace SoftPlcDeviceConfirurator
         public virtual ErrorCodes SendDeviceToKernel(SoftPlcDevice device)
         {
 			if (device == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
             byte[] recData = null;
             UInt32 recCount = 0;
@@ -667,7 +667,7 @@ namespace SoftPlcDeviceConfirurator
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.LOGIC_ERR;
+                return ErrorCodes.GenericError;
             }
 
             int sndOffset = 0;
@@ -675,7 +675,7 @@ namespace SoftPlcDeviceConfirurator
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.LOAD_DEVICE), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveDevice), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			// Enabled is sent as a UInt32 of 0 or 1.
@@ -756,10 +756,10 @@ namespace SoftPlcDeviceConfirurator
             }
 
             ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -769,7 +769,7 @@ namespace SoftPlcDeviceConfirurator
         public virtual ErrorCodes SendSlotToKernel(SoftPlcSlot slot)
         {
 			if (slot == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			byte[] recData = null;
 			UInt32 recCount = 0;
@@ -803,7 +803,7 @@ namespace SoftPlcDeviceConfirurator
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.LOGIC_ERR;
+                return ErrorCodes.GenericError;
             }
 
             int sndOffset = 0;
@@ -811,7 +811,7 @@ namespace SoftPlcDeviceConfirurator
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.LOAD_SLOT), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveSlot), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)slot.SlotType), 0, sndData, sndOffset, sizeof(UInt32));
@@ -872,10 +872,10 @@ namespace SoftPlcDeviceConfirurator
             }
 
             ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 		#endregion
 
@@ -890,23 +890,23 @@ namespace SoftPlcDeviceConfirurator
 			byte[] recData = null;
 			UInt32 recCount = 0;
 
-			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.GET_DEVICE_COUNT,
+			ErrorCodes err = SendSimpleSoftPlcRequest(SoftPlcOpCodes.GetDeviceCount,
 														out recData,
 														out recCount);
 
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 				return err;
 
 			if (recData == null || recData.Length < sizeof(UInt32))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			deviceCount = BitConverter.ToUInt32(recData, 0);
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
-		/// Request is 12 bytes: type, GET_DEVICE_AT and deviceIndex. The reply's fixed part is 76
+		/// Request is 12 bytes: type, SendDevice and deviceIndex. The reply's fixed part is 76
 		/// bytes, 17 UInt32 and one UInt64, followed by AddData and the description.
 		/// </summary>
 		public virtual ErrorCodes GetDeviceAt(SoftPlcConfig config, UInt32 deviceIndex, out SoftPlcDevice device)
@@ -917,7 +917,7 @@ namespace SoftPlcDeviceConfirurator
 			UInt32 recCount = 0;
 
 			if (config == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
             byte[] sndData = null;
             int sndDataSize = sizeof(UInt32) 
@@ -931,7 +931,7 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 			
 			int sndOffset = 0;
@@ -939,15 +939,15 @@ namespace SoftPlcDeviceConfirurator
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.GET_DEVICE_AT), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.SendDevice), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes(deviceIndex), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 			
 			ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
 			const int DEVICE_INFO_IN_BYTES = sizeof(UInt32) // state
 							+ sizeof(UInt32)// deviceType
@@ -969,7 +969,7 @@ namespace SoftPlcDeviceConfirurator
 							+ sizeof(UInt32);// descriptionSize
 
 			if (recData == null || recData.Length < DEVICE_INFO_IN_BYTES)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			
 			UInt32 enabled = 0;
 			UInt32 newDeviceValue = 0;
@@ -985,7 +985,7 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 
 			int offset = 0;
@@ -1000,7 +1000,7 @@ namespace SoftPlcDeviceConfirurator
 			offset += sizeof(UInt32);	
 			// An undefined device type stops parsing, so the remaining fields are not set.
 			if (!Enum.IsDefined(typeof(SoftPlcDeviceTypes), (SoftPlcDeviceTypes)newDeviceValue))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			device.DeviceType = (SoftPlcDeviceTypes)newDeviceValue;
 
@@ -1068,7 +1068,7 @@ namespace SoftPlcDeviceConfirurator
 			// DEVICE_INFO_IN_BYTES equals the offset reached here (76). The check therefore covers
 			// both variable parts, for example 76 + 4 + 10 = 90 bytes.
 			if (recData.Length < DEVICE_INFO_IN_BYTES + addDataSize + descrSize)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			if (addDataSize > 0)
 			{
@@ -1080,7 +1080,7 @@ namespace SoftPlcDeviceConfirurator
 			// Описание находится где-то в recData[]
 			device.SetDescription(recData, offset, descrSize);
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -1095,11 +1095,11 @@ namespace SoftPlcDeviceConfirurator
 			UInt32 recCount = 0;
 
 			if (device == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			byte[] sndData = null;
 			int sndDataSize = sizeof(UInt32)// x_data_types (4)
-							+ sizeof(UInt32)// код GET_SLOT_COUNT (4)
+							+ sizeof(UInt32)// код GetSlotCount (4)
 							+ sizeof(UInt32);// индекс устройства
 
 			try
@@ -1109,33 +1109,33 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 			int sndOffset = 0;
 
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.GET_SLOT_COUNT), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.GetSlotCount), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes(device.Index), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 			
 			ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
 			if (recData == null || recData.Length < sizeof(UInt32))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			slotCount = BitConverter.ToUInt32(recData, 0);
 			
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
-		/// Request is 16 bytes: type, GET_SLOT_AT, device index and slot index. The reply's fixed
+		/// Request is 16 bytes: type, SendSlot, device index and slot index. The reply's fixed
 		/// part is 13 UInt32, 52 bytes.
 		/// </summary>
 		public virtual ErrorCodes GetSlotAt(SoftPlcDevice device, UInt32 slotIndex, out SoftPlcSlot slot)
@@ -1146,11 +1146,11 @@ namespace SoftPlcDeviceConfirurator
 			UInt32 recCount = 0;
 
 			if (device == null)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			byte[] sndData = null;
 			int sndDataSize = sizeof(UInt32) // x_data_types (4)
-							+ sizeof(UInt32) // код GET_SLOT_AT (4)
+							+ sizeof(UInt32) // код SendSlot (4)
 							+ sizeof(UInt32) // индекс устройства
 							+ sizeof(UInt32);// индекс слота
 
@@ -1161,7 +1161,7 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 			
 			int sndOffset = 0;
@@ -1169,7 +1169,7 @@ namespace SoftPlcDeviceConfirurator
 			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
-			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.GET_SLOT_AT), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.SendSlot), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes(device.Index), 0, sndData, sndOffset, sizeof(UInt32));
@@ -1179,8 +1179,8 @@ namespace SoftPlcDeviceConfirurator
 			sndOffset += sizeof(UInt32);
 
 			ErrorCodes err = this.clientNc.HandleXdata((uint)sndData.Length, sndData, out recData, out recCount);
-            if (err != ErrorCodes.NO_ERROR)
-                return ErrorCodes.LOGIC_ERR;
+            if (err != ErrorCodes.NoError)
+                return ErrorCodes.GenericError;
 
 			const int SLOT_INFO_IN_BYTES = sizeof(UInt32)// type
 										+ sizeof(UInt32)// index
@@ -1200,7 +1200,7 @@ namespace SoftPlcDeviceConfirurator
 										+ sizeof(UInt32);// descriptionSize
 
 			if (recData == null || recData.Length < SLOT_INFO_IN_BYTES)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			
 			UInt32 newSlotType = 0;
 			
@@ -1219,14 +1219,14 @@ namespace SoftPlcDeviceConfirurator
 			catch (Exception exc)
 			{
 				Logger.LogException(exc);
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 			}
 
 			int offset = 0;
 			newSlotType = BitConverter.ToUInt32(recData, offset);
 			offset += sizeof(UInt32);
 			if (!Enum.IsDefined(typeof(SoftPlcSlotType), (SoftPlcSlotType)newSlotType))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			slot.SlotType = (SoftPlcSlotType)newSlotType;
 
@@ -1239,7 +1239,7 @@ namespace SoftPlcDeviceConfirurator
 			// Rejects a slot that the kernel reports under a different parent than the device that
 			// was asked for.
 			if (!(recParentIndex == device.Index))
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 
 			UInt32 recInpLen = BitConverter.ToUInt32(recData, offset);
@@ -1282,7 +1282,7 @@ namespace SoftPlcDeviceConfirurator
 			// SLOT_INFO_IN_BYTES equals the offset reached here (52). This keeps the AddData copy
 			// and the description read inside recData.
 			if (recData.Length < SLOT_INFO_IN_BYTES + addDataSize + descrSize)
-				return ErrorCodes.LOGIC_ERR;
+				return ErrorCodes.GenericError;
 
 			if (addDataSize > 0)
 			{
@@ -1296,7 +1296,7 @@ namespace SoftPlcDeviceConfirurator
 
 			
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
         }
         #endregion
     }

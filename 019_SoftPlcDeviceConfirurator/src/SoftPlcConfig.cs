@@ -28,12 +28,12 @@ namespace SoftPlcDeviceConfirurator
         protected uint reserve2 = 0u; //Резерв
         protected uint reserve3 = 0u; //Резерв
         protected uint reserve4 = 0u; //Резерв
-        protected CfgState stateConfig = CfgState.CFG_INVALID; //Текущее состояние конфигурации ПЛК
+        protected CfgState stateConfig = CfgState.Edit; //Текущее состояние конфигурации ПЛК
 
         #endregion
         #region Construction / destruction
 
-        public SoftPlcConfig( ) : base( CfgNodeType.NODE_ROOT ) { }
+        public SoftPlcConfig( ) : base( CfgNodeType.Config ) { }
 
         #endregion
 
@@ -55,7 +55,7 @@ namespace SoftPlcDeviceConfirurator
             // Changing the handler makes the configuration invalid, since what is held no longer
             // matches any controller core.
             this.configHandler = configHandler;
-            SetConfigState( CfgState.CFG_INVALID );
+            SetConfigState( CfgState.Edit );
         }
 
         #region Conversion operations
@@ -393,20 +393,20 @@ namespace SoftPlcDeviceConfirurator
                     if (false == this.LoadConfig(fileDialog.FileName))
                     {
                         MessageBox.Show("Ошибка при загрузке конфигурации");
-                        return CfgState.CFG_INVALID;
+                        return CfgState.Edit;
                     }
                 }
                 catch (Exception exc)
                 {
                     Logger.LogException(exc);
                     MessageBox.Show("Ошибка при загрузке конфигурации");
-                    return CfgState.CFG_INVALID;
+                    return CfgState.Edit;
                 }
             }
 
             // Even a successful load returns invalid, because the loaded configuration has not yet
             // been sent to the controller core.
-            return CfgState.CFG_INVALID;
+            return CfgState.Edit;
         }
 
         public ErrorCodes SaveToFile( )
@@ -419,7 +419,7 @@ namespace SoftPlcDeviceConfirurator
                 if ( fileDialog.ShowDialog( ) != DialogResult.OK )
                 {
                     // A cancelled dialog counts as success and shows no message.
-                    return ErrorCodes.ERR_CODE_NO_ERROR;
+                    return ErrorCodes.NoError;
                 }
 
                 try
@@ -427,18 +427,18 @@ namespace SoftPlcDeviceConfirurator
                     if ( false == this.SaveConfig( fileDialog.FileName ) )
                     {
                         MessageBox.Show( "Ошибка при сохранении конфигурации" );
-                        return ErrorCodes.ERR_CODE_ERROR;
+                        return ErrorCodes.GenericError;
                     }
                 }
                 catch ( Exception exc )
                 {
                     Logger.LogException( exc );
                     MessageBox.Show( "Ошибка при сохранении конфигурации" );
-                    return ErrorCodes.ERR_CODE_ERROR;
+                    return ErrorCodes.GenericError;
                 }
             }
 
-            return ErrorCodes.ERR_CODE_NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         #endregion
@@ -1029,58 +1029,58 @@ namespace SoftPlcDeviceConfirurator
             {
                 // Opening reads the configuration from the controller core; the view is refreshed
                 // only after a successful read.
-                case CfgOpCodes.CFG_OP_CODE_OPEN:
+                case CfgOpCodes.LoadFromKernel:
                     //Вызываем загрузку с логики
-                    if ( LoadFromKernel( ) != ErrorCodes.ERR_CODE_NO_ERROR )
+                    if ( LoadFromKernel( ) != ErrorCodes.NoError )
                     {
-                        return CfgState.CFG_INVALID;
+                        return CfgState.Edit;
                     }
                     else
                     {
                         //Вызываем обновление внешнего вида
                         UpdateGui( );
-                        return CfgState.CFG_READY;
+                        return CfgState.Sync;
                     }
-                case CfgOpCodes.CFG_OP_CODE_SAVE:
+                case CfgOpCodes.SaveToKernel:
                     //Вызываем отправку на логику
-                    if ( SaveToKernel( ) != ErrorCodes.ERR_CODE_NO_ERROR )
+                    if ( SaveToKernel( ) != ErrorCodes.NoError )
                     {
-                        return CfgState.CFG_INVALID;
+                        return CfgState.Edit;
                     }
                     else
                     {
-                        return CfgState.CFG_READY;
+                        return CfgState.Sync;
                     }
 
                 // Loading from a file always ends as invalid, whatever the user chose, since the
                 // file content is not yet in the controller core.
-                case CfgOpCodes.CFG_OP_CODE_LOAD:
+                case CfgOpCodes.LoadFromFile:
                     LoadFromFile();
                     UpdateGui();
-                    return CfgState.CFG_INVALID;
+                    return CfgState.Edit;
 
-                case CfgOpCodes.CFG_OP_CODE_SAVE_AS:
+                case CfgOpCodes.SaveToFile:
                     SaveToFile();
                     return old_state;
 
                 // After a clear the configuration is empty and so is marked invalid.
-                case CfgOpCodes.CFG_OP_CODE_CLEAR:
+                case CfgOpCodes.ClearConfig:
                     //Очищаем настройки в конфигураторе
                     Clear( );
 
                     //Вызываем обновление внешнего вида
                     UpdateGui( );
-                    return CfgState.CFG_INVALID;
+                    return CfgState.Edit;
 
-                case CfgOpCodes.CFG_OP_CODE_LOAD_FROM_SERCOS:
+                case CfgOpCodes.LoadFromSercos:
                     // The configuration is cleared before LoadFromSercos is called, and the result
                     // is always invalid.
                     Clear();
                     LoadFromSercos();
-                    return CfgState.CFG_INVALID;
+                    return CfgState.Edit;
 
                 default:
-                    return CfgState.CFG_INVALID;
+                    return CfgState.Edit;
             }
         }
 
@@ -1092,14 +1092,14 @@ namespace SoftPlcDeviceConfirurator
         {
             if (configHandler == null || configHandler.IsConnected == false)
             {
-                return ErrorCodes.ERR_CODE_ERROR;
+                return ErrorCodes.GenericError;
             }
             // The configuration info from the core is read before anything is cleared, so a failed
             // read leaves the current configuration in place.
             SoftPlcConfig cfg_info = configHandler.LoadConfigInfoFromKernel();
             if (cfg_info == null)
             {
-                return ErrorCodes.ERR_CODE_ERROR;
+                return ErrorCodes.GenericError;
             }
             Clear();
 
@@ -1109,10 +1109,10 @@ namespace SoftPlcDeviceConfirurator
             this.Description = cfg_info.Description;
 
             SoftPlcSlot slot;
-            ErrorCodes result = ErrorCodes.ERR_CODE_NO_ERROR;
+            ErrorCodes result = ErrorCodes.NoError;
             uint deviceIndex = 0u;
             result = configHandler.GetDeviceCount(out deviceIndex);
-            if (result != ErrorCodes.ERR_CODE_NO_ERROR)
+            if (result != ErrorCodes.NoError)
             {
                 Clear();
                 return result;
@@ -1124,14 +1124,14 @@ namespace SoftPlcDeviceConfirurator
             {
                 SoftPlcDevice device = null;
                 result = configHandler.GetDeviceAt(this, d, out device);
-                if (result != ErrorCodes.ERR_CODE_NO_ERROR)
+                if (result != ErrorCodes.NoError)
                 {
                     Clear();
                     return result;
                 }
                 uint slot_count = 0u;
                 result = configHandler.GetSlotCount(device, out slot_count);
-                if (result != ErrorCodes.ERR_CODE_NO_ERROR)
+                if (result != ErrorCodes.NoError)
                 {
                     Clear();
                     return result;
@@ -1139,7 +1139,7 @@ namespace SoftPlcDeviceConfirurator
                 for (uint s = 0u; s < slot_count; s++)
                 {
                     result = configHandler.GetSlotAt(device, s, out slot);
-                    if (result != ErrorCodes.ERR_CODE_NO_ERROR)
+                    if (result != ErrorCodes.NoError)
                     {
                         Clear();
                         return result;
@@ -1148,23 +1148,23 @@ namespace SoftPlcDeviceConfirurator
             }
             // The state becomes ready only after every device and every slot has been read without
             // error.
-            SetConfigState(CfgState.CFG_READY);
+            SetConfigState(CfgState.Sync);
 
-            return ErrorCodes.ERR_CODE_NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         public ErrorCodes SaveToKernel()
         {
             if (configHandler == null || configHandler.IsConnected == false)
             {
-                return ErrorCodes.ERR_CODE_ERROR;
+                return ErrorCodes.GenericError;
             }
             ErrorCodes result = configHandler.SendConfigToKernel(this);
-            if (result == ErrorCodes.ERR_CODE_NO_ERROR)
+            if (result == ErrorCodes.NoError)
             {
                 // The state is changed only on success; on failure the previous state is kept and
                 // the error code is returned.
-                SetConfigState(CfgState.CFG_READY);
+                SetConfigState(CfgState.Sync);
             }
             return result;
 
@@ -1173,7 +1173,7 @@ namespace SoftPlcDeviceConfirurator
         public ErrorCodes LoadFromSercos( )
         {
 
-            return ErrorCodes.ERR_CODE_ERROR;
+            return ErrorCodes.GenericError;
         }
 
         #endregion

@@ -49,7 +49,7 @@ namespace SoftPlcDeviceConfirurator
     /// All four reserve values start at zero; Clear resets them to zero again.
     /// </summary>
     public SoftPlcDevice(SoftPlcConfig plcConfig, UInt32 deviceIndex) : 
-      base(CfgNodeType.cntDevice)
+      base(CfgNodeType.Device)
     {
       this.plcConfig = plcConfig;
       this.deviceIndex = deviceIndex;

@@ -28,7 +28,7 @@ namespace SoftPlcDeviceConfirurator
 		protected uint reserve3 = 0;
 		protected uint reserve4 = 0;
 
-		public SoftPlcSlot( SoftPlcDevice device, uint slotIndex ) : base( CfgNodeType.SLOT )
+		public SoftPlcSlot( SoftPlcDevice device, uint slotIndex ) : base( CfgNodeType.Slot )
 		{
 			this.slotIndex = slotIndex;
 			this.plcDevice = device;
@@ -174,8 +174,8 @@ namespace SoftPlcDeviceConfirurator
 
 				switch ( plcDevice.DeviceType )
 				{
-					case SoftPlcDeviceTypes.TERMINAL_MODBUSTCP:
-					case SoftPlcDeviceTypes.LOCAL_BECKHOFF:
+					case SoftPlcDeviceTypes.Sercos3BusCoupler:
+					case SoftPlcDeviceTypes.Sercos3Drive:
 					// Входы
 					int connNum = (int)(plcDevice.InpPhysOffset / 128);
 					// The offset is counted from the start of the connection, not the device: a
@@ -192,10 +192,17 @@ namespace SoftPlcDeviceConfirurator
 					str += " (+ " + dataOffset.ToString() + ")";
 					return str;
 
-					case SoftPlcDeviceTypes.TERMINAL_KUKHTORIN:
-					case SoftPlcDeviceTypes.LOCAL_HSU:
-					case SoftPlcDeviceTypes.LOCAL_GENERAL:
-					case SoftPlcDeviceTypes.LOCAL_KEBA:
+					case SoftPlcDeviceTypes.UnknownDevice:
+					case SoftPlcDeviceTypes.EthercatBusCoupler:
+					case SoftPlcDeviceTypes.IoPort:
+					case SoftPlcDeviceTypes.CommonPlcMemory:
+					case SoftPlcDeviceTypes.R_1455:
+					case SoftPlcDeviceTypes.R_1456:
+					case SoftPlcDeviceTypes.ModbusHR:
+					case SoftPlcDeviceTypes.OuterIo:
+					case SoftPlcDeviceTypes.ModbusTcpDevice:
+					case SoftPlcDeviceTypes.ModbusRTUIo:
+					case SoftPlcDeviceTypes.ModbusRTUInpReg:
 					// These device types have no connection info, so the property is left empty.
 					return str;
 				}
