@@ -145,7 +145,7 @@ namespace SoftPlcVisualization
             byte[] buffer = null;
 
             //Подключаемся к памяти и получаем буфер данных
-            if (Server.NcFunctions.GetCommonPlcMemData(commonPlcMemAdressByte, 1, out buffer) != ErrorCodes.NoError)
+            if (Server.NcFunctions.GetCommonPlcMemData(commonPlcMemoryAdressByte, 1, out buffer) != ErrorCodes.NoError)
             {
                 // On a failed read the last shown colour and text stay as they were, so a lost
                 // read does not show as OFF.
@@ -156,7 +156,7 @@ namespace SoftPlcVisualization
             BitArray bits = new BitArray(buffer);
 
             //Считываем бит
-            bool state = bits[commonPlcMemBit];
+            bool state = bits[commonPlcMemoryBit];
 
             //Отображаем состояние бита
             SetState(state);

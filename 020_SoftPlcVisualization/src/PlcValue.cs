@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using EvvaVo;
+using FBComponents;
 
 namespace SoftPlcVisualization
 {
@@ -14,8 +15,8 @@ namespace SoftPlcVisualization
     {
         #region Attributes
         /// <summary>
-        /// Its numeric value is passed as the read length, so each member must cover what its case
-        /// decodes: 4 bytes for Digital, 8 for Analog.
+        /// Its numeric value is passed as the read length (1 byte for Bit, 4 for Digital); Analog
+        /// reads the 8 bytes of a double.
         /// </summary>
         private TypeValue valueType;
         private System.ComponentModel.IContainer components;
@@ -81,9 +82,9 @@ namespace SoftPlcVisualization
             /// 獲取普通PLC內存數據
             byte[] g_CommonPlcMemData = null;
             // Initialize must have bound a server first; this call is outside the try.
-            ErrorCodes ret = server.NcFunctions.GetCommonPlcMemData(commonPlcMemoryAdressByte, (uint)valueType, out g_CommonPlcMemData);
+            ErrorCodes ret = server.NcFunctions.GetCommonPlcMemData(commonPlcMemoryAdressByte, valueType == TypeValue.Analog ? sizeof(double) : (uint)valueType, out g_CommonPlcMemData);
             // On a failed read the label keeps its last text.
-            if(ret != ErrorCodes.NcNoError)
+            if(ret != ErrorCodes.NoError)
             {
                 return;
             }

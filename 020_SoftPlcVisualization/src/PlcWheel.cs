@@ -28,7 +28,8 @@ namespace SoftPlcVisualization
         private System.ComponentModel.IContainer components; // 元件容器
         private PictureBox pictureBox1;
         /// <summary>
-        /// Passed as the read length; UpdateData decodes the first four returned bytes as an Int32.
+        /// Length in 16-bit words; UpdateData reads twice as many bytes and decodes the first four as
+        /// an Int32.
         /// </summary>
         private uint commonPlcMemoryLength = 2;
         /// <summary>
@@ -125,8 +126,8 @@ namespace SoftPlcVisualization
             /// 獲取普通PLC內存數據
             byte[] g_CommonPlcMemData = null;
             // Initialize must have bound a server first; this call is outside the try.
-            ErrorCodes ret = Server.NcFunctions.GetCommonPlcMemData(commonPlcMemoryAdressByte, commonPlcMemoryLength, out g_CommonPlcMemData);
-            if (ret != ErrorCodes.NcNoError)
+            ErrorCodes ret = Server.NcFunctions.GetCommonPlcMemData(commonPlcMemoryAdressByte, commonPlcMemoryLength * sizeof(UInt16), out g_CommonPlcMemData);
+            if (ret != ErrorCodes.NoError)
             {
                 return;
             }
