@@ -74,7 +74,7 @@ namespace WinNcTestApp
       /////////////////////////////////////////////////////////////////////////////////
 			if( _Server.Session != null )
 			{
-			  // A session already running at init keeps the panel disabled until a SUPD_CREATEVIEW
+			  // A session already running at init keeps the panel disabled until a Start
 			  // update re-enables it.
 			  if( _Server.Session.IsSessionInProgress() == true )
 			  {
@@ -231,7 +231,7 @@ namespace WinNcTestApp
       // kinds are ignored.
       switch( args.updateKind )
       {
-        case SessionUpdateKind.SUPD_CLOSESESSION:
+        case SessionUpdateKind.End:
         {
 					// закрыли сессию
 					DlgBool dlg = new DlgBool(ChangeEnabled);
@@ -240,7 +240,7 @@ namespace WinNcTestApp
           BeginInvoke(dlg,new object[]{false});
         }
         break;
-        case SessionUpdateKind.SUPD_CREATEVIEW:
+        case SessionUpdateKind.Start:
         {
           // Открыли сессию.
           DlgBool dlg = new DlgBool(ChangeEnabled);
@@ -309,7 +309,7 @@ namespace WinNcTestApp
     private void server_ChangeServerState(object sender, AbstractServer.ChangeServerStateArgs args)
     {
       // Any state other than READY empties both grids, so no stale messages stay on screen.
-      if( args.state == ServerStates.READY )
+      if( args.state == ServerStates.Active )
       { 
         // Только сервер перешел в нужное состояние - перечитываем список EWI сообщений с сервера.
         UpdateData();
@@ -319,7 +319,7 @@ namespace WinNcTestApp
         // Переходим в ненадежное состояние сервера - очищаем список EWI сообщений. 
         ResetData();
         ResetPulseData();
-      }//if( args.state == ServerStates.READY )
+      }//if( args.state == ServerStates.Active )
     }
     
     /// <summary>
