@@ -9,14 +9,14 @@ namespace SoftPlcDeviceConfirurator
     /// <summary>
     /// Keeps the kernel's software PLC configuration in step with this application over the XData
     /// channel, and raises SoftPlcMsg for the kernel's asynchronous PLC messages. Every request
-    /// starts with XDATA_SOFT_PLC_MNGR and then an operation code. All numbers are written and read
+    /// starts with SubsystemID.SOFT_PLC_ID_C and then an operation code. All numbers are written and read
     /// with BitConverter in the machine's byte order.
     /// </summary>
     public class PlcConfigHandler
     {
         #region Класс-обработчик получения по ксорезу
         /// <summary>
-        /// Raised only for asynchronous packets of type XDATA_SOFT_PLC_MNGR whose message type and
+        /// Raised only for asynchronous packets of type SubsystemID.SOFT_PLC_ID_C whose message type and
         /// operation code are both defined enum values. Exceptions thrown by subscribers are logged
         /// and not passed on.
         /// </summary>
@@ -137,7 +137,7 @@ namespace SoftPlcDeviceConfirurator
 		/// </summary>
 		protected void AsyncXDataMessage(Int32 version, UInt32 relTime_in_mks, UInt32 data_ID, UInt32 data_len, byte[] data)
 		{
-			if (data_ID != (UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR)
+			if (data_ID != (UInt32)SubsystemID.SOFT_PLC_ID_C)
 				return;
 
 			if (data_len < 3 * sizeof(UInt32))
@@ -202,7 +202,7 @@ namespace SoftPlcDeviceConfirurator
             int sndOffset = 0;
             // This overload copies from index 0 of the source into index 0 of sndData, which
             // covers the first field.
-            Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), sndData, sizeof(UInt32));
+            Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), sndData, sizeof(UInt32));
             sndOffset += sizeof(UInt32);
             Array.Copy(BitConverter.GetBytes((UInt32)code), 0, sndData, sndOffset, sizeof(UInt32));
 
@@ -480,7 +480,7 @@ namespace SoftPlcDeviceConfirurator
 
 			int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveCfgHeader), 0, sndData, sndOffset, sizeof(UInt32));
@@ -672,7 +672,7 @@ namespace SoftPlcDeviceConfirurator
 
             int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveDevice), 0, sndData, sndOffset, sizeof(UInt32));
@@ -808,7 +808,7 @@ namespace SoftPlcDeviceConfirurator
 
             int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.ReceiveSlot), 0, sndData, sndOffset, sizeof(UInt32));
@@ -936,7 +936,7 @@ namespace SoftPlcDeviceConfirurator
 			
 			int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.SendDevice), 0, sndData, sndOffset, sizeof(UInt32));
@@ -1113,7 +1113,7 @@ namespace SoftPlcDeviceConfirurator
 			}
 			int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.GetSlotCount), 0, sndData, sndOffset, sizeof(UInt32));
@@ -1166,7 +1166,7 @@ namespace SoftPlcDeviceConfirurator
 			
 			int sndOffset = 0;
 
-			Array.Copy(BitConverter.GetBytes((UInt32)XDataTypes.XDATA_SOFT_PLC_MNGR), 0, sndData, sndOffset, sizeof(UInt32));
+			Array.Copy(BitConverter.GetBytes((UInt32)SubsystemID.SOFT_PLC_ID_C), 0, sndData, sndOffset, sizeof(UInt32));
 			sndOffset += sizeof(UInt32);
 
 			Array.Copy(BitConverter.GetBytes((UInt32)SoftPlcOpCodes.SendSlot), 0, sndData, sndOffset, sizeof(UInt32));
