@@ -69,6 +69,8 @@ namespace SoftPlcDeviceConfirurator
 			toolStrip.Items.Add("Пуск ПЛК", null, (s, e) => { configHandler.StartSoftPlc(); UpdateStates(); });
 			toolStrip.Items.Add("Стоп ПЛК", null, (s, e) => { configHandler.StopSoftPlc(); UpdateStates(); });
 
+			toolStrip.LayoutStyle = ToolStripLayoutStyle.Flow;
+
 			treeConfig.Dock = DockStyle.Fill;
 			treeConfig.HideSelection = false;
 			treeConfig.AfterSelect += (s, e) => propertyGrid.SelectedObject = e.Node.Tag;
