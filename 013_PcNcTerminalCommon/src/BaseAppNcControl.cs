@@ -149,9 +149,9 @@ namespace PcNcTerminalCommon
                 try
                 {
                     // Connected means the handle exists, the control is not destroyed, a server is
-                    // set, its state is exactly ConnectStates.Init and it exposes NcFunctions. Any
+                    // set, its state is exactly ConnectStates.Connected and it exposes NcFunctions. Any
                     // exception while reading these counts as not connected.
-                    if ((!IsHandleCreated) || (_server == null) || (_server.ConnectState != ConnectStates.Init) ||
+                    if ((!IsHandleCreated) || (_server == null) || (_server.ConnectState != ConnectStates.Connected) ||
                         (_server.NcFunctions == null) || (_is_destroyed == true))
                         return false;
                 }

@@ -27,11 +27,11 @@ namespace PcNcTerminalCommon
         /// </summary>
         public DialogResult ShowDialog()
         {
-            bool connected = Singleton<ConnectionManager>.Instance.ConnectState == ConnectStates.Init;
+            bool connected = Singleton<ConnectionManager>.Instance.ConnectState == ConnectStates.Connected;
             Show();
             while(_Result == DialogResult.None)
             {
-                if ((Singleton<ConnectionManager>.Instance.ConnectState != ConnectStates.Init) && connected)
+                if ((Singleton<ConnectionManager>.Instance.ConnectState != ConnectStates.Connected) && connected)
                     break;
                 if ((Singleton<ScreenManager>.Instance.AppClosing) || (Singleton<ScreenManager>.Instance.MainForm == null) || (isDestroyed))
                     break;

@@ -32,7 +32,7 @@ namespace PcNcTerminalCommon
 
                 ErrorCodes err = nc.GetChannelHandwheelAxNum(server.NcPanelActChannel.Number, (uint)i, out handwellAxNum);
 
-                if (err == ErrorCodes.Ok)
+                if (err == ErrorCodes.NoError)
                 {
                     if (handwellAxNum > 0)
                         handwellsAxList.Add((int)(handwellAxNum - 1));
@@ -66,7 +66,7 @@ namespace PcNcTerminalCommon
                 // Unlike GetChannelHandwellsAxes, the number is used as a position in the
                 // channel's axes list and the axis Index is returned. Numbers beyond the list
                 // count are skipped.
-                if (err == ErrorCodes.Ok
+                if (err == ErrorCodes.NoError
                     && handwellAxNum > 0
                     && ((AbstractAxesList)server.NcPanelActChannel.AxesList).GetCount() >= handwellAxNum)
                 {
@@ -110,30 +110,30 @@ namespace PcNcTerminalCommon
 
             switch (key)
             {
-                case StandartSKeys.PGUP:
+                case StandartSKeys.PageUp:
                     b.ButtonText = "Стр вверх";
                     break;
                 // Only the arrow keys get MultiClick, and their existing text is left as it is.
                 // MultiClick is never cleared here.
-                case StandartSKeys.UP:
+                case StandartSKeys.Up:
                     b.MultiClick = true;
                     break;
-                case StandartSKeys.LEFT:
+                case StandartSKeys.Left:
                     b.MultiClick = true;
                     break;
-                case StandartSKeys.RIGHT:
+                case StandartSKeys.Right:
                     b.MultiClick = true;
                     break;
-                case StandartSKeys.DOWN:
+                case StandartSKeys.Down:
                     b.MultiClick = true;
                     break;
-                case StandartSKeys.PGDN:
+                case StandartSKeys.PageDown:
                     b.ButtonText = "Стр вниз";
                     break;
-                case StandartSKeys.ENTER:
+                case StandartSKeys.Enter:
                     b.ButtonText = "Ввод";
                     break;
-                case StandartSKeys.TAB:
+                case StandartSKeys.Tab:
                     b.ButtonText = "Таб";
                     break;
             }
@@ -143,16 +143,16 @@ namespace PcNcTerminalCommon
 
         public static void FillStandartSButtons(IPCNCPanel sPanel, bool enter = true, bool tab = true)
         {
-            SetStandartSKey(sPanel, StandartSKeys.PGUP, true);
-            SetStandartSKey(sPanel, StandartSKeys.UP, true);
-            SetStandartSKey(sPanel, StandartSKeys.LEFT, true);
-            SetStandartSKey(sPanel, StandartSKeys.RIGHT, true);
-            SetStandartSKey(sPanel, StandartSKeys.DOWN, true);
-            SetStandartSKey(sPanel, StandartSKeys.PGDN, true);
+            SetStandartSKey(sPanel, StandartSKeys.PageUp, true);
+            SetStandartSKey(sPanel, StandartSKeys.Up, true);
+            SetStandartSKey(sPanel, StandartSKeys.Left, true);
+            SetStandartSKey(sPanel, StandartSKeys.Right, true);
+            SetStandartSKey(sPanel, StandartSKeys.Down, true);
+            SetStandartSKey(sPanel, StandartSKeys.PageDown, true);
             if (enter)
-                SetStandartSKey(sPanel, StandartSKeys.ENTER, true);
+                SetStandartSKey(sPanel, StandartSKeys.Enter, true);
             if (tab)
-                SetStandartSKey(sPanel, StandartSKeys.TAB, true);
+                SetStandartSKey(sPanel, StandartSKeys.Tab, true);
         }
 
         public static bool OnStandartSButtonClicked(IPCNCButton button, out string keys)
@@ -162,28 +162,28 @@ namespace PcNcTerminalCommon
             // empty; any other button returns false.
             switch (button.Index)
             {
-                case (int)StandartSKeys.PGUP:
+                case (int)StandartSKeys.PageUp:
                     keys = "{PGUP}";
                     break;
-                case (int)StandartSKeys.UP:
+                case (int)StandartSKeys.Up:
                     keys = "{UP}";
                     break;
-                case (int)StandartSKeys.LEFT:
+                case (int)StandartSKeys.Left:
                     keys = "{LEFT}";
                     break;
-                case (int)StandartSKeys.RIGHT:
+                case (int)StandartSKeys.Right:
                     keys = "{RIGHT}";
                     break;
-                case (int)StandartSKeys.DOWN:
+                case (int)StandartSKeys.Down:
                     keys = "{DOWN}";
                     break;
-                case (int)StandartSKeys.PGDN:
+                case (int)StandartSKeys.PageDown:
                     keys = "{PGDN}";
                     break;
-                case (int)StandartSKeys.ENTER:
+                case (int)StandartSKeys.Enter:
                     keys = "{ENTER}";
                     break;
-                case (int)StandartSKeys.TAB:
+                case (int)StandartSKeys.Tab:
                     Singleton<ScreenManager>.Instance.ActiveScreen.TabButtonPress();
                     return true;
                 default:

@@ -42,15 +42,15 @@ namespace PcNcTerminalCommon
             try
             {
                 _keys_images = new Dictionary<StandartSKeys, Image>();
-                _keys_images.Add(StandartSKeys.PgUp, GetResourceImage(CommonResources.PageUp));
+                _keys_images.Add(StandartSKeys.PageUp, GetResourceImage(CommonResources.PageUp));
                 _keys_images.Add(StandartSKeys.Up, GetResourceImage(CommonResources.Up));
                 _keys_images.Add(StandartSKeys.Left, GetResourceImage(CommonResources.Left));
                 _keys_images.Add(StandartSKeys.Right, GetResourceImage(CommonResources.Right));
                 _keys_images.Add(StandartSKeys.Down, GetResourceImage(CommonResources.Down));
-                _keys_images.Add(StandartSKeys.PgDn, GetResourceImage(CommonResources.PageDown));
+                _keys_images.Add(StandartSKeys.PageDown, GetResourceImage(CommonResources.PageDown));
                 _keys_images.Add(StandartSKeys.Enter, GetResourceImage(CommonResources.Enter));
                 _keys_images.Add(StandartSKeys.Tab, GetResourceImage(CommonResources.Tab));
-                _keys_images.Add(StandartSKeys.Check, GetResourceImage(CommonResources.Checked));
+                _keys_images.Add(StandartSKeys.Checked, GetResourceImage(CommonResources.Checked));
             }
             catch (Exception ex) { Logger.LogException(ex); }
             // Each call to Init adds another pair of handlers.
@@ -87,14 +87,14 @@ namespace PcNcTerminalCommon
 
         private void SetStartButtonState(ChannelStates activeChannelState)
         {
-            // WaitingCommandApply and WaitingProgramStart mean ready for start, WaitingProgramStop
+            // Ready and ReadyForStart mean ready for start, Run
             // means ready for stop, and any other state disables the button.
-            if (activeChannelState == ChannelStates.WaitingCommandApply || 
-                activeChannelState == ChannelStates.WaitingProgramStart)
+            if (activeChannelState == ChannelStates.Ready || 
+                activeChannelState == ChannelStates.ReadyForStart)
             {
                 _StartButtonState = StartButtonStates.ReadyForStart;
             }
-            else if (activeChannelState == ChannelStates.WaitingProgramStop)
+            else if (activeChannelState == ChannelStates.Run)
             {
                 _StartButtonState = StartButtonStates.ReadyForStop;
             }
@@ -113,11 +113,11 @@ namespace PcNcTerminalCommon
             bool waitingForStart = MTDvector.WaitingForStart;
             // While the channel waits for a program stop, a vector that waits for start turns the
             // button back to start. Other channel states are left as they are.
-            if (Singleton<ScreenManager>.Instance.ActiveChannel.State == ChannelStates.WaitingProgramStop & waitingForStart)
+            if (Singleton<ScreenManager>.Instance.ActiveChannel.State == ChannelStates.Run & waitingForStart)
             {
                 _StartButtonState = StartButtonStates.ReadyForStart;
             }
-            else if(Singleton<ScreenManager>.Instance.ActiveChannel.State == ChannelStates.WaitingProgramStop)
+            else if(Singleton<ScreenManager>.Instance.ActiveChannel.State == ChannelStates.Run)
             {
                 _StartButtonState = StartButtonStates.ReadyForStop;
             }

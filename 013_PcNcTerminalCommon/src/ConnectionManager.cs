@@ -129,7 +129,7 @@ namespace PcNcTerminalCommon
                 if (_Client != null &&
                     _Client.ClientInfo != null)
                 {
-                    _Client.NcFunctions.SetClientState(_Client.ClientInfo.Index, value ? NcClientStates.Active : NcClientStates.Inactive);
+                    _Client.NcFunctions.SetClientState(_Client.ClientInfo.Index, value ? NcClientStates.Active : NcClientStates.Connected);
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace PcNcTerminalCommon
             {
                 if (_Client != null)
                     return _Client.ConnectState;
-                return ConnectStates.DisConnected;
+                return ConnectStates.Disconnected;
             }
         }
 
@@ -216,7 +216,7 @@ namespace PcNcTerminalCommon
         /// </summary>
         public bool ConnectSync()
         {
-            FireConnectionStateChanged(ConnectStates.Connecting);
+            FireConnectionStateChanged(ConnectStates.ConnectInProgress);
             bool res = false;
             PcNcDebugConstants.TraceConnectInfo("Connect - begin");
             try
@@ -411,7 +411,7 @@ namespace PcNcTerminalCommon
             // Объявляем описатель
             eRes = _Client.NcFunctions.SetClientDescr(iClient, _TerminalDescription);
             // Объявляем тип терминала Garrito
-            eRes = _Client.NcFunctions.SetClientType(iClient, NcClientTypes.Garrito);
+            eRes = _Client.NcFunctions.SetClientType(iClient, NcClientTypes.Terminal);
             // Объявляем состояние терминала активно
             eRes = _Client.NcFunctions.SetClientState(iClient, NcClientStates.Active);
 
@@ -475,7 +475,7 @@ namespace PcNcTerminalCommon
             {
                 try
                 {
-                    FireConnectionStateChanged(ConnectStates.DisConnecting);
+                    FireConnectionStateChanged(ConnectStates.DisconnectInProgress);
                     _Client.CommClientsChanged -= _Client_CommClientsChanged;
                     _Client.ChangeConnectState -= new OnChangeConnectState(client_ChangeConnectState);
                     _Client.ServerExit -= new EventHandler<EventArgs>(client_ServerExit);
@@ -491,7 +491,7 @@ namespace PcNcTerminalCommon
                     _Client = null;
                     iNcClient = null;
                     AddStringToOutput("Терминальный клиент станка уничтожен");
-                    // _Client is null at this point, so ConnectState reports DisConnected.
+                    // _Client is null at this point, so ConnectState reports Disconnected.
                     FireConnectionStateChanged(ConnectState);
                 }
                 catch (Exception ex)
@@ -517,7 +517,7 @@ namespace PcNcTerminalCommon
 
         /// <summary>
         /// Keeps the hardware panel bound to this terminal in step with it. For a matching
-        /// GarritoPanel with PortActivity set, every connected client described like that panel gets
+        /// NC_TCP_PANEL panel with PortActivity set, every connected client described like that panel gets
         /// this terminal's active flag and channel. Listeners are notified in every case.
         /// </summary>
         void _Client_CommClientsChanged(object sender, EventArgs e)
@@ -527,7 +527,7 @@ namespace PcNcTerminalCommon
                 NcPanelMachParamHolder panel = _Client.MachParams.DataHolder.Hardware.PanelsHardware[i];
                 if (panel.TerminalDescription == _TerminalDescription)
                 {
-                    if (panel.PortType == NCPanelsType.GarritoPanel &&
+                    if (panel.PortType == NCPanelsType.NC_TCP_PANEL &&
                         panel.PortActivity)
                     {
                         _Client.ConnectedClients.ForEach(c =>
@@ -536,7 +536,7 @@ namespace PcNcTerminalCommon
                             {
                                 if (c.IsActive != Active)
                                 {
-                                    _Client.SetClientState(c.Index, Active ? NcClientStates.Active : NcClientStates.Inactive);
+                                    _Client.SetClientState(c.Index, Active ? NcClientStates.Active : NcClientStates.Connected);
                                 }
                                 if (c.ChannelNumber != _Client.ClientInfo.ChannelNumber)
                                 {
@@ -630,7 +630,7 @@ namespace PcNcTerminalCommon
                         _Client.PanelHandler.ActiveOpPanel.HidePanel();
             }
             else if (_Client != null &&
-                     ConnectState == ConnectStates.DisConnected &&
+                     ConnectState == ConnectStates.Disconnected &&
                      _Client.PanelHandler == null)
             {
                 // Created once per disconnected period. DestroyDisconnectedOpPanel clears it on

@@ -157,7 +157,7 @@ namespace PcNcTerminalCommon
 
             try
             {
-                if (axis.Server.NcFunctions.DriverReadDrvStdData(NcDriverType.CtrlDriver, ref drvStd) != ErrorCodes.OK)
+                if (axis.Server.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drvStd) != ErrorCodes.NoError)
                 {
                     FillAllDriveDiagInfoWithValue(ref di, DriveDiagStatus.ErrorReading);
                     return;
@@ -172,7 +172,7 @@ namespace PcNcTerminalCommon
 
             // For non-Sercos drives all flags become Disabled. Below, only DriveEnabled and
             // DriveReady are then filled from the command data.
-            if (drvStd.DriveType != InterruptHandlerType.Sercos)
+            if (drvStd.DriveType != InterruptHandlerType.Sercos2)
             {
                 isSercosDrive = false;
                 FillAllDriveDiagInfoWithValue(ref di, DriveDiagStatus.Disabled);
@@ -190,7 +190,7 @@ namespace PcNcTerminalCommon
                     {
                         HMI_SERVICE_CHN serviceData;
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
-                                        InterruptHandlerType.Sercos,
+                                        InterruptHandlerType.Sercos2,
                                         SERCOS_PARAM_TYPE.S,
                                         0,
                                         135,
@@ -198,7 +198,7 @@ namespace PcNcTerminalCommon
                                         0,
                                         drvStd.DriveAddress,
                                         out serviceData
-                                        ) != ErrorCodes.OK)
+                                        ) != ErrorCodes.NoError)
                         {
                             di.DriveReady = DriveDiagStatus.ErrorReading;
                         }
@@ -226,7 +226,7 @@ namespace PcNcTerminalCommon
 
                         HMI_SERVICE_CHN serviceData;
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
-                                        InterruptHandlerType.Sercos,
+                                        InterruptHandlerType.Sercos2,
                                         SERCOS_PARAM_TYPE.S,
                                         0,
                                         12,
@@ -234,7 +234,7 @@ namespace PcNcTerminalCommon
                                         0,
                                         drvStd.DriveAddress,
                                         out serviceData
-                                        ) != ErrorCodes.OK)
+                                        ) != ErrorCodes.NoError)
                         {
                             di.DriveTempWarning = DriveDiagStatus.ErrorReading;
                             di.HeatsinkTempWarning = DriveDiagStatus.ErrorReading;
@@ -252,7 +252,7 @@ namespace PcNcTerminalCommon
                             // Runs only if the first read succeeded. Its failure overwrites any
                             // Warning with ErrorReading.
                             if (axis.Server.Sercans_Hmi_ReadSimpleValue(
-                                            InterruptHandlerType.Sercos,
+                                            InterruptHandlerType.Sercos2,
                                             SERCOS_PARAM_TYPE.S,
                                             0,
                                             11,
@@ -260,7 +260,7 @@ namespace PcNcTerminalCommon
                                             0,
                                             drvStd.DriveAddress,
                                             out serviceData
-                                            ) != ErrorCodes.OK)
+                                            ) != ErrorCodes.NoError)
                             {
                                 di.DriveTempWarning = DriveDiagStatus.ErrorReading;
                                 di.HeatsinkTempWarning = DriveDiagStatus.ErrorReading;
@@ -278,7 +278,7 @@ namespace PcNcTerminalCommon
                         // The measuring reads run whatever the temperature results were. Bit 0 set
                         // means active; clear gives Warning.
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
-                                        InterruptHandlerType.Sercos,
+                                        InterruptHandlerType.Sercos2,
                                         SERCOS_PARAM_TYPE.S,
                                         0,
                                         405,
@@ -286,7 +286,7 @@ namespace PcNcTerminalCommon
                                         0,
                                         drvStd.DriveAddress,
                                         out serviceData
-                                        ) != ErrorCodes.OK)
+                                        ) != ErrorCodes.NoError)
                         {
                             di.Measuring1Active = DriveDiagStatus.ErrorReading;
                         }
@@ -296,7 +296,7 @@ namespace PcNcTerminalCommon
                         }
 
                         if (axis.Server.Sercans_Hmi_ReadSimpleValue(
-                                        InterruptHandlerType.Sercos,
+                                        InterruptHandlerType.Sercos2,
                                         SERCOS_PARAM_TYPE.S,
                                         0,
                                         406,
@@ -304,7 +304,7 @@ namespace PcNcTerminalCommon
                                         0,
                                         drvStd.DriveAddress,
                                         out serviceData
-                                        ) != ErrorCodes.OK)
+                                        ) != ErrorCodes.NoError)
                         {
                             di.Measuring2Active = DriveDiagStatus.ErrorReading;
                         }

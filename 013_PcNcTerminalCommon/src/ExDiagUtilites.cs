@@ -21,13 +21,13 @@ namespace PcNcTerminalCommon
             // State is left as the caller passed it when the server is missing; it is reset to
             // Unknown only after this check.
             if ((server == null) || (server.NcFunctions == null))
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
 
             // Reset before the request, so any failure below leaves Unknown rather than a stale
             // state.
             state = ExDiagStates.Unknown;
 
-            ErrorCodes retVal = ErrorCodes.OK;
+            ErrorCodes retVal = ErrorCodes.NoError;
             uint ret_count = 0;
             Byte[] ret_data = null;
             retVal = SendCommand(server, ExDiagCommands.GetState, 0, out ret_data, out ret_count);
@@ -36,7 +36,7 @@ namespace PcNcTerminalCommon
             {
                 // The reply must be exactly 4 bytes holding one UInt32. Any other length, a null
                 // buffer or a send error reports NotFound.
-                if ((retVal == ErrorCodes.OK) && (ret_count == 4) && (ret_data != null))
+                if ((retVal == ErrorCodes.NoError) && (ret_count == 4) && (ret_data != null))
                 {
                     // BitConverter reads in the machine's byte order. The value is cast without
                     // checking that it is a defined ExDiagStates member.
@@ -44,16 +44,16 @@ namespace PcNcTerminalCommon
                 }
                 else
                 {
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
             }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -113,14 +113,14 @@ namespace PcNcTerminalCommon
             if ((server == null) || (server.NcFunctions == null))
             {
                 errorText = "Сервера нет или он неработоспособен";
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
-            ErrorCodes retVal = ErrorCodes.OK;
+            ErrorCodes retVal = ErrorCodes.NoError;
             ExDiagRequestHeader_t header = new ExDiagRequestHeader_t();
             Byte[] reqData = null;
 
-            header.ID = SubsystemID.ExtendedDiagnostic;
+            header.ID = SubsystemID.DIAG_SUBS_ID_C;
             header.chanNum = chanNum;
             header.command_ID = command;
 
@@ -133,23 +133,23 @@ namespace PcNcTerminalCommon
                 if (header_size <= 0)
                 {
                     errorText = "Ошибка маршаллинга Marshal.SizeOf(header)";
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 reqData = new Byte[header_size];
                 retVal = StructToByteArray(header, ref reqData, 0);
 
-                if (retVal != ErrorCodes.OK)
+                if (retVal != ErrorCodes.NoError)
                 {
                     errorText = "Ошибка StructToByteArray";
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 // On failure the HandleXdata code is passed back unchanged rather than mapped to
                 // NotFound.
                 retVal = server.NcFunctions.HandleXdata((uint)header_size, reqData, out ret_data, out ret_count);
 
-                if (retVal != ErrorCodes.OK)
+                if (retVal != ErrorCodes.NoError)
                 {
                     errorText = "Ошибка HandleXdata, код ошибки " + retVal.ToString();
                     return retVal;
@@ -159,14 +159,14 @@ namespace PcNcTerminalCommon
             {
                 Logger.LogException(ex);
                 errorText = "Ошибка try/catch";
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
             // errorText is filled on success too, so callers cannot treat a non-empty text as an
             // error.
             errorText = "Команда отработана успешно, код команды " + command.ToString();
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace PcNcTerminalCommon
             if ((server == null) || (server.NcFunctions == null))
             {
                 errorText = "Сервера нет или он неработоспособен";
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
             // A null or empty buffer is accepted only with data_size 0, which gives a header-only
@@ -197,7 +197,7 @@ namespace PcNcTerminalCommon
                 if (data_size != 0)
                 {
                     errorText = "Длина данных не равна 0, хотя буфер пуст";
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
             }
 
@@ -205,7 +205,7 @@ namespace PcNcTerminalCommon
             if ((data != null) && (data.Length < data_size))
             {
                 errorText = "Длина данных больше величины буфера";
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
             // The payload is capped at TransmitBufferSize minus 100 bytes. The header size is not
@@ -213,15 +213,15 @@ namespace PcNcTerminalCommon
             if (data_size > (PcNcConstants.TransmitBufferSize - 100))
             {
                 errorText = "Длина данных слишком велика";
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
 
-            ErrorCodes retVal = ErrorCodes.OK;
+            ErrorCodes retVal = ErrorCodes.NoError;
             ExDiagRequestHeader_t header = new ExDiagRequestHeader_t();
             Byte[] reqData = null;
 
-            header.ID = SubsystemID.ExtendedDiagnostic;
+            header.ID = SubsystemID.DIAG_SUBS_ID_C;
             header.chanNum = chanNum;
             header.command_ID = ExDiagCommands.XData;
             // Tells the receiver how many payload bytes follow the header.
@@ -234,7 +234,7 @@ namespace PcNcTerminalCommon
                 if (header_size <= 0)
                 {
                     errorText = "Ошибка маршаллинга Marshal.SizeOf(header)";
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 // Layout is the header at offset 0, then the payload at header_size. A 16-byte
@@ -242,10 +242,10 @@ namespace PcNcTerminalCommon
                 reqData = new Byte[header_size + data_size];
                 retVal = StructToByteArray(header, ref reqData, 0);
 
-                if (retVal != ErrorCodes.OK)
+                if (retVal != ErrorCodes.NoError)
                 {
                     errorText = "Ошибка StructToByteArray";
-                    return ErrorCodes.NotFound;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 // Skipped for a zero size, so a null buffer never reaches Array.Copy.
@@ -254,7 +254,7 @@ namespace PcNcTerminalCommon
 
                 retVal = server.NcFunctions.HandleXdata((uint)(header_size + data_size), reqData, out ret_data, out ret_count);
 
-                if (retVal != ErrorCodes.OK)
+                if (retVal != ErrorCodes.NoError)
                 {
                     errorText = "Ошибка HandleXdata, код ошибки " + retVal.ToString();
                     return retVal;
@@ -265,13 +265,13 @@ namespace PcNcTerminalCommon
                 Logger.LogException(ex);
                 errorText = "Ошибка try/catch";
 
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
             // Only the reply length is reported; ret_data itself is not returned to the caller.
             errorText = "Xdata успешно переданы, возвращено " + ret_count.ToString() + " байт";
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace PcNcTerminalCommon
         public static ErrorCodes StructToByteArray(object obj, ref byte[] data, int offset)
         {
             if ((data == null) || (obj == null))
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
 
             // This is the size of the unmanaged layout, which can differ from the managed size.
             int size = Marshal.SizeOf(obj);
@@ -292,12 +292,12 @@ namespace PcNcTerminalCommon
             // The structure must fit between offset and the end of data; otherwise nothing is
             // written.
             if (size > data.Length - offset)
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
 
             IntPtr buff = Marshal.AllocHGlobal(size);
 
             if (buff == IntPtr.Zero)
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
 
             try
             {
@@ -310,10 +310,10 @@ namespace PcNcTerminalCommon
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.NotFound;
+                return ErrorCodes.Error_no_data;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

@@ -33,14 +33,14 @@ namespace PcNcTerminalCommon
             if (fData == null)
                 return false;
 
-            // Only executable files and the cycles directory are gated; everything else is
-            // allowed. Those need a level whose value is at most OEM's. fData must be an
+            // Only protected files and the cycles directory are gated; everything else is
+            // allowed. Those need a level whose value is at most MachineDeveloper's. fData must be an
             // NcFileInfo, or the cast throws.
-            if (((NcFileInfo)fData).Type.HasFlag(FileTypes.Exe) == false && fData.IsCyclesDirectory == false)
+            if (((NcFileInfo)fData).Type.HasFlag(FileTypes.Protected) == false && fData.IsCyclesDirectory == false)
                 return true;
 
             NcUserLevel curLevel = Singleton<ConnectionManager>.Instance.userManager.CurrentLevel;
-            if ((int)curLevel <= (int)NcUserLevel.OEM)
+            if ((int)curLevel <= (int)NcUserLevel.MachineDeveloper)
                 return true;
             else
                 return false;

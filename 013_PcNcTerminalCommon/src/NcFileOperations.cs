@@ -31,7 +31,7 @@ namespace PcNcTerminalCommon
                     MessageBoxIcon.Exclamation);
                 // Declining the overwrite returns Ok without copying.
                 if (res != DialogResult.Yes)
-                    return ErrorCodes.Ok;
+                    return ErrorCodes.NoError;
             }
             // create and copy
             return server.FileManager.CopyNcFileToPc(ncFile, pcFile, sessionGuid);

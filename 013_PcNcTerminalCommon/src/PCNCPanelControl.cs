@@ -420,9 +420,9 @@ namespace PcNcTerminalCommon
                 Logger.LogException(Ex);
                 // An out-of-range index or a failed marshal is logged and reported as GeneralError
                 // instead of being thrown.
-                return ErrorCodes.GeneralError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         private delegate void SetImageCallback(int index, Image img);
@@ -451,9 +451,9 @@ namespace PcNcTerminalCommon
             catch (Exception Ex)
             {
                 Logger.LogException(Ex);
-                return ErrorCodes.GeneralError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         #endregion

@@ -95,17 +95,17 @@ namespace PcNcTerminalCommon
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             ErrorCodes res = base.InitControl(server, activate);
-            if (res != ErrorCodes.ERR_NO)
+            if (res != ErrorCodes.NoError)
             {
                 return res;
             }
             if (_Server == null)
             {
-                return ErrorCodes.ERR_NO_SERVER_VARIABLE;
+                return ErrorCodes.NullPointer;
             }
             if (_Server.Session == null)
             {
-                return ErrorCodes.ERR_NO_SERVER_VARIABLE;
+                return ErrorCodes.NullPointer;
             }
             // If a session is already running when the dialog is set up, it is treated as a fresh
             // Begin so that it is still shown.
@@ -115,7 +115,7 @@ namespace PcNcTerminalCommon
                 SessionReasons reason = _Server.Session.GetReason(_Server.Session.ActiveSessionGuid);
                 SafeChangeSessionState(SessionUpdateKind.Start, reason, 0, 0);
             }
-            return ErrorCodes.ERR_NO;
+            return ErrorCodes.NoError;
         }
 
         public override void DestroyControl()

@@ -360,7 +360,7 @@ namespace PcNcTerminalCommon
 				&& Singleton<SettingsContainer>.Instance.MachineSettings.KillNcOnExit)
 			{
 				// Soft down NC
-				_Server.NcFunctions.NcExit(NcExitCodes.Exit);
+				_Server.NcFunctions.NcExit(NcExitCodes.NcExit_Shutdown);
 			}
 
 			if (Singleton<SettingsContainer>.Instance.MachineSettings.ShutdownTerminalDelayInSec > 0)
@@ -430,7 +430,7 @@ namespace PcNcTerminalCommon
 					{
 						UInt32 index = 0;
 						var err = _Server.NcFunctions.GetClientIndex(out index);
-						if (err == ErrorCodes.OK)
+						if (err == ErrorCodes.NoError)
 							_Server.NcFunctions.SetClientChannel(index, (uint)_ActiveChannel.Number);
 					}
 				}
@@ -496,7 +496,7 @@ namespace PcNcTerminalCommon
 		/// </summary>
 		public ScreenManager()
 		{
-			_feedUnitsType = FeedUnitsType.DEFAULT;
+			_feedUnitsType = FeedUnitsType.MM_Per_Minute;
 			_OpPanelData = new OpPanelData();
 			// The key tables have 256 entries, so any byte-sized key, image or text index from the
 			// controller has an entry.
@@ -809,7 +809,7 @@ namespace PcNcTerminalCommon
 				_Progress.InitControl(_Server, true);
 
 				PlcInfoData plcInfo = null;
-				if (server.NcFunctions.GetPlcInfo(out plcInfo) == ErrorCodes.OK)
+				if (server.NcFunctions.GetPlcInfo(out plcInfo) == ErrorCodes.NoError)
 					_Initialize_StatusBar();
 
 				// Runs after ActiveChannel is set, so the two selected slots end up holding the
@@ -867,8 +867,8 @@ namespace PcNcTerminalCommon
 					}
 					break;
 				case ConnectStates.Disconnected:
-				case ConnectStates.Connecting:
-				case ConnectStates.DisconnectedByExeption:
+				case ConnectStates.ConnectInProgress:
+				case ConnectStates.DisconnectInProgress:
 					if (!AppClosing && _ScreenStack != null)
 					{
 						bool alreadyConnected = false;
@@ -982,7 +982,7 @@ namespace PcNcTerminalCommon
 				if (ControlPanelUtilites.WasPressed(MKeyValue[i].state))
 				{
 					var err = ControlPanelUtilites.SendMKey(_Server, (uint)i, true, false);
-					if (err == ErrorCodes.OK)
+					if (err == ErrorCodes.NoError)
 					{
 						if (_MPanel.Visible == true)
 							PlcButtonClick(_MPanel.Buttons[i]);
@@ -1021,7 +1021,7 @@ namespace PcNcTerminalCommon
 					if (ControlPanelUtilites.WasPressed(FKeyValue[i].cur_state))
 					{
 						var err = ControlPanelUtilites.SendFKey(_Server, (uint)i, true, false);
-						if (err == ErrorCodes.OK)
+						if (err == ErrorCodes.NoError)
 							FPanelEventButtonClicked(_FPanel.Buttons[i]);
 					}
 				}
@@ -1186,7 +1186,7 @@ namespace PcNcTerminalCommon
 				MKeyEventArgs eArgs = eventArgs as MKeyEventArgs;
 
 
-				if (eArgs.key_state == KeyStateFlags.PRESSED)
+				if (eArgs.key_state == KeyStateFlags.Pressed)
 				{
 
 					// Pressed keys go to the side panel when it is visible, otherwise to the M
@@ -1298,7 +1298,7 @@ namespace PcNcTerminalCommon
 		{
 			try
 			{
-				ErrorCodes retVal = ErrorCodes.OK;
+				ErrorCodes retVal = ErrorCodes.NoError;
 				// Button indexes outside 0..255 have no entry in the 256-entry command tables and
 				// are ignored.
 				if (button.Index < 0 || button.Index > 255)
@@ -1312,7 +1312,7 @@ namespace PcNcTerminalCommon
 					byte currentBValue = new byte();
 
 					retVal = (ErrorCodes)Server.NcFunctions.GetPlcByte(PlcDeviceTypes.NCP_INT, PlcDataKinds.OUT_BIT, address, out currentBValue);
-					if (retVal != ErrorCodes.OK)
+					if (retVal != ErrorCodes.NoError)
 					{
 						return;
 					}
@@ -1332,7 +1332,7 @@ namespace PcNcTerminalCommon
 
 				//Полученный код ошибки - 0 - без ошибок, другое число - ошибка
 				//Вывод соответствующего диалога
-				if (retVal != EvvaVo.ErrorCodes.OK)
+				if (retVal != EvvaVo.ErrorCodes.NoError)
 				{
 					PCNCMessageBox.Show("Ошибка отправки М комманды!");
 				}
@@ -2128,10 +2128,10 @@ namespace PcNcTerminalCommon
 
 		private void ActiveChannelChangeChannelMtdVector(object sender, ChangeChannelGMTDVectorEventArgs args)
 		{
-			// The start prompt is shown only while the active channel waits for start in POS_WAIT.
+			// The start prompt is shown only while the active channel waits for start in Run.
 			// Any other vector change clears the info message.
 			if (ActiveChannel != null && ActiveChannel.MTDVector != null && ActiveChannel.MTDVector.WaitingForStart
-				&& ActiveChannel.State == ChannelStates.POS_WAIT)
+				&& ActiveChannel.State == ChannelStates.Run)
 			{
 				_StatusBarController.SetMessage("Нажмите кнопку СТАРТ", EwiTypes.Info, 1);
 			}
@@ -2372,7 +2372,7 @@ namespace PcNcTerminalCommon
 										bool.TryParse(isP, out persistent);
 										string text = reader["Text"];
 
-										NcUserLevel levelToActivate = NcUserLevel.OPERATOR;
+										NcUserLevel levelToActivate = NcUserLevel.Operator;
 										UInt32 userLevel = 0;
 
 										if (UInt32.TryParse(reader["UserLevelToActivate"], out userLevel))
@@ -2519,7 +2519,7 @@ namespace PcNcTerminalCommon
 					break;
 				case StartButtonActionType.RunRemoteApp:
 					// The remote command line is the start name, a space, then the arguments.
-					if (_Server.NcFunctions.NcRunApp(btn.StartName + " " + btn.Arguments) != ErrorCodes.OK)
+					if (_Server.NcFunctions.NcRunApp(btn.StartName + " " + btn.Arguments) != ErrorCodes.NoError)
 					{
 						PCNCMessageBox.Show("Cannot start remote app via command line:" + "\n" +
 							btn.StartName + " " + btn.Arguments

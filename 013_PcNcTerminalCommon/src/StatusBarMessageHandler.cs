@@ -190,7 +190,7 @@ namespace PcNcTerminalCommon
                         _ActivePulseMessages.Sort();
                     }
                 }
-                else if (args.kind == EwiKinds.Reset)
+                else if (args.kind == EwiKinds.Clear)
                 {
                     // A reset is matched by number and timestamp together. When nothing matches,
                     // Find returns null and Remove(null) changes nothing, so the lists stay as
@@ -285,7 +285,7 @@ namespace PcNcTerminalCommon
         /// </summary>
         private List<StatusBarMessage> GetTopLevelMessageList()
         {
-            // Returns the first non-empty group in the order Error, Warning, Notification, Status,
+            // Returns the first non-empty group in the order Error, Warning, Info, DevInfo,
             // or an empty list when none of these is active.
             List<StatusBarMessage> msgList = new List<StatusBarMessage>();
 
@@ -300,12 +300,12 @@ namespace PcNcTerminalCommon
                 return msgList;
 
             // ----- NOTIFICATIONS ------
-            msgList = GetMessagesOfType(EwiTypes.Notification);
+            msgList = GetMessagesOfType(EwiTypes.Info);
             if (msgList.Count != 0)
                 return msgList;
 
             // ----- STATUSES ------
-            msgList = GetMessagesOfType(EwiTypes.Status);
+            msgList = GetMessagesOfType(EwiTypes.DevInfo);
             return msgList;
         }
 
@@ -389,7 +389,7 @@ namespace PcNcTerminalCommon
             else
             {
                 // With no message, the bar is blanked with an empty Status-type text.
-                _StatusBarController.SetMessage(String.Empty, EwiTypes.Status, 0);
+                _StatusBarController.SetMessage(String.Empty, EwiTypes.DevInfo, 0);
             }
         }
 

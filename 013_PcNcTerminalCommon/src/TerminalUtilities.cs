@@ -27,7 +27,7 @@ namespace PcNcTerminalCommon
         /// <returns></returns>
         public static Tuple<ErrorCodes, Icons> GetAxisIconAndData(AbstractServer server, AbstractAxis axis)
         {
-            ErrorCodes ErrorCode = ErrorCodes.Ok;
+            ErrorCodes ErrorCode = ErrorCodes.NoError;
 
             // DriveOperData.drives can be null when axis is local speenddle for example
             bool axisReferred = false;
@@ -36,24 +36,24 @@ namespace PcNcTerminalCommon
             if (server == null || server.ConnectState != ConnectStates.Connected || server.DriveOperData.drives == null ||
                 axis == null || server.DriveOperData.drives.Length <= axis.DriveIndex || axis.DriveIndex < 0)
             {
-                ErrorCode = ErrorCodes.Pc;
+                ErrorCode = ErrorCodes.GenericError;
             }
             else
             {
                 axisReferred = server.DriveOperData.drives[axis.DriveIndex].Referred;
-                ErrorCode = ErrorCodes.Ok;
+                ErrorCode = ErrorCodes.NoError;
             }
 
             Icons icon;
-            if (ErrorCode != ErrorCodes.Ok)
+            if (ErrorCode != ErrorCodes.NoError)
             {
-                // Spindles always get SpindleReferrNone, connected or not. Other axes get
-                // NoReferrence on error, and otherwise Referred or NotReferred.
-                icon = (axis != null && axis.IsSpindle) ? Icons.SpindleReferrNone : Icons.NoReferrence;
+                // Spindles always get None, connected or not. Other axes get None on error, and
+                // otherwise Axis_SpindleZeroHomed or Axis_SpindleZeroNotHomed.
+                icon = (axis != null && axis.IsSpindle) ? Icons.None : Icons.None;
             }
             else
             {
-                icon = axis.IsSpindle ? Icons.SpindleReferrNone : (axisReferred ? Icons.Referred : Icons.NotReferred);
+                icon = axis.IsSpindle ? Icons.None : (axisReferred ? Icons.Axis_SpindleZeroHomed : Icons.Axis_SpindleZeroNotHomed);
             }
 
             return new Tuple<ErrorCodes, Icons>(ErrorCode, icon);

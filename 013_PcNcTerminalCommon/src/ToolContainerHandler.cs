@@ -199,7 +199,7 @@ namespace PcNcTerminalCommon
 					this._ToolContainerHandler._table.Containers[this.table_index].capacity = value;
 				}
 				// Change limitation
-				if(this._ToolContainerHandler._table.Containers[this.table_index].cont_def.type == ToolContainerType.SPINDLE)
+				if(this._ToolContainerHandler._table.Containers[this.table_index].cont_def.type == ToolContainerType.Spindel)
 				{
 					// For a spindle this runs after the check above, so the capacity always ends
 					// as 1 whatever value was given.
@@ -419,7 +419,7 @@ namespace PcNcTerminalCommon
 			for(index=0;index<256;index++)
 			{
 				if( this._ToolContainerHandler._tools.Tools[index].tool_container.IsEqualTo( this._ToolContainerHandler._table.Containers[this.table_index].cont_def )
-					&& (this._ToolContainerHandler._table.Containers[this.table_index].cont_def.type != ToolContainerType.NONE) )
+					&& (this._ToolContainerHandler._table.Containers[this.table_index].cont_def.type != ToolContainerType.Null) )
 				{
 					// It's in the right container, check highest position
 					if(_ToolContainerHandler._tools.Tools[index].tool_cont_index > highest_index)

@@ -192,7 +192,7 @@ namespace PcNcTerminalCommon
 			{
 				// A NONE type never matches, so blank containers are never reported as duplicates;
 				// the first match wins.
-				if (this._table.Containers[index].cont_def.IsEqualTo(cont) && (cont.type != ToolContainerType.NONE))
+				if (this._table.Containers[index].cont_def.IsEqualTo(cont) && (cont.type != ToolContainerType.Null))
 				{
 					return (index);
 				}
@@ -210,7 +210,7 @@ namespace PcNcTerminalCommon
 
 			for (index = 0; index < 16; index++)
 			{
-				if (table.Containers[index].cont_def.IsEqualTo(cont) && (cont.type != ToolContainerType.NONE))
+				if (table.Containers[index].cont_def.IsEqualTo(cont) && (cont.type != ToolContainerType.Null))
 				{
 					return (index);
 				}

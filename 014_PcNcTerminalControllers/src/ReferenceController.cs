@@ -50,7 +50,7 @@ namespace PcNcTerminalControllers
 
             ChannelModes mode = channel.Mode;
 
-            if (mode == ChannelModes.MAN || mode == ChannelModes.MDA)
+            if (mode == ChannelModes.Manual || mode == ChannelModes.MDI)
             {
                 return true;
             }
