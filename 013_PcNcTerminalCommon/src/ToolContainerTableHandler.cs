@@ -190,7 +190,7 @@ namespace PcNcTerminalCommon
 
 			for (index = 0; index < 16; index++)
 			{
-				// A NONE type never matches, so blank containers are never reported as duplicates;
+				// A Null type never matches, so blank containers are never reported as duplicates;
 				// the first match wins.
 				if (this._table.Containers[index].cont_def.IsEqualTo(cont) && (cont.type != ToolContainerType.Null))
 				{

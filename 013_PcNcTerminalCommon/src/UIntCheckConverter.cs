@@ -1,0 +1,18 @@
+namespace PcNcTerminalCommon
+{
+	/// <summary>
+	/// Конвертер беззнакового целочисленного свойства для PropertyGrid
+	/// </summary>
+	public class UIntCheckConverter : IntCheckConverter
+	{
+		protected override bool IsAllowed(long number)
+		{
+			return number >= 0;
+		}
+
+		protected override string ErrorText
+		{
+			get { return "Значение должно быть целым неотрицательным числом"; }
+		}
+	}
+}
