@@ -293,7 +293,7 @@ namespace PcNcTerminalCommon
             }
             AddStringToOutput("Создан приёмопередатчик терминала");
 
-            _Client = new AbstractCommClientEx(iNcClient);
+            _Client = new AbstractCommClient(iNcClient);
             if (_Client == null)
             {
                 AddStringToOutput("Не создан терминальный клиент станка");

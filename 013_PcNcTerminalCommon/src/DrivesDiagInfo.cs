@@ -134,7 +134,7 @@ namespace PcNcTerminalCommon
                 // An out-of-range DriveIndex marks every flag NoDrive; any other failure marks
                 // them ErrorReading.
                 machineParams = axis.Server.MachParams._NcMachParam_t;
-                NcDriverParam_t drvParams = machineParams.DriveMachParam[axis.DriveIndex];
+                DriveMachParam_t drvParams = machineParams.DriveMachParam[axis.DriveIndex];
             }
             catch (IndexOutOfRangeException ex)
             {

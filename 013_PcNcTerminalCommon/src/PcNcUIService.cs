@@ -8,7 +8,7 @@ using System.Globalization;
 using PcNcCommClient;
 using NativeOpPanel;
 using PcNcUserManager;
-using PcNcGraphPlotter;
+using GraphPlotter;
 
 
 namespace PcNcTerminalCommon

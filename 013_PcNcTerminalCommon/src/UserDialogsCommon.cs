@@ -1,4 +1,4 @@
-using PcNcGraphPlotter;
+using GraphPlotter;
 using System;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
