@@ -98,7 +98,7 @@ namespace PcNcTerminalCommon
 
             panel.Buttons[panel.Buttons.Length - 1].ButtonText = "Возврат";
         }
-        public static void SetStandartSKey(IPCNCPanel sPanel, StandartSKeys key, bool active = true)
+        public static void SetStandartSKey(this IPCNCPanel sPanel, StandartSKeys key, bool active = true)
         {
             // The key's enum value is the button's position on the panel.
             SetStandartSKey(sPanel.Buttons[(int)key], key, active);
