@@ -17,6 +17,7 @@ namespace PcNcTerminalCommon
         private string _HelpText;
         private string _ProgramText;
         private bool _ShowProgram;
+        private bool _ShowKeyboardLayout = true;
 
         public MessagesControl()
         {
@@ -64,8 +65,8 @@ namespace PcNcTerminalCommon
         /// </summary>
         public bool ShowKeyboardLayout
         {
-            get { return _LayoutLabel.Visible; }
-            set { _LayoutLabel.Visible = value; }
+            get { return _ShowKeyboardLayout; }
+            set { _ShowKeyboardLayout = value; _LayoutLabel.Visible = value; }
         }
 
         private void Timer_Tick(object sender, EventArgs e)
@@ -73,7 +74,7 @@ namespace PcNcTerminalCommon
             if (!string.IsNullOrEmpty(_HelpText) && !string.IsNullOrEmpty(_ProgramText))
                 _ShowProgram = !_ShowProgram;
             UpdateText();
-            if (_LayoutLabel.Visible && InputLanguage.CurrentInputLanguage != null)
+            if (_ShowKeyboardLayout && InputLanguage.CurrentInputLanguage != null)
                 _LayoutLabel.Text = InputLanguage.CurrentInputLanguage.Culture.TwoLetterISOLanguageName.ToUpper();
         }
 
