@@ -106,14 +106,14 @@ namespace NativeOpPanel
         }
 
         /// <summary>
-        /// Only OpPanelType.PcNc creates a reader; for other types _opPortReader stays null while
+        /// Only OpPanelType.OP_ROBOKON creates a reader; for other types _opPortReader stays null while
         /// _bPortInit is still set.
         /// </summary>
         public void SetOpPanelSettings(OpPanelType panelType,  string stPortName, uint portSpeed, Parity portParity,
                                        byte portStop, byte dataBits, uint portTimeout, uint startPortTimeout)
         {
             // create op panel port reader object, depending on its type
-            if (panelType == OpPanelType.PcNc)
+            if (panelType == OpPanelType.OP_ROBOKON)
             {
                 _opPortReader = new PcNcOpPortReader.PcNcOpPortReader();
 
@@ -141,7 +141,7 @@ namespace NativeOpPanel
         {
             get
             {
-                return NcPanelKind.DesktopPcNc;
+                return NcPanelKind.Native;
             }
         }
 
@@ -154,13 +154,13 @@ namespace NativeOpPanel
             // check if server isn't created
             if (_server == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // check connection
             if (CheckConnection() != ReaderErrorCodes.NO_ERROR)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // create thread to pull NPU info
@@ -170,16 +170,16 @@ namespace NativeOpPanel
             _pullingThread = new Thread(NativePanelPullingThreadProc);
             if (_pullingThread == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // connect to port
             if (!_opPortReader.Connect())
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         // show panel
