@@ -1,0 +1,469 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
+using EvvaVo;
+
+namespace WinNc
+{
+	/// <summary>
+	/// One connected client: its index, its async socket and its open spec-file transfer.
+	/// </summary>
+	class Connection
+	{
+		public readonly int Id;
+		public TcpClient Async;
+		public byte[] SpecBuffer;
+		public string SpecReadName;
+
+		public Connection(int id)
+		{
+			Id = id;
+		}
+	}
+
+	/// <summary>
+	/// The kept state and the answers. Every request is handled under one lock. Values that the
+	/// kernel does not compute are kept as the bytes that a client set, keyed by request, and read
+	/// back from there; a value never set reads as zeros.
+	/// </summary>
+	class Kernel
+	{
+		const int ChannelCount = 1;
+		const int AxesCount = 3;
+		/// <summary>
+		/// Zeros after a kept value, so that every reader of a fixed layout (values, version words,
+		/// marshalled structs) finds its bytes.
+		/// </summary>
+		const int ValuePadding = 4096;
+
+		public readonly NcFiles Files;
+		readonly DateTime started = DateTime.UtcNow;
+		readonly List<Connection> connections = new List<Connection>();
+		readonly byte[][] clients = new byte[PcNcConstants.MaxConnectedClients_C][];
+		readonly Dictionary<string, byte[]> values = new Dictionary<string, byte[]>();
+		readonly Dictionary<string, byte[]> plcMemory = new Dictionary<string, byte[]>();
+		readonly SoftPlc softPlc;
+
+		public Kernel(string root)
+		{
+			Files = new NcFiles(this, root);
+			softPlc = new SoftPlc(Files);
+		}
+
+		#region Clients and async packets
+
+		public int AddClient()
+		{
+			lock (this)
+			{
+				for (int i = 0; i < clients.Length; i++)
+				{
+					if (clients[i] != null)
+						continue;
+					Client_Info_t info = new Client_Info_t((uint)i);
+					clients[i] = new byte[info.GetSizeInBytes()];
+					int pos = 0;
+					info.WriteToBuffer(clients[i], ref pos);
+					clients[i][69] = (byte)NcClientStates.Connected;
+					return i;
+				}
+				return -1;
+			}
+		}
+
+		public void AddConnection(Connection c)
+		{
+			lock (this)
+				connections.Add(c);
+		}
+
+		public void RemoveClient(Connection c)
+		{
+			lock (this)
+			{
+				connections.Remove(c);
+				clients[c.Id] = null;
+			}
+			if (c.Async != null)
+				c.Async.Close();
+		}
+
+		/// <summary>
+		/// Async packet: u32 length (with itself), u8 object type, payload.
+		/// </summary>
+		public void SendAsync(NcObjectType type, byte[] payload)
+		{
+			byte[] packet = new byte[5 + payload.Length];
+			Array.Copy(BitConverter.GetBytes(packet.Length), packet, 4);
+			packet[4] = (byte)type;
+			payload.CopyTo(packet, 5);
+			foreach (Connection c in connections)
+			{
+				try
+				{
+					c.Async.GetStream().Write(packet, 0, packet.Length);
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Answers one request: i32 status, then (on success) the payload that the client's parser
+		/// of that request reads.
+		/// </summary>
+		public byte[] Handle(Connection c, byte[] packet, out bool exit)
+		{
+			exit = false;
+			MemoryStream ms = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(ms);
+			w.Write(0);
+			ErrorCodes status;
+			NcRequest q = new NcRequest();
+			if (!q.Deserialize(packet))
+				status = ErrorCodes.BadArgs;
+			else
+			{
+				lock (this)
+				{
+					try
+					{
+						status = Dispatch(c, q, w, out exit);
+					}
+					catch (Exception e)
+					{
+						Console.WriteLine(e);
+						status = ErrorCodes.ExceptionError;
+					}
+				}
+			}
+			if (status != ErrorCodes.NoError)
+				return BitConverter.GetBytes((int)status);
+			return ms.ToArray();
+		}
+
+		static byte[] Data(byte[] data)
+		{
+			return data ?? new byte[0];
+		}
+
+		ErrorCodes Dispatch(Connection c, NcRequest q, BinaryWriter w, out bool exit)
+		{
+			exit = false;
+			NcRequestType m = q.MainType;
+			switch (q.ObjectType)
+			{
+				case NcObjectType.Server:
+					return Server(c, q.Kind, m.serverRequest.requestType, Data(m.serverRequest.transferredToNcData), w, out exit);
+				case NcObjectType.Channel:
+					return Channel(q.Kind, m.channelRequest.requestType, (int)m.channelRequest.channelNum, Data(m.channelRequest.transferredToNcData), w);
+				case NcObjectType.Axis:
+					return Axis(q.Kind, m.axisRequest.requestType, (int)m.axisRequest.axisIndex, Data(m.axisRequest.transferredToNcData), w);
+				case NcObjectType.File:
+					return Files.Handle(c, m.fileRequest.requestType, Data(m.fileRequest.transferredToNcData), w);
+				case NcObjectType.PLC:
+					return Plc(q.Kind, m.plcRequest, Data(m.plcRequest.transferredToNcData), w);
+			}
+			return ErrorCodes.Error_not_implemented;
+		}
+
+		#region Kept values
+
+		/// <summary>
+		/// A set keeps the request's data, a get answers it (zeros if never set), as a plain value
+		/// or, with blobSize, as count + exactly blobSize bytes. Watch and break answer OK.
+		/// </summary>
+		ErrorCodes Value(string key, NcRequestKind kind, byte[] data, BinaryWriter w, int blobSize)
+		{
+			if (kind == NcRequestKind.SetData)
+				values[key] = data;
+			byte[] v;
+			if (kind != NcRequestKind.GetData || !values.TryGetValue(key, out v))
+				v = new byte[0];
+			if (blobSize > 0)
+			{
+				w.Write(blobSize);
+				Array.Resize(ref v, blobSize);
+				w.Write(v);
+				return ErrorCodes.NoError;
+			}
+			w.Write(v);
+			w.Write(new byte[ValuePadding]);
+			return ErrorCodes.NoError;
+		}
+
+		bool IsKnown(Type enumType, object value)
+		{
+			return Enum.IsDefined(enumType, value);
+		}
+
+		#endregion
+
+		#region Server
+
+		ErrorCodes Server(Connection c, NcRequestKind kind, NcServerRequestType type, byte[] data, BinaryWriter w, out bool exit)
+		{
+			exit = false;
+			BinaryReader r = new BinaryReader(new MemoryStream(data));
+			switch (type)
+			{
+				case NcServerRequestType.ChannelCount:
+					w.Write(ChannelCount);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.AxesCount:
+					w.Write(AxesCount);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.NcGetVersion:
+					w.Write(PcNcConstants.NC_MAJOR_VERSION);
+					w.Write(PcNcConstants.NC_MINOR_VERSION);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.NcTime:
+				case NcServerRequestType.NcStartTime:
+					uint t;
+					TimeUtilites.DateTimeToUnixTime(type == NcServerRequestType.NcTime ? DateTime.UtcNow : started, out t);
+					w.Write((ulong)t);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.NcExit:
+					exit = true;
+					return ErrorCodes.NoError;
+				case NcServerRequestType.MachParamSize:
+					w.Write((uint)Marshal.SizeOf(typeof(NcMachParam_t)));
+					w.Write((uint)PcNcConstants.NC_MP_MAJOR_VERSION_C);
+					w.Write(PcNcConstants.NC_MP_MINOR_VERSION_C);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.MachParamData:
+				case NcServerRequestType.ToolTable:
+				case NcServerRequestType.ToolContainers:
+				case NcServerRequestType.ZeroShiftTable:
+					return Block(kind, "server/" + type, r, w);
+				case NcServerRequestType.ClientsCount:
+					w.Write((uint)clients.Length);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.ClientID:
+					w.Write((uint)c.Id);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.ClientConfirm:
+					w.Write((ulong)(DateTime.UtcNow - started).Ticks / 10);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.ClientInfo:
+				case NcServerRequestType.ClientDescr:
+				case NcServerRequestType.ClientType:
+				case NcServerRequestType.ClientState:
+				case NcServerRequestType.ClientChannel:
+					return Client(kind, type, r, data.Length, w);
+				case NcServerRequestType.NcXdata:
+					if (kind == NcRequestKind.Watch || kind == NcRequestKind.Break)
+						return ErrorCodes.NoError;
+					return softPlc.Handle(r, w);
+			}
+			if (!IsKnown(typeof(NcServerRequestType), type))
+				return ErrorCodes.Error_not_implemented;
+			return Value("server/" + type, kind, data, w, 0);
+		}
+
+		/// <summary>
+		/// Byte blocks read and written in slices: u32 address, u32 count (+ count bytes to write);
+		/// a read answers count + the bytes.
+		/// </summary>
+		ErrorCodes Block(NcRequestKind kind, string key, BinaryReader r, BinaryWriter w)
+		{
+			int address = r.ReadInt32();
+			int count = r.ReadInt32();
+			byte[] block;
+			if (!values.TryGetValue(key, out block))
+				block = new byte[0];
+			if (block.Length < address + count)
+				Array.Resize(ref block, address + count);
+			values[key] = block;
+			if (kind == NcRequestKind.SetData)
+			{
+				r.Read(block, address, count);
+				return ErrorCodes.NoError;
+			}
+			w.Write(count);
+			w.Write(block, address, count);
+			return ErrorCodes.NoError;
+		}
+
+		/// <summary>
+		/// The clients list: one Client_Info_t record per slot (u32 index, 64-byte description, u8
+		/// type, u8 state, u32 channel); a free slot has the state Empty.
+		/// </summary>
+		ErrorCodes Client(NcRequestKind kind, NcServerRequestType type, BinaryReader r, int length, BinaryWriter w)
+		{
+			uint index = r.ReadUInt32();
+			if (index >= clients.Length)
+				return ErrorCodes.BadArgs;
+			byte[] rec = clients[index];
+			if (rec == null)
+			{
+				rec = new byte[new Client_Info_t(index).GetSizeInBytes()];
+				int pos = 0;
+				new Client_Info_t(index).WriteToBuffer(rec, ref pos);
+				if (kind != NcRequestKind.GetData)
+					return ErrorCodes.BadArgs;
+			}
+			switch (type)
+			{
+				case NcServerRequestType.ClientInfo:
+					w.Write(rec.Length);
+					w.Write(rec);
+					break;
+				case NcServerRequestType.ClientDescr:
+					if (kind == NcRequestKind.SetData)
+						r.Read(rec, 4, 64);
+					else
+					{
+						w.Write(64);
+						w.Write(rec, 4, 64);
+					}
+					break;
+				case NcServerRequestType.ClientType:
+					rec[68] = r.ReadByte();
+					break;
+				case NcServerRequestType.ClientState:
+					// Without a state byte this asks whether the client may activate: OK.
+					if (length > 4)
+						rec[69] = r.ReadByte();
+					else
+						w.Write((uint)NcClientErrors.OK);
+					break;
+				case NcServerRequestType.ClientChannel:
+					if (kind == NcRequestKind.SetData)
+						r.Read(rec, 70, 4);
+					else
+						w.Write(rec, 70, 4);
+					break;
+			}
+			return ErrorCodes.NoError;
+		}
+
+		#endregion
+
+		#region Channels and axes
+
+		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
+		{
+			if (chan < 1 || chan > ChannelCount || !IsKnown(typeof(NcChannelRequestType), type))
+				return ErrorCodes.BadArgs;
+			string key = "channel" + chan + "/" + type;
+			switch (type)
+			{
+				case NcChannelRequestType.ChanMdiFilename:
+					WriteString(w, PcNcConstants.RootDirName_C + "/mdi" + chan + ".mpf");
+					return ErrorCodes.NoError;
+				case NcChannelRequestType.ChanState:
+				case NcChannelRequestType.ChanMode:
+					if (kind == NcRequestKind.SetData && data.Length >= 4)
+					{
+						MemoryStream p = new MemoryStream();
+						BinaryWriter pw = new BinaryWriter(p);
+						pw.Write(chan);
+						pw.Write((ushort)(type == NcChannelRequestType.ChanState ? NcChannelMessageType.ChanState : NcChannelMessageType.ChanMode));
+						pw.Write(data, 0, 4);
+						pw.Write(0);
+						SendAsync(NcObjectType.Channel, p.ToArray());
+					}
+					break;
+			}
+			return Value(key, kind, data, w, 0);
+		}
+
+		ErrorCodes Axis(NcRequestKind kind, NcAxisRequestType type, int index, byte[] data, BinaryWriter w)
+		{
+			if (index < 0 || index >= AxesCount || !IsKnown(typeof(NcAxisRequestType), type))
+				return ErrorCodes.BadArgs;
+			string key = "axis" + index + "/" + type;
+			string name = ((char)('X' + index)).ToString();
+			switch (type)
+			{
+				case NcAxisRequestType.AxisName:
+					WriteString(w, name);
+					return ErrorCodes.NoError;
+				case NcAxisRequestType.AxisChannel:
+					if (kind == NcRequestKind.GetData && !values.ContainsKey(key))
+						values[key] = BitConverter.GetBytes(1);
+					break;
+				case NcAxisRequestType.AxisInfo:
+					AxInfo_t info = new AxInfo_t();
+					info.axIndex = (uint)index;
+					info.chan_num = 1;
+					info.name = new byte[40];
+					info.name_len_bytes = (uint)Encoding.Unicode.GetBytes(name, 0, name.Length, info.name, 0);
+					info.nc_ax_info = new NcAxisInfo_t();
+					info.reserved = new byte[784];
+					byte[] bytes = new byte[Marshal.SizeOf(info)];
+					MarshalHelper.StructToByteArray(info, ref bytes, 0);
+					w.Write(bytes.Length);
+					w.Write(bytes);
+					return ErrorCodes.NoError;
+			}
+			return Value(key, kind, data, w, 0);
+		}
+
+		public static void WriteString(BinaryWriter w, string s)
+		{
+			byte[] b = Encoding.Unicode.GetBytes(s);
+			w.Write(b.Length);
+			w.Write(b);
+		}
+
+		#endregion
+
+		#region PLC memory
+
+		/// <summary>
+		/// PLC memory by device and data kind, addressed in bytes: a bit (index in the data; a write
+		/// adds the value byte), a byte, or count bytes (u32 count first).
+		/// </summary>
+		ErrorCodes Plc(NcRequestKind kind, NcPlcRequest p, byte[] data, BinaryWriter w)
+		{
+			string key = p.deviceType + "/" + p.dataKind;
+			byte[] mem;
+			if (!plcMemory.TryGetValue(key, out mem))
+				mem = new byte[0];
+			int count = p.dataType == PlcDataTypes.PlcDataTypes_Data ? BitConverter.ToInt32(data, 0) : 1;
+			if (mem.Length < p.address + count)
+				Array.Resize(ref mem, (int)p.address + count);
+			plcMemory[key] = mem;
+			int a = (int)p.address;
+			bool write = kind == NcRequestKind.SetData;
+			switch (p.dataType)
+			{
+				case PlcDataTypes.PlcDataTypes_Bit:
+					int bit = data[0];
+					if (!write)
+						w.Write((byte)((mem[a] >> bit) & 1));
+					else if (data[1] != 0)
+						mem[a] |= (byte)(1 << bit);
+					else
+						mem[a] &= (byte)~(1 << bit);
+					return ErrorCodes.NoError;
+				case PlcDataTypes.PlcDataTypes_Byte:
+					if (write)
+						mem[a] = data[0];
+					else
+						w.Write(mem[a]);
+					return ErrorCodes.NoError;
+				case PlcDataTypes.PlcDataTypes_Data:
+					if (write)
+						Array.Copy(data, 4, mem, a, count);
+					else
+					{
+						w.Write(count);
+						w.Write(mem, a, count);
+					}
+					return ErrorCodes.NoError;
+			}
+			return ErrorCodes.Error_not_implemented;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,119 @@
+// WinNc: a plain stand-in for the NC kernel, the controller process that commands the machine
+// tool's drives and that these machines lack. It is no controller: it moves no axis and runs no
+// program. It lets the project's programs connect and work: it listens on 127.0.0.1 only (TCP
+// PcNcConstants.SyncPortNum = 55555 and the async port PcNcConstants.AsyncPortNum), makes the
+// handshake that 009's AbstractCommTcpClient expects, reads the requests built by EvvaVo's
+// NcRequest classes and answers each from the state it keeps, so that what a client sets it reads
+// back. On the async socket it sends a packet when a channel's state or mode or an NC file changes
+// through a request. Its process name under mono is WinNc, which ProcessUtilites.IsNcExist looks
+// for when the target is the loopback.
+// Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
+// It ends on the client's exit request (NcServerRequestType.NcExit) or on Ctrl+C.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Threading;
+using EvvaVo;
+
+namespace WinNc
+{
+	class Program
+	{
+		static void Main(string[] args)
+		{
+			string root = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NcFs");
+			Kernel kernel = new Kernel(root);
+			TcpListener syncListener = new TcpListener(IPAddress.Loopback, PcNcConstants.SyncPortNum);
+			TcpListener asyncListener = new TcpListener(IPAddress.Loopback, PcNcConstants.AsyncPortNum);
+			syncListener.Start();
+			asyncListener.Start();
+			Console.CancelKeyPress += (s, e) => Environment.Exit(0);
+			Console.WriteLine("WinNc stand-in: 127.0.0.1:{0} (async {1}), NC files in {2}",
+				PcNcConstants.SyncPortNum, PcNcConstants.AsyncPortNum, kernel.Files.Root);
+			while (true)
+			{
+				TcpClient client = syncListener.AcceptTcpClient();
+				new Thread(() => Serve(kernel, client, asyncListener)) { IsBackground = true }.Start();
+			}
+		}
+
+		static readonly object handshakeLock = new object();
+
+		/// <summary>
+		/// Handshake, in the order the client reads it: client id, async port (already listening;
+		/// the client connects there next), UDP port (unused), then NcCommClientData_t with version
+		/// 2, so that every reply goes length-prefixed. Then one reply per request, in order.
+		/// </summary>
+		static void Serve(Kernel kernel, TcpClient client, TcpListener asyncListener)
+		{
+			Connection c = null;
+			try
+			{
+				client.NoDelay = true;
+				NetworkStream sync = client.GetStream();
+				BinaryWriter w = new BinaryWriter(sync);
+				lock (handshakeLock)
+				{
+					int id = kernel.AddClient();
+					w.Write(id);
+					w.Flush();
+					if (id < 0)
+						return;
+					c = new Connection(id);
+					w.Write(PcNcConstants.AsyncPortNum);
+					w.Flush();
+					var accept = asyncListener.AcceptTcpClientAsync();
+					if (!accept.Wait(PcNcConstants.syncTimeout_ms))
+						return;
+					c.Async = accept.Result;
+					c.Async.NoDelay = true;
+					kernel.AddConnection(c);
+					w.Write(PcNcConstants.UDPPortNum);
+					byte[] ready = new byte[Marshal.SizeOf(typeof(NcCommClientData_t))];
+					Array.Copy(BitConverter.GetBytes(ready.Length), 0, ready, 0, 4);
+					Array.Copy(BitConverter.GetBytes(PcNcConstants.NC_COMMUNICATION_VERSION_EX_C), 0, ready, 4, 4);
+					Array.Copy(BitConverter.GetBytes(id), 0, ready, 8, 4);
+					w.Write(ready);
+					w.Flush();
+				}
+				BinaryReader r = new BinaryReader(sync);
+				while (true)
+				{
+					byte[] head = r.ReadBytes(NcRequest.GetFixedSize());
+					if (head.Length < NcRequest.GetFixedSize())
+						return;
+					int size = BitConverter.ToInt32(head, 0);
+					byte[] body = r.ReadBytes(Math.Max(0, size - head.Length));
+					byte[] packet = new byte[head.Length + body.Length];
+					head.CopyTo(packet, 0);
+					body.CopyTo(packet, head.Length);
+					bool exit;
+					byte[] reply = kernel.Handle(c, packet, out exit);
+					w.Write(4 + reply.Length);
+					w.Write(reply);
+					w.Flush();
+					if (exit)
+					{
+						Console.WriteLine("WinNc stand-in: exit requested by client {0}", c.Id);
+						Environment.Exit(0);
+					}
+				}
+			}
+			catch (IOException)
+			{
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e);
+			}
+			finally
+			{
+				if (c != null)
+					kernel.RemoveClient(c);
+				client.Close();
+			}
+		}
+	}
+}

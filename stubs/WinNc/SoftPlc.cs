@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using EvvaVo;
+
+namespace WinNc
+{
+	/// <summary>
+	/// The soft-PLC requests (Xdata: u32 task id, u32 op code, data; answer u32 count + bytes):
+	/// its version, and a model that is loaded from the native model file, run, paused, stopped
+	/// and cleared. It executes nothing; a loaded model counts as one object.
+	/// </summary>
+	class SoftPlc
+	{
+		/// <summary>
+		/// Soft-PLC version 1.8: major in the high 16 bits, minor in the low.
+		/// </summary>
+		const uint Version = (1u << 16) | 8;
+
+		readonly NcFiles files;
+		SoftPlcStates state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+
+		public SoftPlc(NcFiles files)
+		{
+			this.files = files;
+		}
+
+		public ErrorCodes Handle(BinaryReader r, BinaryWriter w)
+		{
+			r.ReadUInt32();
+			byte[] reply;
+			switch ((SoftPlcOpCodes)r.ReadUInt32())
+			{
+				case SoftPlcOpCodes.GetVersion:
+					reply = BitConverter.GetBytes(Version);
+					break;
+				case SoftPlcOpCodes.GetModelState:
+					reply = BitConverter.GetBytes((uint)state);
+					break;
+				case SoftPlcOpCodes.GetSoftPlcObjectsCount:
+				case SoftPlcOpCodes.GetSoftPlcWorkObjectsCount:
+					reply = BitConverter.GetBytes(state == SoftPlcStates.SOFT_PLC_NO_CFG_C ? 0u : 1u);
+					break;
+				case SoftPlcOpCodes.PrepareReloadSoftPlcModelFromFile:
+					byte[] model = files.GetNativeFile(PcNcConstants.ModelFileKernelName);
+					state = model != null && model.Length > 0 ? SoftPlcStates.SOFT_PLC_READY_C : SoftPlcStates.SOFT_PLC_ERROR_C;
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.RunPlcObjects:
+				case SoftPlcOpCodes.PausePlcObjects:
+				case SoftPlcOpCodes.StopPlcObjects:
+					if (state == SoftPlcStates.SOFT_PLC_NO_CFG_C || state == SoftPlcStates.SOFT_PLC_ERROR_C)
+						return ErrorCodes.StopError;
+					state = SoftPlcStates.SOFT_PLC_RUN_C;
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.ClearModel:
+					state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+					reply = new byte[0];
+					break;
+				default:
+					return ErrorCodes.Error_not_implemented;
+			}
+			w.Write(reply.Length);
+			w.Write(reply);
+			return ErrorCodes.NoError;
+		}
+	}
+}
