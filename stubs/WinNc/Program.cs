@@ -8,12 +8,17 @@
 // through a request. Its process name under mono is WinNc, which ProcessUtilites.IsNcExist looks
 // for when the target is the loopback.
 // Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
+// Under mono, another process sees a mono process under the name of the runtime's file
+// (mono-sgen), so on Linux WinNc.exe starts itself again in the same process (execv) through a
+// copy of the runtime named WinNc beside WinNc.exe.
 // It ends on the client's exit request (NcServerRequestType.NcExit) or on Ctrl+C.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using EvvaVo;
 
@@ -23,6 +28,7 @@ namespace WinNc
 	{
 		static void Main(string[] args)
 		{
+			RunAsWinNc(args);
 			string root = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NcFs");
 			Kernel kernel = new Kernel(root);
 			TcpListener syncListener = new TcpListener(IPAddress.Loopback, PcNcConstants.SyncPortNum);
@@ -37,6 +43,37 @@ namespace WinNc
 				TcpClient client = syncListener.AcceptTcpClient();
 				new Thread(() => Serve(kernel, client, asyncListener)) { IsBackground = true }.Start();
 			}
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		static extern int readlink(string path, byte[] buf, int size);
+		[DllImport("libc", SetLastError = true)]
+		static extern int chmod(string path, int mode);
+		[DllImport("libc", SetLastError = true)]
+		static extern int execv(string path, string[] argv);
+
+		static void RunAsWinNc(string[] args)
+		{
+			if (Type.GetType("Mono.Runtime") == null || Environment.OSVersion.Platform != PlatformID.Unix)
+				return;
+			byte[] buf = new byte[4096];
+			int n = readlink("/proc/self/exe", buf, buf.Length);
+			string runtime = n > 0 ? Encoding.UTF8.GetString(buf, 0, n) : null;
+			if (runtime == null || Path.GetFileName(runtime) == "WinNc")
+				return;
+			string exe = Assembly.GetEntryAssembly().Location;
+			string copy = Path.Combine(Path.GetDirectoryName(exe), "WinNc");
+			if (!File.Exists(copy) || new FileInfo(copy).Length != new FileInfo(runtime).Length)
+			{
+				File.Copy(runtime, copy, true);
+				chmod(copy, Convert.ToInt32("755", 8));
+			}
+			string[] argv = new string[args.Length + 3];
+			argv[0] = copy;
+			argv[1] = exe;
+			args.CopyTo(argv, 2);
+			execv(copy, argv);
+			Console.WriteLine("WinNc stand-in: cannot start as WinNc ({0}), going on as {1}", Marshal.GetLastWin32Error(), Path.GetFileName(runtime));
 		}
 
 		static readonly object handshakeLock = new object();
