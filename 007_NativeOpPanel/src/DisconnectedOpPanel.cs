@@ -26,13 +26,13 @@ namespace NativeOpPanel
         protected bool _exitedThread;                  // true to weg to exit pulling thread
 
         /// <summary>
-        /// Only OpPanelType.PcNc creates a reader; for any other type _opPortReader stays null, yet
+        /// Only OpPanelType.OP_ROBOKON creates a reader; for any other type _opPortReader stays null, yet
         /// _bPortInit is still set and Init will fail on the null reader.
         /// </summary>
         public void SetOpPanelSettings(OpPanelType panelType, string stPortName, uint portSpeed, Parity portParity, byte portStop, byte dataBits, uint portTimeout, uint startPortTimeout)
         {
             // create op panel port reader object, depending on its type
-            if (panelType == OpPanelType.PcNc)
+            if (panelType == OpPanelType.OP_ROBOKON)
             {
                 _opPortReader = new PcNcOpPortReader.PcNcOpPortReader();
 
@@ -60,13 +60,13 @@ namespace NativeOpPanel
             // check if server isn't created
             if (_server == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // check connection
             if (CheckConnection() != ReaderErrorCodes.NO_ERROR)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // create pulling thread
@@ -77,16 +77,16 @@ namespace NativeOpPanel
             _pullingThread = new Thread(DisconnectedPanelPullingThreadProc);
             if (_pullingThread == null)
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // connect to port
             if (!_opPortReader.Connect())
             {
-                return ErrorCodes.UNKNOWN_ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         // show panel
@@ -163,7 +163,7 @@ namespace NativeOpPanel
                                     // handler is attached, and the outer catch then ends the
                                     // thread.
                                     OnKeyPressedAfterDisconnect.Invoke(this,
-                                                       new FKeyEventArgs(i, 0, 0, KeyStateFlags.KeyStateOff, 0));
+                                                       new FKeyEventArgs(i, 0, 0, KeyStateFlags.Empty, 0));
                                 }
 
                                 // if key is pressed
@@ -172,7 +172,7 @@ namespace NativeOpPanel
                                     // M keys use the same index range 0..7 and the same press-only
                                     // rule as F keys.
                                     OnKeyPressedAfterDisconnect.Invoke(this,
-                                                       new MKeyEventArgs(i, 0, 0, KeyStateFlags.KeyStateOff, 0));
+                                                       new MKeyEventArgs(i, 0, 0, KeyStateFlags.Empty, 0));
                                 }
                             }
                         }
