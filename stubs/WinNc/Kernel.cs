@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using EvvaVo;
@@ -51,6 +52,11 @@ namespace WinNc
 		{
 			Files = new NcFiles(this, root);
 			softPlc = new SoftPlc(Files);
+			for (int chan = 1; chan <= ChannelCount; chan++)
+			{
+				values["channel" + chan + "/" + NcChannelRequestType.ChanState] = BitConverter.GetBytes((uint)ChannelStates.Ready);
+				values["channel" + chan + "/" + NcChannelRequestType.ChanMode] = BitConverter.GetBytes((uint)ChannelModes.Jog);
+			}
 		}
 
 		#region Clients and async packets
@@ -176,20 +182,50 @@ namespace WinNc
 		#region Kept values
 
 		/// <summary>
-		/// A set keeps the request's data, a get answers it (zeros if never set), as a plain value
-		/// or, with blobSize, as count + exactly blobSize bytes. Watch and break answer OK.
+		/// Requests whose answer is a marshalled struct sent as count + exactly its bytes: the
+		/// struct that the client's parser reads.
 		/// </summary>
-		ErrorCodes Value(string key, NcRequestKind kind, byte[] data, BinaryWriter w, int blobSize)
+		static readonly Dictionary<string, Type> blobTypes = new Dictionary<string, Type>
+		{
+			{ "channel/" + NcChannelRequestType.ChanAxesInfo, typeof(NcChannelAxesInfo) },
+			{ "channel/" + NcChannelRequestType.ChanAxesData, typeof(NcChannelAxesData) },
+			{ "channel/" + NcChannelRequestType.ChanIpoParams, typeof(InterpolationParams_t) },
+			{ "channel/" + NcChannelRequestType.ChanWorkpieceParams, typeof(WorkpieceParams_t) },
+			{ "channel/" + NcChannelRequestType.ChanGetChanInfo, typeof(OperChannelData_t) },
+			{ "channel/" + NcChannelRequestType.ChanToolData, typeof(ToolParam_t) },
+			{ "channel/" + NcChannelRequestType.ChanContourInfo, typeof(NcContourInfo_t) },
+			{ "channel/" + NcChannelRequestType.ChanContourData, typeof(DrivesReposCmdData_t) },
+			{ "channel/" + NcChannelRequestType.ChanToolPosAndOriData, typeof(NcChannelToolPosAndOriData) },
+			{ "channel/" + NcChannelRequestType.ChanHandwheelData, typeof(ChannelHandwheel_t) },
+			{ "channel/" + NcChannelRequestType.ChanRunSearch, typeof(ChannelSearchData_t) },
+			{ "axis/" + NcAxisRequestType.AxisInfoEx, typeof(NcAxisInfo_t) },
+		};
+
+		/// <summary>
+		/// A set keeps the request's data, a get answers it; never set, it reads as zeros (a struct
+		/// whose first field is size_of_struct gets its size there). A plain value is followed by
+		/// zeros; a struct goes as count + exactly its bytes. Watch and break answer OK.
+		/// </summary>
+		ErrorCodes Value(string kindKey, string key, NcRequestKind kind, byte[] data, BinaryWriter w)
 		{
 			if (kind == NcRequestKind.SetData)
 				values[key] = data;
+			Type blob;
+			blobTypes.TryGetValue(kindKey, out blob);
 			byte[] v;
-			if (kind != NcRequestKind.GetData || !values.TryGetValue(key, out v))
+			if (kind != NcRequestKind.GetData)
 				v = new byte[0];
-			if (blobSize > 0)
+			else if (!values.TryGetValue(key, out v))
 			{
-				w.Write(blobSize);
-				Array.Resize(ref v, blobSize);
+				v = new byte[blob != null ? Marshal.SizeOf(blob) : 0];
+				FieldInfo first = blob == null ? null : blob.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)[0];
+				if (first != null && first.Name.EndsWith("size_of_struct"))
+					BitConverter.GetBytes(v.Length).CopyTo(v, 0);
+			}
+			if (blob != null && kind == NcRequestKind.GetData)
+			{
+				Array.Resize(ref v, Marshal.SizeOf(blob));
+				w.Write(v.Length);
 				w.Write(v);
 				return ErrorCodes.NoError;
 			}
@@ -264,7 +300,7 @@ namespace WinNc
 			}
 			if (!IsKnown(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
-			return Value("server/" + type, kind, data, w, 0);
+			return Value("server/" + type, "server/" + type, kind, data, w);
 		}
 
 		/// <summary>
@@ -348,11 +384,14 @@ namespace WinNc
 
 		#region Channels and axes
 
+		/// <summary>
+		/// Channels start Ready in Jog mode. Reset makes a channel Ready, start makes it Run, stop
+		/// makes it Paused; a new state or mode goes out as an async packet.
+		/// </summary>
 		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
 		{
 			if (chan < 1 || chan > ChannelCount || !IsKnown(typeof(NcChannelRequestType), type))
 				return ErrorCodes.BadArgs;
-			string key = "channel" + chan + "/" + type;
 			switch (type)
 			{
 				case NcChannelRequestType.ChanMdiFilename:
@@ -361,18 +400,31 @@ namespace WinNc
 				case NcChannelRequestType.ChanState:
 				case NcChannelRequestType.ChanMode:
 					if (kind == NcRequestKind.SetData && data.Length >= 4)
-					{
-						MemoryStream p = new MemoryStream();
-						BinaryWriter pw = new BinaryWriter(p);
-						pw.Write(chan);
-						pw.Write((ushort)(type == NcChannelRequestType.ChanState ? NcChannelMessageType.ChanState : NcChannelMessageType.ChanMode));
-						pw.Write(data, 0, 4);
-						pw.Write(0);
-						SendAsync(NcObjectType.Channel, p.ToArray());
-					}
+						SetChannel(chan, type, BitConverter.ToUInt32(data, 0));
+					break;
+				case NcChannelRequestType.ChanReset:
+					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Ready);
+					break;
+				case NcChannelRequestType.ChanProcStart:
+					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Run);
+					break;
+				case NcChannelRequestType.ChanProcStop:
+					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Paused);
 					break;
 			}
-			return Value(key, kind, data, w, 0);
+			return Value("channel/" + type, "channel" + chan + "/" + type, kind, data, w);
+		}
+
+		void SetChannel(int chan, NcChannelRequestType type, uint value)
+		{
+			values["channel" + chan + "/" + type] = BitConverter.GetBytes(value);
+			MemoryStream p = new MemoryStream();
+			BinaryWriter pw = new BinaryWriter(p);
+			pw.Write(chan);
+			pw.Write((ushort)(type == NcChannelRequestType.ChanState ? NcChannelMessageType.ChanState : NcChannelMessageType.ChanMode));
+			pw.Write(value);
+			pw.Write(0);
+			SendAsync(NcObjectType.Channel, p.ToArray());
 		}
 
 		ErrorCodes Axis(NcRequestKind kind, NcAxisRequestType type, int index, byte[] data, BinaryWriter w)
@@ -404,7 +456,7 @@ namespace WinNc
 					w.Write(bytes);
 					return ErrorCodes.NoError;
 			}
-			return Value(key, kind, data, w, 0);
+			return Value("axis/" + type, key, kind, data, w);
 		}
 
 		public static void WriteString(BinaryWriter w, string s)
