@@ -26,9 +26,11 @@ namespace WinNc
 	}
 
 	/// <summary>
-	/// The kept state and the answers. Every request is handled under one lock. Values that the
-	/// kernel does not compute are kept as the bytes that a client set, keyed by request, and read
-	/// back from there; a value never set reads as zeros.
+	/// The kept state and the answers. Every request is handled under one lock. One channel (active
+	/// on the panel) and three axes X, Y, Z in it. Values that the kernel does not compute are kept
+	/// as the bytes that a client set, keyed by request, and read back from there; a value never
+	/// set reads as zeros. A request type that the protocol enums do not name, a driver request or
+	/// any other object type answers an error.
 	/// </summary>
 	class Kernel
 	{
@@ -52,6 +54,7 @@ namespace WinNc
 		{
 			Files = new NcFiles(this, root);
 			softPlc = new SoftPlc(Files);
+			values["server/" + NcServerRequestType.NcPanelActChanNum] = BitConverter.GetBytes(1);
 			for (int chan = 1; chan <= ChannelCount; chan++)
 			{
 				values["channel" + chan + "/" + NcChannelRequestType.ChanState] = BitConverter.GetBytes((uint)ChannelStates.Ready);
@@ -132,7 +135,8 @@ namespace WinNc
 			w.Write(0);
 			ErrorCodes status;
 			NcRequest q = new NcRequest();
-			if (!q.Deserialize(packet))
+			bool parsed = q.Deserialize(packet);
+			if (!parsed)
 				status = ErrorCodes.BadArgs;
 			else
 			{
@@ -150,8 +154,26 @@ namespace WinNc
 				}
 			}
 			if (status != ErrorCodes.NoError)
+			{
+				Console.WriteLine("WinNc stand-in: client {0}: {1} {2} {3}: {4}", c.Id, q.ObjectType, q.Kind, parsed ? RequestName(q) : "", status);
 				return BitConverter.GetBytes((int)status);
+			}
 			return ms.ToArray();
+		}
+
+		static object RequestName(NcRequest q)
+		{
+			NcRequestType m = q.MainType;
+			switch (q.ObjectType)
+			{
+				case NcObjectType.Server: return m.serverRequest.requestType;
+				case NcObjectType.Channel: return m.channelRequest.requestType;
+				case NcObjectType.Axis: return m.axisRequest.requestType;
+				case NcObjectType.File: return m.fileRequest.requestType;
+				case NcObjectType.PLC: return m.plcRequest.dataType;
+				case NcObjectType.Driver: return m.driverRequest.requestType;
+			}
+			return "";
 		}
 
 		static byte[] Data(byte[] data)
@@ -234,11 +256,6 @@ namespace WinNc
 			return ErrorCodes.NoError;
 		}
 
-		bool IsKnown(Type enumType, object value)
-		{
-			return Enum.IsDefined(enumType, value);
-		}
-
 		#endregion
 
 		#region Server
@@ -298,7 +315,7 @@ namespace WinNc
 						return ErrorCodes.NoError;
 					return softPlc.Handle(r, w);
 			}
-			if (!IsKnown(typeof(NcServerRequestType), type))
+			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
 			return Value("server/" + type, "server/" + type, kind, data, w);
 		}
@@ -390,7 +407,7 @@ namespace WinNc
 		/// </summary>
 		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
 		{
-			if (chan < 1 || chan > ChannelCount || !IsKnown(typeof(NcChannelRequestType), type))
+			if (chan < 1 || chan > ChannelCount || !Enum.IsDefined(typeof(NcChannelRequestType), type))
 				return ErrorCodes.BadArgs;
 			switch (type)
 			{
@@ -429,7 +446,7 @@ namespace WinNc
 
 		ErrorCodes Axis(NcRequestKind kind, NcAxisRequestType type, int index, byte[] data, BinaryWriter w)
 		{
-			if (index < 0 || index >= AxesCount || !IsKnown(typeof(NcAxisRequestType), type))
+			if (index < 0 || index >= AxesCount || !Enum.IsDefined(typeof(NcAxisRequestType), type))
 				return ErrorCodes.BadArgs;
 			string key = "axis" + index + "/" + type;
 			string name = ((char)('X' + index)).ToString();

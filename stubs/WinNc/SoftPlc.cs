@@ -6,8 +6,8 @@ namespace WinNc
 {
 	/// <summary>
 	/// The soft-PLC requests (Xdata: u32 task id, u32 op code, data; answer u32 count + bytes):
-	/// its version, and a model that is loaded from the native model file, run, paused, stopped
-	/// and cleared. It executes nothing; a loaded model counts as one object.
+	/// its version, and a model that is loaded from the native model file (Ready), run, paused,
+	/// stopped (Ready again) and cleared (no configuration). It executes nothing; a loaded model counts as one object.
 	/// </summary>
 	class SoftPlc
 	{
@@ -28,16 +28,17 @@ namespace WinNc
 		{
 			r.ReadUInt32();
 			byte[] reply;
-			switch ((SoftPlcOpCodes)r.ReadUInt32())
+			SoftPlcOpCodes op = (SoftPlcOpCodes)r.ReadUInt32();
+			switch (op)
 			{
 				case SoftPlcOpCodes.GetVersion:
 					reply = BitConverter.GetBytes(Version);
 					break;
-				case SoftPlcOpCodes.GetModelState:
+				case SoftPlcOpCodes.GetSoftPlcState:
 					reply = BitConverter.GetBytes((uint)state);
 					break;
 				case SoftPlcOpCodes.GetSoftPlcObjectsCount:
-				case SoftPlcOpCodes.GetSoftPlcWorkObjectsCount:
+				case SoftPlcOpCodes.GetSoftPlcObjectsWithLevel0Count:
 					reply = BitConverter.GetBytes(state == SoftPlcStates.SOFT_PLC_NO_CFG_C ? 0u : 1u);
 					break;
 				case SoftPlcOpCodes.PrepareReloadSoftPlcModelFromFile:
@@ -50,7 +51,8 @@ namespace WinNc
 				case SoftPlcOpCodes.StopPlcObjects:
 					if (state == SoftPlcStates.SOFT_PLC_NO_CFG_C || state == SoftPlcStates.SOFT_PLC_ERROR_C)
 						return ErrorCodes.StopError;
-					state = SoftPlcStates.SOFT_PLC_RUN_C;
+					state = op == SoftPlcOpCodes.RunPlcObjects ? SoftPlcStates.SOFT_PLC_RUN_C
+						: op == SoftPlcOpCodes.PausePlcObjects ? SoftPlcStates.SOFT_PLC_PAUSE_C : SoftPlcStates.SOFT_PLC_READY_C;
 					reply = new byte[0];
 					break;
 				case SoftPlcOpCodes.ClearModel:
