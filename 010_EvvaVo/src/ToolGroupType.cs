@@ -25,5 +25,15 @@ namespace EvvaVo
         SpecialTools =7,
         [Description("Щупы")]
         ProbeTools = 8,
+        [Description("Дисковая фреза")]
+        Mill = 9,
+        [Description("Коническая фреза")]
+        BellMill = 10,
+        [Description("Гравировальная")]
+        Engraving = 11,
+        [Description("Резьбонарезная")]
+        Threading = 12,
+        [Description("Канавочная")]
+        Grooving = 13,
     }
 }

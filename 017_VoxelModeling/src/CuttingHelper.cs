@@ -1165,9 +1165,9 @@ namespace VoxelModeling
 			if (model == null) return SimulationError.ParamError;
 			if (!P1.tool_ready) return SimulationError.ToolNotReady;
 			
-			if(P1.tool.tool_group != ToolGroupType.MILLING &&
-				P1.tool.tool_group != ToolGroupType.DRILLING &&
-				P1.tool.tool_group != ToolGroupType.THREADING)
+			if(P1.tool.tool_group != ToolGroupType.MillingCutters &&
+				P1.tool.tool_group != ToolGroupType.Drills &&
+				P1.tool.tool_group != ToolGroupType.Threading)
 				return SimulationError.WrongToolType;
 			
 			try
@@ -1418,7 +1418,7 @@ namespace VoxelModeling
             if (model == null) return SimulationError.ParamError;
             if (!P1.tool_ready) return SimulationError.ToolNotReady;
 
-            if (P1.tool.tool_group != ToolGroupType.TURNING)
+            if (P1.tool.tool_group != ToolGroupType.TurningTools)
                 return SimulationError.WrongToolType;
                 
             try

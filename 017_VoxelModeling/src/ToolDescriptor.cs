@@ -42,13 +42,13 @@ namespace VoxelModeling {
             tool_group = group;
             // Verify tool descriptor parameters and calculate derived values
             switch (tool_group) {
-                case ToolGroupType.Drilling:
+                case ToolGroupType.Drills:
                     return true;
                 case ToolGroupType.Mill:
                     return true;
                 case ToolGroupType.Grooving:
                     return true;
-                case ToolGroupType.Turning:
+                case ToolGroupType.TurningTools:
                     return PrepareTurning(ref tool);
                 default:
                     return PrepareMilling(ref tool, group);

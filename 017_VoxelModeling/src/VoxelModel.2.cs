@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using TerminalCommon;
+using PcNcTerminalCommon;
 using EvvaVo;
 
 namespace VoxelModeling

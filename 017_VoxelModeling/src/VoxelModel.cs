@@ -17,7 +17,7 @@ namespace VoxelModeling
         /// </summary>
         const int m_сVersion = 3;
 
-        private Control.Point3DF m_Size;
+        private Point3DF m_Size;
         public const int MAX_SCALE = 23;
         const int MAX_PARAMS = 4;
 
@@ -42,8 +42,8 @@ namespace VoxelModeling
         /// 15 + 1 = 31 per axis.
         /// </summary>
         public const int MAX_GRE_RADIUS = 15;
-        private static Control.Point3DF[,,] _gradCalcArrayW = new Control.Point3DF[2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1];        
-        private static Control.Point3DF[,,] _gradCalcArray = new Control.Point3DF[2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1];
+        private static Point3DF[,,] _gradCalcArrayW = new Point3DF[2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1];        
+        private static Point3DF[,,] _gradCalcArray = new Point3DF[2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1, 2 * MAX_GRE_RADIUS + 1];
 
         /// <summary>
         /// Fills both gradient tables once, indexed by offset + MAX_GRE_RADIUS, so the cell at
@@ -95,7 +95,7 @@ namespace VoxelModeling
         /// </summary>
         private VoxelModel
         (
-            Control.Point3DF size,
+            Point3DF size,
             int scale
         )
         { 
@@ -121,7 +121,7 @@ namespace VoxelModeling
 
         public VoxelModel
         (
-            Control.Point3DF size, 
+            Point3DF size, 
             WorkpieceShape shape, 
             int scale, 
             int[] param
@@ -446,7 +446,7 @@ namespace VoxelModeling
                 throw new InsufficientMemoryException();
 
             int version, scale;
-            Control.Point3DF size = new Control.Point3DF(0, 0, 0);
+            Point3DF size = new Point3DF(0, 0, 0);
 
             byte[] val = new byte[4];
 
@@ -623,7 +623,7 @@ namespace VoxelModeling
             get { return m_Root; }
         }
 
-        public Control.Point3DF Size
+        public Point3DF Size
         {
             get { return m_Size; }
         }
@@ -1076,7 +1076,7 @@ namespace VoxelModeling
 
             if (vx != null)
             {
-                Control.Point3DF na = GetGradientVoxelNormal(x, y, z, 1, false);
+                Point3DF na = GetGradientVoxelNormal(x, y, z, 1, false);
                 float gp = na.X * vx->nx + na.Y * vx->ny + na.Z * vx->nz;
                 if (gp < treshold)
                 {
@@ -1151,7 +1151,7 @@ namespace VoxelModeling
         {
 			if(parent->flags != 0)
 			{
-				Control.Point3DF na = GetGradientVoxelNormal(ix, iy, iz, filter_radius, no_weights);
+				Point3DF na = GetGradientVoxelNormal(ix, iy, iz, filter_radius, no_weights);
 
 				parent->nx = na.X;
 				parent->ny = na.Y;
@@ -1195,7 +1195,7 @@ namespace VoxelModeling
         {
             if (parent->flags != 0)
             {
-                Control.Point3DF na = GetGradientVoxelNormal(ix, iy, iz, filter_radius, no_weights);
+                Point3DF na = GetGradientVoxelNormal(ix, iy, iz, filter_radius, no_weights);
                 float gp = na.X * parent->nx + na.Y * parent->ny + na.Z * parent->nz;
                 if (gp < treshold)
                 {
@@ -1223,7 +1223,7 @@ namespace VoxelModeling
             }
         }
 
-        internal Control.Point3DF GetGradientVoxelNormal(float x, float y, float z, int r, bool no_weights)
+        internal Point3DF GetGradientVoxelNormal(float x, float y, float z, int r, bool no_weights)
 		{
 			return GetGradientVoxelNormal((int)(x * m_nSizeLength), (int)(y * m_nSizeLength), (int)(z * m_nSizeLength), r, no_weights);
 		}
@@ -1233,9 +1233,9 @@ namespace VoxelModeling
 		/// the result, giving a unit normal that points away from the material. It returns zero for
 		/// r &lt;= 0, an empty cell, or a balanced neighbourhood.
 		/// </summary>
-		internal Control.Point3DF GetGradientVoxelNormal(int ixc, int iyc, int izc, int r, bool no_weights)
+		internal Point3DF GetGradientVoxelNormal(int ixc, int iyc, int izc, int r, bool no_weights)
 		{
-			Control.Point3DF  na;
+			Point3DF  na;
             na.X = na.Y = na.Z = 0;
 
             if (r <= 0)
@@ -1256,7 +1256,7 @@ namespace VoxelModeling
 					iyc >= r && iyc < m_nSizeLength - r &&
 					izc >= r && izc < m_nSizeLength - r)
 				{
-					Control.Point3DF  gr;
+					Point3DF  gr;
 
                     for (int x = -r; x <= r; x++)
                     {
@@ -1278,7 +1278,7 @@ namespace VoxelModeling
 				}
 				else
 				{
-					Control.Point3DF  gr;
+					Point3DF  gr;
 
 					for (int x = -r; x <= r; x++)
 					{

@@ -1,0 +1,1 @@
+namespace PcNcTerminalCommon { } // TEMP until 013 compiles
