@@ -864,7 +864,7 @@ namespace PCNCUserScreens
         /// 100x100x100 model, so the view is never left without one; the error kind is returned as
         /// the result.
         /// </summary>
-        private Task<CuttingSimulationError> CreateModel(Point3DF size, WorkpieceShape shape = WorkpieceShape.Rectangle,
+        private Task<CuttingSimulationError> CreateModel(Point3DF size, WorkpieceShape shape = WorkpieceShape.Parallelepiped,
             int scale = 8, int[] param = null)
         {
             Task<CuttingSimulationError> t = new Task<CuttingSimulationError>(() =>
@@ -889,7 +889,7 @@ namespace PCNCUserScreens
                 {
                     modelView.Model = new VoxelModel(new Point3DF(100.0f, 100.0f, 100.0f));
 
-                    CuttingSimulationError res = CuttingSimulationError.Exception;
+                    CuttingSimulationError res = CuttingSimulationError.GenericException;
                     if (ex is InsufficientMemoryException)
                     {
                         res = CuttingSimulationError.InsufficientMemory;
@@ -907,7 +907,7 @@ namespace PCNCUserScreens
                     modelView.UnlockModel();
                 }
 
-                return CuttingSimulationError.NoErrors;
+                return CuttingSimulationError.OK;
             },
             m_ThreadCancelationSource.Token
             );
@@ -963,7 +963,7 @@ namespace PCNCUserScreens
                 m_Settings.CuttingMode = (CuttingSimulationMode)w_params.mode;
                 Task createTask = CreateModel(size, (WorkpieceShape)w_params.shape, scale, param).ContinueWith(t =>
                 {
-                    if (t.Result != CuttingSimulationError.NoErrors)
+                    if (t.Result != CuttingSimulationError.OK)
                     {
                         Stop(t.Result);
                         UpdatePanels();
@@ -1022,7 +1022,7 @@ namespace PCNCUserScreens
         /// simulation thread itself, where waiting for that thread's own monitor would never
         /// finish.
         /// </summary>
-        private void Stop(CuttingSimulationError error = CuttingSimulationError.NoErrors)
+        private void Stop(CuttingSimulationError error = CuttingSimulationError.OK)
         {
             m_bCycleActive = false;
             modelView.SuspendControlEventsDraw = false;
@@ -1041,7 +1041,7 @@ namespace PCNCUserScreens
         /// their monitors. Only after that is the queue drained, so no point added by an in-flight
         /// read survives into the next run.
         /// </summary>
-        private async Task AsyncStop(CuttingSimulationError error = CuttingSimulationError.NoErrors)
+        private async Task AsyncStop(CuttingSimulationError error = CuttingSimulationError.OK)
         {
             m_bCycleActive = false;
             modelView.SuspendControlEventsDraw = false;
@@ -1067,7 +1067,7 @@ namespace PCNCUserScreens
 
         /// <summary>
         /// Error messages are posted to the UI thread with BeginInvoke, because this is called from
-        /// worker threads. NoErrors and unlisted codes show nothing.
+        /// worker threads. OK and unlisted codes show nothing.
         /// </summary>
         private void DisplayError(CuttingSimulationError error)
         {
@@ -1077,23 +1077,23 @@ namespace PCNCUserScreens
                 {
                     switch (error)
                     {
-                        case CuttingSimulationError.InvalidOrientation:
+                        case CuttingSimulationError.ParamError:
                             ShowMessageBox("Процесс обработки прерван: заданы ошибочные параметры функции",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.InvalidToolGroupForMode:
+                        case CuttingSimulationError.WrongToolType:
                             ShowMessageBox("Процесс обработки прерван: выбран инструмент,\nтип которого не подходит для заданного вида обработки",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.InvalidToolParams:
+                        case CuttingSimulationError.ToolNotReady:
                             ShowMessageBox("Процесс обработки прерван: инструмент не выбран\n" +
                                           "или неправильно сконфигурирован",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
 
-                        case CuttingSimulationError.RoughTooltip:
+                        case CuttingSimulationError.SmallRadius:
                             // Smallest tool radius shown to the user: MaxSize * 0.5^Scale.
                             // Example: 100 mm at scale 8 gives 100 / 256 ≈ 0.39 mm.
                             string res = ((modelView.Model.MaxSize) * (float)Math.Pow((0.5), modelView.Model.Scale)).ToString() + " мм";
@@ -1119,7 +1119,7 @@ namespace PCNCUserScreens
 
                             break;
 
-                        case CuttingSimulationError.Exception:
+                        case CuttingSimulationError.GenericException:
                             ShowMessageBox("Процесс обработки прерван: исключение в процессе обработки",
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
                             break;
@@ -1194,7 +1194,7 @@ namespace PCNCUserScreens
                         CuttingPoint pt;
                         if (m_CuttingPointsBlocked.TryTake(out pt, m_Settings.DrawingPeriod, ct))
                         {
-                            CuttingSimulationError res = CuttingSimulationError.NoErrors;
+                            CuttingSimulationError res = CuttingSimulationError.OK;
                             try
                             {
                                 // MemoryFailPoint reserves 16 MB up front. If that much is not
@@ -1220,14 +1220,14 @@ namespace PCNCUserScreens
                             // .Wait() keeps this thread from taking the next point before the new
                             // model exists.
                             if (res == CuttingSimulationError.OutOfMemory ||
-                                res == CuttingSimulationError.Exception ||
+                                res == CuttingSimulationError.GenericException ||
                                 res == CuttingSimulationError.InsufficientMemory)
                             {
                                 Stop(res);
                                 CreateModel(new Point3DF(100.0f, 100.0f, 100.0f)).Wait();
                             }
                             else
-                            if (res != CuttingSimulationError.NoErrors && m_Settings.StopOnErrors)
+                            if (res != CuttingSimulationError.OK && m_Settings.StopOnErrors)
                             {
                                 Stop(res);
                             }
@@ -1375,7 +1375,7 @@ namespace PCNCUserScreens
                 return CuttingSimulationError.TrajectoryError;
             }
 
-            CuttingSimulationError res = CuttingSimulationError.NoErrors;
+            CuttingSimulationError res = CuttingSimulationError.OK;
 
             try
             {
@@ -1407,12 +1407,12 @@ namespace PCNCUserScreens
                         break;
                 }
 
-                // A collision is only shown in the view. It is turned into NoErrors here, so it
+                // A collision is only shown in the view. It is turned into OK here, so it
                 // never stops the cycle, not even when StopOnErrors is set.
-                if (res == CuttingSimulationError.CollisionDetected)
+                if (res == CuttingSimulationError.Collision)
                 {
                     modelView.IndicateCollision = true;
-                    res = CuttingSimulationError.NoErrors;
+                    res = CuttingSimulationError.OK;
                 }
 
                 if (IsShown)
@@ -1442,7 +1442,7 @@ namespace PCNCUserScreens
             }
             catch
             {
-                return CuttingSimulationError.Exception;
+                return CuttingSimulationError.GenericException;
             }
             finally
             {

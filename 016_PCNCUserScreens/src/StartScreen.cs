@@ -6,7 +6,7 @@ using EvvaVo;
 using DravoTra;
 using PcNcGraphPlotter;
 using PcNcTerminalCommon;
-using PcNcVoxelModel;
+using VoxelModeling;
 using System.Drawing;
 
 namespace PCNCUserScreens

@@ -143,7 +143,7 @@ namespace PCNCUserScreens
         {
             get
             {
-                return comboShape.SelectedIndex == 0 ? WorkpieceShape.Box : WorkpieceShape.Cylinder;
+                return comboShape.SelectedIndex == 0 ? WorkpieceShape.Parallelepiped : WorkpieceShape.Cylinder;
             }
         }
 

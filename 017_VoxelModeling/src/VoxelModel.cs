@@ -119,6 +119,11 @@ namespace VoxelModeling
             CreateBase();
         }
 
+        /// <summary>
+        /// Solid box of the given size at the coarsest scale, the default model of the view.
+        /// </summary>
+        public VoxelModel(Point3DF size) : this(size, WorkpieceShape.Parallelepiped, 1, null) { }
+
         public VoxelModel
         (
             Point3DF size, 
