@@ -1,10 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ElveLixTerminalCommon;
+using PcNcTerminalCommon;
 using EvvaVo;
 
-namespace ElveLix.CodeEditor
+namespace PcNc.CodeEditor
 {
     public class FindReplaceDialog : BaseUserDialogScreen
     {
@@ -108,17 +108,17 @@ namespace ElveLix.CodeEditor
             if (fd != default(FindReplaceDialog))
             {
                 // Read before closing, because closing changes the active screen.
-                bool isFindDialogActive = fd._ScreenManager.ActiveScreen == fd as IUIControl;
+                bool isFindDialogActive = fd._ScreenManager.ActiveScreen == fd as ITerminalUIControl;
                 var codeEditor = fd._parentCodeEditor;
                 codeEditor.SetReadOnly(true);
                 if (isFindDialogActive) fd.Close();
-                ELVELIXMessageBox.Show(message);
+                PCNCMessageBox.Show(message);
                 codeEditor.SetReadOnly(false);
                 codeEditor.OpenFindDialog();
             }
             else
             {
-                ELVELIXMessageBox.Show(message);
+                PCNCMessageBox.Show(message);
             }
         }
         
@@ -397,11 +397,11 @@ namespace ElveLix.CodeEditor
             // Soft keys 0, 6 and 7 are labelled on every tab, matching the keys handled in
             // OnSPanelButtonClicked for all pages.
             sPanel.Buttons[0].ButtonText = "Выбор";
-            sPanel.Buttons[0].ButtonImage = Singleton<CommonButtonsController>.Instance.GetMetaImage(StandartSKeys.Num0);
+            sPanel.Buttons[0].ButtonImage = Singleton<CommonButtonsController>.Instance.GetMetaImage(StandartSKeys.Checked);
             sPanel.Buttons[0].ButtonEnabled = true;
             
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[7], StandartSKeys.Func4, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[6], StandartSKeys.Func5, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[7], StandartSKeys.Tab, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[6], StandartSKeys.Enter, true);
         }
 
         /// <summary>

@@ -8,8 +8,8 @@ using System.Text;
 using System.Collections;
 using System.Drawing.Drawing2D;
 using EvvaVo;
-using ElveLixTerminalCommon;
-namespace ElveLix.CodeEditor
+using PcNcTerminalCommon;
+namespace PcNc.CodeEditor
 {
     /// <summary>
     /// Editable variant of the NC editor. It adds dragging of text inside the text area and
@@ -230,7 +230,7 @@ namespace ElveLix.CodeEditor
 
                 }catch(Exception exc){
                     Logger.LogException(exc);
-                    ELVELIXMessageBox.Show("Error in NCCodeEditorLite NumerateStrings: " + exc.Message + "\n Source: " + exc.Source + "\n Stack:" + exc.StackTrace);
+                    PCNCMessageBox.Show("Error in NCCodeEditorLite NumerateStrings: " + exc.Message + "\n Source: " + exc.Source + "\n Stack:" + exc.StackTrace);
                 } finally {
                     Set_Clipboard(cb);
                     this._textEditorArea.SelectionStart = selStart;

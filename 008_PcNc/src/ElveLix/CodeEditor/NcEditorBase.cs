@@ -8,11 +8,11 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 
-using ElveLix.CodeEditor;
-using ElveLixTerminalCommon;
+using PcNc.CodeEditor;
+using PcNcTerminalCommon;
 using EvvaVo;
 
-namespace ElveLix.CodeEditor
+namespace PcNc.CodeEditor
 {
 	public class NCEditorBase : UserControl, INcEditor, INcRTBOwner, INcEditorViewSettings, IMessageFilter {
 
@@ -27,8 +27,17 @@ namespace ElveLix.CodeEditor
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = false)]
 		protected static extern IntPtr SendMessage( IntPtr hWnd, UInt32 Msg, IntPtr wParam, IntPtr lParam );
 
-        [DllImport("user32.dll")]
-        public static extern bool LockWindowUpdate(IntPtr HWndLock);
+        [DllImport("user32.dll", EntryPoint = "LockWindowUpdate")]
+        static extern bool LockWindowUpdateNative(IntPtr HWndLock);
+
+        /// <summary>
+        /// Mono has no user32: there the window is not locked and simply keeps drawing.
+        /// </summary>
+        public static bool LockWindowUpdate(IntPtr HWndLock) {
+            if (OSUtilites.IsRunningMono())
+                return false;
+            return LockWindowUpdateNative(HWndLock);
+        }
 
 		[DllImport("User32.Dll", EntryPoint = "PostMessageA")]
 		static extern bool PostMessage(IntPtr hWnd, UInt32 msg, Int32 wParam, Int32 lParam);
@@ -546,21 +555,21 @@ namespace ElveLix.CodeEditor
 			this._contextMenu.Name = "_contextMenu";
 			this._contextMenu.Size = new System.Drawing.Size(203, 164);
 			this._contextMenu.Opening += new System.ComponentModel.CancelEventHandler(this._contextMenu_Opening);
-			this._copyContextMenuItem.Image = ElveLix.CodeEditor.Properties.Resources.EditCopy;
+			this._copyContextMenuItem.Image = PcNc.CodeEditor.Properties.Resources.EditCopy;
 			this._copyContextMenuItem.Name = "_copyContextMenuItem";
 			this._copyContextMenuItem.ShortcutKeyDisplayString = "Ctrl+C";
 			this._copyContextMenuItem.ShortcutKeys = Keys.C | Keys.Control;
 			this._copyContextMenuItem.Size = new System.Drawing.Size(202, 22);
 			this._copyContextMenuItem.Text = "Копировать";
 			this._copyContextMenuItem.Click += new EventHandler(this.Menu_Copy);
-			this._pasteContextMenuItem.Image = ElveLix.CodeEditor.Properties.Resources.EditPaste;
+			this._pasteContextMenuItem.Image = PcNc.CodeEditor.Properties.Resources.EditPaste;
 			this._pasteContextMenuItem.Name = "_pasteContextMenuItem";
 			this._pasteContextMenuItem.ShortcutKeyDisplayString = "Ctrl+V";
 			this._pasteContextMenuItem.ShortcutKeys = Keys.V | Keys.Control;
 			this._pasteContextMenuItem.Size = new System.Drawing.Size(202, 22);
 			this._pasteContextMenuItem.Text = "Вставить";
 			this._pasteContextMenuItem.Click += new EventHandler(this.Menu_Paste);
-			this._cutContextMenuItem.Image = ElveLix.CodeEditor.Properties.Resources.EditCut;
+			this._cutContextMenuItem.Image = PcNc.CodeEditor.Properties.Resources.EditCut;
 			this._cutContextMenuItem.Name = "_cutContextMenuItem";
 			this._cutContextMenuItem.ShortcutKeyDisplayString = "Ctrl+X";
 			this._cutContextMenuItem.ShortcutKeys = Keys.X | Keys.Control;
@@ -569,14 +578,14 @@ namespace ElveLix.CodeEditor
 			this._cutContextMenuItem.Click += new EventHandler(this.Menu_Cut);
 			this.toolStripSeparator1.Name = "toolStripSeparator1";
 			this.toolStripSeparator1.Size = new System.Drawing.Size(199, 6);
-			this._undoContextMenuItem.Image = ElveLix.CodeEditor.Properties.Resources.EditUndo;
+			this._undoContextMenuItem.Image = PcNc.CodeEditor.Properties.Resources.EditUndo;
 			this._undoContextMenuItem.Name = "_undoContextMenuItem";
 			this._undoContextMenuItem.ShortcutKeyDisplayString = "Ctrl+Z";
 			this._undoContextMenuItem.ShortcutKeys = Keys.Z | Keys.Control;
 			this._undoContextMenuItem.Size = new System.Drawing.Size(202, 22);
 			this._undoContextMenuItem.Text = "Отменить ввод";
 			this._undoContextMenuItem.Click += new EventHandler(this.Menu_Undo);
-			this._redoContextMenuItem.Image = ElveLix.CodeEditor.Properties.Resources.EditRedo;
+			this._redoContextMenuItem.Image = PcNc.CodeEditor.Properties.Resources.EditRedo;
 			this._redoContextMenuItem.Name = "_redoContextMenuItem";
 			this._redoContextMenuItem.ShortcutKeyDisplayString = "Ctrl+Y";
 			this._redoContextMenuItem.ShortcutKeys = Keys.Y | Keys.Control;
@@ -852,10 +861,10 @@ namespace ElveLix.CodeEditor
 					this.CaretPositionChanged(this, new EventArgs());
 			} catch (OutOfMemoryException ex) {
                 Logger.LogException(ex);
-                ELVELIXMessageBox.Show("Ошибка при установке текста в редактор.\nУстанавливаемый текст слишком большой.\nПопробуйте 64-х разрядную версию ПО.");
+                PCNCMessageBox.Show("Ошибка при установке текста в редактор.\nУстанавливаемый текст слишком большой.\nПопробуйте 64-х разрядную версию ПО.");
 			} catch (Exception ex) {
                 Logger.LogException(ex);
-                ELVELIXMessageBox.Show("Ошибка при установке текста в редактор. " + ex.Message);
+                PCNCMessageBox.Show("Ошибка при установке текста в редактор. " + ex.Message);
 			} finally {
                 //Глобальный анлок
                 unlokIns("set_TextForEdit");
@@ -989,7 +998,7 @@ namespace ElveLix.CodeEditor
                 replacedLength = searchParams.ReplaceWith.Length;
             } catch (System.Runtime.InteropServices.ExternalException ex) {
                 Logger.LogException(ex);
-                ELVELIXMessageBox.Show("Error in NCCodeEditorLite ReplaceOnceWithClipboardFromSearchParams: " + ex.Message);
+                PCNCMessageBox.Show("Error in NCCodeEditorLite ReplaceOnceWithClipboardFromSearchParams: " + ex.Message);
             } finally {
                 Clipboard.Clear();
                 Set_Clipboard(clipboardData);
@@ -1300,7 +1309,7 @@ namespace ElveLix.CodeEditor
             if (_scrolTimer.Enabled == false)
 				_scrolTimer.Enabled = true;
 			_scrollStarted = true;
-			int pos = GetScrollPos(_textEditorArea.Handle, 1);
+			int pos = OSUtilites.IsRunningMono() ? 0 : GetScrollPos(_textEditorArea.Handle, 1);
 		}
 
 		/// <summary>
@@ -1798,7 +1807,7 @@ namespace ElveLix.CodeEditor
 				}
             } catch (System.Runtime.InteropServices.ExternalException ex) {
 				Logger.LogException(ex);
-				ELVELIXMessageBox.Show("Error in NCCodeEditorLite Menu_Paste: " + ex.Message);
+				PCNCMessageBox.Show("Error in NCCodeEditorLite Menu_Paste: " + ex.Message);
 			}
         }
 
@@ -2209,7 +2218,7 @@ namespace ElveLix.CodeEditor
 				}
 			} catch (Exception ex) {
 				Logger.LogException(ex);
-				ELVELIXMessageBox.Show("Error in NCCodeEditorLite IsLinesCanBeUncomment: " + ex.Message);
+				PCNCMessageBox.Show("Error in NCCodeEditorLite IsLinesCanBeUncomment: " + ex.Message);
 			}
 			return false;
 		}
@@ -2551,7 +2560,7 @@ namespace ElveLix.CodeEditor
 
 				} catch (System.Runtime.InteropServices.ExternalException ex) {
 					Logger.LogException(ex);
-					ELVELIXMessageBox.Show("Error in NCCodeEditorLite CommentUnCommentExecution: " + ex.Message);
+					PCNCMessageBox.Show("Error in NCCodeEditorLite CommentUnCommentExecution: " + ex.Message);
 				} finally {
 					Set_Clipboard(temp_obj);
 					// Offsets are clamped to zero, since the adjustments above can push them

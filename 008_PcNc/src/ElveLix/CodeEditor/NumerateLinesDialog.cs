@@ -1,11 +1,11 @@
 using EvvaVo;
-using ElveLixTerminalCommon;
+using PcNcTerminalCommon;
 using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ElveLix.CodeEditor
+namespace PcNc.CodeEditor
 {
     /// <summary>
     /// Dialog for the start number, step, and whether comment and empty lines use up a number. It
@@ -171,10 +171,10 @@ namespace ElveLix.CodeEditor
                 fPanel.Buttons[0].ButtonEnabled = true;
             }
             sPanel.Buttons[0].ButtonText = "Выбор";
-            sPanel.Buttons[0].ButtonImage = Singleton<CommonButtonsController>.Instance.GetMetaImage(StandartSKeys.DotsOn);
+            sPanel.Buttons[0].ButtonImage = Singleton<CommonButtonsController>.Instance.GetMetaImage(StandartSKeys.Checked);
             sPanel.Buttons[0].ButtonEnabled = true;
 
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[6], StandartSKeys.NumerateSelection, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[6], StandartSKeys.Enter, true);
             ButtonHelpers.SetStandartSKey(sPanel.Buttons[7], StandartSKeys.Tab, true);
         }
 

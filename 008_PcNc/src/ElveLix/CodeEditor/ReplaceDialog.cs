@@ -4,17 +4,17 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Layout;
-using ElveLix;
+using PcNc;
 using EvvaVo;
-using ElveLixTerminalCommon;
-namespace ElveLix.CodeEditor
+using PcNcTerminalCommon;
+namespace PcNc.CodeEditor
 {
     /// <summary>
     /// Find-and-replace panel hosted inside the editor. It does not close itself; it raises
     /// ClosingInfoEvent and leaves hiding to the host. UpdatePanelsEvent fires on every change of
     /// the search text, so the host can refresh its terminal buttons.
     /// </summary>
-    public class ReplaceDialog : ElveLixTerminalCommon.BaseUserControl, IPreprocessDialogKeys
+    public class ReplaceDialog : PcNcTerminalCommon.BaseUserControl, IPreprocessDialogKeys
     
     {
         private NCEditorBase _parentCodeEditor;
@@ -81,11 +81,11 @@ namespace ElveLix.CodeEditor
             {
                 NCEditorBase editor_form = fd._parentCodeEditor;
 
-                ELVELIXMessageBox.Show(message);
+                PCNCMessageBox.Show(message);
                 editor_form.OpenFindDialog();
             }
             else
-                ELVELIXMessageBox.Show(message);
+                PCNCMessageBox.Show(message);
 
         }
 

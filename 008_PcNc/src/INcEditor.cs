@@ -1,0 +1,6 @@
+namespace PcNc.CodeEditor
+{
+    public interface INcEditor
+    {
+    }
+}
