@@ -103,7 +103,8 @@ namespace PcNc.CodeEditor
                     this._textEditorArea.SelectAll();
                 }
                 int cursorPosStart = this._textEditorArea.SelectionStart;
-                int cursorPosEnd = this._textEditorArea.SelectionStart + _textEditorArea.SelectionLength;
+                // SelectedText, not SelectionLength: under Mono the latter counts each line break twice.
+                int cursorPosEnd = this._textEditorArea.SelectionStart + _textEditorArea.SelectedText.Length;
                 int selectionTempCounter = 0;
                 int selectionLinesStart = 0;
                 int selectionLinesEnd = 0;
@@ -123,7 +124,7 @@ namespace PcNc.CodeEditor
                 // Kept so the user's selection can be put back afterwards, shifted by the
                 // characters the new numbers add.
                 int selStart = this._textEditorArea.SelectionStart;
-                int selLen = this._textEditorArea.SelectionLength;
+                int selLen = this._textEditorArea.SelectedText.Length;
             
                 bool change = false;
                 DataClipboard cb = default(DataClipboard);
