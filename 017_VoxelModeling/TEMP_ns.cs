@@ -1,1 +1,0 @@
-namespace PcNcTerminalCommon { } // TEMP until 013 compiles
