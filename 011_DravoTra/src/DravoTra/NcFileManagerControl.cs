@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using EvvaVo;
 using PcNcTerminalCommon;
@@ -258,7 +259,7 @@ namespace DravoTra
         {
             if (!fd.IsDirectory)
                 return _Server.FileManager.RemoveNcFile(fd.FileName);
-            foreach (FileData child in new List<object>(System.Linq.Enumerable.Cast<object>(fd.ChildFileDataList)).ConvertAll(o => (FileData)o))
+            foreach (FileData child in fd.ChildFileDataList.Cast<FileData>().ToList())
             {
                 ErrorCodes ec = Delete(child);
                 if (ec != ErrorCodes.NoError)
