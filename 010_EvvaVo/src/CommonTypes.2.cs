@@ -52,8 +52,9 @@ namespace EvvaVo
         /// </summary>
         Empty,
         SetPhysSwitchFlags,
+        ClearA022, // сбросить ошибку привода A022
         /// <summary>
-        /// Explicit value leaves 2 unassigned; GetOvers is 3, SetOver 4, SetExtOver 5.
+        /// GetOvers is 3, SetOver 4, SetExtOver 5.
         /// </summary>
         GetOvers = 3,
         SetOver,

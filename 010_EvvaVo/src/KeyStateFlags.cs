@@ -28,6 +28,11 @@ namespace EvvaVo
         WasPressed = 0x02,
 
         /// <summary>
+        /// Кнопка запрещена.
+        /// </summary>
+        Disabled = 0x04,
+
+        /// <summary>
         /// Кнопка подсвечена.
         /// <para>На переменной должно быть: нажата = 1, была нажата = 1, подсвечена = 1.</para>
         /// </summary>

@@ -350,6 +350,7 @@ namespace EvvaVo
         GetAllDrivesOscData = 3, // Получить данные по осциллографу
         GetAllDrivesMotData = 4, // Получить данные по двигателю
         DrvStopThreads = 5, // Остановить задачи драйвера
+        ChangePhaseTo4 = 6, // Перевести кольцо SERCOS в фазу 4
 
         GetAllDrivesBaseData = 7, // Получить базовые данные
         GetAllDrivesMiscData = 8, // Получить разные данные

@@ -77,7 +77,7 @@ namespace WinNcTestApp
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.Failed;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -247,11 +247,11 @@ namespace WinNcTestApp
 
         /// <summary>
         /// Override to build the control; any exception is logged and InitControl returns
-        /// ErrorCodes.Failed.
+        /// ErrorCodes.GenericError.
         /// </summary>
         protected virtual ErrorCodes InternalInitControl()
         {
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected virtual void InternalDestroyControl()

@@ -190,13 +190,13 @@ namespace WinNcTestApp
                         {
                             // Entries that cannot be matched are marked unknown in the caller's
                             // own list, so the caller can see which ones were not shown.
-                            dd.iface = IfaceDevTypes.eUnknown;
+                            dd.iface = IfaceDevTypes.None;
                             continue;
                         }
                         cntl1 = multiDriveParamControl1.TailControl.GetControl(nn);
                         if (cntl1 == null)
                         {
-                            dd.iface = IfaceDevTypes.eUnknown;
+                            dd.iface = IfaceDevTypes.None;
                             continue;
                         }
                         // Each matched entry is stamped with the drive number of the main panel.

@@ -63,12 +63,12 @@ namespace WinNcTestApp
       _mutex = new Mutex();
       if( _mutex==null )
       { 
-        return ErrorCodes.ERR_UNKNOWN;
+        return ErrorCodes.GenericError;
       }
 
       if( _Server==null )
       { 
-        return ErrorCodes.ERR_UNKNOWN;
+        return ErrorCodes.GenericError;
       }
 
       /////////////////////////////////////////////////////////////////////////////////
@@ -94,7 +94,7 @@ namespace WinNcTestApp
       ResetPulseData();
       UpdateData();
 
-      return ErrorCodes.ERR_NOERROR;
+      return ErrorCodes.NoError;
     }
     
     private void EwiHandler_EwiMessage(object sender, EwiEventArgs args)
@@ -103,7 +103,7 @@ namespace WinNcTestApp
       {
         // Only EWI_ADD messages become rows in the bottom grid. Every other kind just triggers a
         // reload of the top grid.
-        if( args.kind!=EwiKinds.EWI_ADD )
+        if( args.kind!=EwiKinds.Set )
         { 
           // Нужно перечитать весь список сообщений, так как сообщения могли удалиться/добавиться
           UpdateData();
@@ -156,16 +156,16 @@ namespace WinNcTestApp
         string type = "";
         switch( ewi.type )
         { 
-          case EwiTypes.EWI_CE:
+          case EwiTypes.CriticalError:
           type = "CE";
           break;
-          case EwiTypes.EWI_W: 
+          case EwiTypes.Warning: 
           type = "W";
           break;
-          case EwiTypes.EWI_E:
+          case EwiTypes.Error:
           type = "E";
           break;
-          case EwiTypes.EWI_D:
+          case EwiTypes.DevInfo:
           type = "D";
           break;
           default:
@@ -200,7 +200,7 @@ namespace WinNcTestApp
         string text;
         string expInfo;
         ErrorHint hint;
-        if( _Server.EwiHandler.GetEwiDescription(ewiInfo,out text,out expInfo,out hint)==ErrorCodes.ERR_NOERROR )
+        if( _Server.EwiHandler.GetEwiDescription(ewiInfo,out text,out expInfo,out hint)==ErrorCodes.NoError )
         { 
           row.Cells["ColumnPulseText"].Value = text;
         }
@@ -400,13 +400,13 @@ namespace WinNcTestApp
         string textType = "";
         switch( ewi.Type )
         { 
-          case EwiTypes.EWI_CE: 
+          case EwiTypes.CriticalError: 
           textType = "CE";
           break;
-          case EwiTypes.EWI_E:
+          case EwiTypes.Error:
           textType = "E";
           break;
-          case EwiTypes.EWI_W:
+          case EwiTypes.Warning:
           textType = "W";
           break;
           default:
@@ -423,7 +423,7 @@ namespace WinNcTestApp
         row.Cells["ColumnSetNumber"].Value = ewi.Number.ToString();
         row.Cells["ColumnSetTime"].Value = ewi.MsgCounter.ToString()+", "+ewi.DateTime.ToString();
         ErrorCodes err = _Server.EwiHandler.GetEwiDescription( ewi, out nameValue, out expValue, out hintText );
-        if( err==ErrorCodes.ERR_NOERROR ) 
+        if( err==ErrorCodes.NoError ) 
         {
           row.Cells["ColumnSetText"].Value = nameValue;
         }
@@ -641,7 +641,7 @@ namespace WinNcTestApp
 			{
 				strText = "Нет сервера - нет и описания";
 			}
-			else if( _Server.EwiHandler.GetEwiDescription(ewi, out valName, out valExpl, out hint ) == ErrorCodes.ERR_NOERROR ) 
+			else if( _Server.EwiHandler.GetEwiDescription(ewi, out valName, out valExpl, out hint ) == ErrorCodes.NoError ) 
 			{
 				strText = valExpl;
 			}

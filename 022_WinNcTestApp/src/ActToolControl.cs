@@ -46,7 +46,7 @@ namespace WinNcTestApp
                  _server.NcFunctions == null ||
                  _activeChannel == null ||
                  _activeChannel.Stack == null ||
-                 _server.ConnectState != ConnectStates.ConnectCompleted ) {
+                 _server.ConnectState != ConnectStates.Connected ) {
                 LockGui();
                 if ( _text != _no_tool_string ) {
                     _text = _no_tool_string;
@@ -58,7 +58,7 @@ namespace WinNcTestApp
 
             if ( _server.NcFunctions.GetChannelToolParams( _activeChannel.Number,
                                                            out flag,
-                                                           out tool ) != ErrorCodes.OK ||
+                                                           out tool ) != ErrorCodes.NoError ||
                  flag == false ) {
                 LockGui();
                 if ( _text != _no_tool_string ) {

@@ -84,7 +84,7 @@ namespace WinNcTestApp
                 }
                 cursor = new AbstractGraphicCursor( signal );
                 if ( cursor == null ||
-                     measureProcessor.measureData.cursorList.Add( cursor ) != ErrorCodes.OK ) {
+                     measureProcessor.measureData.cursorList.Add( cursor ) != ErrorCodes.NoError ) {
                     continue;
                 }
 

@@ -62,8 +62,8 @@ namespace WinNcTestApp
             _show_discr = false;
             _show_unit = false;
             _show_status = true;
-            _show_mode = ChannelAxesShowMode.MACHINE_PROGRAM;
-            _cst = CoordinateSystemType.ORIENT_WORK;
+            _show_mode = ChannelAxesShowMode.ShortData;
+            _cst = CoordinateSystemType.WCS;
 
             _b_recreate_data_needed = false;
 
@@ -176,8 +176,8 @@ namespace WinNcTestApp
             LockGui();
 
             if (_activeChannel == null ||
-                _activeChannel.GetChannelAxesInfo(out new_info) != ErrorCodes.SUCCESSFULL ||
-                _activeChannel.GetChannelAxesData(_cst, out new_chan_axes_data) != ErrorCodes.SUCCESSFULL)
+                _activeChannel.GetChannelAxesInfo(out new_info) != ErrorCodes.NoError ||
+                _activeChannel.GetChannelAxesData(_cst, out new_chan_axes_data) != ErrorCodes.NoError)
             {
                 _chan_axes_data = null;
                 _data_changed = true;
@@ -187,7 +187,7 @@ namespace WinNcTestApp
 
             // !Преобразование в зависимости от CoordinateSystemType
 
-            if (_cst == CoordinateSystemType.PROGRAM) // Нужно фактические диаметральные колодаты конвертировать в радиальные
+            if (_cst == CoordinateSystemType.PCS) // Нужно фактические диаметральные колодаты конвертировать в радиальные
             {
                 ChanAxesData conv_chan_axes_data = new_chan_axes_data.Clone();
 
@@ -602,7 +602,7 @@ namespace WinNcTestApp
                     col_unit_pos.Visible = true;
                     col_unit_vel.Visible = true;
 
-                    if (_show_mode == ChannelAxesShowMode.MACHINE_PROGRAM)
+                    if (_show_mode == ChannelAxesShowMode.ShortData)
                     {
                         col_unit_acc.Visible = false;
                     }
@@ -647,7 +647,7 @@ namespace WinNcTestApp
                         col_ax_state.Visible = true;
                         break;
 
-                    case ChannelAxesShowMode.TANGENTS_AND_COORDS:
+                    case ChannelAxesShowMode.MediumData:
 
                         col_number.Width = InternalGetValueColWidth(col_number, gr,
                             GetAxTextWidth(gr, "99"),
@@ -667,7 +667,7 @@ namespace WinNcTestApp
                         col_ax_state.Visible = true;
                         break;
 
-                    case ChannelAxesShowMode.MACHINE_PROGRAM:
+                    case ChannelAxesShowMode.ShortData:
 
                         col_number.Visible = false;
                         col_ax_kind.Visible = false;
@@ -682,7 +682,7 @@ namespace WinNcTestApp
                 // Позиции
                 switch (_show_mode)
                 {
-                    case ChannelAxesShowMode.MACHINE_PROGRAM:
+                    case ChannelAxesShowMode.ShortData:
 
                         col_prog_pos.Visible = false;
 
@@ -695,7 +695,7 @@ namespace WinNcTestApp
                         col_end_pos.Visible = false;
                         break;
 
-                    case ChannelAxesShowMode.TANGENTS_AND_COORDS:
+                    case ChannelAxesShowMode.MediumData:
 
                         col_prog_pos.Visible = false;
 
@@ -726,7 +726,7 @@ namespace WinNcTestApp
                 // Скорости
                 switch (_show_mode)
                 {
-                    case ChannelAxesShowMode.MACHINE_PROGRAM:
+                    case ChannelAxesShowMode.ShortData:
 
                         col_prog_vel.Width = InternalGetValueColWidth(col_prog_vel, gr, int_width, dbl_width, double_symb_width);
                         col_prog_vel.Visible = true;
@@ -740,7 +740,7 @@ namespace WinNcTestApp
                         col_end_vel.Visible = false;
                         break;
 
-                    case ChannelAxesShowMode.TANGENTS_AND_COORDS:
+                    case ChannelAxesShowMode.MediumData:
 
                         col_prog_vel.Width = InternalGetValueColWidth(col_prog_vel, gr, int_width, dbl_width, double_symb_width);
                         col_cmd_vel.Width = InternalGetValueColWidth(col_cmd_vel, gr, int_width, dbl_width, double_symb_width);
@@ -769,13 +769,13 @@ namespace WinNcTestApp
                 // Ускорения и момента
                 switch (_show_mode)
                 {
-                    case ChannelAxesShowMode.MACHINE_PROGRAM:
+                    case ChannelAxesShowMode.ShortData:
 
                         col_cur_acc.Visible = false;
                         col_cur_torq.Visible = false;
                         break;
 
-                    case ChannelAxesShowMode.TANGENTS_AND_COORDS:
+                    case ChannelAxesShowMode.MediumData:
 
                         col_cur_acc.Visible = false;
                         col_cur_torq.Width = InternalGetValueColWidth(col_cur_torq, gr, int_width, dbl_width, double_symb_width);

@@ -224,7 +224,7 @@ namespace WinNcTestApp
             // A missing server, a lost connection, no active channel or a channel number of zero
             // or below all count as disconnected.
             if (_server == null ||
-                _server.ConnectState != ConnectStates.CONNECTED ||
+                _server.ConnectState != ConnectStates.Connected ||
                 _activeChannel == null || _activeChannel.Number <= 0)
             {
                 // Since _is_active starts false, a control that has never been connected keeps its
@@ -234,12 +234,12 @@ namespace WinNcTestApp
                     _is_active = false;
                     _data_changed = true;
                     _str_chan_num = "Нет соед.";
-                    _str_chan_mode = EnumUtilities.GetChannelModeString(ChannelModes.OFF);
-                    _str_chan_state = EnumUtilities.GetChannelStateStringShort(ChannelStates.OFF);
-                    _cr_chan_state = EnumUtilities.GetChannelStateColor(ChannelStates.OFF);
-                    _str_drv_ch_MHS = EnumUtilities.GetCmhsString(drv_channel_MHS.CH_NOT_RDY);
+                    _str_chan_mode = EnumUtilities.GetChannelModeString(ChannelModes.Inactive);
+                    _str_chan_state = EnumUtilities.GetChannelStateStringShort(ChannelStates.Inactive);
+                    _cr_chan_state = EnumUtilities.GetChannelStateColor(ChannelStates.Inactive);
+                    _str_drv_ch_MHS = EnumUtilities.GetCmhsString(drv_channel_MHS.DRV_CMHS_INIT);
                     // The out parameters replace the default colours declared above.
-                    EnumUtilities.GetChanContourInfo(ChannelContourStates.NC_IDL, out ccs_name, out ccs_color_fr, out ccs_color_bk);
+                    EnumUtilities.GetChanContourInfo(ChannelContourStates.Inactive, out ccs_name, out ccs_color_fr, out ccs_color_bk);
                     _str_chan_cont_state = ccs_name;
                     _cr_bk_chan_cont_state = ccs_color_bk;
                     _cr_fr_chan_cont_state = ccs_color_fr;
@@ -263,7 +263,7 @@ namespace WinNcTestApp
             ChanContourInfo ccinfo;
             // On failure the previous contour text and colours are kept, so they can be stale.
             ErrorCodes e = _activeChannel.GetChanContourInfo(out ccinfo);
-            if (e == ErrorCodes.SUCCESS)
+            if (e == ErrorCodes.NoError)
             {
                 EnumUtilities.GetChanContourInfo(ccinfo.ccs, out ccs_name, out ccs_color_fr, out ccs_color_bk);
                 _str_chan_cont_state = ccs_name;

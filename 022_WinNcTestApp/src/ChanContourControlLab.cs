@@ -116,7 +116,7 @@ namespace WinNcTestApp
             if (_activeChannel != null)
             {
                 ChanContourInfo cci = null;
-                if (_activeChannel.GetChanContourInfo(out cci) == ErrorCodes.OK)
+                if (_activeChannel.GetChanContourInfo(out cci) == ErrorCodes.NoError)
                     SafeChangeContourInfo(cci);
             }
         }  // SetChannel
@@ -171,11 +171,11 @@ namespace WinNcTestApp
             labelState.BackColor = textCol;
             switch (_cci.ccs)
             {
-                case ChannelContourStates.Running:
+                case ChannelContourStates.CanBeContourInterrupted:
                     _text = _shortTxt + ", " + _chState;
                     labelState.Text = _text;
                     break;
-                case ChannelContourStates.RunningBuffering:
+                case ChannelContourStates.ContourInterrupted:
                     // Fill percentage. For example, 250 of 1000 entries shows "250/1000 (25.0 %)".
                     // A zero maximum shows 0.0 % instead of dividing.
                     double fccperc = 0;
@@ -189,15 +189,15 @@ namespace WinNcTestApp
                         _chState);
                     labelState.Text = _text;
                     break;
-                case ChannelContourStates.RunningFillBuffer:
+                case ChannelContourStates.ContourInterrupted_full_buffer:
                     _text = _shortTxt + ", " + _chState;
                     labelState.Text = _text;
                     break;
-                case ChannelContourStates.RunningFillWait:
+                case ChannelContourStates.ReturnToContour:
                     _text = _shortTxt + ", " + _chState;
                     labelState.Text = _text;
                     break;
-                case ChannelContourStates.RunningWaitControlPanelShift:
+                case ChannelContourStates.ReturnToContour_run:
                     _text = _shortTxt + ", " + _chState;
                     labelState.Text = _text;
                     break;
@@ -283,7 +283,7 @@ namespace WinNcTestApp
             if (_Server == null || _Server.NcFunctions == null ||
                 _activeChannel == null || _Server.ConnectState != ConnectStates.Connected)
                 return;
-            if (_Server.NcFunctions.GetChannelContourInfo(_activeChannel.Number, out cci) != ErrorCodes.OK)
+            if (_Server.NcFunctions.GetChannelContourInfo(_activeChannel.Number, out cci) != ErrorCodes.NoError)
                 return;
             if (cci == null || cci.cur_data_size == 0)
                 return;
@@ -304,7 +304,7 @@ namespace WinNcTestApp
             for (UInt32 cnt = 0; cnt < cci.cur_data_size; cnt++)
             {
                 DrivesReposCmdData_t ddd= new DrivesReposCmdData_t();
-                if (_Server.NcFunctions.GetChannelContourData(_activeChannel.Number, cnt, out ddd) != ErrorCodes.OK)
+                if (_Server.NcFunctions.GetChannelContourData(_activeChannel.Number, cnt, out ddd) != ErrorCodes.NoError)
                     continue;
 
                 isXPosAdded = false;

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using EvvaVo;
-using PcNcClientDb;
 
 namespace WinNcTestApp
 {

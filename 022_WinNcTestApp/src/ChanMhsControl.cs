@@ -14,14 +14,14 @@ namespace WinNcTestApp
         {
             // This is the same Name string used by ChanModeControl.
             Name = "ChanModeControlLab";
-            _cmhs = drv_channel_MHS.mhs_error_connection;
+            _cmhs = drv_channel_MHS.DRV_CMHS_ERROR;
             SetMHS();
         }
 
         // обновить информацию из NC
         public override void NcDataUpdate()
         {
-            drv_channel_MHS cmhs = drv_channel_MHS.mhs_error_connection;
+            drv_channel_MHS cmhs = drv_channel_MHS.DRV_CMHS_ERROR;
             if (_activeChannel != null)
             {
                 cmhs = _activeChannel.MHS;

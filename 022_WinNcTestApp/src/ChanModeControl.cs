@@ -13,14 +13,14 @@ namespace WinNcTestApp
         public ChanModeControl()
         {
             Name = "ChanModeControlLab";
-            _mode = ChannelModes.ModeUnknown;
+            _mode = ChannelModes.Inactive;
             SetMode();
         }
 
         // обновить информацию из NC
         public override void NcDataUpdate()
         {
-            ChannelModes mode = ChannelModes.ModeUnknown;
+            ChannelModes mode = ChannelModes.Inactive;
             if (_activeChannel != null)
             {
                 mode = _activeChannel.Mode;

@@ -44,7 +44,7 @@ namespace WinNcTestApp
         {
             // Base initialisation runs first; on its error nothing else is wired up.
             EvvaVo.ErrorCodes er = base.InitControl(server, activate);
-            if (er != EvvaVo.ErrorCodes.ERR_NOERROR) return er;
+            if (er != EvvaVo.ErrorCodes.NoError) return er;
 
             // Removed again in DestroyControl. A `-=` with a new delegate for the same method and
             // target matches the one added here.
@@ -78,7 +78,7 @@ namespace WinNcTestApp
         {
             // Any state other than CONNECTED drops the channel. That removes the mode handler and
             // clears the grid.
-            if (args.state != EvvaVo.ConnectStates.CONNECTED)
+            if (args.state != EvvaVo.ConnectStates.Connected)
             {
                 InternalSetChannel(null);
             }
@@ -115,7 +115,7 @@ namespace WinNcTestApp
             _activeChannel = channel;
 
             // A null channel is shown with mode AUTO, which gives an empty grid.
-            EvvaVo.ChannelModes ch_mode = EvvaVo.ChannelModes.AUTO;
+            EvvaVo.ChannelModes ch_mode = EvvaVo.ChannelModes.Auto;
             if (_activeChannel != null)
             {
                 ch_mode = _activeChannel.Mode;
@@ -150,10 +150,10 @@ namespace WinNcTestApp
             if (ax == null) return addr;
             // Produces text such as "LIN, mm". Other motion types, or axes without a drive, give
             // "".
-            if (ax.MotionType != EvvaVo.CommonMotionType.LIN &&
-                ax.MotionType != EvvaVo.CommonMotionType.ROT &&
-                ax.MotionType != EvvaVo.CommonMotionType.SP &&
-                ax.MotionType != EvvaVo.CommonMotionType.VEL)
+            if (ax.MotionType != EvvaVo.CommonMotionType.Linear &&
+                ax.MotionType != EvvaVo.CommonMotionType.Rotation &&
+                ax.MotionType != EvvaVo.CommonMotionType.VelSpindle &&
+                ax.MotionType != EvvaVo.CommonMotionType.VelNotSpindle)
             {
                 return addr;
             }
@@ -163,32 +163,32 @@ namespace WinNcTestApp
 
             switch (ax.MotionType)
             {
-                case EvvaVo.CommonMotionType.LIN:
+                case EvvaVo.CommonMotionType.Linear:
                     addr += "LIN";
                     break;
-                case EvvaVo.CommonMotionType.ROT:
+                case EvvaVo.CommonMotionType.Rotation:
                     addr += "ROT";
                     break;
-                case EvvaVo.CommonMotionType.SP:
+                case EvvaVo.CommonMotionType.VelSpindle:
                     addr += "SP";
                     break;
-                case EvvaVo.CommonMotionType.VEL:
+                case EvvaVo.CommonMotionType.VelNotSpindle:
                     addr += "VEL";
                     break;
             }
 
             switch (ax.UnitType)
             {
-                case EvvaVo.CommonUnitType.POS_METER:
+                case EvvaVo.CommonUnitType.Metric:
                     addr += ", mm";
                     break;
-                case EvvaVo.CommonUnitType.POS_INCH:
+                case EvvaVo.CommonUnitType.Inch:
                     addr += ", inch";
                     break;
-                case EvvaVo.CommonUnitType.POS_DEGREE:
+                case EvvaVo.CommonUnitType.Degree:
                     addr += ", grad";
                     break;
-                case EvvaVo.CommonUnitType.VEL_RPM:
+                case EvvaVo.CommonUnitType.Vel:
                     addr += ", rpm";
                     break;
             }
@@ -328,13 +328,13 @@ namespace WinNcTestApp
                     // identical to the one in GetAxCount. If the two disagree, the counts differ
                     // and InternalUpdateInfo rebuilds the grid, and so loses the selection, on
                     // every tick.
-                    if (ax.Type != EvvaVo.CommonAxisType.AXIS)
+                    if (ax.Type != EvvaVo.CommonAxisType.Feed)
                         continue;
 
-                    if (ax.MotionType != EvvaVo.CommonMotionType.LIN &&
-                        ax.MotionType != EvvaVo.CommonMotionType.ROT &&
-                        ax.MotionType != EvvaVo.CommonMotionType.SP &&
-                        ax.MotionType != EvvaVo.CommonMotionType.VEL)
+                    if (ax.MotionType != EvvaVo.CommonMotionType.Linear &&
+                        ax.MotionType != EvvaVo.CommonMotionType.Rotation &&
+                        ax.MotionType != EvvaVo.CommonMotionType.VelSpindle &&
+                        ax.MotionType != EvvaVo.CommonMotionType.VelNotSpindle)
                     {
                         continue;
                     }
@@ -543,7 +543,7 @@ namespace WinNcTestApp
                 cur_drive_data.DriveIndex = (ushort)driveNum;
                 // If the drive's standard data cannot be read, the drive row and the SERCOS homing
                 // state are not updated.
-                if (_Server.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.AxisPosControl, ref cur_drive_data) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                if (_Server.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.SERCOS, ref cur_drive_data) != EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -601,13 +601,13 @@ namespace WinNcTestApp
             {
                 foreach (EvvaVo.AbstractAxis ax in _activeChannel.AxesList)
                 {
-                    if (ax.Type != EvvaVo.CommonAxisType.AXIS)
+                    if (ax.Type != EvvaVo.CommonAxisType.Feed)
                         continue;
 
-                    if (ax.MotionType != EvvaVo.CommonMotionType.LIN &&
-                        ax.MotionType != EvvaVo.CommonMotionType.ROT &&
-                        ax.MotionType != EvvaVo.CommonMotionType.SP &&
-                        ax.MotionType != EvvaVo.CommonMotionType.VEL)
+                    if (ax.MotionType != EvvaVo.CommonMotionType.Linear &&
+                        ax.MotionType != EvvaVo.CommonMotionType.Rotation &&
+                        ax.MotionType != EvvaVo.CommonMotionType.VelSpindle &&
+                        ax.MotionType != EvvaVo.CommonMotionType.VelNotSpindle)
                     {
                         continue;
                     }
@@ -698,7 +698,7 @@ namespace WinNcTestApp
                 // While disconnected, the manual-axis boxes are blanked and the method returns
                 // before the picture box is invalidated.
                 if (_activeChannel == null || _activeChannel.Server == null ||
-                    _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                    _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                     _activeChannel.Server.NcFunctions == null)
                 {
                     textBox_manual_ax_1.Text = "";
@@ -862,20 +862,20 @@ namespace WinNcTestApp
         private void button_Start_MDI_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
             // Order matters: switch to MDI (2 s timeout), load the string, wait for STOP_ST (5 s),
             // then start. Any failure before the start leaves the channel without a start command.
-            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.MDI, 2000) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.MDI, 2000) != EvvaVo.ErrorCodes.NoError) return;
 
             // The MDI string is loaded after the mode change, before the wait for STOP_ST.
             _activeChannel.Server.NcFunctions.SetChannelMdiString(_activeChannel.Number, textBox_MDI.Text);
 
             // Waits up to 5 s for STOP_ST after loading the string; on timeout no start is sent.
-            if (_activeChannel.WaitForState(EvvaVo.ChannelStates.STOP_ST, 5000) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+            if (_activeChannel.WaitForState(EvvaVo.ChannelStates.Ready, 5000) != EvvaVo.ErrorCodes.NoError) return;
 
             // Starts the channel only after STOP_ST has been reached.
             _activeChannel.Server.NcFunctions.ProcessStart(_activeChannel.Number);
@@ -885,7 +885,7 @@ namespace WinNcTestApp
         private void button_NcStop_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -917,7 +917,7 @@ namespace WinNcTestApp
         private int GetAxDist()
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
             {
                 return 0;
@@ -933,14 +933,14 @@ namespace WinNcTestApp
         private void button_minus_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
             // Jogging switches the channel to JOG first and waits up to 2 s for the mode change.
             // If the change fails, no command is sent.
-            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.JOG, 2000) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.Jog, 2000) != EvvaVo.ErrorCodes.NoError) return;
 
             EvvaVo.AbstractAxis ax = null;
             ax = _activeChannel.AxesList.GetAt(_ax_1_index);
@@ -949,7 +949,7 @@ namespace WinNcTestApp
             int jog_offset = 0;
             double AxisDiscrLinRot = 0, SpindleDiscr = 0, AxisDiscrVel = 0;
             if (_activeChannel.Server.NcFunctions.GetAxDiscr(ax.Index,
-                out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -963,14 +963,14 @@ namespace WinNcTestApp
                 // For example, 1.0 / 0.001 gives ceil(999.5) = 1000, and 2.5 increments gives 2. A
                 // non-positive increment size stops the jog.
                 jog_offset = (int)Math.Ceiling(_jog_value / AxisDiscrLinRot - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.AX2C,_activeChannel.Number, _ax_1_index, -jog_offset);
+                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.ChanAx,_activeChannel.Number, _ax_1_index, -jog_offset);
             }
             else
             {
                 // In continuous mode the same jog value is divided by SpindleDiscr and sent as a
                 // velocity, not as a position step. The sign of the velocity gives the direction.
                 jog_offset = (int)Math.Ceiling(_jog_value / SpindleDiscr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, _ax_1_index, -jog_offset);
+                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, _ax_1_index, -jog_offset);
 
             }
         }
@@ -978,12 +978,12 @@ namespace WinNcTestApp
         private void button_plus_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
-            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.JOG, 2000) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+            if (_activeChannel.ChangeChannelModeIfNecessary(EvvaVo.ChannelModes.Jog, 2000) != EvvaVo.ErrorCodes.NoError) return;
 
             EvvaVo.AbstractAxis ax = null;
             ax = _activeChannel.AxesList.GetAt(_ax_1_index);
@@ -992,7 +992,7 @@ namespace WinNcTestApp
             int jog_offset = 0;
             double AxisDiscrLinRot = 0, SpindleDiscr = 0, AxisDiscrVel = 0;
             if (_activeChannel.Server.NcFunctions.GetAxDiscr(ax.Index,
-                out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1001,12 +1001,12 @@ namespace WinNcTestApp
             {
                 if (AxisDiscrLinRot <= 0) return;
                 jog_offset = (int)Math.Ceiling(_jog_value / AxisDiscrLinRot - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, _ax_1_index, jog_offset);
+                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, _ax_1_index, jog_offset);
             }
             else
             {
                 jog_offset = (int)Math.Ceiling(_jog_value / SpindleDiscr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, _ax_1_index, jog_offset);
+                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, _ax_1_index, jog_offset);
             }
         }
         //..............................................................................................................
@@ -1034,12 +1034,12 @@ namespace WinNcTestApp
         private void button_mode_Manual_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
-            _activeChannel.Server.NcFunctions.SetChannelMode(_activeChannel.Number, EvvaVo.ChannelModes.MANUAL);
+            _activeChannel.Server.NcFunctions.SetChannelMode(_activeChannel.Number, EvvaVo.ChannelModes.Manual);
         }
         //..............................................................................................................
         private void pictureBox_Manual_MouseMove(object sender, MouseEventArgs e)
@@ -1062,7 +1062,7 @@ namespace WinNcTestApp
             // Only the left button starts a drag.
             if (e.Button != MouseButtons.Left) return;
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1118,7 +1118,7 @@ namespace WinNcTestApp
             if (_activeChannel == null ||
                 _activeChannel.AxesList == null ||
                 _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1215,7 +1215,7 @@ namespace WinNcTestApp
             if (_activeChannel == null ||
                 _activeChannel.AxesList == null ||
                 _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1223,12 +1223,12 @@ namespace WinNcTestApp
             // Velocities, including the zero sent on release, reach the NC only while the channel
             // is in MANUAL mode. Pressing the mouse does not switch the mode; button_mode_Manual
             // does.
-            if (_activeChannel.Mode != EvvaVo.ChannelModes.MANUAL) return;
+            if (_activeChannel.Mode != EvvaVo.ChannelModes.Manual) return;
 
             try
             {
-                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, _ax_1_index, x);
-                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, _ax_2_index, y);
+                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, _ax_1_index, x);
+                _activeChannel.Server.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, _ax_2_index, y);
             }
             catch { }
 
@@ -1273,7 +1273,7 @@ namespace WinNcTestApp
         private void button_MDI_reset_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1284,7 +1284,7 @@ namespace WinNcTestApp
         private void button_MDI_stop_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1351,7 +1351,7 @@ namespace WinNcTestApp
             // Buttons are numbered 1..8 and map to home positions 0..7. Other numbers are ignored.
             if (e.controlNum <= 0 || e.controlNum > 8) return;
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1370,8 +1370,8 @@ namespace WinNcTestApp
         {
             // Needs a connected server with the axis position driver wrapper created; otherwise no
             // SERCOS command is sent.
-            if (_Server == null || _Server.ConnectState != EvvaVo.ConnectStates.CONNECTED || _Server.NcFunctions == null ||
-                _Server.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.AxisPosControl) != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server == null || _Server.ConnectState != EvvaVo.ConnectStates.Connected || _Server.NcFunctions == null ||
+                _Server.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.SERCOS) != EvvaVo.ErrorCodes.NoError)
             {
                 return false;
             }
@@ -1379,10 +1379,10 @@ namespace WinNcTestApp
             // Clears the struct before the map-address request.
             sercansData.Reset();
             sercansData.Command = EvvaVo.SercansCommands.Get_Sercans_3;
-            sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
+            sercansData.SercansType = EvvaVo.InterruptHandlerType.Sercos3;
 
-            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.AxisPosControl,
-                ref sercansData) != EvvaVo.ErrorCodes.ERR_NOERROR ||
+            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.SERCOS,
+                ref sercansData) != EvvaVo.ErrorCodes.NoError ||
                 sercansData.MappedAddress == 0)
             {
                 return false;
@@ -1413,15 +1413,15 @@ namespace WinNcTestApp
             EvvaVo.NcDriverDrvStdData cur_drive_data = new EvvaVo.NcDriverDrvStdData();
             cur_drive_data.Reset();
             cur_drive_data.DriveIndex = (ushort)data.ax.DriveIndex;
-            if (_Server.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.AxisPosControl, ref cur_drive_data)
-                != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.SERCOS, ref cur_drive_data)
+                != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
             // Only SERCOS_3 drives enable the homing groups and the drive-controlled button, and
             // store the drive address. For other drives the flag is cleared and the method stops
             // before any parameter read.
-            if (cur_drive_data.DriveType == EvvaVo.InterruptHandlerType.SERCOS_3)
+            if (cur_drive_data.DriveType == EvvaVo.InterruptHandlerType.Sercos3)
             {
                 groupBox1.Enabled = true;
                 groupBox2.Enabled = true;
@@ -1442,9 +1442,9 @@ namespace WinNcTestApp
 
             EvvaVo.HMI_SERVICE_CHN parValue;
             // Опорная точка S-0-0147
-            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 147,
-                0, 0, cur_drive_data.DriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+                0, 0, cur_drive_data.DriveAddress, out parValue) != EvvaVo.ErrorCodes.NoError) return;
 
             // This cached word is used later by the Prepare step (written back) and the Movement
             // step (direction sign).
@@ -1497,7 +1497,7 @@ namespace WinNcTestApp
                 return;
             }
             sercansData.Command = EvvaVo.SercansCommands.Nc_Write;
-            sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
+            sercansData.SercansType = EvvaVo.InterruptHandlerType.Sercos3;
             // Адрес привода, который указан в конфигу.файле PcNcConfig.cfg раздел sercos
             sercansData.Data[0] = (byte)data.ax.DriveIndex;
             // Byte 1 is always 0.
@@ -1508,8 +1508,8 @@ namespace WinNcTestApp
             sercansData.Data[6] = 0;
             // Size 7 covers bytes 0..6 written above.
             sercansData.Size = 7;
-            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.AxisPosControl,
-                ref sercansData) != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.SERCOS,
+                ref sercansData) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1525,14 +1525,14 @@ namespace WinNcTestApp
             }
             // Same payload layout as the write, with the read command.
             sercansData.Command = EvvaVo.SercansCommands.Nc_Read;
-            sercansData.SercansType = EvvaVo.InterruptHandlerType.SERCOS_3;
+            sercansData.SercansType = EvvaVo.InterruptHandlerType.Sercos3;
             sercansData.Data[0] = (byte)data.ax.DriveIndex;
             sercansData.Data[1] = 0;
             Array.Copy(BitConverter.GetBytes(eidn3), 0, sercansData.Data, 2, 4);
             sercansData.Data[6] = 0;
             sercansData.Size = 7;
-            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.AxisPosControl,
-                ref sercansData) != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server.NcFunctions.DriverHandleSercansData(EvvaVo.NcDriverType.SERCOS,
+                ref sercansData) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1543,7 +1543,7 @@ namespace WinNcTestApp
             parValue.Data.uWord[0] = S3RefDriveHomingParameter;
             parValue.ActLen = 2;
             // Опорная точка S-0-0147
-            _Server.Sercans_Hmi_WriteSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            _Server.Sercans_Hmi_WriteSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 147,
                 0, 0, S3RefDriveAddress, parValue);
         }
@@ -1586,7 +1586,7 @@ namespace WinNcTestApp
 
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
                 EvvaVo.SERCANS_COMMAND_TYPE.SET) !=
-                EvvaVo.ErrorCodes.ERR_NOERROR)
+                EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1598,13 +1598,13 @@ namespace WinNcTestApp
             // is loaded only if both the driver call and the drive report no error.
             var drv_cmd = new EvvaVo.NcDriverDriveCommand();
             drv_cmd.DriveIndex = (ushort)data.ax.DriveIndex;
-            drv_cmd.Command = EvvaVo.DriveCmdCodes.DRIVE_CLEAR_A022;
+            drv_cmd.Command = EvvaVo.DriveCmdCodes.ClearA022;
             drv_cmd.Size = 2;
             drv_cmd.Data[0] = 0;
             drv_cmd.Data[1] = 1;
-            if (_Server.DriverHandleDriveCommand(EvvaVo.NcDriverType.AxisPosControl, ref drv_cmd) !=
-                EvvaVo.ErrorCodes.ERR_NOERROR
-                || drv_cmd.CmdErrorCode != EvvaVo.DriveCmdErrorCodes.DRIVE_ERROR_NONE)
+            if (_Server.DriverHandleDriveCommand(EvvaVo.NcDriverType.SERCOS, ref drv_cmd) !=
+                EvvaVo.ErrorCodes.NoError
+                || drv_cmd.CmdErrorCode != EvvaVo.DriveCmdErrorCodes.NoError)
             {
                 return;
             }
@@ -1624,7 +1624,7 @@ namespace WinNcTestApp
                 0, 171, 0, 0);
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
                 EvvaVo.SERCANS_COMMAND_TYPE.SET) !=
-                EvvaVo.ErrorCodes.ERR_NOERROR)
+                EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1636,9 +1636,9 @@ namespace WinNcTestApp
         {
             EvvaVo.HMI_SERVICE_CHN parValue;
             // "Позиция метки 1"  S-0-0173
-            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 173,
-                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.NoError) return;
             // Marker positions, displacement and offset are read as signed 32-bit values. The
             // first failed read stops the refresh, so the later boxes keep their old text.
             Int32 markerPosA = parValue.Data.sLong[0];
@@ -1646,25 +1646,25 @@ namespace WinNcTestApp
 
 
             // "Позиция метки 2"  S-0-0174
-            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 174,
-                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.NoError) return;
             Int32 markerPosB = parValue.Data.sLong[0];
             textBox_MarkerB.Text = markerPosB.ToString();
 
 
             // "Смещение отработанное приводом"  S-0-0176
-            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 176,
-                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.NoError) return;
             Int32 displacement = parValue.Data.sLong[0];
             textBox_Displacement.Text = displacement.ToString();
 
 
             // "Смещение нулевой отметки"  S-0-0178
-            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.SERCOS_3,
+            if (_Server.Sercans_Hmi_ReadSimpleValue(EvvaVo.InterruptHandlerType.Sercos3,
                 EvvaVo.SERCOS_PARAM_TYPE.S, 0, 178,
-                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.ERR_NOERROR) return;
+                0, 0, S3RefDriveAddress, out parValue) != EvvaVo.ErrorCodes.NoError) return;
             Int32 drvOffset = parValue.Data.sLong[0];
             textBox_DriveOffset.Text = drvOffset.ToString();
         }
@@ -1678,7 +1678,7 @@ namespace WinNcTestApp
             }
 
             // Выключить привод
-            if (_Server.NcFunctions.ActivateDrive(data.driveNum, false) != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server.NcFunctions.ActivateDrive(data.driveNum, false) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1691,7 +1691,7 @@ namespace WinNcTestApp
             // here on fails, the method returns and the drive stays deactivated.
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
                 EvvaVo.SERCANS_COMMAND_TYPE.START_PROCEDURE) !=
-                EvvaVo.ErrorCodes.ERR_NOERROR)
+                EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1706,7 +1706,7 @@ namespace WinNcTestApp
             // start step.
             if (_Server.Sercans_Hmi_SendCommand3(eidn3, S3RefDriveAddress,
                 EvvaVo.SERCANS_COMMAND_TYPE.END_PROCEDURE) !=
-                EvvaVo.ErrorCodes.ERR_NOERROR)
+                EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1726,7 +1726,7 @@ namespace WinNcTestApp
             }
 
             // Выключить привод
-            if (_Server.NcFunctions.ActivateDrive(data.driveNum, false) != EvvaVo.ErrorCodes.ERR_NOERROR)
+            if (_Server.NcFunctions.ActivateDrive(data.driveNum, false) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1747,7 +1747,7 @@ namespace WinNcTestApp
         private void button_SIIIRef_DriveControlled_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null ||
-            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+            _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
             _activeChannel.Server.NcFunctions == null)
             {
                 return;
@@ -1766,7 +1766,7 @@ namespace WinNcTestApp
 
             // Drive-controlled homing starts only when the channel is in RESET_ST. In any other
             // state the click does nothing.
-            if (_activeChannel.State != EvvaVo.ChannelStates.RESET_ST)
+            if (_activeChannel.State != EvvaVo.ChannelStates.Ready)
             {
                 return;
             }
@@ -1804,7 +1804,7 @@ namespace WinNcTestApp
             // The current regulator is read first so it can be restored.
             var drvRegData = new EvvaVo.BaseDrvRegulator();
             if (EvvaVo.DrvCommandUtilites.GetRegulator(_Server.NcFunctions,
-                (ushort)(drData.ax.DriveIndex), ref drvRegData) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                (ushort)(drData.ax.DriveIndex), ref drvRegData) != EvvaVo.ErrorCodes.NoError)
             {
                 return;
             }
@@ -1817,10 +1817,10 @@ namespace WinNcTestApp
             {
                 // Only the regulator type changes; the other regulator fields are written back as
                 // read.
-                drvRegData.type = EvvaVo.DriveRegulatorTypes.REGULATOR_TYPE_TORQUE;
+                drvRegData.type = EvvaVo.DriveRegulatorTypes.RefZeroVel;
                 if (EvvaVo.DrvCommandUtilites.SetRegulator(_Server.NcFunctions,
                     (ushort)(drData.ax.DriveIndex), ref drvRegData) !=
-                    EvvaVo.ErrorCodes.ERR_NOERROR)
+                    EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1832,7 +1832,7 @@ namespace WinNcTestApp
                     0, 148, 0, 0);
                 if (_Server.Sercans_Hmi_SendCommand3(eidn3, driveAddress,
                     EvvaVo.SERCANS_COMMAND_TYPE.SET) !=
-                    EvvaVo.ErrorCodes.ERR_NOERROR)
+                    EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1851,10 +1851,10 @@ namespace WinNcTestApp
 
                     // Read S-0-0403, stop when bit 0 is set
                     var hmiErr = _Server.Sercans_Hmi_ReadSimpleValue(
-                        EvvaVo.InterruptHandlerType.SERCOS_3,
+                        EvvaVo.InterruptHandlerType.Sercos3,
                         EvvaVo.SERCOS_PARAM_TYPE.S, 0, 0x193,
                         0, 0, driveAddress, out parValue);
-                    if (hmiErr != EvvaVo.ErrorCodes.ERR_NOERROR)
+                    if (hmiErr != EvvaVo.ErrorCodes.NoError)
                         break;
                     // Bit 0 of S-0-0403 ends the wait.
                     if ((parValue.Data.uWord[0] & 0x0001) > 0)
@@ -1868,9 +1868,9 @@ namespace WinNcTestApp
                 parValue.ActLen = 2;
                 // Write 0 to S-0-0148
                 if (_Server.Sercans_Hmi_WriteSimpleValue(
-                    EvvaVo.InterruptHandlerType.SERCOS_3,
+                    EvvaVo.InterruptHandlerType.Sercos3,
                     EvvaVo.SERCOS_PARAM_TYPE.S, 0, 148,
-                    0, 0, driveAddress, parValue) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                    0, 0, driveAddress, parValue) != EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1892,7 +1892,7 @@ namespace WinNcTestApp
                 int jog_offset = 0;
                 double AxisDiscrLinRot = 0, SpindleDiscr = 0, AxisDiscrVel = 0;
                 if (_activeChannel.Server.NcFunctions.GetAxDiscr(drData.ax.Index,
-                    out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                    out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1903,7 +1903,7 @@ namespace WinNcTestApp
                     jog_offset = (int)Math.Ceiling(movetoPos / AxisDiscrLinRot - 0.5);
                     // GLOBAL assignment with the axis' own Index, not the channel-relative index
                     // the jog buttons use.
-                    _activeChannel.Server.NcFunctions.NcJogAbsPos(EvvaVo.NcAxAssignment.GLOBAL,
+                    _activeChannel.Server.NcFunctions.NcJogAbsPos(EvvaVo.NcAxAssignment.PhisAx,
                         _activeChannel.Number, drData.ax.Index, jog_offset);
                 }
 
@@ -1928,7 +1928,7 @@ namespace WinNcTestApp
                 if (_jog_cont) return;
 
                 if (_activeChannel == null || _activeChannel.Server == null ||
-                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.CONNECTED ||
+                _activeChannel.Server.ConnectState != EvvaVo.ConnectStates.Connected ||
                 _activeChannel.Server.NcFunctions == null)
                 {
                     return;
@@ -1939,11 +1939,11 @@ namespace WinNcTestApp
 
                 EvvaVo.ChannelModes chanMode = _activeChannel.Mode;
                 // Any other channel mode ignores handwheel steps.
-                if (chanMode != EvvaVo.ChannelModes.JOG &&
-                    chanMode != EvvaVo.ChannelModes.HANDWHEEL &&
-                    chanMode != EvvaVo.ChannelModes.MANUAL &&
-                    chanMode != EvvaVo.ChannelModes.REF &&
-                    chanMode != EvvaVo.ChannelModes.STEP)
+                if (chanMode != EvvaVo.ChannelModes.Jog &&
+                    chanMode != EvvaVo.ChannelModes.Manual &&
+                    chanMode != EvvaVo.ChannelModes.Manual &&
+                    chanMode != EvvaVo.ChannelModes.Reference &&
+                    chanMode != EvvaVo.ChannelModes.Step)
                     return;
 
 
@@ -1959,13 +1959,13 @@ namespace WinNcTestApp
                 if (ax == null) return;
 
                 // Only linear and rotary axes can be moved by handwheel.
-                if (ax.MotionType != EvvaVo.CommonMotionType.LIN &&
-                    ax.MotionType != EvvaVo.CommonMotionType.ROT) return;
+                if (ax.MotionType != EvvaVo.CommonMotionType.Linear &&
+                    ax.MotionType != EvvaVo.CommonMotionType.Rotation) return;
 
                 int jog_offset = 0;
                 double AxisDiscrLinRot = 0, SpindleDiscr = 0, AxisDiscrVel = 0;
                 if (_activeChannel.Server.NcFunctions.GetAxDiscr(ax.Index,
-                    out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.ERR_NOERROR)
+                    out AxisDiscrLinRot, out SpindleDiscr, out AxisDiscrVel) != EvvaVo.ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1992,7 +1992,7 @@ namespace WinNcTestApp
                 if (jog_offset == 0) return;
 
                 // The handwheel jog uses the one-based channel axis number minus one for AX2C.
-                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.AX2C, _activeChannel.Number, (int)chanHandw.ChanAxNumber - 1, jog_offset);
+                _activeChannel.Server.NcFunctions.NcJogRelPos(EvvaVo.NcAxAssignment.ChanAx, _activeChannel.Number, (int)chanHandw.ChanAxNumber - 1, jog_offset);
             }
             catch { }
         }

@@ -321,13 +321,13 @@ namespace WinNcTestApp
 			{
 				// Opening or closing a subprogram changes the depth, so the whole list is rebuilt
 				// rather than one row.
-				case ChannelStackUpdateTypes.OpenSP:
+				case ChannelStackUpdateTypes.LevelAdd:
 					InternalUpdateValue(); // чтоб не углубляться в неере СП - все обновить!
 					return;
-				case ChannelStackUpdateTypes.CloseSP:
+				case ChannelStackUpdateTypes.LevelRelease:
 					InternalUpdateValue(); // чтоб не углубляться в неере СП - все обновить!
 					return;
-				case ChannelStackUpdateTypes.ItemData:
+				case ChannelStackUpdateTypes.PosChange:
 					// The row index is the level number, so data for a level not yet listed is
 					// ignored until the next full rebuild.
 					if ((args.stackLevel.Level >= 0) && (args.stackLevel.Level < listBox1.Items.Count))

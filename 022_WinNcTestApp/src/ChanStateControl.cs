@@ -17,7 +17,7 @@ namespace WinNcTestApp
         {
             Name = "ChanStateControlLab";
 
-            _state = ChannelStates.error_connection;
+            _state = ChannelStates.Unknown;
             SetState();
         }
 
@@ -36,7 +36,7 @@ namespace WinNcTestApp
         // обновить информацию из NC
         public override void NcDataUpdate()
         {
-            ChannelStates state = ChannelStates.error_connection;
+            ChannelStates state = ChannelStates.Unknown;
             if (_activeChannel != null)
             {
                 state = _activeChannel.State;

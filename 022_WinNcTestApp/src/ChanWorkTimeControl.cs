@@ -92,7 +92,7 @@ namespace WinNcTestApp
 			NC_Channel_Info_Data_t data1 = null;
 
 			if (_server == null || _activeChannel == null || _activeChannel.Number <= 0
-					|| _server.NcFunctions == null || _server.ConnectState != ConnectStates.Connect)
+					|| _server.NcFunctions == null || _server.ConnectState != ConnectStates.Connected)
 			{
 				GetEmptyData(out text, out bkColor);
 				return true;
@@ -101,7 +101,7 @@ namespace WinNcTestApp
 			// Channel numbers are 1-based; channel 1 is element 0 of the info data.
 			int index = _activeChannel.Number - 1;
 
-			if (_server.NcFunctions.GetNcInfoChanData(out data) != ErrorCodes.NO_ERRORS || data == null)
+			if (_server.NcFunctions.GetNcInfoChanData(out data) != ErrorCodes.NoError || data == null)
 			{
 				GetEmptyData(out text, out bkColor);
 				return false;
@@ -121,10 +121,8 @@ namespace WinNcTestApp
 			text += " (" + data1.WorkPercent.ToString() + "%)";
 			switch (data1.ChannelState)
 			{
-				case ChannelStates.CHN_RUNNING:
-				case ChannelStates.CHN_RESET:
-				case ChannelStates.CHN_RUNNING_WO_LIMIT:
-				case ChannelStates.CHN_RESET_WO_LIMIT:
+				case ChannelStates.Run:
+				case ChannelStates.Ready:
 					// Only running or reset states get a state colour; every other state stays
 					// gray.
 					bkColor = EnumUtilities.GetChannelStateColor(data1.ChannelState);

@@ -334,8 +334,8 @@ namespace WinNcTestApp
             // reflects the current value.
             switch (_ChannelMachParamHolder.MotionParams.Feed_control)
             {
-                case FeedControlType.FCT_STOP_IN_ANGLE: curText += "Стоп в конце кадра"; break;
-                case FeedControlType.FCT_CONTINUOUS: curText += "Непрерывная подача"; break;
+                case FeedControlType.FEED_CONTROL_EXACT_STOP: curText += "Стоп в конце кадра"; break;
+                case FeedControlType.FEED_CONTROL_CONTINUOUS: curText += "Непрерывная подача"; break;
                 default: curText += "Подача Х"; break;
             } // switch
 

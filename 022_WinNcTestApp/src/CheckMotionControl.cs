@@ -107,7 +107,7 @@ namespace WinNcTestApp
 		public override void NcDataUpdate()
 		{
 			if ((_server == null) ||
-				(_server.ConnectState != ConnectStates.Online) ||
+				(_server.ConnectState != ConnectStates.Connected) ||
 				(_server.AxesList == null) ||
 				(_server.AxesList.GetCount() <= 0) ||
 				(_server.DrivesList == null) ||
@@ -127,7 +127,7 @@ namespace WinNcTestApp
 
 			NcDriverAllDrivesMotData all_drives_data = new NcDriverAllDrivesMotData();
 			// On a read error the previous rows and peaks are left as they are.
-			if (_server.NcFunctions.DriverGetDrivesMotData(ref all_drives_data) != ErrorCodes.No) return;
+			if (_server.NcFunctions.DriverGetDrivesMotData(ref all_drives_data) != ErrorCodes.NoError) return;
 
 			AbstractAxis ax = null;
 			NcDriverDriveMotionData drive_mot_data = null;
@@ -141,7 +141,7 @@ namespace WinNcTestApp
 		
 			_allAxData.tempAxDataList.Clear();
 			if ((_server == null) ||
-				(_server.ConnectState != ConnectStates.Online) ||
+				(_server.ConnectState != ConnectStates.Connected) ||
 				(_server.AxesList == null) ||
 				(_server.AxesList.GetCount() <= 0) ||
 				(_server.DrivesList == null) ||
@@ -192,7 +192,7 @@ namespace WinNcTestApp
 				// enabled kind, and is_drive_checked means the drive is emergency-stopped.
 				bool is_drive_enabled = drive_mot_data.IsChecked;
 
-				if (drive_mot_data.EnabledKinds == CheckMotionStopReason.None) 
+				if (drive_mot_data.EnabledKinds == CheckMotionStopReason.Unknown) 
 					is_drive_enabled = false;
 			
 				bool is_drive_checked = drive_mot_data.IsEmergStopped;
@@ -250,11 +250,11 @@ namespace WinNcTestApp
 				// A kind that is not in EnabledKinds is greyed even while the drive is stopped for
 				// it. Red needs the same kind in StopReason.
 				if ((!is_drive_enabled) || (!is_drive_enable) ||
-					((drive_mot_data.EnabledKinds & CheckMotionStopReason.ByPos) != CheckMotionStopReason.ByPos))
+					((drive_mot_data.EnabledKinds & CheckMotionStopReason.Pos) != CheckMotionStopReason.Pos))
 				{
 					cr_color = cr_gray;
 				}
-				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.ByPos) == CheckMotionStopReason.ByPos))
+				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.Pos) == CheckMotionStopReason.Pos))
 				{
 					cr_color = cr_color_alert;
 				}
@@ -268,11 +268,11 @@ namespace WinNcTestApp
 				//
 				cr_color = cr_white;
 				if ((!is_drive_enabled) || (!is_drive_enable) ||
-					((drive_mot_data.EnabledKinds & CheckMotionStopReason.ByVel) != CheckMotionStopReason.ByVel))
+					((drive_mot_data.EnabledKinds & CheckMotionStopReason.Vel) != CheckMotionStopReason.Vel))
 				{
 					cr_color = cr_gray;
 				}
-				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.ByVel) == CheckMotionStopReason.ByVel))
+				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.Vel) == CheckMotionStopReason.Vel))
 				{
 					cr_color = cr_color_alert;
 				}
@@ -284,11 +284,11 @@ namespace WinNcTestApp
 				//
 				cr_color = cr_white;
 				if ((!is_drive_enabled) || (!is_drive_enable) ||
-					((drive_mot_data.EnabledKinds & CheckMotionStopReason.ByTorq) != CheckMotionStopReason.ByTorq))
+					((drive_mot_data.EnabledKinds & CheckMotionStopReason.Torq) != CheckMotionStopReason.Torq))
 				{
 					cr_color = cr_gray;
 				}
-				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.ByTorq) == CheckMotionStopReason.ByTorq))
+				else if ((is_drive_checked) && ((drive_mot_data.StopReason & CheckMotionStopReason.Torq) == CheckMotionStopReason.Torq))
 				{
 					cr_color = cr_color_alert;
 				}

@@ -3,7 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using EvvaVo;
-using EvvaVo.KgNcMeasure;
+using static EvvaVo.KgNcMeasure;
+using DravoTra;
 
 namespace WinNcTestApp
 {

@@ -45,10 +45,10 @@ namespace WinNcTestApp
         }
         protected override ErrorCodes InternalInitControl()
         {
-            if (_Server == null) return ErrorCodes.BadParams;
+            if (_Server == null) return ErrorCodes.BadArgs;
             _Server.CommClientsChanged += new EventHandler<EventArgs>(_Server_CommClientsChanged);
             UpdateData();
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         /// <summary>
         /// Unsubscribes so that server events no longer reach this control after it is destroyed.
@@ -235,7 +235,7 @@ namespace WinNcTestApp
                     {
                         dataGridView1.Rows[i].HeaderCell.Value = "*";
                         dataGridView1.Rows[i].Cells[Column_Descr.Index].ReadOnly = false;
-                        if (info.Type == NcClientTypes.Server1_3)
+                        if (info.Type == NcClientTypes.Console)
                             bEditActive = true;
                     }
 
@@ -268,10 +268,10 @@ namespace WinNcTestApp
         {
             switch (type)
             {
-                case NcClientTypes.Server1_1: return 4;
-                case NcClientTypes.Server1_3: return 3;
-                case NcClientTypes.Server1_3_Operator: return 2;
-                case NcClientTypes.Server1_3_Panel: return 1;
+                case NcClientTypes.Debug: return 4;
+                case NcClientTypes.Console: return 3;
+                case NcClientTypes.NcPanel: return 2;
+                case NcClientTypes.Terminal: return 1;
                 default: return 0;
             }
         }
@@ -279,10 +279,10 @@ namespace WinNcTestApp
         {
             switch (index)
             {
-                case 1: return NcClientTypes.Server1_3_Panel;
-                case 2: return NcClientTypes.Server1_3_Operator;
-                case 3: return NcClientTypes.Server1_3;
-                case 4: return NcClientTypes.Server1_1;
+                case 1: return NcClientTypes.Terminal;
+                case 2: return NcClientTypes.NcPanel;
+                case 3: return NcClientTypes.Console;
+                case 4: return NcClientTypes.Debug;
                 default: return NcClientTypes.Unknown;
             }
         }
@@ -321,14 +321,14 @@ namespace WinNcTestApp
                     {
                         if (info.IsActive)
                             return;
-                        _Server.NcFunctions.SetClientState(info.Index, NcClientStates.Active1);
+                        _Server.NcFunctions.SetClientState(info.Index, NcClientStates.Active);
 
                     }
                     else
                     {
                         if (info.IsActive == false)
                             return;
-                        _Server.NcFunctions.SetClientState(info.Index, NcClientStates.NoActive1);
+                        _Server.NcFunctions.SetClientState(info.Index, NcClientStates.Connected);
                     }
                 }
             }

@@ -38,9 +38,9 @@ namespace WinNcTestApp
       {
         switch (_activeChannel.State)
         {
-          case ChannelStates.EXECUTION:
-          case ChannelStates.INTERRUPTION:
-          case ChannelStates.SPEC_STOP:
+          case ChannelStates.Run:
+          case ChannelStates.Paused:
+          case ChannelStates.ExtOp:
             _text_data = _activeChannel.MdiString.MdiString;
             _back_color_data = SystemColors.Window;
             break;

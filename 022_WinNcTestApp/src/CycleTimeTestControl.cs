@@ -76,7 +76,7 @@ namespace WinNcTestApp
       ConnectStates state = args.state;
       switch (state)
         {
-        case ConnectStates.Connecting:
+        case ConnectStates.ConnectInProgress:
         case ConnectStates.Connected:
           break;
 
@@ -527,7 +527,7 @@ namespace WinNcTestApp
       {
       mks = 0;
       if ((_client == null) || (_client.NcFunctions == null))
-        return ErrorCodes.Undefined;
+        return ErrorCodes.GenericError;
       //Сначала выяснить, какое время использовать (драйвер, иначе Ядро)
       bool useDriverTime = false;//по умолчанию Ядро
       // The option bit UseTimeMks (row 4, checked by default) selects the driver kernel clock.
@@ -538,7 +538,7 @@ namespace WinNcTestApp
       int driverStatus = 0;
       bool isDriverOk = false;
       // The driver counts as usable only if the query succeeds and reports a positive status.
-      if (useDriverTime && _client.NcFunctions.IsDriverLoaded(NcDriverType.Sercos, out driverStatus) == ErrorCodes.NoError && driverStatus > 0)
+      if (useDriverTime && _client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out driverStatus) == ErrorCodes.NoError && driverStatus > 0)
         isDriverOk = true;
       //Если хочет драйвер, а он не работает, то сбросить запрос на драйвер
       if (useDriverTime && !isDriverOk)
@@ -550,7 +550,7 @@ namespace WinNcTestApp
         useDriverTime = false;
         }
       if (useDriverTime)
-        return _client.NcFunctions.DriverGetKernelTime(NcDriverType.Sercos, out mks);
+        return _client.NcFunctions.DriverGetKernelTime(NcDriverType.SERCOS, out mks);
       return _client.NcFunctions.GetNcWorkTimeMks(out mks);
       }
 

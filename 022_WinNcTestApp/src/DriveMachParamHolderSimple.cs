@@ -48,7 +48,7 @@ namespace WinNcTestApp
         public override string ToString()
         {
             // The Ignore role gives an empty summary, so the collapsed entry shows nothing.
-            if (_DriveMachParamHolder.DriveRole == EvvaVo.DriveRole.Ignore)
+            if (_DriveMachParamHolder.DriveRole == EvvaVo.DriveRole.Master)
                 return "";
             // The summary joins the role, master drive number and ratio text, e.g. "SlaveByPos,
             // ведущий привод3, ..." (the number follows the word with no space).
@@ -665,19 +665,19 @@ namespace WinNcTestApp
             // Only the slave roles add the master drive number; other roles add nothing.
             switch(_DriveMachParamHolder.DriveRole)
             {
-                case EvvaVo.DriveRole.SlaveByPos:
+                case EvvaVo.DriveRole.SlavePos:
                     s += "; ведомый по поз. приводом ";
                     s += _DriveMachParamHolder.MasterDrvNum.ToString();
                     break;
-                case EvvaVo.DriveRole.SlaveByVel:
+                case EvvaVo.DriveRole.SlaveVel:
                     s += "; ведомый по скор. приводом ";
                     s += _DriveMachParamHolder.MasterDrvNum.ToString();
                     break;
-                case EvvaVo.DriveRole.SlaveByVelPos:
+                case EvvaVo.DriveRole.SlavePosVel:
                     s += "; ведомый по скор. и поз. приводом ";
                     s += _DriveMachParamHolder.MasterDrvNum.ToString();
                     break;
-                case EvvaVo.DriveRole.SlaveByDynMoment:
+                case EvvaVo.DriveRole.SlaveTorque:
                     s += "; ведомый по моменту приводом ";
                     s += _DriveMachParamHolder.MasterDrvNum.ToString();
                     break;

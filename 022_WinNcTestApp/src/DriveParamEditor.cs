@@ -146,12 +146,12 @@ namespace WinNcTestApp
         {
             if (_Server == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             UpdateButtons();
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         protected override void InternalChangeConnectState(ConnectStates state)
@@ -320,9 +320,9 @@ namespace WinNcTestApp
         /// </summary>
         private void _fileData_ConvertFinished(object sender, DriveParamConvertEventArgs args)
         {
-            if (args.error == ErrorCodes.Success)
+            if (args.error == ErrorCodes.NoError)
             {
-                if (args.kind == ConvertKind.UnknownToNC)
+                if (args.kind == ConvertKind.Model_to_nc_file)
                 {
                     // After a successful UnknownToNC conversion, the file named in the event is
                     // loaded into the grid with no further conversion.
@@ -340,7 +340,7 @@ namespace WinNcTestApp
 
                 switch (args.kind)
                 {
-                    case ConvertKind.UnknownToNC:
+                    case ConvertKind.Model_to_nc_file:
                         {
                             if (string.IsNullOrEmpty(args.fileName))
                                 break;
@@ -348,8 +348,8 @@ namespace WinNcTestApp
                             text += " " + args.fileName;
                             break;
                         }
-                    case ConvertKind.NCParToLineList:
-                    case ConvertKind.MemToLineList:
+                    case ConvertKind.NC_file_to_Model:
+                    case ConvertKind.TC2_file_to_model:
                         {
                             if (string.IsNullOrEmpty(args.fileName))
                                 break;
@@ -360,8 +360,9 @@ namespace WinNcTestApp
                             text += ", ошибка в строке " + args.line_num;
                             break;
                         }
-                    case ConvertKind.LineToObject:
-                    case ConvertKind.ObjectToLine:
+                    case ConvertKind.Model_to_velretor_file:
+                    case ConvertKind.Model_to_br_file:
+                    case ConvertKind.Model_to_TC2_file:
                         {
                             if (args.drive_parameter == null)
                                 break;
@@ -876,11 +877,11 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // Success here only means the worker thread started.
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes LoadFile(String fileName)
@@ -915,10 +916,10 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -957,12 +958,12 @@ namespace WinNcTestApp
         /// <returns>код ошибки</returns>
         protected virtual ErrorCodes InternalLoadText(String text, DriveParametersFormat format)
         {
-            ErrorCodes err = ErrorCodes.Success;
+            ErrorCodes err = ErrorCodes.NoError;
 
             // Reading runs on the calling thread, which may be the worker. Only the grid filling
             // below is sent to the UI thread.
             err = _fileData.LoadText(text, _encoding);
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 ShowMessage("Не удалось прочитать текст");
                 return err;
@@ -984,11 +985,11 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // Reached only from a worker thread, where Success means the grid filling was queued.
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -999,10 +1000,10 @@ namespace WinNcTestApp
         /// <returns>код ошибки</returns>
         protected virtual ErrorCodes InternalLoadFile(String fileName, DriveParametersFormat format)
         {
-            ErrorCodes err = ErrorCodes.Success;
+            ErrorCodes err = ErrorCodes.NoError;
 
             err = _fileData.LoadFile(fileName, _encoding);
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 ShowMessage("Не удалось прочитать файл " + fileName);
                 return err;
@@ -1022,10 +1023,10 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1038,7 +1039,7 @@ namespace WinNcTestApp
             if ((_fileData.Lines == null) ||
                 (_fileData.Lines.Count <= 0))
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             Int32 lines = _fileData.Lines.Count;
@@ -1055,7 +1056,7 @@ namespace WinNcTestApp
                 {
                     Clear();
                     SafeSetHeaderText("Ошибка при обработке текста");
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
                 }
             }
             else
@@ -1086,7 +1087,7 @@ namespace WinNcTestApp
                     {
                         Clear();
                         SafeSetHeaderText("Ошибка при обработке текста");
-                        return ErrorCodes.UnknownError;
+                        return ErrorCodes.GenericError;
                     }
 
                     cur = 100.0 * show / lines;
@@ -1106,7 +1107,7 @@ namespace WinNcTestApp
             // Unknown format stops after filling the grid and leaves _cur_text_format as it was.
             if (format == DriveParametersFormat.Unknown)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
 
             // Remembered so EditCurFile can reload and save in the same format.
@@ -1124,7 +1125,7 @@ namespace WinNcTestApp
             if ((_fileData.Lines == null) ||
                 (_fileData.Lines.Count <= 0))
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             Int32 lines = _fileData.Lines.Count;
@@ -1139,7 +1140,7 @@ namespace WinNcTestApp
                 {
                     Clear();
                     SafeSetHeaderText("Ошибка при обработке файла" + _fileData.FileName);
-                    return ErrorCodes.UnknownError;
+                    return ErrorCodes.GenericError;
                 }
             }
             else
@@ -1166,7 +1167,7 @@ namespace WinNcTestApp
                     {
                         Clear();
                         SafeSetHeaderText("Ошибка при обработке файла" + _fileData.FileName);
-                        return ErrorCodes.UnknownError;
+                        return ErrorCodes.GenericError;
                     }
 
                     cur = 100.0 * show / lines;
@@ -1183,7 +1184,7 @@ namespace WinNcTestApp
 
             if (format == DriveParametersFormat.Unknown)
             {
-                return ErrorCodes.Success;
+                return ErrorCodes.NoError;
             }
 
             _cur_text_format = format;
@@ -1277,30 +1278,30 @@ namespace WinNcTestApp
             // Returns the file data's own error code unchanged.
             if (_fileData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = _fileData.ConvertToModel(format);
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes ConvertToLineList(String filename, DriveParametersFormat format)
         {
             if (_fileData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = _fileData.ConvertToLineList(filename, format);
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1313,13 +1314,13 @@ namespace WinNcTestApp
         {
             if (_fileData == null)
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             if (String.IsNullOrEmpty(filename))
             {
                 ShowMessage("Пустое имя файла");
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             if ((_fileData.Parameters == null) ||
@@ -1327,22 +1328,22 @@ namespace WinNcTestApp
                 (_fileData.Parameters.DriveParametersProp.Count <= 0))
             {
                 ShowMessage("Нечего сохранять");
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // VELRETOR_PAR and BR_PAR_AND_VELRETOR_PAR can be written from any model. Every other format
             // must equal the model's own format.
             switch (format)
             {
-                case DriveParametersFormat.VELRETOR_PAR:
-                case DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR:
+                case DriveParametersFormat.TC2STARTUP:
+                case DriveParametersFormat.NC:
                     break;
                 default:
                     {
                         if (_fileData.Parameters.Format != format)
                         {
                             ShowMessage("Несовместимый формат параметров в файле " + filename);
-                            return ErrorCodes.UnknownError;
+                            return ErrorCodes.GenericError;
                         }
                         break;
                     }
@@ -1368,11 +1369,11 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             // Success here only means the save thread started.
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         public static void SaveModelToFileThreadFunc(object arg) { try
@@ -1402,19 +1403,19 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         protected virtual ErrorCodes InternalSaveModelToFile(String filename, DriveParametersFormat format)
         {
-            ErrorCodes err = ErrorCodes.Success;
+            ErrorCodes err = ErrorCodes.NoError;
 
             switch (format)
             {
-                case DriveParametersFormat.VELRETOR_PAR:
-                case DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR:
+                case DriveParametersFormat.TC2STARTUP:
+                case DriveParametersFormat.NC:
                     break;
                 default:
                     {
@@ -1426,16 +1427,16 @@ namespace WinNcTestApp
             }
 
             err = _fileData.SaveModelToFile(filename, format);
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 // NoData gets its own message. Other errors are returned without one.
-                if (err == ErrorCodes.NoData)
+                if (err == ErrorCodes.GenericError)
                 {
                     ShowMessage("Нечего записывать");
                 }
                 return err;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1448,16 +1449,16 @@ namespace WinNcTestApp
             if (_fileData == null)
             {
                 ShowMessage("Нечего конвертировать");
-                return ErrorCodes.UnknownError;
+                return ErrorCodes.GenericError;
             }
 
             ErrorCodes err = _fileData.TryConvertToModel();
-            if (err != ErrorCodes.Success)
+            if (err != ErrorCodes.NoError)
             {
                 ShowMessage("Ошибка запуска конверсии");
                 return err;
             }
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         protected virtual void ShowMessage(String msg) { try
@@ -1542,7 +1543,7 @@ namespace WinNcTestApp
                             // load the grid only and rely on the one-shot handler to convert.
                             if (dlg.FilterIndex == 2)
                             {
-                                save_format = DriveParametersFormat.LineList;
+                                save_format = DriveParametersFormat.TC2;
                                 LoadAndConvertFile(dlg.FileName, save_format);
                             }
                             else
@@ -1593,17 +1594,17 @@ namespace WinNcTestApp
                                 {
                                     case 1:
                                     case 2:
-                                        save_format = DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR;
+                                        save_format = DriveParametersFormat.NC;
                                         break;
                                     case 5:
-                                        save_format = DriveParametersFormat.VELRETOR_PAR;
+                                        save_format = DriveParametersFormat.TC2STARTUP;
                                         break;
                                     default:
                                         save_format = DriveParametersFormat.NC;
                                         break;
                                 }
                             }
-                            else if (_fileData.Parameters.Format == DriveParametersFormat.BR_PAR)
+                            else if (_fileData.Parameters.Format == DriveParametersFormat.BR)
                             {
                                 dlg.Filter = nc_par + "|" + br_par + "|" + tct_par;
                                 dlg.FilterIndex = 1;
@@ -1618,17 +1619,17 @@ namespace WinNcTestApp
                                 {
                                     case 1:
                                     case 2:
-                                        save_format = DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR;
+                                        save_format = DriveParametersFormat.NC;
                                         break;
                                     case 5:
-                                        save_format = DriveParametersFormat.VELRETOR_PAR;
+                                        save_format = DriveParametersFormat.TC2STARTUP;
                                         break;
                                     default:
-                                        save_format = DriveParametersFormat.BR_PAR;
+                                        save_format = DriveParametersFormat.BR;
                                         break;
                                 }
                             }
-                            else if (_fileData.Parameters.Format == DriveParametersFormat.LineList)
+                            else if (_fileData.Parameters.Format == DriveParametersFormat.TC2)
                             {
                                 dlg.Filter = nc_par + "|" + span_par;
                                 dlg.FilterIndex = 1;
@@ -1643,10 +1644,10 @@ namespace WinNcTestApp
                                 {
                                     case 1:
                                     case 2:
-                                        save_format = DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR;
+                                        save_format = DriveParametersFormat.NC;
                                         break;
                                     default:
-                                        save_format = DriveParametersFormat.LineList;
+                                        save_format = DriveParametersFormat.TC2;
                                         break;
                                 }
                             }
@@ -1660,7 +1661,7 @@ namespace WinNcTestApp
                                 }
                                 // Any other model format offers only the NC pair, which always
                                 // saves as BR_PAR_AND_VELRETOR_PAR.
-                                save_format = DriveParametersFormat.BR_PAR_AND_VELRETOR_PAR;
+                                save_format = DriveParametersFormat.NC;
                             }
 
                             SaveModelToFile(dlg.FileName, save_format);
@@ -1703,7 +1704,7 @@ namespace WinNcTestApp
                     // File name and format are captured before the grid is rebuilt.
                     string cur_file_name = _fileData.FileName;
                     DriveParametersFormat cur_format = _cur_text_format;
-                    if (InternalLoadText(cur_format) != ErrorCodes.Success)
+                    if (InternalLoadText(cur_format) != ErrorCodes.NoError)
                     {
                         ShowMessage("Не удалось прочитать текст");
                         return;

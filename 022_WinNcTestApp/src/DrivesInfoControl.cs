@@ -686,7 +686,7 @@ namespace WinNcTestApp
 
                 // The button text names the action that a click would perform, which is the
                 // opposite of the current flag.
-                if (_oper_data.drives[_active_drive_index].DriveStatus.HasFlag(DriveStatusFlags.Enabled))
+                if (_oper_data.drives[_active_drive_index].DriveStatus.HasFlag(DriveStatusFlags.Enable))
                 {
                     TextControlUtilities.SetText(button_en_dis_drive, "Отключить", true);
                 }
@@ -769,7 +769,7 @@ namespace WinNcTestApp
                     return;
 
                 if (_server.NcFunctions.IsDriveActive(_active_drive_index, out b_cur_active, 
-                    out b_can_activate, out b_can_deactivate) != ErrorCodes.ErrorCode_Ok)
+                    out b_can_activate, out b_can_deactivate) != ErrorCodes.NoError)
                     return;
 
                 if (b_cur_active)
@@ -811,7 +811,7 @@ namespace WinNcTestApp
                     return;
 
                 if (_server.NcFunctions.IsDriveEnabled(_active_drive_index, out b_cur_enabled, 
-                    out b_can_enable, out b_can_disable) != ErrorCodes.ErrorCode_Ok)
+                    out b_can_enable, out b_can_disable) != ErrorCodes.NoError)
                     return;
 
                 if (b_cur_enabled)
@@ -851,7 +851,7 @@ namespace WinNcTestApp
                 return;
             }
 
-            if (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.Enabled))
+            if (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.Enable))
                 cellColor = _no_color;
         }
 
@@ -945,10 +945,10 @@ namespace WinNcTestApp
                 return;
             }
 
-            if ((!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConcaveSwitch)) &&
-                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConvexSwitch)) &&
-                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ZeroPointSwitch)) &&
-                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgSwitch)))
+            if ((!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LLimSw)) &&
+                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.RLimSw)) &&
+                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ZeroSw)) &&
+                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProbeSensor)))
             {
                 cellText = "";
                 return;
@@ -957,19 +957,19 @@ namespace WinNcTestApp
             // Hard limit switches take precedence over the programmed switch, and the programmed
             // switch over the zero point switch. Concave maps to "L", convex to "R", and both to
             // "LR".
-            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConcaveSwitch)) ||
-                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConvexSwitch)))
+            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LLimSw)) ||
+                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.RLimSw)))
             {
                 cellColor = _no_color;
 
-                if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConcaveSwitch)) &&
-                    (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConvexSwitch)))
+                if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LLimSw)) &&
+                    (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.RLimSw)))
                 {
                     cellText = "LR";
                     return;
                 }
 
-                if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.HardConcaveSwitch))
+                if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LLimSw))
                 {
                     cellText = "L";
                     return;
@@ -979,14 +979,14 @@ namespace WinNcTestApp
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgSwitch))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProbeSensor))
             {
                 cellText = "Pr";
                 cellColor = _no_color;
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ZeroPointSwitch))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ZeroSw))
             {
                 cellText = "Z";
                 cellColor = _no_color;
@@ -1005,8 +1005,8 @@ namespace WinNcTestApp
                 return;
             }
 
-            if ((!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgConcaveSwitch)) &&
-                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgConvexSwitch)))
+            if ((!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LProgLimSw)) &&
+                (!_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.RProgLimSw)))
             {
                 cellText = "";
                 return;
@@ -1014,14 +1014,14 @@ namespace WinNcTestApp
 
             cellColor = _no_color;
 
-            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgConcaveSwitch)) &&
-                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgConvexSwitch)))
+            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LProgLimSw)) &&
+                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.RProgLimSw)))
             {
                 cellText = "LR";
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.ProgConcaveSwitch))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.LProgLimSw))
             {
                 cellText = "L";
                 return;
@@ -1042,14 +1042,14 @@ namespace WinNcTestApp
             }
 
             // An emergency stop takes precedence over emergency startup and is shown in red.
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.EmergencyStopped))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.EmStop))
             {
                 cellText = "Em";
                 cellColor = _red_color;
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.EmergencyStartup))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.EasyStartup))
             {
                 cellText = "ES";
                 cellColor = _mot_color;
@@ -1068,22 +1068,22 @@ namespace WinNcTestApp
             }
 
             // When both flags are set, the text combines both as "T℃".
-            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TempOver)) &&
-                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.StopAlarmOver)))
+            if ((_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TorqMax)) &&
+                (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TempMax)))
             {
                 cellText = "T℃";
                 cellColor = _no_color;
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.StopAlarmOver))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TempMax))
             {
                 cellText = "℃";
                 cellColor = _no_color;
                 return;
             }
 
-            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TempOver))
+            if (_oper_data.drives[drIndex].DriveStatus.HasFlag(DriveStatusFlags.TorqMax))
             {
                 cellText = "T";
                 cellColor = _no_color;
@@ -1117,7 +1117,7 @@ namespace WinNcTestApp
                 {
                     // If the motion data read fails, the whole cycle is skipped and the
                     // operational data is not stored either.
-                    if (_server.NcFunctions.DriverGetDrivesMotData(ref new_dr_mot_info) != ErrorCodes.ErrorCode_Ok)
+                    if (_server.NcFunctions.DriverGetDrivesMotData(ref new_dr_mot_info) != ErrorCodes.NoError)
                         return;
                 }
             }
@@ -1552,15 +1552,15 @@ namespace WinNcTestApp
             // Any other mode gives torque alone.
             switch (_oper_data.drives[drIndex].CmdMode)
             {
-                case DriveCmdMode.DriveCmdMode_PosDevFil:
+                case DriveCmdMode.VelPos:
                     strValue = data.PosDeviationPercent.ToString();
                     strValue += "/";
                     strValue += data.VelDeviationPercent.ToString();
                     strValue += "/";
                     strValue += data.TorqPercent.ToString();
                     break;
-                case DriveCmdMode.DriveCmdMode_VelDevFil:
-                case DriveCmdMode.DriveCmdMode_VelNoDevFil:
+                case DriveCmdMode.VelSpindle:
+                case DriveCmdMode.VelNotSpindle:
                     strValue = data.VelDeviationPercent.ToString();
                     strValue += "/";
                     strValue += data.TorqPercent.ToString();
@@ -1657,19 +1657,19 @@ namespace WinNcTestApp
 
                 switch (ax.MotionType)
                 {
-                    case CommonMotionType.CommonMotionType_Linear:
+                    case CommonMotionType.Linear:
                         strValue += ",Ln";
                         break;
 
-                    case CommonMotionType.CommonMotionType_Rotation:
+                    case CommonMotionType.Rotation:
                         strValue += ",Rt";
                         break;
 
-                    case CommonMotionType.CommonMotionType_Spindle:
+                    case CommonMotionType.VelSpindle:
                         strValue += ",Sp ";
                         break;
 
-                    case CommonMotionType.CommonMotionType_Velocity:
+                    case CommonMotionType.VelNotSpindle:
                         strValue += ",Vl";
                         break;
 
@@ -1825,26 +1825,26 @@ namespace WinNcTestApp
             // The holder list is indexed by drive index, not by row.
             DriveMachParamHolder dr_holder = ((List<DriveMachParamHolder>)_server.MachParams.DataHolder.Drives)[dr_index];
 
-            CommonMotionType eMotionType = CommonMotionType.CommonMotionType_None;
+            CommonMotionType eMotionType = CommonMotionType.NoMotion;
 
             // The motion type derived from the command mode is used only when no axis is found.
             // The axis's own motion type overrides it.
             switch (oper_data.CmdMode)
             {
-                case DriveCmdMode.DriveCmdMode_PosDevFil:
-                case DriveCmdMode.DriveCmdMode_PosNoDevFil:
-                    eMotionType = CommonMotionType.CommonMotionType_Linear;
+                case DriveCmdMode.VelPos:
+                case DriveCmdMode.CmdPos:
+                    eMotionType = CommonMotionType.Linear;
                     break;
 
-                case DriveCmdMode.DriveCmdMode_VelDevFil:
-                    eMotionType = CommonMotionType.CommonMotionType_Spindle;
+                case DriveCmdMode.VelSpindle:
+                    eMotionType = CommonMotionType.VelSpindle;
                     break;
 
-                case DriveCmdMode.DriveCmdMode_VelNoDevFil:
-                    eMotionType = CommonMotionType.CommonMotionType_Velocity;
+                case DriveCmdMode.VelNotSpindle:
+                    eMotionType = CommonMotionType.VelNotSpindle;
                     break;
 
-                case DriveCmdMode.DriveCmdMode_Ukn:
+                case DriveCmdMode.None:
                 default:
                     break;
             }

@@ -212,7 +212,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			byte[] data = System.BitConverter.GetBytes(Environment.TickCount);
 			ErrorCodes err = ExDiagUtilites.SendXdata(this.client, 0, data, (uint)data.Length, out err_string);
 			this.AddStringToOutput(err_string);
-			if (err != ErrorCodes.Ok)
+			if (err != ErrorCodes.NoError)
 				return;
 			
 			// напоследок обновить информацию в окне
@@ -223,7 +223,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			{
 			// вывод управляющей программы на исполнение для целей расширенной диагностики
 			if (this.client != null)
-				this.client.SetChannelState(_activeChanIndex+1, ChannelStates.Extended);
+				this.client.SetChannelState(_activeChanIndex+1, ChannelStates.ExtOp);
 			}
 
 		private void button_state_ExtOff_Click(object sender, System.EventArgs e)
@@ -361,10 +361,10 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			int links = 0;
 
 			string str = "";
-			NcDriverType driver_type = EvvaVo.NcDriverType.Sercos;
+			NcDriverType driver_type = EvvaVo.NcDriverType.SERCOS;
 
 			ErrorCodes err = this.client.NcFunctions.LoadDriver(driver_type, out links);
-			if (err != ErrorCodes.Ok)
+			if (err != ErrorCodes.NoError)
 				{
 				str = "SERCOS драйвер не загружен, счётчик ссылок = " + links.ToString();
 				this.AddStringToDriverOutput(str);
@@ -384,10 +384,10 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			int links = 0;
 
 			string str = "";
-			NcDriverType driver_type = EvvaVo.NcDriverType.Sercos;
+			NcDriverType driver_type = EvvaVo.NcDriverType.SERCOS;
 
 			ErrorCodes err = this.client.NcFunctions.UnloadDriver(driver_type, out links);
-			if (err != ErrorCodes.Ok)
+			if (err != ErrorCodes.NoError)
 				{
 				str = "SERCOS драйвер не выгружен, счётчик ссылок = " + links.ToString();
 				this.AddStringToDriverOutput(str);
@@ -404,7 +404,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			if (!this.CanBeNcWork())
 				return;
 
-			NcDriverType driver_type = EvvaVo.NcDriverType.Sercos;
+			NcDriverType driver_type = EvvaVo.NcDriverType.SERCOS;
 			NcDriverDiagData data;
 			ErrorCodes err = this.client.NcFunctions.DriverTest(driver_type, out data);
 			}
@@ -426,25 +426,25 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			{
 			string ret = "";
 			
-			if ((pf & ChannelPipesFlags.ResetPipe) == ChannelPipesFlags.ResetPipe)
+			if ((pf & ChannelPipesFlags.Reserved) == ChannelPipesFlags.Reserved)
 				ret += " Res";
 
-			if ((pf & ChannelPipesFlags.PreparePipe) == ChannelPipesFlags.PreparePipe)
+			if ((pf & ChannelPipesFlags.Preprocessor) == ChannelPipesFlags.Preprocessor)
 				ret += " Pre";
 
-			if ((pf & ChannelPipesFlags.IsolatePipe) == ChannelPipesFlags.IsolatePipe)
+			if ((pf & ChannelPipesFlags.Interpreter) == ChannelPipesFlags.Interpreter)
 				ret += " Iso";
 
-			if ((pf & ChannelPipesFlags.TransformationPipe) == ChannelPipesFlags.TransformationPipe)
+			if ((pf & ChannelPipesFlags.Translator) == ChannelPipesFlags.Translator)
 				ret += " Trs";
 
-			if ((pf & ChannelPipesFlags.InterpolationPipe) == ChannelPipesFlags.InterpolationPipe)
+			if ((pf & ChannelPipesFlags.Interpolator) == ChannelPipesFlags.Interpolator)
 				ret += " Ipl";
 
-			if ((pf & ChannelPipesFlags.DriversPipe) == ChannelPipesFlags.DriversPipe)
+			if ((pf & ChannelPipesFlags.Driver) == ChannelPipesFlags.Driver)
 				ret += " Drv";
 
-			if ((pf & ChannelPipesFlags.FeedbackPipe) == ChannelPipesFlags.FeedbackPipe)
+			if ((pf & ChannelPipesFlags.Feedback) == ChannelPipesFlags.Feedback)
 				ret += " Fdb";
 
 			return ret;
@@ -460,7 +460,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// этот метод отображает состояние привода sercos
 
 			// проверка того, что Враппер драйвера создан
-			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
 				{
 				str = "Враппер драйвера не создан";
 				return str;
@@ -470,9 +470,9 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// поэтому тоже ошибка
 			int links = 0;
 			ErrorCodes err;
-			err = this.client.NcFunctions.IsDriverLoaded(NcDriverType.Sercos, out links);
+			err = this.client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out links);
 			// A load count of zero or less is treated as not loaded even if the call succeeds.
-			if (err != ErrorCodes.Ok || links <= 0)
+			if (err != ErrorCodes.NoError || links <= 0)
 				{
 				str += "Драйвер не загружен, ссылок " + links.ToString();
 				return str;
@@ -482,8 +482,8 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 
 			// диагностика драйвера
 			NcDriverDiagData data;
-			err = this.client.NcFunctions.GetDriverDiagData(NcDriverType.Sercos, out data);
-			if (err != ErrorCodes.Ok)
+			err = this.client.NcFunctions.GetDriverDiagData(NcDriverType.SERCOS, out data);
+			if (err != ErrorCodes.NoError)
 				{
 				str += "\r\nНе удалось получить данные драйвера";
 				return str;
@@ -586,8 +586,8 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 
 			// диагностика драйвера - ядра
 			ulong ker_time = 0;
-			err = this.client.NcFunctions.DriverGetKernelTime(NcDriverType.Sercos, out ker_time);
-			if (err != ErrorCodes.Ok)
+			err = this.client.NcFunctions.DriverGetKernelTime(NcDriverType.SERCOS, out ker_time);
+			if (err != ErrorCodes.NoError)
 				{
 				str += "\r\nНе удалось получить mks ядра";
 				}
@@ -614,11 +614,11 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// посылка команды для получения состояния активного канала
 			EvvaVo.NcDriverNcCommand com;
 			com = new EvvaVo.NcDriverNcCommand();
-			com.Command = NcCmdCodes.GetChanState;
+			com.Command = NcCmdCodes.GetChannelState;
 			// Parameter for GetChanState is written as a 4-byte unsigned 1 at offset 0.
 			com.WriteData(System.BitConverter.GetBytes((UInt32)1), 0, 4);
 			// и разобраться с результатом
-			if (this.client.DriverHandleNcCommand(NcDriverType.Sercos, ref com) != ErrorCodes.Ok
+			if (this.client.DriverHandleNcCommand(NcDriverType.SERCOS, ref com) != ErrorCodes.NoError
 				|| com.Data == null || com.Data.Length == 0)
 				{
 				str += ("\r\n error of Driver::GetChannelState");
@@ -645,11 +645,11 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			str += " (M"+Mpos.ToString()+")";
 			str += ", step flag: " + step_flag.ToString();
 			//--------------- состояние трубы ЧПУ --------------
-			ChannelPipesFlags chpip1 = ChannelPipesFlags.ResetPipe;
-			ChannelPipesFlags chpip3 = ChannelPipesFlags.ResetPipe;
+			ChannelPipesFlags chpip1 = ChannelPipesFlags.Reserved;
+			ChannelPipesFlags chpip3 = ChannelPipesFlags.Reserved;
 			// The server side is addressed by 1-based channel number, the form keeps a 0-based
 			// index, hence the +1 (the same applies to SetChannelState).
-			if (this.client.NcFunctions.GetChannelPipesState(_activeChanIndex + 1, out chpip1, out chpip3) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.GetChannelPipesState(_activeChanIndex + 1, out chpip1, out chpip3) != ErrorCodes.NoError)
 				{
 				str += "\r\nError of GetChannelPipesState()";
 				}
@@ -734,7 +734,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 
 			// проверки состояния драйвера
 			// проверка того, что Враппер драйвера создан
-			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				AddStringToDriverOutput("Враппер SERCOS драйвера не создан");
 				return;
@@ -742,7 +742,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// проверка того, что драйвер загружен - нулевой результат означает, что проблемы со связью
 			// поэтому тоже ошибка
 			int links = 0;
-			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.Sercos, out links) != ErrorCodes.Ok
+			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out links) != ErrorCodes.NoError
 				|| links <= 0)
 			{
 				AddStringToDriverOutput("SERCOS драйвер не загружен");
@@ -780,7 +780,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 							// структура узла шина:слот
 							uint funNum = (uint)(f - 1);
 							data.InitForBusNum(b, s, f);
-							if (this.client.NcFunctions.DriverFindPci(NcDriverType.Sercos, ref data) != ErrorCodes.Ok
+							if (this.client.NcFunctions.DriverFindPci(NcDriverType.SERCOS, ref data) != ErrorCodes.NoError
 								|| !data.IsBusValid)
 							{
 								is_bus_valid = false;
@@ -870,7 +870,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 
 			// проверки состояния драйвера
 			// проверка того, что Враппер драйвера создан
-			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				AddStringToDriverOutput("Враппер SERCOS драйвера не создан");
 				return;
@@ -878,7 +878,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// проверка того, что драйвер загружен - нулевой результат означает, что проблемы со связью
 			// поэтому тоже ошибка
 			int links = 0;
-			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.Sercos, out links) != ErrorCodes.Ok
+			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out links) != ErrorCodes.NoError
 				|| links <= 0)
 			{
 				AddStringToDriverOutput("SERCOS драйвер не загружен");
@@ -900,7 +900,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 					data.InitForStructNumber(k);
 
 					// получение данных из драйвера
-					if (this.client.NcFunctions.DriverGetInterrupt(NcDriverType.Sercos, ref data) != ErrorCodes.Ok)
+					if (this.client.NcFunctions.DriverGetInterrupt(NcDriverType.SERCOS, ref data) != ErrorCodes.NoError)
 						continue;
 
 					// анализ того, что получилось
@@ -965,7 +965,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			
 			// проверки состояния драйвера
 			// проверка того, что Враппер драйвера создан
-			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				AddStringToDriverOutput("Враппер SERCOS драйвера не создан");
 				return;
@@ -973,7 +973,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			// проверка того, что драйвер загружен - нулевой результат означает, что проблемы со связью
 			// поэтому тоже ошибка
 			int links = 0;
-			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.Sercos, out links) != ErrorCodes.Ok
+			if (this.client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out links) != ErrorCodes.NoError
 				|| links <= 0)
 			{
 				AddStringToDriverOutput("SERCOS драйвер не загружен");
@@ -995,7 +995,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			portData.Address = val;
 			portData.Dword = 0;
 
-			if (this.client.NcFunctions.DriverRead(NcDriverType.Sercos, ref portData) != ErrorCodes.Ok)
+			if (this.client.NcFunctions.DriverRead(NcDriverType.SERCOS, ref portData) != ErrorCodes.NoError)
 				{
 				AddStringToDriverOutput("Не удалось прочитать то, что находится по заданному адресу");
 				return;

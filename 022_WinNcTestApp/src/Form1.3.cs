@@ -214,7 +214,7 @@ namespace WinNcTestApp
             }
 
             // предварительно переходим в режим инструментального перемещения и проверяем разрешение перемещения
-            if (ch.ChangeChannelModeIfNecessary(ChannelModes.INSTRUMENT_MODE, 2000) != 0) return;
+            if (ch.ChangeChannelModeIfNecessary(ChannelModes.Jog, 2000) != 0) return;
 
             // начинаем измерения
             MeasUtilites.BeginMeasure(client);
@@ -364,9 +364,9 @@ namespace WinNcTestApp
             NcDriverSercansData sds = new NcDriverSercansData();
             sds.Reset();
             sds.Command = SercansCommands.ReInitDrives;
-            sds.SercansType = InterruptHandlerType.SERCOS;
+            sds.SercansType = InterruptHandlerType.Sercos2;
 
-            if (((ISimpleSercosFunctions)client.NcFunctions).DriverHandleSercansData(NcDriverType.SERCANS, ref sds) != ErrorCodes.OK)
+            if (((ISimpleSercosFunctions)client.NcFunctions).DriverHandleSercansData(NcDriverType.SERCOS, ref sds) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput(@"error of ReInitDrives");
                 return;
@@ -386,11 +386,11 @@ namespace WinNcTestApp
             {
                 drv_std_data.Reset();
                 drv_std_data.DriveIndex = i;
-                if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCANS, ref drv_std_data) != ErrorCodes.OK)
+                if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drv_std_data) != ErrorCodes.NoError)
                 {
                     continue;
                 }
-                if (drv_std_data.DriveType != InterruptHandlerType.SERCOS)
+                if (drv_std_data.DriveType != InterruptHandlerType.Sercos2)
                 {
                     continue;
                 }
@@ -416,11 +416,11 @@ namespace WinNcTestApp
             {
                 drv_std_data.Reset();
                 drv_std_data.DriveIndex = i;
-                if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCANS, ref drv_std_data) != ErrorCodes.OK)
+                if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drv_std_data) != ErrorCodes.NoError)
                 {
                     continue;
                 }
-                if (drv_std_data.DriveType != InterruptHandlerType.SERCOS)
+                if (drv_std_data.DriveType != InterruptHandlerType.Sercos2)
                 {
                     continue;
                 }
@@ -449,7 +449,7 @@ namespace WinNcTestApp
 
             // Jogging needs the channel in jog mode. If it does not switch within 2000 ms, no axis
             // is moved.
-            if (ch.ChangeChannelModeIfNecessary(ChannelModes.IN_JOG, 2000) != 0)
+            if (ch.ChangeChannelModeIfNecessary(ChannelModes.Jog, 2000) != 0)
                 return;
 
             int axis_count = ch.AxesList.GetCount();
@@ -463,11 +463,11 @@ namespace WinNcTestApp
                     // the axis position within the channel.
                     if (a.IsSpindle)
                     {
-                        client.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.AX_PRIMARY, ch.Number, i, 0);
+                        client.NcFunctions.NcJogVel(EvvaVo.NcAxAssignment.PhisAx, ch.Number, i, 0);
                     }
                     else
                     {
-                        client.NcFunctions.NcJogAbsPos(EvvaVo.NcAxAssignment.AX_PRIMARY, ch.Number, i, 0);
+                        client.NcFunctions.NcJogAbsPos(EvvaVo.NcAxAssignment.PhisAx, ch.Number, i, 0);
                     }
                 }
             }
@@ -706,7 +706,7 @@ namespace WinNcTestApp
             form.ReadCircleDiagData(@"D:\test.circle");
             form.ShowDialog(this);
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         private void button_norm_drv_reg_Click(object sender, EventArgs e)
@@ -824,7 +824,7 @@ namespace WinNcTestApp
             }
 
             // Channel calls here take 1-based numbers, while _activeChanIndex is 0-based.
-            client.SetChannelMode(_activeChanIndex + 1, ChannelModes.EXIT_FROM_CONTROL_PROGRAM);
+            client.SetChannelMode(_activeChanIndex + 1, ChannelModes.Inactive);
         }
 
         /// <summary>
@@ -939,7 +939,7 @@ namespace WinNcTestApp
             String str = "";
 
             // проверка того, создан ли враппер драйвера sercos
-            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverWrapperCreated(NcDriverType.SERCANS) != ErrorCodes.OK)
+            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("Враппер SERCOS драйвера не создан");
                 return;
@@ -947,7 +947,7 @@ namespace WinNcTestApp
 
             // проверка того, загружен ли драйвер
             int is_loaded = 0;
-            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverLoaded(NcDriverType.SERCANS, out is_loaded) != ErrorCodes.OK || is_loaded <= 0)
+            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverLoaded(NcDriverType.SERCOS, out is_loaded) != ErrorCodes.NoError || is_loaded <= 0)
             {
                 AddStringToSercosOutput("SERCOS драйвер не загружен");
                 return;
@@ -957,7 +957,7 @@ namespace WinNcTestApp
             NcDriverPciData pci_data = new NcDriverPciData();
             // The card is found by its PCI vendor and device ID.
             pci_data.InitForVendorDeviceID(0x104A, 0x4000, 0);
-            if (client.NcFunctions.DriverFindPci(NcDriverType.SERCANS, ref pci_data) != ErrorCodes.OK)
+            if (client.NcFunctions.DriverFindPci(NcDriverType.SERCOS, ref pci_data) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("SERCANS не найден");
                 return;
@@ -988,13 +988,13 @@ namespace WinNcTestApp
             // The lookup uses the translated base address minus 8. The mapping is created only if
             // none exists yet for that address.
             mem_map.InitForPhysicalAddress(pci_data.TranslatedBaseAddress - 8);
-            if (client.NcFunctions.DriverGetMemMap(NcDriverType.SERCANS, ref mem_map) != ErrorCodes.OK)
+            if (client.NcFunctions.DriverGetMemMap(NcDriverType.SERCOS, ref mem_map) != ErrorCodes.NoError)
             {
                 // создание нового маппинга (если не ошибка)
                 UInt64 phy_addr = pci_data.TranslatedBaseAddress - 8;
                 // A new mapping covers 0x400000 bytes, which is 4 MiB.
                 mem_map.InitForPhysicalAddress(pci_data.TranslatedBaseAddress - 8, 0x400000u);
-                if (client.NcFunctions.DriverSetMemMap(NcDriverType.SERCANS, ref mem_map) != ErrorCodes.OK)
+                if (client.NcFunctions.DriverSetMemMap(NcDriverType.SERCOS, ref mem_map) != ErrorCodes.NoError)
                 {
                     str = "Не прошёл маппинг адреса 0x" + phy_addr.ToString("X");
                     AddStringToSercosOutput(str);
@@ -1017,8 +1017,8 @@ namespace WinNcTestApp
             intData.InitForInterruptNumber(pci_data.BusNumber - 1,
                         pci_data.SlotNumber - 1, pci_data.FuncNumber - 1,
                         pci_data.InterruptNumber, mem_map.MappedAddress, pci_data.InterruptPin,
-                        InterruptHandlerType.SERCOS);
-            if (client.NcFunctions.DriverSetInterrupt(NcDriverType.SERCANS, ref intData) != ErrorCodes.OK)
+                        InterruptHandlerType.Sercos2);
+            if (client.NcFunctions.DriverSetInterrupt(NcDriverType.SERCOS, ref intData) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("DriverSetInterrupt - error");
                 return;
@@ -1037,7 +1037,7 @@ namespace WinNcTestApp
             NcDriverPciData pci_data = new NcDriverPciData();
             // The off button finds the card by the same vendor and device ID as the on button.
             pci_data.InitForVendorDeviceID(0x104A, 0x4000, 0);
-            if (client.NcFunctions.DriverFindPci(NcDriverType.SERCANS, ref pci_data) != ErrorCodes.OK)
+            if (client.NcFunctions.DriverFindPci(NcDriverType.SERCOS, ref pci_data) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("SERCANS не найден");
                 return;
@@ -1046,7 +1046,7 @@ namespace WinNcTestApp
             // для сброса прерывания прежнего номера должно поставляться 0 по полям шины, функции и слота
             NcDriverInterruptData intData = new NcDriverInterruptData();
             intData.InitForInterruptNumber(pci_data.InterruptNumber);
-            if (client.NcFunctions.DriverGetInterrupt(NcDriverType.SERCANS, ref intData) != ErrorCodes.OK)
+            if (client.NcFunctions.DriverGetInterrupt(NcDriverType.SERCOS, ref intData) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("Прерывание SERCANS-а не найдено");
                 return;
@@ -1060,7 +1060,7 @@ namespace WinNcTestApp
 
             // выключаем
             intData.InitForInterruptDisableByStruct(intData.StructNumber);
-            if (client.NcFunctions.DriverSetInterrupt(NcDriverType.SERCANS, ref intData) != ErrorCodes.OK)
+            if (client.NcFunctions.DriverSetInterrupt(NcDriverType.SERCOS, ref intData) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("Прерывание SERCANS-а не отключено");
                 return;
@@ -1150,13 +1150,13 @@ namespace WinNcTestApp
         private void button_set_min_interrupt_Click(object sender, EventArgs e)
         {
             if (!CanBeNcWork()) return;
-            client.Sercans_Hmi_SetMinInterruptMask(InterruptHandlerType.SERCOS);
+            client.Sercans_Hmi_SetMinInterruptMask(InterruptHandlerType.Sercos2);
         }
 
         private void button_set_max_interrupt_Click(object sender, EventArgs e)
         {
             if (!CanBeNcWork()) return;
-            client.Sercans_Hmi_SetMaxInterruptMask(InterruptHandlerType.SERCOS);
+            client.Sercans_Hmi_SetMaxInterruptMask(InterruptHandlerType.Sercos2);
         }
 
         private void button_sercans_clear_error_Click(object sender, EventArgs e)
@@ -1177,7 +1177,7 @@ namespace WinNcTestApp
         private void button_set_at_interrupt_Click(object sender, EventArgs e)
         {
             if (!CanBeNcWork()) return;
-            client.Sercans_Hmi_SetAtInterruptMask(InterruptHandlerType.SERCOS);
+            client.Sercans_Hmi_SetAtInterruptMask(InterruptHandlerType.Sercos2);
         }
 
         private void button_param_read_Click(object sender, EventArgs e)
@@ -1209,8 +1209,8 @@ namespace WinNcTestApp
 
                 // The attribute is read first because it decides whether the value is read with
                 // details (variable length) and gives ItemSize for the output.
-                if (client.Sercans_Hmi_GetAttribute(InterruptHandlerType.SERCOS, _param_type,
-                            param_set, param_num, struct_i, struct_e, dev_addr, ref param_attr) != ErrorCodes.OK)
+                if (client.Sercans_Hmi_GetAttribute(InterruptHandlerType.Sercos2, _param_type,
+                            param_set, param_num, struct_i, struct_e, dev_addr, ref param_attr) != ErrorCodes.NoError)
                 {
                     str = "Ошибка Sercans_Hmi_GetAttribute()";
                     AddStringToSercosOutput(str);
@@ -1223,9 +1223,9 @@ namespace WinNcTestApp
                 // и многобайтовым - последний случай учитывем в ниже
                 Boolean read_details = param_attr.IsVariableLength;
 
-                if (client.Sercans_Hmi_ReadValue(InterruptHandlerType.SERCOS, _param_type,
+                if (client.Sercans_Hmi_ReadValue(InterruptHandlerType.Sercos2, _param_type,
                             param_set, param_num, struct_i, struct_e, dev_addr, read_details, out hmi_s_chn, out data)
-                                                                                        != ErrorCodes.OK)
+                                                                                        != ErrorCodes.NoError)
                 {
                     // чтобы узнать код ошибки от SERCANS надо будет склеить данные вручную ;)
                     str = "Ошибка Sercans_Hmi_ReadValue()";

@@ -28,10 +28,10 @@ namespace WinNcTestApp
 				drv_data.Reset();
 				drv_data.DriveIndex = u;
 
-				if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.LANDMARK, ref drv_data) != ErrorCodes.NC_OK)
+				if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drv_data) != ErrorCodes.NoError)
 					continue;
 
-				if (drv_data.DriveType != InterruptHandlerType.ControlDrive)
+				if (drv_data.DriveType != InterruptHandlerType.Sercos2)
 					continue;
 
 				// The same command is sent to each selected drive, addressed by its DriveAddress
@@ -50,10 +50,10 @@ namespace WinNcTestApp
 				drv_data.Reset();
 				drv_data.DriveIndex = u;
 
-				if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.LANDMARK, ref drv_data) != ErrorCodes.NC_OK)
+				if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref drv_data) != ErrorCodes.NoError)
 					continue;
 
-				if (drv_data.DriveType != InterruptHandlerType.ControlDrive)
+				if (drv_data.DriveType != InterruptHandlerType.Sercos2)
 					continue;
 
 				// Same as the handler above, but with IDN 422.
@@ -251,7 +251,7 @@ namespace WinNcTestApp
 				// controller restarts. It is cleared at the end of InternalReconnect, or here on
 				// an exception.
 				fm._reconnecting = true;
-				fm.client.NcExit(NcExitCodes.WINNC_RESTART);
+				fm.client.NcExit(NcExitCodes.NcExit_HardReset);
 
 				if (fm.InvokeRequired)
 				{
@@ -306,7 +306,7 @@ namespace WinNcTestApp
 			if (CanBeNcWork() == false)
 				return;
 
-			if (client.SetDefault(NcSetDefaultOptions.DefaultPasswords) == ErrorCodes.NC_OK)
+			if (client.SetDefault(NcSetDefaultOptions.Passwords) == ErrorCodes.NoError)
 				MessageBox.Show(this, "Пароли успешно сброшены", "Сброс паролей", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			else
 				MessageBox.Show(this, "Ошибка сброса паролей", "Сброс паролей", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -343,28 +343,28 @@ namespace WinNcTestApp
 
 		private ErrorCodes TestJogMotion()
 		{
-			ErrorCodes res = ErrorCodes.NC_OK;
+			ErrorCodes res = ErrorCodes.NoError;
 
 			if (CanBeNcWork() == false)
-				return ErrorCodes.NC_COMMON_ERROR;
+				return ErrorCodes.GenericError;
 
 			// установить ручной режим
 			ChannelModes mode1;
 			// The channel API uses 1-based numbers, while _activeChanIndex is 0-based for
 			// ChanList.
 			res = client.GetChannelMode(_activeChanIndex + 1, out mode1);
-			if (res != ErrorCodes.NC_OK)
+			if (res != ErrorCodes.NoError)
 				return res;
 
-			if (mode1 != ChannelModes.MoveWithHand)
+			if (mode1 != ChannelModes.Manual)
 			{
-				res = client.SetChannelMode(_activeChanIndex + 1, ChannelModes.MoveWithHand);
-				if (res != ErrorCodes.NC_OK)
+				res = client.SetChannelMode(_activeChanIndex + 1, ChannelModes.Manual);
+				if (res != ErrorCodes.NoError)
 					return res;
 
 				// ждем переход в ручник
-				res = EvvaVo.ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.MoveWithHand, 5);
-				if (res != ErrorCodes.NC_OK)
+				res = EvvaVo.ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Manual, 5);
+				if (res != ErrorCodes.NoError)
 					return res;
 			}
 
@@ -374,11 +374,11 @@ namespace WinNcTestApp
 			EvvaVo.AbstractAxis ax3 = null;
 
 			if (client.ChanList == null)
-				return ErrorCodes.NC_COMMON_ERROR;
+				return ErrorCodes.GenericError;
 
 			EvvaVo.AbstractChannel chan = client.ChanList.GetAt(_activeChanIndex);
 			if (chan == null || chan.AxesList == null)
-				return ErrorCodes.NC_COMMON_ERROR;
+				return ErrorCodes.GenericError;
 
 			// The first two axes of the active channel are needed. A channel with fewer axes fails
 			// the test.
@@ -386,7 +386,7 @@ namespace WinNcTestApp
 			ax2 = chan.AxesList.GetAt(1);
 
 			if (ax1 == null || ax2 == null)
-				return ErrorCodes.NC_COMMON_ERROR;
+				return ErrorCodes.GenericError;
 
 			// переместить ось2
 			double dist_mm = 0;
@@ -397,11 +397,11 @@ namespace WinNcTestApp
 			// The millimetre distance is converted to controller discretes for the relative jog.
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.Axes, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
 			// Each move must stop before the next begins. Any wait failure aborts the remaining
 			// sequence with that code.
 			res = WaitForAxStopState(ax3, 10);
-			if (res != ErrorCodes.NC_OK)
+			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось1
@@ -409,9 +409,9 @@ namespace WinNcTestApp
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.Axes, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
 			res = WaitForAxStopState(ax3, 10);
-			if (res != ErrorCodes.NC_OK)
+			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось2
@@ -419,9 +419,9 @@ namespace WinNcTestApp
 			dist_mm = 15;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.Axes, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
 			res = WaitForAxStopState(ax3, 10);
-			if (res != ErrorCodes.NC_OK)
+			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось1
@@ -429,12 +429,12 @@ namespace WinNcTestApp
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.Axes, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
 			res = WaitForAxStopState(ax3, 10);
-			if (res != ErrorCodes.NC_OK)
+			if (res != ErrorCodes.NoError)
 				return res;
 
-			return ErrorCodes.NC_OK;
+			return ErrorCodes.NoError;
 		}
 
 		#endregion
@@ -661,7 +661,7 @@ namespace WinNcTestApp
 
 				if (client != null)
 				{
-					if (client.ConnectState != ConnectStates.NcIsDisconnected)
+					if (client.ConnectState != ConnectStates.Disconnected)
 					{
 						// While connected, this timestamp keeps moving forward, so the 3 s
 						// countdown starts only when the connection drops.
@@ -724,7 +724,7 @@ namespace WinNcTestApp
 
 			string mdi_content = "";
 			int chan_number = _activeChanIndex + 1;
-			if (client.NcFunctions.GetChannelMdiString(chan_number, out mdi_content) != ErrorCodes.NC_OK)
+			if (client.NcFunctions.GetChannelMdiString(chan_number, out mdi_content) != ErrorCodes.NoError)
 			{
 				System.Windows.Forms.MessageBox.Show("Ошибка получения MDI файла канала " + chan_number.ToString());
 				return;

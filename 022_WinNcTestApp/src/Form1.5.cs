@@ -172,7 +172,7 @@ namespace WinNcTestApp
 			ALL_DRIVES_OPER_T drives_oper_data = client.DriveOperData;
 
 			ALL_DRIVES_BASE_T drives_base_data = new ALL_DRIVES_BASE_T();
-			if (client.DriverGetDrivesBaseData(ref drives_base_data) != ErrorCodes.NO_ERROR)
+			if (client.DriverGetDrivesBaseData(ref drives_base_data) != ErrorCodes.NoError)
 			{
 				return;
 			}
@@ -208,15 +208,15 @@ namespace WinNcTestApp
 					CommonMotionType common_mot_type = default(CommonMotionType);
 					switch (drives_oper_data.drives[drive_index].CmdMode)
 					{
-						case DriveCmdMode.DR_MODE_POSITION_CONTROLLED:
-						case DriveCmdMode.DR_MODE_VELOCITY_CONTROLLED:
-							common_mot_type = CommonMotionType.linear;
+						case DriveCmdMode.VelPos:
+						case DriveCmdMode.CmdPos:
+							common_mot_type = CommonMotionType.Linear;
 							break;
-						case DriveCmdMode.DR_MODE_SPINDLE_FRONT:
-							common_mot_type = CommonMotionType.spindle;
+						case DriveCmdMode.VelSpindle:
+							common_mot_type = CommonMotionType.VelSpindle;
 							break;
-						case DriveCmdMode.DR_MODE_TORQUE_CONTROLLED:
-							common_mot_type = CommonMotionType.torque;
+						case DriveCmdMode.VelNotSpindle:
+							common_mot_type = CommonMotionType.VelNotSpindle;
 							break;
 					}
 
@@ -403,7 +403,7 @@ namespace WinNcTestApp
 			}
 
 			// завершим измерения на Панели
-			client.NcFunctions.SetMeasControl(DiagMeasureControl.FINISH);
+			client.NcFunctions.SetMeasControl(DiagMeasureControl.Stop);
 
 			if (this.InvokeRequired)
 			{
@@ -423,17 +423,17 @@ namespace WinNcTestApp
 			{
 				KgNcMeasure measure = new KgNcMeasure();
 
-				if (measure.Init(this.client) != ErrorCodes.NO_ERROR)
+				if (measure.Init(this.client) != ErrorCodes.NoError)
 				{
 					return;
 				}
 
 				ErrorCodes err = measure.ReadMeasure(null);
-				if (err != ErrorCodes.NO_ERROR)
+				if (err != ErrorCodes.NoError)
 				{
 					// A timeout still opens the chart with the points that were read, after a
 					// warning. Any other error shows an error and stops.
-					if (err == ErrorCodes.TIMEOUT)
+					if (err == ErrorCodes.TimeoutError)
 					{
 						MessageBox.Show("Не удалось прочитать часть данных измерения; результаты могут быть недостоверны", "Чтение данных из ядра", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
@@ -454,15 +454,15 @@ namespace WinNcTestApp
 				if (comboBox_regulator_action_type.SelectedIndex == 0)
 				{
 					m.MeasureFilter.AddAx(axn);
-					m.MeasureFilter.AddSignalType(SignalType.CMD_POS);
-					m.MeasureFilter.AddSignalType(SignalType.CUR_POS);
+					m.MeasureFilter.AddSignalType(SignalType.DrCmdPos);
+					m.MeasureFilter.AddSignalType(SignalType.AxDrPos);
 					m.MeasureFilter.Enabled = true;
 				}
 				else if (comboBox_regulator_action_type.SelectedIndex == 1)
 				{
 					m.MeasureFilter.AddAx(axn);
-					m.MeasureFilter.AddSignalType(SignalType.CUR_VEL);
-					m.MeasureFilter.AddSignalType(SignalType.ACT_VEL);
+					m.MeasureFilter.AddSignalType(SignalType.AxDrVel);
+					m.MeasureFilter.AddSignalType(SignalType.AxActVel);
 
 					m.MeasureFilter.Enabled = true;
 				}
@@ -490,7 +490,7 @@ namespace WinNcTestApp
 
 			try
 			{
-				if (DrvCommandUtilites.GetCmdValues(client.NcFunctions, drive_index, ref position, ref velocity, ref torque) != ErrorCodes.NO_ERROR)
+				if (DrvCommandUtilites.GetCmdValues(client.NcFunctions, drive_index, ref position, ref velocity, ref torque) != ErrorCodes.NoError)
 				{
 					return;
 				}
@@ -688,16 +688,16 @@ namespace WinNcTestApp
 			{
 				switch (type)
 				{
-					case DriveRegulatorTypes.SimplePosVel:
+					case DriveRegulatorTypes.PosVelSimple:
 						this.pictureBox1.Image = WinNcTestApp.Properties.Resources.PosVelSimple;
 						break;
-					case DriveRegulatorTypes.PidPosVel:
+					case DriveRegulatorTypes.PosVelPid:
 						this.pictureBox1.Image = WinNcTestApp.Properties.Resources.PosVelPid;
 						break;
-					case DriveRegulatorTypes.SimplePos:
+					case DriveRegulatorTypes.PosSimple:
 						this.pictureBox1.Image = WinNcTestApp.Properties.Resources.PosSimple;
 						break;
-					case DriveRegulatorTypes.PidPos:
+					case DriveRegulatorTypes.PosPid:
 						this.pictureBox1.Image = WinNcTestApp.Properties.Resources.PosPid;
 						break;
 					default:
@@ -824,7 +824,7 @@ namespace WinNcTestApp
 		/// </summary>
 		private bool PrepareSercansData(ref NcDriverSercansData sercansData)
 		{
-			if (client == null || !client.IsConnected || client.NcFunctions == null || client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NO_ERROR)
+			if (client == null || !client.IsConnected || client.NcFunctions == null || client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				this.AddStringToSercosOutput("Нет драйвера");
 				return false;
@@ -832,9 +832,9 @@ namespace WinNcTestApp
 
 			sercansData.Reset();
 			sercansData.Command = SercansCommands.Get_Sercans_2;
-			sercansData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
+			sercansData.SercansType = InterruptHandlerType.Sercos2;
 
-			if ((client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref sercansData) != ErrorCodes.NO_ERROR) || sercansData.MappedAddress == 0)
+			if ((client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref sercansData) != ErrorCodes.NoError) || sercansData.MappedAddress == 0)
 			{
 				this.AddStringToSercosOutput("Нет SERCANSа");
 				return false;
@@ -857,13 +857,13 @@ namespace WinNcTestApp
 			}
 
 			SercData.Command = SercansCommands.SysChan_SetPhase;
-			SercData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
+			SercData.SercansType = InterruptHandlerType.Sercos2;
 
 			// The phase goes to the driver as 2 bytes in the machine's byte order, as BitConverter
 			// writes them.
 			SercData.WriteData(BitConverter.GetBytes(phase), 0, 2);
 
-			if (client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref SercData) != ErrorCodes.NO_ERROR)
+			if (client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref SercData) != ErrorCodes.NoError)
 			{
 				this.AddStringToSercosOutput("Error of " + SercData.Command.ToString());
 			}
@@ -879,11 +879,11 @@ namespace WinNcTestApp
 			}
 
 			SercData.Command = SercansCommands.SysChan_GetPhase;
-			SercData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
+			SercData.SercansType = InterruptHandlerType.Sercos2;
 
 			// Any reply that is not exactly 2 bytes is rejected, and phase keeps the value the
 			// caller passed in.
-			if (client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref SercData) != ErrorCodes.NO_ERROR || SercData.Size != 2)
+			if (client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref SercData) != ErrorCodes.NoError || SercData.Size != 2)
 			{
 				this.AddStringToSercosOutput("error of SysChan_GetPhase");
 				return;
@@ -898,14 +898,14 @@ namespace WinNcTestApp
 
 			if (!PrepareSercansData(ref SercData))
 			{
-				return ErrorCodes.ERROR;
+				return ErrorCodes.GenericError;
 			}
 
 			SercData.Command = command;
-			SercData.SercansType = InterruptHandlerType.SCS_HANDLER_DRV_EXEC;
+			SercData.SercansType = InterruptHandlerType.Sercos2;
 
 			ErrorCodes err = client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref SercData);
-			if (err != ErrorCodes.NO_ERROR)
+			if (err != ErrorCodes.NoError)
 			{
 				this.AddStringToSercosOutput("Error of " + SercData.Command.ToString());
 			}

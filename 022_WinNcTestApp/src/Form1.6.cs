@@ -180,15 +180,15 @@ namespace WinNcTestApp
       NcDriverSercansData sercansData = new NcDriverSercansData();
       sercansData.Reset();
       sercansData.Command = SercansCommands.Get_Sercans_2;
-      sercansData.SercansType = InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL;
+      sercansData.SercansType = InterruptHandlerType.Sercos2;
 
 
       int n = 0;
       // The chain short-circuits in this order, so each driver call only runs once the client, the
       // connection and the function wrapper are present; a zero mapped address counts as no card.
-      if (client==null || !client.IsConnected || client.NcFunctions==null || client.NcFunctions.IsDriverWrapperCreated(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS) != ErrorCodes.ERR_NOERR ||
-          client.NcFunctions.IsDriverLoaded(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, out n) != ErrorCodes.ERR_NOERR || n <= 0 ||
-          client.NcFunctions.DriverHandleSercansData(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, ref sercansData) != ErrorCodes.ERR_NOERR ||
+      if (client==null || !client.IsConnected || client.NcFunctions==null || client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError ||
+          client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out n) != ErrorCodes.NoError || n <= 0 ||
+          client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref sercansData) != ErrorCodes.NoError ||
           sercansData.MappedAddress == 0)
       {
         // With no card the phase and state displays are blanked and the control buttons disabled,
@@ -210,8 +210,8 @@ namespace WinNcTestApp
 
 
       NcDriverDiagData driverDiagData;
-      ErrorCodes err = client.NcFunctions.GetDriverDiagData(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, out driverDiagData);
-      if (err != ErrorCodes.ERR_NOERR)
+      ErrorCodes err = client.NcFunctions.GetDriverDiagData(NcDriverType.SERCOS, out driverDiagData);
+      if (err != ErrorCodes.NoError)
       {
         infoString += "\r\nНе удалось получить данные драйвера";
       }
@@ -220,7 +220,7 @@ namespace WinNcTestApp
         infoString += "SERCANS есть, прерываний " + driverDiagData.InterruptCounter.ToString();
 
         UInt32 syncErrCount = 0;
-        if (client.Sercans_SysChan_GetSyncErrorCounter(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, out syncErrCount) == ErrorCodes.ERR_NOERR)
+        if (client.Sercans_SysChan_GetSyncErrorCounter(InterruptHandlerType.Sercos2, out syncErrCount) == ErrorCodes.NoError)
         {
           infoString += ", syncerr. " + syncErrCount.ToString();
         }
@@ -228,7 +228,7 @@ namespace WinNcTestApp
 
         UInt32 sercansState = 0;
         string sercansStateStr = "";
-        if (SercosUtilites.SercosGetState(client.NcFunctions, out sercansState) != ErrorCodes.ERR_NOERR)
+        if (SercosUtilites.SercosGetState(client.NcFunctions, out sercansState) != ErrorCodes.NoError)
         {
           sercansStateStr = "err get state";
         }
@@ -281,7 +281,7 @@ namespace WinNcTestApp
       { 
         data.Reset();
         data.DriveIndex = i;
-        if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, ref data)==ErrorCodes.ERR_NOERR && data.DriveType==InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL && data.DriveAddress!=0)
+        if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref data)==ErrorCodes.NoError && data.DriveType==InterruptHandlerType.Sercos2 && data.DriveAddress!=0)
         {
           // minAddr keeps the first listed drive in slot order, not the smallest address; zero
           // means none was found yet.
@@ -338,7 +338,7 @@ namespace WinNcTestApp
 
 
       HMI_SERVICE_CHN hmiData = new HMI_SERVICE_CHN();
-      if (client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData) == ErrorCodes.ERR_NOERR)
+      if (client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.Sercos2, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData) == ErrorCodes.NoError)
       {
         // Parameter 0x1A8 is read from the first drive; a zero first word is shown as OM, any
         // other value as PM, and a failed read as xM.
@@ -364,7 +364,7 @@ namespace WinNcTestApp
       data.DriveIndex = minAddrIndex;
       // The first drive is read again so its positions and cycle addresses are current rather than
       // those of the last drive in the scan.
-      if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, ref data) != ErrorCodes.ERR_NOERR)
+      if (client.NcFunctions.DriverReadDrvStdData(NcDriverType.SERCOS, ref data) != ErrorCodes.NoError)
       {
         return;
       }
@@ -373,7 +373,7 @@ namespace WinNcTestApp
 
 
       SERCOS_INTERRUPT_SOURCES interruptSource = null;
-      if (client.Sercans_Hmi_GetInterruptSources(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL,out interruptSource)==ErrorCodes.ERR_NOERR)
+      if (client.Sercans_Hmi_GetInterruptSources(InterruptHandlerType.Sercos2,out interruptSource)==ErrorCodes.NoError)
       {
         // The interrupt sources are shown as a binary string.
         text += " INT: " + Convert.ToString((int)interruptSource.Sources, 2);
@@ -431,7 +431,7 @@ namespace WinNcTestApp
       }
 
       // The result of this second read is discarded and does not change the text.
-      client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData);
+      client.Sercans_Hmi_ReadSimpleValue(InterruptHandlerType.Sercos2, SERCOS_PARAM_TYPE.S, 0, 0x1A8, 0, 0, minAddr, out hmiData);
     }
 
     private void UpdateMemInfo(UInt64 sercansAddress)
@@ -476,8 +476,8 @@ namespace WinNcTestApp
         // prints only up to shiftOfEnd, which can be one byte short of the buffer.
         e.InitForRead(sercansAddress + dataShift, needRead);
 
-        ErrorCodes err = client.NcFunctions.DriverMemMapRead(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, ref e);
-        if (err != ErrorCodes.ERR_NOERR)
+        ErrorCodes err = client.NcFunctions.DriverMemMapRead(NcDriverType.SERCOS, ref e);
+        if (err != ErrorCodes.NoError)
         {
           SetSercosInfo("Не удалось прочитать то, что находится по адресу 0x" + sercansAddress.ToString("X"));
           return;
@@ -546,10 +546,10 @@ namespace WinNcTestApp
       iData.Reset();
       iData.MappedAddress = sercansAddress;
       iData.Command = SercansCommands.SysChan_GetPhase;
-      iData.SercansType = InterruptHandlerType.IHT_SYSTEM_CHANNEL_SERCANS_REAL;
+      iData.SercansType = InterruptHandlerType.Sercos2;
 
       // The phase is expected as exactly two bytes; any other size is treated as a failed read.
-      if(client.NcFunctions.DriverHandleSercansData(NcDriverType.NC_DRIVER_TYPE_NC_FUNCTIONS, ref iData)!=ErrorCodes.ERR_NOERR || iData.Size!=2)
+      if(client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref iData)!=ErrorCodes.NoError || iData.Size!=2)
       {
         AddStringToSercosOutput("error of SysChan_GetPhase");
         return;

@@ -235,23 +235,23 @@ namespace WinNcTestApp
 			// The checks go in order (wrapper created, driver loaded, diagnostics read) and each
 			// failure writes its own message and stops, so only the first missing stage is
 			// reported.
-			if (client.NcFunctions.IsDriverWrapperCreated (NcDriverType.NC_DRIVER_SERCOS) != ErrorCodes.OK) {
+			if (client.NcFunctions.IsDriverWrapperCreated (NcDriverType.SERCOS) != ErrorCodes.NoError) {
 				AddStringToOutput ("Враппер драйвера не создан");
 				return;
 			}
 			int driverState = 0;
 			// A state of zero or less is treated as not loaded even when the call itself succeeds.
 			if (client.NcFunctions.IsDriverLoaded (
-				NcDriverType.NC_DRIVER_SERCOS, 
-				out driverState) != ErrorCodes.OK || 
+				NcDriverType.SERCOS, 
+				out driverState) != ErrorCodes.NoError || 
 				driverState <= 0) {
 				AddStringToOutput ("Драйвер не загружен");
 				return;
 			}
 			NcDriverDiagData diagData;
 			if (client.NcFunctions.GetDriverDiagData (
-				NcDriverType.NC_DRIVER_SERCOS, 
-				out diagData) != ErrorCodes.OK) {
+				NcDriverType.SERCOS, 
+				out diagData) != ErrorCodes.NoError) {
 				AddStringToOutput ("Не удалось получить данные драйвера");
 				return;
 			}
@@ -352,21 +352,21 @@ namespace WinNcTestApp
 			// events in between are ignored.
 			if (_is_search_state)
 			{
-				if (args.state == ChannelStates.CHANNEL_STATE_SEARCH )
+				if (args.state == ChannelStates.Search )
 					return;
 				else
 					_is_search_state = false;
 			}
 			else
 			{
-				if (args.state != ChannelStates.CHANNEL_STATE_SEARCH  )
+				if (args.state != ChannelStates.Search  )
 					return;
 				else
 					_is_search_state = true;
 			}
 			// The search data is read into a field after the flag flips, so the end message shows
 			// the data fetched at the moment the search ended.
-			if (client.NcFunctions.GetSearchData(args.channel.Number, out _search_data) != ErrorCodes.OK)
+			if (client.NcFunctions.GetSearchData(args.channel.Number, out _search_data) != ErrorCodes.NoError)
 				return;
 
 			// A search position equal to int.MaxValue (2147483647) means the search runs to the
@@ -391,7 +391,7 @@ namespace WinNcTestApp
 			// The joystick is on only in JOG mode, and Enabled is set only when the value actually
 			// changes.
 			bool newJoystickEnabled = false;
-			if (args.mode == ChannelModes.CHANNEL_MODE_JOG)
+			if (args.mode == ChannelModes.Jog)
 			{
 				newJoystickEnabled = true;
 			}
@@ -561,7 +561,7 @@ namespace WinNcTestApp
 			UpdateMotionBlock (PlcMotionBlockReason.ProgramLoaded_MovementDisabled);
 			client.DrivesStateChanged -= 
 				new EventHandler<ChangeDrivesStateEventArgs> (client_DrivesStateChanged);
-			UpdateDrivesState (NcDrivesStates.NC_DRIVES_STATE_INIT);
+			UpdateDrivesState (NcDrivesStates.Init);
 			if (client.EwiHandler != null) {
 				client.EwiHandler.EwiMessage -= 
 					new OnEwiEvent (client_EwiMessage);
@@ -614,7 +614,7 @@ namespace WinNcTestApp
 		{
 			// Any state other than ConnectDone marks the client as disconnected; the button update
 			// is posted to the UI thread because this event can be raised from another thread.
-			if (client.ConnectState != ConnectStates.ConnectDone) {
+			if (client.ConnectState != ConnectStates.Connected) {
 				isClientConnected = false;
 			}
 			AddStringToOutput ("состояние сервера - " + args.state.ToString ());
@@ -711,7 +711,7 @@ namespace WinNcTestApp
 				BeginInvoke (d);
 			}
 			else
-			if (client.ConnectState == ConnectStates.ConnectDone)
+			if (client.ConnectState == ConnectStates.Connected)
 			{
 				DlgVoid d = new DlgVoid (Disconnect);
 				BeginInvoke (d);
@@ -730,7 +730,7 @@ namespace WinNcTestApp
 			{
 				// The server takes 1-based channel numbers; _activeChanIndex is 0-based, hence the
 				// +1 here and in every channel command below.
-				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.CHANNEL_MODE_AUTOMATIC);
+				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.Auto);
 			}
 		}
 
@@ -744,7 +744,7 @@ namespace WinNcTestApp
 		{
 			if (client != null)
 			{
-				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.CHANNEL_MODE_REFERENCE);
+				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.Reference);
 			}
 		}
 
@@ -823,7 +823,7 @@ namespace WinNcTestApp
 		{
 			if (client != null)
 			{
-				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.CHANNEL_MODE_PRG_SINGLE);
+				client.SetChannelMode (_activeChanIndex + 1, ChannelModes.Step);
 			}
 		}
 

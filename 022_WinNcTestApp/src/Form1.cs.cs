@@ -24,7 +24,7 @@ namespace WinNcTestApp
 
             string ncRootDir;
 
-            if (this.client.GetNcRootDirectoryName(out ncRootDir) != ErrorCodes.NoErrors)
+            if (this.client.GetNcRootDirectoryName(out ncRootDir) != ErrorCodes.NoError)
             {
                 MessageBox.Show("Ошибка GetNcRootDirectoryName");
                 return;
@@ -60,7 +60,7 @@ namespace WinNcTestApp
             FileData pcFile = null;
             // An existing copy in the controller is removed first so that the copy below writes a
             // fresh file.
-            if (this.client.FileManager.FindNcFile(fn, out pcFile) == ErrorCodes.NoErrors)
+            if (this.client.FileManager.FindNcFile(fn, out pcFile) == ErrorCodes.NoError)
                 this.client.FileManager.RemoveNcFile(fn);
 
             //Блокировка NC
@@ -74,7 +74,7 @@ namespace WinNcTestApp
             //Разблокировка NC
             this.client.EndOfSession(sessid);
 
-            if (res != ErrorCodes.NoErrors)
+            if (res != ErrorCodes.NoError)
             {
                 MessageBox.Show("Не удалось скопировать файл в СЧПУ");
                 return;
@@ -102,7 +102,7 @@ namespace WinNcTestApp
 
             this.client.EndOfSession(sessid);
 
-            if (res2 != ErrorCodes.NoErrors)
+            if (res2 != ErrorCodes.NoError)
             {
                 MessageBox.Show("Не удалось скопировать файл в PC");
                 return;
@@ -219,7 +219,7 @@ namespace WinNcTestApp
             if (this.client.PanelHandler.ActiveOpPanel == null)
             {
                 opPanel = new EmbeddedOpPanel();
-                if (opPanel.Init(this.client) == ErrorCodes.NoErrors)
+                if (opPanel.Init(this.client) == ErrorCodes.NoError)
                 {
                     this.client.PanelHandler.AddOpPanel(opPanel);
                     this.client.PanelHandler.ActivateOpPanel(opPanel);
@@ -361,7 +361,7 @@ namespace WinNcTestApp
         private void button_mode_MDI_Click(object sender, EventArgs e)
         {
             if (this.client != null)
-                this.client.SetChannelMode(_activeChanIndex + 1, ChannelModes.Mda);
+                this.client.SetChannelMode(_activeChanIndex + 1, ChannelModes.MDI);
         }
 
         private void button_mode_RetToCont_Click(object sender, EventArgs e)
@@ -460,11 +460,11 @@ namespace WinNcTestApp
             Color b_col = SystemColors.Control;
             switch (args.drState)
             {
-                case NcDrivesStates.DrivesOff:
+                case NcDrivesStates.Init:
                     b_col = SystemColors.Control;
                     str = "";
                     break;
-                case NcDrivesStates.WaitForContactor:
+                case NcDrivesStates.WaitForReady:
                     b_col = Color.Yellow;
                     str = "Пр. ожид.";
                     break;
@@ -476,11 +476,11 @@ namespace WinNcTestApp
                     b_col = Color.DarkGreen;
                     str = "Пр. активны";
                     break;
-                case NcDrivesStates.PrepareEnd:
+                case NcDrivesStates.Shutdown:
                     b_col = Color.Violet;
                     str = "Пр. выкл";
                     break;
-                case NcDrivesStates.ErrorOccured:
+                case NcDrivesStates.Error:
                     b_col = Color.DarkRed;
                     str = "Пр. ошибка";
                     break;
@@ -534,13 +534,13 @@ namespace WinNcTestApp
         private void button_ncExit_Click(object sender, EventArgs e)
         {
             if (this.client != null)
-                this.client.NcExit(NcExitCodes.Exit);
+                this.client.NcExit(NcExitCodes.NcExit_Shutdown);
         }
 
         private void button_resetNC_Click(object sender, EventArgs e)
         {
             if (this.client != null)
-                this.client.NcExit(NcExitCodes.ResetNC);
+                this.client.NcExit(NcExitCodes.NcExit_SoftReset);
         }
 
         private void checkBox_auto_reselect_CheckedChanged(object sender, EventArgs e)
@@ -921,11 +921,11 @@ namespace WinNcTestApp
             try
             {
                 //х
-                this.client.NcJogVel(NcAxAssignment.Channel, _activeChanIndex + 1, 0, x);
+                this.client.NcJogVel(NcAxAssignment.ChanAx, _activeChanIndex + 1, 0, x);
                 //у
-                this.client.NcJogVel(NcAxAssignment.Channel, _activeChanIndex + 1, 1, y);
+                this.client.NcJogVel(NcAxAssignment.ChanAx, _activeChanIndex + 1, 1, y);
                 //з
-                this.client.NcJogVel(NcAxAssignment.Channel, _activeChanIndex + 1, 2, z);
+                this.client.NcJogVel(NcAxAssignment.ChanAx, _activeChanIndex + 1, 2, z);
             }
             catch { }
         }
@@ -1013,13 +1013,13 @@ namespace WinNcTestApp
                 else if (passDlg.OperatorRadioButton.Checked)
                     levelToChange = NcUserLevel.Operator;
                 else
-                    levelToChange = NcUserLevel.NoAccess;
+                    levelToChange = NcUserLevel.Spectator;
 
                 // The password is saved only when both entries match and a level radio button was
                 // chosen. Which levels can be chosen depends on the current level set above.
                 if (passDlg.DialogResult == DialogResult.OK
                 && passDlg.PassTextBox.Text == passDlg.PassTextBox2.Text
-                && levelToChange != NcUserLevel.NoAccess)
+                && levelToChange != NcUserLevel.Spectator)
                 {
                     if (this.userManager.SetPasswordForUserLevel(levelToChange, passDlg.PassTextBox.Text))
                         this.AddStringToOutput("Изменен пароль для уровня доступа: " + levelToChange.ToString());
@@ -1053,7 +1053,7 @@ namespace WinNcTestApp
             if (client == null || client.ConnectState != ConnectStates.Connected)
                 return;
 
-            DiagDataType ddt = DiagDataType.DRV_STATES_ARR;
+            DiagDataType ddt = DiagDataType.User;
 
             if (this.client.NcFunctions != null)
                 this.client.NcFunctions.SetMeasDataType(ddt);
@@ -1086,7 +1086,7 @@ namespace WinNcTestApp
             ErrorCodes res = this.client.FileManager.ReadNcFile(this._selectedFile.FileName, out ncFileContent, sessid, CancellationToken.None);
             this.client.EndOfSession(sessid);
 
-            if (res != ErrorCodes.NoErrors)
+            if (res != ErrorCodes.NoError)
             {
                 MessageBox.Show("Не удалось прочитать файл");
                 return;

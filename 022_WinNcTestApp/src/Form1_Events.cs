@@ -19,14 +19,14 @@ namespace WinNcTestApp
 				return;
 			}
 
-			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				AddStringToDriverOutput("Враппер SERCOS драйвера не создан");
 				return;
 			}
 
 			Int32 drv_load_count = 0;
-			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.Sercos, out drv_load_count) != ErrorCodes.Ok ||
+			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.SERCOS, out drv_load_count) != ErrorCodes.NoError ||
 				drv_load_count <= 0)
 			{
 				AddStringToDriverOutput("SERCOS драйвер не загружен");
@@ -47,7 +47,7 @@ namespace WinNcTestApp
 				{
 					mem_map.InitForStructNumber(struct_num);
 
-					if (client.NcFunctions.DriverGetMemMap(EvvaVo.NcDriverType.Sercos, ref mem_map) == EvvaVo.ErrorCodes.Ok)
+					if (client.NcFunctions.DriverGetMemMap(EvvaVo.NcDriverType.SERCOS, ref mem_map) == EvvaVo.ErrorCodes.NoError)
 					{
 						TreeNode ut_node = treeViewPci.Nodes.Add("Struct " + struct_num.ToString());
 						item_str = "Size = 0x" + mem_map.MemorySize.ToString("X");
@@ -78,14 +78,14 @@ namespace WinNcTestApp
 				return;
 			}
 
-			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.SERCOS) != ErrorCodes.NoError)
 			{
 				AddStringToDriverOutput("Враппер SERCOS драйвера не создан");
 				return;
 			}
 
 			Int32 drv_load_count = 0;
-			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.Sercos, out drv_load_count) != ErrorCodes.Ok ||
+			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.SERCOS, out drv_load_count) != ErrorCodes.NoError ||
 				drv_load_count <= 0)
 			{
 				AddStringToDriverOutput("SERCOS драйвер не загружен");
@@ -107,7 +107,7 @@ namespace WinNcTestApp
 					drv_data.Reset();
 					drv_data.DriveIndex = drv_index;
 
-					if (client.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.Sercos, ref drv_data) == EvvaVo.ErrorCodes.Ok)
+					if (client.NcFunctions.DriverReadDrvStdData(EvvaVo.NcDriverType.SERCOS, ref drv_data) == EvvaVo.ErrorCodes.NoError)
 					{
 						ut_node = treeViewPci.Nodes.Add("Drive " + drv_data.DriveIndex.ToString());
 						ut_node.Nodes.Add("Address = " + drv_data.DriveAddress.ToString());
@@ -175,7 +175,7 @@ namespace WinNcTestApp
 		// ============== Update functionality ==============
 		private void NcUpdateThreadCycle()
 		{
-			ErrorCodes ec = ErrorCodes.Ok;
+			ErrorCodes ec = ErrorCodes.NoError;
 
 			try
 			{
@@ -199,27 +199,27 @@ namespace WinNcTestApp
 				ec = client.NcFunctions.GetNcTime(out dt_nc);
 				// A network timeout skips the whole cycle, including the GUI refresh, so the
 				// display keeps its last values.
-				if (ec != ErrorCodes.Ok && ec == ErrorCodes.NetTimeout)
+				if (ec != ErrorCodes.NoError && ec == ErrorCodes.TimeoutError)
 					return;
 
-				if (ec != ErrorCodes.Ok)
+				if (ec != ErrorCodes.NoError)
 					is_ok = false;
 
 				UInt64 mks;
 				Int32 drv_load_count = 0;
 				// With the SERCOS driver loaded, the counter shown is the driver kernel time;
 				// otherwise it falls back to the NC work time.
-				if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.Sercos, out drv_load_count) == ErrorCodes.Ok &&
+				if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.SERCOS, out drv_load_count) == ErrorCodes.NoError &&
 					drv_load_count > 0)
 				{
-					ec = client.NcFunctions.DriverGetKernelTime(EvvaVo.NcDriverType.Sercos, out mks);
-					if (ec != ErrorCodes.Ok)
+					ec = client.NcFunctions.DriverGetKernelTime(EvvaVo.NcDriverType.SERCOS, out mks);
+					if (ec != ErrorCodes.NoError)
 						is_ok = false;
 				}
 				else
 				{
 					ec = client.NcFunctions.GetNcWorkTimeMks(out mks);
-					if (ec != ErrorCodes.Ok)
+					if (ec != ErrorCodes.NoError)
 						is_ok = false;
 				}
 
@@ -332,7 +332,7 @@ namespace WinNcTestApp
 			}
 
 			EvvaVo.NcRequest nc_request = new EvvaVo.NcRequest();
-			nc_request.SetObjectType_Server(EvvaVo.NcServerRequestType.TestXdataIdC);
+			nc_request.SetObjectType_Server(EvvaVo.NcServerRequestType.NcXdata);
 			nc_request.AutoComplete();
 
 			// The payload fills whatever the transmit buffer leaves after the request header; it
@@ -372,7 +372,7 @@ namespace WinNcTestApp
 
 			// The reply must be the payload without the 4-byte header, so its size must equal
 			// req_size - 4.
-			if (client.NcFunctions.HandleXdata((UInt32)req_size, Xdata_snd, out byte[] Xdata_rec, out rec_size) != ErrorCodes.Ok ||
+			if (client.NcFunctions.HandleXdata((UInt32)req_size, Xdata_snd, out byte[] Xdata_rec, out rec_size) != ErrorCodes.NoError ||
 				rec_size != req_size - 4)
 			{
 				AddStringToOutput("Ошибка запроса X data (TEST_X_DATA_ID_C)");
@@ -404,48 +404,48 @@ namespace WinNcTestApp
 		{
 			if (!CanBeNcWork())
 			{
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 			}
 
-			ErrorCodes err_code = ErrorCodes.Ok;
+			ErrorCodes err_code = ErrorCodes.NoError;
 
 			EvvaVo.ChannelModes mode = EvvaVo.ChannelModes.Auto;
 			// Channel numbers passed to the client are 1-based, while _activeChanIndex is 0-based.
 			err_code = client.GetChannelMode(_activeChanIndex + 1, out mode);
-			if (err_code != ErrorCodes.Ok)
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
 			// Jogging mode is required; the mode switch is confirmed by waiting up to 5 before
 			// jogging.
-			if (mode != EvvaVo.ChannelModes.Joging)
+			if (mode != EvvaVo.ChannelModes.Jog)
 			{
-				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Joging);
-				if (err_code != ErrorCodes.Ok)
+				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Jog);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 
-				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Joging, 5);
-				if (err_code != ErrorCodes.Ok)
+				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Jog, 5);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 			}
 
 			// The channel must be Idle before a jog command is issued.
-			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Idle, 5);
-			if (err_code != ErrorCodes.Ok)
+			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Ready, 5);
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
 			AbstractAxis ac_axis = null;
 
 			if (client.ChanList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			AbstractChannel ac_chan = client.ChanList.GetAt(_activeChanIndex);
 			if (ac_chan == null || ac_chan.AxesList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			// Only the first axis of the active channel is jogged.
 			ac_axis = ac_chan.AxesList.GetAt(0);
 			if (ac_axis == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 
 			int jog_value_discr = 0;
@@ -459,16 +459,16 @@ namespace WinNcTestApp
 					out ax_freq_hz,
 					out ax_k_coord,
 					out ax_k_disp);
-			if (err_code != ErrorCodes.Ok)
-				return ErrorCodes.Failed;
+			if (err_code != ErrorCodes.NoError)
+				return ErrorCodes.GenericError;
 
 			// Converts the velocity to discrete units rounding half down: with ax_k_coord 0.5, a
 			// value of 5 gives ceil(10 - 0.5) = 10.
 			jog_value_discr = (int)(Math.Ceiling(jog_value / ax_k_coord - 0.5));
 
-			err_code = client.NcJogVel(NcAxAssignment.User, _activeChanIndex + 1, 0, jog_value_discr);
-			if (err_code != ErrorCodes.Ok)
-				return ErrorCodes.Failed;
+			err_code = client.NcJogVel(NcAxAssignment.ChanAx, _activeChanIndex + 1, 0, jog_value_discr);
+			if (err_code != ErrorCodes.NoError)
+				return ErrorCodes.GenericError;
 
 			// Busy-waits with DoEvents so the form stays responsive; TickCount is compared
 			// directly, so a wrap of the counter during the wait would end it early.
@@ -481,23 +481,23 @@ namespace WinNcTestApp
 
 			// The ProcessStop result is overwritten; only reaching Idle decides success.
 			err_code = client.ProcessStop(_activeChanIndex + 1);
-			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Idle, 5);
-			if (err_code != ErrorCodes.Ok)
+			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Ready, 5);
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
-			return ErrorCodes.Ok;
+			return ErrorCodes.NoError;
 		}
 
 		private ErrorCodes WaitForAxStopState(AbstractAxis ax, int time_s)
 		{
 			if (client == null || client.ConnectState != ConnectStates.Connected)
 			{
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 			}
 
 			if (ax == null)
 			{
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 			}
 
 			// Initial pause gives the axis time to leave its previous stop state before polling,
@@ -509,111 +509,111 @@ namespace WinNcTestApp
 			{
 				CommonAxisMotionState ax_state = ax.MotionState;
 				// Any of these three motion states counts as finished.
-				if (ax_state == CommonAxisMotionState.SetZero || ax_state == CommonAxisMotionState.TableCrossed ||
-					ax_state == CommonAxisMotionState.TableStopDone)
+				if (ax_state == CommonAxisMotionState.Stopped || ax_state == CommonAxisMotionState.Minus_End ||
+					ax_state == CommonAxisMotionState.Plus_End)
 				{
-					return ErrorCodes.Ok;
+					return ErrorCodes.NoError;
 				}
 				Thread.Sleep(100);
 				Application.DoEvents();
 			}
 
-			return ErrorCodes.Failed;
+			return ErrorCodes.GenericError;
 		}
 
 		private ErrorCodes RunTestJogPos(double rel_pos_mm, int jog_time_s)
 		{
 			if (!CanBeNcWork())
 			{
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 			}
 
-			ErrorCodes err_code = ErrorCodes.Ok;
+			ErrorCodes err_code = ErrorCodes.NoError;
 
 			EvvaVo.ChannelModes mode = EvvaVo.ChannelModes.Auto;
 			err_code = client.GetChannelMode(_activeChanIndex + 1, out mode);
-			if (err_code != ErrorCodes.Ok)
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
-			if (mode != EvvaVo.ChannelModes.Joging)
+			if (mode != EvvaVo.ChannelModes.Jog)
 			{
-				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Joging);
-				if (err_code != ErrorCodes.Ok)
+				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Jog);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 
-				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Joging, 5);
-				if (err_code != ErrorCodes.Ok)
+				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Jog, 5);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 			}
 
-			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Idle, 5);
-			if (err_code != ErrorCodes.Ok)
+			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Ready, 5);
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
 			AbstractAxis ac_axis = null;
 
 			if (client.ChanList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			AbstractChannel ac_chan = client.ChanList.GetAt(_activeChanIndex);
 			if (ac_chan == null || ac_chan.AxesList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			ac_axis = ac_chan.AxesList.GetAt(0);
 			if (ac_axis == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			int jog_pos_discr = ac_chan.GetAxPosDiscr(rel_pos_mm);
 
-			err_code = client.NcJogRelPos(NcAxAssignment.User, _activeChanIndex + 1, 0, jog_pos_discr);
-			if (err_code != ErrorCodes.Ok)
-				return ErrorCodes.Failed;
+			err_code = client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, 0, jog_pos_discr);
+			if (err_code != ErrorCodes.NoError)
+				return ErrorCodes.GenericError;
 
 			err_code = WaitForAxStopState(ac_axis, jog_time_s);
-			if (err_code != ErrorCodes.Ok)
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
-			return ErrorCodes.Ok;
+			return ErrorCodes.NoError;
 		}
 
 		private ErrorCodes RunTestJogPos_HandWheel(double rel_pos_mm, int count)
 		{
 			if (!CanBeNcWork())
 			{
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 			}
 
-			ErrorCodes err_code = ErrorCodes.Ok;
+			ErrorCodes err_code = ErrorCodes.NoError;
 
 			EvvaVo.ChannelModes mode = EvvaVo.ChannelModes.Auto;
 			err_code = client.GetChannelMode(_activeChanIndex + 1, out mode);
-			if (err_code != ErrorCodes.Ok)
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
-			if (mode != EvvaVo.ChannelModes.Joging)
+			if (mode != EvvaVo.ChannelModes.Jog)
 			{
-				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Joging);
-				if (err_code != ErrorCodes.Ok)
+				err_code = client.SetChannelMode(_activeChanIndex + 1, EvvaVo.ChannelModes.Jog);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 
-				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Joging, 5);
-				if (err_code != ErrorCodes.Ok)
+				err_code = ChannelUtilites.WaitForChanMode(client, _activeChanIndex + 1, ChannelModes.Jog, 5);
+				if (err_code != ErrorCodes.NoError)
 					return err_code;
 			}
 
-			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Idle, 5);
-			if (err_code != ErrorCodes.Ok)
+			err_code = ChannelUtilites.WaitForChanState(client, _activeChanIndex + 1, ChannelStates.Ready, 5);
+			if (err_code != ErrorCodes.NoError)
 				return err_code;
 
 			if (client.ChanList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			AbstractChannel ac_chan = client.ChanList.GetAt(_activeChanIndex);
 			if (ac_chan == null || ac_chan.AxesList == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			if (ac_chan.AxesList.GetAt(0) == null)
-				return ErrorCodes.Failed;
+				return ErrorCodes.GenericError;
 
 			int jog_pos_discr = ac_chan.GetAxPosDiscr(rel_pos_mm);
 			// Sends count relative jogs 10 ms apart without waiting for motion, mimicking
@@ -621,11 +621,11 @@ namespace WinNcTestApp
 			while (count > 0)
 			{
 				count--;
-				client.NcJogRelPos(NcAxAssignment.User, _activeChanIndex + 1, 0, jog_pos_discr);
+				client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, 0, jog_pos_discr);
 				Thread.Sleep(10);
 			}
 
-			return ErrorCodes.Ok;
+			return ErrorCodes.NoError;
 		}
 
 		private void button_Driver0_Click(object sender, EventArgs e)
@@ -633,11 +633,11 @@ namespace WinNcTestApp
 			if (client == null || client.NcFunctions == null)
 				return;
 
-			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.Sercos) != ErrorCodes.Ok)
+			if (client.NcFunctions.IsDriverWrapperCreated(EvvaVo.NcDriverType.SERCOS) != ErrorCodes.NoError)
 				return;
 
 			Int32 drv_load_count = 0;
-			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.Sercos, out drv_load_count) != ErrorCodes.Ok ||
+			if (client.NcFunctions.IsDriverLoaded(EvvaVo.NcDriverType.SERCOS, out drv_load_count) != ErrorCodes.NoError ||
 				drv_load_count <= 0)
 				return;
 
@@ -646,7 +646,7 @@ namespace WinNcTestApp
 			// Sends the driver command to change to phase 4 through the SERCOS driver; the result
 			// is ignored.
 			cmd_data.Command = EvvaVo.NcCmdCodes.ChangePhaseTo4;
-			client.NcFunctions.DriverHandleNcCommand(EvvaVo.NcDriverType.Sercos, ref cmd_data);
+			client.NcFunctions.DriverHandleNcCommand(EvvaVo.NcDriverType.SERCOS, ref cmd_data);
 		}
 
 		/// <summary>
@@ -683,8 +683,8 @@ namespace WinNcTestApp
 
 			int count = 0;
 			if (client.NcFunctions.IsDriverLoaded(
-					EvvaVo.NcDriverType.Sercos,
-					out count) != ErrorCodes.Ok ||
+					EvvaVo.NcDriverType.SERCOS,
+					out count) != ErrorCodes.NoError ||
 				count <= 0)
 			{
 				// драйвер не загружен
@@ -693,28 +693,28 @@ namespace WinNcTestApp
 			}
 
 			NcInfoClientsData client_info_data = null;
-			if (client.GetNcInfoClientsData(out client_info_data) != ErrorCodes.Ok)
+			if (client.GetNcInfoClientsData(out client_info_data) != ErrorCodes.NoError)
 			{
 				treeView_Info.Nodes.Clear();
 				return;
 			}
 
 			NcInfoChanData chan_info_data = null;
-			if (client.GetNcInfoChanData(out chan_info_data) != ErrorCodes.Ok)
+			if (client.GetNcInfoChanData(out chan_info_data) != ErrorCodes.NoError)
 			{
 				treeView_Info.Nodes.Clear();
 				return;
 			}
 
 			NcDrivesInfoData drv_info_data = new NcDrivesInfoData();
-			if (client.GetNcDrivesInfoData(out drv_info_data) != ErrorCodes.Ok)
+			if (client.GetNcDrivesInfoData(out drv_info_data) != ErrorCodes.NoError)
 			{
 				treeView_Info.Nodes.Clear();
 				return;
 			}
 
 			ALL_DRIVES_BASE_T all_drives_base = new ALL_DRIVES_BASE_T();
-			if (client.DriverGetDrivesBaseData(ref all_drives_base) != ErrorCodes.Ok)
+			if (client.DriverGetDrivesBaseData(ref all_drives_base) != ErrorCodes.NoError)
 			{
 				treeView_Info.Nodes.Clear();
 				return;
@@ -899,7 +899,7 @@ namespace WinNcTestApp
 			}
 
 			EvvaVo.CommonPlcMemInfoData comPlcMemInfo = null;
-			if (client.GetCommonPlcMemInfo(out comPlcMemInfo) != EvvaVo.ErrorCodes.Ok)
+			if (client.GetCommonPlcMemInfo(out comPlcMemInfo) != EvvaVo.ErrorCodes.NoError)
 				return;
 
 			uint mem_offset = 0;
@@ -907,7 +907,7 @@ namespace WinNcTestApp
 
 			byte[] test_buf = null;
 			// Reads 3 bytes of the outputs area so the existing values are the starting buffer.
-			if (client.GetCommonPlcMemData(mem_offset, 3, out test_buf) != EvvaVo.ErrorCodes.Ok)
+			if (client.GetCommonPlcMemData(mem_offset, 3, out test_buf) != EvvaVo.ErrorCodes.NoError)
 				return;
 
 			test_buf[0] = 0xFF;

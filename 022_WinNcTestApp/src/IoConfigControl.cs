@@ -51,7 +51,7 @@ namespace WinNcTestApp
             // Creates the root node before the configuration can request GUI updates.
             SyncTree();
 
-            _Config.SetCfgState(CfgState.EDIT);
+            _Config.SetCfgState(CfgState.Edit);
 
             // The configuration calls back through SafeSyncTree, which swallows exceptions from
             // the tree refresh.
@@ -75,23 +75,23 @@ namespace WinNcTestApp
             // Without a server or its handler the control stays disconnected and reports a
             // warning.
             if (_Server == null || _Server.IoConfigHandler == null)
-                return EvvaVo.ErrorCodes.MT_WARN_0000020;
+                return EvvaVo.ErrorCodes.GenericError;
 
 
             this.Connect(_Server.IoConfigHandler);
 
-            return EvvaVo.ErrorCodes.NO_ERRORS_DEFINED;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         protected override void InternalDestroyControl()
         {
             // The later SetModelState(NO_CFG) updates the label and buttons while still connected.
             // Disconnect then sets DISCONNECTED, which has no text case and shows "XXX".
-            this._Config.SetCfgState(EvvaVo.CfgState.EDIT);
+            this._Config.SetCfgState(EvvaVo.CfgState.Edit);
 
             //код должен идти последним
 
-            this.SetModelState(SoftPlcStates.NO_CFG);
+            this.SetModelState(SoftPlcStates.SOFT_PLC_NO_CFG_C);
 
             this.Disconnect();
         }
@@ -163,7 +163,7 @@ namespace WinNcTestApp
 
             this._Config.IoConfigHandler = _ioConfigHandler;
 
-            SoftPlcStates state = SoftPlcStates.DISCONNECTED;
+            SoftPlcStates state = SoftPlcStates.SOFT_PLC_UNK_C;
             // The current state is read before subscribing, then applied through SetModelState.
             _ioConfigHandler.GetSoftPlcModelState(out state);
 
@@ -181,20 +181,20 @@ namespace WinNcTestApp
             // for the state instead of reading it from the event.
             switch (e.msgType)
             {
-                case SoftPlcMsgTypes.Info:
-                case SoftPlcMsgTypes.Error:
+                case SoftPlcMsgTypes.CommandStart:
+                case SoftPlcMsgTypes.CommandEnd:
 
                     break;
 
-                case SoftPlcMsgTypes.ChangeActivity:
+                case SoftPlcMsgTypes.Test:
 
                     UpdateButtons();
 
                     break;
 
-                case SoftPlcMsgTypes.ModelStateChanged:
+                case SoftPlcMsgTypes.ChangeModelState:
 
-                    SoftPlcStates state = SoftPlcStates.DISCONNECTED;
+                    SoftPlcStates state = SoftPlcStates.SOFT_PLC_UNK_C;
                     _ioConfigHandler.GetSoftPlcModelState(out state);
                     SetModelState(state);
                     break;
@@ -211,7 +211,7 @@ namespace WinNcTestApp
         {
             // Runs while the handler is still attached. The final UpdateButtons runs after it is
             // cleared, so all buttons end up disabled.
-            SetModelState(SoftPlcStates.DISCONNECTED);
+            SetModelState(SoftPlcStates.SOFT_PLC_UNK_C);
 
             if (this._ioConfigHandler != null)
             {
@@ -331,7 +331,7 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.LOAD_FROM_NC;
+                item.Tag = CfgOpCodes.LoadFromKernel;
 
                 // Controller transfers need a connected handler; file and clear operations are
                 // always enabled.
@@ -350,7 +350,7 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.LOAD_FROM_FILE;
+                item.Tag = CfgOpCodes.LoadFromFile;
                 item.Enabled = true;
             }
 
@@ -358,7 +358,7 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.SAVE_TO_NC;
+                item.Tag = CfgOpCodes.SaveToKernel;
 
                 if (cfg_handler == null ||
                     !cfg_handler.IsConnected)
@@ -375,7 +375,7 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.SAVE_TO_FILE;
+                item.Tag = CfgOpCodes.SaveToFile;
                 item.Enabled = true;
             }
 
@@ -383,7 +383,7 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.CLEAR_CONTENT;
+                item.Tag = CfgOpCodes.ClearConfig;
                 item.Enabled = true;
             }
 
@@ -391,10 +391,10 @@ namespace WinNcTestApp
             item = contextMenuStrip.Items.Add(str);
             if (item != null)
             {
-                item.Tag = CfgOpCodes.CLEAR_DEVICE;
+                item.Tag = CfgOpCodes.ClearItem;
                 // Clearing is unavailable on DEVICE and SLOT_ELEMENT items.
-                if (io_item.CfgType == CfgNodeType.DEVICE ||
-                    io_item.CfgType == CfgNodeType.SLOT_ELEMENT)
+                if (io_item.CfgType == CfgNodeType.Device ||
+                    io_item.CfgType == CfgNodeType.Unknown)
                 {
                     item.Enabled = false;
                 }
@@ -412,13 +412,13 @@ namespace WinNcTestApp
             // CLEAR_DEVICE.
             switch (io_item.CfgType)
             {
-                case CfgNodeType.DEVICE:
+                case CfgNodeType.Device:
 
                     str = "Добавить устройство";
                     item = contextMenuStrip.Items.Add(str);
                     break;
 
-                case CfgNodeType.SLOT:
+                case CfgNodeType.Slot:
 
                     str = "Добавить слот";
                     item = contextMenuStrip.Items.Add(str);
@@ -427,7 +427,7 @@ namespace WinNcTestApp
 
             if (item != null)
             {
-                item.Tag = CfgOpCodes.DEV_ADD_CHILD;
+                item.Tag = CfgOpCodes.AddChild;
                 item.Enabled = true;
             }
 
@@ -437,14 +437,14 @@ namespace WinNcTestApp
 
             switch (io_item.CfgType)
             {
-                case CfgNodeType.DEVICE:
+                case CfgNodeType.Device:
 
                     str = "Удалить последнее устройство";
                     item = contextMenuStrip.Items.Add(str);
                     break;
 
 
-                case CfgNodeType.SLOT:
+                case CfgNodeType.Slot:
 
                     str = "Удалить последний слот";
                     item = contextMenuStrip.Items.Add(str);
@@ -453,7 +453,7 @@ namespace WinNcTestApp
 
             if (item != null)
             {
-                item.Tag = CfgOpCodes.DEV_REMOVE_LAST_CHILD;
+                item.Tag = CfgOpCodes.RemoveChild;
 
                 // Removal is enabled only when there is a child to remove.
                 if (io_item.GetChildCount() > 0)
@@ -480,53 +480,53 @@ namespace WinNcTestApp
             // An item with no owning configuration also yields NOT_SYNCHRONIZED.
             if (cfg == null)
             {
-                return CfgState.NOT_SYNCHRONIZED;
+                return CfgState.Edit;
             }
 
             CfgState save_config_state = cfg.ConfigState;
 
             switch (op_code)
             {
-                case CfgOpCodes.LOAD_FROM_NC:
+                case CfgOpCodes.LoadFromKernel:
 
                     return cfg.ExecCommand(op_code);
 
-                case CfgOpCodes.SAVE_TO_NC:
+                case CfgOpCodes.SaveToKernel:
 
                     return cfg.ExecCommand(op_code);
 
-                case CfgOpCodes.LOAD_FROM_FILE:
+                case CfgOpCodes.LoadFromFile:
 
                     return cfg.ExecCommand(op_code);
 
-                case CfgOpCodes.SAVE_TO_FILE:
+                case CfgOpCodes.SaveToFile:
 
                     return cfg.ExecCommand(op_code);
 
-                case CfgOpCodes.CLEAR_CONTENT:
+                case CfgOpCodes.ClearConfig:
 
                     return cfg.ExecCommand(op_code);
 
-                case CfgOpCodes.CLEAR_DEVICE:
+                case CfgOpCodes.ClearItem:
 
                     io_item.Clear();
                     SafeSyncTree();
 
-                    return CfgState.NOT_SYNCHRONIZED;
+                    return CfgState.Edit;
 
-                case CfgOpCodes.DEV_ADD_CHILD:
+                case CfgOpCodes.AddChild:
 
                     io_item.AddChild();
                     SafeSyncTree();
 
-                    return CfgState.NOT_SYNCHRONIZED;
+                    return CfgState.Edit;
 
-                case CfgOpCodes.DEV_REMOVE_LAST_CHILD:
+                case CfgOpCodes.RemoveChild:
 
                     io_item.RemoveLastChild();
                     SafeSyncTree();
 
-                    return CfgState.NOT_SYNCHRONIZED;
+                    return CfgState.Edit;
 
                 default:
                     return save_config_state;
@@ -552,7 +552,7 @@ namespace WinNcTestApp
 
             // _FIRST only gives the variable a value; if the cast fails, the method returns before
             // it is used.
-            CfgOpCodes operation = CfgOpCodes._FIRST;
+            CfgOpCodes operation = CfgOpCodes.Unknown;
 
             try
             {
@@ -722,16 +722,16 @@ namespace WinNcTestApp
             {
                 // Unconfigured and edited items share a colour; unlisted states fall back to the
                 // window colour.
-                case CfgItemState.NO_CONFIG:
-                case CfgItemState.EDIT:
+                case CfgItemState.Empty:
+                case CfgItemState.Warning:
 
                     return Color.LightYellow;
 
-                case CfgItemState.ERROR:
+                case CfgItemState.Error:
 
                     return Color.LightPink;
 
-                case CfgItemState.SYNC:
+                case CfgItemState.OK:
 
                     return Color.LightGreen;
             }
@@ -770,7 +770,7 @@ namespace WinNcTestApp
             {
                 // Every state other than SYNCHRONIZED, including NOT_SYNCHRONIZED, is shown as
                 // Edit.
-                if (state == CfgState.SYNCHRONIZED)
+                if (state == CfgState.Sync)
                 {
                     label_cfg_state.Text = "Sync";
                     label_cfg_state.BackColor = Color.DarkGreen;
@@ -823,24 +823,24 @@ namespace WinNcTestApp
 
             switch (state)
             {
-                case EvvaVo.SoftPlcStates.NO_CFG:
+                case EvvaVo.SoftPlcStates.SOFT_PLC_NO_CFG_C:
                     text = "NO CFG";
                     break;
 
-                case EvvaVo.SoftPlcStates.CREATED:
+                case EvvaVo.SoftPlcStates.SOFT_PLC_CREATE_CFG_C:
                     text = "CREATE";
                     break;
 
                 // STOP is shown as READY; unlisted states such as DISCONNECTED show "XXX".
-                case EvvaVo.SoftPlcStates.STOP:
+                case EvvaVo.SoftPlcStates.SOFT_PLC_READY_C:
                     text = "READY";
                     break;
 
-                case EvvaVo.SoftPlcStates.RUN:
+                case EvvaVo.SoftPlcStates.SOFT_PLC_RUN_C:
                     text = "RUN";
                     break;
 
-                case EvvaVo.SoftPlcStates.ERROR:
+                case EvvaVo.SoftPlcStates.SOFT_PLC_ERROR_C:
                     text = "ERROR";
                     break;
 
@@ -853,7 +853,7 @@ namespace WinNcTestApp
 
         private void IoConfigControl_Load(object sender, EventArgs e)
         {
-            SetModelState(SoftPlcStates.DISCONNECTED);
+            SetModelState(SoftPlcStates.SOFT_PLC_UNK_C);
 
             SafeUpdateCfgState(_Config.ConfigState);
 
@@ -903,19 +903,19 @@ namespace WinNcTestApp
             this.button_get_sercos_info.Enabled = true;
 
             // Start is allowed only for a synchronized configuration with the PLC in STOP.
-            if (this._Config.ConfigState == CfgState.SYNCHRONIZED)
+            if (this._Config.ConfigState == CfgState.Sync)
             {
 
                 switch (_soft_plc_state)
                 {
-                    case SoftPlcStates.STOP:
+                    case SoftPlcStates.SOFT_PLC_READY_C:
                         {
                             this.button_start_plc.Enabled = true;
                             this.button_stop_plc.Enabled = false;
                             break;
                         }
 
-                    case SoftPlcStates.RUN:
+                    case SoftPlcStates.SOFT_PLC_RUN_C:
                         {
                             this.button_start_plc.Enabled = false;
                             this.button_stop_plc.Enabled = true;
@@ -936,7 +936,7 @@ namespace WinNcTestApp
                 // be stopped.
                 this.button_start_plc.Enabled = false;
 
-                if (_soft_plc_state == SoftPlcStates.RUN)
+                if (_soft_plc_state == SoftPlcStates.SOFT_PLC_RUN_C)
                 {
                     this.button_stop_plc.Enabled = true;
                 }
@@ -969,7 +969,7 @@ namespace WinNcTestApp
             if (this._Config == null)
                 return;
 
-            this._Config.ExecCommand(EvvaVo.CfgOpCodes.GET_SERCOS_INFO);
+            this._Config.ExecCommand(EvvaVo.CfgOpCodes.LoadFromSercos);
         }
 
         #endregion Public and protected functions

@@ -94,7 +94,7 @@ namespace WinNcTestApp
                 point.header.tick_count = 0;
                 point.header.rel_time_mks = 0;
                 point.header.data_len = (byte)point.ax_data.StructSize;
-                point.header.data_type = DiagDataType.AxData;
+                point.header.data_type = DiagDataType.AxisPoint;
 
                 point.ax_data.axIndex = (byte)ax_index;
                 point.ax_data.pos_discr = this.drive.PosDiscr;
@@ -299,7 +299,7 @@ namespace WinNcTestApp
                                         // Each new point is copied from the drive's last point, so
                                         // fields this record does not set keep their earlier
                                         // values.
-                                        if (drive_data.point.Duplicate(out cur_point) != ErrorCodes.OK)
+                                        if (drive_data.point.Duplicate(out cur_point) != ErrorCodes.NoError)
                                         {
                                             return false;
                                         }
@@ -361,7 +361,7 @@ namespace WinNcTestApp
                         if (drives.ContainsKey(drv_index))
                         {
                             drive_data = drives[drv_index];
-                            if (drive_data.point.Duplicate(out cur_point) != ErrorCodes.OK)
+                            if (drive_data.point.Duplicate(out cur_point) != ErrorCodes.NoError)
                             {
                                 return false;
                             }
@@ -626,12 +626,12 @@ namespace WinNcTestApp
         {
             if (_Server == null)
             {
-                return ErrorCodes.NULL_SERVER_ERR;
+                return ErrorCodes.NullPointer;
             }
             // Brings the control in line with the current connection, which can start loading a
             // recording that already exists.
             InternalChangeConnectState(_Server.ConnectState);
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         // ---------------------------------------------------
@@ -741,7 +741,7 @@ namespace WinNcTestApp
                 // On connect, if the driver already holds a recording (max_count and data_number
                 // both non-zero), the control moves straight on to Stopped and loads it.
                 ErrorCodes ec = _Server.NcFunctions.DriverGetIoDbgParams(ref _io_dbg_param);
-                if (ec != ErrorCodes.OK || _io_dbg_param.max_count == 0 ||
+                if (ec != ErrorCodes.NoError || _io_dbg_param.max_count == 0 ||
                     _io_dbg_param.data_number == 0)
                 {
                     return;
@@ -855,7 +855,7 @@ namespace WinNcTestApp
                 return;
             }
             ErrorCodes ec = _Server.NcFunctions.DriverGetIoDbgParams(ref _io_dbg_param);
-            if (ec != ErrorCodes.OK || _io_dbg_param.max_count == 0)
+            if (ec != ErrorCodes.NoError || _io_dbg_param.max_count == 0)
             {
                 return;
             }
@@ -908,9 +908,9 @@ namespace WinNcTestApp
                 return;
             }
             _io_dbg_param.data_number = 0;
-            _io_dbg_param.state = DriverIoDbgStates.Enabled;
+            _io_dbg_param.state = DriverIoDbgStates.STEP_DIR;
             ErrorCodes ec = _Server.NcFunctions.DriverSetIoDbgParams(_io_dbg_param);
-            if (ec != ErrorCodes.OK)
+            if (ec != ErrorCodes.NoError)
             {
                 return;
             }            
@@ -920,9 +920,9 @@ namespace WinNcTestApp
 
         private void button_stop_Click(object sender, EventArgs e)
         {
-            _io_dbg_param.state = DriverIoDbgStates.Disabled;
+            _io_dbg_param.state = DriverIoDbgStates.UNK;
             ErrorCodes ec = _Server.NcFunctions.DriverSetIoDbgParams(_io_dbg_param);
-            if (ec != ErrorCodes.OK)
+            if (ec != ErrorCodes.NoError)
             {
                 return;
             }
@@ -969,14 +969,14 @@ namespace WinNcTestApp
                 }
             }
 
-            result_form.MeasureFilter.AddSignalType(SignalType.PosError);
-            result_form.MeasureFilter.AddSignalType(SignalType.Synchro);
-            result_form.MeasureFilter.AddSignalType(SignalType.State);
-            result_form.MeasureFilter.AddSignalType(SignalType.Debug);
+            result_form.MeasureFilter.AddSignalType(SignalType.CompAxPos_DrCur_DrCmd);
+            result_form.MeasureFilter.AddSignalType(SignalType.DrCmdPos);
+            result_form.MeasureFilter.AddSignalType(SignalType.AxState);
+            result_form.MeasureFilter.AddSignalType(SignalType.DrDbgSign1);
 
-            result_form.MeasureFilter.AddSignalType(SignalType.State2);
-            result_form.MeasureFilter.AddSignalType(SignalType.TimeMarker);
-            result_form.MeasureFilter.AddSignalType(SignalType.Text);
+            result_form.MeasureFilter.AddSignalType(SignalType.DrStatus);
+            result_form.MeasureFilter.AddSignalType(SignalType.Time);
+            result_form.MeasureFilter.AddSignalType(SignalType.DrDbgSign2);
 
             result_form.MeasureFilter.Enabled = true;
             result_form.Text = "Результаты измерений шаговых приводов";
@@ -1097,7 +1097,7 @@ namespace WinNcTestApp
                 while (!ppf.Canceled)
                 {
                     if (_Server.NcFunctions.DriverGetIoDbgData(ii,
-                        out io_dbg_data_list) == ErrorCodes.OK)
+                        out io_dbg_data_list) == ErrorCodes.NoError)
                     {
                         break;
                     }

@@ -54,11 +54,11 @@ namespace WinNcTestApp {
 				// 初回の待ち時間[ms](0 : すぐ処理開始), 処理の実行間隔[ms]（Timeout.Infinite : インスタンス生成時のみ、実行）
 				this._Timer = new System.Threading.Timer(this.OnTimer, this, timer_period_ms, timer_period_ms);
 
-				if (this._Timer == null) return ErrorCodes.ERR_APPLICATION;
+				if (this._Timer == null) return ErrorCodes.GenericError;
 			}
 			catch { }
 
-			return ErrorCodes.ERROR_SUCCESS;
+			return ErrorCodes.NoError;
 		}
 
 		public void Destroy() {

@@ -44,9 +44,9 @@ namespace WinNcTestApp
             {
                 // Checked here so the caller gets an error code at once; the thread checks again
                 // because the connection can drop before it runs.
-                if (server == null || server.NcFunctions == null || server.ConnectState != ConnectStates.CONNECTED)
+                if (server == null || server.NcFunctions == null || server.ConnectState != ConnectStates.Connected)
                 {
-                    return ErrorCodes.SYSTEM_ERROR;
+                    return ErrorCodes.GenericError;
                 }
                 LabThreadOpHelperData data = new LabThreadOpHelperData();
                 data.op = op;
@@ -60,10 +60,10 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.SYSTEM_ERROR;
+                return ErrorCodes.GenericError;
             }
             // NO_ERROR only means the thread started, not that the operation succeeded.
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace WinNcTestApp
                 LabThreadOpHelperData res = (LabThreadOpHelperData)data;
                 // Re-checked because the connection state may have changed since RunCommand.
                 if (res.server == null || res.server.NcFunctions == null || 
-                    res.server.ConnectState != ConnectStates.CONNECTED)
+                    res.server.ConnectState != ConnectStates.Connected)
                 {
                     return;
                 }

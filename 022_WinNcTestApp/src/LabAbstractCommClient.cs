@@ -1,5 +1,4 @@
 using EvvaVo;
-using EvvaVo.Extensions;
 
 namespace WinNcTestApp {
 	public class LabAbstractCommClient : PcNcCommClient.AbstractCommClientEx {

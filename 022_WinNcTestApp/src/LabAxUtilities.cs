@@ -52,13 +52,13 @@ namespace WinNcTestApp
             }
             switch (ax.MotionType)
             {
-                case CommonMotionType.LINEAR:
+                case CommonMotionType.Linear:
                     return "Lin";
-                case CommonMotionType.ROTARY:
+                case CommonMotionType.Rotation:
                     return "Rot";
-                case CommonMotionType.VELOCITY:
+                case CommonMotionType.VelNotSpindle:
                     return "Vel";
-                case CommonMotionType.CART_SPEED:
+                case CommonMotionType.VelSpindle:
                     // Spindle-type axes show their spindle label instead of a motion-type
                     // abbreviation.
                     return GetSpindleString(ax);

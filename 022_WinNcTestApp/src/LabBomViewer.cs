@@ -154,7 +154,7 @@ namespace WinNcTestApp
                 }
                 // If listing fails, the method returns before anything is cleared, so the grid and
                 // _dataList keep the previous results.
-                if (FileDataEx.GetFullPcFileDataList(fd, searchPath, out fdl) != ErrorCodes.NO_ERROR)
+                if (FileDataEx.GetFullPcFileDataList(fd, searchPath, out fdl) != ErrorCodes.NoError)
                 {
                     UpdateControls();
                     return;

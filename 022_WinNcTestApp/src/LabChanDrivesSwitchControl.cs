@@ -50,12 +50,12 @@ namespace WinNcTestApp
                     DriveSwitchFlags flagMask = 0;
                     switch (i)
                     {
-                        case 0: flagMask = DriveSwitchFlags.PR; break;
-                        case 1: flagMask = DriveSwitchFlags.RP; break;
-                        case 2: flagMask = DriveSwitchFlags.L;  break;
-                        case 3: flagMask = DriveSwitchFlags.LP; break;
-                        case 4: flagMask = DriveSwitchFlags.Z;  break;
-                        case 5: flagMask = DriveSwitchFlags.R;  break;
+                        case 0: flagMask = DriveSwitchFlags.LimitSensor; break;
+                        case 1: flagMask = DriveSwitchFlags.RightProgLimitSwitch; break;
+                        case 2: flagMask = DriveSwitchFlags.LeftLimitSwitch;  break;
+                        case 3: flagMask = DriveSwitchFlags.LeftProgLimitSwitch; break;
+                        case 4: flagMask = DriveSwitchFlags.ZeroSwitch;  break;
+                        case 5: flagMask = DriveSwitchFlags.RightLimitSwitch;  break;
                     }
 
                     // Both rows of a column carry the same flag mask in Tag. Only the row decides
@@ -364,7 +364,7 @@ namespace WinNcTestApp
         protected void dataGridView_SwChange_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // подключиться можно только при подключении к логу
-            if (_Server == null || _Server.ConnectState != ConnectStates.ConnectToLog || e.ColumnIndex < 0 || e.RowIndex < 0
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected || e.ColumnIndex < 0 || e.RowIndex < 0
                 || _activeSwitchRowIndex < 0)
             {
                 return;
@@ -463,7 +463,7 @@ namespace WinNcTestApp
                 {
                     CommonMotionType mType = curAxis.MotionType;
 
-                    if (mType == CommonMotionType.Line || mType == CommonMotionType.Hand || mType == CommonMotionType.Vector || mType == CommonMotionType.Into)
+                    if (mType == CommonMotionType.Linear || mType == CommonMotionType.Rotation || mType == CommonMotionType.VelSpindle || mType == CommonMotionType.VelNotSpindle)
                     {
                         // Only drive indexes 0..31 are shown. Others are skipped in both passes.
                         if (curAxis.DriveIndex >= 0 && curAxis.DriveIndex < 32)
@@ -489,7 +489,7 @@ namespace WinNcTestApp
                 {
                     CommonMotionType mType = curAxis.MotionType;
 
-                    if (mType == CommonMotionType.Line || mType == CommonMotionType.Hand || mType == CommonMotionType.Vector || mType == CommonMotionType.Into)
+                    if (mType == CommonMotionType.Linear || mType == CommonMotionType.Rotation || mType == CommonMotionType.VelSpindle || mType == CommonMotionType.VelNotSpindle)
                     {
                         if (curAxis.DriveIndex >= 0 && curAxis.DriveIndex < 32)
                         {

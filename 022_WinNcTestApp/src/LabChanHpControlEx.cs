@@ -215,7 +215,7 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             ErrorCodes ret = base.InitControl(server, activate);
-            if (ret != ErrorCodes.OK)
+            if (ret != ErrorCodes.NoError)
                 return ret;
 
             // Eight buttons, matching the 1 to 8 range accepted by the click handler.
@@ -241,7 +241,7 @@ namespace WinNcTestApp
             }
             catch { }
             UpdateData();
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         protected override void InternalSetChannel(AbstractChannel channel)

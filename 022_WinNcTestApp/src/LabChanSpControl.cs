@@ -149,7 +149,7 @@ namespace WinNcTestApp
 			if (_activeChannel == null || 
                 _Server == null || 
                 _Server.NcFunctions == null ||
-                _Server.ConnectState != ConnectStates.Opened)
+                _Server.ConnectState != ConnectStates.Connected)
 			{
 				button_cw_m3.Enabled = false;
 				button_stop.Enabled  = false;
@@ -169,9 +169,9 @@ namespace WinNcTestApp
 			// The state is checked again on click because the connection may have closed since the
 			// buttons were last updated. The spindle number is always 1.
 			if (_activeChannel == null || _Server == null || _Server.NcFunctions == null || 
-                _Server.ConnectState != ConnectStates.Opened)
+                _Server.ConnectState != ConnectStates.Connected)
 				return;
-            _Server.NcFunctions.StartChannelSpindel (_activeChannel.Number, 1, SpindelMotionDirection.Clockwise);
+            _Server.NcFunctions.StartChannelSpindel (_activeChannel.Number, 1, SpindelMotionDirection.CW);
 		}
 		
 		//---------------------------------------------------------------------
@@ -180,7 +180,7 @@ namespace WinNcTestApp
 			if (_activeChannel == null || 
                 _Server == null || 
                 _Server.NcFunctions == null || 
-                _Server.ConnectState != ConnectStates.Opened)
+                _Server.ConnectState != ConnectStates.Connected)
 				return;
             _Server.NcFunctions.StopChannelSpindel (_activeChannel.Number, 1);
 		}
@@ -191,9 +191,9 @@ namespace WinNcTestApp
 			if (_activeChannel == null ||
                 _Server == null ||
                 _Server.NcFunctions == null ||
-                _Server.ConnectState != ConnectStates.Opened)
+                _Server.ConnectState != ConnectStates.Connected)
 				return;
-            _Server.NcFunctions.StartChannelSpindel (_activeChannel.Number, 1, SpindelMotionDirection.CounterClockwise);
+            _Server.NcFunctions.StartChannelSpindel (_activeChannel.Number, 1, SpindelMotionDirection.CCW);
 		}
     }
 }

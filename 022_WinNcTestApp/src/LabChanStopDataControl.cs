@@ -304,7 +304,7 @@ namespace WinNcTestApp
 
       //эти условия нужно проверять обязательно
       if ((!isWatched) || (!checkBox_update.Checked) || (_Server == null) || (_Server.NcFunctions == null) ||
-          (_Server.ConnectState != ConnectStates.csConnected))
+          (_Server.ConnectState != ConnectStates.Connected))
       {
         // Clearing the data here means a stale snapshot is never shown once watching stops,
         // updating is unchecked or the connection drops.
@@ -330,7 +330,7 @@ namespace WinNcTestApp
       if (_guiSemaphore != null)
         _guiSemaphore.WaitOne(); //ждем
       
-      if (err_code == ErrorCodes.Ok)
+      if (err_code == ErrorCodes.NoError)
         _stop_data = stop_data;
       else
         _stop_data = null; //ошибка чтения
@@ -408,7 +408,7 @@ namespace WinNcTestApp
       }
 
       if ((!isWatched) || (!checkBox_update.Checked) || (_Server == null) || (_Server.NcFunctions == null) ||
-          (_Server.ConnectState != ConnectStates.csConnected))
+          (_Server.ConnectState != ConnectStates.Connected))
         return;
 
       TreeNode spin_node = null;

@@ -128,14 +128,14 @@ namespace WinNcTestApp
 				this._ch_var = value;
 				// The value must not be null. The passed object itself is normalised: an unset
 				// type becomes Int with value 0, and the kind becomes PC_visible.
-				if (_ch_var.VarType == SysVarTypes.NotSet)
+				if (_ch_var.VarType == SysVarTypes.Unknown)
 				{
-					_ch_var.VarType = SysVarTypes.Int;
+					_ch_var.VarType = SysVarTypes.SINT_64;
 					_ch_var.VarValueInt = 0;
 				}
-				if (_ch_var.VarKind != SysVarKinds.PC_visible)
+				if (_ch_var.VarKind != SysVarKinds.Channel)
 				{
-					_ch_var.VarKind = SysVarKinds.PC_visible;
+					_ch_var.VarKind = SysVarKinds.Channel;
 				}
 				UpdateData();
 			}
@@ -153,7 +153,7 @@ namespace WinNcTestApp
 			if (e.ChangedItem.Value is SysVarTypes)
 			{
 				SysVarTypes svt = (SysVarTypes)e.ChangedItem.Value;
-				if (svt != SysVarTypes.Int && svt != SysVarTypes.Double)
+				if (svt != SysVarTypes.SINT_64 && svt != SysVarTypes.DOUBLE)
 				{
 					_ch_var.VarType = (SysVarTypes)e.OldValue;
 					UpdateData();
@@ -163,9 +163,9 @@ namespace WinNcTestApp
 			else if (e.ChangedItem.Value is SysVarKinds)
 			{
 				// The kind is always forced back to PC_visible.
-				if ((SysVarKinds)e.ChangedItem.Value != SysVarKinds.PC_visible)
+				if ((SysVarKinds)e.ChangedItem.Value != SysVarKinds.Channel)
 				{
-					_ch_var.VarKind = SysVarKinds.PC_visible;
+					_ch_var.VarKind = SysVarKinds.Channel;
 					UpdateData();
 					return;
 				}
@@ -221,14 +221,14 @@ namespace WinNcTestApp
 				ChannelVariable old_chvar = null;
 				// The variable is looked up by name in the channel. If it is not found it is added
 				// and not set afterwards. Otherwise the existing one is overwritten.
-				if (_server.NcFunctions.FindChannelVarForProgName(_channel.Number, _ch_var.VarName, out old_chvar, out channelVarIndex) != ErrorCodes.Ok || old_chvar == null || channelVarIndex < 0)
+				if (_server.NcFunctions.FindChannelVarForProgName(_channel.Number, _ch_var.VarName, out old_chvar, out channelVarIndex) != ErrorCodes.NoError || old_chvar == null || channelVarIndex < 0)
 				{ // нет такой переменной
-					if (_server.NcFunctions.AddChannelVar(_channel.Number, this._ch_var, out channelVarIndex) != ErrorCodes.Ok || channelVarIndex < 0)
+					if (_server.NcFunctions.AddChannelVar(_channel.Number, this._ch_var, out channelVarIndex) != ErrorCodes.NoError || channelVarIndex < 0)
 						MessageBox.Show("Ошибка при добавлении переменной. Скорее всего, какие-то свойства некорректно установлены.");
 					return;
 				}
 				// редактируем 
-				if (_server.NcFunctions.SetChannelVar(_channel.Number, _ch_var) != ErrorCodes.Ok)
+				if (_server.NcFunctions.SetChannelVar(_channel.Number, _ch_var) != ErrorCodes.NoError)
 				{
 					MessageBox.Show("Ошибка при редактировании переменной. Скорее всего, какие-то свойства некорректно установлены, или эту переменную нельзя редактировать.");
 				}

@@ -33,7 +33,7 @@ namespace WinNcTestApp
                 _ch_var.VarName = "@NewChanVar";
                 _ch_var.VarAlias = "@Новая канальная переменная";
                 _ch_var.VarKind = SysVarKinds.Channel;
-                _ch_var.VarType = SysVarTypes.Int32;
+                _ch_var.VarType = SysVarTypes.SINT_64;
                 _ch_var.VarValueInt = 0;
             }
         }

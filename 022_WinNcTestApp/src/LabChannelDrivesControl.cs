@@ -91,7 +91,7 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(EvvaVo.AbstractServer server, bool activate)
         {
             ErrorCodes ret = base.InitControl(server, activate);
-            if (ret != ErrorCodes.OK)
+            if (ret != ErrorCodes.NoError)
                 return ret;
 
             if (_Server != null)
@@ -102,7 +102,7 @@ namespace WinNcTestApp
 
             _timer = new System.Timers.Timer();
             if(_timer == null)
-                return ErrorCodes.NOT_ENOUGH_MEMORY;
+                return ErrorCodes.Error_mem_alloc;
             // System.Timers.Timer raises Elapsed on a thread-pool thread, so _timer_Elapsed runs
             // off the UI thread every 100 ms.
             _timer.AutoReset = true;
@@ -110,7 +110,7 @@ namespace WinNcTestApp
             _timer.Enabled = true;
             _timer.Elapsed += new System.Timers.ElapsedEventHandler(_timer_Elapsed); 
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

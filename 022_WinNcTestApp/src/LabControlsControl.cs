@@ -8,20 +8,6 @@ using EvvaVo;
 namespace WinNcTestApp
 {
     /// <summary>
-    /// number is the 1-based position (list index + 1).
-    /// </summary>
-    public class ControlClickData<T> : EventArgs where T : Control, new()
-    {
-        public T control;
-        public int number;
-
-        public ControlClickData(T control_, int number_)
-        {
-            control = control_;
-            number = number_;
-        }
-    }
-    /// <summary>
     /// A single row or column of children of type T. _vert true stacks them top to bottom. Children
     /// are added and removed only at the end.
     /// </summary>

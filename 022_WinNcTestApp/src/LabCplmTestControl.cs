@@ -312,13 +312,13 @@ namespace WinNcTestApp
 		{
 			// Without a created handle the output could not be marshalled to the UI thread, so the
 			// handle is checked with the connection.
-			if (_Server == null || _Server.ConnectState != ConnectStates.CS_connected || _Server.NcFunctions == null || !IsHandleCreated)
+			if (_Server == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions == null || !IsHandleCreated)
 			{
 				SetOutput("Нет соединения");
 				return;
 			}
 
-			if (_Server.NcFunctions.GetCommonPlcMemInfo(out _common_plc_mem_info) != ErrorCodes.ERROR_OK || _common_plc_mem_info == null)
+			if (_Server.NcFunctions.GetCommonPlcMemInfo(out _common_plc_mem_info) != ErrorCodes.NoError || _common_plc_mem_info == null)
 			{
 				SetOutput("Ошибка");
 				return;
@@ -334,7 +334,7 @@ namespace WinNcTestApp
 			// The layout below uses only the first 19 of these bytes.
 			uint data_len = 1024;
 
-			if (_Server.NcFunctions.GetCommonPlcMemData(mem_offset, data_len, out bytes) != ErrorCodes.ERROR_OK)
+			if (_Server.NcFunctions.GetCommonPlcMemData(mem_offset, data_len, out bytes) != ErrorCodes.NoError)
 			{
 				SetOutput("Ошибка");
 				return;
@@ -440,7 +440,7 @@ namespace WinNcTestApp
 			int drive_cmd_param_2 = 0;
 			int drive_cmd_param_3 = 0;
 
-			if (_Server == null || _Server.ConnectState != ConnectStates.CS_connected || _Server.NcFunctions == null || !IsHandleCreated)
+			if (_Server == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions == null || !IsHandleCreated)
 			{
 				MessageBox.Show("Нет соединения");
 				return;
@@ -471,7 +471,7 @@ namespace WinNcTestApp
 				offset += 4;
 				Array.Copy(BitConverter.GetBytes(drive_cmd_param_3), 0, data, offset, 4);
 				offset += 4;
-				if (_Server.NcFunctions.SetCommonPlcMemData(mem_offset, data_len, data) != ErrorCodes.ERROR_OK)
+				if (_Server.NcFunctions.SetCommonPlcMemData(mem_offset, data_len, data) != ErrorCodes.NoError)
 				{
 					SetOutput("Ошибка");
 				}

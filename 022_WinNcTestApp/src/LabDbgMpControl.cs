@@ -250,7 +250,7 @@ namespace WinNcTestApp
             try
             {
                 if ((_Server == null) || (_Server.NcFunctions == null) ||
-                    (_Server.ConnectState != ConnectStates.OK))
+                    (_Server.ConnectState != ConnectStates.Connected))
                 {
                     return;
                 }
@@ -259,7 +259,7 @@ namespace WinNcTestApp
                 DebugNcMachParam_t dbgMp = new DebugNcMachParam_t();
                 // If NcFunctions lacks IMachParamFunctions, the cast throws and the catch ends the
                 // update silently.
-                if (((IMachParamFunctions)_Server.NcFunctions).GetDebugMp(ref dbgMp) != ErrorCodes.OK)
+                if (((IMachParamFunctions)_Server.NcFunctions).GetDebugMp(ref dbgMp) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -292,23 +292,23 @@ namespace WinNcTestApp
 
         public ErrorCodes Apply()
         {
-            ErrorCodes rc = ErrorCodes.OK;
+            ErrorCodes rc = ErrorCodes.NoError;
             try
             {
                 // Sends whatever the holder holds, including edits made in the grid. A
                 // disconnected server gives SERVER_DISCONNECTED, and an exception gives
                 // COMMON_ERROR.
                 if ((_Server == null) || (_Server.NcFunctions == null) ||
-                    (_Server.ConnectState != ConnectStates.OK))
+                    (_Server.ConnectState != ConnectStates.Connected))
                 {
-                    return ErrorCodes.SERVER_DISCONNECTED;
+                    return ErrorCodes.TransferError;
                 }
                 #region Изменить настройки функции
 
                 // The whole parameter set is written, not only the edited fields.
                 rc = ((IMachParamFunctions)_Server.NcFunctions).SetDebugMp(_dbgMPH._dbgMP);
                 
-                if (rc != ErrorCodes.OK)
+                if (rc != ErrorCodes.NoError)
                 {
                     return rc;
                 }
@@ -316,15 +316,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.COMMON_ERROR;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }//Apply
 
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             ErrorCodes rc = base.InitControl(server, activate);
-            if (rc != ErrorCodes.OK) return rc;
+            if (rc != ErrorCodes.NoError) return rc;
 
             if (_Server != null)
             {
@@ -335,7 +335,7 @@ namespace WinNcTestApp
 
             SetData();
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         } 
 
         void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args)

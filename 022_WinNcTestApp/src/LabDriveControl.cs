@@ -358,18 +358,18 @@ namespace WinNcTestApp
 			switch(_axis.MotionType)
 			{
 				// Позиционный разбаланс оси
-				case CommonMotionType.LinearPositioning:
-				case CommonMotionType.RotaryPositioning:
+				case CommonMotionType.Linear:
+				case CommonMotionType.Rotation:
 					_sector_mode = SectorMode.UnbalancePos;
 				break;
 
 				// Ось на скорости  с управлением от внешней команды движения
-				case CommonMotionType.Speed:
+				case CommonMotionType.VelNotSpindle:
 					_sector_mode = SectorMode.UnbalanceVel;
 				break;
 
 				// Ось, работающая как шпиндель, с отдельно подаваемыми командами на прямой и обратный ход
-				case CommonMotionType.Spindle:
+				case CommonMotionType.VelSpindle:
 					_sector_mode = SectorMode.Velocity;
 				break;
 
@@ -445,7 +445,7 @@ namespace WinNcTestApp
 			_d_pos_discr = 1;
 			switch(_axis.MotionType)
 			{
-				case CommonMotionType.LinearPositioning:
+				case CommonMotionType.Linear:
 				// Вычисление дискреты позиционирования:
 				// 1 виток в линейных единицах (mpt) / дискрету витка (hedg_pt)
 				if(_ui_discr_per_rev != 0) _d_pos_discr = (double)_dmphDriveMachParamHolder.MPT / (double)_ui_discr_per_rev;
@@ -455,7 +455,7 @@ namespace WinNcTestApp
 				_d_discr_per_sector_unbalance = _ui_discr_per_rev / 10.0;
 				break;
 
-				case CommonMotionType.RotaryPositioning:
+				case CommonMotionType.Rotation:
 				// Вычисление дискреты привода, 1 виток на 360 градусов
 				_d_pos_discr = 360.0 / _ui_discr_per_rev;
 
@@ -464,8 +464,8 @@ namespace WinNcTestApp
 				_d_discr_per_sector_unbalance = _ui_discr_per_rev / 10.0;
 				break;
 
-				case CommonMotionType.Speed:
-				case CommonMotionType.Spindle:
+				case CommonMotionType.VelNotSpindle:
+				case CommonMotionType.VelSpindle:
 
 				// Вычисление дискреты привода, 1 виток на 360 градусов
 				_d_pos_discr = 360.0 / _ui_discr_per_rev;
@@ -536,19 +536,19 @@ namespace WinNcTestApp
 			// Определим единицу измерения по типу оси
 			switch(Axis.MotionType)
 			{
-				case CommonMotionType.LinearPositioning:
+				case CommonMotionType.Linear:
 					measure_str = "мм";
 				break;
 
-				case CommonMotionType.RotaryPositioning:
+				case CommonMotionType.Rotation:
 					measure_str = "град";
 				break;
 
-				case CommonMotionType.Speed:
+				case CommonMotionType.VelNotSpindle:
 					measure_str = "об/мин";
 				break;
 
-				case CommonMotionType.Spindle:
+				case CommonMotionType.VelSpindle:
 					measure_str = "об/мин";
 				break;
 			}

@@ -103,7 +103,7 @@ namespace WinNcTestApp
         /// <summary>
         /// Состояние.
         /// </summary>
-        protected DevHandlerState _state = DevHandlerState.DevHandlerState_Unknown;
+        protected DevHandlerState _state = DevHandlerState.Error;
         /// <summary>
         /// Информация об устройствах.
         /// </summary>
@@ -162,12 +162,12 @@ namespace WinNcTestApp
             // only after it is set.
             if (_Server == null)
             {
-                return ErrorCodes.CANT_CREATE_INTERNAL_OBJECT;
+                return ErrorCodes.GenericError;
             }
 
             UpdateSelectedSlaveInfo();
 
-            return ErrorCodes.SUCCESSFUL_EXECUTION;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace WinNcTestApp
             // PM. Every other state, Unknown included, disables all four.
             switch (state)
             {
-                case DevHandlerState.DevHandlerState_Off:
+                case DevHandlerState.Init:
                     col = Color.LightGray;
 
                     button_load.Enabled = true;
@@ -266,7 +266,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
 
                     break;
-                case DevHandlerState.DevHandlerState_Loaded:
+                case DevHandlerState.Load:
                     col = Color.Aquamarine;
 
                     button_load.Enabled = false;
@@ -275,7 +275,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = true;
 
                     break;
-                case DevHandlerState.DevHandlerState_PreOp:
+                case DevHandlerState.ToPM:
                     col = Color.Lime;
 
                     button_load.Enabled = false;
@@ -284,7 +284,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
 
                     break;
-                case DevHandlerState.DevHandlerState_Op:
+                case DevHandlerState.PM:
                     col = Color.LimeGreen;
 
                     button_load.Enabled = false;
@@ -293,7 +293,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = true;
 
                     break;
-                case DevHandlerState.DevHandlerState_BootStrap:
+                case DevHandlerState.Activate:
                     col = Color.Magenta;
 
                     button_load.Enabled = false;
@@ -302,7 +302,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
                     
                     break;
-                case DevHandlerState.DevHandlerState_SafeOp:
+                case DevHandlerState.Cycle:
                     col = Color.Orange;
 
                     button_load.Enabled = false;
@@ -311,7 +311,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
 
                     break;
-                case DevHandlerState.DevHandlerState_Err_SafeOp:
+                case DevHandlerState.OM:
                     col = Color.OrangeRed;
 
                     button_load.Enabled = false;
@@ -320,7 +320,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
 
                     break;
-                case DevHandlerState.DevHandlerState_Err_PreOp:
+                case DevHandlerState.Deactivate:
                     col = Color.PaleTurquoise;
 
                     button_load.Enabled = false;
@@ -329,7 +329,7 @@ namespace WinNcTestApp
                     button_unload.Enabled = false;
 
                     break;
-                case DevHandlerState.DevHandlerState_Err_Operational:
+                case DevHandlerState.Destroy:
                     col = Color.LightSlateGray;
 
                     button_load.Enabled = true;
@@ -371,9 +371,9 @@ namespace WinNcTestApp
             // Every device type other than Drive and BCAN shows "UN".
             switch (dt)
             {
-                case DeviceTypes.DeviceType_Drive:
+                case DeviceTypes.Drive:
                     return "DR";
-                case DeviceTypes.DeviceType_BCAN:
+                case DeviceTypes.BusCoupler:
                     return "BC";
             }
 
@@ -535,30 +535,30 @@ namespace WinNcTestApp
             // with no EtherCat entry both give CANT_CREATE_INTERNAL_OBJECT. out_iface is written
             // only on success, and only the first EtherCat interface is taken.
             if (_Server == null ||
-                _Server.ConnectState != ConnectStates.ConnectState_Connected ||
+                _Server.ConnectState != ConnectStates.Connected ||
                 _Server.NcFunctions == null)
             {
-                return ErrorCodes.NO_CONNECTION;
+                return ErrorCodes.TransferError;
             }
 
 
-            ErrorCodes res = ErrorCodes.SUCCESSFUL_EXECUTION;
+            ErrorCodes res = ErrorCodes.NoError;
             ALL_OUT_IFACE_DATA_T all_out_iface = new ALL_OUT_IFACE_DATA_T();
 
             res = _Server.NcFunctions.GetNcInfoOutIfaceData(out all_out_iface);
 
-            if (res != ErrorCodes.SUCCESSFUL_EXECUTION) { return res; }
-            if (all_out_iface.Interfaces == null || all_out_iface.Interfaces.Count <= 0) { return ErrorCodes.CANT_CREATE_INTERNAL_OBJECT; }
+            if (res != ErrorCodes.NoError) { return res; }
+            if (all_out_iface.Interfaces == null || all_out_iface.Interfaces.Count <= 0) { return ErrorCodes.GenericError; }
             foreach (OUT_IFACE_DATA_T d in all_out_iface.Interfaces)
             {
-                if (d.GetHandlerType() == InterruptHandlerType.InterruptHandlerType_EtherCat)
+                if (d.GetHandlerType() == InterruptHandlerType.EtherCAT)
                 {
                     out_iface = d;
-                    return ErrorCodes.SUCCESSFUL_EXECUTION;
+                    return ErrorCodes.NoError;
                 }
             }
 
-            return ErrorCodes.CANT_CREATE_INTERNAL_OBJECT;
+            return ErrorCodes.GenericError;
         }
 
         /// <summary>
@@ -585,12 +585,12 @@ namespace WinNcTestApp
             List<DEVICE_DATA_T> slave_list = new List<DEVICE_DATA_T>();
 
             if (_Server == null ||
-               _Server.ConnectState != ConnectStates.ConnectState_Connected ||
+               _Server.ConnectState != ConnectStates.Connected ||
                _Server.NcFunctions == null)
             {
                 // Without a connection the panel shows Unknown, empties the grid and resets the
                 // status text. The two failure branches below do the same.
-                ViewHandlerState(DevHandlerState.DevHandlerState_Unknown);
+                ViewHandlerState(DevHandlerState.Error);
                 ViewDevList(slave_list);
                 UpdateSelectedSlaveInfo();
 
@@ -602,9 +602,9 @@ namespace WinNcTestApp
             // _dev_info is fetched before the interface data because device_numbers index into it.
             // If a later step fails, _dev_info keeps the new data, and GetCurDevice still reads
             // it.
-            if (_Server.NcFunctions.GetNcInfoDevData(out _dev_info) != ErrorCodes.SUCCESSFUL_EXECUTION)
+            if (_Server.NcFunctions.GetNcInfoDevData(out _dev_info) != ErrorCodes.NoError)
             {
-                ViewHandlerState(DevHandlerState.DevHandlerState_Unknown);
+                ViewHandlerState(DevHandlerState.Error);
                 ViewDevList(slave_list);
                 UpdateSelectedSlaveInfo();
 
@@ -615,9 +615,9 @@ namespace WinNcTestApp
 
             OUT_IFACE_DATA_T iface = default(OUT_IFACE_DATA_T);
 
-            if (GetEcatBaseInfo(ref iface) != ErrorCodes.SUCCESSFUL_EXECUTION)
+            if (GetEcatBaseInfo(ref iface) != ErrorCodes.NoError)
             {
-                ViewHandlerState(DevHandlerState.DevHandlerState_Unknown);
+                ViewHandlerState(DevHandlerState.Error);
                 ViewDevList(slave_list);
                 UpdateSelectedSlaveInfo();
 
@@ -698,13 +698,13 @@ namespace WinNcTestApp
                 // The connection is checked again on the worker thread because it can change
                 // between the click and the moment the thread runs.
                 if (_Server == null ||
-               _Server.ConnectState != ConnectStates.ConnectState_Connected ||
+               _Server.ConnectState != ConnectStates.Connected ||
                _Server.NcFunctions == null)
                 {
                     return;
                 }
 
-                _Server.NcFunctions.HandleDevHandlerCommand(InterruptHandlerType.InterruptHandlerType_EtherCat, cmd);
+                _Server.NcFunctions.HandleDevHandlerCommand(InterruptHandlerType.EtherCAT, cmd);
             }
             catch
             {
@@ -718,7 +718,7 @@ namespace WinNcTestApp
         /// <param name="e"></param>
         protected virtual void button_load_Click(object sender, EventArgs e)
         {
-            CallDevHandlerAction(DeviceHandlerCommands.DeviceHandlerCommand_LoadAllDevices);
+            CallDevHandlerAction(DeviceHandlerCommands.Load);
         }
 
         /// <summary>
@@ -728,7 +728,7 @@ namespace WinNcTestApp
         /// <param name="e"></param>
         protected virtual void button_PM_Click(object sender, EventArgs e)
         {
-            CallDevHandlerAction(DeviceHandlerCommands.DeviceHandlerCommand_PreOperationalMode);
+            CallDevHandlerAction(DeviceHandlerCommands.ToPM);
         }
 
         /// <summary>
@@ -738,7 +738,7 @@ namespace WinNcTestApp
         /// <param name="e"></param>
         protected virtual void button_OM_Click(object sender, EventArgs e)
         {
-            CallDevHandlerAction(DeviceHandlerCommands.DeviceHandlerCommand_ToOperationalMode);
+            CallDevHandlerAction(DeviceHandlerCommands.ToOM);
         }
 
         /// <summary>
@@ -748,7 +748,7 @@ namespace WinNcTestApp
         /// <param name="e"></param>
         protected virtual void button_unload_Click(object sender, EventArgs e)
         {
-            CallDevHandlerAction(DeviceHandlerCommands.DeviceHandlerCommand_UnloadAllDevices);
+            CallDevHandlerAction(DeviceHandlerCommands.Unload);
         }
 
         /// <summary>
@@ -795,7 +795,7 @@ namespace WinNcTestApp
                 {
                     // Only EtherCat devices are matched, and the first one with the selected bus
                     // address wins.
-                    if (d.HandlerType != InterruptHandlerType.InterruptHandlerType_EtherCat) { continue; }
+                    if (d.HandlerType != InterruptHandlerType.EtherCAT) { continue; }
                     if (d.device_bus_address != cur_value) { continue; }
 
                     DEVICE_DATA res = new DEVICE_DATA();
@@ -817,7 +817,7 @@ namespace WinNcTestApp
         protected virtual void UpdateSelectedSlaveInfo()
         {
             if (_Server == null ||
-               _Server.ConnectState != ConnectStates.ConnectState_Connected ||
+               _Server.ConnectState != ConnectStates.Connected ||
                _Server.NcFunctions == null)
             {
                 _cur_dd = null;

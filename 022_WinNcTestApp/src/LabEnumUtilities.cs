@@ -19,33 +19,33 @@ namespace WinNcTestApp
             }
             switch (state)
             {
-                case CommonAxisMotionState.ACCELERATING:
+                case CommonAxisMotionState.Stopped:
                     res = Color.DarkGreen;
                     break;
                 // Some colours are shared by several states, so the colour alone does not identify
                 // the state or its direction.
-                case CommonAxisMotionState.ACCELERATING_NEG:
+                case CommonAxisMotionState.Accel_L:
                     res = Color.Red;
                     break;
-                case CommonAxisMotionState.ACCELERATING_POS:
+                case CommonAxisMotionState.Accel_R:
                     res = Color.Red;
                     break;
-                case CommonAxisMotionState.CONSTANT:
+                case CommonAxisMotionState.Minus_End:
                     res = Color.DeepPink;
                     break;
-                case CommonAxisMotionState.CONSTANT_NEG:
+                case CommonAxisMotionState.ConstVel_L:
                     res = Color.DeepPink;
                     break;
-                case CommonAxisMotionState.CONSTANT_POS:
+                case CommonAxisMotionState.ConstVel_R:
                     res = Color.Blue;
                     break;
-                case CommonAxisMotionState.DECELERATING:
+                case CommonAxisMotionState.Plus_End:
                     res = Color.Blue;
                     break;
-                case CommonAxisMotionState.DECELERATING_NEG:
+                case CommonAxisMotionState.Brake_L:
                     res = Color.GreenYellow;
                     break;
-                case CommonAxisMotionState.DECELERATING_POS:
+                case CommonAxisMotionState.Brake_R:
                     res = Color.GreenYellow;
                     break;
             }

@@ -128,7 +128,7 @@ namespace WinNcTestApp
 
             _progress               = false;
             _connected              = false;
-            _state                  = ExpImpState.AllNotHasData;
+            _state                  = ExpImpState.Empty;
             _helper                 = new AllSetBinHelper();
 
             // Before the handle exists, InvokeRequired is false, so this runs directly.
@@ -220,12 +220,12 @@ namespace WinNcTestApp
             // Without a server the control cannot initialize.
             if (_Server == null)
             {
-                return ErrorCodes.InitError;
+                return ErrorCodes.GenericError;
             }
 
             // Only an authorized client counts as connected. When the connection is lost, the sync
             // flags are cleared, so the data shows as not synchronized.
-            _connected = (_Server.ConnectState == ConnectStates.Client_Authorized);
+            _connected = (_Server.ConnectState == ConnectStates.Connected);
             if (!_connected && _helper != null)
             {
                 _helper.ClearSync();
@@ -246,7 +246,7 @@ namespace WinNcTestApp
                 return;
             }
 
-            _connected = (_Server.ConnectState == ConnectStates.Client_Authorized);
+            _connected = (_Server.ConnectState == ConnectStates.Connected);
             if (!_connected && _helper != null)
             {
                 _helper.ClearSync();
@@ -299,25 +299,25 @@ namespace WinNcTestApp
             // of the data.
             if (_progress)
             {
-                _state = ExpImpState.AllUndef;
+                _state = ExpImpState.Progress;
             }
             else if (HasData && IsSync)
             {
-                _state = ExpImpState.AllSync;
+                _state = ExpImpState.Sync;
             }
             else if (!HasData)
             {
-                _state = ExpImpState.AllNotHasData;
+                _state = ExpImpState.Empty;
             }
             else
             {
-                _state = ExpImpState.AllNotSync;
+                _state = ExpImpState.Edit;
             }
 
             label_all.Text = EnumUtilities.GetDescription(_state);
             switch (_state)
             {
-                case ExpImpState.AllNotHasData:
+                case ExpImpState.Empty:
                     label_all.BackColor = Color.Gray;
 
                     button_from_nc.Enabled = _connected;
@@ -329,7 +329,7 @@ namespace WinNcTestApp
                     button_unpack.Enabled = false;
                     break;
 
-                case ExpImpState.AllUndef:
+                case ExpImpState.Progress:
                     label_all.BackColor = Color.DarkRed;
 
                     button_from_nc.Enabled = false;
@@ -340,7 +340,7 @@ namespace WinNcTestApp
                     button_unpack.Enabled = false;
                     break;
 
-                case ExpImpState.AllSync:
+                case ExpImpState.Sync:
                     label_all.BackColor = Color.LightGreen;
 
                     button_from_nc.Enabled = _connected;
@@ -353,7 +353,7 @@ namespace WinNcTestApp
                     button_unpack.Enabled = true;
                     break;
 
-                case ExpImpState.AllNotSync:
+                case ExpImpState.Edit:
                     label_all.BackColor = Color.Green;
 
                     button_from_nc.Enabled = _connected;
@@ -422,7 +422,7 @@ namespace WinNcTestApp
         /// </summary>
         private void button_from_nc_Click(object sender, EventArgs e)
         {
-            if (_Server == null || _Server.ConnectState != ConnectStates.Client_Authorized)
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -449,7 +449,7 @@ namespace WinNcTestApp
         /// </summary>
         private void button_to_nc_Click(object sender, EventArgs e)
         {
-            if (_Server == null || _Server.ConnectState != ConnectStates.Client_Authorized)
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -540,7 +540,7 @@ namespace WinNcTestApp
         protected virtual void FromNc()
         {
             if (_Server == null 
-                || _Server.ConnectState != ConnectStates.Client_Authorized
+                || _Server.ConnectState != ConnectStates.Connected
                 || _helper == null)
             {
                 return;
@@ -577,7 +577,7 @@ namespace WinNcTestApp
                         nfd.file_descr = EnumUtilities.GetDescription(nfn);
 
                         // Параметры привода потом.
-                        if (nfn == NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                        if (nfn == NativeFileNames.DriveParameters)
                         {
                             continue;
                         }
@@ -601,7 +601,7 @@ namespace WinNcTestApp
                         if (SpecFilesHandler.ReadNativeFile(_Server, nfd.filename, out nfd.data) == ErrorCodes.NoError)
                         {
                             // Имена файлов параметров привода хранятся в загруженных файлах.
-                            if (nfn == NativeFileNames.FILE_TYPE_NFN_MACH_PARAM)
+                            if (nfn == NativeFileNames.NcMachParamFile)
                             {
                                 // filenames_dp is set only when the machine parameters were read.
                                 // If that read fails, or nothing usable is extracted, no drive
@@ -627,8 +627,8 @@ namespace WinNcTestApp
                     foreach (String filename in filenames_dp)
                     {
                         nfd = new NativeFileData();
-                        nfd.kind = NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM;
-                        nfd.file_descr = EnumUtilities.GetDescription(NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM);
+                        nfd.kind = NativeFileNames.DriveParameters;
+                        nfd.file_descr = EnumUtilities.GetDescription(NativeFileNames.DriveParameters);
                         nfd.filename = filename;
                         if (SpecFilesHandler.ReadNativeFile(_Server, nfd.filename, out nfd.data) != ErrorCodes.NoError)
                         {
@@ -652,7 +652,7 @@ namespace WinNcTestApp
                     if (has_dp)
                     {
                         // Делаем контрол активным.
-                        labExpImpTail1.Activate(NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM, true, GetItemText(NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM));
+                        labExpImpTail1.Activate(NativeFileNames.DriveParameters, true, GetItemText(NativeFileNames.DriveParameters));
                     }
                 }
             }
@@ -737,7 +737,7 @@ namespace WinNcTestApp
         protected virtual Boolean ToNc(Boolean test)
         {
             if (   _Server == null
-                || _Server.ConnectState != ConnectStates.Client_Authorized
+                || _Server.ConnectState != ConnectStates.Connected
                 || _helper == null
                 || _helper.FilesCount <= 0)
             {
@@ -787,7 +787,7 @@ namespace WinNcTestApp
                     UpdateProgress(files_i, files_all);
 
                     // Имя считываем с ЧПУ - для всех типов файлов не годится.
-                    if (nfd.kind != NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                    if (nfd.kind != NativeFileNames.DriveParameters)
                     {
                         if (test)
                         {
@@ -952,7 +952,7 @@ namespace WinNcTestApp
                 Tuple<ErrorCodes, String> tp = _helper.LoadAllSetBin(filename, false);
                 // The first load is strict. On LoadFileError the user may force a second, lenient
                 // load. Any other error, or a refusal, shows the message and stops.
-                if (tp.Item1 == ErrorCodes.LoadFileError)
+                if (tp.Item1 == ErrorCodes.FsSizeError)
                 {
                     if (MessageBox.Show(tp.Item2 + "\nЗагрузить в любом случае?", "Чтение всех настроек из файла", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
@@ -1272,7 +1272,7 @@ namespace WinNcTestApp
                 ret += "\r\n" + "Размер " + size.ToString() + " байт";
 
                 // Drive parameters may be several files, hence the plural wording.
-                if (nfn == NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                if (nfn == NativeFileNames.DriveParameters)
                 {
                     if (count == 1)
                     {
@@ -1322,7 +1322,7 @@ namespace WinNcTestApp
                 return false;
             }
 
-            Boolean connected = (_Server != null && _Server.ConnectState == ConnectStates.Client_Authorized);
+            Boolean connected = (_Server != null && _Server.ConnectState == ConnectStates.Connected);
             Int32   count     = _helper.GetFilesCount(prop.nfn);
             switch (prop.type)
             {
@@ -1333,7 +1333,7 @@ namespace WinNcTestApp
                 case ContMenuItemTypes.LoadFromNC:
                     // Drive file names are known only from the machine parameters during a full
                     // read, so they cannot be loaded one kind at a time.
-                    if (prop.nfn == NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                    if (prop.nfn == NativeFileNames.DriveParameters)
                     {
                         return false;
                     }
@@ -1430,7 +1430,7 @@ namespace WinNcTestApp
                     dlg.Title = EnumUtilities.GetDescription(nfn) + ", загрузка в пакет";
 
                     // Параметры привода - несколько файлов.
-                    if (nfn == NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                    if (nfn == NativeFileNames.DriveParameters)
                     {
                         dlg.Multiselect = true;
                         dlg.Filter      = @"Файлы параметризации приводов (*.par)|*.par";
@@ -1446,7 +1446,7 @@ namespace WinNcTestApp
                             {
                                 nfd = new NativeFileData();
                                 nfd.kind       = nfn;
-                                nfd.file_descr = EnumUtilities.GetDescription(NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM);
+                                nfd.file_descr = EnumUtilities.GetDescription(NativeFileNames.DriveParameters);
                                 // Only the name without folder is kept. Unpack later joins it to
                                 // the chosen folder.
                                 nfd.filename   = Path.GetFileName(filename);
@@ -1523,7 +1523,7 @@ namespace WinNcTestApp
         /// </summary>
         protected virtual Boolean LoadFromNC(NativeFileNames nfn)
         {
-            if (_helper == null || _Server == null || _Server.ConnectState != ConnectStates.Client_Authorized)
+            if (_helper == null || _Server == null || _Server.ConnectState != ConnectStates.Connected)
             {
                 return false;
             }
@@ -1537,7 +1537,7 @@ namespace WinNcTestApp
                 nfd.file_descr = EnumUtilities.GetDescription(nfn);
 
                 // Все файлы, кроме параметров привода.
-                if (nfn != NativeFileNames.FILE_TYPE_NFN_DRIVEPARAM)
+                if (nfn != NativeFileNames.DriveParameters)
                 {
                     // Это отдельный файл, значит его надо убрать из пакета.
                     RemoveFromPacket(nfn);

@@ -104,7 +104,7 @@ namespace WinNcTestApp
 				index = 0;
 				foreach (NativeFileNames tfn in Enum.GetValues(typeof(NativeFileNames)))
 				{
-					if (tfn != NativeFileNames.None && index < _controls.Count)
+					if (tfn != NativeFileNames.Null && index < _controls.Count)
 					{
 						_controls[index].Text = EnumUtilities.GetDescription(tfn);
 						_controls[index].Tag = tfn;

@@ -183,7 +183,7 @@ namespace WinNcTestApp
       AbstractProgramFile pFile = null;
       if (_server != null && _server.FileManager != null && (!String.IsNullOrEmpty(_nc_filename)) &&
           TextUtilites.GetNcDirAndFileName(_nc_filename, out _nc_dirName, out _nc_shortFileName) &&
-          _server.FileManager.AddProgramFile(ncFilename, out pFile) == ErrorCodes.SUCCESS && pFile != null)
+          _server.FileManager.AddProgramFile(ncFilename, out pFile) == ErrorCodes.NoError && pFile != null)
       {
         // The handler is attached before IsLoaded is checked, so a load that finishes between the
         // two steps still reaches LoadFile.
@@ -260,7 +260,7 @@ namespace WinNcTestApp
     /// </summary>
     protected override void Apply()
     {
-      if (_server == null || _server.NcFunctions == null || _server.ConnectState != ConnectStates.CONNECTED)
+      if (_server == null || _server.NcFunctions == null || _server.ConnectState != ConnectStates.Connected)
         return;
 
       // Guid.Empty stays the session id if StartOfSession throws, and the catch block still passes
@@ -273,7 +273,7 @@ namespace WinNcTestApp
 
         int countRefFrom1 = 0;
         ErrorCodes nc_err = _server.NcFunctions.IncrementUseCounter(_nc_filename, out countRefFrom1);
-        if (nc_err != ErrorCodes.SUCCESS)
+        if (nc_err != ErrorCodes.NoError)
         {
           MessageBox.Show("Не удалось занять файл " + _nc_filename, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
           return;
@@ -297,7 +297,7 @@ namespace WinNcTestApp
         _server.EndOfSession(sessionGuid);
         _server.NcFunctions.DecrementUseCounter(_nc_filename, out countRefFrom1);
 
-        if (file_err != ErrorCodes.SUCCESS)
+        if (file_err != ErrorCodes.NoError)
         {
           MessageBox.Show("Не удалось записать файл " + _nc_filename + " в СЧПУ", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
           return;

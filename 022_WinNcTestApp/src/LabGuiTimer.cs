@@ -131,7 +131,7 @@ namespace WinNcTestApp
 			try{
 				this._timer = new System.Timers.Timer();
 			}catch{
-				return ErrorCodes.InsufficientMemory;
+				return ErrorCodes.Error_mem_alloc;
 			}
 
 			//init
@@ -139,7 +139,7 @@ namespace WinNcTestApp
 			this._timer.Interval = this._cur_period_ms;
 			this._timer.Enabled = false;
 			this._timer.Elapsed += new ElapsedEventHandler( this._timer_Elapsed );
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 		/// <summary>
 		/// Init smart timer.

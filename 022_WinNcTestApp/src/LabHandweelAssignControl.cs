@@ -145,7 +145,7 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             var err = base.InitControl(server, activate);
-            if (err != ErrorCodes.eOK)
+            if (err != ErrorCodes.NoError)
                 return err;
 
             // The handler is attached only after the base succeeded, so on error nothing is
@@ -154,14 +154,14 @@ namespace WinNcTestApp
             {
                 _Server.ChangeConnectState += new OnChangeConnectState(_Server_ChangeConnectState);
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
         //=============================================================================
         private void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args)
         {
             // Any state other than connected drops the channel, so the buttons stop showing stale
             // assignments.
-            if (args.state != ConnectStates.eConnected)
+            if (args.state != ConnectStates.Connected)
                 InternalSetChannel(null);
         }
         //=============================================================================

@@ -142,7 +142,7 @@ namespace WinNcTestApp
         {
             ErrorCodes rc = base.InitControl(server, activate);
             // On a base failure, nothing is subscribed and the grid is not filled.
-            if (rc != ErrorCodes.OK) return rc;
+            if (rc != ErrorCodes.NoError) return rc;
 
             if (_Server != null)
             {
@@ -168,7 +168,7 @@ namespace WinNcTestApp
             // Initial fill, also when the server or its parameters are absent.
             UpdateData();
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         void MachParams_OnUpdate(object sender, EventArgs e)
@@ -179,7 +179,7 @@ namespace WinNcTestApp
         void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args )
         {
             // Re-attach on a good connection, because MachParams may only now exist.
-            if ((args.state == ConnectStates.OK) && (_Server.MachParams != null))
+            if ((args.state == ConnectStates.Connected) && (_Server.MachParams != null))
             {
                 _Server.MachParams.OnUpdate += MachParams_OnUpdate;
                 _areMPwatched = true;

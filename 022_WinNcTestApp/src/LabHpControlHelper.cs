@@ -48,7 +48,7 @@ namespace WinNcTestApp
       if (dgv == null ||
           server == null ||
           server.MachParams == null ||
-          server.ConnectState != ConnectStates.Online)
+          server.ConnectState != ConnectStates.Connected)
       {
         ClearData(dgv);
         return false;
@@ -303,7 +303,7 @@ namespace WinNcTestApp
           server == null ||
           server.MachParams == null)
       { return; }
-      if (server.ConnectState != ConnectStates.Online)
+      if (server.ConnectState != ConnectStates.Connected)
       { enable = false; }
 
       Int32 rowsCnt = dgv.RowCount;
@@ -564,7 +564,7 @@ namespace WinNcTestApp
     {
       // Edits are written only while online. An offline edit stays in the grid cell and is not
       // sent.
-      if (server == null || server.MachParams == null || server.ConnectState != ConnectStates.Online)
+      if (server == null || server.MachParams == null || server.ConnectState != ConnectStates.Connected)
       { return; }
       DataGridViewCell cell = null;
       CellProp cp = null;

@@ -258,21 +258,21 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             var err = base.InitControl(server, activate);
-            if (err != ErrorCodes.eOK)
+            if (err != ErrorCodes.NoError)
                 return err;
 
             if (_Server != null)
             {
                 _Server.ChangeConnectState += new OnChangeConnectState(_Server_ChangeConnectState);
             }
-            return ErrorCodes.eOK;
+            return ErrorCodes.NoError;
         }
 
         //=============================================================================
         private void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args)
         {
             // Any state other than connected drops the channel and clears the axis label.
-            if (args.state != ConnectStates.eConnected)
+            if (args.state != ConnectStates.Connected)
                 InternalSetChannel(null);
         }
 
@@ -308,7 +308,7 @@ namespace WinNcTestApp
 
             _activeChannel = channel;
             // With no channel the mode passed on is eUnknown.
-            ChannelModes mode = ChannelModes.eUnknown;
+            ChannelModes mode = ChannelModes.Inactive;
             
             if (_activeChannel != null)
             {
@@ -393,14 +393,14 @@ namespace WinNcTestApp
         private void button_to_Point_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null 
-                || _activeChannel.Server.ConnectState != ConnectStates.eConnected
+                || _activeChannel.Server.ConnectState != ConnectStates.Connected
                 || _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
             // Every motion command first switches the channel to manual mode and gives up if that
             // fails. NC stop skips this step.
-            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.eManual, 2000u) != ErrorCodes.eOK)
+            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Manual, 2000u) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -417,7 +417,7 @@ namespace WinNcTestApp
             if (_activeChannel.Server.NcFunctions.GetAxDiscr(axis.Index,
                                                   out first_discr,
                                                   out second_discr,
-                                                  out third_discr) != ErrorCodes.eOK)
+                                                  out third_discr) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -430,7 +430,7 @@ namespace WinNcTestApp
             // Converts the position to discrete units, rounding to nearest with exact halves going
             // down. 2.6 at 1.0 gives 3, 2.5 gives 2, and 10.0 at 0.5 gives 20.
             val = (int)Math.Ceiling(_pos_value / first_discr - 0.5);
-            _activeChannel.Server.NcFunctions.NcJogAbsPos(NcAxAssignment.NcAxAssignmentChan,
+            _activeChannel.Server.NcFunctions.NcJogAbsPos(NcAxAssignment.ChanAx,
                                                 _activeChannel.Number,
                                                 _ax_1_index,
                                                 val);
@@ -440,12 +440,12 @@ namespace WinNcTestApp
         private void button_to_0_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null
-                || _activeChannel.Server.ConnectState != ConnectStates.eConnected
+                || _activeChannel.Server.ConnectState != ConnectStates.Connected
                 || _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
-            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.eManual, 2000u) != ErrorCodes.eOK)
+            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Manual, 2000u) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -458,14 +458,14 @@ namespace WinNcTestApp
             // A spindle gets velocity 0, while any other axis moves to absolute position 0.
             if (axis.IsSpindle)
             {
-                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.ChanAx,
                                                     _activeChannel.Number,
                                                     _ax_1_index,
                                                     0);
             }
             else
             {
-                _activeChannel.Server.NcFunctions.NcJogAbsPos(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogAbsPos(NcAxAssignment.ChanAx,
                                                         _activeChannel.Number,
                                                         _ax_1_index,
                                                         0);
@@ -475,12 +475,12 @@ namespace WinNcTestApp
         private void button_minus_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null
-                || _activeChannel.Server.ConnectState != ConnectStates.eConnected
+                || _activeChannel.Server.ConnectState != ConnectStates.Connected
                 || _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
-            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.eManual, 2000u) != ErrorCodes.eOK)
+            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Manual, 2000u) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -498,7 +498,7 @@ namespace WinNcTestApp
             if (_activeChannel.Server.NcFunctions.GetAxDiscr(axis.Index,
                                                   out first_discr,
                                                   out second_discr,
-                                                  out third_discr) != ErrorCodes.eOK)
+                                                  out third_discr) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -511,7 +511,7 @@ namespace WinNcTestApp
                 if(first_discr <= 0.0)
                     return;
                 val = (int)Math.Ceiling(_jog_value / first_discr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogRelPos(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx,
                                                     _activeChannel.Number,
                                                     _ax_1_index,
                                                     -val);
@@ -521,7 +521,7 @@ namespace WinNcTestApp
                 if (second_discr <= 0.0)
                     return;
                 val = (int)Math.Ceiling(_jog_value / second_discr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.ChanAx,
                                                     _activeChannel.Number,
                                                     _ax_1_index,
                                                     -val);
@@ -531,12 +531,12 @@ namespace WinNcTestApp
         private void button_plus_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null
-                || _activeChannel.Server.ConnectState != ConnectStates.eConnected
+                || _activeChannel.Server.ConnectState != ConnectStates.Connected
                 || _activeChannel.Server.NcFunctions == null)
             {
                 return;
             }
-            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.eManual, 2000u) != ErrorCodes.eOK)
+            if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Manual, 2000u) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -554,7 +554,7 @@ namespace WinNcTestApp
             if (_activeChannel.Server.NcFunctions.GetAxDiscr(axis.Index,
                                                   out first_discr,
                                                   out second_discr,
-                                                  out third_discr) != ErrorCodes.eOK)
+                                                  out third_discr) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -565,7 +565,7 @@ namespace WinNcTestApp
                 if (first_discr <= 0.0)
                     return;
                 val = (int)Math.Ceiling(_jog_value / first_discr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogRelPos(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx,
                                                     _activeChannel.Number,
                                                     _ax_1_index,
                                                     val);
@@ -575,7 +575,7 @@ namespace WinNcTestApp
                 if (second_discr <= 0.0)
                     return;
                 val = (int)Math.Ceiling(_jog_value / second_discr - 0.5);
-                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.NcAxAssignmentChan,
+                _activeChannel.Server.NcFunctions.NcJogVel(NcAxAssignment.ChanAx,
                                                     _activeChannel.Number,
                                                     _ax_1_index,
                                                     val);
@@ -585,7 +585,7 @@ namespace WinNcTestApp
         private void button_NcStop_Click(object sender, EventArgs e)
         {
             if (_activeChannel == null || _activeChannel.Server == null
-                || _activeChannel.Server.ConnectState != ConnectStates.eConnected
+                || _activeChannel.Server.ConnectState != ConnectStates.Connected
                 || _activeChannel.Server.NcFunctions == null)
             {
                 return;

@@ -32,7 +32,7 @@ namespace WinNcTestApp
             _max_value = 0;
             _imax_value = 0;
             _idelta_value = 0;
-            _last_dir = LastMotionDirection.NONE;
+            _last_dir = LastMotionDirection.Unknown;
             _ax = null;
             lbcc.PeriodMs = 10;
 			_random = new System.Random();
@@ -236,7 +236,7 @@ namespace WinNcTestApp
             // осевое управление
             _ax = null;
             // последний выбранный диапазон
-            _last_dir = LastMotionDirection.NONE;
+            _last_dir = LastMotionDirection.Unknown;
             // минимальное положение оси
             _imin_value = 0;
             _min_value = 0;
@@ -262,7 +262,7 @@ namespace WinNcTestApp
 			// если цикл с диапазоном запущен
             if (lbcc.IsStarted)
             {
-                if (_Server == null || _Server.ConnectState != ConnectStates.CONNECTED ||
+                if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                     _Server.NcFunctions == null ||
                     _activeChannel == null ||
                     _activeChannel.AxesList == null || 
@@ -285,7 +285,7 @@ namespace WinNcTestApp
                     return;
                 }
 				// переводим интегратор в ручной режим - оси будут смещаться
-                if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.MANUAL, 2000) != ErrorCodes.OK)
+                if (_activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Manual, 2000) != ErrorCodes.NoError)
                 {
                     ResetValues();
                     return;
@@ -311,7 +311,7 @@ namespace WinNcTestApp
                     }
                     _idelta_value = (int)(_delta_value / _ax.PosDiscr);
                     // получаем текущее положение оси
-                    if (_Server.NcFunctions.GetAxisDrPosValue(_ax.Index, out _cur_value) != ErrorCodes.OK)
+                    if (_Server.NcFunctions.GetAxisDrPosValue(_ax.Index, out _cur_value) != ErrorCodes.NoError)
                     {
                         ResetValues();
                         return;
@@ -323,8 +323,8 @@ namespace WinNcTestApp
                     return;
                 }
                 // определяем последний диапазон
-                _last_dir = LastMotionDirection.NONE;
-                if (_Server.NcFunctions.GetAxisDrPosValue(_ax.Index, out _cur_value) != ErrorCodes.OK)
+                _last_dir = LastMotionDirection.Unknown;
+                if (_Server.NcFunctions.GetAxisDrPosValue(_ax.Index, out _cur_value) != ErrorCodes.NoError)
                 {
                     ResetValues();
                     return;
@@ -333,11 +333,11 @@ namespace WinNcTestApp
                 // проверяем, ближе к _min или к _max
                 if (_cur_value >= _max_value)
                 { // отталкиваемся от _max
-                    _last_dir = LastMotionDirection.HighThreshold;
+                    _last_dir = LastMotionDirection.Right;
                 }
                 else
                 { // отталкиваемся от _min
-                    _last_dir = LastMotionDirection.LowThreshold;
+                    _last_dir = LastMotionDirection.Left;
                 }
                 // запрещаем вводить диапазоны
                 textBox_min.Enabled = false;
@@ -378,13 +378,13 @@ namespace WinNcTestApp
             if (!_set_values)
                 return true;	// меняем состояние
             // выход, если нет сервера или значения равны или есть ошибки
-            if (_Server == null || _Server.ConnectState != ConnectStates.CONNECTED ||
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                 _Server.NcFunctions == null ||
                 _activeChannel == null ||
                 _imin_value == _imax_value || _idelta_value <= 0 ||
                 // или не определена ось
                 _ax == null || _ax.PosDiscr <= 0 ||
-                _last_dir == LastMotionDirection.NONE)
+                _last_dir == LastMotionDirection.Unknown)
             {
                 return false;
             }
@@ -394,7 +394,7 @@ namespace WinNcTestApp
             // _delta_val >= 0 гарантируется из _idelta_value >= 0
             int delta = _idelta_value;
             // определяем, последний диапазон использовался
-            if (_last_dir == LastMotionDirection.LowThreshold)
+            if (_last_dir == LastMotionDirection.Left)
             // последний диапазон был первый
             {
                 iold_value += delta;
@@ -402,7 +402,7 @@ namespace WinNcTestApp
                 if (iold_value >= _imax_value)
                 {
                     iold_value = _imax_value;
-                    _last_dir = LastMotionDirection.HighThreshold;
+                    _last_dir = LastMotionDirection.Right;
                 }
             }
             else
@@ -413,7 +413,7 @@ namespace WinNcTestApp
                 if (iold_value <= _imin_value)
                 {
                     iold_value = _imin_value;
-                    _last_dir = LastMotionDirection.LowThreshold;
+                    _last_dir = LastMotionDirection.Left;
                 }
             }
             // The jog is relative and is taken from the tracked _icur_value, not from a fresh
@@ -422,7 +422,7 @@ namespace WinNcTestApp
             _icur_value = iold_value;
             _cur_value = _icur_value * _ax.PosDiscr;
             // осуществляем смещение - на эту ось и этим смещением
-				_Server.NcFunctions.NcJogRelPos(NcAxAssignment.NC_AX_ASSIGNMENT_DR,
+				_Server.NcFunctions.NcJogRelPos(NcAxAssignment.PhisAx,
                     _activeChannel.Number, _ax.Index, idelta);
             // все хорошо
             return true;

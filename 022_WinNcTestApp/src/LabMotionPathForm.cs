@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using EvvaVo.KgNcMeasure;
+using static EvvaVo.KgNcMeasure;
+using DravoTra;
 
 namespace WinNcTestApp
 {

@@ -295,7 +295,7 @@ namespace WinNcTestApp
         {
 	        if(_Server == null)
 	        {
-		        return ErrorCodes.eCreateMessageWindow; 
+		        return ErrorCodes.GenericError; 
 	        }
 
             // The list is emptied before subscribing to each channel that has a Msg object.
@@ -311,7 +311,7 @@ namespace WinNcTestApp
                 }
             }
 
-            return ErrorCodes.eNoError;
+            return ErrorCodes.NoError;
         }
 
 

@@ -92,7 +92,7 @@ namespace WinNcTestApp
                 }
             }
 
-            this._state = WorkState.Disconnected;
+            this._state = WorkState.Inactive;
             UpdateState(this.labTailDriveParamControl1.WorkState);
         }
 
@@ -150,7 +150,7 @@ namespace WinNcTestApp
             p = PointToScreen(p);
             // The menu is shown only while the drive is EtherCAT-operational, the only state in
             // which its items can be enabled.
-            if (this._state != WorkState.EthercatOperational)
+            if (this._state != WorkState.Normal)
             {
                 return;
             }
@@ -194,14 +194,14 @@ namespace WinNcTestApp
             // Disconnected on to its own subscribers.
             if (!this._IsActive)
             {
-                state = WorkState.Disconnected;
+                state = WorkState.Inactive;
             }
             this._state = state;
             this.label_cycle.Text = EnumUtilities.GetDescription(state);
 
             switch (state)
             {
-                case WorkState.Disconnected:
+                case WorkState.Inactive:
                     this.label_cycle.BackColor = Color.Gray;
                     this.button_save.Enabled = false;
                     this.button_load.Enabled = false;
@@ -212,7 +212,7 @@ namespace WinNcTestApp
                     this.tt_item_correct_nc.Enabled = false;
                     break;
 
-                case WorkState.EthercatOperational:
+                case WorkState.Normal:
                     this.label_cycle.BackColor = Color.DarkGreen;
 
                     this.button_save.Enabled = true;
@@ -268,7 +268,7 @@ namespace WinNcTestApp
             // Drive numbers are 1-based and 0 means none. For example, drive 3 is read from
             // GetAt(2).
             if (_Server == null ||
-                _Server.ConnectState != ConnectStates.ControlServerInit ||
+                _Server.ConnectState != ConnectStates.Connected ||
                 _Server.DrivesList == null ||
                 _drive_number == 0 ||
                 _drive_number > _Server.DrivesList.GetCount() ||
@@ -290,7 +290,7 @@ namespace WinNcTestApp
                 return false;
             }
 
-            if (SpecFilesHandler.IsNativeFileExist(_Server, dh.StartupFilename) != ErrorCodes.NoErrors)
+            if (SpecFilesHandler.IsNativeFileExist(_Server, dh.StartupFilename) != ErrorCodes.NoError)
             {
                 return false;
             }
@@ -348,10 +348,10 @@ namespace WinNcTestApp
 		{
             if (_Server == null)
             {
-                return ErrorCodes.DevConfigYetNoInit;
+                return ErrorCodes.Error_unsuitable_state;
             }
             this.labTailDriveParamControl1.SetServer(this._Server);
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
 		}
 
 		protected override void InternalSetActive(bool bActive)
@@ -595,7 +595,7 @@ namespace WinNcTestApp
             // Needs an initialised control server and a drive number within 1..Drives.Count.
             // Otherwise it returns without any message.
             if(this._Server == null ||
-               this._Server.ConnectState != ConnectStates.ControlServerInit ||
+               this._Server.ConnectState != ConnectStates.Connected ||
                this._Server.MachParams == null ||
                this._Server.MachParams.DataHolder == null ||
                this._Server.MachParams.DataHolder.Drives == null ||
@@ -619,7 +619,7 @@ namespace WinNcTestApp
             string content;
 
 
-            if (SpecFilesHandler.ReadNativeFile(this._Server, fn, out content) != ErrorCodes.NoErrors ||
+            if (SpecFilesHandler.ReadNativeFile(this._Server, fn, out content) != ErrorCodes.NoError ||
                 String.IsNullOrEmpty(content))
             {
                 SafeShowMessageBox("Не удалось прочитать файл параметризации текущего привода " + fn + ", либо он пуст.",
@@ -707,7 +707,7 @@ namespace WinNcTestApp
             }
 
 
-            if (SpecFilesHandler.WriteNativeFile(this._Server, fn, content, false) != ErrorCodes.NoErrors)
+            if (SpecFilesHandler.WriteNativeFile(this._Server, fn, content, false) != ErrorCodes.NoError)
             {
                 SafeShowMessageBox("Не удалось сохранить файл параметризации текущего привода " + fn + " в СЧПУ.",
                                     "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -796,7 +796,7 @@ namespace WinNcTestApp
                     {
                         return false;
                     }
-                    data.iface = IfaceDevTypes.SercosInterface;
+                    data.iface = IfaceDevTypes.S2;
                     if (!par_id.TryParseStringParamID_S2(str_data[2]))
                     {
                         return false;
@@ -814,7 +814,7 @@ namespace WinNcTestApp
                     return true;
 
                 case "S3":
-                    data.iface = IfaceDevTypes.Sercos3Interface;
+                    data.iface = IfaceDevTypes.S3;
                     if (!par_id.TryParseStringParamID_S3(str_data[2]))
                     {
                         return false;
@@ -835,7 +835,7 @@ namespace WinNcTestApp
                 // SetSoECell tags the VELRETOR cells the same way, so these lines match those cells in
                 // FindData.
                 case "SoE":
-                    data.iface = IfaceDevTypes.CiA402Interface;
+                    data.iface = IfaceDevTypes.SoE;
                     if (!par_id.TryParseStringParamID_S2(str_data[2]))
                     {
                         return false;
@@ -851,7 +851,7 @@ namespace WinNcTestApp
                     return true;
 
                 case "CoE":
-                    data.iface = IfaceDevTypes.CoEInterface;
+                    data.iface = IfaceDevTypes.CoE;
                     if (!par_id.TryParseStringParamID_CoE(str_data[2]))
                     {
                         return false;
@@ -869,7 +869,7 @@ namespace WinNcTestApp
 
                 // EoE lines carry no ID: the value is the third token and the name the fourth.
                 case "EoE":
-                    data.iface = IfaceDevTypes.EoEInterface;
+                    data.iface = IfaceDevTypes.EoE;
                     data.nativeStringValue = str_data[2];
                     if (str_data.Length > 2)
                     {
@@ -878,7 +878,7 @@ namespace WinNcTestApp
                     return true;
 
                 case "Outer":
-                    data.iface = IfaceDevTypes.InnerInterfaceOID_STS;
+                    data.iface = IfaceDevTypes.Outer;
                     if (!par_id.TryParseStringParamID_Outer(str_data[2]))
                     {
                         return false;
@@ -895,7 +895,7 @@ namespace WinNcTestApp
                 // CAN lines share the Outer ID syntax but are tagged CANInterface rather than
                 // InnerInterfaceOID_STS.
                 case "CAN":
-                    data.iface = IfaceDevTypes.CANInterface;
+                    data.iface = IfaceDevTypes.CAN;
                     if (!par_id.TryParseStringParamID_Outer(str_data[2]))
                     {
                         return false;
@@ -1096,7 +1096,7 @@ namespace WinNcTestApp
             control = null;
             index = 0;
 
-            if (in_data == null || String.IsNullOrEmpty(in_data.ParamID) || in_data.iface == IfaceDevTypes.NoneInterface)
+            if (in_data == null || String.IsNullOrEmpty(in_data.ParamID) || in_data.iface == IfaceDevTypes.None)
             {
                 return false;
             }
@@ -1236,7 +1236,7 @@ namespace WinNcTestApp
                 DriveParamData d = (DriveParamData)c.Tag;
                 c.ReadOnly = ro;
 
-                d.iface = IfaceDevTypes.CoEInterface;
+                d.iface = IfaceDevTypes.CoE;
                 d.param_name = param_name;
                 d.param_index = param_index;
                 d.param_subindex = param_subindex;
@@ -1276,7 +1276,7 @@ namespace WinNcTestApp
                 DriveParamData d = (DriveParamData)c.Tag;
                 c.ReadOnly = ro;
 
-                d.iface = IfaceDevTypes.InnerInterfaceOID_STS;
+                d.iface = IfaceDevTypes.Outer;
                 d.param_name = param_name;
                 d.param_index = param_index;
                 d.param_subindex = 0;
@@ -1315,7 +1315,7 @@ namespace WinNcTestApp
                 DriveParamData d = (DriveParamData)c.Tag;
                 c.ReadOnly = ro;
 
-                d.iface = IfaceDevTypes.CiA402Interface;
+                d.iface = IfaceDevTypes.SoE;
                 d.param_name = param_name;
                 d.param_type = param_type;
                 d.param_set = param_set;
@@ -1355,7 +1355,7 @@ namespace WinNcTestApp
                 DriveParamData d = (DriveParamData)c.Tag;
                 c.ReadOnly = ro;
 
-                d.iface = IfaceDevTypes.SercosInterface;
+                d.iface = IfaceDevTypes.S2;
                 d.param_name = param_name;
                 d.param_type = param_type;
                 d.param_set = param_set;
@@ -1397,7 +1397,7 @@ namespace WinNcTestApp
                 DriveParamData d = (DriveParamData)c.Tag;
                 c.ReadOnly = ro;
 
-                d.iface = IfaceDevTypes.Sercos3Interface;
+                d.iface = IfaceDevTypes.S3;
                 d.param_name = param_name;
                 d.param_type = param_type;
                 d.param_set = param_set;
@@ -1442,24 +1442,24 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "Sigma V\r\nCoE");
 
-            this.SetCoECell(1, 2, true, 0x6064, 0, 4, DriveParamDataType.SignedInteger, "Position Actual Value", "");
-            this.SetCoECell(1, 3, true, 0x606C, 0, 4, DriveParamDataType.SignedInteger, "Velocity Actual Value", "");
-            this.SetCoECell(1, 4, true, 0x6077, 0, 2, DriveParamDataType.SignedInteger, "Torque Actual Value", "in 0.1%");
+            this.SetCoECell(1, 2, true, 0x6064, 0, 4, DriveParamDataType.IntDec, "Position Actual Value", "");
+            this.SetCoECell(1, 3, true, 0x606C, 0, 4, DriveParamDataType.IntDec, "Velocity Actual Value", "");
+            this.SetCoECell(1, 4, true, 0x6077, 0, 2, DriveParamDataType.IntDec, "Torque Actual Value", "in 0.1%");
 
-            this.SetCoECell(2, 2, false, 0x6083, 0, 4, DriveParamDataType.UnsignedInteger, "Acceleration", "Default 1000");
-            this.SetCoECell(2, 3, false, 0x6084, 0, 4, DriveParamDataType.UnsignedInteger, "Deceleration", "Default 1000");
+            this.SetCoECell(2, 2, false, 0x6083, 0, 4, DriveParamDataType.UIntDec, "Acceleration", "Default 1000");
+            this.SetCoECell(2, 3, false, 0x6084, 0, 4, DriveParamDataType.UIntDec, "Deceleration", "Default 1000");
             
-            this.SetCoECell(3, 2, false, 0x2100, 0, 2, DriveParamDataType.UnsignedInteger, "Speed Loop Gain", "10 - 20000 (0.1 - 400 Hz)");
-            this.SetCoECell(3, 3, false, 0x2101, 0, 2, DriveParamDataType.UnsignedInteger, "Speed Loop Int Time", "15 - 51200 (0.01 - 2000 ms)");
-            this.SetCoECell(3, 4, false, 0x2102, 0, 2, DriveParamDataType.UnsignedInteger, "Moment of Inertia", "0 - 20000 (1 - 100 %)");
+            this.SetCoECell(3, 2, false, 0x2100, 0, 2, DriveParamDataType.UIntDec, "Speed Loop Gain", "10 - 20000 (0.1 - 400 Hz)");
+            this.SetCoECell(3, 3, false, 0x2101, 0, 2, DriveParamDataType.UIntDec, "Speed Loop Int Time", "15 - 51200 (0.01 - 2000 ms)");
+            this.SetCoECell(3, 4, false, 0x2102, 0, 2, DriveParamDataType.UIntDec, "Moment of Inertia", "0 - 20000 (1 - 100 %)");
             
-            this.SetCoECell(4, 2, false, 0x2104, 0, 2, DriveParamDataType.UnsignedInteger, "2nd Speed Loop Gain", "10 - 20000 (0.1 - 400 Hz)");
-            this.SetCoECell(4, 3, false, 0x2105, 0, 2, DriveParamDataType.UnsignedInteger, "2nd Speed Loop Int Time", "15 - 51200 (0.01 - 2000 ms)");
-            this.SetCoECell(4, 4, false, 0x2106, 0, 2, DriveParamDataType.UnsignedInteger, "Feedforward Gain", "Default 0 (0 - 100 %)");
+            this.SetCoECell(4, 2, false, 0x2104, 0, 2, DriveParamDataType.UIntDec, "2nd Speed Loop Gain", "10 - 20000 (0.1 - 400 Hz)");
+            this.SetCoECell(4, 3, false, 0x2105, 0, 2, DriveParamDataType.UIntDec, "2nd Speed Loop Int Time", "15 - 51200 (0.01 - 2000 ms)");
+            this.SetCoECell(4, 4, false, 0x2106, 0, 2, DriveParamDataType.UIntDec, "Feedforward Gain", "Default 0 (0 - 100 %)");
 
-            this.SetCoECell(5, 2, false, 0x213D, 0, 2, DriveParamDataType.UnsignedInteger, "Current Gain Level", "Default 2000 (100 - 2000 %)");
+            this.SetCoECell(5, 2, false, 0x213D, 0, 2, DriveParamDataType.UIntDec, "Current Gain Level", "Default 2000 (100 - 2000 %)");
 
-            this.SetCoECell(5, 5, true, 0x603F, 0, 2, DriveParamDataType.UnsignedInteger, "Error Code", "");
+            this.SetCoECell(5, 5, true, 0x603F, 0, 2, DriveParamDataType.UIntDec, "Error Code", "");
         }
 
         protected virtual void SetOuterSpsh()
@@ -1468,22 +1468,22 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "СПШ\r\nВнешний");
 
-            this.SetOuterCANCell(1, 3, true, 1035, 4, DriveParamDataType.SignedInteger, "Текущая позиция", "Dd7");
-            this.SetOuterCANCell(1, 4, true, 1032, 4, DriveParamDataType.IEEE754, "Текущая скорость", "");
-            this.SetOuterCANCell(1, 5, true, 72, 4, DriveParamDataType.IEEE754, "Вырабатываемый момент, %", "");
+            this.SetOuterCANCell(1, 3, true, 1035, 4, DriveParamDataType.IntDec, "Текущая позиция", "Dd7");
+            this.SetOuterCANCell(1, 4, true, 1032, 4, DriveParamDataType.Float, "Текущая скорость", "");
+            this.SetOuterCANCell(1, 5, true, 72, 4, DriveParamDataType.Float, "Вырабатываемый момент, %", "");
 
-            this.SetOuterCANCell(2, 1, true, 70, 1024, DriveParamDataType.BinaryParams, "Тип привода", "");
-            this.SetOuterCANCell(2, 4, true, 1033, 4, DriveParamDataType.IEEE754, "Заданная скорость", "");
-            this.SetOuterCANCell(3, 4, true, 1049, 4, DriveParamDataType.IEEE754, "Ошибка скорости", "");
+            this.SetOuterCANCell(2, 1, true, 70, 1024, DriveParamDataType.Bin, "Тип привода", "");
+            this.SetOuterCANCell(2, 4, true, 1033, 4, DriveParamDataType.Float, "Заданная скорость", "");
+            this.SetOuterCANCell(3, 4, true, 1049, 4, DriveParamDataType.Float, "Ошибка скорости", "");
 
-            this.SetOuterCANCell(4, 1, false, 10, 4, DriveParamDataType.SignedInteger, "Ускорение/Замедление", "1 - 15000");
-            this.SetOuterCANCell(4, 2, false, 6, 4, DriveParamDataType.IEEE754, "Kp контура скорости", "0.00025 - 150");
-            this.SetOuterCANCell(4, 3, false, 7, 4, DriveParamDataType.IEEE754, "Ki контура скорости", "0.00025 - 150");
-            this.SetOuterCANCell(4, 5, false, 8, 4, DriveParamDataType.IEEE754, "Kобр. контура скорости", "1 - 500");
+            this.SetOuterCANCell(4, 1, false, 10, 4, DriveParamDataType.IntDec, "Ускорение/Замедление", "1 - 15000");
+            this.SetOuterCANCell(4, 2, false, 6, 4, DriveParamDataType.Float, "Kp контура скорости", "0.00025 - 150");
+            this.SetOuterCANCell(4, 3, false, 7, 4, DriveParamDataType.Float, "Ki контура скорости", "0.00025 - 150");
+            this.SetOuterCANCell(4, 5, false, 8, 4, DriveParamDataType.Float, "Kобр. контура скорости", "1 - 500");
             
-            this.SetOuterCANCell(5, 1, true, 1039, 4, DriveParamDataType.SignedInteger, "Статус контроллера", "0(OK) - 9");
-            this.SetOuterCANCell(5, 2, false, 0, 4, DriveParamDataType.IEEE754, "Kp контура тока", "1 - 25");
-            this.SetOuterCANCell(5, 3, false, 2, 4, DriveParamDataType.IEEE754, "Ki контура тока", "0 - 100");
+            this.SetOuterCANCell(5, 1, true, 1039, 4, DriveParamDataType.IntDec, "Статус контроллера", "0(OK) - 9");
+            this.SetOuterCANCell(5, 2, false, 0, 4, DriveParamDataType.Float, "Kp контура тока", "1 - 25");
+            this.SetOuterCANCell(5, 3, false, 2, 4, DriveParamDataType.Float, "Ki контура тока", "0 - 100");
         }
 
         protected virtual void SetVelretorDa(byte paramSet)
@@ -1492,21 +1492,21 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "VELRETOR DA\r\nSoE\r\nParam set " + (paramSet + 1));
             
-            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 19, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedIn0Mul", "");
-            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 22, 0x620001, 4, DriveParamDataType.IEEE754, "SpAccel", "(1/min)/s Default 40 000");
-            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), paramSet, 23, 0x620001, 4, DriveParamDataType.IEEE754, "SpDecel", "(1/min)/s Default 40 000");
+            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 19, 0x620001, 4, DriveParamDataType.Float, "SpeedIn0Mul", "");
+            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 22, 0x620001, 4, DriveParamDataType.Float, "SpAccel", "(1/min)/s Default 40 000");
+            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), paramSet, 23, 0x620001, 4, DriveParamDataType.Float, "SpDecel", "(1/min)/s Default 40 000");
 
-            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 18, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplL", "");
-            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 17, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstL", "ms");
+            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 18, 0x620001, 4, DriveParamDataType.Float, "SpeedAmplL", "");
+            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 17, 0x620001, 4, DriveParamDataType.Float, "SpIntTmCnstL", "ms");
 
-            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 27, 0x620001, 4, DriveParamDataType.IEEE754, "SpeedAmplH", "");
-            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 26, 0x620001, 4, DriveParamDataType.IEEE754, "SpIntTmCnstH", "ms");
+            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 27, 0x620001, 4, DriveParamDataType.Float, "SpeedAmplH", "");
+            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 26, 0x620001, 4, DriveParamDataType.Float, "SpIntTmCnstH", "ms");
 
-            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 30, 0x620001, 4, DriveParamDataType.IEEE754, "IGain", "");
-            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 31, 0x620001, 4, DriveParamDataType.IEEE754, "IIntTime", "ms");
+            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 30, 0x620001, 4, DriveParamDataType.Float, "IGain", "");
+            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 31, 0x620001, 4, DriveParamDataType.Float, "IIntTime", "ms");
 
-            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 40, 0x620001, 4, DriveParamDataType.IEEE754, "FluxGain", "");
-            this.SetSoECell(5, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 41, 0x620001, 4, DriveParamDataType.IEEE754, "FluxIntTime", "ms");
+            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), paramSet, 40, 0x620001, 4, DriveParamDataType.Float, "FluxGain", "");
+            this.SetSoECell(5, 3, false, (SERCOS_PARAM_TYPE.P), paramSet, 41, 0x620001, 4, DriveParamDataType.Float, "FluxIntTime", "ms");
         }
 
         protected virtual void SetVelretorDs()
@@ -1515,32 +1515,32 @@ namespace WinNcTestApp
 
             this.SetTitleCell(1, 1, "VELRETOR DS\r\nSoE");
 
-            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), 0, 132, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 0", "");
-            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), 0, 134, 0x620000, 4, DriveParamDataType.IEEE754, "Ref.in.Gain 1", "");
-            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), 0, 135, 0x620000, 4, DriveParamDataType.IEEE754, "Speed PreControl", "");
-            this.SetSoECell(1, 5, false, (SERCOS_PARAM_TYPE.P), 0, 136, 0x620000, 4, DriveParamDataType.IEEE754, "Accel PreControl", "");
+            this.SetSoECell(1, 2, false, (SERCOS_PARAM_TYPE.P), 0, 132, 0x620000, 4, DriveParamDataType.Float, "Ref.in.Gain 0", "");
+            this.SetSoECell(1, 3, false, (SERCOS_PARAM_TYPE.P), 0, 134, 0x620000, 4, DriveParamDataType.Float, "Ref.in.Gain 1", "");
+            this.SetSoECell(1, 4, false, (SERCOS_PARAM_TYPE.P), 0, 135, 0x620000, 4, DriveParamDataType.Float, "Speed PreControl", "");
+            this.SetSoECell(1, 5, false, (SERCOS_PARAM_TYPE.P), 0, 136, 0x620000, 4, DriveParamDataType.Float, "Accel PreControl", "");
 
-            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), 0, 119, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop VL", "");
-            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), 0, 120, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop V", "");
-            this.SetSoECell(2, 4, false, (SERCOS_PARAM_TYPE.P), 0, 121, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop M", "");
-            this.SetSoECell(2, 5, false, (SERCOS_PARAM_TYPE.P), 0, 122, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Prop H", "");
+            this.SetSoECell(2, 2, false, (SERCOS_PARAM_TYPE.P), 0, 119, 0x620000, 4, DriveParamDataType.Float, "Speed Prop VL", "");
+            this.SetSoECell(2, 3, false, (SERCOS_PARAM_TYPE.P), 0, 120, 0x620000, 4, DriveParamDataType.Float, "Speed Prop V", "");
+            this.SetSoECell(2, 4, false, (SERCOS_PARAM_TYPE.P), 0, 121, 0x620000, 4, DriveParamDataType.Float, "Speed Prop M", "");
+            this.SetSoECell(2, 5, false, (SERCOS_PARAM_TYPE.P), 0, 122, 0x620000, 4, DriveParamDataType.Float, "Speed Prop H", "");
             
-            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), 0, 123, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int VL", "");
-            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), 0, 124, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int V", "");
-            this.SetSoECell(3, 4, false, (SERCOS_PARAM_TYPE.P), 0, 125, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int M", "");
-            this.SetSoECell(3, 5, false, (SERCOS_PARAM_TYPE.P), 0, 126, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Int H", "");
+            this.SetSoECell(3, 2, false, (SERCOS_PARAM_TYPE.P), 0, 123, 0x620000, 4, DriveParamDataType.Float, "Speed Int VL", "");
+            this.SetSoECell(3, 3, false, (SERCOS_PARAM_TYPE.P), 0, 124, 0x620000, 4, DriveParamDataType.Float, "Speed Int V", "");
+            this.SetSoECell(3, 4, false, (SERCOS_PARAM_TYPE.P), 0, 125, 0x620000, 4, DriveParamDataType.Float, "Speed Int M", "");
+            this.SetSoECell(3, 5, false, (SERCOS_PARAM_TYPE.P), 0, 126, 0x620000, 4, DriveParamDataType.Float, "Speed Int H", "");
 
-            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), 0, 127, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff VL", "");
-            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), 0, 128, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff V", "");
-            this.SetSoECell(4, 4, false, (SERCOS_PARAM_TYPE.P), 0, 129, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff M", "");
-            this.SetSoECell(4, 5, false, (SERCOS_PARAM_TYPE.P), 0, 130, 0x620000, 4, DriveParamDataType.IEEE754, "Speed Diff H", "");
+            this.SetSoECell(4, 2, false, (SERCOS_PARAM_TYPE.P), 0, 127, 0x620000, 4, DriveParamDataType.Float, "Speed Diff VL", "");
+            this.SetSoECell(4, 3, false, (SERCOS_PARAM_TYPE.P), 0, 128, 0x620000, 4, DriveParamDataType.Float, "Speed Diff V", "");
+            this.SetSoECell(4, 4, false, (SERCOS_PARAM_TYPE.P), 0, 129, 0x620000, 4, DriveParamDataType.Float, "Speed Diff M", "");
+            this.SetSoECell(4, 5, false, (SERCOS_PARAM_TYPE.P), 0, 130, 0x620000, 4, DriveParamDataType.Float, "Speed Diff H", "");
 
-            this.SetSoECell(5, 1, false, (SERCOS_PARAM_TYPE.P), 0, 131, 0x620000, 4, DriveParamDataType.IEEE754, "AntiWindUp gain", "");
+            this.SetSoECell(5, 1, false, (SERCOS_PARAM_TYPE.P), 0, 131, 0x620000, 4, DriveParamDataType.Float, "AntiWindUp gain", "");
             // C# has no octal literals, so 040 here and 062, 063, 092 and 051 below are plain
             // decimal 40, 62, 63, 92 and 51.
-            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), 0, 040, 0x120000, 4, DriveParamDataType.UnsignedInteger, "Acceleration", "limit");
-            this.SetSoECell(5, 4, false, (SERCOS_PARAM_TYPE.P), 0, 062, 0x620000, 4, DriveParamDataType.IEEE754, "Current Prop Gain", "");
-            this.SetSoECell(5, 5, false, (SERCOS_PARAM_TYPE.P), 0, 063, 0x620000, 4, DriveParamDataType.IEEE754, "Current Int Gain", "");
+            this.SetSoECell(5, 2, false, (SERCOS_PARAM_TYPE.P), 0, 040, 0x120000, 4, DriveParamDataType.UIntDec, "Acceleration", "limit");
+            this.SetSoECell(5, 4, false, (SERCOS_PARAM_TYPE.P), 0, 062, 0x620000, 4, DriveParamDataType.Float, "Current Prop Gain", "");
+            this.SetSoECell(5, 5, false, (SERCOS_PARAM_TYPE.P), 0, 063, 0x620000, 4, DriveParamDataType.Float, "Current Int Gain", "");
         }
 
         protected virtual void SetIndradriveS3()
@@ -1550,31 +1550,31 @@ namespace WinNcTestApp
             this.SetTitleCell(1, 1, "Indradrive\r\nSERCOS III");
 
             this.SetSercos3Cell(1, 3, false, SERCOS_PARAM_TYPE.S, 0, 104, 0, 0, 0x2110001, 2,
-                                DriveParamDataType.UnsignedInteger, "Position loop Kv", "1000/min 0-655.35; def 1.00");
+                                DriveParamDataType.UIntDec, "Position loop Kv", "1000/min 0-655.35; def 1.00");
 
             this.SetSercos3Cell(2, 2, false, SERCOS_PARAM_TYPE.P, 0, 180, 0, 0, 0x110001, 2,
-                                DriveParamDataType.UnsignedInteger, "Acc feedforward smoot time", "0-10000 us; def 0");
+                                DriveParamDataType.UIntDec, "Acc feedforward smoot time", "0-10000 us; def 0");
             this.SetSercos3Cell(2, 3, false, SERCOS_PARAM_TYPE.P, 0, 1126, 0, 0, 0x4120001, 2,
-                                DriveParamDataType.UnsignedInteger, "Acc feedforward", "mNm/(rad/s²); def 0");
+                                DriveParamDataType.UIntDec, "Acc feedforward", "mNm/(rad/s²); def 0");
             this.SetSercos3Cell(2, 4, false, SERCOS_PARAM_TYPE.S, 0, 348, 0, 0, 0x4120001, 2,
-                                DriveParamDataType.UnsignedInteger, "Acc feedforward gain", "mNm/(rad/s²); def 0");
+                                DriveParamDataType.UIntDec, "Acc feedforward gain", "mNm/(rad/s²); def 0");
             
             this.SetSercos3Cell(3, 2, false, SERCOS_PARAM_TYPE.S, 0, 100, 0, 0, 0x4120001, 4,
-                                DriveParamDataType.UnsignedInteger, "Vel prop gain", "def 0.05");
+                                DriveParamDataType.UIntDec, "Vel prop gain", "def 0.05");
             this.SetSercos3Cell(3, 3, false, SERCOS_PARAM_TYPE.S, 0, 101, 0, 0, 0x1110001, 4,
-                                DriveParamDataType.UnsignedInteger, "Vel int time ms", "0-6553.5; def 100");
+                                DriveParamDataType.UIntDec, "Vel int time ms", "0-6553.5; def 100");
             
             this.SetSercos3Cell(4, 2, false, SERCOS_PARAM_TYPE.S, 0, 106, 0, 0, 0x2110001, 4,
-                                DriveParamDataType.UnsignedInteger, "Current prop gain", "0-655; def 8");
+                                DriveParamDataType.UIntDec, "Current prop gain", "0-655; def 8");
             this.SetSercos3Cell(4, 3, false, SERCOS_PARAM_TYPE.S, 0, 107, 0, 0, 0x1110001, 4,
-                                DriveParamDataType.UnsignedInteger, "Current int time", "ms; def 2");
+                                DriveParamDataType.UIntDec, "Current int time", "ms; def 2");
             this.SetSercos3Cell(4, 4, false, SERCOS_PARAM_TYPE.S, 0, 092, 0, 0, 0x1210001, 2,
-                                DriveParamDataType.UnsignedInteger, "Torque limit", "%; def 2");
+                                DriveParamDataType.UIntDec, "Torque limit", "%; def 2");
 
             this.SetSercos3Cell(5, 2, true, SERCOS_PARAM_TYPE.S, 0, 051, 0, 0, 0x74220001, 4,
-                                DriveParamDataType.SignedInteger, "Pos feedback", "");
+                                DriveParamDataType.IntDec, "Pos feedback", "");
             this.SetSercos3Cell(5, 3, true, SERCOS_PARAM_TYPE.S, 0, 040, 0, 0, 0x74220001, 4,
-                                DriveParamDataType.SignedInteger, "Vel feedback", "");
+                                DriveParamDataType.IntDec, "Vel feedback", "");
 
         }
 
@@ -1620,11 +1620,11 @@ namespace WinNcTestApp
                     }
                     switch (data.iface)
                     {
-                        case IfaceDevTypes.SercosInterface:
-                        case IfaceDevTypes.Sercos3Interface:
-                        case IfaceDevTypes.CiA402Interface:
-                        case IfaceDevTypes.CoEInterface:
-                        case IfaceDevTypes.InnerInterfaceOID_STS:
+                        case IfaceDevTypes.S2:
+                        case IfaceDevTypes.S3:
+                        case IfaceDevTypes.SoE:
+                        case IfaceDevTypes.CoE:
+                        case IfaceDevTypes.Outer:
                             break;
 
                         default:

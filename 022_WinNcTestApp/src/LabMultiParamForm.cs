@@ -15,7 +15,7 @@ namespace WinNcTestApp
 		public LabMultiParamForm(AbstractServer server) : base("LabMultiParamControl")
 		{
 			_server = server;
-			_state = WorkState.None;
+			_state = WorkState.Inactive;
 		}
 
 		protected override void InternalInitializeControl(LabMultiParamControl control)

@@ -239,13 +239,13 @@ namespace WinNcTestApp
             // disabled. The timer starts ticking in InitializeComponent, possibly before _Server
             // is set, so this guard also covers that case.
             if(_Server == null || _Server.NcFunctions == null  ||
-                _Server.ConnectState != ConnectStates.Соединение)
+                _Server.ConnectState != ConnectStates.Connected)
             {
                 contextMenuStrip1.Enabled=false;
                 return;
             }
             // get available data to display - nc hours
-            if (_Server.NcFunctions.GetNcHours(out _data) != ErrorCodes.Ошибок_нет)
+            if (_Server.NcFunctions.GetNcHours(out _data) != ErrorCodes.NoError)
                 return;
             // The menu is re-enabled only after a successful read. On a read error, neither the
             // menu state nor the tree changes.
@@ -417,7 +417,7 @@ namespace WinNcTestApp
         {
             // The menu is not offered while disconnected, using the same test as the refresh.
             if(_Server == null || _Server.NcFunctions == null  ||
-                _Server.ConnectState != ConnectStates.Соединение)
+                _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -457,7 +457,7 @@ namespace WinNcTestApp
             // The connection is checked again at click time because it can drop between opening
             // the menu and choosing the item.
             if(_Server == null || _Server.NcFunctions == null  ||
-                _Server.ConnectState != ConnectStates.Соединение)
+                _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }

@@ -249,12 +249,12 @@ namespace WinNcTestApp
 		public override ErrorCodes InitControl(AbstractServer server, bool activate)
 		{
 			ErrorCodes erc = base.InitControl(server, activate);
-			if (erc != ErrorCodes.Ok)
+			if (erc != ErrorCodes.NoError)
 				return erc;
 
 			// Polling starts only after base initialisation has succeeded.
 			this.timer1.Enabled = true;
-			return ErrorCodes.Ok;
+			return ErrorCodes.NoError;
 		}
 
 		public override void DestroyControl()
@@ -277,7 +277,7 @@ namespace WinNcTestApp
 
 			// GetNcUsage is evaluated only after the null and connection checks pass. On failure
 			// only the load fields are zeroed, so min_update_time_mks keeps its last value.
-			if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions.GetNcUsage(ref _ncud) != ErrorCodes.Ok)
+			if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions.GetNcUsage(ref _ncud) != ErrorCodes.NoError)
 			{
 				this.textBox.Text = "Нет соединения или не удаётся получить данные о загрузке процессоров";
 				_ncud.available_ram = 0;

@@ -255,10 +255,10 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             ErrorCodes rc = base.InitControl(server, activate);
-            if (rc != ErrorCodes.Success) return rc;
+            if (rc != ErrorCodes.NoError) return rc;
             // Polling starts only after base initialization succeeds.
             timer1.Enabled = true;
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>Отцепить сервер, больше не вызывать никакие функции сервера</summary>
@@ -279,7 +279,7 @@ namespace WinNcTestApp
             if (_Server == null ||
                 _Server.NcFunctions == null ||
                 _Server.ConnectState != ConnectStates.Connected ||
-                _Server.NcFunctions.GetNcUsage(ref _ncud) != ErrorCodes.Success)
+                _Server.NcFunctions.GetNcUsage(ref _ncud) != ErrorCodes.NoError)
             {
                 // The CPU fields are reset below, so their bars drop to zero instead of holding
                 // the last reading.

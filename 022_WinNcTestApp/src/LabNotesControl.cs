@@ -280,7 +280,7 @@ namespace WinNcTestApp
                             else
                             {
                                 // from kernel
-                                var error = SpecFilesHandler.GetNativeFileName(this._Server, NativeFileNames.Log, out str2);
+                                var error = SpecFilesHandler.GetNativeFileName(this._Server, NativeFileNames.DebugLogFile_C, out str2);
                                 // The conditions short-circuit: ReadNativeFile runs only if the
                                 // native file name was obtained. An empty log is reported the same
                                 // way as a read failure.

@@ -500,7 +500,7 @@ namespace WinNcTestApp
         /// </summary>
         protected virtual void SafeInitControl()
         {
-            if (_Server == null || _Server.ConnectState != ConnectStates.ConnectOk ||
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                 _Server.DrivesList == null || _Server.DrivesList.GetCount() <= 0)
                 return;
 
@@ -582,7 +582,7 @@ namespace WinNcTestApp
 
         private void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args)
         {
-            if (args.state != ConnectStates.ConnectOk)
+            if (args.state != ConnectStates.Connected)
                 StopTimer();
         }
 
@@ -1118,15 +1118,15 @@ namespace WinNcTestApp
                     case LabOscSignalType.ResSign_2:
                         return (mot_data.DbgSign2);
                     case LabOscSignalType.DrAct:
-                        return (GetDriveStatusValue(DriveStatusFlags.DRIVE_STATUS_ACT, mot_data.DriveStatus));
+                        return (GetDriveStatusValue(DriveStatusFlags.Active, mot_data.DriveStatus));
                     case LabOscSignalType.DrEn:
-                        return (GetDriveStatusValue(DriveStatusFlags.DRIVE_STATUS_ENABLE, mot_data.DriveStatus));
+                        return (GetDriveStatusValue(DriveStatusFlags.Enable, mot_data.DriveStatus));
                     case LabOscSignalType.DrPowOn:
-                        return (GetDriveStatusValue(DriveStatusFlags.DRIVE_STATUS_POWON, mot_data.DriveStatus));
+                        return (GetDriveStatusValue(DriveStatusFlags.PowerOn, mot_data.DriveStatus));
                     case LabOscSignalType.DrRdy:
-                        return (GetDriveStatusValue(DriveStatusFlags.DRIVE_STATUS_READY, mot_data.DriveStatus));
+                        return (GetDriveStatusValue(DriveStatusFlags.Ready, mot_data.DriveStatus));
                     case LabOscSignalType.DrErr:
-                        return (GetDriveStatusValue(DriveStatusFlags.DRIVE_STATUS_ERROR, mot_data.DriveStatus));
+                        return (GetDriveStatusValue(DriveStatusFlags.Error, mot_data.DriveStatus));
                     case LabOscSignalType.DbgReg_1:
                         return (dbg_reg_data.reg_diag_data.sint64_1);
                     case LabOscSignalType.DbgReg_2:
@@ -1181,7 +1181,7 @@ namespace WinNcTestApp
             data_1 = 0;
             data_2 = 0;
             time_mks = 0;
-            if (_Server == null || _Server.ConnectState != ConnectStates.ConnectOk)
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected)
                 return (false);
 
 
@@ -1216,25 +1216,25 @@ namespace WinNcTestApp
 
             if (get_osc_data_1)
             {
-                if (NcUtilities.DriverGetDrivesOscData(_Server, ref _osc_data) != ErrorCodes.ERR_NOERROR)
+                if (NcUtilities.DriverGetDrivesOscData(_Server, ref _osc_data) != ErrorCodes.NoError)
                     return (false);
             }
 
             if (get_alldmd_1)
             {
-                if (_Server.NcFunctions.DriverGetDrivesMotData(ref _alldmd) != ErrorCodes.ERR_NOERROR)
+                if (_Server.NcFunctions.DriverGetDrivesMotData(ref _alldmd) != ErrorCodes.NoError)
                     return (false);
             }
 
             if (get_dbg_reg_data_1)
             {
-                if (DrvCommandUtilites.GetDrvRegInfo(_Server.NcFunctions, (ushort)(_cur_drive_1.Index), ref _dbg_reg_1_data) != ErrorCodes.ERR_NOERROR)
+                if (DrvCommandUtilites.GetDrvRegInfo(_Server.NcFunctions, (ushort)(_cur_drive_1.Index), ref _dbg_reg_1_data) != ErrorCodes.NoError)
                     return (false);
             }
 
             if (get_dbg_reg_data_2)
             {
-                if (DrvCommandUtilites.GetDrvRegInfo(_Server.NcFunctions, (ushort)(_cur_drive_2.Index), ref _dbg_reg_2_data) != ErrorCodes.ERR_NOERROR)
+                if (DrvCommandUtilites.GetDrvRegInfo(_Server.NcFunctions, (ushort)(_cur_drive_2.Index), ref _dbg_reg_2_data) != ErrorCodes.NoError)
                     return (false);
             }
 
@@ -1250,7 +1250,7 @@ namespace WinNcTestApp
             // drive signal on the other beam then reads through GetDbgSignalValue and gives 0.
             if (get_dbg_data)
             {
-                if (_Server.NcFunctions.GetAllDebugData(ref _dbg_data) != ErrorCodes.ERR_NOERROR)
+                if (_Server.NcFunctions.GetAllDebugData(ref _dbg_data) != ErrorCodes.NoError)
                     return (false);
                 data_1 = GetDbgSignalValue(_signal_type_1);
                 data_2 = GetDbgSignalValue(_signal_type_2);

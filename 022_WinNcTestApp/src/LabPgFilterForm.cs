@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using EvvaVo;
+using DravoTra;
 
 
 namespace WinNcTestApp

@@ -220,7 +220,7 @@ namespace WinNcTestApp
         {
             // Polling starts here, not in the constructor.
             timer1.Start();
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         /// <inheritdoc />
@@ -328,7 +328,7 @@ namespace WinNcTestApp
                 return;
 
             if (_Server == null || _Server.NcFunctions == null || _activeChannel == null || _Server.ConnectState != ConnectStates.Connected ||
-                _Server.NcFunctions.GetNcInfoChanData(out _infoChanData) != ErrorCodes.OK ||
+                _Server.NcFunctions.GetNcInfoChanData(out _infoChanData) != ErrorCodes.NoError ||
                 _activeChannel.Number > _infoChanData.Count || _infoChanData == null)
             {
                 // Loss of channel data is counted once. Later ticks see null and do not request
@@ -499,7 +499,7 @@ namespace WinNcTestApp
             // The file name is resolved from the channel's file cache index, then the text is
             // taken from the file manager by that name.
             if (_Server.NcFunctions.GetProgramFilename(_filepos.ChannelNumber, _filepos.FileIndex,
-                    out filename) != ErrorCodes.OK ||
+                    out filename) != ErrorCodes.NoError ||
                 String.IsNullOrEmpty(filename))
             {
                 ClearData();
@@ -665,7 +665,7 @@ namespace WinNcTestApp
                 // Search and time measurement are enabled only for a started channel with the
                 // driver output stage selected, and only on a valid line.
                 if (_Server == null || _Server.NcFunctions == null || _activeChannel == null || 
-                    _Server.ConnectState != ConnectStates.Connected || _activeChannel.State != ChannelStates.Started ||
+                    _Server.ConnectState != ConnectStates.Connected || _activeChannel.State != ChannelStates.Run ||
                     _inputSource != InputSource.DriverOutput)
                     bCursorActive = false;
 
@@ -848,15 +848,15 @@ namespace WinNcTestApp
 
         protected virtual ErrorCodes RunSearch(ChannelFileposInfo fpi, SearchStrategy strategy)
         {
-            ErrorCodes res_err = ErrorCodes.OK;
+            ErrorCodes res_err = ErrorCodes.NoError;
             if (_Server == null || _Server.NcFunctions == null || _activeChannel == null || fpi == null)
                 return ErrorCodes.NullPointer;
             // Returns Code6 if the active channel changed since the menu was built, or if the line
             // is not valid.
             if (_activeChannel.Number != fpi.chanNum || !fpi.IsLineValid || strategy == SearchStrategy.Unknown)
-                return ErrorCodes.Code6;
+                return ErrorCodes.GenericError;
             if (_Server.ConnectState != ConnectStates.Connected)
-                return ErrorCodes.ConnectInvalid;
+                return ErrorCodes.TransferError;
 
             DRV_DATA_FPOS_T fpos = new DRV_DATA_FPOS_T();
             fpos.file_index = fpi.file_index;
@@ -865,10 +865,10 @@ namespace WinNcTestApp
             fpos.filepos = (uint) fpi.filepos;
             fpos.stack_level = fpi.stack_level;
             res_err = _Server.NcFunctions.RunSearch(fpi.chanNum, fpos, strategy);
-            if (res_err != ErrorCodes.OK)
+            if (res_err != ErrorCodes.NoError)
                 return res_err;
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         #endregion //ContextMenu

@@ -179,7 +179,7 @@ namespace WinNcTestApp
 
 			NC_Channel_Info_Data_t chan_data = null;
 			NcInfoChanData ncchan_data = null;
-			if (_Server.NcFunctions.GetNcInfoChanData(out ncchan_data) != ErrorCodes.Success)
+			if (_Server.NcFunctions.GetNcInfoChanData(out ncchan_data) != ErrorCodes.NoError)
 				ncchan_data = null;
 			else
 				chan_data = ncchan_data.GetAt(_activeChannel.Number - 1);
@@ -244,7 +244,7 @@ namespace WinNcTestApp
 			{
 				string filename = "";
 				AbstractProgramFile file = null;
-				if(_Server.NcFunctions.GetProgramFilename(_filepos.ChannelNumber, (int)_filepos.FileIndex, out filename) == ErrorCodes.Success)
+				if(_Server.NcFunctions.GetProgramFilename(_filepos.ChannelNumber, (int)_filepos.FileIndex, out filename) == ErrorCodes.NoError)
 				{
 					file = _Server.FileManager.FindProgramFile(filename);
 				}

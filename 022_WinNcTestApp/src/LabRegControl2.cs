@@ -74,11 +74,11 @@ namespace WinNcTestApp
             /// <summary>
             /// Puts the index into the first holder that still has space, and opens a new holder
             /// only when all are full. An exception while adding is turned into
-            /// ErrorCodes.Undefined.
+            /// ErrorCodes.GenericError.
             /// </summary>
             public ErrorCodes AddParamIndex(int index)
             {
-                if (_adph_list == null) return ErrorCodes.UnexpectedObjectState;
+                if (_adph_list == null) return ErrorCodes.Error_unsuitable_state;
 
                 AllDrivesParamHolder adph = null;
                 try
@@ -107,7 +107,7 @@ namespace WinNcTestApp
                 }
                 catch
                 {
-                    return ErrorCodes.Undefined;
+                    return ErrorCodes.GenericError;
                 }
             }
 
@@ -151,7 +151,7 @@ namespace WinNcTestApp
             /// </summary>
             public ErrorCodes UpdateData(INcFunctions iNcFunctions, RegulatorCollection regulators)
             {
-                if (_adph_list == null || _adph_list.Count <= 0 || iNcFunctions == null || regulators == null) return ErrorCodes.UnexpectedObjectState;
+                if (_adph_list == null || _adph_list.Count <= 0 || iNcFunctions == null || regulators == null) return ErrorCodes.Error_unsuitable_state;
 
                 foreach (AllDrivesParamHolder adph in _adph_list)
                 {
@@ -318,7 +318,7 @@ namespace WinNcTestApp
                 //
                 if (this._IsActive)
                 {
-                    if (this._Server == null || this._Server.ConnectState != ConnectStates.Init
+                    if (this._Server == null || this._Server.ConnectState != ConnectStates.Connected
                     || this._Server.NcFunctions == null || this._updateRegData == null || this._regulators == null) return;
 
                     _updateRegData.UpdateData(this._Server.NcFunctions, _regulators);
@@ -675,7 +675,7 @@ namespace WinNcTestApp
                 }
                 catch
                 {
-                    return ErrorCodes.Undefined;
+                    return ErrorCodes.GenericError;
                 }
             }
             finally
@@ -862,20 +862,19 @@ namespace WinNcTestApp
 
                 switch(reg.Type)
                 {
-                    case DriveRegulatorTypes.Analog:
-                    case DriveRegulatorTypes.Digital3:
-                    case DriveRegulatorTypes.Digital4:
-                    case DriveRegulatorTypes.Digital5:
-                    case DriveRegulatorTypes.Digital6:
-                    case DriveRegulatorTypes.PwmOutput:
-                    case DriveRegulatorTypes.Digital5_Pwm1:
+                    case DriveRegulatorTypes.PosVelSimple:
+                    case DriveRegulatorTypes.PosVelPid:
+                    case DriveRegulatorTypes.PosSimple:
+                    case DriveRegulatorTypes.PosPid:
+                    case DriveRegulatorTypes.OuterPosVelSimple:
+                    case DriveRegulatorTypes.PosVelAdv:
                         // Zero in param 0 is shown as "Отключен" instead of a K value.
                         if (reg_1 == 0) return "Отключен";
                         if (reg_2 == 0) ret_val = ((double)reg_1) / 100.0;
                         else ret_val = (((double)reg_1) * ((double)reg_2)) / 10000.0;
                         break;
 
-                    case DriveRegulatorTypes.Pwm1:
+                    case DriveRegulatorTypes.RefZeroVel:
                         ret_val = ((double)reg_1) / 1000000.0;
                         break;
                     default:

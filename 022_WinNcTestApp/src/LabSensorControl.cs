@@ -264,7 +264,7 @@ namespace WinNcTestApp
         {
             // Only connects the helper. Rows are created on the first successful UpdateData.
             this._ncSensorDataHelper.Connect(this._Server);
-            return ErrorCodes.oecNone;
+            return ErrorCodes.NoError;
         }
 
         protected override void InternalDestroyControl()
@@ -340,7 +340,7 @@ namespace WinNcTestApp
                 case ColKind.DevType:
                     // This device type also shows its structure index, for example "[2]" appended
                     // for index 2, so entries that share a type string can be told apart.
-                    if (sensor.DeviceType == DeviceTypes.dtWarpXmlDev)
+                    if (sensor.DeviceType == DeviceTypes.DrvData)
                     {
                         return sensor.DeviceTypeString + "[" + sensor.StructIndex.ToString() + "]";
                     }
@@ -424,7 +424,7 @@ namespace WinNcTestApp
             {
                 //Check for connected to server ok and has plc-objects.
                 if (this._Server == null || this._Server.NcFunctions == null ||
-                    this._Server.ConnectState != ConnectStates.csConnected ||
+                    this._Server.ConnectState != ConnectStates.Connected ||
                     this._ncSensorDataHelper == null || this._ncSensorDataHelper.Sensors == null ||
                     this._ncSensorDataHelper.Sensors.Count <= 0)
                 {
@@ -497,7 +497,7 @@ namespace WinNcTestApp
         {
             //Check for connected to server ok and has plc-objects.
             if (this._Server == null || this._Server.NcFunctions == null ||
-                this._Server.ConnectState != ConnectStates.csConnected ||
+                this._Server.ConnectState != ConnectStates.Connected ||
                 this._ncSensorDataHelper == null || this._ncSensorDataHelper.Sensors == null ||
                 this._ncSensorDataHelper.Sensors.Count <= 0)
             {

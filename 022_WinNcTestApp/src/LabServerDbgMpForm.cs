@@ -46,9 +46,9 @@ namespace WinNcTestApp
 
 		protected override void Apply()
 		{
-			// Only ErrorCodes.Success counts as written; every other code gets the same error
+			// Only ErrorCodes.NoError counts as written; every other code gets the same error
 			// message.
-			if ( _control.Apply() == ErrorCodes.Success)
+			if ( _control.Apply() == ErrorCodes.NoError)
 				MessageBox.Show(this, "Отладочные параметры успешно загружены в станок", "Запись отладочных параметров в ядро", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			else
 				MessageBox.Show(this, "Ошибка записи отладочных параметров в ядро. Скорее всего, не хватило timeout-а соединения. Возможно, не совпадает версия.", "Запись отладочных параметров в ядро", MessageBoxButtons.OK, MessageBoxIcon.Error);

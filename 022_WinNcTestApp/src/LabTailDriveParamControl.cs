@@ -39,8 +39,8 @@ namespace WinNcTestApp
 			{
 				isReaded = false;
 				// защита от ошибок клиента.
-				if (server == null || server.NcFunctions == null || server.ConnectState != ConnectStates.Connect
-						|| iface == IfaceDevTypes.IFACE_DEV_UNK || driveNumber == 0
+				if (server == null || server.NcFunctions == null || server.ConnectState != ConnectStates.Connected
+						|| iface == IfaceDevTypes.None || driveNumber == 0
 						|| server.DrivesList == null || server.DrivesList.GetCount() < driveNumber)
 				{
 					isReaded = false;
@@ -56,7 +56,7 @@ namespace WinNcTestApp
 					return false;
 				}
 
-				if (server.NcFunctions.ReadIfaceData(ref read_data) != ErrorCodes.NO_ERRORS)
+				if (server.NcFunctions.ReadIfaceData(ref read_data) != ErrorCodes.NoError)
 				{
 					isReaded = false;
 					return false;
@@ -92,7 +92,7 @@ namespace WinNcTestApp
 			_driveNumber = 0;
 			_isActive = false;
 			_error_counter = 0;
-			_state = WorkState.None;
+			_state = WorkState.Inactive;
 			_param_data_list = new DriveParamDataList();
 
 			// Must run after _param_data_list is created, since the override clears and refills
@@ -151,7 +151,7 @@ namespace WinNcTestApp
 		{
 			if (!CanBeWork)
 			{
-				UpdateState(WorkState.None);
+				UpdateState(WorkState.Inactive);
 				return;
 			}
 
@@ -271,7 +271,7 @@ namespace WinNcTestApp
 				for (int i = 0; i < _controls.Count; ++i)
 				{
 					DriveParamDataEx ddexi = _controls[i].Tag as DriveParamDataEx;
-					if (ddexi == null || ddexi.driveNumber == 0 || ddexi.iface == IfaceDevTypes.IFACE_DEV_UNK || ddexi.size_of_data == 0)
+					if (ddexi == null || ddexi.driveNumber == 0 || ddexi.iface == IfaceDevTypes.None || ddexi.size_of_data == 0)
 						continue;
 
 					return true;
@@ -308,7 +308,7 @@ namespace WinNcTestApp
 				return;
 
 			bool up_active = true;
-			if (_server == null || _server.ConnectState != ConnectStates.Connect || !_isActive)
+			if (_server == null || _server.ConnectState != ConnectStates.Connected || !_isActive)
 				up_active = false;
 
 			for (int i = 0; i < _controls.Count; ++i)
@@ -368,7 +368,7 @@ namespace WinNcTestApp
 				return;
 
 			DriveParamDataEx cont_ddex = (DriveParamDataEx)control.Tag;
-			if (cont_ddex.iface == IfaceDevTypes.IFACE_DEV_UNK || cont_ddex.driveNumber == 0)
+			if (cont_ddex.iface == IfaceDevTypes.None || cont_ddex.driveNumber == 0)
 			{
 				args.escape = true;
 				return;
@@ -387,7 +387,7 @@ namespace WinNcTestApp
 
 			DriveParamDataEx cont_ddex = (DriveParamDataEx)control.Tag;
 			// неверные входные параметры.
-			if (cont_ddex.iface == IfaceDevTypes.IFACE_DEV_UNK || cont_ddex.driveNumber == 0
+			if (cont_ddex.iface == IfaceDevTypes.None || cont_ddex.driveNumber == 0
 					|| _server == null || _server.DrivesList == null || _server.DrivesList.GetCount() < cont_ddex.driveNumber)
 			{
 				return false;
@@ -411,7 +411,7 @@ namespace WinNcTestApp
 				return false;
 
 			// запись
-			if (_server.NcFunctions.WriteIfaceData(ref buffer) != ErrorCodes.NO_ERRORS)
+			if (_server.NcFunctions.WriteIfaceData(ref buffer) != ErrorCodes.NoError)
 				return false;
 
 			return true;
@@ -432,7 +432,7 @@ namespace WinNcTestApp
 					continue;
 
 				DriveParamDataEx cont_ddex = (DriveParamDataEx)_controls[i].Tag;
-				if (cont_ddex.iface == IfaceDevTypes.IFACE_DEV_UNK ||
+				if (cont_ddex.iface == IfaceDevTypes.None ||
 						cont_ddex.driveNumber == 0 || !cont_ddex.isReaded)
 					continue;
 

@@ -258,7 +258,7 @@ namespace WinNcTestApp
 							b_pack_get = true;
 						}
 						break;
-					case NcObjectType.Plc:
+					case NcObjectType.PLC:
 						// Needs 16 bytes: four 4-byte fields for device type, data kind, data type
 						// and address, at offsets 0, 4, 8 and 12.
 						if( infoClientData.LastReqData.Length >= 16 )

@@ -203,7 +203,7 @@ namespace WinNcTestApp
             }
             // Sends _server.MachParams.Data, not _MachParamData; they are the same object only
             // when Init found valid server data, which is also the only case where OK is enabled.
-            if (SpecFilesHandler.WriteMpToNc(_server, _server.MachParams.Data) != ErrorCodes.Success)
+            if (SpecFilesHandler.WriteMpToNc(_server, _server.MachParams.Data) != ErrorCodes.NoError)
             {
                 MessageBox.Show("Ошибка записи маш. параметров в ядро. " +
                                 "Скорее всего, не хватило timeout-а соединения. " +
@@ -383,9 +383,9 @@ namespace WinNcTestApp
                 _server.MachParams != null)
             {
                 ErrorCodes res = _MachParamData.ApplyChanges();
-                if (res != ErrorCodes.Success)
+                if (res != ErrorCodes.NoError)
                 {
-                    if (res == ErrorCodes.WrongData)
+                    if (res == ErrorCodes.VersionError)
                     {
                         MessageBox.Show("Ошибка записи маш. параметров в ядро. Не совпадает версия.");
                     }
@@ -475,7 +475,7 @@ namespace WinNcTestApp
             // appended to the text instead of a separate error box.
             ErrorCodes res = NcUtilities.VirtDriveProbeDistOff(_server);
             string s = "";
-            if (res != ErrorCodes.Success)
+            if (res != ErrorCodes.NoError)
             {
                 s = " с ошибкой, код ошибки " + res.ToString();
             }
@@ -487,7 +487,7 @@ namespace WinNcTestApp
         {
             ErrorCodes res = NcUtilities.NormalizeVirtDriveRegulators(_server);
             string s = "";
-            if (res != ErrorCodes.Success)
+            if (res != ErrorCodes.NoError)
             {
                 s = " с ошибкой, код ошибки " + res.ToString();
             }

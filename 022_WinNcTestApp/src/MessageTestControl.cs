@@ -86,7 +86,7 @@ namespace WinNcTestApp
             }
             // Items follow Enum.GetValues order, so this index equals the enum value only while
             // EwiTypes values run 0, 1, 2 … without gaps.
-            comboBox_msg_type.SelectedIndex = (int)EwiTypes.EWI_OUT;
+            comboBox_msg_type.SelectedIndex = (int)EwiTypes.Info;
 
             ReallocateControls();
             // With no server yet this shows "Disconnected" and leaves the state at Init.
@@ -97,13 +97,13 @@ namespace WinNcTestApp
         //////////////////////////////////////////////////////////////////////////
 		protected override ErrorCodes InternalInitControl() {
             if (_Server == null) {
-                return ErrorCodes.ERR_NOT_INITIALIZED;
+                return ErrorCodes.Error_unsuitable_state;
             }
 
             // Bring the state in line with the connection that already exists at init time.
             InternalChangeConnectState(_Server.ConnectState);
 
-            return ErrorCodes.ERR_NONE;
+            return ErrorCodes.NoError;
         }
 
         public override void DestroyControl()
@@ -256,7 +256,7 @@ namespace WinNcTestApp
             bool enable = true;
 
             // Any missing part of the server, or a lost connection, counts as disconnected.
-            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.CS_CONNECTED) {
+            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected) {
                 enable = false;                
             }
 
@@ -342,7 +342,7 @@ namespace WinNcTestApp
         protected override void InternalChangeConnectState(ConnectStates state) {
             // Any state other than CS_CONNECTED is treated as no connection. This goes through
             // ChangeState so it works from any thread.
-            if (state == ConnectStates.CS_CONNECTED) {
+            if (state == ConnectStates.Connected) {
                 ChangeState(ControlStates.Ready);
             } else {
                 ChangeState(ControlStates.Init);
@@ -352,7 +352,7 @@ namespace WinNcTestApp
         private void button_test_start_Click(object sender, EventArgs e)
         {
             // Checked again because the buttons are refreshed asynchronously.
-            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.CS_CONNECTED)
+            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -360,10 +360,10 @@ namespace WinNcTestApp
             TestData_t td = new TestData_t();
             // Index 0 is "Set & Clear"; any other index is Pulse.
             if (comboBox_test_kind.SelectedIndex == 0) {
-                td.test_kind = TestKinds.TST_SET_CLEAR;
+                td.test_kind = TestKinds.SetClearMessages;
             }
             else {
-                td.test_kind = TestKinds.TST_PULSE;
+                td.test_kind = TestKinds.PulseMessages;
             }
 
             // Number and timeout accept any UInt32, zero included; only the cycle count must be
@@ -388,7 +388,7 @@ namespace WinNcTestApp
             // Items are enum names, so the selected text parses back to its value.
             EwiTypes msg_type = (EwiTypes) Enum.Parse(typeof(EwiTypes), type_name);
             td.msg_type = (UInt32)msg_type;
-            if (_Server.NcFunctions.RunTest(ref td) != ErrorCodes.ERR_NONE) {
+            if (_Server.NcFunctions.RunTest(ref td) != ErrorCodes.NoError) {
                 AddStringToOutput("Error of RunTest(Start)");
                 return;
             }
@@ -404,16 +404,16 @@ namespace WinNcTestApp
         }
 
         private void button_test_cancel_Click(object sender, EventArgs e){
-            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.CS_CONNECTED) {
+            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected) {
                 return;
             }
 
             // TST_NONE asks the controller to stop, passing the last polled count.
             TestData_t td = new TestData_t();
-            td.test_kind = TestKinds.TST_NONE;
+            td.test_kind = TestKinds.None;
             td.msg_count = _last_msg_count;
 
-            if (_Server.NcFunctions.RunTest(ref td) != ErrorCodes.ERR_NONE) {
+            if (_Server.NcFunctions.RunTest(ref td) != ErrorCodes.NoError) {
                 AddStringToOutput("Error of RunTest(Cancel)");
                 return;
             }
@@ -432,12 +432,12 @@ namespace WinNcTestApp
         private void timer1_Tick(object sender, EventArgs e) {
             // This is a Windows Forms timer, so the handler runs on the UI thread and may set
             // label_status directly.
-            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.CS_CONNECTED) {
+            if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected) {
                 return;
             }
 
             TestData_t td = new TestData_t();            
-            if (_Server.NcFunctions.GetTestData(ref td) != ErrorCodes.ERR_NONE) {
+            if (_Server.NcFunctions.GetTestData(ref td) != ErrorCodes.NoError) {
                 AddStringToOutput("Error of GetTestData()");
                 return;
             }
@@ -483,7 +483,7 @@ namespace WinNcTestApp
 
             // TST_NONE read back means the test has ended, by completion or cancel. The summary
             // goes to the log, and Ready resets the bar.
-            if (td.test_kind == TestKinds.TST_NONE) {
+            if (td.test_kind == TestKinds.None) {
                 str = "End, " + str;
                 AddStringToOutput(str);
                 ChangeState(ControlStates.Ready);

@@ -30,7 +30,7 @@ namespace WinNcTestApp {
             // On a base failure, return its code without subscribing or enabling the timer.
             ErrorCodes res = base.InitControl(server, activate);
 
-            if (res != ErrorCodes.ERR_NONE) {
+            if (res != ErrorCodes.NoError) {
                 return res;
             }
 
@@ -46,7 +46,7 @@ namespace WinNcTestApp {
                 timer1.Enabled = true;
             }
 
-            return ErrorCodes.ERR_NONE;
+            return ErrorCodes.NoError;
         }
 
         void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args) {
@@ -74,7 +74,7 @@ namespace WinNcTestApp {
         protected virtual void UpdateData()
         {
             // If not connected, hidden, or without ServerInfo, the last shown text stays.
-            if (_Server == null || _Server.ConnectState != ConnectStates.CS_CONNECTED || !Visible || _Server.ServerInfo == null)
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected || !Visible || _Server.ServerInfo == null)
             {
                 return;
             }

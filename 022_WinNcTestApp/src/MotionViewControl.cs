@@ -1339,25 +1339,25 @@ namespace WinNcTestApp
                             }
                             break;
                         case 2:
-                            if (!LoadMeasure(dlg.FileName, AxDataKind.AkvalnoeMestopolozhenieOsi))
+                            if (!LoadMeasure(dlg.FileName, AxDataKind.ACTUAL))
                             {
                                 MessageBox.Show("Ошибка при загрузке данных");
                             }
                             break;
                         case 3:
-                            if (!LoadMeasure(dlg.FileName, AxDataKind.TekuschieMestopolozheniyaVPrivodakh))
+                            if (!LoadMeasure(dlg.FileName, AxDataKind.DRVASS))
                             {
                                 MessageBox.Show("Ошибка при загрузке данных");
                             }
                             break;
                         case 4:
-                            if (!LoadMeasure(dlg.FileName, AxDataKind.ZadannayaPozitsiyaVPrivodakh))
+                            if (!LoadMeasure(dlg.FileName, AxDataKind.COMMAND))
                             {
                                 MessageBox.Show("Ошибка при загрузке данных");
                             }
                             break;
                         case 5:
-                            if (!LoadMeasure(dlg.FileName, AxDataKind.EncDrPos))
+                            if (!LoadMeasure(dlg.FileName, AxDataKind.ENCODER))
                             {
                                 MessageBox.Show("Ошибка при загрузке данных");
                             }
@@ -1411,23 +1411,23 @@ namespace WinNcTestApp
         {
             // Only AxisStates records carry axis data. Every other record type is rejected before
             // any output is written.
-            if (point.header.data_type != DiagDataType.AxisStates) return false;
+            if (point.header.data_type != DiagDataType.AxisPoint) return false;
             time_mks = point.header.rel_time_mks;
             switch (kind)
             {
-                case AxDataKind.AkvalnoeMestopolozhenieOsi:
+                case AxDataKind.ACTUAL:
                     pos = point.ax_data.axActPos;
                     vel = point.ax_data.axActVel;
                     return true;
-                case AxDataKind.TekuschieMestopolozheniyaVPrivodakh:
+                case AxDataKind.DRVASS:
                     pos = point.ax_data.axDrPos;
                     vel = point.ax_data.axDrVel;
                     return true;
-                case AxDataKind.ZadannayaPozitsiyaVPrivodakh:
+                case AxDataKind.COMMAND:
                     pos = point.ax_data.cmd_dr_pos;
                     vel = point.ax_data.cmd_dr_vel;
                     return true;
-                case AxDataKind.EncDrPos:
+                case AxDataKind.ENCODER:
                     pos = point.ax_data.axEncPos;
                     // For encoder positions, the drive velocity is paired with the position,
                     // because this kind has no separate encoder velocity here.
@@ -1451,11 +1451,11 @@ namespace WinNcTestApp
                     filSettings.Axes[0].Enabled = true;
                     filSettings.Axes[1].Enabled = true;
                     filSettings.Axes[2].Enabled = true;
-                    filSettings.On = PlusMinus.plus;
+                    filSettings.On = PlusMinus.Plus;
                     ErrorCodes res = meas.ReadRawData(filename, filSettings);
                     // The list has already been cleared at this point. A read error, or a file
                     // with fewer than two records, leaves the view empty and returns false.
-                    if ((res != ErrorCodes.success) || (meas.PointsList == null) || (meas.PointsList.Count <= 1)) return false;
+                    if ((res != ErrorCodes.NoError) || (meas.PointsList == null) || (meas.PointsList.Count <= 1)) return false;
                     double pos_discr = 0;
                     double vel_discr = 0;
                     bool commonDiscrFounded = false;
@@ -1471,7 +1471,7 @@ namespace WinNcTestApp
                         // The first pass seeds the last known value of each of axes 0 to 2 from
                         // their first record. This way the earliest imported points already carry
                         // all three coordinates, not zeros for axes that have not yet reported.
-                        if (meas.PointsList[pointI].header.data_type != DiagDataType.AxisStates) continue;
+                        if (meas.PointsList[pointI].header.data_type != DiagDataType.AxisPoint) continue;
                         // The position and velocity scale factors are taken from the first
                         // AxisStates record only. They are applied to every point in the file.
                         if (!commonDiscrFounded)
@@ -1515,7 +1515,7 @@ namespace WinNcTestApp
                     {
                         int pos = 0, vel = 0;
                         uint mks = 0;
-                        if (meas.PointsList[pointI].header.data_type != DiagDataType.AxisStates) continue;
+                        if (meas.PointsList[pointI].header.data_type != DiagDataType.AxisPoint) continue;
                         if (!GetAxPointValue(meas.PointsList[pointI], kind, ref pos, ref vel, ref mks)) continue;
                         switch (meas.PointsList[pointI].ax_data.axIndex)
                         {
@@ -1639,7 +1639,7 @@ namespace WinNcTestApp
             MotionPointData_t pnt = new MotionPointData_t();
             // While the channel is moving, the axis end position and end velocity are sampled. In
             // any other state the current position and velocity are used.
-            bool isMotionState = (_activeChannel.State == ChannelStates.Moving);
+            bool isMotionState = (_activeChannel.State == ChannelStates.Run);
             if (axX != null)
             {
                 if (isMotionState)
@@ -1685,7 +1685,7 @@ namespace WinNcTestApp
             if (!_axes_only)
             {
                 NcDriverAllDrivesOscData osc_data = new NcDriverAllDrivesOscData();
-                if (this.DriverGetDrivesOscData(ref osc_data) != ErrorCodes.success) return;
+                if (this.DriverGetDrivesOscData(ref osc_data) != ErrorCodes.NoError) return;
                 // The number of drives comes from the machine parameter array. Drives[i] is
                 // indexed with the same counter, so both must have the same length.
                 int drCount = _Server.MachParams._NcMachParam_t.DriveMachParam.Length;
@@ -1756,7 +1756,7 @@ namespace WinNcTestApp
         {
             try
             {
-                if (!dpmh.Enabled || osc_data == null) return ErrorCodes.error;
+                if (!dpmh.Enabled || osc_data == null) return ErrorCodes.GenericError;
                 NcDriverDriveOscData data = osc_data.GetOscData(drIndex);
                 // "Cmd" selects commanded drive values; otherwise current values are used. Both
                 // are scaled by the drive's discretization factors.
@@ -1773,9 +1773,9 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.error;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.success;
+            return ErrorCodes.NoError;
         }
 
         protected virtual void button_k_vel_plus_Click(object sender, EventArgs e)

@@ -133,9 +133,9 @@ namespace WinNcTestApp
         protected override ErrorCodes InternalInitControl()
         {
             if (null == _Server)
-                return ErrorCodes.NoServer;
+                return ErrorCodes.NullPointer;
             UpdateItems();
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected override void InternalChangeConnectState(ConnectStates state)
@@ -165,7 +165,7 @@ namespace WinNcTestApp
             bool nc_connected = false;
             // Only DataServerConnected counts as connected; every other state disables the NC
             // buttons.
-            if (_Server != null && _Server.ConnectState == ConnectStates.DataServerConnected)
+            if (_Server != null && _Server.ConnectState == ConnectStates.Connected)
             {
                 nc_connected = true;
             }
@@ -223,22 +223,22 @@ namespace WinNcTestApp
                 // disabling.
                 switch ((GMFuncFlags)((ChannelGMTFunc_t)_sel_item.Left).flags)
                 {
-                    case GMFuncFlags.GM_FUNC_FLAGS_DISABLED:
+                    case GMFuncFlags.Init:
                         button_enable_gm.Enabled = true;
                         button_enable_gm.Text = "Enable GM";
-                        button_enable_gm.Tag = GMFuncFlags.GM_FUNC_FLAGS_ENABLED;
+                        button_enable_gm.Tag = GMFuncFlags.Used;
                         break;
 
-                    case GMFuncFlags.GM_FUNC_FLAGS_ENABLED:
+                    case GMFuncFlags.Used:
                         button_enable_gm.Enabled = true;
                         button_enable_gm.Text = "Hide GM";
-                        button_enable_gm.Tag = GMFuncFlags.GM_FUNC_FLAGS_HIDDEN;
+                        button_enable_gm.Tag = GMFuncFlags.Hidden;
                         break;
 
                     default:
                         button_enable_gm.Enabled = true;
                         button_enable_gm.Text = "Disable GM";
-                        button_enable_gm.Tag = GMFuncFlags.GM_FUNC_FLAGS_DISABLED;
+                        button_enable_gm.Tag = GMFuncFlags.Init;
                         break;
                 }
             }
@@ -630,13 +630,13 @@ namespace WinNcTestApp
             {
                 // Array nodes are not added, and neither are their children. Array contents
                 // therefore never appear in the tree or in copied differences.
-                case ObjDiffItem.ItemKind.KindArrayNode:
+                case ObjDiffItem.ItemKind.Array:
                     return true;
 
-                case ObjDiffItem.ItemKind.KindValueNode:
-                case ObjDiffItem.ItemKind.KindFixStrNode:
-                case ObjDiffItem.ItemKind.KindArrStrNode:
-                case ObjDiffItem.ItemKind.KindLeftPchr:
+                case ObjDiffItem.ItemKind.Value:
+                case ObjDiffItem.ItemKind.String8:
+                case ObjDiffItem.ItemKind.String16:
+                case ObjDiffItem.ItemKind.Enum:
                     // Value text is, for example, "Name 5 != 7" when the sides differ and "Name ==
                     // 5" when they match.
                     description = item.Name;
@@ -730,10 +730,10 @@ namespace WinNcTestApp
             // Проверим, что можно работать с машинными параметрами.
             if (null == _Server)
                 return false;
-            if (_Server.ConnectState != ConnectStates.DataServerConnected)
+            if (_Server.ConnectState != ConnectStates.Connected)
                 return false;
             NcMachParam_t m;
-            if (SpecFilesHandler.ReadMpFromNc(_Server, out m) != ErrorCodes.Ok)
+            if (SpecFilesHandler.ReadMpFromNc(_Server, out m) != ErrorCodes.NoError)
             {
                 MessageBox.Show(this, "Ошибка чтения маш. параметров из ядра. Скорее всего, не хватило timeout-а соединения.", "Чтение машинных параметров из ядра", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
@@ -776,13 +776,13 @@ namespace WinNcTestApp
                         case 1:
                             // Фильтр для загрузки файла настроек
                             asb = new AllSetBinHelper();
-                            if (asb.LoadAllSetBin(ofd.FileName, true).Item1 != ErrorCodes.Ok)
+                            if (asb.LoadAllSetBin(ofd.FileName, true).Item1 != ErrorCodes.NoError)
                             {
                                 ok = false;
                                 break;
                             }
 
-                            nfd = asb.FindFile(NativeFileNames.NCFN_MP);
+                            nfd = asb.FindFile(NativeFileNames.NcMachParamFile);
                             if (null == nfd)
                             {
                                 ok = false;
@@ -803,7 +803,7 @@ namespace WinNcTestApp
 
                             // The extracted MP entry is read as the raw bytes of NcMachParam_t
                             // starting at offset 0.
-                            if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(ref nfd.data, 0, out m) != ErrorCodes.Ok)
+                            if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(ref nfd.data, 0, out m) != ErrorCodes.NoError)
                             {
                                 ok = false;
                                 break;
@@ -900,13 +900,13 @@ namespace WinNcTestApp
                 byte[] r = new byte[size];
 
                 //Формируем объединенный массив.
-                if (MarshalHelper.StructToByteArray(_MP_L, ref l, 0) != ErrorCodes.Ok)
+                if (MarshalHelper.StructToByteArray(_MP_L, ref l, 0) != ErrorCodes.NoError)
                 {
                     // A marshaling failure returns without a message and without rebuilding the
                     // tree.
                     return;
                 }
-                if (MarshalHelper.StructToByteArray(_MP_R, ref r, 0) != ErrorCodes.Ok)
+                if (MarshalHelper.StructToByteArray(_MP_R, ref r, 0) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -917,7 +917,7 @@ namespace WinNcTestApp
                 {
                     CommitNode(node, ref l, ref r);
                 }
-                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(l, 0, out _MP_L) != ErrorCodes.Ok)
+                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(l, 0, out _MP_L) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -971,9 +971,9 @@ namespace WinNcTestApp
             if (null == _Server)
                 return;
             // Without a DataServerConnected state nothing is sent and no message is shown.
-            if (_Server.ConnectState != ConnectStates.DataServerConnected)
+            if (_Server.ConnectState != ConnectStates.Connected)
                 return;
-            if (SpecFilesHandler.WriteMpToNc(_Server, _MP_L) != ErrorCodes.Ok)
+            if (SpecFilesHandler.WriteMpToNc(_Server, _MP_L) != ErrorCodes.NoError)
             {
                 MessageBox.Show(this, "Ошибка записи маш. параметров в ядро. Скорее всего, не хватило timeout-а соединения. Возможно, не совпадает версия.", "Запись машинных параметров в ядро", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
@@ -1016,7 +1016,7 @@ namespace WinNcTestApp
                             // read, only that entry is replaced with _MP_L, and the whole set is
                             // written back. Choosing a new file name fails here with its own
                             // message.
-                            if (asb.LoadAllSetBin(sfd.FileName, true).Item1 != ErrorCodes.Ok)
+                            if (asb.LoadAllSetBin(sfd.FileName, true).Item1 != ErrorCodes.NoError)
                             {
                                 MessageBox.Show("Не удалось открыть файл " + sfd.FileName +
                                    " . Операция прекращена.", caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1027,7 +1027,7 @@ namespace WinNcTestApp
                                 break;
                             }
 
-                            nfd = asb.FindFile(NativeFileNames.NCFN_MP);
+                            nfd = asb.FindFile(NativeFileNames.NcMachParamFile);
                             if (null == nfd)
                             {
                                 MessageBox.Show("В файле настроек " + sfd.FileName +
@@ -1037,7 +1037,7 @@ namespace WinNcTestApp
                                 break;
                             }
 
-                            if (MarshalHelper.StructToByteArray(_MP_L, ref nfd.data, 0) != ErrorCodes.Ok)
+                            if (MarshalHelper.StructToByteArray(_MP_L, ref nfd.data, 0) != ErrorCodes.NoError)
                             {
                                 MessageBox.Show(this, "Ошибка объединения маш. параметров.", caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 skip_message = true;
@@ -1048,7 +1048,7 @@ namespace WinNcTestApp
                             // sync is set on the replaced entry before RecreateAllData rebuilds
                             // asb.Data.
                             nfd.sync = true;
-                            if (asb.RecreateAllData() != ErrorCodes.Ok)
+                            if (asb.RecreateAllData() != ErrorCodes.NoError)
                             {
                                 MessageBox.Show(this, "Ошибка создания нового набора настроек.", caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 skip_message = true;
@@ -1272,10 +1272,10 @@ namespace WinNcTestApp
                 bool is_diff = false;
                 switch (item.Kind)
                 {
-                    case ObjDiffItem.ItemKind.KindValueNode:
-                    case ObjDiffItem.ItemKind.KindFixStrNode:
-                    case ObjDiffItem.ItemKind.KindArrStrNode:
-                    case ObjDiffItem.ItemKind.KindLeftPchr:
+                    case ObjDiffItem.ItemKind.Value:
+                    case ObjDiffItem.ItemKind.String8:
+                    case ObjDiffItem.ItemKind.String16:
+                    case ObjDiffItem.ItemKind.Enum:
                         is_diff = item.IsDiff;
                         break;
                 }
@@ -1333,14 +1333,14 @@ namespace WinNcTestApp
                 // Поэтому преобразуем в байты обе структуры: func_t и *MP_L, с последумющей записью
                 // функции func_t в интересующую позицию в MP_L
                 byte[] MP_L = new byte[System.Runtime.InteropServices.Marshal.SizeOf(_MP_L)];
-                if (MarshalHelper.StructToByteArray(_MP_L, ref MP_L, 0) != ErrorCodes.Ok)
+                if (MarshalHelper.StructToByteArray(_MP_L, ref MP_L, 0) != ErrorCodes.NoError)
                 {
                     return;
                 }
                 //Преобразуем функцию в массив
                 int size = System.Runtime.InteropServices.Marshal.SizeOf(func_t);
                 byte[] ar = new byte[size];
-                if (MarshalHelper.StructToByteArray(func_t, ref ar, 0) != ErrorCodes.Ok)
+                if (MarshalHelper.StructToByteArray(func_t, ref ar, 0) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1351,7 +1351,7 @@ namespace WinNcTestApp
                 Array.Copy(ar, 0, MP_L, _sel_item.Offset, size);
 
                 //Преобразуем MP_L (с интересующей функции) в левую структуру
-                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(MP_L, 0, out _MP_L) != ErrorCodes.Ok)
+                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(MP_L, 0, out _MP_L) != ErrorCodes.NoError)
                 {
                     return;
                 }

@@ -105,7 +105,7 @@ namespace WinNcTestApp
             try
             {
                 // A failed or throwing read keeps the previous snapshot and text.
-                if (_server.NcFunctions.GetAllBuffersData(out loc_data) != ErrorCodes.Success)
+                if (_server.NcFunctions.GetAllBuffersData(out loc_data) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -118,7 +118,7 @@ namespace WinNcTestApp
 
             // Here b is true when the two structures differ. If the comparison itself fails,
             // nothing is refreshed.
-            if (MarshalHelper.CompareStruct<NC_Buffers_Info_Data_t>(_data, loc_data, out b) != ErrorCodes.Success)
+            if (MarshalHelper.CompareStruct<NC_Buffers_Info_Data_t>(_data, loc_data, out b) != ErrorCodes.NoError)
             {
                 return;
             }

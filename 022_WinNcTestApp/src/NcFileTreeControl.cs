@@ -110,7 +110,7 @@ namespace WinNcTestApp
 					return bExpanded ? 0 : 1;
 				}
 			}
-			else if (type.HasFlag(EvvaVo.FileTypes.NoAppAccess))
+			else if (type.HasFlag(EvvaVo.FileTypes.NoAccess))
 			{
 				return isInUse ? 5 : 4;
 			}
@@ -119,15 +119,15 @@ namespace WinNcTestApp
 				// Protected files use the read-only icon pair.
 				return isInUse ? 9 : 8;
 			}
-			else if ((type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) && (type.HasFlag(EvvaVo.FileTypes.WriteAllowed)))
+			else if ((type.HasFlag(EvvaVo.FileTypes.ReadAccess)) && (type.HasFlag(EvvaVo.FileTypes.WriteAccess)))
 			{
 				return isInUse ? 7 : 6;
 			}
-			else if ((type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) && (!type.HasFlag(EvvaVo.FileTypes.WriteAllowed)))
+			else if ((type.HasFlag(EvvaVo.FileTypes.ReadAccess)) && (!type.HasFlag(EvvaVo.FileTypes.WriteAccess)))
 			{
 				return isInUse ? 9 : 8;
 			}
-			else if ((!type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) && (type.HasFlag(EvvaVo.FileTypes.WriteAllowed)))
+			else if ((!type.HasFlag(EvvaVo.FileTypes.ReadAccess)) && (type.HasFlag(EvvaVo.FileTypes.WriteAccess)))
 			{
 				return isInUse ? 11 : 10;
 			}
@@ -281,7 +281,7 @@ namespace WinNcTestApp
 			}
 			// Same priority as the icons: no access hides the protected flag, and protection hides
 			// the read and write flags.
-			if (fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess))
+			if (fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess))
 			{
 				strInfo += ", Na";
 			}
@@ -291,11 +291,11 @@ namespace WinNcTestApp
 			}
 			else
 			{
-				if (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) 
+				if (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess)) 
 				{
 					strInfo += ", Ra";
 				}
-				if (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed)) 
+				if (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess)) 
 				{
 					strInfo += ", Wa";
 				}
@@ -332,7 +332,7 @@ namespace WinNcTestApp
 				mi.Enabled = true;
 				// A file needs app access and write permission, and must not be in use, to be
 				// removed.
-				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed)))
+				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess)))
 				{
 					mi.Enabled = false;
 				}
@@ -383,7 +383,7 @@ namespace WinNcTestApp
 				mi = this.contextMenuStrip.Items.Add("Скопировать файл в PC ...");
 				mi.Tag = MenuItemTypes.CopyFileToPC;
 				mi.Enabled = true;
-				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed)))
+				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess)))
 				{
 					mi.Enabled = false; 
 				}
@@ -392,7 +392,7 @@ namespace WinNcTestApp
 				mi = this.contextMenuStrip.Items.Add("Скопировать файл в буфер обмена");
 				mi.Tag = MenuItemTypes.CopyToClipboard;
 				mi.Enabled = true;
-				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed)))
+				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess)))
 				{
 					mi.Enabled = false;
 				}
@@ -406,8 +406,8 @@ namespace WinNcTestApp
 				mi = this.contextMenuStrip.Items.Add("Редактировать файл");
 				mi.Tag = MenuItemTypes.Edit;
 				mi.Enabled = true;
-				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed))
-					|| (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed)))
+				if ((fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess))
+					|| (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess)))
 				{
 					mi.Enabled = false;
 				}
@@ -429,7 +429,7 @@ namespace WinNcTestApp
 			}
 			else
 			{
-				bool bIsFullAccess = (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) && (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed));
+				bool bIsFullAccess = (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess)) && (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess));
 				// RW
 				mn_type_item = mn_type.DropDownItems.Add("Чтение и запись");
 				mn_type_item.Tag = MenuItemTypes.ChangeType_RW;
@@ -438,12 +438,12 @@ namespace WinNcTestApp
 				mn_type_item = mn_type.DropDownItems.Add("Только чтение");
 				mn_type_item.Tag = MenuItemTypes.ChangeType_RO;
 				// Read-only is offered unless the entry is already readable without write.
-				mn_type_item.Enabled = (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed));
+				mn_type_item.Enabled = (fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess));
 				// WO
 				mn_type_item = mn_type.DropDownItems.Add("Только запись");
 				mn_type_item.Tag = MenuItemTypes.ChangeType_WO;
 				// Write-only is offered unless the entry is already writable without read.
-				mn_type_item.Enabled = (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAllowed)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAllowed));
+				mn_type_item.Enabled = (fileData.Type.HasFlag(EvvaVo.FileTypes.ReadAccess)) || (!fileData.Type.HasFlag(EvvaVo.FileTypes.WriteAccess));
 				// Protect
 				if (fileData.Type.HasFlag(EvvaVo.FileTypes.Protected))
 				{
@@ -457,7 +457,7 @@ namespace WinNcTestApp
 				}
 				mn_type_item.Enabled = true;
 				// Access
-				if (fileData.Type.HasFlag(EvvaVo.FileTypes.NoAppAccess))
+				if (fileData.Type.HasFlag(EvvaVo.FileTypes.NoAccess))
 				{
 					mn_type_item = mn_type.DropDownItems.Add("Дать доступ");
 					mn_type_item.Tag = MenuItemTypes.ChangeType_SetAccess;
@@ -590,7 +590,7 @@ namespace WinNcTestApp
 					newFileNode = selected.Nodes.Add("");
 					selected.Expand();
 					newFileNode.Tag = MenuItemTypes.CreateFile;
-					newFileNode.ImageIndex = GetImageIndexForFileData(EvvaVo.FileTypes.ReadAllowed | EvvaVo.FileTypes.WriteAllowed, false, false);
+					newFileNode.ImageIndex = GetImageIndexForFileData(EvvaVo.FileTypes.ReadAccess | EvvaVo.FileTypes.WriteAccess, false, false);
 					treeView1.LabelEdit = true;
 					treeView1.AfterLabelEdit += new NodeLabelEditEventHandler(treeView1_AfterLabelEdit);
 					newFileNode.BeginEdit();
@@ -625,29 +625,29 @@ namespace WinNcTestApp
 					this.BeginInvoke(dlgFd, new object[] { realFileDataInstance });
 					return;
 				case MenuItemTypes.ChangeType_RW:
-					ftOld |= EvvaVo.FileTypes.ReadAllowed | EvvaVo.FileTypes.WriteAllowed;
+					ftOld |= EvvaVo.FileTypes.ReadAccess | EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_RO: 
-					ftOld = ftOld ^ EvvaVo.FileTypes.WriteAllowed;
-					ftOld |= EvvaVo.FileTypes.ReadAllowed;
+					ftOld = ftOld ^ EvvaVo.FileTypes.WriteAccess;
+					ftOld |= EvvaVo.FileTypes.ReadAccess;
 					break;
 				case MenuItemTypes.ChangeType_WO: 
-					ftOld = ftOld ^ EvvaVo.FileTypes.ReadAllowed;
-					ftOld |= EvvaVo.FileTypes.WriteAllowed;
+					ftOld = ftOld ^ EvvaVo.FileTypes.ReadAccess;
+					ftOld |= EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_Protect: 
 					ftOld |= EvvaVo.FileTypes.Protected; 
 					break;
 				case MenuItemTypes.ChangeType_Unprotect:
 					ftOld = ftOld ^ EvvaVo.FileTypes.Protected;
-					ftOld |= EvvaVo.FileTypes.ReadAllowed | EvvaVo.FileTypes.WriteAllowed;
+					ftOld |= EvvaVo.FileTypes.ReadAccess | EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_SetAccess:
-					ftOld = ftOld ^ EvvaVo.FileTypes.NoAppAccess;
-					ftOld |= EvvaVo.FileTypes.ReadAllowed | EvvaVo.FileTypes.WriteAllowed;
+					ftOld = ftOld ^ EvvaVo.FileTypes.NoAccess;
+					ftOld |= EvvaVo.FileTypes.ReadAccess | EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_NoAccess:
-					ftOld |= EvvaVo.FileTypes.NoAppAccess;
+					ftOld |= EvvaVo.FileTypes.NoAccess;
 					break;
 				// Name and Info are disabled items. If one does arrive, the unchanged type is
 				// sent.
@@ -831,7 +831,7 @@ namespace WinNcTestApp
 				{
 					// A lost connection stops the loop and counts one error. Entries not yet
 					// reached are left in place.
-					if (_server.ConnectState != ConnectStates.on_line)
+					if (_server.ConnectState != ConnectStates.Connected)
 					{
 						commonErrors ++;
 						break;
@@ -968,7 +968,7 @@ namespace WinNcTestApp
 							// loop goes on.
 							try { di = System.IO.Directory.CreateDirectory(d.PcPath); }
 							catch { di = null; }
-							if (di == null) result = ErrorCodes.UndefinedError;
+							if (di == null) result = ErrorCodes.GenericError;
 						}
 						else
 						{
@@ -1219,7 +1219,7 @@ namespace WinNcTestApp
 		public override void NcDataUpdate()
 		{
 			FileData new_root = this._root_file_data;
-			if ((_server == null)||(_server.ConnectState != ConnectStates.on_line)||(_server.FileManager == null)) 
+			if ((_server == null)||(_server.ConnectState != ConnectStates.Connected)||(_server.FileManager == null)) 
 			{
 				new_root = null; 
 			}

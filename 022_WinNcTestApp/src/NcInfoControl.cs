@@ -166,17 +166,17 @@ namespace WinNcTestApp
             // throwing one are skipped this cycle, while flags already raised remain set.
             try
             {
-                if (_server.NcFunctions.GetNcInfoData(out loc_infoData) == ErrorCodes.Success && !MarshalHelper.CompareStruct<NcInfoData>(_infoData, loc_infoData))
+                if (_server.NcFunctions.GetNcInfoData(out loc_infoData) == ErrorCodes.NoError && !MarshalHelper.CompareStruct<NcInfoData>(_infoData, loc_infoData))
                 {
                     _infoData_changed = true;
                     _data_changed = true;
                 }
-                if (_server.NcFunctions.GetNcInfoClientsData(out loc_infoClientsData) == ErrorCodes.Success && !MarshalHelper.CompareStruct<NcInfoClientsData>(_infoClientsData, loc_infoClientsData))
+                if (_server.NcFunctions.GetNcInfoClientsData(out loc_infoClientsData) == ErrorCodes.NoError && !MarshalHelper.CompareStruct<NcInfoClientsData>(_infoClientsData, loc_infoClientsData))
                 {
                     _infoClientsData_changed = true;
                     _data_changed = true;
                 }
-                if (_server.NcFunctions.GetNcInfoChanData(out loc_infoChanData) == ErrorCodes.Success && !MarshalHelper.CompareStruct<NcInfoChanData>(_infoChanData, loc_infoChanData))
+                if (_server.NcFunctions.GetNcInfoChanData(out loc_infoChanData) == ErrorCodes.NoError && !MarshalHelper.CompareStruct<NcInfoChanData>(_infoChanData, loc_infoChanData))
                 {
                     _infoChanData_changed = true;
                     _data_changed = true;
@@ -184,7 +184,7 @@ namespace WinNcTestApp
                 bool b;
                 // The three calls above negate a result that means equal. This overload reports a
                 // difference through b instead, and a failed comparison counts as unchanged.
-                if (_server.NcFunctions.GetNcDrivesInfoData(out loc_infoDrivesData) == ErrorCodes.Success && MarshalHelper.CompareStruct<NcDrivesInfoData>(_infoDrivesData, loc_infoDrivesData, out b) == ErrorCodes.Success && b)
+                if (_server.NcFunctions.GetNcDrivesInfoData(out loc_infoDrivesData) == ErrorCodes.NoError && MarshalHelper.CompareStruct<NcDrivesInfoData>(_infoDrivesData, loc_infoDrivesData, out b) == ErrorCodes.NoError && b)
                 {
                     _infoDrivesData_changed = true;
                     _data_changed = true;

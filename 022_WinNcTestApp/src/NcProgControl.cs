@@ -111,19 +111,17 @@ namespace WinNcTestApp
             // and any mode not listed go ahead without a mode change.
             switch (ch_mode)
             {
-                case ChannelModes.Unknown:
-                case ChannelModes.Reset:
-                case ChannelModes.SblStop:
-                case ChannelModes.Emergency:
+                case ChannelModes.Inactive:
+                case ChannelModes.Step:
                     _activeChannel.ChangeChannelModeIfNecessary(ChannelModes.Jog, 2000);
                     break;
                 case ChannelModes.Jog://ok
                     break;
-                case ChannelModes.MdaAuto:
+                case ChannelModes.MDI:
                     break;
             }
 
-            if (_server.NcFunctions.ProgramSelect(_activeChannel.Number, ncFileTreeControl1.SelectedFileData.FileName) != ErrorCodes.Success)
+            if (_server.NcFunctions.ProgramSelect(_activeChannel.Number, ncFileTreeControl1.SelectedFileData.FileName) != ErrorCodes.NoError)
                 return;
         }
 

@@ -60,7 +60,7 @@ namespace WinNcTestApp
                 // Skipping here leaves the drive parameters, the axis and the regulator as they
                 // were, but the second block below still refreshes every sub-object from the new
                 // data.
-                if (_server == null || _server.ConnectState != ConnectStates.CONNECTED || _server.NcFunctions == null) return;
+                if (_server == null || _server.ConnectState != ConnectStates.Connected || _server.NcFunctions == null) return;
                 // The regulator is created once, bound to the drive index first seen while
                 // connected. Later calls only refresh it and never rebind it to another index.
                 if (_Regulator == null) _Regulator = new Regulator(_server.NcFunctions, data.uint16_drIndex);
@@ -142,7 +142,7 @@ namespace WinNcTestApp
         public double GetPosFromDiscr(long discr, ref string unit)
         {
             unit = "";
-            CommonMotionType mt = CommonMotionType.COM_MOT_TYPE_LINEAR;
+            CommonMotionType mt = CommonMotionType.Linear;
             if (_ax != null)
             {
                 mt = _ax.MotionType;
@@ -167,7 +167,7 @@ namespace WinNcTestApp
         public double GetVelFromDiscr(long discr, ref string unit)
         {
             unit = "";
-            CommonMotionType mt = CommonMotionType.COM_MOT_TYPE_LINEAR;
+            CommonMotionType mt = CommonMotionType.Linear;
             if (_ax != null)
             {
                 mt = _ax.MotionType;

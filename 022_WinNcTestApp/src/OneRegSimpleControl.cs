@@ -50,20 +50,20 @@ namespace WinNcTestApp {
 		}
 		//-------------------------------------------------
 		protected virtual void AddParamIndexes() {
-			_param_indexes_list.Add(RegParamIndexes.MASS);
-			_param_indexes_list.Add(RegParamIndexes.G1);
-			_param_indexes_list.Add(RegParamIndexes.G3);
-			_param_indexes_list.Add(RegParamIndexes.DF_SPEED_P);
-			_param_indexes_list.Add(RegParamIndexes.DF_SPEED_TI);
-			_param_indexes_list.Add(RegParamIndexes.DF_SPEED_TD);
-			_param_indexes_list.Add(RegParamIndexes.CURR_CUTOFF);
-			_param_indexes_list.Add(RegParamIndexes.ET_IQ_P);
-			_param_indexes_list.Add(RegParamIndexes.ET_IQ_TI);
-			_param_indexes_list.Add(RegParamIndexes.ET_ID_P);
-			_param_indexes_list.Add(RegParamIndexes.ET_ID_TI);
-			_param_indexes_list.Add(RegParamIndexes.UD_AD_TI);
-			_param_indexes_list.Add(RegParamIndexes.UD_AD_P);
-			_param_indexes_list.Add(RegParamIndexes.PTRN_GEN_SCALE);
+			_param_indexes_list.Add(RegParamIndexes.RPI_InputUnbalance);
+			_param_indexes_list.Add(RegParamIndexes.RPI_RestrictDeltaForCycle);
+			_param_indexes_list.Add(RegParamIndexes.RPI_AddK);
+			_param_indexes_list.Add(RegParamIndexes.RPI_RestrictDeltaForTime);
+			_param_indexes_list.Add(RegParamIndexes.RPI_AddCmdAccel);
+			_param_indexes_list.Add(RegParamIndexes.RPI_AddCmdVel);
+			_param_indexes_list.Add(RegParamIndexes.RPI_NullCmdVelComplete);
+			_param_indexes_list.Add(RegParamIndexes.RPI_OutUnbalanceType);
+			_param_indexes_list.Add(RegParamIndexes.RPI_PID_delta_src_cmd);
+			_param_indexes_list.Add(RegParamIndexes.RPI_PID_delta_src_cur);
+			_param_indexes_list.Add(RegParamIndexes.RPI_DryFrictionCompensType);
+			_param_indexes_list.Add(RegParamIndexes.RPI_DryFrictionCompensTimeMks_L);
+			_param_indexes_list.Add(RegParamIndexes.RPI_DryFrictionCompensAddK_L);
+			_param_indexes_list.Add(RegParamIndexes.RPI_DryFrictionCompensAddPos_L);
 		}
 		//-------------------------------------------------
 		protected virtual void FillControl() {
@@ -253,12 +253,12 @@ namespace WinNcTestApp {
 					return;
 			}
 			// The local copy is already updated here, even when there is no connection.
-			if(_server != null && _server.ConnectState == ConnectStates.CONNECTED && _server.NcFunctions != null)
+			if(_server != null && _server.ConnectState == ConnectStates.Connected && _server.NcFunctions != null)
 			{
 				// The controller's current regulator is read first, so fields not shown in the
 				// grid keep the controller's values; only the type and the listed parameters are
 				// overlaid.
-				if(DrvCommandUtilites.GetRegulator(_server.NcFunctions, _one_reg_drive_index, ref drv_reg) == ErrorCodes.NC_OK) {
+				if(DrvCommandUtilites.GetRegulator(_server.NcFunctions, _one_reg_drive_index, ref drv_reg) == ErrorCodes.NoError) {
 					drv_reg.type = _cur_dri_data.RegulatorType;
 					for(int i = 0; i < _param_indexes_list.Count; i++) {
 						RegParamIndexes rpi = _param_indexes_list[i];
@@ -277,7 +277,7 @@ namespace WinNcTestApp {
 		//-------------------------------------------------
 		public override void NcDataUpdate() {
 			if(_server == null ||
-				_server.ConnectState != ConnectStates.CONNECTED ||
+				_server.ConnectState != ConnectStates.Connected ||
 				_server.NcFunctions == null
 			) {
 				return;
@@ -286,7 +286,7 @@ namespace WinNcTestApp {
 			try {
 				//-------------
 				ErrorCodes err = DrvCommandUtilites.GetDrvRegInfo(_server.NcFunctions, _one_reg_drive_index, ref _new_dri_data);
-				if(err != ErrorCodes.NC_OK) {
+				if(err != ErrorCodes.NoError) {
 					return;
 				}
 				//-------------
@@ -294,7 +294,7 @@ namespace WinNcTestApp {
 				err = MarshalHelper.CompareStruct(_cur_dri_data, _new_dri_data, out flag);
 				// Continues only when the structures differ. A local edit the controller did not
 				// take is replaced on the next poll by the controller's value.
-				if(err != ErrorCodes.NC_OK || flag == false) {
+				if(err != ErrorCodes.NoError || flag == false) {
 					return;
 				}
 				_data_changed = true;

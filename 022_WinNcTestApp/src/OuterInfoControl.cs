@@ -88,7 +88,7 @@ namespace WinNcTestApp
 
 		private void timer1_Tick(object sender, EventArgs e)
 		{
-			if (!IsHandleCreated || !base.Visible || _Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.ConnectSuccess || !checkBox_update.Checked)
+			if (!IsHandleCreated || !base.Visible || _Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected || !checkBox_update.Checked)
 			{
 				return;
 			}

@@ -116,12 +116,12 @@ namespace WinNcTestApp
         {
             // Обязательно базовый класс первым
             ErrorCodes err = base.InitControl(server, activate);
-            if (err != ErrorCodes.eNoError)
+            if (err != ErrorCodes.NoError)
             {
                 return err;
             }
 
-            return ErrorCodes.eNoError;
+            return ErrorCodes.NoError;
         }
 
         protected override void ReallocateControls()
@@ -157,7 +157,7 @@ namespace WinNcTestApp
             // Without a handle or a live connection the grid keeps its last values rather than
             // being blanked.
             if (_Server == null || _Server.NcFunctions == null || !this.IsHandleCreated ||
-                _Server.ConnectState != ConnectStates.eConnected)
+                _Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -169,7 +169,7 @@ namespace WinNcTestApp
                     string filename;
                     // If reading a slot fails, only that row is skipped and it keeps its previous
                     // text.
-                    if (_Server.NcFunctions.GetProgTableItem((uint)(i + 1), out filename) != ErrorCodes.eNoError)
+                    if (_Server.NcFunctions.GetProgTableItem((uint)(i + 1), out filename) != ErrorCodes.NoError)
                     {
                         continue;
                     }
@@ -209,7 +209,7 @@ namespace WinNcTestApp
                         return;
                     }
 
-                    if (_Server == null || _Server.ConnectState != ConnectStates.eConnected ||
+                    if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                         _Server.NcFunctions == null)
                     {
                         return;
@@ -224,7 +224,7 @@ namespace WinNcTestApp
 
         private void dataGridView1_DragOver(object sender, DragEventArgs e)
         {
-            if (_Server == null || _Server.ConnectState != ConnectStates.eConnected ||
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                 _Server.NcFunctions == null)
             {
                 e.Effect = DragDropEffects.None;
@@ -271,7 +271,7 @@ namespace WinNcTestApp
                 return;
             }
 
-            if (_Server == null || _Server.ConnectState != ConnectStates.eConnected ||
+            if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                 _Server.NcFunctions == null)
             {
                 return;
@@ -347,7 +347,7 @@ namespace WinNcTestApp
                     return;
                 }
 
-                if (_Server == null || _Server.ConnectState != ConnectStates.eConnected ||
+                if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                     _Server.NcFunctions == null)
                 {
                     return;

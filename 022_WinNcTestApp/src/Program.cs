@@ -29,18 +29,18 @@ namespace WinNcTestApp
                     {
                         System.Windows.Forms.MessageBox.Show("Ошибка при загрузке конфигурации");
 
-                        return CfgState.ERROR;
+                        return CfgState.Edit;
                     }
                 }
                 catch (Exception)
                 {
                     System.Windows.Forms.MessageBox.Show("Ошибка при загрузке конфигурации");
 
-                    return CfgState.ERROR;
+                    return CfgState.Edit;
                 }
             }
 
-            return CfgState.ERROR;
+            return CfgState.Edit;
         }
 
         public override ErrorCodes SaveToFile()
@@ -60,7 +60,7 @@ namespace WinNcTestApp
                         {
                             System.Windows.Forms.MessageBox.Show("Ошибка при сохранении конфигурации");
 
-                            return ErrorCodes.ERROR;
+                            return ErrorCodes.GenericError;
                         }
                     }
                     catch (Exception ex)
@@ -71,12 +71,12 @@ namespace WinNcTestApp
 
                         System.Windows.Forms.MessageBox.Show("Ошибка при сохранении конфигурации");
 
-                        return ErrorCodes.ERROR;
+                        return ErrorCodes.GenericError;
                     }
                 }
             }
 
-            return ErrorCodes.SUCCESS;
+            return ErrorCodes.NoError;
         }
     }
 }

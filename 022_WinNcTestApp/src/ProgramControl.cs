@@ -628,7 +628,7 @@ namespace WinNcTestApp
                     _server.NcFunctions == null ||
                     _activeChannel == null ||
                     _server.ConnectState != ConnectStates.Connected ||
-                    _activeChannel.State != ChannelStates.NC_EXEC_RUN)
+                    _activeChannel.State != ChannelStates.Run)
                 {
                     is_search_avail = false;
                 }
@@ -856,7 +856,7 @@ namespace WinNcTestApp
                 _activeChannel == null ||
                 fpi == null)
             {
-                return ErrorCodes.NcFunctionProhibited;
+                return ErrorCodes.Error_unsuitable_state;
             }
 
             // Checks run in a fixed order: missing objects give NcFunctionProhibited, a channel
@@ -866,12 +866,12 @@ namespace WinNcTestApp
                 !fpi.IsLineValid ||
                 strategy == SearchStrategy.Unknown)
             {
-                return ErrorCodes.InvalidArgs;
+                return ErrorCodes.BadArgs;
             }
 
             if (_server.ConnectState != ConnectStates.Connected)
             {
-                return ErrorCodes.NotConnectToServer;
+                return ErrorCodes.TransferError;
             }
 
             DRV_DATA_FPOS_T reperc_fpos = new DRV_DATA_FPOS_T();

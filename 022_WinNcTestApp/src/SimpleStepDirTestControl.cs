@@ -141,18 +141,18 @@ namespace WinNcTestApp
 		/// Выполнить инициализацию управления после того, как задан сервер.
 		/// </summary>
 		/// <returns>
-		/// ErrorCodes.NO_ERROR - если нет ошибки;
-		/// ErrorCodes.SERVER_NOT_EXIST - если не было вызовано SetServer;
+		/// ErrorCodes.NoError - если нет ошибки;
+		/// ErrorCodes.TransferError - если не было вызовано SetServer;
 		/// другие - внутренние ошибки библиотеки управления.
 		/// </returns>
 		protected override ErrorCodes InternalInitControl()
 		{
 			if (_Server == null)
 			{
-				return ErrorCodes.SERVER_NOT_EXIST;
+				return ErrorCodes.TransferError;
 			}
 			UpdateControls();
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 
 		/// <summary>
@@ -242,14 +242,14 @@ namespace WinNcTestApp
 				// Only the drive number is copied into the query, so the operator's edited steps
 				// and period are not overwritten while no test runs.
 				tmp_test_data.drive_num = _holder._test_data.drive_num;
-				if (_Server.NcFunctions.GetTestData(ref tmp_test_data) != ErrorCodes.NO_ERROR)
+				if (_Server.NcFunctions.GetTestData(ref tmp_test_data) != ErrorCodes.NoError)
 				{
 					button_start.Enabled = false;
 					button_stop.Enabled = false;
 					return;
 				}
 				_holder._test_data.test_kind = tmp_test_data.test_kind;
-				if (_holder._test_data.test_kind != TestKinds.NO_TEST)
+				if (_holder._test_data.test_kind != TestKinds.None)
 				{ // Тест выполняется - возможно его еще можно остановить.
 					// These setters call UpdateControls again when the value differs, so this
 					// method is re-entered. The setters' early return on equal values ends that.
@@ -291,7 +291,7 @@ namespace WinNcTestApp
 			{
 				_control = control;
 				_test_data = new TestData_t();
-				_test_data.test_kind = TestKinds.NO_TEST;
+				_test_data.test_kind = TestKinds.None;
 				_test_data.drive_num = 1;
 				_test_data.step_count = 200;
 				_test_data.step_mks = 10000;
@@ -408,14 +408,14 @@ namespace WinNcTestApp
 				return;
 			}
 
-			TestKinds test_kind = _with_reverse ? TestKinds.SIMPLE_SD_TEST_WITH_REVERSE : TestKinds.SIMPLE_SD_TEST;
+			TestKinds test_kind = _with_reverse ? TestKinds.StepDirMotionWithReverse : TestKinds.StepDirMotion;
 			_holder._test_data.test_kind = test_kind;
 			// The controller may rewrite test_kind. If it differs from the requested kind, the
 			// start is treated as failed even when RunTest reports no error.
-			if (_Server.NcFunctions.RunTest(ref _holder._test_data) != ErrorCodes.NO_ERROR
+			if (_Server.NcFunctions.RunTest(ref _holder._test_data) != ErrorCodes.NoError
 				|| _holder._test_data.test_kind != test_kind)
 			{ // Запуск не произошел.
-				_holder._test_data.test_kind = TestKinds.NO_TEST;
+				_holder._test_data.test_kind = TestKinds.None;
 				InternalUpdateControls();
 				return;
 			}
@@ -429,9 +429,9 @@ namespace WinNcTestApp
 		{
 			// The stop request is sent through RunTest with kind NO_TEST and the holder's current
 			// parameters.
-			if (_holder._test_data.test_kind != TestKinds.NO_TEST)
+			if (_holder._test_data.test_kind != TestKinds.None)
 			{
-				_holder._test_data.test_kind = TestKinds.NO_TEST;
+				_holder._test_data.test_kind = TestKinds.None;
 				_Server.NcFunctions.RunTest(ref _holder._test_data);
 			}
 			timer1.Stop();
@@ -441,7 +441,7 @@ namespace WinNcTestApp
 		private void timer1_Tick(object sender, EventArgs e)
 		{
 			if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected
-				|| _holder._test_data.test_kind == TestKinds.NO_TEST)
+				|| _holder._test_data.test_kind == TestKinds.None)
 			{
 				timer1.Stop();
 				InternalUpdateControls();
@@ -450,11 +450,11 @@ namespace WinNcTestApp
 
 			// This overwrites the whole holder data with the controller's values. A query error is
 			// treated the same as the test having ended.
-			if (_Server.NcFunctions.GetTestData(ref _holder._test_data) != ErrorCodes.NO_ERROR
-				|| _holder._test_data.test_kind == TestKinds.NO_TEST)
+			if (_Server.NcFunctions.GetTestData(ref _holder._test_data) != ErrorCodes.NoError
+				|| _holder._test_data.test_kind == TestKinds.None)
 			{ // Скончился тест - обновляем.
 				timer1.Stop();
-				_holder._test_data.test_kind = TestKinds.NO_TEST;
+				_holder._test_data.test_kind = TestKinds.None;
 				InternalUpdateControls();
 			}
 		}

@@ -90,7 +90,7 @@ namespace WinNcTestApp
 
 			// Проверка возможности ввода в модуль NC функций.
 			if ( (_server==null) ||
-				(_server.ConnectState!=ConnectStates.CONNECT))
+				(_server.ConnectState!=ConnectStates.Connected))
 			{
 				return;
 			}
@@ -117,7 +117,7 @@ namespace WinNcTestApp
 
 			// Проверка возможности ввода в модуль NC функций.
 			if ( (_server==null) ||
-				(_server.ConnectState!=ConnectStates.CONNECT))
+				(_server.ConnectState!=ConnectStates.Connected))
 			{
 				return;
 			}
@@ -146,7 +146,7 @@ namespace WinNcTestApp
 				// Проверка можно ли работать с элементом управления.
 				if ((IsHandleCreated==false)
 					|| (this._server==null)
-					|| (_server.ConnectState!=ConnectStates.CONNECT)
+					|| (_server.ConnectState!=ConnectStates.Connected)
 					|| (this._server.NcFunctions==null)
 					|| (this._server.ChanList==null))
 				{
@@ -349,7 +349,7 @@ namespace WinNcTestApp
 		{
 			// Проверка входных аргументов.
 			if ( (this._server==null)||
-				(_server.ConnectState!=ConnectStates.CONNECT)||
+				(_server.ConnectState!=ConnectStates.Connected)||
 				(_server.NcFunctions==null)||
 				(channel==null)||
 				(parentNode==null))
@@ -367,7 +367,7 @@ namespace WinNcTestApp
 
 			// Информация о числе переменных в канале.
 			if (_server.NcFunctions.GetChannelVarCount(channel.Number,out var_count)
-				!=ErrorCodes.No)
+				!=ErrorCodes.NoError)
 			{
 				// A failed count query leaves the existing child nodes as they are.
 				return false;
@@ -389,7 +389,7 @@ namespace WinNcTestApp
 			{
 				// Получение информации о переменной канала по его порядковому номеру.
 				if (_server.NcFunctions.GetChannelVarAt(channel.Number,i,out var)
-					!=ErrorCodes.No)
+					!=ErrorCodes.NoError)
 				{
 					return false;
 				}
@@ -478,17 +478,17 @@ namespace WinNcTestApp
 			// Номер переменной в списке.
 			uint var_index = 0;
 			// Тип переменныые.
-			SysVarTypes var_type = SysVarTypes.WinNcInt;
+			SysVarTypes var_type = SysVarTypes.SINT_64;
 			
 			// Моссив переменных начинается со всех целочисленных и лишь потом вещественных.
 			if (e.RowIndex<PcNcConstants.PERM_INT_VARS_COUNT_C)
 			{
-				var_type = SysVarTypes.WinNcInt;
+				var_type = SysVarTypes.SINT_64;
 				var_index = (uint)(e.RowIndex);
 			}
 			else
 			{
-				var_type = SysVarTypes.WinNcDouble;
+				var_type = SysVarTypes.DOUBLE;
 				// Rows past the integer block map back to a zero-based double index. With 10
 				// integer variables, row 10 is double index 0.
 				var_index = (uint)(e.RowIndex - PcNcConstants.PERM_INT_VARS_COUNT_C);
@@ -501,7 +501,7 @@ namespace WinNcTestApp
 			if (e.ColumnIndex==0)
 			{
 				string str = "$";
-				if (var_type==SysVarTypes.WinNcInt)
+				if (var_type==SysVarTypes.SINT_64)
 				{
 					str +="iPerm";
 				}
@@ -523,10 +523,10 @@ namespace WinNcTestApp
 				long long_value = 0;
 				double double_value = 0;
 
-				if (var_type==SysVarTypes.WinNcInt)
+				if (var_type==SysVarTypes.SINT_64)
 				{
 					if (SysVarUtilites.ReadIntPermVar(_server,var_index,
-						ref long_value)==ErrorCodes.No)
+						ref long_value)==ErrorCodes.NoError)
 					{
 						e.Value = long_value.ToString();
 					}
@@ -538,7 +538,7 @@ namespace WinNcTestApp
 				else
 				{
 					if (SysVarUtilites.ReadDblPermVar(_server,var_index,
-						ref double_value)==ErrorCodes.No)
+						ref double_value)==ErrorCodes.NoError)
 					{
 						e.Value = double_value.ToString();
 					}
@@ -571,17 +571,17 @@ namespace WinNcTestApp
 			// Номер переменной в списке.
 			uint var_index = 0;
 			// Тип переменныые.
-			SysVarTypes var_type = SysVarTypes.WinNcInt;
+			SysVarTypes var_type = SysVarTypes.SINT_64;
 
 			// Моссив переменных начинается со всех целочисленных и лишь потом вещественных.
 			if (e.RowIndex<PcNcConstants.PERM_INT_VARS_COUNT_C)
 			{
-				var_type = SysVarTypes.WinNcInt;
+				var_type = SysVarTypes.SINT_64;
 				var_index = (uint)(e.RowIndex);
 			}
 			else
 			{
-				var_type = SysVarTypes.WinNcDouble;
+				var_type = SysVarTypes.DOUBLE;
 				var_index = (uint)(e.RowIndex - PcNcConstants.PERM_INT_VARS_COUNT_C);
 			}
 
@@ -595,7 +595,7 @@ namespace WinNcTestApp
 				// Являестя ли тип значения в ячейке строковым?.
 				str_value = (string)(this.dataGridView_permVars[e.ColumnIndex,e.RowIndex].EditedFormattedValue);
 
-				if (var_type==SysVarTypes.WinNcInt)
+				if (var_type==SysVarTypes.SINT_64)
 				{
 					long long_value = 0;
 					if (long.TryParse(str_value,out long_value)==false)
@@ -606,11 +606,11 @@ namespace WinNcTestApp
 					// Допишем новое значение после чего само значение индикатора
 					// не надо изменть.
 					if (SysVarUtilites.WriteIntPermVar(_server,var_index,
-						ref long_value) != ErrorCodes.No)
+						ref long_value) != ErrorCodes.NoError)
 					{
 						// Записать не удалось - восстанавливаем значение системной переменной.
 						if (SysVarUtilites.ReadIntPermVar(_server,var_index,
-							ref long_value)==ErrorCodes.No)
+							ref long_value)==ErrorCodes.NoError)
 						{
 							// After a rejected write the cell is reset to the value the controller
 							// still holds. If that read also fails, the typed text stays in the
@@ -632,11 +632,11 @@ namespace WinNcTestApp
 					// Допишем новое значение после чего само значение индикатора
 					// не надо изменть.
 					if (SysVarUtilites.WriteDblPermVar(_server,var_index,
-						ref double_value) != ErrorCodes.No)
+						ref double_value) != ErrorCodes.NoError)
 					{
 						// Записать не удалось - восстанавливаем значение системной переменной.
 						if (SysVarUtilites.ReadDblPermVar(_server,var_index,
-							ref double_value)==ErrorCodes.No)
+							ref double_value)==ErrorCodes.NoError)
 						{
 							this.dataGridView_permVars[e.ColumnIndex,e.RowIndex].Value = double_value.ToString();
 						}
@@ -735,7 +735,7 @@ namespace WinNcTestApp
 			if ( (chan==null)||(var==null)||
 				(this._server==null)||
 				(_server.NcFunctions==null)||
-				(_server.ConnectState!=ConnectStates.CONNECT))
+				(_server.ConnectState!=ConnectStates.Connected))
 			{
 				return;
 			}
@@ -754,13 +754,13 @@ namespace WinNcTestApp
 			if ( (chan==null)||(var==null)||
 				(this._server==null)||
 				(_server.NcFunctions==null)||
-				(_server.ConnectState!=ConnectStates.CONNECT))
+				(_server.ConnectState!=ConnectStates.Connected))
 			{
 				return;
 			}
 
 			// Вызов функции удаления обрабочтика переменной.
-			if (_server.NcFunctions.DeleteChannelVar(chan.Number,var.VarAlias)!=ErrorCodes.No)
+			if (_server.NcFunctions.DeleteChannelVar(chan.Number,var.VarAlias)!=ErrorCodes.NoError)
 			{
 				// Сообщение о том, мы что-то не то сделали.
 				MessageBox.Show("Ошибка при удалении переменной.");

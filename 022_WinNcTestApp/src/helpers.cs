@@ -8,6 +8,7 @@ using System.Security.Principal;
 using System.Windows.Forms;
 
 using EvvaVo;
+using DravoTra;
 using System.Text;
 using System.Runtime.InteropServices;
 
@@ -362,10 +363,10 @@ namespace WinNcTestApp
 
             if (!_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -385,7 +386,7 @@ namespace WinNcTestApp
                 buf_size = data.GetSizeInBytes();
                 buf = new byte[buf_size];
                 retVal = data.WriteToBuffer(buf, ref startIndex);
-                if (retVal != ErrorCodes.NoErrors)
+                if (retVal != ErrorCodes.NoError)
                 {
                     return retVal;
                 }
@@ -396,14 +397,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -430,15 +431,15 @@ namespace WinNcTestApp
             {
                 // Any exception, including one thrown by serialization, comes back as
                 // ERR_INTERNAL.
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -451,10 +452,10 @@ namespace WinNcTestApp
 
             if (!_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -474,7 +475,7 @@ namespace WinNcTestApp
                 buf_size = data.GetSizeInBytes();
                 buf = new byte[buf_size];
                 retVal = data.WriteToBuffer(buf, ref startIndex);
-                if (retVal != ErrorCodes.NoErrors)
+                if (retVal != ErrorCodes.NoError)
                 {
                     return retVal;
                 }
@@ -482,14 +483,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -512,15 +513,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -533,10 +534,10 @@ namespace WinNcTestApp
         {
             if (data == null || !_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -554,7 +555,7 @@ namespace WinNcTestApp
                 buf_size = data.GetSizeInBytes();
                 buf = new byte[buf_size];
                 retVal = data.WriteToBuffer(buf, ref startIndex);
-                if (retVal != ErrorCodes.NoErrors)
+                if (retVal != ErrorCodes.NoError)
                 {
                     return retVal;
                 }
@@ -562,14 +563,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -592,15 +593,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -611,10 +612,10 @@ namespace WinNcTestApp
         {
             if (data == null || !_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -632,7 +633,7 @@ namespace WinNcTestApp
                 buf_size = data.GetSizeInBytes();
                 buf = new byte[buf_size];
                 retVal = data.WriteToBuffer(buf, ref startIndex);
-                if (retVal != ErrorCodes.NoErrors)
+                if (retVal != ErrorCodes.NoError)
                 {
                     return retVal;
                 }
@@ -640,14 +641,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -670,15 +671,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -689,10 +690,10 @@ namespace WinNcTestApp
         {
             if (data == null || !_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -710,7 +711,7 @@ namespace WinNcTestApp
                 buf_size = data.GetSizeInBytes();
                 buf = new byte[buf_size];
                 retVal = data.WriteToBuffer(buf, ref startIndex);
-                if (retVal != ErrorCodes.NoErrors)
+                if (retVal != ErrorCodes.NoError)
                 {
                     return retVal;
                 }
@@ -718,14 +719,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -748,15 +749,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -768,10 +769,10 @@ namespace WinNcTestApp
         {
             if (!_isLoaded)
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Формируем буфер для передачи запроса в драйвер
 
@@ -795,14 +796,14 @@ namespace WinNcTestApp
                 inBuffer = Marshal.AllocHGlobal(buf_size);
                 if (inBuffer == IntPtr.Zero)
                 {
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 outBuffer = Marshal.AllocHGlobal(buf_size);
                 if (outBuffer == IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(inBuffer);
-                    return ErrorCodes.ERR_INTERNAL;
+                    return ErrorCodes.GenericError;
                 }
 
                 // Передаём в драйвер запрос
@@ -825,7 +826,7 @@ namespace WinNcTestApp
                     }
                     catch
                     {
-                        retVal = ErrorCodes.ERR_INTERNAL;
+                        retVal = ErrorCodes.GenericError;
                     }
                 }
 
@@ -833,15 +834,15 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_INTERNAL;
+                return ErrorCodes.GenericError;
             }
 
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
     }
 
@@ -854,7 +855,7 @@ namespace WinNcTestApp
         /// </summary>
         public ErrorCodes ReadPort(ulong address, ref uint value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData read_port_data = new NcDriverPortData();
             read_port_data.Address = address;
@@ -863,14 +864,14 @@ namespace WinNcTestApp
             // Calls the base overload that takes the whole NcDriverPortData; that overload
             // serializes the request and performs the exchange.
             retVal = ReadPort(ref read_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
             value = read_port_data.Dword;
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -878,21 +879,21 @@ namespace WinNcTestApp
         /// </summary>
         public ErrorCodes ReadPort(ulong address, ref UInt16 value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData read_port_data = new NcDriverPortData();
             read_port_data.Address = address;
             read_port_data.Word = 0;
 
             retVal = ReadPort(ref read_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
             value = read_port_data.Word;
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -900,21 +901,21 @@ namespace WinNcTestApp
         /// </summary>
         public ErrorCodes ReadPort(ulong address, ref byte value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData read_port_data = new NcDriverPortData();
             read_port_data.Address = address;
             read_port_data.Byte = 0;
 
             retVal = ReadPort(ref read_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
             value = read_port_data.Byte;
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -922,53 +923,53 @@ namespace WinNcTestApp
         /// </summary>
         public ErrorCodes WritePort(ulong address, uint value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData write_port_data = new NcDriverPortData();
             write_port_data.Address = address;
             write_port_data.Dword = value;
 
             retVal = WritePort(ref write_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         public ErrorCodes WritePort(ulong address, UInt16 value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData write_port_data = new NcDriverPortData();
             write_port_data.Address = address;
             write_port_data.Word = value;
 
             retVal = WritePort(ref write_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         public ErrorCodes WritePort(ulong address, byte value)
         {
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             NcDriverPortData write_port_data = new NcDriverPortData();
             write_port_data.Address = address;
             write_port_data.Byte = value;
 
             retVal = WritePort(ref write_port_data);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
     }
 
@@ -1157,31 +1158,31 @@ namespace WinNcTestApp
         {
             if (server == null ||
                 server.NcFunctions == null ||
-                server.ConnectState != ConnectStates.csConnected)
+                server.ConnectState != ConnectStates.Connected)
             {
-                return ErrorCodes.ERR_INVALID_PARAM;
+                return ErrorCodes.BadArgs;
             }
 
-            server.NcFunctions.SetMeasControl(DiagMeasureControl.EraseMeasure);
-            server.NcFunctions.SetMeasControl(DiagMeasureControl.EnableMeasure);
+            server.NcFunctions.SetMeasControl(DiagMeasureControl.Clear);
+            server.NcFunctions.SetMeasControl(DiagMeasureControl.Start);
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes EndMeasure(AbstractServer server)
         {
             if (server == null ||
                 server.NcFunctions == null ||
-                server.ConnectState != ConnectStates.csConnected)
+                server.ConnectState != ConnectStates.Connected)
             {
-                return ErrorCodes.ERR_INVALID_PARAM;
+                return ErrorCodes.BadArgs;
             }
 
             // Only turns recording off. The collected data stays in the controller until the next
             // BeginMeasure.
-            server.NcFunctions.SetMeasControl(DiagMeasureControl.DisableMeasure);
+            server.NcFunctions.SetMeasControl(DiagMeasureControl.Stop);
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         public delegate void DlgMeasUtilites(MeasViewHelper mvh, string value);
@@ -1196,12 +1197,12 @@ namespace WinNcTestApp
             if (mvh == null ||
                 mvh.Server == null ||
                 mvh.Server.NcFunctions == null ||
-                mvh.Server.ConnectState != ConnectStates.csConnected)
+                mvh.Server.ConnectState != ConnectStates.Connected)
             {
-                return ErrorCodes.ERR_INVALID_PARAM;
+                return ErrorCodes.BadArgs;
             }
 
-            mvh.Server.NcFunctions.SetMeasControl(DiagMeasureControl.DisableMeasure);
+            mvh.Server.NcFunctions.SetMeasControl(DiagMeasureControl.Stop);
 
             if (mvh.Parent != null && mvh.Parent.InvokeRequired)
             {
@@ -1215,7 +1216,7 @@ namespace WinNcTestApp
                 ShowDialogThreadProc(mvh, title);
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         protected static void ShowDialogThreadProc(MeasViewHelper mvh, string title)
@@ -1225,7 +1226,7 @@ namespace WinNcTestApp
             if (mvh == null ||
                 mvh.Server == null ||
                 mvh.Server.NcFunctions == null ||
-                mvh.Server.ConnectState != ConnectStates.csConnected)
+                mvh.Server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
@@ -1338,28 +1339,28 @@ namespace WinNcTestApp
         {
             if (_server == null ||
                 _server.NcFunctions == null ||
-                _server.ConnectState != ConnectStates.csConnected)
+                _server.ConnectState != ConnectStates.Connected)
             {
-                return ErrorCodes.ERR_NC_NOT_CONNECTED;
+                return ErrorCodes.TransferError;
             }
 
             if (_form == null)
             {
-                return ErrorCodes.ERR_INVALID_PARAM;
+                return ErrorCodes.BadArgs;
             }
 
-            ErrorCodes retVal = ErrorCodes.NoErrors;
+            ErrorCodes retVal = ErrorCodes.NoError;
 
             // Получаем данные измерения из ядра
             retVal = _ncMeasure.Init(_server);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
                 return retVal;
             }
             retVal = _ncMeasure.ReadMeasure(null);
-            if (retVal != ErrorCodes.NoErrors)
+            if (retVal != ErrorCodes.NoError)
             {
-                if (retVal == ErrorCodes.NC_MEASURE_PARTIALLY)
+                if (retVal == ErrorCodes.OperationResultIncomplete)
                 {
                     MessageBox.Show("Не удалось прочитать часть данных измерения; результаты могут быть недостоверны",
                         "Чтение данных из ядра",
@@ -1414,10 +1415,10 @@ namespace WinNcTestApp
             }
             catch
             {
-                return ErrorCodes.ERR_DLG;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NoErrors;
+            return ErrorCodes.NoError;
         }
 
         // Вызывать только через Invoke контрола _parent

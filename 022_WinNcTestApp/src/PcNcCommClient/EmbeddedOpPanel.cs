@@ -267,7 +267,7 @@ namespace PcNcCommClient
                 fkeyButtonList == null ||
                 mkeyButtonList == null)
             {
-                return EvvaVo.ErrorCodes.BadArg;
+                return EvvaVo.ErrorCodes.BadArgs;
             }
 
             if (this.panelData == null)
@@ -276,7 +276,7 @@ namespace PcNcCommClient
             }
 
             if (this.panelData == null)
-                return EvvaVo.ErrorCodes.BadArg;
+                return EvvaVo.ErrorCodes.BadArgs;
 
             int i = 0;
             Button b = null;
@@ -290,7 +290,7 @@ namespace PcNcCommClient
             {
                 b = new Button();
                 if (b == null)
-                    return EvvaVo.ErrorCodes.BadArg;
+                    return EvvaVo.ErrorCodes.BadArgs;
 
                 this.Controls.Add(b);
 
@@ -300,7 +300,7 @@ namespace PcNcCommClient
 
                 mkb = new MKeyButton(this, b, i);
                 if (mkb == null)
-                    return EvvaVo.ErrorCodes.BadArg;
+                    return EvvaVo.ErrorCodes.BadArgs;
 
                 mkeyButtonList.Add(mkb);
 
@@ -312,7 +312,7 @@ namespace PcNcCommClient
             {
                 b = new Button();
                 if (b == null)
-                    return EvvaVo.ErrorCodes.BadArg;
+                    return EvvaVo.ErrorCodes.BadArgs;
 
                 this.Controls.Add(b);
 
@@ -321,7 +321,7 @@ namespace PcNcCommClient
 
                 fkb = new FKeyButton(this, b, i);
                 if (fkb == null)
-                    return EvvaVo.ErrorCodes.BadArg;
+                    return EvvaVo.ErrorCodes.BadArgs;
 
                 fkeyButtonList.Add(fkb);
 
@@ -331,7 +331,7 @@ namespace PcNcCommClient
             //label
             this.label = new System.Windows.Forms.Label();
             if (this.label == null)
-                return EvvaVo.ErrorCodes.BadArg;
+                return EvvaVo.ErrorCodes.BadArgs;
 
             this.Controls.Add(this.label);
 
@@ -341,7 +341,7 @@ namespace PcNcCommClient
 
             infoString.UpdateText();
 
-            return EvvaVo.ErrorCodes.OK;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         private void buttonM_MouseDown(object sender, MouseEventArgs e)
@@ -378,7 +378,7 @@ namespace PcNcCommClient
         {
             get
             {
-                return EvvaVo.NcPanelKind.System_EMbedded;
+                return EvvaVo.NcPanelKind.Embedded;
             }
         }
 

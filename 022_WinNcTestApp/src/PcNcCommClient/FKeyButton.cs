@@ -27,7 +27,7 @@ namespace PcNcCommClient
         }
 
         public event EventHandler<EventArgs> ChangeKeyState;
-        private KeyStateFlags state = KeyStateFlags.Null;
+        private KeyStateFlags state = KeyStateFlags.Empty;
         public KeyStateFlags State
         {
             get { return this.state; }

@@ -33,7 +33,7 @@ namespace PcNcCommClient
             get { return this.btn_index; }
         }
 
-        protected KeyStateFlags state = KeyStateFlags.Null;
+        protected KeyStateFlags state = KeyStateFlags.Empty;
         internal virtual void SetKeyState(KeyStateFlags state)
         {
             // A repeated state is ignored, so the caption is only refreshed on a real change.
