@@ -3,6 +3,7 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 using EvvaVo;
+using PcNcTerminalCommon;
 
 namespace WinNcTestApp
 {

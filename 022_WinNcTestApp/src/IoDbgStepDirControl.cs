@@ -8,6 +8,7 @@ using System.IO.Ports;
 using System.Timers;
 using System.Diagnostics;
 using EvvaVo;
+using DravoTra;
 
 namespace WinNcTestApp
 {    
@@ -313,11 +314,11 @@ namespace WinNcTestApp
                                         {
                                             if ((drive_data.enable_mask & new_io_data) != 0)
                                             {
-                                                cur_point.ax_data.drive_status |= (UInt16)ShDrvStatus.PowerOn;
+                                                cur_point.ax_data.drive_status |= (UInt16)DriveStatusFlags.PowerOn;
                                             }
                                             else
                                             {
-                                                cur_point.ax_data.drive_status = (UInt16)(cur_point.ax_data.drive_status & ~(Int32)ShDrvStatus.PowerOn);
+                                                cur_point.ax_data.drive_status = (UInt16)(cur_point.ax_data.drive_status & ~(Int32)DriveStatusFlags.PowerOn);
                                             }
                                         }
                                         // The step line level gives ±1 and the dir line level adds

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using EvvaVo;
+using DravoTra;
 
 namespace WinNcTestApp
 {
@@ -618,7 +619,7 @@ namespace WinNcTestApp
                 {
                     document.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><CircleDiagram></CircleDiagram>");
                     docElem = document.DocumentElement;
-                    chanElem = PcNcXmlUtilities.AddChildElement(document, docElem, "Settings");
+                    chanElem = XmlUtils.AddChildElement(document, docElem, "Settings");
 
                     dr1 = comboBox_drive_1.SelectedIndex;
                     dr2 = comboBox_drive_2.SelectedIndex;
@@ -647,33 +648,33 @@ namespace WinNcTestApp
                         return;
                     document.Load(xml_path);
                     docElem = document.DocumentElement;
-                    chanElem = PcNcXmlUtilities.FindChildElement(docElem, "Settings");
+                    chanElem = XmlUtils.FindChildElement(docElem, "Settings");
                     if (chanElem == null)
                         return;
 
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Dr1") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Dr1") as string;
                     if (!String.IsNullOrEmpty(str))
                         dr1 = Int32.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Dr2") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Dr2") as string;
                     if (!String.IsNullOrEmpty(str))
                         dr2 = Int32.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Sign1") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Sign1") as string;
                     if (!String.IsNullOrEmpty(str))
                         sig1 = Int32.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Sign2") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Sign2") as string;
                     if (!String.IsNullOrEmpty(str))
                         sig2 = Int32.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Mul1") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Mul1") as string;
                     if (!String.IsNullOrEmpty(str))
                         mul1 = Int32.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Mul2") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Mul2") as string;
                     if (!String.IsNullOrEmpty(str))
                         mul2 = Int32.Parse(str);
 
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Show1") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Show1") as string;
                     if (!String.IsNullOrEmpty(str))
                         show1 = Boolean.Parse(str);
-                    str = PcNcXmlUtilities.GetAttributeValue(chanElem, "Show2") as string;
+                    str = XmlUtils.GetAttributeValue(chanElem, "Show2") as string;
                     if (!String.IsNullOrEmpty(str))
                         show2 = Boolean.Parse(str);
 

@@ -4,8 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using OAO_Operation_Panel;
 using EvvaVo;
+using DravoTra;
 
 namespace WinNcTestApp
 {
@@ -1385,7 +1385,7 @@ namespace WinNcTestApp
                 for (int i = 0; i < _pointsList.Count; i++)
                 {
                     MotionPointData_t data = _pointsList[i];
-                    System.Xml.XmlElement nD = PcNcXmlUtilities.AddChildElement(document, nodeData, "Point");
+                    System.Xml.XmlElement nD = XmlUtils.AddChildElement(document, nodeData, "Point");
                     // Numbers are written with the current culture's formatting. LoadList reads
                     // them back with the same convention.
                     nD.SetAttribute("posX", data.posX.ToString());
@@ -1578,21 +1578,21 @@ namespace WinNcTestApp
                     if (node == null) continue;
                     MotionPointData_t data = new MotionPointData_t();
                     string strA = "";
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "posX") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "posX") as string;
                     // Parsing uses the current culture, as SaveList's ToString does. A file saved
                     // under a culture with a different decimal separator may not load.
                     data.posX = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "posY") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "posY") as string;
                     data.posY = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "posZ") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "posZ") as string;
                     data.posZ = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "velX") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "velX") as string;
                     data.velX = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "velY") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "velY") as string;
                     data.velY = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "velZ") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "velZ") as string;
                     data.velZ = double.Parse(strA);
-                    strA = PcNcXmlUtilities.GetAttributeValue(node, "Mks") as string;
+                    strA = XmlUtils.GetAttributeValue(node, "Mks") as string;
                     data.time_mks = double.Parse(strA);
                     _pointsList.Add(data);
                 }
