@@ -65,5 +65,55 @@ namespace EvvaVo
             nfi.NumberGroupSeparator = groupSeparator;
             return value.ToString("#,0." + new string('#', decimals), nfi);
         }
+
+        /// <summary>
+        /// Позиция привода в дискретах, переведённая в единицы оси ("12.500 мм").
+        /// </summary>
+        public static string GetFormattedPos(DriveMachParamHolder drive, CommonMotionType cmt, Int32 discr)
+        {
+            double step = drive.GetPosDiscr(cmt, true);
+            return (discr * step).ToString(GetFloatFormat(step), CultureInfo.InvariantCulture) + " " + EnumUtilities.GetPosUnit(cmt);
+        }
+
+        /// <summary>
+        /// Скорость привода в дискретах, переведённая в единицы оси ("50.00 мм/сек").
+        /// </summary>
+        public static string GetFormattedVel(DriveMachParamHolder drive, CommonMotionType cmt, Int32 discr)
+        {
+            double step = drive.GetVelDiscr(cmt, true);
+            return (discr * step).ToString(GetFloatFormat(step), CultureInfo.InvariantCulture) + " " + EnumUtilities.GetVelUnit(cmt);
+        }
+
+        /// <summary>
+        /// Момент в тысячных долях процента от максимального ("12.5 %").
+        /// </summary>
+        public static string GetFormattedTorq(Int16 torq)
+        {
+            return (torq / 1000.0).ToString("F1", CultureInfo.InvariantCulture) + " %";
+        }
+
+        /// <summary>
+        /// Текст позиции и скорости, пока данных привода нет.
+        /// </summary>
+        public static string GetFormattedVelPosStart()
+        {
+            return "---";
+        }
+
+        /// <summary>
+        /// Текст момента, пока данных привода нет.
+        /// </summary>
+        public static string GetFormattedTorqStart()
+        {
+            return "---";
+        }
+
+        /// <summary>
+        /// Тип привода (обработчик прерываний из машинных параметров).
+        /// </summary>
+        public static string GetDrTypeString(byte driveType)
+        {
+            return EnumUtilities.GetDevHandlerString(driveType);
+        }
     }
 }

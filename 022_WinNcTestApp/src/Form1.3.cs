@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using EvvaVo;
+using DravoTra;
 using PcNcCommClient;
 using System.Threading;
 

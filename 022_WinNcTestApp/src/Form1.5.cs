@@ -1,4 +1,5 @@
 using EvvaVo;
+using DravoTra;
 using PcNcCommClient;
 using System;
 using System.Windows.Forms;

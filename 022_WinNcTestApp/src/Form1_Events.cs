@@ -861,7 +861,7 @@ namespace WinNcTestApp
 			if (!CanBeNcWork())
 				return;
 
-			ControlPanelUtilites.PressNcKey(client, (UInt32)EvvaVo.NcPanelButtons.ButtonStop);
+			ControlPanelUtilites.PressNcKey(client, (UInt32)EvvaVo.NcButtonAssignment.Stop);
 		}
 
 		private void button_circle_diag_Click(object sender, EventArgs e)

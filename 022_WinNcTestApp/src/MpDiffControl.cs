@@ -803,7 +803,7 @@ namespace WinNcTestApp
 
                             // The extracted MP entry is read as the raw bytes of NcMachParam_t
                             // starting at offset 0.
-                            if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(ref nfd.data, 0, out m) != ErrorCodes.NoError)
+                            if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(ref nfd.data, 0, ref m) != ErrorCodes.NoError)
                             {
                                 ok = false;
                                 break;
@@ -814,7 +814,7 @@ namespace WinNcTestApp
 
                         case 2:
                         case 5:
-                            ok = LabFileUtilities.ReadStructFromBinFile<NcMachParam_t>(ofd.FileName, out m);
+                            ok = LabFileUtilities.ReadStructFromBinFile<NcMachParam_t>(ofd.FileName, ref m);
                             if (ok)
                                 ncmp = m;
                             break;
@@ -917,7 +917,7 @@ namespace WinNcTestApp
                 {
                     CommitNode(node, ref l, ref r);
                 }
-                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(l, 0, out _MP_L) != ErrorCodes.NoError)
+                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(l, 0, ref _MP_L) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -1351,7 +1351,7 @@ namespace WinNcTestApp
                 Array.Copy(ar, 0, MP_L, _sel_item.Offset, size);
 
                 //Преобразуем MP_L (с интересующей функции) в левую структуру
-                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(MP_L, 0, out _MP_L) != ErrorCodes.NoError)
+                if (MarshalHelper.ByteArrayToStruct<NcMachParam_t>(MP_L, 0, ref _MP_L) != ErrorCodes.NoError)
                 {
                     return;
                 }
