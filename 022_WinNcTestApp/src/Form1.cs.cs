@@ -98,7 +98,7 @@ namespace WinNcTestApp
 
             // The file is read back in a separate transfer session that is closed before the
             // result is examined.
-            ErrorCodes res2 = this.client.FileManager.ReadNcFile(fn, out ncFileContent, sessid, CancellationToken.None);
+            ErrorCodes res2 = this.client.FileManager.ReadNcFile(fn, out _, out ncFileContent, sessid, CancellationToken.None);
 
             this.client.EndOfSession(sessid);
 
@@ -1083,7 +1083,7 @@ namespace WinNcTestApp
             // The file is read inside a session that is closed before the result is checked.
             // Nothing is done with the content apart from checking its length.
             Guid sessid = this.client.StartOfSession(SessionReasons.ReadFile);
-            ErrorCodes res = this.client.FileManager.ReadNcFile(this._selectedFile.FileName, out ncFileContent, sessid, CancellationToken.None);
+            ErrorCodes res = this.client.FileManager.ReadNcFile(this._selectedFile.FileName, out _, out ncFileContent, sessid, CancellationToken.None);
             this.client.EndOfSession(sessid);
 
             if (res != ErrorCodes.NoError)

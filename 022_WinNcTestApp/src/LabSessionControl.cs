@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using EvvaVo;
 
 namespace WinNcTestApp {
-    public class LabSessionControl : AbstractNcBaseControl {
+    public class LabSessionControl : AbstractNcChanControl {
         #region construction and destruction
         public LabSessionControl() {
             { // init

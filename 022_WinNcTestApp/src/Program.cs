@@ -79,4 +79,15 @@ namespace WinNcTestApp
             return ErrorCodes.NoError;
         }
     }
+
+    internal static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Form1());
+        }
+    }
 }
