@@ -57,7 +57,7 @@ namespace WinNcTestApp
             {
                 LabImageTextControl key = _tail.GetControl(i);
                 key.ClearData();
-                if (!Enum.IsDefined(typeof(NcPanelKind), i))
+                if (!Enum.IsDefined(typeof(NcPanelKind), (NcPanelKind)i))
                     continue;
                 NcPanelKind kind = (NcPanelKind)i;
                 IOpPanel panel = (handler == null) ? null : handler.GetOpPanel(kind);
@@ -74,7 +74,7 @@ namespace WinNcTestApp
             if (key == null || _Server == null || _Server.PanelHandler == null)
                 return;
             int index = _tail.GetIndex(key);
-            if (!Enum.IsDefined(typeof(NcPanelKind), index))
+            if (!Enum.IsDefined(typeof(NcPanelKind), (NcPanelKind)index))
                 return;
             IOpPanel panel = _Server.PanelHandler.GetOpPanel((NcPanelKind)index);
             if (panel != null)
