@@ -121,12 +121,11 @@ namespace WinNcTestApp
 		#endregion
 
 		/// <summary>
-		/// Клиент подключён к ядру и проинициализирован.
+		/// Клиент подключён к ядру.
 		/// </summary>
 		protected bool CanBeNcWork()
 		{
-			return isClientConnected && client != null && client.ConnectState == ConnectStates.Connected
-				&& client.NcFunctions != null;
+			return client != null && client.ConnectState == ConnectStates.Connected && client.NcFunctions != null;
 		}
 
 		/// <summary>
