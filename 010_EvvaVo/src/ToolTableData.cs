@@ -179,9 +179,8 @@ namespace EvvaVo
                 ErrorCodes ec;
                 if (write)
                 {
-                    Array.Copy(data, address, buf, 0, count);
-                    ec = containers ? server.NcFunctions.SetToolContainersData(address, count, buf)
-                                    : server.NcFunctions.SetToolTableData(address, count, buf);
+                    ec = containers ? server.NcFunctions.SetToolContainersData(address, count, data)
+                                    : server.NcFunctions.SetToolTableData(address, count, data);
                 }
                 else
                 {

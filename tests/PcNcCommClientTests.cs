@@ -1,0 +1,100 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using EvvaVo;
+using PcNcCommClient;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Kernel")]
+    public class PcNcCommClientTests
+    {
+        readonly KernelFixture kernel;
+
+        public PcNcCommClientTests(KernelFixture kernel)
+        {
+            this.kernel = kernel;
+        }
+
+        [Fact]
+        public void ClientReadsBackWhatItSetInTheKernel()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                Assert.True(client.IsNcExist());
+                Assert.Equal(ConnectStates.Connected, client.ConnectState);
+
+                ChannelModes mode;
+                Assert.Equal(ErrorCodes.NoError, client.SetChannelMode(1, ChannelModes.MDI));
+                Assert.Equal(ErrorCodes.NoError, client.GetChannelMode(1, out mode));
+                Assert.Equal(ChannelModes.MDI, mode);
+
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(client.ToolTable.GetTool(200, ref tool));
+                tool.tool_number = 200;
+                tool.cutting_edge_count = 2;
+                client.ToolTable.SetTool(tool, 200);
+                Assert.Equal(ErrorCodes.NoError, client.ToolTable.SendToKernel());
+                ToolTableData read = new ToolTableData(client);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                Assert.True(ToolTableData.EqualTables(client.ToolTable.GetToolTable(), read.GetToolTable()));
+
+                byte b;
+                Assert.Equal(ErrorCodes.NoError, client.SetPlcByte(PlcDeviceTypes.PLC, PlcDataKinds.Input, 3, 0xA5));
+                Assert.Equal(ErrorCodes.NoError, client.GetPlcByte(PlcDeviceTypes.PLC, PlcDataKinds.Input, 3, out b));
+                Assert.Equal(0xA5, b);
+
+                string text = "G0 X10 Y20\r\nM30\r\n";
+                string back;
+                Assert.Equal(ErrorCodes.NoError, client.FileManager.WriteNcFile(PcNcConstants.RootDirName_C + "/ClientTest.mpf", text));
+                Assert.Equal(ErrorCodes.NoError, client.FileManager.ReadNcFile(PcNcConstants.RootDirName_C + "/ClientTest.mpf", out back, CancellationToken.None));
+                Assert.Equal(text, back);
+                Assert.Equal(text, File.ReadAllText(Path.Combine(kernel.NcRoot, "ClientTest.mpf")));
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        [Fact]
+        public void RefusedRequestIsAnErrorAndTheLinkGoesOn()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                ChannelModes mode;
+                Stopwatch sw = Stopwatch.StartNew();
+                ErrorCodes ec = client.GetChannelMode(9, out mode);
+                Assert.Equal(ErrorCodes.BadArgs, ec);
+                Assert.True(sw.ElapsedMilliseconds < PcNcConstants.syncTimeout_ms);
+                Assert.Equal(ErrorCodes.NoError, client.GetChannelMode(1, out mode));
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        [Fact]
+        public void ConnectWhereNothingListensFailsWithTransferError()
+        {
+            int wait = PcNcConstants.max_connect_wait_ms;
+            PcNcConstants.max_connect_wait_ms = 500;
+            AbstractCommClient client = new AbstractCommClient(new AbstractCommTcpClient());
+            try
+            {
+                client.TargetName = "127.0.0.2";
+                Assert.Equal(ErrorCodes.TransferError, client.InitServer());
+                Assert.Equal(ConnectStates.Disconnected, client.ConnectState);
+            }
+            finally
+            {
+                PcNcConstants.max_connect_wait_ms = wait;
+            }
+        }
+    }
+}
