@@ -48,6 +48,11 @@ namespace WinNc
 		readonly byte[][] clients = new byte[PcNcConstants.MaxConnectedClients_C][];
 		readonly Dictionary<string, byte[]> values = new Dictionary<string, byte[]>();
 		readonly Dictionary<string, byte[]> plcMemory = new Dictionary<string, byte[]>();
+		/// <summary>
+		/// User level by password hash (ChangePassword sets one, CanLogin looks it up; an unknown
+		/// hash is refused). None is known at the start.
+		/// </summary>
+		readonly Dictionary<string, short> passwords = new Dictionary<string, short>();
 		readonly SoftPlc softPlc;
 
 		public Kernel(string root)
@@ -310,6 +315,15 @@ namespace WinNc
 				case NcServerRequestType.ClientState:
 				case NcServerRequestType.ClientChannel:
 					return Client(kind, type, r, data.Length, w);
+				case NcServerRequestType.ChangePassword:
+					passwords[BitConverter.ToString(data, 2, 16)] = BitConverter.ToInt16(data, 0);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.CanLogin:
+					short level;
+					if (!passwords.TryGetValue(BitConverter.ToString(data, 0, 16), out level))
+						return ErrorCodes.BadArgs;
+					w.Write((int)level);
+					return ErrorCodes.NoError;
 				case NcServerRequestType.NcXdata:
 					if (kind == NcRequestKind.Watch || kind == NcRequestKind.Break)
 						return ErrorCodes.NoError;
