@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using EvvaVo;
 
 namespace WinNc
@@ -8,6 +10,7 @@ namespace WinNc
 	/// The soft-PLC requests (Xdata: u32 task id, u32 op code, data; answer u32 count + bytes):
 	/// its version, and a model that is loaded from the native model file (Ready), run, paused,
 	/// stopped (Ready again) and cleared (no configuration). It executes nothing; a loaded model counts as one object.
+	/// The device configuration is kept as it was sent and read back from there.
 	/// </summary>
 	class SoftPlc
 	{
@@ -18,6 +21,13 @@ namespace WinNc
 
 		readonly NcFiles files;
 		SoftPlcStates state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+		/// <summary>
+		/// The device configuration as it was sent (ReceiveCfgHeader, ReceiveDevice, ReceiveSlot:
+		/// the bytes after the op code), answered back as it was (SendCfgHeader, SendDevice,
+		/// SendSlot). A device is kept by its index (3rd word), a slot by its device's index (3rd
+		/// word) and its own (2nd word).
+		/// </summary>
+		readonly Dictionary<string, byte[]> config = new Dictionary<string, byte[]>();
 
 		public SoftPlc(NcFiles files)
 		{
@@ -29,12 +39,38 @@ namespace WinNc
 			r.ReadUInt32();
 			byte[] reply;
 			SoftPlcOpCodes op = (SoftPlcOpCodes)r.ReadUInt32();
+			byte[] rest = r.ReadBytes((int)(r.BaseStream.Length - r.BaseStream.Position));
 			switch (op)
 			{
+				case SoftPlcOpCodes.ReceiveCfgHeader:
+				case SoftPlcOpCodes.ReceiveDevice:
+				case SoftPlcOpCodes.ReceiveSlot:
+					config[op == SoftPlcOpCodes.ReceiveCfgHeader ? "header" : op == SoftPlcOpCodes.ReceiveDevice
+						? "device" + BitConverter.ToUInt32(rest, 8) : "slot" + BitConverter.ToUInt32(rest, 8) + "/" + BitConverter.ToUInt32(rest, 4)] = rest;
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.SendCfgHeader:
+				case SoftPlcOpCodes.SendDevice:
+				case SoftPlcOpCodes.SendSlot:
+					string key = op == SoftPlcOpCodes.SendCfgHeader ? "header" : op == SoftPlcOpCodes.SendDevice
+						? "device" + BitConverter.ToUInt32(rest, 0) : "slot" + BitConverter.ToUInt32(rest, 0) + "/" + BitConverter.ToUInt32(rest, 4);
+					if (!config.TryGetValue(key, out reply))
+						return ErrorCodes.Error_no_data;
+					break;
+				case SoftPlcOpCodes.GetDeviceCount:
+				case SoftPlcOpCodes.GetSlotCount:
+					string prefix = op == SoftPlcOpCodes.GetDeviceCount ? "device" : "slot" + BitConverter.ToUInt32(rest, 0) + "/";
+					reply = BitConverter.GetBytes((uint)config.Keys.Count(k => k.StartsWith(prefix)));
+					break;
+				case SoftPlcOpCodes.ResetAll:
+					config.Clear();
+					reply = new byte[0];
+					break;
 				case SoftPlcOpCodes.GetVersion:
 					reply = BitConverter.GetBytes(Version);
 					break;
 				case SoftPlcOpCodes.GetSoftPlcState:
+				case SoftPlcOpCodes.GetModelState:
 					reply = BitConverter.GetBytes((uint)state);
 					break;
 				case SoftPlcOpCodes.GetSoftPlcObjectsCount:
