@@ -54,6 +54,7 @@ namespace WinNc
 		/// </summary>
 		readonly Dictionary<string, short> passwords = new Dictionary<string, short>();
 		readonly SoftPlc softPlc;
+		int clientsVersion;
 
 		public Kernel(string root)
 		{
@@ -91,7 +92,10 @@ namespace WinNc
 		public void AddConnection(Connection c)
 		{
 			lock (this)
+			{
 				connections.Add(c);
+				ClientsChanged();
+			}
 		}
 
 		public void RemoveClient(Connection c)
@@ -100,9 +104,21 @@ namespace WinNc
 			{
 				connections.Remove(c);
 				clients[c.Id] = null;
+				ClientsChanged();
 			}
 			if (c.Async != null)
 				c.Async.Close();
+		}
+
+		/// <summary>
+		/// Async server packet on every change of the clients list: u16 message type, i32 version.
+		/// </summary>
+		void ClientsChanged()
+		{
+			byte[] p = new byte[6];
+			BitConverter.GetBytes((ushort)NcServerMessageType.CommClients).CopyTo(p, 0);
+			BitConverter.GetBytes(++clientsVersion).CopyTo(p, 2);
+			SendAsync(NcObjectType.Server, p);
 		}
 
 		/// <summary>
@@ -408,6 +424,9 @@ namespace WinNc
 						w.Write(rec, 70, 4);
 					break;
 			}
+			// A request with more than the index wrote to the record.
+			if (length > 4)
+				ClientsChanged();
 			return ErrorCodes.NoError;
 		}
 

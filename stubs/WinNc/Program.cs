@@ -4,9 +4,9 @@
 // PcNcConstants.SyncPortNum = 55555 and the async port PcNcConstants.AsyncPortNum), makes the
 // handshake that 009's AbstractCommTcpClient expects, reads the requests built by EvvaVo's
 // NcRequest classes and answers each from the state it keeps, so that what a client sets it reads
-// back. On the async socket it sends a packet when a channel's state or mode or an NC file changes
-// through a request. Its process name under mono is WinNc, which ProcessUtilites.IsNcExist looks
-// for when the target is the loopback.
+// back. On the async socket it sends a packet when a channel's state or mode, an NC file or the
+// clients list changes through a request. Its process name under mono is WinNc, which
+// ProcessUtilites.IsNcExist looks for when the target is the loopback.
 // Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
 // Under mono, another process sees a mono process under the name of the runtime's file
 // (mono-sgen), so on Linux WinNc.exe starts itself again in the same process (execv) through a

@@ -8,11 +8,11 @@ using Xunit;
 namespace Tests
 {
     [Collection("Kernel")]
-    public class SoftPlcDeviceConfiguratorTests
+    public class SoftPlcDeviceConfiruratorTests
     {
         readonly KernelFixture kernel;
 
-        public SoftPlcDeviceConfiguratorTests(KernelFixture kernel)
+        public SoftPlcDeviceConfiruratorTests(KernelFixture kernel)
         {
             this.kernel = kernel;
         }
