@@ -1,0 +1,143 @@
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using EvvaVo;
+using PcNcTerminalCommon;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The programs keep their settings in Settings beside the program: here tests/bin, where the
+    /// runner stands.
+    /// </summary>
+    [Collection("Kernel")]
+    public class PcNcTerminalCommonTests
+    {
+        readonly KernelFixture kernel;
+
+        public PcNcTerminalCommonTests(KernelFixture kernel)
+        {
+            this.kernel = kernel;
+        }
+
+        static BaseNcForm mainForm;
+
+        /// <summary>
+        /// The terminal's start: one main form (kept for the whole run) with its screen panel, and
+        /// the screen manager set up on it before any connection, as PCNCMainForm does.
+        /// </summary>
+        static ScreenManager InitScreens()
+        {
+            ScreenManager screens = Singleton<ScreenManager>.Instance;
+            if (mainForm == null)
+            {
+                File.Delete(Path.Combine(Application.StartupPath, "Settings", "startbuttons.xml"));
+                mainForm = new BaseNcForm();
+                Panel panel = new Panel();
+                mainForm.Controls.Add(panel);
+                Assert.NotEqual(System.IntPtr.Zero, mainForm.Handle);
+                screens.Init(mainForm, panel, new FPanelControl(8), new MPanelControl(8), new SPanelControl(8),
+                    Singleton<SettingsContainer>.Instance, null, new MessagesControl(), null, null);
+            }
+            return screens;
+        }
+
+        [Fact]
+        public void SettingsStartFromTheShippedDefaultsAndAreReadBackAsSaved()
+        {
+            MachineSettings machine = new MachineSettings();
+            InterfaceSettings face = new InterfaceSettings();
+            try
+            {
+                File.Delete(machine.FileName);
+                File.Delete(face.FileName);
+                Assert.True(machine.Load());
+                Assert.True(face.Load());
+                Assert.True(File.Exists(machine.FileName));
+                Assert.Equal(3, machine.ConnectionInterval);
+                Assert.Equal("127.0.0.1", machine.NcIpAddress);
+                Assert.Equal(1024, face.Width);
+                Assert.Equal(Color.FromArgb(239, 243, 249), face.BackColor);
+                Assert.Equal(10f, face.StatusBarFont.Size);
+
+                machine.ConnectionInterval = 7;
+                machine.TerminalDescription = "Стойка 2";
+                face.BackColor = Color.FromArgb(10, 20, 30);
+                face.StatusBarFont = new Font("Arial", 12.5f, FontStyle.Bold);
+                Assert.True(machine.Save());
+                Assert.True(face.Save());
+
+                MachineSettings machineBack = new MachineSettings();
+                InterfaceSettings faceBack = new InterfaceSettings();
+                Assert.True(machineBack.Load());
+                Assert.True(faceBack.Load());
+                Assert.Equal(7, machineBack.ConnectionInterval);
+                Assert.Equal("Стойка 2", machineBack.TerminalDescription);
+                Assert.Equal(face.BackColor, faceBack.BackColor);
+                Assert.Equal(12.5f, faceBack.StatusBarFont.Size);
+                Assert.Equal(FontStyle.Bold, faceBack.StatusBarFont.Style);
+            }
+            finally
+            {
+                File.Delete(machine.FileName);
+                File.Delete(face.FileName);
+            }
+        }
+
+        [Fact]
+        public void ScreenStackAndStartButtons()
+        {
+            ScreenManager screens = InitScreens();
+            Assert.Equal("Автомат", screens.StartFButtons[0].Text);
+            Assert.Equal("PCNCUserScreens.ServiceScreen", screens.StartFButtons[6].StartName);
+            Assert.Equal("Настройки", screens.StartSButtons[3].Text);
+            Assert.Equal(typeof(SettingsScreen).FullName, screens.StartSButtons[3].Type.FullName);
+            Assert.Null(screens.StartSButtons[4]);
+
+            // The bottom screen is the start screen (none yet when this test runs first).
+            screens.GoToStartScreen();
+            BaseUserScreen start = screens.ActiveScreen;
+            BaseUserScreen first = new BaseUserScreen();
+            BaseUserScreen second = new BaseUserScreen();
+            screens.NewScreen(first);
+            screens.NewScreen(second);
+            Assert.Same(second, screens.ActiveScreen);
+            screens.PrevScreen();
+            Assert.Same(first, screens.ActiveScreen);
+            screens.NewScreen(second);
+            screens.NewScreen(new BaseUserScreen());
+            screens.GoToStartScreen();
+            Assert.Same(start ?? first, screens.ActiveScreen);
+        }
+
+        [Fact]
+        public void ConnectionManagerConnectsToTheKernel()
+        {
+            InitScreens();
+            ConnectionManager connection = Singleton<ConnectionManager>.Instance;
+            connection.AutoReconnect = false;
+            MachineSettings machine = Singleton<SettingsContainer>.Instance.MachineSettings;
+            machine.RemoteKernel = true;
+            machine.NcIpAddress = KernelFixture.Host;
+            try
+            {
+                Assert.True(connection.ConnectSync());
+                Assert.True(connection.Connected);
+                Assert.Equal(NcUserLevel.Spectator, connection.userManager.CurrentLevel);
+                // The terminal announced itself to the kernel: description, active state.
+                uint index;
+                Client_Info_t info;
+                Assert.Equal(ErrorCodes.NoError, connection._Client.NcFunctions.GetClientIndex(out index));
+                Assert.Equal(ErrorCodes.NoError, connection._Client.NcFunctions.GetClientInfo(index, out info));
+                Assert.Equal(connection.TerminalDescription, info.Description);
+                Assert.Equal(NcClientStates.Active, info.State);
+            }
+            finally
+            {
+                connection.Disconnect();
+            }
+            Assert.False(connection.Connected);
+        }
+    }
+}
