@@ -137,13 +137,13 @@ namespace SoftPlcClient
         {
 			// While connecting or disconnecting, the button is left as it was.
 			if ((client == null) || 
-				(client.ConnectState == ConnectStates.csNotConnected))
+				(client.ConnectState == ConnectStates.Disconnected))
             {
                 btnConnect.Text = "Соединиться с ядром";
 				btnConnect.Enabled = true;
             }
 			else
-				if (client.ConnectState == ConnectStates.csConnected)
+				if (client.ConnectState == ConnectStates.Connected)
 				{
 					btnConnect.Text = "Разъединиться";
 					btnConnect.Enabled = true;
@@ -157,19 +157,19 @@ namespace SoftPlcClient
 				labelStateConnect.Text = "Клиент не создан";
 				return;
             }
-			if (client.ConnectState == ConnectStates.csNotConnected)
+			if (client.ConnectState == ConnectStates.Disconnected)
 			{
 				labelStateConnect.BackColor = Color.IndianRed;
 				labelStateConnect.Text = "Клиент создан, не подключен";
 				return;
 			}
-			if (client.ConnectState == ConnectStates.csConnecting)
+			if (client.ConnectState == ConnectStates.ConnectInProgress)
 			{
 				labelStateConnect.BackColor = Color.DarkOrange;
 				labelStateConnect.Text = "Клиент подключается...";
 				return;
 			}
-			if (client.ConnectState == ConnectStates.csConnected)
+			if (client.ConnectState == ConnectStates.Connected)
 			{
 				labelStateConnect.BackColor = Color.MediumSeaGreen;
 				string cl_id = client.ClientID.ToString();
@@ -179,7 +179,7 @@ namespace SoftPlcClient
 					cl_id + ", Версия: " + version;
 				return;
 			}
-			if (client.ConnectState == ConnectStates.csDisconnecting)
+			if (client.ConnectState == ConnectStates.DisconnectInProgress)
 			{
 				labelStateConnect.BackColor = Color.DarkOrange;
 				labelStateConnect.Text = "Клиент отключается...";
@@ -220,9 +220,9 @@ namespace SoftPlcClient
 			AddStringToOutput("Проверка версии SoftPLC в ядре и редакторе...");
 			// The version check runs only once the client reached csConnected. A mismatch
 			// disconnects before the message box is shown.
-			if ((client != null) && (client.ConnectState == ConnectStates.csConnected))
+			if ((client != null) && (client.ConnectState == ConnectStates.Connected))
 			{
-				if (GetVersionSoftPlc() == ErrorCodes.ecNoError)
+				if (GetVersionSoftPlc() == ErrorCodes.NoError)
 				{
 					if (versionSoftPlcKernel == SoftPlcClientCommon.SOFT_PLC_EDITOR_VERSION)
 					{
@@ -278,7 +278,7 @@ namespace SoftPlcClient
 				StartNcIfNecessary();
 			}
 
-			if (	client.InitServer(targetName) != ErrorCodes.ecNoError)
+			if (	client.InitServer(targetName) != ErrorCodes.NoError)
 			{
 				AddStringToOutput("Ошибка при инициализации терминального клиента или ошибка соединения");
 				return false;
@@ -384,22 +384,22 @@ namespace SoftPlcClient
 		protected virtual ErrorCodes GetVersionSoftPlc()
 		{
 			byte[] data = null;
-			ErrorCodes err = SendCommandSoftPLC((int)SoftPlcDataRequest.dtrSoftPlcVersion, out data);
-			if (err != ErrorCodes.ecNoError)
+			ErrorCodes err = SendCommandSoftPLC((int)SoftPlcOpCodes.GetVersion, out data);
+			if (err != ErrorCodes.NoError)
 			{
 				versionSoftPlcKernel = 0;
 				return err;
 			}
 			// Reads the first 4 bytes in machine byte order. A null or short reply throws, leaving
-			// the version at 0 and returning ecNcError.
+			// the version at 0 and returning GenericError.
 			try { versionSoftPlcKernel = BitConverter.ToUInt32(data, 0); }
 			catch (Exception ex)
 			{
 				MessageBox.Show("Ошибка разбора версии SoftPLC в ядре: " + ex.Message);
 				versionSoftPlcKernel = 0;
-				return ErrorCodes.ecNcError;
+				return ErrorCodes.GenericError;
 			}
-			return ErrorCodes.ecNoError;
+			return ErrorCodes.NoError;
 		}
 
 		protected virtual ErrorCodes SendCommandSoftPLC(Int32 softPlcCommand, 
@@ -407,14 +407,14 @@ namespace SoftPlcClient
 		{
 			data = null;
 			if (client == null)
-				return ErrorCodes.ecNcError;
+				return ErrorCodes.GenericError;
 			NcRequest req = new NcRequest();
-            req.SetObjectType_Server(NcServerRequestType.RequestSoftPlc);
+            req.SetObjectType_Server(NcServerRequestType.NcXdata);
             req.AutoComplete();
 			// The payload takes whatever room the transmit buffer leaves after the request header.
 			int dataSize = PcNcConstants.TransmitBufferSize - req.GetSize();
 			if (dataSize <= 4)
-				return ErrorCodes.ecRequestError;
+				return ErrorCodes.Error_low_buffer;
 			byte[] dat = new byte[dataSize];
 			// The payload starts with a fixed 4-byte value, then the 4-byte command code; the rest
 			// of the buffer stays zero and is sent whole.
@@ -431,12 +431,12 @@ namespace SoftPlcClient
 		protected virtual void btnConnectClick(object sender, System.EventArgs e)
 		{
 			if ((client == null) ||
-				(client.ConnectState == ConnectStates.csNotConnected))
+				(client.ConnectState == ConnectStates.Disconnected))
 			{
 				startConnect();
 			}
 			else
-				if (client.ConnectState == ConnectStates.csConnected)
+				if (client.ConnectState == ConnectStates.Connected)
 				{
 					Disconnect();
 				}
@@ -445,7 +445,7 @@ namespace SoftPlcClient
 		private void startConnect()
         {
 			if ((client != null) &&
-				(client.ConnectState == ConnectStates.csConnected))
+				(client.ConnectState == ConnectStates.Connected))
 				return;
 			// Local mode connects to the loopback address.
 			string targetName = "127.0.0.1";

@@ -67,7 +67,7 @@ namespace SoftPlcVisualizationTurningMachine
                         toolStripLabelConnectStatus.Text = "ПОДКЛЮЧЕН";
                         toolStripLabelConnectStatus.ForeColor = System.Drawing.Color.Green;
                         break;
-                    case ConnectStates.Connecting:
+                    case ConnectStates.ConnectInProgress:
                         toolStripLabelConnectStatus.Text = "ПОДКЛЮЧЕНИЕ...";
                         toolStripLabelConnectStatus.ForeColor = System.Drawing.Color.Yellow;
                         break;
@@ -82,7 +82,7 @@ namespace SoftPlcVisualizationTurningMachine
                             this.Server.ChangeConnectState -= Server_ChangeConnectState;
                         }
                         break;
-                    case ConnectStates.Disconnecting:
+                    case ConnectStates.DisconnectInProgress:
                         toolStripLabelConnectStatus.Text = "ОТКЛЮЧЕНИЕ...";
                         toolStripLabelConnectStatus.ForeColor = System.Drawing.Color.Orange;
                         break;
