@@ -216,9 +216,12 @@ namespace SoftPlcClient
 				AddStringToOutput("Соединение завершено с ошибкой:" + ex.ToString());
 				connected = false;
 			}
-			AddStringToOutput("Соединение успешно завершено");
-			AddStringToOutput("Проверка версии SoftPLC в ядре и редакторе...");
-			// The version check runs only once the client reached csConnected. A mismatch
+			if (connected)
+			{
+				AddStringToOutput("Соединение успешно завершено");
+				AddStringToOutput("Проверка версии SoftPLC в ядре и редакторе...");
+			}
+			// The version check runs only once the client reached Connected. A mismatch
 			// disconnects before the message box is shown.
 			if ((client != null) && (client.ConnectState == ConnectStates.Connected))
 			{
