@@ -27,7 +27,11 @@ namespace SoftPlcClient
 				count++;
             }
 			// A non-empty address still turns auto-connect on through UpdateSettings.
-			Application.Run(new SoftPlcClientForm(ip, false));
+			// The form is a dialog: "Закрыть" and a successful connect end it, and the connection
+			// it made ends with the program.
+			SoftPlcClientForm form = new SoftPlcClientForm(ip, false);
+			form.ShowDialog();
+			form.Disconnect();
 		}
     }
 }
