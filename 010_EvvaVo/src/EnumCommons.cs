@@ -91,7 +91,14 @@ namespace EvvaVo
         ConstVel_R = 7,
         ConstVel_L = 8,
         Brake_R = 9,
-        Brake_L = 10
+        Brake_L = 10,
+        // состояния привода и механики оси
+        DriveRtoReset = 11,
+        DriveWaitSync = 12,
+        ParkingOn = 13,
+        ParkingOff = 14,
+        BrakingOn = 15,
+        BrakingOff = 16
     }
 
     /// <summary>

@@ -114,7 +114,7 @@ namespace DravoTra
 
                 // A row is made only when the cursor list accepts the cursor. A rejected cursor is
                 // shown nowhere.
-                if (cursor != null && this.measureProcessor.measureData.cursorList.Add(cursor) == ErrorCodes.NO_ERROR)
+                if (cursor != null && this.measureProcessor.measureData.cursorList.Add(cursor) == ErrorCodes.NoError)
                 {
                     row_num = this.dataGridView1.Rows.Add();
                     if (row_num < 0)
@@ -168,16 +168,16 @@ namespace DravoTra
                     ((DataGridViewComboBoxCell)(row.Cells["Kind_Column"])).Items.AddRange(
                         new object[]
                         {
-                            ((CursorKind)CursorKind.CURSOR_LABEL_POINT).ToString(),
-                            ((CursorKind)CursorKind.CURSOR_VERTICAL).ToString(),
-                            ((CursorKind)CursorKind.CURSOR_HORIZONTAL).ToString(),
+                            ((CursorKind)CursorKind.SignalPoints).ToString(),
+                            ((CursorKind)CursorKind.TimePoints).ToString(),
+                            ((CursorKind)CursorKind.None).ToString(),
                         }
                     );
 
                     ((DataGridViewComboBoxCell)(row.Cells["Kind_Column"])).Value = cursor.Kind.ToString();
 
                     //------ "Point_Column"
-                    if (cursor.Kind == CursorKind.CURSOR_LABEL_POINT && cursor.Point != null)
+                    if (cursor.Kind == CursorKind.SignalPoints && cursor.Point != null)
                     {
                         ((DataGridViewTextBoxCell)row.Cells["Point_Column"]).Value = cursor.Point.index.ToString();
                     }
@@ -194,7 +194,7 @@ namespace DravoTra
                     ((DataGridViewTextBoxCell)row.Cells["Tick_Column"]).Value = cursor.Tick.ToString();
 
                     //-------- "Value_Column"
-                    if (cursor.Kind == CursorKind.CURSOR_LABEL_POINT && cursor.Point != null)
+                    if (cursor.Kind == CursorKind.SignalPoints && cursor.Point != null)
                     {
                         ((DataGridViewTextBoxCell)row.Cells["Value_Column"]).Value = cursor.Point.GetVisibleValue();
                     }
@@ -341,7 +341,7 @@ namespace DravoTra
             }
 
             //------ "Point_Column"
-            if (cursor.Kind == CursorKind.CURSOR_LABEL_POINT && cursor.Point != null)
+            if (cursor.Kind == CursorKind.SignalPoints && cursor.Point != null)
             {
                 row.Cells["Point_Column"].Value = cursor.Point.index.ToString();
             }
@@ -362,7 +362,7 @@ namespace DravoTra
             row.Cells["Tick_Column"].Value = cursor.Tick.ToString();
 
             //-------- "Value_Column"
-            if (cursor.Kind == CursorKind.CURSOR_LABEL_POINT && cursor.Point != null)
+            if (cursor.Kind == CursorKind.SignalPoints && cursor.Point != null)
             {
                 row.Cells["Value_Column"].Value = cursor.Point.GetVisibleValue();
             }

@@ -75,14 +75,14 @@ namespace DravoTra
         {
             _axisData = null;
             _dOffsetValue = 0;
-            _currentCoordinateSystem = CoordinateSystemType.pcGeoCoordSys;
+            _currentCoordinateSystem = CoordinateSystemType.MCS;
             _CurrentValueRight = 0;
 
 
             _ShowAxisStateIcons = true;
             _ShowAxShift = false;
-            _AxIcon = Icons.EmptyIcon;
-            _JogIcon = Icons.EmptyIcon;
+            _AxIcon = Icons.None;
+            _JogIcon = Icons.None;
 
 
             _IsActiveAxis = false;
@@ -107,12 +107,12 @@ namespace DravoTra
             _EndValue = 0.0;
             _AxShift = "";
 
-            _CurrentMotionState = CommonAxisMotionState.axMotionStateStill;
+            _CurrentMotionState = CommonAxisMotionState.Stopped;
 
             _str_header_text = string.Empty;
             _str_unit_text = string.Empty;
             _str_ax_spindle_text = string.Empty;
-            _motionType = EvvaVo.CommonMotionType.MotionTypeUndef;
+            _motionType = EvvaVo.CommonMotionType.NoMotion;
 
             // create the graphical interface
             InitializeComponent();
@@ -510,7 +510,7 @@ namespace DravoTra
         /// </summary>
         public ErrorCodes AttachToAxis(AbstractAxis axis)
         {
-            ErrorCodes tError = ErrorCodes.EvvaVoNotInitialized;
+            ErrorCodes tError = ErrorCodes.NullPointer;
             if (_server == null)
             {
                 return tError;
@@ -520,10 +520,10 @@ namespace DravoTra
             if ((this._Axis == null) || (this._Axis.Channel == null))
             {
                 LockGui();
-                this._CurrentMotionState = CommonAxisMotionState.axMotionStateStill;
+                this._CurrentMotionState = CommonAxisMotionState.Stopped;
                 _data_changed = true;
                 UnlockGui();
-                return ErrorCodes.EvvaVoNoError;
+                return ErrorCodes.NoError;
             }
             // These return at once until UpdateProgAxisData has supplied _axisData.
             this.UpdateAxPosition(this._Axis.Position, this.labelCurrentValue);
@@ -571,7 +571,7 @@ namespace DravoTra
             // touch them.
             _ScreenManager.SettingsContainer.eventSettingsChanged += SettingsContainer_eventSettingsChanged;
             _ScreenManager.SettingsContainer.eventPropertiesChanged += SettingsContainer_eventPropertiesChanged;
-            return EvvaVo.ErrorCodes.EvvaVoNoError;
+            return EvvaVo.ErrorCodes.NoError;
         }
 
         void SettingsContainer_eventPropertiesChanged()
@@ -608,11 +608,11 @@ namespace DravoTra
                         new_header_text = _Axis.Name;
                     if (_CustomUnit == string.Empty)
                     {
-                        if ((_Axis.UnitType == EvvaVo.CommonUnitType.UnitTypePositional) || (_Axis.UnitType == EvvaVo.CommonUnitType.UnitTypeAngular))
+                        if ((_Axis.UnitType == EvvaVo.CommonUnitType.Metric) || (_Axis.UnitType == EvvaVo.CommonUnitType.Degree))
                         {
                             if (_ScreenManager.SettingsContainer.LayoutSettings.UseImperialValues)
                             {
-                                new_unit_text = TextUtilites.GetUnitText(EvvaVo.CommonUnitType.UnitTypeImperial);
+                                new_unit_text = TextUtilites.GetUnitText(EvvaVo.CommonUnitType.Inch);
                             }
                             else
                             {
@@ -625,17 +625,17 @@ namespace DravoTra
                         }
                         // Diameter display only prefixes the unit with "Ø "; the values themselves
                         // are doubled in UpdateAxPosition under the same rules.
-                        if (_currentCoordinateSystem == CoordinateSystemType.pcDiameterCoordSys)
+                        if (_currentCoordinateSystem == CoordinateSystemType.PCS)
                         {
                             switch (_ScreenManager.SettingsContainer.LayoutSettings.ShowDiameterCoords)
                             {
-                                case GarriToShowDiameterCoordsType.Never:
+                                case GarriToShowDiameterCoordsType.RadiusAlwaysOn:
                                     break;
-                                case GarriToShowDiameterCoordsType.SettingAllAxesAsDiameter:
+                                case GarriToShowDiameterCoordsType.RadiusAlwaysOff:
                                     if (_server.MachParams.Data.AxesMachParam[AttachedAxis.Index].m_can_be_diam_prog != 0)//not setting per axis contrary to GarriTo
                                         new_unit_text = "Ø " + new_unit_text;
                                     break;
-                                case GarriToShowDiameterCoordsType.SDIAMModeOnAxis:
+                                case GarriToShowDiameterCoordsType.RadiusDependsOnGMode:
                                     if (_axisData.is_diam_coords)
                                         new_unit_text = "Ø " + new_unit_text;
                                     break;
@@ -716,7 +716,7 @@ namespace DravoTra
             
             if (_ScreenManager.SettingsContainer.LayoutSettings.UseImperialValues)
             {
-                if ((AttachedAxis.UnitType == EvvaVo.CommonUnitType.UnitTypePositional) || (AttachedAxis.UnitType == EvvaVo.CommonUnitType.UnitTypeAngular))
+                if ((AttachedAxis.UnitType == EvvaVo.CommonUnitType.Metric) || (AttachedAxis.UnitType == EvvaVo.CommonUnitType.Degree))
                 {
                     // 0.0393701 is the inches-per-millimetre factor. Example: 25.4 becomes 1.0000.
                     newPos = newPos * 0.0393701;
@@ -724,7 +724,7 @@ namespace DravoTra
             }
 
 
-            bool isSpindle = (_Axis.MotionType == EvvaVo.CommonMotionType.MotionTypeSpindle);
+            bool isSpindle = (_Axis.MotionType == EvvaVo.CommonMotionType.VelSpindle);
             
             // A spindle shows 0 for all four values and skips the limit colouring further down.
             double curAxPos = isSpindle ? 0 : _Axis.Position;
@@ -734,20 +734,20 @@ namespace DravoTra
             
             // Doubling applies only to the programmed values, and it happens before the imperial
             // conversion. Example: programmed 15.0 shows as 30.0.
-            if(_currentCoordinateSystem == CoordinateSystemType.pcDiameterCoordSys)
+            if(_currentCoordinateSystem == CoordinateSystemType.PCS)
             {
             switch (_ScreenManager.SettingsContainer.LayoutSettings.ShowDiameterCoords)
             {
-                case GarriToShowDiameterCoordsType.Never:
+                case GarriToShowDiameterCoordsType.RadiusAlwaysOn:
                    break;
-                case GarriToShowDiameterCoordsType.SettingAllAxesAsDiameter:
+                case GarriToShowDiameterCoordsType.RadiusAlwaysOff:
                     if (_server.MachParams.Data.AxesMachParam[AttachedAxis.Index].m_can_be_diam_prog != 0)//not setting per axis contrary to GarriTo
                     {
                         progPos *= 2.0;
                         progEndPos *= 2.0;
                     }
                     break;
-                case GarriToShowDiameterCoordsType.SDIAMModeOnAxis:
+                case GarriToShowDiameterCoordsType.RadiusDependsOnGMode:
                     if (_axisData.is_diam_coords)
                     {
                         progPos *= 2.0;
@@ -764,7 +764,7 @@ namespace DravoTra
             double dNewValue = curAxPos;
             if (this._ScreenManager.SettingsContainer.LayoutSettings.UseImperialValues)
             {
-                if ((AttachedAxis.UnitType == EvvaVo.CommonUnitType.UnitTypePositional) || (AttachedAxis.UnitType == EvvaVo.CommonUnitType.UnitTypeAngular))
+                if ((AttachedAxis.UnitType == EvvaVo.CommonUnitType.Metric) || (AttachedAxis.UnitType == EvvaVo.CommonUnitType.Degree))
                 {
                     curAxPos = curAxPos * 0.0393701;
                     curAxEndPos = curAxEndPos * 0.0393701;
@@ -774,7 +774,7 @@ namespace DravoTra
             }
 
             double tempOffsetValue = 0;
-            if (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.pcOffsetCoordSys)
+            if (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.UCS)
             {
                 tempOffsetValue = _dOffsetValue;
             }
@@ -782,7 +782,7 @@ namespace DravoTra
 
             if(label == this.labelEndValue)
             {
-                if ((_currentCoordinateSystem == EvvaVo.CoordinateSystemType.pcGeoCoordSys) || (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.pcOffsetCoordSys))
+                if ((_currentCoordinateSystem == EvvaVo.CoordinateSystemType.MCS) || (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.UCS))
                 {
                     // The offset is not applied to the distance because it cancels out. Example
                     // with "F3": position 12.5, end 40, offset 10 gives "30.000" for the end value
@@ -820,7 +820,7 @@ namespace DravoTra
             }
             
             //not label == this.labelEndValue
-            if (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.pcGeoCoordSys || _currentCoordinateSystem == CoordinateSystemType.pcOffsetCoordSys)
+            if (_currentCoordinateSystem == EvvaVo.CoordinateSystemType.MCS || _currentCoordinateSystem == CoordinateSystemType.UCS)
             {
                 new_cur_pos = (curAxPos - tempOffsetValue).ToString(this.coord_format);
             }
@@ -906,7 +906,7 @@ namespace DravoTra
             Tuple<ErrorCodes, PcNcTerminalCommon.Icons> tuple = TerminalUtilities.GetAxisIconAndData(_server, _Axis);
 
             ErrorCodes ax_shift_error = tuple.Item1;
-            PcNcTerminalCommon.Icons new_jog_icon = PcNcTerminalCommon.Icons.EmptyIcon;
+            PcNcTerminalCommon.Icons new_jog_icon = PcNcTerminalCommon.Icons.None;
 
             LockGui();
             new_jog_icon = tuple.Item2;
@@ -919,7 +919,7 @@ namespace DravoTra
             }
             UnlockGui();
 
-            if (_ShowAxShift && ax_shift_error == ErrorCodes.EvvaVoNoError)
+            if (_ShowAxShift && ax_shift_error == ErrorCodes.NoError)
             {
                 double vAxShift;
                 string new_AxShift = TextUtilites.AxZeroShiftString(_server, _Axis, out vAxShift, coord_format);
@@ -981,38 +981,39 @@ namespace DravoTra
         private void UpdateAxMotionState()
         {
             System.Drawing.Color control_fore_color = this.ControlForeColor;
-            PcNcTerminalCommon.Icons new_axis_icon = PcNcTerminalCommon.Icons.EmptyIcon;
+            PcNcTerminalCommon.Icons new_axis_icon = PcNcTerminalCommon.Icons.None;
             switch (_CurrentMotionState)
             {
-                case CommonAxisMotionState.axMotionStateUndef:
+                case CommonAxisMotionState.Off:
                     break;
-                case CommonAxisMotionState.axMotionStateStill:
+                case CommonAxisMotionState.Stopped:
                     break;
-                case CommonAxisMotionState.axMotionStateAccelerating:
+                case CommonAxisMotionState.Accel_R:
                     break;
-                case CommonAxisMotionState.axMotionStateDeaccelerating:
+                case CommonAxisMotionState.Brake_R:
+                case CommonAxisMotionState.Brake_L:
                     control_fore_color = System.Drawing.Color.Red;
                     break;
-                case CommonAxisMotionState.axMotionStateBusy:
+                case CommonAxisMotionState.Auto:
                     control_fore_color = System.Drawing.Color.Red;
                     break;
-                case CommonAxisMotionState.axMotionStateDriveRtoReset:
-                    new_axis_icon = Icons.AxisMotionStateDriveRtoReset;
+                case CommonAxisMotionState.DriveRtoReset:
+                    new_axis_icon = Icons.Axis_not_ready;
                     break;
-                case CommonAxisMotionState.axMotionStateDriveWaitSync:
-                    new_axis_icon = Icons.AxisMotionStateDriveWaitSync;
+                case CommonAxisMotionState.DriveWaitSync:
+                    new_axis_icon = Icons.Status_Waiting;
                     break;
-                case CommonAxisMotionState.axMotionStateParkingOn:
-                    new_axis_icon = Icons.AxisMotionStateParkingOn;
+                case CommonAxisMotionState.ParkingOn:
+                    new_axis_icon = Icons.Axis_not_used;
                     break;
-                case CommonAxisMotionState.axMotionStateParkingOff:
-                    new_axis_icon = Icons.AxisMotionStateParkingOff;
+                case CommonAxisMotionState.ParkingOff:
+                    new_axis_icon = Icons.Axis_normal_behavior;
                     break;
-                case CommonAxisMotionState.axMotionStateBrakingOn:
-                    new_axis_icon = Icons.AxisMotionStateMechanicalBrakeOn;
+                case CommonAxisMotionState.BrakingOn:
+                    new_axis_icon = Icons.LED_Red;
                     break;
-                case CommonAxisMotionState.axMotionStateBrakingOff:
-                    new_axis_icon = Icons.AxisMotionStateMechanicalBrakeOff;
+                case CommonAxisMotionState.BrakingOff:
+                    new_axis_icon = Icons.LED_Green;
                     break;
                 default:
                     break;
@@ -1151,12 +1152,12 @@ namespace DravoTra
 
                 switch (_motionType)
                 {
-                    case EvvaVo.CommonMotionType.MotionTypeSpindle:
-                    case EvvaVo.CommonMotionType.MotionTypePartSpindle:
+                    case EvvaVo.CommonMotionType.VelSpindle:
+                    case EvvaVo.CommonMotionType.VelNotSpindle:
                         // Goes through the JogIcon setter, which raises _data_changed.
                         // UpdateAxShift runs right after and replaces _JogIcon with the icon from
                         // TerminalUtilities.
-                        this.JogIcon = Icons.SpindleIcon;
+                        this.JogIcon = Icons.Axis_SpindleStop;
                         break;
                     default:
                         break;
@@ -1351,7 +1352,7 @@ namespace DravoTra
             this.ncJogIconControl1.BorderWidth = 1;
             this.ncJogIconControl1.Dock = System.Windows.Forms.DockStyle.Left;
             this.ncJogIconControl1.FillColor = System.Drawing.Color.Green;
-            this.ncJogIconControl1.Icon = PcNcTerminalCommon.Icons.EmptyIcon;
+            this.ncJogIconControl1.Icon = PcNcTerminalCommon.Icons.None;
             this.ncJogIconControl1.Location = new System.Drawing.Point(109, 0);
             this.ncJogIconControl1.Name = "ncJogIconControl1";
             this.ncJogIconControl1.pageSize = 32;
@@ -1387,7 +1388,7 @@ namespace DravoTra
             this.ncAxisStateIconsControl.BorderWidth = 1;
             this.ncAxisStateIconsControl.Dock = System.Windows.Forms.DockStyle.Left;
             this.ncAxisStateIconsControl.FillColor = System.Drawing.Color.Green;
-            this.ncAxisStateIconsControl.Icon = PcNcTerminalCommon.Icons.EmptyIcon;
+            this.ncAxisStateIconsControl.Icon = PcNcTerminalCommon.Icons.None;
             this.ncAxisStateIconsControl.Location = new System.Drawing.Point(691, 0);
             this.ncAxisStateIconsControl.Margin = new System.Windows.Forms.Padding(10, 3, 3, 3);
             this.ncAxisStateIconsControl.Name = "ncAxisStateIconsControl";

@@ -30,6 +30,7 @@ namespace DravoTra
             // _d_data equals that value.
             if (_d_data != value)
             {
+                _d_data = value;
                 SetDoubleValue(value);
                 SetProgressValue(value * 100);
             }

@@ -20,7 +20,7 @@ namespace DravoTra
             this.panelHeader.ControlFontLargeSize = 1.25F;
             this.panelHeader.ControlFontSmallSize = 0.75F;
             this.panelHeader.ControlForeColor = SystemColors.ControlText;
-            this.panelHeader.CurrentCtrlFontSizeKind = FontSizeKind.ManualSmaller;
+            this.panelHeader.CurrentCtrlFontSizeKind = FontSizeKind.SmallSize;
             this.panelHeader.Dock = DockStyle.Top;
             this.panelHeader.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
             this.panelHeader.ForeColor = SystemColors.ControlText;

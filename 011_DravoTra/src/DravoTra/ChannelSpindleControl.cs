@@ -49,7 +49,7 @@ namespace DravoTra
             _icons = new Icons[sp_count];
             for ( int i = 0; i < sp_count; ++i)
             {
-                _icons[i] = Icons.AxisSp1;
+                _icons[i] = Icons.Axis_SpindleStop;
             }
             _ShowActualValues = false;
             _TwoChannelsMode = false;
@@ -218,13 +218,13 @@ namespace DravoTra
             // text, and NcDataUpdate later overwrites this label with it.
             switch (_ScreenManager.feedUnitsType)
             {
-                case FeedUnitsType.PerTime:
+                case FeedUnitsType.MM_Per_Minute:
                     nnc.UnitText += "мин";
                     break;
-                case FeedUnitsType.PerOverturn:
+                case FeedUnitsType.MM_Per_Turn:
                     nnc.UnitText += "об";
                     break;
-                case FeedUnitsType.PerTooth:
+                case FeedUnitsType.MM_Per_Tooth:
                     nnc.UnitText += "зуб";
                     break;
                 default:
@@ -238,7 +238,7 @@ namespace DravoTra
             //изображение индикатора осей - [0]
             NCIconsControl nic = new NCIconsControl();
             nic.BorderWidth = 1;
-            nic.Icon = Icons.AxisSpM;
+            nic.Icon = Icons.Axis_Automatic;
             nic.penWidth = 2;
             nic.penWidthScale = 0.75F;
             Controls.Add(nic);
@@ -294,8 +294,8 @@ namespace DravoTra
                 _ChanSpindleOverrideControlList.Add(scc);    // [index]
 
                 // шпиндель [index + 1]
-                nic = new NCIconsControl() { BorderWidth = 1, Icon = Icons.AxisSp1IconS, penWidth = 2, penWidthScale = 0.75F };
-                _icons[index] = Icons.AxisSp1IconS;
+                nic = new NCIconsControl() { BorderWidth = 1, Icon = Icons.Axis_SpindleOrientation, penWidth = 2, penWidthScale = 0.75F };
+                _icons[index] = Icons.Axis_SpindleOrientation;
                 Controls.Add(nic);
                 _NCAxisInfoList.Add(nic);
             }
@@ -360,8 +360,8 @@ namespace DravoTra
 
             // Only Manual doubles the row height. ManualSmaller and every other kind use the grid
             // height as is.
-            int h = CurrentCtrlFontSizeKind == FontSizeKind.ManualSmaller ? (height) :
-                    CurrentCtrlFontSizeKind == FontSizeKind.Manual ? (height * 2) : (height);
+            int h = CurrentCtrlFontSizeKind == FontSizeKind.SmallSize ? (height) :
+                    CurrentCtrlFontSizeKind == FontSizeKind.LargeSize ? (height * 2) : (height);
 
             // A third of the client width after 5-pixel margins on both sides. For example, a
             // width of 444 gives (444 - 10) / 3 = 144.
@@ -469,13 +469,13 @@ namespace DravoTra
 
             switch (_ScreenManager.feedUnitsType)
             {
-                case FeedUnitsType.PerTime:
+                case FeedUnitsType.MM_Per_Minute:
                     res += "мин";
                     break;
-                case FeedUnitsType.PerOverturn:
+                case FeedUnitsType.MM_Per_Turn:
                     res += "об";
                     break;
-                case FeedUnitsType.PerTooth:
+                case FeedUnitsType.MM_Per_Tooth:
                     res += "зуб";
                     break;
                 default:
@@ -502,20 +502,20 @@ namespace DravoTra
         /// </summary>
         protected virtual void UpdateSpIcons()
         {
-            Icons sp_state = Icons.AxisSp1;
-            Icons sp2_state = Icons.AxisSp1;
-            Icons sp3_state = Icons.AxisSp1;
-            Icons spM_state = Icons.AxisSpM;
+            Icons sp_state = Icons.Axis_SpindleStop;
+            Icons sp2_state = Icons.Axis_SpindleStop;
+            Icons sp3_state = Icons.Axis_SpindleStop;
+            Icons spM_state = Icons.Axis_Automatic;
             // анализ G
             for (int i = 0; i < _activeChannel.GVector.Length; ++i)
             {
                 switch (_activeChannel.GVector.GetAt(i).FuncNum)
                 {
                     case 0:
-                        spM_state = Icons.AxisSpCSNoAngleEnc;
+                        spM_state = Icons.Axis_SpindleZeroNotHomed;
                         break;
                     case 1:
-                        spM_state = Icons.AxisSpM;
+                        spM_state = Icons.Axis_Automatic;
                         break;
                      default:// действия с кодами G не выполняются
                         break;
@@ -529,71 +529,71 @@ namespace DravoTra
                 {
                     case 3:
 
-                        sp_state = Icons.ArrowRightS;
+                        sp_state = Icons.Axis_SpindleCWRotation;
                         break;
                     case 13:
-                        sp_state = Icons.ArrowRightST;
+                        sp_state = Icons.Axis_SpindleCWRotation_coolant;
                         break;
                     case 4:
-                        sp_state = Icons.ArrowLeftS;
+                        sp_state = Icons.Axis_SpindleCCWRotation;
                         break;
                     case 14:
-                        sp_state = Icons.ArrowLeftST;
+                        sp_state = Icons.Axis_SpindleCCWRotation_coolant;
                         break;
                     case 5:
-                        sp_state = Icons.AxisSp1;
+                        sp_state = Icons.Axis_SpindleStop;
                         break;
                     case 19:
-                        sp_state = Icons.AxisSp1IconS;
+                        sp_state = Icons.Axis_SpindleOrientation;
                         break;
                     case 30:
-                        sp_state = Icons.AxisSp1;
+                        sp_state = Icons.Axis_SpindleStop;
                         break;
 
                     // Codes in the 200 range drive the second spindle's icon (_icons[2]). The 300
                     // range below drives the third (_icons[3]).
                     case 203:
-                        sp2_state = Icons.ArrowRightS;
+                        sp2_state = Icons.Axis_SpindleCWRotation;
                         break;
                     case 213:
-                        sp2_state = Icons.ArrowRightST;
+                        sp2_state = Icons.Axis_SpindleCWRotation_coolant;
                         break;
                     case 204:
-                        sp2_state = Icons.ArrowLeftS;
+                        sp2_state = Icons.Axis_SpindleCCWRotation;
                         break;
                     case 214:
-                        sp2_state = Icons.ArrowLeftST;
+                        sp2_state = Icons.Axis_SpindleCCWRotation_coolant;
                         break;
                     case 205:
-                        sp2_state = Icons.AxisSp1;
+                        sp2_state = Icons.Axis_SpindleStop;
                         break;
                     case 219:
-                        sp2_state = Icons.AxisSp1IconS;
+                        sp2_state = Icons.Axis_SpindleOrientation;
                         break;
                     case 230:
-                        sp2_state = Icons.AxisSp1;
+                        sp2_state = Icons.Axis_SpindleStop;
                         break;
 
                     case 303:
-                        sp3_state = Icons.ArrowRightS;
+                        sp3_state = Icons.Axis_SpindleCWRotation;
                         break;
                     case 313:
-                        sp3_state = Icons.ArrowRightST;
+                        sp3_state = Icons.Axis_SpindleCWRotation_coolant;
                         break;
                     case 304:
-                        sp3_state = Icons.ArrowLeftS;
+                        sp3_state = Icons.Axis_SpindleCCWRotation;
                         break;
                     case 314:
-                        sp3_state = Icons.ArrowLeftST;
+                        sp3_state = Icons.Axis_SpindleCCWRotation_coolant;
                         break;
                     case 305:
-                        sp3_state = Icons.AxisSp1;
+                        sp3_state = Icons.Axis_SpindleStop;
                         break;
                     case 319:
-                        sp3_state = Icons.AxisSp1IconS;
+                        sp3_state = Icons.Axis_SpindleOrientation;
                         break;
                     case 330:
-                        sp3_state = Icons.AxisSp1;
+                        sp3_state = Icons.Axis_SpindleStop;
                         break;
 
                     default:

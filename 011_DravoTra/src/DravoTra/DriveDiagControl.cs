@@ -102,7 +102,7 @@ namespace DravoTra
 				}
 				base_data = new ALL_DRIVES_BASE_T();
 				ErrorCodes err = _server.NcFunctions.DriverGetDrivesBaseData(ref base_data);
-				if(err != ErrorCodes.Success)
+				if(err != ErrorCodes.NoError)
 				{
 					// A failed base-data read drops the rows just built, so nothing half-filled is
 					// shown.
@@ -110,7 +110,7 @@ namespace DravoTra
 					return err;
 				}
 			}
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 
 		}
 
@@ -128,7 +128,7 @@ namespace DravoTra
 		public override ErrorCodes InitControl(AbstractServer server, bool activate)
 		{
 			ErrorCodes err = base.InitControl(server, activate);
-            if (err == ErrorCodes.Success)
+            if (err == ErrorCodes.NoError)
 			{
 				// NcDataUpdate and GuiUpdate take the same lock before reading the dictionaries,
 				// so they never see them half-built.
@@ -219,7 +219,7 @@ namespace DravoTra
 					
 				}
 			}
-			return ErrorCodes.Success;
+			return ErrorCodes.NoError;
 		}
 
 		public override void UpdateInterfaceSettings(InterfaceSettings interfaceSettings)

@@ -106,7 +106,7 @@ namespace DravoTra
             this.driveDiagDriveStateControl1.ControlFontLargeSize = 1.25F;
             this.driveDiagDriveStateControl1.ControlFontSmallSize = 0.75F;
             this.driveDiagDriveStateControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.driveDiagDriveStateControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Default;
+            this.driveDiagDriveStateControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.driveDiagDriveStateControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.driveDiagDriveStateControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.driveDiagDriveStateControl1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -139,7 +139,7 @@ namespace DravoTra
             this.driveDiagDriveAxisInfoControl1.ControlFontLargeSize = 1.25F;
             this.driveDiagDriveAxisInfoControl1.ControlFontSmallSize = 0.75F;
             this.driveDiagDriveAxisInfoControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.driveDiagDriveAxisInfoControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Default;
+            this.driveDiagDriveAxisInfoControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.driveDiagDriveAxisInfoControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.driveDiagDriveAxisInfoControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.driveDiagDriveAxisInfoControl1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -215,7 +215,7 @@ namespace DravoTra
             this.driveDiagDriveTorqueControl1.ControlFontLargeSize = 1.25F;
             this.driveDiagDriveTorqueControl1.ControlFontSmallSize = 0.75F;
             this.driveDiagDriveTorqueControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.driveDiagDriveTorqueControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Default;
+            this.driveDiagDriveTorqueControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.driveDiagDriveTorqueControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.driveDiagDriveTorqueControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.driveDiagDriveTorqueControl1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -82,19 +82,19 @@ namespace DravoTra
 
             // The banner shows only the highest category present: error, then warning, then info.
             // Within the error category, the first matching message wins.
-            bool error = data.IsEmergencyStopped || data.DriveStatus.HasFlag(DriveStatusFlags.ENC2ZERO) || data.DriveStatus.HasFlag(DriveStatusFlags.ENC1ZERO);
-            bool warning = data.DriveStatus.HasFlag(DriveStatusFlags.WS50) || data.DriveStatus.HasFlag(DriveStatusFlags.LN) || data.DriveStatus.HasFlag(DriveStatusFlags.LP)
-                || data.DriveStatus.HasFlag(DriveStatusFlags.LPN) || data.DriveStatus.HasFlag(DriveStatusFlags.LPP) || data.DriveStatus.HasFlag(DriveStatusFlags.BG) || data.DriveStatus.HasFlag(DriveStatusFlags.TG);
-            bool info = data.DriveStatus.HasFlag(DriveStatusFlags.PROBING) || data.DriveStatus.HasFlag(DriveStatusFlags.HOMING);
+            bool error = data.IsEmergencyStopped || data.DriveStatus.HasFlag(DriveStatusFlags.EmStop) || data.DriveStatus.HasFlag(DriveStatusFlags.Error);
+            bool warning = data.DriveStatus.HasFlag(DriveStatusFlags.Warning) || data.DriveStatus.HasFlag(DriveStatusFlags.LLimSw) || data.DriveStatus.HasFlag(DriveStatusFlags.RLimSw)
+                || data.DriveStatus.HasFlag(DriveStatusFlags.LProgLimSw) || data.DriveStatus.HasFlag(DriveStatusFlags.RProgLimSw) || data.DriveStatus.HasFlag(DriveStatusFlags.TempMax) || data.DriveStatus.HasFlag(DriveStatusFlags.TorqMax);
+            bool info = data.DriveStatus.HasFlag(DriveStatusFlags.ProbeSensor) || data.DriveStatus.HasFlag(DriveStatusFlags.ZeroSw);
 
             if (error)
             {
                 labelDriveEStop.BackColor = Color.OrangeRed;
                 if (data.IsEmergencyStopped)
                     labelDriveEStop.Text = "Emergency Stop";
-                else if (data.DriveStatus.HasFlag(DriveStatusFlags.ENC2ZERO))
+                else if (data.DriveStatus.HasFlag(DriveStatusFlags.EmStop))
                     labelDriveEStop.Text = "Drive E-Stop";
-                else if (data.DriveStatus.HasFlag(DriveStatusFlags.ENC1ZERO))
+                else if (data.DriveStatus.HasFlag(DriveStatusFlags.Error))
                     labelDriveEStop.Text = "Drive Error";
                 else
                     labelDriveEStop.Text = "Error";
@@ -103,22 +103,22 @@ namespace DravoTra
             {
                 labelDriveEStop.BackColor = Color.Gold;
 
-                // Every active warning is listed in this fixed order. For example, TG together
-                // with LN gives "Torque, L-".
+                // Every active warning is listed in this fixed order. For example, TorqMax together
+                // with LLimSw gives "Torque, L-".
                 List<string> items = new List<string>();
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.WS50))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.Warning))
                     items.Add("Warning");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.TG))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.TorqMax))
                     items.Add("Torque");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.BG))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.TempMax))
                     items.Add("t°");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.LN))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.LLimSw))
                     items.Add("L-");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.LPN))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.LProgLimSw))
                     items.Add("PL-");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.LP))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.RLimSw))
                     items.Add("L+");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.LPP))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.RProgLimSw))
                     items.Add("PL+");
 
                 labelDriveEStop.Text = string.Join(", ", items);
@@ -128,9 +128,9 @@ namespace DravoTra
                 labelDriveEStop.BackColor = Color.YellowGreen;
 
                 List<string> items = new List<string>();
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.PROBING))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.ProbeSensor))
                     items.Add("Probe");
-                if (data.DriveStatus.HasFlag(DriveStatusFlags.HOMING))
+                if (data.DriveStatus.HasFlag(DriveStatusFlags.ZeroSw))
                     items.Add("Home");
 
                 labelDriveEStop.Text = string.Join(", ", items);

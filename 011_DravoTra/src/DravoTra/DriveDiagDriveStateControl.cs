@@ -43,10 +43,10 @@ namespace DravoTra
 
         public void UpdateData(DriveDiagDataHolder data)
         {
-            this.labelEnabled.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.DriveEnabled) ? Color.ForestGreen : Color.OrangeRed;
-            this.labelActive.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.ReadyForOperate) ? Color.ForestGreen : Color.OrangeRed;
-            this.labelReady.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.DriveReady) ? Color.ForestGreen : Color.OrangeRed;
-            this.labelPower.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.HighPowerActivated) ? Color.ForestGreen : Color.OrangeRed;
+            this.labelEnabled.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.Enable) ? Color.ForestGreen : Color.OrangeRed;
+            this.labelActive.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.Active) ? Color.ForestGreen : Color.OrangeRed;
+            this.labelReady.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.Ready) ? Color.ForestGreen : Color.OrangeRed;
+            this.labelPower.BackColor = data.DriveStatus.HasFlag(DriveStatusFlags.PowerOn) ? Color.ForestGreen : Color.OrangeRed;
 
             // Referenced comes from its own field rather than the status flags, and shows Gold
             // instead of OrangeRed when false.

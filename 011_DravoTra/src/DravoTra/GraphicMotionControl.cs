@@ -14,7 +14,7 @@ namespace DravoTra {
         private System.ComponentModel.IContainer components;
         private GraphPlotterControl graphPlotterControl;
 
-        CoordinateSystemType currrentCoordinateSystem = CoordinateSystemType.absolute;
+        CoordinateSystemType currrentCoordinateSystem = CoordinateSystemType.WCS;
         /// <summary>
         /// Index of channel
         /// </summary>
@@ -112,8 +112,8 @@ namespace DravoTra {
             // The user-zero offset is refreshed first. The view is re-applied only while the
             // user-zero system is shown, since the other systems clear visualization offsets
             // anyway.
-            Singleton<GraphMotionManager>.Instance.UpdateOffset(CoordinateSystemType.variable);
-            if (currrentCoordinateSystem == CoordinateSystemType.variable) {
+            Singleton<GraphMotionManager>.Instance.UpdateOffset(CoordinateSystemType.UCS);
+            if (currrentCoordinateSystem == CoordinateSystemType.UCS) {
                 ChangeCoordinateSystem(currrentCoordinateSystem);
             }
 
@@ -128,13 +128,13 @@ namespace DravoTra {
             currrentCoordinateSystem = cst;
             int countAxes = Singleton<ScreenManager>.Instance.ActiveChannel.AxesListWithoutSpindles.Count;
             switch (cst) {
-                case CoordinateSystemType.absolute:
+                case CoordinateSystemType.WCS:
                     graphPlotterControl.MainPlotter.DrawingPlane.ResetAllOffsetForVisualization();
                     break;
-                case CoordinateSystemType.machine:
+                case CoordinateSystemType.MCS:
                     graphPlotterControl.MainPlotter.DrawingPlane.ResetAllOffsetForVisualization();
                     break;
-                case CoordinateSystemType.variable:
+                case CoordinateSystemType.UCS:
                     // AxisUserOffset needs at least as many entries as the active channel has
                     // non-spindle axes.
                     for (int i = 0; i < countAxes; i++) {
@@ -144,7 +144,7 @@ namespace DravoTra {
                     // Screen min/max are recomputed once, after every axis offset is set.
                     graphPlotterControl.MainPlotter.DrawingPlane.UpdateMinMaxScreenValuesOfAxis();
                     break;
-                case CoordinateSystemType.relative:
+                case CoordinateSystemType.PCS:
                     graphPlotterControl.MainPlotter.DrawingPlane.ResetAllOffsetForVisualization();
                     break;
             }

@@ -12,7 +12,7 @@ namespace DravoTra
 	/// Panel with a grid of home positions: one column per drive of the active channel and six rows
 	/// for each of the 8 home positions (axis, drive, used, physical value, counts, blank spacer).
 	/// </summary>
-	public class HomePositionsControl : BaseHeaderPanel
+	public class HomePositionsControl : BaseControlPanel
 	{
 		/// <summary>
 		/// Set only when the MachParams OnUpdate handler was attached, so DestroyControl detaches
@@ -129,12 +129,12 @@ namespace DravoTra
 		// Вызывается при соединении с сервером
 		public override ErrorCodes InitControl(AbstractServer server, bool activate)
 		{
-			ErrorCodes iResult = ErrorCodes.NO_ERROR;
+			ErrorCodes iResult = ErrorCodes.NoError;
 
 			// The base must succeed first; on failure no handlers are attached and the grid is
 			// left untouched.
 			iResult = base.InitControl(server, activate);
-			if (iResult != ErrorCodes.NO_ERROR)
+			if (iResult != ErrorCodes.NoError)
 			{
 				return iResult;
 			}
@@ -169,7 +169,7 @@ namespace DravoTra
 			// Fills the grid at once; with no connection it just clears.
 			UpdateData();
 
-			return ErrorCodes.NO_ERROR;
+			return ErrorCodes.NoError;
 		}
 		#endregion
 
@@ -191,7 +191,7 @@ namespace DravoTra
 			DataGridViewCellEventArgs e)
 		{
 			AbstractServer server = _Server;
-			if (server == null || server.MachParams == null || server.ConnectState != ConnectStates.SC_CONNECTED)
+			if (server == null || server.MachParams == null || server.ConnectState != ConnectStates.Connected)
 			{
 				return;
 			}
@@ -351,7 +351,7 @@ namespace DravoTra
 		{
 			// Subscribes again on each reconnect, so a second connect adds another OnUpdate
 			// handler.
-			if (args.state == ConnectStates.SC_CONNECTED)
+			if (args.state == ConnectStates.Connected)
 			{
 				if (_Server.MachParams != null)
 				{
@@ -498,7 +498,7 @@ namespace DravoTra
 			// values.
 			if (dataGridViewHomePositions == null ||
 				_Server == null || _Server.MachParams == null ||
-				_Server.ConnectState != ConnectStates.SC_CONNECTED)
+				_Server.ConnectState != ConnectStates.Connected)
 			{
 				ClearData();
 				return false;
@@ -727,7 +727,7 @@ namespace DravoTra
 
 			// disable_data is true when connected; its inverse is passed on, so cells become
 			// read-only when the link is down.
-			if (server.ConnectState != EvvaVo.ConnectStates.SC_CONNECTED)
+			if (server.ConnectState != EvvaVo.ConnectStates.Connected)
 			{
 				disable_data = false;
 			}

@@ -27,19 +27,19 @@ namespace DravoTra
             EvvaVo.OutNcHoursDataHolder hoursHolder =
                 new EvvaVo.OutNcHoursDataHolder(_hours);
             this.propertyGrid1.SelectedObject = hoursHolder;
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         public void UpdateValues()
         {
             AbstractServer server = this.Server;
             if (server == null || server.NcFunctions == null ||
-                server.ConnectState != ConnectStates.SC_CONNECTED)
+                server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }
             // On a failed read the grid keeps showing the previous object.
-            if (server.NcFunctions.GetNcHours(out _hours) != ErrorCodes.NO_ERROR)
+            if (server.NcFunctions.GetNcHours(out _hours) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -60,7 +60,7 @@ namespace DravoTra
         {
             AbstractServer server = this.Server;
             if (server == null || server.NcFunctions == null ||
-                server.ConnectState != ConnectStates.SC_CONNECTED)
+                server.ConnectState != ConnectStates.Connected)
             {
                 return;
             }

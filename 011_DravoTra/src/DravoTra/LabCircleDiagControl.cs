@@ -10,7 +10,7 @@ using EvvaVo;
 using static EvvaVo.KgNcMeasure;
 
 using PcNcTerminalCommon;
-using PcNcCodeEditorLite;
+using PcNc.CodeEditor;
 
 namespace DravoTra
 {
@@ -533,7 +533,7 @@ namespace DravoTra
     public virtual ErrorCodes ReadCircleDiagData(string filename)
     {
       // A missing file is rejected before any marshalling, so it is checked on the calling thread.
-      if (!File.Exists(filename)) return ErrorCodes.ERROR;
+      if (!File.Exists(filename)) return ErrorCodes.GenericError;
       if (this.InvokeRequired)
       {
         DlgFileOp dlg = this.InternalReadCircleDiagData;
@@ -639,9 +639,9 @@ namespace DravoTra
       }
       catch
       {
-        return ErrorCodes.ERROR;
+        return ErrorCodes.GenericError;
       }
-      return ErrorCodes.NO_ERROR;
+      return ErrorCodes.NoError;
     }// protected virtual ErrorCodes InternalReadCircleDiagData(string filename)
     // запись диаграммы
     public virtual ErrorCodes WriteCircleDiagData(string filename)
@@ -687,9 +687,9 @@ namespace DravoTra
       }
       catch
       {
-        return ErrorCodes.ERROR;
+        return ErrorCodes.GenericError;
       }
-      return ErrorCodes.NO_ERROR;
+      return ErrorCodes.NoError;
     }// public virtual ErrorCodes WriteCircleDiagData(string filename)
     // показать
     public delegate void DlgShowPoints(string filename, List<CircleXyPoint> xyPointsList, double radius_mm);
@@ -830,7 +830,7 @@ namespace DravoTra
           }
         }
         KgNcMeasure kgNcMeasure = new KgNcMeasure();
-        ErrorCodes ret = ErrorCodes.NO_ERROR;
+        ErrorCodes ret = ErrorCodes.NoError;
         if (use_kg_file)
         {
           ret = kgNcMeasure.ReadKgFile(ext_full_name);
@@ -839,7 +839,7 @@ namespace DravoTra
         {
           ret = kgNcMeasure.ReadRawData(ext_full_name, null);
         }
-        if (ret != ErrorCodes.NO_ERROR)
+        if (ret != ErrorCodes.NoError)
         {
           MessageBox.Show(this, "Ошибка загрузки файла измерений " + ext_full_name, "Круговая диаграмма");
           return;
@@ -864,7 +864,7 @@ namespace DravoTra
           List<int> axes_indexes_list = null;
           ret = KgNcMeasure.GetAxesIndexesList(kgNcMeasure.PointsList, out axes_indexes_list);
           // At least two axes are needed to form an XY diagram.
-          if (ret != ErrorCodes.NO_ERROR || axes_indexes_list == null || axes_indexes_list.Count < 2)
+          if (ret != ErrorCodes.NoError || axes_indexes_list == null || axes_indexes_list.Count < 2)
           {
             MessageBox.Show(this, "Нет подходящих осей", "Круговая диаграмма");
             return;
@@ -886,7 +886,7 @@ namespace DravoTra
           use_encoder,
           renew_radius_percent,
           out xyPointsList, out radius_mm);
-        if (outp.Item1 != ErrorCodes.NO_ERROR)
+        if (outp.Item1 != ErrorCodes.NoError)
         {
           MessageBox.Show(outp.Item2, "Круговая диаграмма");
           return;
@@ -1452,7 +1452,7 @@ namespace DravoTra
     // чтение диаграммы
     public virtual ErrorCodes ReadCompCircleDiagData(string filename)
     {
-      if (!File.Exists(filename)) return ErrorCodes.ERROR;
+      if (!File.Exists(filename)) return ErrorCodes.GenericError;
       if (this.InvokeRequired)
       {
         DlgFileOp dlg = this.InternalReadCompCircleDiagData;
@@ -1561,9 +1561,9 @@ namespace DravoTra
       }
       catch
       {
-        return ErrorCodes.ERROR;
+        return ErrorCodes.GenericError;
       }
-      return ErrorCodes.NO_ERROR;
+      return ErrorCodes.NoError;
     }// protected virtual ErrorCodes InternalReadCompCircleDiagData(string filename)
     // кнопка "очистить фон"
     private void button_clear_comp_Click(object sender, EventArgs e)
@@ -1681,11 +1681,11 @@ namespace DravoTra
               break;
           }
         }
-        return ErrorCodes.NO_ERROR;
+        return ErrorCodes.NoError;
       }
       catch
       {
-        return ErrorCodes.EXCEPTION;
+        return ErrorCodes.ExceptionError;
       }
     }// protected virtual ErrorCodes GenerateCircleTest()
     // кнопка "Уст. фоном" - установить фоном

@@ -235,11 +235,11 @@ namespace DravoTra
         /// </summary>
         protected override ErrorCodes OnInitControl()
         {
-            ErrorCodes res = ErrorCodes.NOERROR;
+            ErrorCodes res = ErrorCodes.NoError;
 
             if (_Server == null)
             {
-                return ErrorCodes.FAILINIT;
+                return ErrorCodes.GenericError;
             }
 
             try
@@ -257,15 +257,15 @@ namespace DravoTra
                     _measure = new AbstractMeasure();
 
                     res = _measure.Init();
-                    if (res != ErrorCodes.NOERROR)
+                    if (res != ErrorCodes.NoError)
                     {
                         return res;
                     }
 
                     res = _measureProcessor.Init(_measure);
-                    if (res != ErrorCodes.NOERROR)
+                    if (res != ErrorCodes.NoError)
                     {
-                        return ErrorCodes.FAILINIT;
+                        return ErrorCodes.GenericError;
                     }
                 }
 
@@ -274,10 +274,10 @@ namespace DravoTra
             }
             catch
             {
-                return ErrorCodes.FAILINIT_USERCONTROL;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.NOERROR;
+            return ErrorCodes.NoError;
         }
 
         private void server_ChangeServerState(object sender, AbstractServer.ChangeServerStateArgs args)
@@ -449,9 +449,9 @@ namespace DravoTra
                         break;
 
                     case ContextMenuItemTypes.InitScaling:
-                        // STRONG recalculation returns to the initial scaling; the colour and drag
-                        // paths only need LIGHT.
-                        cmid.Control._measureProcessor.RedrawContent(RecalcKind.STRONG);
+                        // RECALC_AXIS returns to the initial scaling; the colour and drag
+                        // paths only need RECALC_NONE.
+                        cmid.Control._measureProcessor.RedrawContent(RecalcKind.RECALC_AXIS);
                         break;
 
                     case ContextMenuItemTypes.AutoScaling:
@@ -590,7 +590,7 @@ namespace DravoTra
                     if (PenColorDialog.ShowDialog() == DialogResult.OK)
                     {
                         _measureProcessor.measureData.oscBackColor = PenColorDialog.Color;
-                        _measureProcessor.RedrawContent(RecalcKind.LIGHT);
+                        _measureProcessor.RedrawContent(RecalcKind.RECALC_NONE);
                     }
                 }
                 this.Invalidate();
@@ -611,7 +611,7 @@ namespace DravoTra
                     if (PenColorDialog.ShowDialog() == DialogResult.OK)
                     {
                         _measureProcessor.measureData.oscCoordScalePen.Color = PenColorDialog.Color;
-                        _measureProcessor.RedrawContent(RecalcKind.LIGHT);
+                        _measureProcessor.RedrawContent(RecalcKind.RECALC_NONE);
                     }
                 }
                 this.Invalidate();
@@ -636,7 +636,7 @@ namespace DravoTra
                         _measureProcessor.CoordsTextColor = PenColorDialog.Color;
                         _measureProcessor.SubCoordsTextColor = PenColorDialog.Color;
 
-                        _measureProcessor.RedrawContent(RecalcKind.LIGHT);
+                        _measureProcessor.RedrawContent(RecalcKind.RECALC_NONE);
                     }
                 }
                 this.Invalidate();
@@ -694,7 +694,7 @@ namespace DravoTra
                     active_Cursor.SetNewPosition(dTime);
                 }
 
-                RedrawContent(RecalcKind.LIGHT);
+                RedrawContent(RecalcKind.RECALC_NONE);
             }
             else if (active_signal != null)
             {
@@ -712,7 +712,7 @@ namespace DravoTra
                     active_signal.value_shift += (float)dValue;
                 }
 
-                RedrawContent(RecalcKind.LIGHT);
+                RedrawContent(RecalcKind.RECALC_NONE);
             }
             else
             {
@@ -720,7 +720,7 @@ namespace DravoTra
                 {
                     dValue = _measureProcessor.measureData.GetTimeDeltaFromImageX(dx);
                     _measureProcessor.TimeShift += dValue;
-                    RedrawContent(RecalcKind.LIGHT);
+                    RedrawContent(RecalcKind.RECALC_NONE);
                 }
             }
 
@@ -869,17 +869,17 @@ namespace DravoTra
             item = contextMenuStrip.Items.Add("Оставить только сигналы осей");
             item.Tag = new ContextMenuItemData(this, ContextMenuItemTypes.ShowOnlyAxes);
 
-            // Filtering is offered only for axis coordinate, speed and error signal types.
+            // Filtering is offered only for the computed position and velocity differences of an axis.
             if (ags != null && ags.meas_signal != null && ags.meas_signal.axis != null)
             {
                 switch (ags.meas_signal.type)
                 {
-                    case SignalType.MEAS_SIG_TYPE_PARCOORD:
-                    case SignalType.MEAS_SIG_TYPE_SUBCOORD:
-                    case SignalType.MEAS_SIG_TYPE_GLOBCOORD:
-                    case SignalType.MEAS_SIG_TYPE_PARSPEED:
-                    case SignalType.MEAS_SIG_TYPE_GLOBSPEED:
-                    case SignalType.MEAS_SIG_TYPE_ERROR:
+                    case SignalType.CompAxPos_DrCur_DrCmd:
+                    case SignalType.CompAxPos_DrEnc_DrCmd:
+                    case SignalType.CompAxPos_DrCur_DrEnc:
+                    case SignalType.CompAxVel_DrCur_DrCmd:
+                    case SignalType.CompAxVel_DrCalc_DrCmd:
+                    case SignalType.CompAxVel_DrReg_DrCmd:
                         item = contextMenuStrip.Items.Add("Отфильтровать сигнал " + ags.GetFullName());
                         item.Tag = new ContextMenuItemData(this, ContextMenuItemTypes.FilterAxis, ags);
                         break;
@@ -963,7 +963,7 @@ namespace DravoTra
 
             _measureProcessor.ReCreateBitmap(Width, Height);
 
-            _measureProcessor.RedrawContent(RecalcKind.LIGHT);
+            _measureProcessor.RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         /// <summary>
@@ -1011,7 +1011,7 @@ namespace DravoTra
 
                 Processor.TimeShift += (float)(dTime1 - dTime);
 
-                RedrawContent(RecalcKind.LIGHT);
+                RedrawContent(RecalcKind.RECALC_NONE);
             }
             else
             {
@@ -1019,11 +1019,11 @@ namespace DravoTra
                 {
                     switch (active_Cursor.Kind)
                     {
-                        case CursorKind.SMOOTH:
+                        case CursorKind.SignalPoints:
                             active_Cursor.SetNearPoint(delta > 0);
                             break;
 
-                        case CursorKind.POINT:
+                        case CursorKind.TimePoints:
                             // For a point cursor the wheel delta is used as a pixel offset, so the
                             // cursor jumps by that many pixels of time.
                             dTime1 = Processor.measureData.GetTimeFromImageX(client_x + delta);
@@ -1033,7 +1033,7 @@ namespace DravoTra
                         default:
                             break;
                     }
-                    RedrawContent(RecalcKind.LIGHT);
+                    RedrawContent(RecalcKind.RECALC_NONE);
                 }
                 else
                 {
@@ -1053,7 +1053,7 @@ namespace DravoTra
                     dValue1 = active_signal.GetValueFromImageY(client_y);
                     active_signal.value_shift += (float)(dValue1 - dValue);
 
-                    RedrawContent(RecalcKind.LIGHT);
+                    RedrawContent(RecalcKind.RECALC_NONE);
                 }
             }
         }

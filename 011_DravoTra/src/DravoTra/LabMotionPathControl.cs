@@ -1063,7 +1063,7 @@ namespace DravoTra
                 // width and height ratios, so both axes fit. Example: a 540x400 plot area over a
                 // 100x50 box gives ratios 5.4 and 8, so the scale is 5.4, and 4.32 after the 0.8
                 // margin.
-                if (EvvaVo.KgNcMeasure.GetMaxXyData(_pointsList, true, out rd) != ErrorCodes.Ok)
+                if (EvvaVo.KgNcMeasure.GetMaxXyData(_pointsList, true, out rd) != ErrorCodes.NoError)
                     return;
                 
                 // Пересчитываем коэфф
@@ -1132,19 +1132,19 @@ namespace DravoTra
         {
             // Проверка
             if ((_pointsList == null) || (_pointsList.Count <= 2))
-                return ErrorCodes.NoData;
+                return ErrorCodes.Error_no_data;
 
-            EvvaVo.ErrorCodes rez = EvvaVo.ErrorCodes.Ok;
+            EvvaVo.ErrorCodes rez = EvvaVo.ErrorCodes.NoError;
                        
             rez = KgNcMeasure.RangeXyData(ref _pointsList);
-            if (rez != ErrorCodes.Ok)
+            if (rez != ErrorCodes.NoError)
                 return rez;
             
             rez = KgNcMeasure.RemoveDoubleXyData(ref _pointsList);
-            if (rez != ErrorCodes.Ok)
+            if (rez != ErrorCodes.NoError)
                 return rez;
             
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         #endregion Вспомогательные функции
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EvvaVo.KgNcMeasure;
+using static EvvaVo.KgNcMeasure;
 
 namespace DravoTra
 {

@@ -100,7 +100,7 @@ namespace DravoTra
 		public override ErrorCodes InitControl(AbstractServer server, bool activate)
 		{
 			base.InitControl(server, activate);
-			return ErrorCodes.OK;
+			return ErrorCodes.NoError;
 		}
 
 		public override void DestroyControl()

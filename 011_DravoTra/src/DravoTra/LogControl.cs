@@ -230,9 +230,9 @@ namespace DravoTra
             {
                 foreach (AbstractEWI evt in list)
                 {
-                    // NC messages are shown only while the current user level is NcUserLevel.None.
+                    // NC messages are shown only while the current user level is NcUserLevel.NcDeveloper.
                     // All other types are always shown.
-                    if (evt.Type != EwiTypes.NC || Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.None)
+                    if (evt.Type != EwiTypes.DevInfo || Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.NcDeveloper)
                     {
                         // Hiding by number applies only in MessageHistory mode with UseFilter on.
                         // Active messages are never hidden by number.
@@ -241,14 +241,14 @@ namespace DravoTra
                             int rowNumber = dataGridViewLog.Rows.Add();
                             DataGridViewRow row = dataGridViewLog.Rows[rowNumber];
 
-                            PcNcTerminalCommon.Icons ic = PcNcTerminalCommon.Icons.No;
+                            PcNcTerminalCommon.Icons ic = PcNcTerminalCommon.Icons.None;
                             switch (evt.Type)
                             {
-                                case EwiTypes.Error: ic = PcNcTerminalCommon.Icons.errorac_m; break;
-                                case EwiTypes.Warning: ic = PcNcTerminalCommon.Icons.warning_m; break;
-                                case EwiTypes.Info: ic = PcNcTerminalCommon.Icons.info_m; break;
-                                case EwiTypes.NC: ic = PcNcTerminalCommon.Icons.edit_m; break;
-                                default: ic = PcNcTerminalCommon.Icons.dash_m; break;
+                                case EwiTypes.Error: ic = PcNcTerminalCommon.Icons.Status_Error; break;
+                                case EwiTypes.Warning: ic = PcNcTerminalCommon.Icons.Status_Warning; break;
+                                case EwiTypes.Info: ic = PcNcTerminalCommon.Icons.Status_Inform; break;
+                                case EwiTypes.DevInfo: ic = PcNcTerminalCommon.Icons.Status_DevInfo; break;
+                                default: ic = PcNcTerminalCommon.Icons.Status_Question; break;
                             }
 
                             // The icon bitmap is made one pixel smaller than the cell in each
@@ -272,7 +272,7 @@ namespace DravoTra
                             ErrorCodes ret = _Server.EwiHandler.GetEwiDescription(evt, out shortDescription, out fullDescription, out errorHint);
                             // When no description is found, the message's own StringData is shown
                             // instead.
-                            row.Cells[5].Value = ret == ErrorCodes.Success ? shortDescription : evt.StringData;
+                            row.Cells[5].Value = ret == ErrorCodes.NoError ? shortDescription : evt.StringData;
 
                             // GetCurrentMessageText and UpdateDescription read the message back
                             // from the row Tag.
@@ -319,7 +319,7 @@ namespace DravoTra
             ErrorHint errorHint;
             ErrorCodes ret = _Server.EwiHandler.GetEwiDescription(evt, out shortDescription, out fullDescription, out errorHint);
 
-            return ret != ErrorCodes.Success ? @"Не удалось получить описание ошибки" : fullDescription;
+            return ret != ErrorCodes.NoError ? @"Не удалось получить описание ошибки" : fullDescription;
         }
 
         public override void UpdateInterfaceSettings(InterfaceSettings interfaceSettings)
@@ -379,7 +379,7 @@ namespace DravoTra
             string fullDescription = "";
             ErrorHint errorHint = 0;
             ErrorCodes ret = _Server.EwiHandler.GetEwiDescription(evt, out shortDescription, out fullDescription, out errorHint);
-            if (ret != ErrorCodes.Success)
+            if (ret != ErrorCodes.NoError)
             {
                 labelDescription.Text = "Не удалось получить описание ошибки";
             }

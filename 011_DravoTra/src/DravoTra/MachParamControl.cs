@@ -147,9 +147,9 @@ namespace DravoTra
 
         Trace.WriteLine(string.Format("Закончили запись машпараметров с результатом {0}", error.ToString()));
 
-        if (error != ErrorCodes.EC_Ok)
+        if (error != ErrorCodes.NoError)
         {
-          if (error == ErrorCodes.EC_WrongVersion)
+          if (error == ErrorCodes.VersionError)
           {
             PCNCMessageBox.Show("Ошибка записи маш. параметров в ядро. Не совпадает версия.");
           }

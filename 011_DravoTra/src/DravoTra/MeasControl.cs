@@ -54,14 +54,14 @@ namespace DravoTra
 			public PlusMinus GetConfigItemState(DiagDataType type)
 			{
 				// Without an owning control, every item reads Negative.
-				if(_measControl == null) return PlusMinus.Negative;
+				if(_measControl == null) return PlusMinus.Minus;
 				// For a type with several bits, the item reads Positive only when all of them are
 				// set.
 				if((_measControl.NcMeasInfo.meas_data_type & type) == type)
 				{
-					return PlusMinus.Positive;
+					return PlusMinus.Plus;
 				}
-				return PlusMinus.Negative;
+				return PlusMinus.Minus;
 			}
 
 			/// <summary>
@@ -70,7 +70,7 @@ namespace DravoTra
 			public void HandleConfigItem(DiagDataType type, PlusMinus bMustBeSet)
 			{
 				if(_measControl == null) return;
-				if(bMustBeSet == PlusMinus.Positive)
+				if(bMustBeSet == PlusMinus.Plus)
 					_measControl.HandleConfigItem(type, true);
 				else
 					_measControl.HandleConfigItem(type, false);
@@ -90,11 +90,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_Axis);
+					return GetConfigItemState(DiagDataType.AxisPoint);
 				}
 				set 
 				{
-					HandleConfigItem(DiagDataType.Meas_Axis, value);
+					HandleConfigItem(DiagDataType.AxisPoint, value);
 				}
 			}
 
@@ -105,11 +105,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_Fpos);
+					return GetConfigItemState(DiagDataType.FilePos);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_Fpos, value);
+					HandleConfigItem(DiagDataType.FilePos, value);
 				} 
 			}
 
@@ -120,11 +120,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_User);
+					return GetConfigItemState(DiagDataType.User);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_User, value);
+					HandleConfigItem(DiagDataType.User, value);
 				} 
 			}
 
@@ -135,11 +135,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_Chan);
+					return GetConfigItemState(DiagDataType.ChanState);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_Chan, value);
+					HandleConfigItem(DiagDataType.ChanState, value);
 				} 
 			}
 
@@ -150,11 +150,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_IpoState);
+					return GetConfigItemState(DiagDataType.IpoState);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_IpoState, value);
+					HandleConfigItem(DiagDataType.IpoState, value);
 				} 
 			}
 
@@ -165,11 +165,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_IpoCmd);
+					return GetConfigItemState(DiagDataType.IpoCmd);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_IpoCmd, value);
+					HandleConfigItem(DiagDataType.IpoCmd, value);
 				} 
 			}
 
@@ -180,11 +180,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_IpdData);
+					return GetConfigItemState(DiagDataType.IpdData);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_IpdData, value);
+					HandleConfigItem(DiagDataType.IpdData, value);
 				} 
 			}
 
@@ -195,11 +195,11 @@ namespace DravoTra
 			{
 				get 
 				{
-					return GetConfigItemState(DiagDataType.Meas_SensorData);
+					return GetConfigItemState(DiagDataType.Sensor);
 				}
 				set
 				{
-					HandleConfigItem(DiagDataType.Meas_SensorData, value);
+					HandleConfigItem(DiagDataType.Sensor, value);
 				} 
 			}
 			
@@ -232,8 +232,8 @@ namespace DravoTra
 			measInfo.cur_meas_size = 0;
 			measInfo.max_meas_size = 0;
 			measInfo.meas_control = DiagMeasureControl.Stop;
-			measInfo.meas_kind = DiagMeasureKind.Profile;
-			measInfo.meas_state = DiagMeasureState.Finished;
+			measInfo.meas_kind = DiagMeasureKind.Time;
+			measInfo.meas_state = DiagMeasureState.End;
 			measInfo.tick_value = 0;
 			measInfo.meas_data_type = 0;
 			_enable = true;
@@ -271,7 +271,7 @@ namespace DravoTra
 			base.OnInitControl(); // Проверка интерфейса 
 
 			// Without a server the control stays unsubscribed and fails to initialise.
-			if(_Server == null) return ErrorCodes.ErrorUnknown; // Нет сервера
+			if(_Server == null) return ErrorCodes.GenericError; // Нет сервера
 
 			// Subscrive to server changes
 			_Server.ChangeServerState += new AbstractServer.OnChangeServerState(server_ChangeServerState);
@@ -287,16 +287,16 @@ namespace DravoTra
 			{
 				// This replaces the whole local state. It is the only place max_meas_size gets a
 				// value other than 0, so until it succeeds no percentage is shown.
-				if (_Server.NcFunctions.GetMeasInfo(out measInfo) != ErrorCodes.Success) 
-					return ErrorCodes.ErrorUnknown; // error 
+				if (_Server.NcFunctions.GetMeasInfo(out measInfo) != ErrorCodes.NoError) 
+					return ErrorCodes.GenericError; // error 
 
 				// Update UI
 				OnChangeMeasData(new NcMeasEventArgs(measInfo.meas_state, measInfo.meas_data_type, measInfo.cur_meas_size));
 			}
-			else return ErrorCodes.ErrorUnknown;
+			else return ErrorCodes.GenericError;
 
 			// Everything is Ok
-			return ErrorCodes.Success; 
+			return ErrorCodes.NoError; 
 		}
 
 		void _Server_NcMeasChanged(object sender, NcMeasEventArgs e)
@@ -369,13 +369,13 @@ namespace DravoTra
 			// Add description
 			switch(measInfo.meas_state)
 			{
-				case DiagMeasureState.Finished:
+				case DiagMeasureState.End:
 					txt += ", Конец";
 					break;
 				case DiagMeasureState.Ready:
 					txt += ", Готов";
 					break;
-				case DiagMeasureState.Work:
+				case DiagMeasureState.Run:
 					txt += ", Работа";
 					break;
 			}
@@ -424,7 +424,7 @@ namespace DravoTra
 			// Update UI from meas status
 			switch(measInfo.meas_state)
 			{
-				case DiagMeasureState.Finished:
+				case DiagMeasureState.End:
 					EnableButton(ButtonKind.Start, false); // disable start button
 					EnableButton(ButtonKind.Clear, true);  // enable clear button
 					EnableButton(ButtonKind.Stop, false);  // disable stop button
@@ -443,7 +443,7 @@ namespace DravoTra
 					else
 						EnableButton(ButtonKind.ReadNc, false);  // disable read from nc button
 					break;
-				case DiagMeasureState.Work:
+				case DiagMeasureState.Run:
 					EnableButton(ButtonKind.Start, false); // disable start button
 					EnableButton(ButtonKind.Clear, false);  // disable clear button
 					EnableButton(ButtonKind.Stop, true);  // enable stop button
@@ -603,19 +603,19 @@ namespace DravoTra
 					{
 						if(_measureSettings != null && _measureSettings.Filter != null)
 						{
-							if(kgData.ReadRawData(dlg.FileName, _measureSettings.Filter) != ErrorCodes.Success)
+							if(kgData.ReadRawData(dlg.FileName, _measureSettings.Filter) != ErrorCodes.NoError)
 								return;
 						}
 						else
 						{
-							if(kgData.ReadRawData(dlg.FileName, null) != ErrorCodes.Success)
+							if(kgData.ReadRawData(dlg.FileName, null) != ErrorCodes.NoError)
 								return;
 						}
 						form.PointsList = kgData.PointsList;
 					}
 					else
 					{
-						if(kgData.ReadKgFile(dlg.FileName) != ErrorCodes.Success)
+						if(kgData.ReadKgFile(dlg.FileName) != ErrorCodes.NoError)
 							return;
 						form.PointsList = kgData.PointsList;
 						form.KgData = kgData.KgData;
@@ -649,16 +649,16 @@ namespace DravoTra
 			try
 			{
 				KgNcMeasure kgData = new KgNcMeasure();
-				if(kgData.Init(_Server) != ErrorCodes.Success) return;
+				if(kgData.Init(_Server) != ErrorCodes.NoError) return;
 
 				ErrorCodes err = kgData.ReadMeasure(_measureSettings.Filter);
 				
 				// Check error code	
-				if(err != ErrorCodes.Success)
+				if(err != ErrorCodes.NoError)
 				{
 					// Incomplete data is only a warning, and the partial result is still shown.
 					// Any other error stops here.
-					if(err == ErrorCodes.ErrorIncompleteVmd)
+					if(err == ErrorCodes.OperationResultIncomplete)
 					{
 						MessageBox.Show("Не удалось прочитать часть данных измерения; результаты могут быть недостоверны", "Чтение данных из ядра", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
@@ -706,7 +706,7 @@ namespace DravoTra
 			{
 				newType = AddFlag(type);
 				// update UI on success
-				if(_Server.NcFunctions.SetMeasDataType(newType) == ErrorCodes.Success)
+				if(_Server.NcFunctions.SetMeasDataType(newType) == ErrorCodes.NoError)
 				{
 					measInfo.meas_data_type = newType;
 				}
@@ -716,7 +716,7 @@ namespace DravoTra
 			{
 				newType = RemoveFlag(type);
 				// update UI on success
-				if(_Server.NcFunctions.SetMeasDataType(newType) == ErrorCodes.Success)
+				if(_Server.NcFunctions.SetMeasDataType(newType) == ErrorCodes.NoError)
 				{
 					measInfo.meas_data_type = newType;
 				}

@@ -169,13 +169,13 @@ namespace DravoTra
         // through ReadKgFile.
         if (open_file.FilterIndex == 1)
         {
-          if (kg_nc_meas.ReadRawData(open_file.FileName) != ErrorCodes.kOK)
+          if (kg_nc_meas.ReadRawData(open_file.FileName) != ErrorCodes.NoError)
             return;
           this.PointsList = kg_nc_meas.PointsList;
         }
         else
         {
-          if (kg_nc_meas.ReadKgFile(open_file.FileName) != ErrorCodes.kOK)
+          if (kg_nc_meas.ReadKgFile(open_file.FileName) != ErrorCodes.NoError)
             return;
           // The PointsList setter clears _kg_data and _filename, so they must be assigned after it
           // or they would be wiped.
@@ -282,17 +282,17 @@ namespace DravoTra
         dt0 = cur_pt.header.data_type;
         switch (dt0)
         {
-          case DiagDataType.kDiagDataCore: cnt++; break;
-          case DiagDataType.kDiagDataGeDrv: cntDrv++; break;
-          case DiagDataType.kDiagDataSoftPlc: cntDrvPlc++; break;
-          case DiagDataType.kDiagDataInetError: cntDrvEc++; break;
+          case DiagDataType.DbgNc: cnt++; break;
+          case DiagDataType.DbgDrvData: cntDrv++; break;
+          case DiagDataType.DbgSoftPlc: cntDrvPlc++; break;
+          case DiagDataType.DbgEthercat: cntDrvEc++; break;
 
-          case DiagDataType.kDiagAxisPos: cntAx++; break;
-          case DiagDataType.kDiagChannelState: cntCh++; break;
-          case DiagDataType.kDiagFilePosition: cntFile++; break;
-          case DiagDataType.kDiagChannelSignalState: cntChSignal++; break;
-          case DiagDataType.kDiagUser: cntUser++; break;
-          case DiagDataType.kDiagSensor: cntSns++; break;
+          case DiagDataType.AxisPoint: cntAx++; break;
+          case DiagDataType.ChanState: cntCh++; break;
+          case DiagDataType.FilePos: cntFile++; break;
+          case DiagDataType.IpoState: cntChSignal++; break;
+          case DiagDataType.User: cntUser++; break;
+          case DiagDataType.Sensor: cntSns++; break;
 
           default: break;
         }
@@ -540,7 +540,7 @@ namespace DravoTra
       System.Collections.Generic.List<KgNcMeasure.CircleXyPoint> list = null;
       System.Collections.Generic.List<int> axes_indexes_list = null;
       // A path needs at least two axes to choose X and Y from.
-      if (KgNcMeasure.GetAxesIndexesList(this.PointsList, out axes_indexes_list) != ErrorCodes.kOK ||
+      if (KgNcMeasure.GetAxesIndexesList(this.PointsList, out axes_indexes_list) != ErrorCodes.NoError ||
           axes_indexes_list == null || axes_indexes_list.Count < 2)
       {
         MessageBox.Show(this, "Нет подходящих осей", "Траектория");
@@ -568,7 +568,7 @@ namespace DravoTra
         return;
       }
 
-      if (this.Prepare2dDiagData((uint)x_index, (uint)y_index, use_encoder, out list) != ErrorCodes.kOK)
+      if (this.Prepare2dDiagData((uint)x_index, (uint)y_index, use_encoder, out list) != ErrorCodes.NoError)
       {
         MessageBox.Show(this, "Нет данных для показа", "Траектория");
         return;
@@ -584,7 +584,7 @@ namespace DravoTra
     {
       System.Collections.Generic.List<KgNcMeasure.CircleXyPoint> list = null;
       System.Collections.Generic.List<int> axes_indexes_list = null;
-      if (KgNcMeasure.GetAxesIndexesList(this.PointsList, out axes_indexes_list) != ErrorCodes.kOK ||
+      if (KgNcMeasure.GetAxesIndexesList(this.PointsList, out axes_indexes_list) != ErrorCodes.NoError ||
           axes_indexes_list == null || axes_indexes_list.Count < 2)
       {
         MessageBox.Show(this, "Нет подходящих осей", "Круговая диаграмма");
@@ -616,7 +616,7 @@ namespace DravoTra
         use_encoder, del_radius_percent, 
         out list, out circ_center_x_value);
 
-      if (res.Item1 != ErrorCodes.kOK)
+      if (res.Item1 != ErrorCodes.NoError)
       {
         MessageBox.Show(res.Item2, "Круговая диаграмма");
         return;
@@ -642,26 +642,26 @@ namespace DravoTra
       xyPointsList = null;
       // неоходимо соблюдение неравенства ax1_index < ax2_index
       if (this.PointsList == null || this.PointsList.Count <= 0)
-        return ErrorCodes.kNoData;
+        return ErrorCodes.Error_no_data;
 
-      ErrorCodes res = ErrorCodes.kOK;
+      ErrorCodes res = ErrorCodes.NoError;
 
       try
       {
         res = KgNcMeasure.GetXyData(this.PointsList, ax_x_index, ax_y_index, use_enc, out xyPointsList);
-        if (res != ErrorCodes.kOK)
+        if (res != ErrorCodes.NoError)
           return res;
 
         if ((xyPointsList.Count <= 3))
-          return ErrorCodes.kSystem;
+          return ErrorCodes.GenericError;
 
       }
       catch
       {
-        return ErrorCodes.kSystem;
+        return ErrorCodes.GenericError;
       }
 
-      return ErrorCodes.kOK;
+      return ErrorCodes.NoError;
     }
 
     /// <summary>
@@ -673,25 +673,25 @@ namespace DravoTra
       xyPointsList = null;
       // неоходимо соблюдение неравенства ax1_index < ax2_index
       if (this.PointsList == null || this.PointsList.Count <= 0)
-        return ErrorCodes.kNoData;
+        return ErrorCodes.Error_no_data;
 
-      ErrorCodes res = ErrorCodes.kOK;
+      ErrorCodes res = ErrorCodes.NoError;
 
       try
       {
         res = KgNcMeasure.GetXyData(this.PointsList, ax_x_index, ax_y_index, use_enc, out xyPointsList);
-        if (res != ErrorCodes.kOK)
+        if (res != ErrorCodes.NoError)
           return res;
 
         if (xyPointsList.Count <= 3)
-          return ErrorCodes.kSystem;
+          return ErrorCodes.GenericError;
       }
       catch
       {
-        return ErrorCodes.kSystem;
+        return ErrorCodes.GenericError;
       }
 
-      return ErrorCodes.kOK;
+      return ErrorCodes.NoError;
     }
 
 
@@ -721,7 +721,7 @@ namespace DravoTra
       for (int i = 0; i < count; i++)
       {
         var pt = this.rawPointsList[i];
-        if (pt.header.data_type != DiagDataType.kDiagUser)
+        if (pt.header.data_type != DiagDataType.User)
           continue;
 
         var udt = pt.user_data;
@@ -739,7 +739,7 @@ namespace DravoTra
 
 
 
-        JogMotionKind kind = JogMotionKind.kStop;
+        JogMotionKind kind = JogMotionKind.Stop;
         uint uiVal = 0;
         int iVal = 0;
 
@@ -747,19 +747,19 @@ namespace DravoTra
         switch (subss)
         {
           case "JogAxisStop":
-            kind = JogMotionKind.kStop;
+            kind = JogMotionKind.Stop;
             break;
           case "JogAxisAbsPos":
-            kind = JogMotionKind.kAbsPos;
+            kind = JogMotionKind.AbsPos;
             break;
           case "JogAxisRelPos":
-            kind = JogMotionKind.kRelPos;
+            kind = JogMotionKind.RelPos;
             break;
           case "JogAxisVel":
-            kind = JogMotionKind.kVel;
+            kind = JogMotionKind.Vel;
             break;
           case "JogAxisVelSpindle":
-            kind = JogMotionKind.kVelSpindle;
+            kind = JogMotionKind.VelSpindle;
             break;
           default:
             continue;
@@ -771,7 +771,7 @@ namespace DravoTra
           continue;
 
         // A stop has no value, so iVal stays 0.
-        if (kind != JogMotionKind.kStop)
+        if (kind != JogMotionKind.Stop)
         {
           subss = subs[2].Replace("value = ", "");
           if (!BaseInvariantDataParser.TryParseInt32(subss, out iVal))
@@ -826,18 +826,18 @@ namespace DravoTra
         add = "this.client.";
         switch (jogMot.Kind)
         {
-          case JogMotionKind.kStop:
+          case JogMotionKind.Stop:
             add = add + "ProcessStop(" + jogMot.ChanNumber.ToString() + ");\r\n";
             break;
-          case JogMotionKind.kAbsPos:
+          case JogMotionKind.AbsPos:
             add = add + "NcJogAbsPos(NcAxAssignment.PhisAx, " + jogMot.ChanNumber.ToString() + ", " + jogMot.AxIndex.ToString() + ", " + jogMot.Value.ToString() + ");\r\n";
             break;
-          case JogMotionKind.kRelPos:
+          case JogMotionKind.RelPos:
             add = add + "NcJogRelPos(NcAxAssignment.PhisAx, " + jogMot.ChanNumber.ToString() + ", " + jogMot.AxIndex.ToString() + ", " + jogMot.Value.ToString() + ");\r\n";
             break;
-          case JogMotionKind.kVel:
+          case JogMotionKind.Vel:
           // Spindle velocity uses the same NcJogVel call as axis velocity.
-          case JogMotionKind.kVelSpindle:
+          case JogMotionKind.VelSpindle:
             add = add + "NcJogVel(NcAxAssignment.PhisAx, " + jogMot.ChanNumber.ToString() + ", " + jogMot.AxIndex.ToString() + ", " + jogMot.Value.ToString() + ");\r\n";
             break;
           default:

@@ -232,7 +232,7 @@ namespace DravoTra
               return;
             measureProcessor.measureData.TimeTick = _v;
             // Only the time-tick setting forces a recalculation of signals and parameters.
-            measureProcessor.RedrawContent(RecalcKind.SignalsAndParams);
+            measureProcessor.RedrawContent(RecalcKind.RECALC_AXIS);
             break;
           case MeasPropTypes.UseCommonCursor:
             _v = (bool)dataGridView1["Value_Column", e.RowIndex].EditedFormattedValue;

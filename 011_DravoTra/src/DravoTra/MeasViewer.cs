@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Linq;
 using EvvaVo;
 using PcNcTerminalCommon;
-using PcNcCodeEditorLite;
+using PcNc.CodeEditor;
 
 namespace DravoTra
 {
@@ -105,7 +105,7 @@ namespace DravoTra
             {
                 // Entries that cannot be fetched, or that have no measured signal, are skipped and
                 // left untouched.
-                if (Processor.measureData.signalList.GetAt(index, ref ags) != ErrorCodes.Ok || ags.meas_signal == null)
+                if (Processor.measureData.signalList.GetAt(index, ref ags) != ErrorCodes.NoError || ags.meas_signal == null)
                     continue;
 
                 SignalType st = ags.meas_signal.Type;
@@ -113,16 +113,16 @@ namespace DravoTra
                 // Checks run in order: listed signal types first, then channel 1, any axis, any
                 // sensor. Each of these resets to IsDefaultVisible. A signal matching none of them
                 // keeps its current visibility.
-                if (st == SignalType.AxisCoordinateNC ||
-                    st == SignalType.AxisCoordinateProg ||
-                    st == SignalType.AxisRemainingPath ||
-                    st == SignalType.DriveDelay ||
-                    st == SignalType.DriveTorque ||
-                    st == SignalType.DriveVelocityNC ||
-                    st == SignalType.DriveVelocityPC ||
-                    st == SignalType.DriveVelocityPCFromNC ||
-                    st == SignalType.TangentialVelocityNC ||
-                    st == SignalType.TangentialVelocityProg)
+                if (st == SignalType.AxActPos ||
+                    st == SignalType.AxEndPos ||
+                    st == SignalType.AxDrPos ||
+                    st == SignalType.CompAxPos_DrCur_DrCmd ||
+                    st == SignalType.DrRelTorq ||
+                    st == SignalType.AxDrVel ||
+                    st == SignalType.DrCmdVel ||
+                    st == SignalType.DrCalcVel ||
+                    st == SignalType.AxActVel ||
+                    st == SignalType.AxProgVel)
                 {
                     ags.meas_signal.Visible = ags.meas_signal.IsDefaultVisible;
                     continue;
@@ -299,15 +299,15 @@ namespace DravoTra
         protected ErrorCodes InternalInitControl()
         {
             if (_Server == null)
-                return ErrorCodes.Error;
+                return ErrorCodes.GenericError;
 
-            ErrorCodes res = ErrorCodes.Ok;
+            ErrorCodes res = ErrorCodes.NoError;
 
             res = labMeasProcControl.InitControl(this._Server, true);
-            if (res != ErrorCodes.Ok)
+            if (res != ErrorCodes.NoError)
                 return res;
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -378,10 +378,10 @@ namespace DravoTra
             {
                 Action<List<DiagPointData_t>, MeasureFilter> dlg = new Action<List<DiagPointData_t>, MeasureFilter>(InternalViewMeasure);
                 this.BeginInvoke(dlg, new object[] { pointsList, filter });
-                return ErrorCodes.Ok;
+                return ErrorCodes.NoError;
             }
             InternalViewMeasure(pointsList, filter);
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -393,10 +393,10 @@ namespace DravoTra
             {
                 DlgPointDataList dlg = new DlgPointDataList(InternalViewMeasure);
                 this.BeginInvoke(dlg, new object[] { pointsList });
-                return ErrorCodes.Ok;
+                return ErrorCodes.NoError;
             }
             InternalViewMeasure(pointsList);
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         protected void InternalDataStart(MeasureFilter filter)
@@ -449,7 +449,7 @@ namespace DravoTra
             // The lock is released after the catch, so it is cleared even when setup throws, and
             // the final redraw still runs.
             this._b_lock_redraw = false;
-            RedrawContent(RecalcKind.Objects);
+            RedrawContent(RecalcKind.RECALC_AXIS);
         }
 
         /// <summary>
@@ -601,7 +601,7 @@ namespace DravoTra
                     nodeAxes.Tag = Measure.axesList;
                     for (int axIndex = 0; axIndex < n; axIndex++)
                     {
-                        if (Measure.axesList.GetAt(axIndex, ref axis) != ErrorCodes.Ok)
+                        if (Measure.axesList.GetAt(axIndex, ref axis) != ErrorCodes.NoError)
                             continue;
 
                         nodeAxis = nodeAxes.Nodes.Add(axis.Number.ToString());
@@ -615,7 +615,7 @@ namespace DravoTra
                             int nj = axis.signalList.GetCount();
                             for (int aIndex = 0; aIndex < nj; aIndex++)
                             {
-                                if (axis.signalList.GetAt(aIndex, ref meas_signal) != ErrorCodes.Ok)
+                                if (axis.signalList.GetAt(aIndex, ref meas_signal) != ErrorCodes.NoError)
                                     continue;
 
                                 node = nodeAxis.Nodes.Add(meas_signal.GetName());
@@ -644,7 +644,7 @@ namespace DravoTra
                     nodeChannels.Tag = Measure.chanList;
                     for (int chanIndex = 0; chanIndex < n; chanIndex++)
                     {
-                        if (Measure.chanList.GetAt(chanIndex, ref chan) != ErrorCodes.Ok)
+                        if (Measure.chanList.GetAt(chanIndex, ref chan) != ErrorCodes.NoError)
                             continue;
 
                         nodeChan = nodeChannels.Nodes.Add(chan.chanNum.ToString());
@@ -655,7 +655,7 @@ namespace DravoTra
                             int nj = chan.signalList.GetCount();
                             for (int aIndex = 0; aIndex < nj; aIndex++)
                             {
-                                if (chan.signalList.GetAt(aIndex, ref meas_signal) != ErrorCodes.Ok)
+                                if (chan.signalList.GetAt(aIndex, ref meas_signal) != ErrorCodes.NoError)
                                     continue;
 
                                 node = nodeChan.Nodes.Add(meas_signal.GetName());
@@ -683,7 +683,7 @@ namespace DravoTra
                     nodeSensors.Tag = Measure.sensList;
                     for (int sensIndex = 0; sensIndex < n; sensIndex++)
                     {
-                        if (Measure.sensList.GetAt(sensIndex, ref sens) != ErrorCodes.Ok)
+                        if (Measure.sensList.GetAt(sensIndex, ref sens) != ErrorCodes.NoError)
                             continue;
 
                         nodeSens = nodeSensors.Nodes.Add(sens.sensorNum.ToString());
@@ -731,7 +731,7 @@ namespace DravoTra
 
             // If Init fails, the tree stays filled but InternalDataStart is skipped. The time
             // controls then stay disabled and no grid rows exist.
-            if (Processor.Init(Measure) != ErrorCodes.Ok)
+            if (Processor.Init(Measure) != ErrorCodes.NoError)
                 return;
 
             // The "Оси" node is selected after filling so the tree opens on the axes group.
@@ -1032,7 +1032,7 @@ namespace DravoTra
                     e.Node.Parent.Checked = e.Node.Checked;
             }
 
-            RedrawContent(RecalcKind.Screen);
+            RedrawContent(RecalcKind.RECALC_SUBMEASURES);
         }
 
         void treeView_Signals_DrawNode(object sender, DrawTreeNodeEventArgs e)
@@ -1116,7 +1116,7 @@ namespace DravoTra
             // The minus and plus buttons step through the processor's own factor sequence instead
             // of multiplying by a fixed amount.
             Processor.TimeKoeff = Processor.TimePrevCoeff;
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         void button_time_koeff_plus_Click(object sender, System.EventArgs e)
@@ -1124,7 +1124,7 @@ namespace DravoTra
             if (Processor == null)
                 return;
             Processor.TimeKoeff = Processor.TimeNextCoeff;
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         void button_time_shift_minus_Click(object sender, System.EventArgs e)
@@ -1135,7 +1135,7 @@ namespace DravoTra
             // one. Keep this sign convention if the buttons are rebound, or the shift will move
             // the other way.
             Processor.TimeShift += Processor.TimeShiftStep;
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         void button_time_shift_plus_Click(object sender, System.EventArgs e)
@@ -1145,7 +1145,7 @@ namespace DravoTra
             // This is the mirror of the minus button: it subtracts one TimeShiftStep. With
             // TimeShift 0 and step 0.5, one click gives -0.5.
             Processor.TimeShift -= Processor.TimeShiftStep;
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
         
         void button_time_koeff_set_Click(object sender, System.EventArgs e)
@@ -1174,7 +1174,7 @@ namespace DravoTra
 
             Processor.TimeKoeff = new_val;
 
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         void button_time_shift_set_Click(object sender, System.EventArgs e)
@@ -1201,7 +1201,7 @@ namespace DravoTra
 
             Processor.TimeShift = new_val;
 
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         private void MeasViewer_Load(object sender, EventArgs e)
@@ -1273,7 +1273,7 @@ namespace DravoTra
                 for (int index = 0; index < n; index++)
                 {
                     i = index;
-                    if (Processor.measureData.signalList.GetAt(index, ref signal) != ErrorCodes.Ok)
+                    if (Processor.measureData.signalList.GetAt(index, ref signal) != ErrorCodes.NoError)
                     {
                         // A single failed fetch clears the whole grid rather than leaving a
                         // partial list.
@@ -1369,7 +1369,7 @@ namespace DravoTra
             tn.Checked = signal.Visible;
 
             if (Processor != null)
-                Processor.RedrawContent(RecalcKind.None);
+                Processor.RedrawContent(RecalcKind.RECALC_NONE);
 
             Invalidate();
         }
@@ -1476,7 +1476,7 @@ namespace DravoTra
                 int j_ = 0;
                 for (j_ = 0; j_ < n_; j_++)
                     dataGridView_signals[this.Act_Column.Name, j_].Value = false;
-                this.RedrawContent(RecalcKind.None);
+                this.RedrawContent(RecalcKind.RECALC_NONE);
                 return;
             }
 
@@ -1499,7 +1499,7 @@ namespace DravoTra
                 if ((bool)dataGridView_signals[this.Act_Column.Name, j].Value)
                     dataGridView_signals[this.Act_Column.Name, j].Value = false;
             }
-            this.RedrawContent(RecalcKind.None);
+            this.RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         void VisibleSignalFromGridView(AbstractGraphicSignal graphic_signal, bool visible)
@@ -1507,7 +1507,7 @@ namespace DravoTra
             if (graphic_signal == null)
                 return;
             graphic_signal.meas_signal.Visible = visible;
-            RedrawContent(RecalcKind.Screen);
+            RedrawContent(RecalcKind.RECALC_SUBMEASURES);
         }
 
         void ActivateSignalFromGridView(AbstractGraphicSignal graphic_signal, bool activate)
@@ -1527,7 +1527,7 @@ namespace DravoTra
                 Processor.measureData.ActiveSignal = null;
             }
 
-            RedrawContent(RecalcKind.None);
+            RedrawContent(RecalcKind.RECALC_NONE);
         }
 
         protected virtual void ShowSignalData(AbstractGraphicSignal graph_signal)
@@ -1580,7 +1580,7 @@ namespace DravoTra
 
             }
 
-            labMeasProcControl.RedrawContent(RecalcKind.None);
+            labMeasProcControl.RedrawContent(RecalcKind.RECALC_NONE);
             this.Invalidate();
         }
 
@@ -1829,7 +1829,7 @@ namespace DravoTra
                     default:
                         return;
                 }
-                RedrawContent(RecalcKind.None);
+                RedrawContent(RecalcKind.RECALC_NONE);
             }
             catch
             {

@@ -131,7 +131,7 @@ namespace DravoTra
             _ncEditorBase.Server = server;
             base.InitControl(server, activate);
             this.FileWasSet = false;
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace DravoTra
 
             NcInfoChanData chan_info_data;
 
-            if (_Server.NcFunctions.GetNcInfoChanData(out chan_info_data) != ErrorCodes.NO_ERROR)
+            if (_Server.NcFunctions.GetNcInfoChanData(out chan_info_data) != ErrorCodes.NoError)
                 return;
 
             // Channel numbers are 1-based while GetAt is 0-based. Channel 1 therefore reads entry
@@ -367,7 +367,7 @@ namespace DravoTra
             {
                 Logger.LogException(e);
                 // On error, neither the editor text nor FileWasSet is changed.
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
             finally
             {
@@ -378,7 +378,7 @@ namespace DravoTra
             // FileWasSet uses the same rule as UpdateFileWasSet: the file and its line list must
             // both be non-null.
             this.FileWasSet = ((_programFileForEdit != null) && (_programFileForEdit.LinesList != null));
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

@@ -381,7 +381,7 @@ namespace DravoTra
 
 				if((_Server == null) || (_Server.ConnectState != ConnectStates.Connected) || (_Server.FileManager == null))
 				{
-					return ErrorCodes.ServerIsOff;
+					return ErrorCodes.GenericError;
 				}
 
 				AbstractProgramFile programFile;
@@ -413,7 +413,7 @@ namespace DravoTra
 			catch(Exception exception)
 			{
 				Logger.LogException(exception);
-				return ErrorCodes.UnknownError;
+				return ErrorCodes.GenericError;
 			}
 
 			return ErrorCodes.NoError;
@@ -612,13 +612,13 @@ namespace DravoTra
 						// returned. The early returns still unlock the buttons in finally but skip
 						// the Dirty reset.
 						errorCode = _Server.FileManager.IsNcFileExist(fileName, out fileExist);
-						if(errorCode == ErrorCodes.UnknownError)
+						if(errorCode == ErrorCodes.GenericError)
 						{
 							PCNCMessageBox.Show(
 								"Ошибка файловой системы СЧПУ или ошибка соединения. " +
 								"Операции с файлами на текущий момент невозможны.",
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
-							return ErrorCodes.UnknownError;
+							return ErrorCodes.GenericError;
 						}
 
 						if(fileExist)
@@ -637,12 +637,12 @@ namespace DravoTra
 							}
 
 							errorCode = _Server.FileManager.IsNcFileOrDirInUse(fileName, false, out fileInUse);
-							if(errorCode == ErrorCodes.UnknownError)
+							if(errorCode == ErrorCodes.GenericError)
 							{
 								PCNCMessageBox.Show(
 									"Ошибка файловой системы СЧПУ или ошибка соединения. " +
 									"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-								return ErrorCodes.UnknownError;
+								return ErrorCodes.GenericError;
 							}
 
 							// While this is true, an existing target file is removed before
@@ -678,15 +678,15 @@ namespace DravoTra
 
 										if(getNameDialogueResult.Result == DialogResult.Cancel)
 										{
-											return ErrorCodes.UnknownError;
+											return ErrorCodes.GenericError;
 										}
 
 										errorCode = _Server.FileManager.IsNcFileExist(getNameDialogueResult.FileName, out fileExist);
-										if(errorCode == ErrorCodes.UnknownError)
+										if(errorCode == ErrorCodes.GenericError)
 										{
 											PCNCMessageBox.Show("Ошибка файловой системы СЧПУ или ошибка соединения. " +
 												"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-											return ErrorCodes.UnknownError;
+											return ErrorCodes.GenericError;
 										}
 										if(fileExist)
 										{
@@ -694,11 +694,11 @@ namespace DravoTra
 											// does not carry over to this one.
 											fileInUse = false;
 											errorCode = _Server.FileManager.IsNcFileOrDirInUse(getNameDialogueResult.FileName, false, out fileInUse);
-											if(errorCode == ErrorCodes.UnknownError)
+											if(errorCode == ErrorCodes.GenericError)
 											{
 												PCNCMessageBox.Show("Ошибка файловой системы СЧПУ или ошибка соединения. " +
 													"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-												return ErrorCodes.UnknownError;
+												return ErrorCodes.GenericError;
 											}
 										}
 										else
@@ -719,7 +719,7 @@ namespace DravoTra
 													MessageBoxButtons.YesNo,
 													MessageBoxIcon.Error) == DialogResult.No)
 											{
-												return ErrorCodes.UnknownError;
+												return ErrorCodes.GenericError;
 											}
 										}
 										else if(fileExist)
@@ -742,7 +742,7 @@ namespace DravoTra
 								}
 								else
 								{
-									return ErrorCodes.UnknownError;
+									return ErrorCodes.GenericError;
 								}
 							}
 
@@ -750,11 +750,11 @@ namespace DravoTra
 							{
 								// стираем файл.
 								errorCode = _Server.FileManager.RemoveNcFile(fileName);
-								if(errorCode == ErrorCodes.UnknownError)
+								if(errorCode == ErrorCodes.GenericError)
 								{
 									PCNCMessageBox.Show("Ошибка файловой системы СЧПУ. " +
 														"Не удалось очистить файл перед записью.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-									return ErrorCodes.UnknownError;
+									return ErrorCodes.GenericError;
 								}
 							}
 						}
@@ -764,7 +764,7 @@ namespace DravoTra
 						errorCode = _Server.FileManager.WriteNcFile(fileName, testNCText, sessionID);
 						// A failed write is only reported. The method still goes on to the
 						// new-name check and returns this code.
-						if(errorCode == ErrorCodes.UnknownError)
+						if(errorCode == ErrorCodes.GenericError)
 						{
 							PCNCMessageBox.Show("Не удалось записать файл в СЧПУ. Возможно файл занят.", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
@@ -784,7 +784,7 @@ namespace DravoTra
 							System.Threading.Thread.Sleep(1 * 1000);
 
 							FileData fileData = null;
-							if(_Server.FileManager.FindNcFile(fileName, out fileData) != ErrorCodes.UnknownError)
+							if(_Server.FileManager.FindNcFile(fileName, out fileData) != ErrorCodes.GenericError)
 							{
 								if(fileData != null)
 								{

@@ -63,7 +63,7 @@ namespace DravoTra
             this.baseControlPanel1.ControlFontLargeSize = 1.25F;
             this.baseControlPanel1.ControlFontSmallSize = 0.75F;
             this.baseControlPanel1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.baseControlPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.baseControlPanel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.baseControlPanel1.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -26,7 +26,7 @@ namespace DravoTra
 
             UpdateLayout();
 
-            return ErrorCodes.ERROR_Ok;
+            return ErrorCodes.NoError;
         }
 
         public override void DestroyControl()

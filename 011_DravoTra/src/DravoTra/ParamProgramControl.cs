@@ -37,7 +37,7 @@ namespace DravoTra
             LoadCycleXml("DrillOne.xml");
             FillData();
 
-            return ErrorCodes.ERROR_Ok;
+            return ErrorCodes.NoError;
         }
 
         public override void DestroyControl()

@@ -5,7 +5,7 @@ using EvvaVo;
 using EvvaVo.HelperTypes;
 using PcNcTerminalCommon;
 using System.ComponentModel;
-using PcNcGraphPlotter;
+using GraphPlotter;
 
 namespace DravoTra
 {
@@ -41,7 +41,7 @@ namespace DravoTra
             // The child control list is cleared after the base initialization, so it is empty when
             // InitControl returns.
             _ChildControls.Clear();
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

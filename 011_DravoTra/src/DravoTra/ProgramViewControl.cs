@@ -97,7 +97,7 @@ namespace DravoTra
             labelHeader.ShowOnlyTail = true;
             _ChildControls.Add(chanProgramControl1);
             _ChildControls.Add(labelHeader);
-            return ErrorCodes.Success;
+            return ErrorCodes.NoError;
         } //InitControl
 
         public override PcNcTerminalCommon.FontSizeKind CurrentCtrlFontSizeKind
@@ -183,7 +183,7 @@ namespace DravoTra
             this.chanProgramControl1.ControlFontLargeSize = 1.25F;
             this.chanProgramControl1.ControlFontSmallSize = 0.75F;
             this.chanProgramControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.chanProgramControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Standard;
+            this.chanProgramControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.chanProgramControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.chanProgramControl1.Enabled = false;
             this.chanProgramControl1.FirstVisibleRowIndent = 2;
@@ -207,7 +207,7 @@ namespace DravoTra
             this.labelHeader.ControlFontLargeSize = 1.25F;
             this.labelHeader.ControlFontSmallSize = 0.75F;
             this.labelHeader.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.labelHeader.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Standard;
+            this.labelHeader.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.labelHeader.Dock = System.Windows.Forms.DockStyle.Top;
             this.labelHeader.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.labelHeader.ForeColor = System.Drawing.SystemColors.ControlText;

@@ -17,7 +17,7 @@ namespace DravoTra
             _sdh = new NcSensorDataHelper();
             _sdh.Connect(this.Server);
             propertyGrid1.SelectedObject = _sdh.Sensors;
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         public void LoadFromXml(string FileName)
         {

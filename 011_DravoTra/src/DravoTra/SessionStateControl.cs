@@ -37,10 +37,10 @@ namespace DravoTra
 		protected override ErrorCodes OnInitControl() 
 		{
 			if (_Server == null)
-				return ErrorCodes.ChannelNotExists;
+				return ErrorCodes.NullPointer;
 
 			if (_Server.Session == null)
-				return ErrorCodes.ChannelNotExists;
+				return ErrorCodes.NullPointer;
 
             // The bar is reset before subscribing, so it starts disabled before any session event
             // arrives.
@@ -58,7 +58,7 @@ namespace DravoTra
 				SafeChangeSessionState(SessionUpdateKind.Start, reason, 0, 0);
 			} // if
 
-			return (ErrorCodes.Success);
+			return (ErrorCodes.NoError);
 		} 
 
         void _Server_ServerDestroyed(object sender, EventArgs args)

@@ -22,13 +22,13 @@ namespace DravoTra
         {
             switch (value)
             {
-                case (UInt32)ToolGroupType.GR_DUMMY: return true;
-                case (UInt32)ToolGroupType.GR_ENDMILL: return true;
-                case (UInt32)ToolGroupType.GR_INSERT: return true;
-                case (UInt32)ToolGroupType.GR_MILL: return true;
-                case (UInt32)ToolGroupType.GR_NA: return true;
-                case (UInt32)ToolGroupType.GR_PIERCE: return true;
-                case (UInt32)ToolGroupType.GR_SAW: return true;
+                case (UInt32)ToolGroupType.ProbeTools: return true;
+                case (UInt32)ToolGroupType.MillingCutters: return true;
+                case (UInt32)ToolGroupType.TurningTools: return true;
+                case (UInt32)ToolGroupType.Mill: return true;
+                case (UInt32)ToolGroupType.Null: return true;
+                case (UInt32)ToolGroupType.Drills: return true;
+                case (UInt32)ToolGroupType.SpecialTools: return true;
                 default: return false;
             }
         }

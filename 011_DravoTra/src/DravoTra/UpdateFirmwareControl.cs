@@ -46,7 +46,7 @@ namespace DravoTra
             // Both halves start under the overlay until SetNotAvailableSplash clears it.
             actualFirmwareMetadataControl.NotAvailableSplash = true;
 			loadedFirmwareMetadataControl.NotAvailableSplash = true;
-			return ErrorCodes.ERR_NOERROR;
+			return ErrorCodes.NoError;
 		}
 
         public override void DestroyControl()
@@ -150,7 +150,7 @@ namespace DravoTra
 			this.baseControlPanel1.ControlFontLargeSize = 1.25F;
 			this.baseControlPanel1.ControlFontSmallSize = 0.75F;
 			this.baseControlPanel1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.baseControlPanel1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.baseControlPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.baseControlPanel1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(204)));
 			this.baseControlPanel1.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -172,7 +172,7 @@ namespace DravoTra
 			this.actualFirmwareMetadataControl.ControlFontLargeSize = 1.25F;
 			this.actualFirmwareMetadataControl.ControlFontSmallSize = 0.75F;
 			this.actualFirmwareMetadataControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.actualFirmwareMetadataControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.actualFirmwareMetadataControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.actualFirmwareMetadataControl.HeaderBackColor = System.Drawing.Color.Empty;
 			this.actualFirmwareMetadataControl.HeaderFont = null;
 			this.actualFirmwareMetadataControl.HeaderForeColor = System.Drawing.Color.Empty;
@@ -190,7 +190,7 @@ namespace DravoTra
 			this.loadedFirmwareMetadataControl.ControlFontLargeSize = 1.25F;
 			this.loadedFirmwareMetadataControl.ControlFontSmallSize = 0.75F;
 			this.loadedFirmwareMetadataControl.ControlForeColor = System.Drawing.SystemColors.ControlText;
-			this.loadedFirmwareMetadataControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+			this.loadedFirmwareMetadataControl.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
 			this.loadedFirmwareMetadataControl.HeaderBackColor = System.Drawing.Color.Empty;
 			this.loadedFirmwareMetadataControl.HeaderFont = null;
 			this.loadedFirmwareMetadataControl.HeaderForeColor = System.Drawing.Color.Empty;

@@ -129,7 +129,7 @@ namespace DravoTra
             m_AxesList.Add((int)HardwareAxisLabels.Y_AXIS);
             m_AxesList.Add((int)HardwareAxisLabels.Z_AXIS);
             byte[] buffer;
-            if (_Server != null && _ActiveChannel != null && _Server.NcFunctions.GetChannelKinematic(_ActiveChannel.Number, out buffer) == ErrorCodes.Success)
+            if (_Server != null && _ActiveChannel != null && _Server.NcFunctions.GetChannelKinematic(_ActiveChannel.Number, out buffer) == ErrorCodes.NoError)
             {
                 int index = 0;
                 CHANNEL_KINEMATICS kinematics = CHANNEL_KINEMATICS.FromByteArray(buffer, ref index);
@@ -230,15 +230,15 @@ namespace DravoTra
 
             dataGridViewWCS.Rows.Clear();
             dataGridViewWCS.Columns.Clear();
-            index = dataGridViewWCS.Columns.Add("axis X", "X " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.DistanceUnits));
+            index = dataGridViewWCS.Columns.Add("axis X", "X " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.Metric));
             dataGridViewWCS.Columns[index].SortMode = DataGridViewColumnSortMode.NotSortable;
             dataGridViewWCS.Columns[index].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
 
-            index = dataGridViewWCS.Columns.Add("axis Y", "Y " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.DistanceUnits));
+            index = dataGridViewWCS.Columns.Add("axis Y", "Y " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.Metric));
             dataGridViewWCS.Columns[index].SortMode = DataGridViewColumnSortMode.NotSortable;
             dataGridViewWCS.Columns[index].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
 
-            index = dataGridViewWCS.Columns.Add("axis Z", "Z " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.DistanceUnits));
+            index = dataGridViewWCS.Columns.Add("axis Z", "Z " + EvvaVo.TextUtilites.GetUnitText(CommonUnitType.Metric));
             dataGridViewWCS.Columns[index].SortMode = DataGridViewColumnSortMode.NotSortable;
             dataGridViewWCS.Columns[index].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
 
@@ -424,7 +424,7 @@ namespace DravoTra
                 return;
 
             NcChannelAxesData data = new NcChannelAxesData();
-            if (_Server.NcFunctions.GetChannelAxesData(_ActiveChannel.Number, CoordinateSystemType.MSCS, out data) != ErrorCodes.Success ||
+            if (_Server.NcFunctions.GetChannelAxesData(_ActiveChannel.Number, CoordinateSystemType.MCS, out data) != ErrorCodes.NoError ||
                 data.prog_axes == null)
             {
                 return;
@@ -463,7 +463,7 @@ namespace DravoTra
                 }
 
                 NcChannelToolPosAndOriData oriData = new NcChannelToolPosAndOriData();
-                if (_Server.NcFunctions.GetChannelToolPosAndOriData(_ActiveChannel.Number, CoordinateSystemType.MSCS, out oriData) != ErrorCodes.Success)
+                if (_Server.NcFunctions.GetChannelToolPosAndOriData(_ActiveChannel.Number, CoordinateSystemType.MCS, out oriData) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -665,7 +665,7 @@ namespace DravoTra
             this.wcsLabelPanel.ControlFontLargeSize = 1.25F;
             this.wcsLabelPanel.ControlFontSmallSize = 0.75F;
             this.wcsLabelPanel.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.wcsLabelPanel.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Large;
+            this.wcsLabelPanel.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.wcsLabelPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.wcsLabelPanel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.wcsLabelPanel.ForeColor = System.Drawing.SystemColors.ControlText;

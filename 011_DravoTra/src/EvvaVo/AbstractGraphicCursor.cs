@@ -11,7 +11,7 @@ namespace EvvaVo
     /// </summary>
     public class AbstractGraphicCursor
     {
-        protected CursorKind kind = CursorKind.none;
+        protected CursorKind kind = CursorKind.None;
 
         protected AbstractMeasPoint point;
 
@@ -37,7 +37,7 @@ namespace EvvaVo
 
             if (this.signal != null)
             {
-                kind = CursorKind.signal;
+                kind = CursorKind.SignalPoints;
 
                 try
                 {
@@ -63,7 +63,7 @@ namespace EvvaVo
             }
             else
             {
-                kind = CursorKind.ruler;
+                kind = CursorKind.TimePoints;
             }
         }
 
@@ -241,7 +241,7 @@ namespace EvvaVo
             AbstractMeasureSignal meas_signal = signal.meas_signal;
             int pts_count = meas_signal.pointList.Count;
 
-            if (Kind == CursorKind.signal)
+            if (Kind == CursorKind.SignalPoints)
             {
                 if (signal.measureGraphicData.TimeTick)
                 {
@@ -297,7 +297,7 @@ namespace EvvaVo
                     }
                 }
             }
-            else if (Kind == CursorKind.ruler)
+            else if (Kind == CursorKind.TimePoints)
             {
                 if (signal.measureGraphicData.TimeTick)
                 {
@@ -353,7 +353,7 @@ namespace EvvaVo
         /// </summary>
         public bool SetNearPoint(bool bNext)
         {
-            if (Kind != CursorKind.signal)
+            if (Kind != CursorKind.SignalPoints)
             {
                 return false;
             }

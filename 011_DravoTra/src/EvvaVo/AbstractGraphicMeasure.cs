@@ -191,7 +191,7 @@ namespace EvvaVo
                 if (isTimeTick.Equals(value)) { return; }
                 isTimeTick = value;
                 RecalcSelf();
-                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.All); }
+                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.RECALC_NONE); }
                 try
                 {
                     if (TimeTickChanged != null)
@@ -217,7 +217,7 @@ namespace EvvaVo
                 if (isCommonCursor.Equals(value)) { return; }
                 isCommonCursor = value;
                 RecalcSelf();
-                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.All); }
+                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.RECALC_NONE); }
                 try
                 {
                     if (IsCommonCursorChanged != null)
@@ -242,7 +242,7 @@ namespace EvvaVo
             {
                 if (signals_to_front.Equals(value)) { return; }
                 signals_to_front = value;
-                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.All); }
+                if (measureProc != null) { measureProc.RedrawContent(RecalcKind.RECALC_NONE); }
                 try
                 {
                     if (SignalsToFrontChanged != null)
@@ -462,7 +462,7 @@ namespace EvvaVo
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.GraphMeasureCreateError;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -572,7 +572,7 @@ namespace EvvaVo
                 signalList == null ||
                 signalMap == null)
             {
-                return ErrorCodes.RefToEmptyMeasure;
+                return ErrorCodes.NullPointer;
             }
 
             AbstractGraphicSignal graphSignal = null;
@@ -702,7 +702,7 @@ namespace EvvaVo
         /// </summary>
         protected ErrorCodes RecalcSelf()
         {
-            if (signalList == null) { return ErrorCodes.ObjectIsNotSelected; }
+            if (signalList == null) { return ErrorCodes.NullPointer; }
             AbstractGraphicSignal graphSignal = null;
             int count = signalList.Count;
             int i = 0;
@@ -711,7 +711,7 @@ namespace EvvaVo
                 graphSignal = signalList[i];
                 if (graphSignal == null || graphSignal.meas_signal == null)
                 {
-                    return ErrorCodes.GrSignalNotExist;
+                    return ErrorCodes.NullPointer;
                 }
                 if (i == 0)
                 {
@@ -809,7 +809,7 @@ namespace EvvaVo
                 }
             }
 
-            if (measureProc != null) { measureProc.RedrawContent(RecalcKind.All); }
+            if (measureProc != null) { measureProc.RedrawContent(RecalcKind.RECALC_NONE); }
             return true;
         }
 
@@ -917,7 +917,7 @@ namespace EvvaVo
 
             try
             {
-                measureProc.RedrawContent(RecalcKind.All);
+                measureProc.RedrawContent(RecalcKind.RECALC_NONE);
             }
             catch (Exception ex)
             {
@@ -938,39 +938,39 @@ namespace EvvaVo
 
             switch (graphSignal.meas_signal.type)
             {
-                case SignalType.Signal_0:
+                case SignalType.CompAxPos_DrCur_DrCmd:
                     {
                         this.FilterCalculatedSignal(
-                            ax.FindSignal(SignalType.Signal_pos_command),
-                            ax.FindSignal(SignalType.Signal_pos_task),
-                            ax.FindSignal(SignalType.Signal_0));
+                            ax.FindSignal(SignalType.AxDrPos),
+                            ax.FindSignal(SignalType.DrCmdPos),
+                            ax.FindSignal(SignalType.CompAxPos_DrCur_DrCmd));
 
                     } break;
-                case SignalType.Signal_1:
+                case SignalType.CompAxPos_DrEnc_DrCmd:
                     {
                         this.FilterCalculatedSignal(
-                            ax.FindSignal(SignalType.Signal_pos_feedback),
-                            ax.FindSignal(SignalType.Signal_pos_task),
-                            ax.FindSignal(SignalType.Signal_1));
+                            ax.FindSignal(SignalType.AxEncPos),
+                            ax.FindSignal(SignalType.DrCmdPos),
+                            ax.FindSignal(SignalType.CompAxPos_DrEnc_DrCmd));
 
                     } break;
-                case SignalType.Signal_2:
+                case SignalType.CompAxPos_DrCur_DrEnc:
                     {
                         this.FilterCalculatedSignal(
-                            ax.FindSignal(SignalType.Signal_pos_command),
-                            ax.FindSignal(SignalType.Signal_pos_feedback),
-                            ax.FindSignal(SignalType.Signal_2));
+                            ax.FindSignal(SignalType.AxDrPos),
+                            ax.FindSignal(SignalType.AxEncPos),
+                            ax.FindSignal(SignalType.CompAxPos_DrCur_DrEnc));
 
                     } break;
-                case SignalType.Signal_3:
+                case SignalType.CompAxVel_DrCur_DrCmd:
                     {
                         // не требуется
                     } break;
-                case SignalType.Signal_4:
+                case SignalType.CompAxVel_DrCalc_DrCmd:
                     {
                         // не требуется
                     } break;
-                case SignalType.Signal_5:
+                case SignalType.CompAxVel_DrReg_DrCmd:
                     {
                         // не требуется
                     } break;
@@ -979,7 +979,7 @@ namespace EvvaVo
 
             try
             {
-                measureProc.RedrawContent(RecalcKind.All);
+                measureProc.RedrawContent(RecalcKind.RECALC_NONE);
             }
             catch (Exception ex)
             {
@@ -1006,7 +1006,7 @@ namespace EvvaVo
 
             try
             {
-                measureProc.RedrawContent(RecalcKind.All);
+                measureProc.RedrawContent(RecalcKind.RECALC_NONE);
             }
             catch (Exception ex)
             {

@@ -111,9 +111,9 @@ namespace EvvaVo
 
             if (pen == null)
             {
-                return ErrorCodes.OPERATION_FAILED;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         public void DestroyData()
@@ -141,7 +141,7 @@ namespace EvvaVo
             {
                 if (meas_signal == null)
                 {
-                    return SignalType.unknown;
+                    return SignalType.Undefined;
                 }
 
                 return meas_signal.Type;

@@ -69,7 +69,7 @@ namespace EvvaVo
                 // type's width throws, which the catch turns into double_data 0.
                 switch (dataType)
                 {
-                    case DiagUserDataType.BOOL:
+                    case DiagUserDataType.Bool:
                         // Any non-zero first byte counts as true; only that byte is examined.
                         unsigned8_data = value[0];
                         if (unsigned8_data == 0)
@@ -83,7 +83,7 @@ namespace EvvaVo
                             double_data = 1;
                         }
                         break;
-                    case DiagUserDataType.SignedInt8:
+                    case DiagUserDataType.Int8:
                         // для int8 надо явное приведение типов,
                         // иначе entries[i] интерпретируется как byte и 
                         // вычитается 255
@@ -91,32 +91,32 @@ namespace EvvaVo
                         data = signed8_data;
                         double_data = signed8_data;
                         break;
-                    case DiagUserDataType.UnsignedInt8:
+                    case DiagUserDataType.UInt8:
                         unsigned8_data = value[0];
                         data = unsigned8_data;
                         double_data = unsigned8_data;
                         break;
-                    case DiagUserDataType.SignedInt16:
+                    case DiagUserDataType.Int16:
                         signed16_data = System.BitConverter.ToInt16(value, 0);
                         data = signed16_data;
                         double_data = signed16_data;
                         break;
-                    case DiagUserDataType.UnsignedInt16:
+                    case DiagUserDataType.UInt16:
                         unsigned16_data = System.BitConverter.ToUInt16(value, 0);
                         data = unsigned16_data;
                         double_data = unsigned16_data;
                         break;
-                    case DiagUserDataType.SignedInt32:
+                    case DiagUserDataType.Int32:
                         signed32_data = System.BitConverter.ToInt32(value, 0);
                         data = signed32_data;
                         double_data = signed32_data;
                         break;
-                    case DiagUserDataType.UnsignedInt32:
+                    case DiagUserDataType.UInt32:
                         unsigned32_data = System.BitConverter.ToUInt32(value, 0);
                         data = unsigned32_data;
                         double_data = unsigned32_data;
                         break;
-                    case DiagUserDataType.Float64:
+                    case DiagUserDataType.Double:
                         d64 = System.BitConverter.ToDouble(value, 0);
                         // Boxed as double so GetVisibleValueForObject and the object overload of
                         // SetData can unbox it with (double).
@@ -133,7 +133,7 @@ namespace EvvaVo
                         break;
                     // Stored as a plain UInt32, so it shows as a number and compares like
                     // UnsignedInt32.
-                    case DiagUserDataType.EnumFile:
+                    case DiagUserDataType.Enum:
                         // парсим 4 байта
                         unsigned32_data = System.BitConverter.ToUInt32(value, 0);
                         data = unsigned32_data;
@@ -141,8 +141,8 @@ namespace EvvaVo
                         break;
 
                     // прочие типы нам не поддерживаются
-                    case DiagUserDataType.Boolean:
-                    case DiagUserDataType.Unknown:
+                    case DiagUserDataType.Bin:
+                    case DiagUserDataType.None:
                     // Unsupported types keep data as the raw byte array and double_data 0.
                     default:
                         break;
@@ -175,7 +175,7 @@ namespace EvvaVo
             {
                 switch (dataType)
                 {
-                    case DiagUserDataType.BOOL:
+                    case DiagUserDataType.Bool:
                         // BOOL accepts either a boxed bool or a boxed byte; anything else fails
                         // the unbox below.
                         if (data is bool)
@@ -201,28 +201,28 @@ namespace EvvaVo
                             }
                         }
                         break;
-                    case DiagUserDataType.SignedInt8:
+                    case DiagUserDataType.Int8:
                         double_data = (SByte)data;
                         break;
-                    case DiagUserDataType.UnsignedInt8:
+                    case DiagUserDataType.UInt8:
                         double_data = (Byte)data;
                         break;
-                    case DiagUserDataType.SignedInt16:
+                    case DiagUserDataType.Int16:
                         double_data = (Int16)data;
                         break;
-                    case DiagUserDataType.UnsignedInt16:
+                    case DiagUserDataType.UInt16:
                         double_data = (UInt16)data;
                         break;
-                    case DiagUserDataType.SignedInt32:
+                    case DiagUserDataType.Int32:
                         double_data = (Int32)data;
                         break;
-                    case DiagUserDataType.UnsignedInt32:
+                    case DiagUserDataType.UInt32:
                         double_data = (UInt32)data;
                         break;
-                    case DiagUserDataType.Float64:
+                    case DiagUserDataType.Double:
                         double_data = (double)data;
                         break;
-                    case DiagUserDataType.EnumFile:
+                    case DiagUserDataType.Enum:
                         double_data = (UInt32)data;
                         break;
 
@@ -230,8 +230,8 @@ namespace EvvaVo
                     case DiagUserDataType.String:
                     // String values get no numeric value, unlike the byte[] overload, which also
                     // leaves 0.
-                    case DiagUserDataType.Boolean:
-                    case DiagUserDataType.Unknown:
+                    case DiagUserDataType.Bin:
+                    case DiagUserDataType.None:
                     default:
                         break;
                 }
@@ -307,39 +307,39 @@ namespace EvvaVo
             {
                 switch (_dataType)
                 {
-                    case DiagUserDataType.BOOL:
+                    case DiagUserDataType.Bool:
                         // Any non-zero value, including negatives, becomes true.
                         data = (double_data == 0) ? false : true;
                         break;
-                    case DiagUserDataType.SignedInt8:
+                    case DiagUserDataType.Int8:
                         data = (sbyte)double_data;
                         break;
-                    case DiagUserDataType.UnsignedInt8:
+                    case DiagUserDataType.UInt8:
                         data = (byte)double_data;
                         break;
-                    case DiagUserDataType.SignedInt16:
+                    case DiagUserDataType.Int16:
                         data = (Int16)double_data;
                         break;
-                    case DiagUserDataType.UnsignedInt16:
+                    case DiagUserDataType.UInt16:
                         data = (UInt16)double_data;
                         break;
-                    case DiagUserDataType.SignedInt32:
+                    case DiagUserDataType.Int32:
                         data = (Int32)double_data;
                         break;
-                    case DiagUserDataType.UnsignedInt32:
+                    case DiagUserDataType.UInt32:
                         data = (UInt32)double_data;
                         break;
-                    case DiagUserDataType.Float64:
+                    case DiagUserDataType.Double:
                         data = (double)double_data;
                         break;
-                    case DiagUserDataType.EnumFile:
+                    case DiagUserDataType.Enum:
                         data = (UInt32)double_data;
                         break;
 
                     // прочие типы нам не поддерживаются
                     case DiagUserDataType.String:
-                    case DiagUserDataType.Boolean:
-                    case DiagUserDataType.Unknown:
+                    case DiagUserDataType.Bin:
+                    case DiagUserDataType.None:
                     default:
                         // For String and unsupported types only double_data changes and data is
                         // left as it was.
@@ -418,7 +418,7 @@ namespace EvvaVo
         public UInt32 filepos;
 
         // состояние команды
-        public IpoCommandState commandState = IpoCommandState.NotInit;
+        public IpoCommandState commandState = IpoCommandState.Empty;
 
         // уровень подпрограммы (для прокрутки)
         public Byte level;
@@ -537,7 +537,7 @@ namespace EvvaVo
             {
                 // Boolean is shown as raw hex bytes; data must be a byte[] at least size_in_bytes
                 // long, otherwise the cast or indexing throws and the caller returns "".
-                case DiagUserDataType.Boolean:
+                case DiagUserDataType.Bin:
                     visval += "0x ";
                     for (int ii = 0; ii < size_in_bytes; ii++)
                     {

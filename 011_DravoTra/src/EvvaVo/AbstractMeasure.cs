@@ -242,7 +242,7 @@ namespace EvvaVo
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.CannotAddNewDataSignal;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -261,7 +261,7 @@ namespace EvvaVo
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.CannotAddNewDataSignal;
+                return ErrorCodes.GenericError;
             }
 
             return ErrorCodes.NoError;
@@ -298,68 +298,68 @@ namespace EvvaVo
 
                 signal.type = type;
                 // DATA_DOUBLE is the default. Only the types listed below override it.
-                signal.dataType = DiagUserDataType.DATA_DOUBLE;
+                signal.dataType = DiagUserDataType.Double;
 
                 switch (type)
                 {
-                    case SignalType.NC_SIGNAL_TIME:
+                    case SignalType.Time:
                         signal.kind = SignalKind.AXIS_SIGNAL;
                         // The time base holds raw 64-bit tick counts.
-                        signal.dataType = DiagUserDataType.DATA_UINT64;
+                        signal.dataType = DiagUserDataType.UInt64;
                         break;
-                    case SignalType.NC_SIGNAL_MOTION_TIME:
-                    case SignalType.NC_SIGNAL_MOTION_PROC_TIME:
-                    case SignalType.NC_SIGNAL_SOFTPLC_TIME:
-                    case SignalType.NC_SIGNAL_SOFTPLC_PROC_TIME:
-                    case SignalType.NC_SIGNAL_SOFTPLC_IO_READ:
-                    case SignalType.NC_SIGNAL_SOFTPLC_IO_WRITE:
-                    case SignalType.NC_SIGNAL_KINEMATICS_TIME:
-                    case SignalType.NC_SIGNAL_KINEMATICS_PROC_TIME:
-                    case SignalType.NC_SIGNAL_KINEMATICS_IO_READ:
-                    case SignalType.NC_SIGNAL_KINEMATICS_IO_WRITE:
-                    case SignalType.NC_SIGNAL_JOB_TIME:
-                    case SignalType.NC_SIGNAL_JOB_PROC_TIME:
+                    case SignalType.DbgDrvTickTime:
+                    case SignalType.DbgDrvWorkTime:
+                    case SignalType.SoftPlcTickTime:
+                    case SignalType.SoftPlcWorkTime:
+                    case SignalType.SoftPlcIoReadTime:
+                    case SignalType.SoftPlcIoWriteTime:
+                    case SignalType.EthercatTickTime:
+                    case SignalType.EthercatWorkTime:
+                    case SignalType.EthercatIoReadTime:
+                    case SignalType.EthercatIoWriteTime:
+                    case SignalType.NcTickTime:
+                    case SignalType.NcWorkTime:
                         signal.kind = SignalKind.AXIS_SIGNAL;
-                        signal.dataType = DiagUserDataType.DATA_INT32;
+                        signal.dataType = DiagUserDataType.Int32;
                         break;
-                    case SignalType.NC_SIGNAL_CONTROLLER_CALC_ACC:
-                    case SignalType.NC_SIGNAL_CONTROLLER_SMOOTH_ACC:
-                    case SignalType.NC_SIGNAL_TIMELINE_COMPLETE:
-                    case SignalType.NC_SIGNAL_TIMELINE_ACTPOS_MODE:
-                    case SignalType.NC_SIGNAL_TIMELINE_CALC_ARG:
-                    case SignalType.NC_SIGNAL_TIMELINE_PREV_SWITCH:
-                    case SignalType.NC_SIGNAL_TIMELINE_ADJ_VALUE:
-                    case SignalType.NC_SIGNAL_SYNC_SYNC_ERROR_WITHOUT_LP:
-                    case SignalType.NC_SIGNAL_SYNC_IS_WAIT_COMP:
-                    case SignalType.NC_SIGNAL_SYNC_ERROR_RANGE_CORR_COEFF:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_0:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_1:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_2:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_3:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_4:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_5:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_6:
-                    case SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_7:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_0:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_1:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_2:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_3:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_4:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_5:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_6:
-                    case SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_7:
-                    case SignalType.NC_SIGNAL_JOB_NULL_TIME:
-                    case SignalType.NC_SIGNAL_JOB_SOFTPLC_TIME:
-                    case SignalType.NC_SIGNAL_JOB_GATEWAY_TIME:
-                    case SignalType.NC_SIGNAL_JOB_RPC_TIME:
-                    case SignalType.RT_SIGNAL_JOB_RPC_TIME:
-                    case SignalType.RT_SIGNAL_JOB_GATEWAY_TIME:
+                    case SignalType.DbgDrvSig1:
+                    case SignalType.DbgDrvSig2:
+                    case SignalType.DbgDrvSig3:
+                    case SignalType.DbgDrvSig4:
+                    case SignalType.DbgDrvSig5:
+                    case SignalType.DbgDrvSig6:
+                    case SignalType.DbgDrvSig7:
+                    case SignalType.DbgDrvSig8:
+                    case SignalType.DbgDrvSig9:
+                    case SignalType.DbgDrvSig10:
+                    case SignalType.SoftPlcSig1:
+                    case SignalType.SoftPlcSig2:
+                    case SignalType.SoftPlcSig3:
+                    case SignalType.SoftPlcSig4:
+                    case SignalType.SoftPlcSig5:
+                    case SignalType.SoftPlcSig6:
+                    case SignalType.SoftPlcSig7:
+                    case SignalType.SoftPlcSig8:
+                    case SignalType.EthercatSig1:
+                    case SignalType.EthercatSig2:
+                    case SignalType.EthercatSig3:
+                    case SignalType.EthercatSig4:
+                    case SignalType.EthercatSig5:
+                    case SignalType.EthercatSig6:
+                    case SignalType.EthercatSig7:
+                    case SignalType.EthercatSig8:
+                    case SignalType.NcSig1:
+                    case SignalType.NcSig2:
+                    case SignalType.NcSig3:
+                    case SignalType.NcSig4:
+                    case SignalType.NcSig5:
+                    case SignalType.NcSig6:
                         signal.kind = SignalKind.AXIS_SIGNAL;
-                        signal.dataType = DiagUserDataType.DATA_INT32;
+                        signal.dataType = DiagUserDataType.Int32;
                         break;
                     // The user series keeps its double default. PostProcessUserDataSignal may
                     // change its type and kind after loading.
-                    case SignalType.NC_SIGNAL_SENSOR_USER:
+                    case SignalType.NcUserData:
                         signal.kind = SignalKind.USER_SIGNAL;
                         break;
                     // Unknown types are refused, and no signal is created or cached for them.
@@ -385,9 +385,9 @@ namespace EvvaVo
 
             // Only the three sensor series types are accepted. Every sensor owns exactly one
             // signal of each type.
-            if (type != SignalType.NC_SIGNAL_SENSOR_32 &&
-                type != SignalType.NC_SIGNAL_SENSOR_BOOL &&
-                type != SignalType.NC_SIGNAL_SENSOR_VALUE)
+            if (type != SignalType.Sensor32 &&
+                type != SignalType.SensorBool &&
+                type != SignalType.SensorTyped)
                 return null;
 
             sensor = FindSensor(sensorNum);
@@ -405,10 +405,10 @@ namespace EvvaVo
             }
 
             // Any accepted type other than VALUE or 32 maps to the boolean series.
-            if (type == SignalType.NC_SIGNAL_SENSOR_VALUE)
+            if (type == SignalType.SensorTyped)
                 signal = sensor.signal_typed;
             else
-            if (type == SignalType.NC_SIGNAL_SENSOR_32)
+            if (type == SignalType.Sensor32)
                 signal = sensor.signal_32;
             else
                 signal = sensor.signal_bool;
@@ -453,27 +453,27 @@ namespace EvvaVo
                 signal.type = type;
                 // Channel series default to 64-bit unsigned values. Only the user series switches
                 // to double.
-                signal.dataType = DiagUserDataType.DATA_UINT64;
+                signal.dataType = DiagUserDataType.UInt64;
 
                 switch (type)
                 {
-                    case SignalType.CH_SIGNAL_STATE:
-                    case SignalType.CH_SIGNAL_MODE:
-                    case SignalType.CH_SIGNAL_IPO_STATE:
-                    case SignalType.CH_SIGNAL_IPO_MODE:
-                    case SignalType.CH_SIGNAL_IPO_ERROR:
-                    case SignalType.CH_SIGNAL_FILEPOS:
-				    case SignalType.CH_SIGNAL_IPD_COUNT:
+                    case SignalType.ChanState:
+                    case SignalType.ChanMode:
+                    case SignalType.ChanIpoState:
+                    case SignalType.ChanIpoMode:
+                    case SignalType.ChanIpoError:
+                    case SignalType.ChanFilePos:
+				    case SignalType.ChanIpdData:
                         signal.kind = SignalKind.STATE_SIGNAL;
                         break;
-                    case SignalType.CH_SIGNAL_CMD_ID:
+                    case SignalType.ChanIpoCmd:
                         signal.kind = SignalKind.USER_SIGNAL;
                         break;
-				    case SignalType.CH_SIGNAL_CMD_COUNT:
+				    case SignalType.ChanIpoCmdCount:
 				        signal.kind = SignalKind.STATE_SIGNAL;
                         break;
-                    case SignalType.CH_SIGNAL_USER:
-                        signal.dataType = DiagUserDataType.DATA_DOUBLE;
+                    case SignalType.ChanUserData:
+                        signal.dataType = DiagUserDataType.Double;
                         signal.kind = SignalKind.USER_SIGNAL;
                         break;
                     // Channel signal types outside this list are refused and yield null.
@@ -525,60 +525,60 @@ namespace EvvaVo
                 signal.type = type;
                 // Axis series default to int32. Only the drive and axis state flag series switch
                 // to boolean.
-                signal.dataType = DiagUserDataType.DATA_INT32;
+                signal.dataType = DiagUserDataType.Int32;
 
                 switch (type)
                 {
-                    case SignalType.NC_AXIS_ACT_POS:
-                    case SignalType.NC_AXIS_ACT_VEL:
-                    case SignalType.NC_AXIS_DR_VEL:
-                    case SignalType.NC_AXIS_PROG_VEL:
-                    case SignalType.NC_AXIS_ACCEL:
-                    case SignalType.NC_AXIS_DR_POS:
-                    case SignalType.NC_AXIS_ENC_POS:
-                    case SignalType.NC_AXIS_COMP:
-                    case SignalType.NC_AXIS_SIGNAL_1:
-                    case SignalType.NC_AXIS_SIGNAL_2:
-                    case SignalType.NC_AXIS_CMD_DR_POS:
-                    case SignalType.NC_AXIS_CMD_DR_VEL:
-                    case SignalType.NC_AXIS_CMD_DR_ACC:
-                    case SignalType.NC_AXIS_CUR_DR_VEL:
-                    case SignalType.NC_AXIS_CUR_DR_TORQ:
-                    case SignalType.NC_AXIS_CUR_DR_CALC_VEL:
+                    case SignalType.AxActPos:
+                    case SignalType.AxActVel:
+                    case SignalType.AxDrVel:
+                    case SignalType.AxProgVel:
+                    case SignalType.AxAccel:
+                    case SignalType.AxDrPos:
+                    case SignalType.AxEncPos:
+                    case SignalType.DrPosCompens:
+                    case SignalType.DrDbgSign1:
+                    case SignalType.DrDbgSign2:
+                    case SignalType.DrCmdPos:
+                    case SignalType.DrCmdVel:
+                    case SignalType.DrCmdAcc:
+                    case SignalType.DrRegVel:
+                    case SignalType.DrRelTorq:
+                    case SignalType.DrCalcVel:
 
-				    case SignalType.NC_AXIS_MOT_DIFF_POS:
-                    case SignalType.NC_AXIS_MOT_DIFF_ENC_POS:
-                    case SignalType.NC_AXIS_MOT_DIFF_DR_POS:
-                    case SignalType.NC_AXIS_MOT_DIFF_VEL:
-                    case SignalType.NC_AXIS_MOT_DIFF_CALC_VEL:
-                    case SignalType.NC_AXIS_MOT_DIFF_REG_VEL:
+				    case SignalType.CompAxPos_DrCur_DrCmd:
+                    case SignalType.CompAxPos_DrEnc_DrCmd:
+                    case SignalType.CompAxPos_DrCur_DrEnc:
+                    case SignalType.CompAxVel_DrCur_DrCmd:
+                    case SignalType.CompAxVel_DrCalc_DrCmd:
+                    case SignalType.CompAxVel_DrReg_DrCmd:
                 signal.kind = SignalKind.AXIS_SIGNAL;
                         break;
-                    case SignalType.NC_AXIS_END_POS:
-                    case SignalType.NC_AXIS_END_VEL:
-                    case SignalType.NC_AXIS_DRIVE_STATUS:
-                    case SignalType.NC_AXIS_MOT_STATE:
-                    case SignalType.NC_AXIS_CMD_DRIVE_MODE:
-                    case SignalType.NC_AXIS_SWITCH_STATE:
+                    case SignalType.AxEndPos:
+                    case SignalType.AxEndVel:
+                    case SignalType.DrStatus:
+                    case SignalType.AxState:
+                    case SignalType.DrCmdMode:
+                    case SignalType.DrSwitchFlags:
                         signal.kind = SignalKind.STATE_SIGNAL;
                         break;
-                    case SignalType.NC_AXIS_DRSTATE_ENABLED:
-                    case SignalType.NC_AXIS_DRSTATE_FOLLERROR:
-                    case SignalType.NC_AXIS_DRSTATE_READY:
-                    case SignalType.NC_AXIS_DRSTATE_CLEARED:
-                    case SignalType.NC_AXIS_DRSTATE_INDEX:
-                    case SignalType.NC_AXIS_DRSTATE_STOP:
-                    case SignalType.NC_AXIS_DRSTATE_FAULT:
-                    case SignalType.NC_AXIS_DRSTATE_OK:
-                    case SignalType.NC_AXIS_AXSTATE_AXATPOINT:
-                    case SignalType.NC_AXIS_AXSTATE_MOTION:
-                    case SignalType.NC_AXIS_AXSTATE_RETURN:
-                    case SignalType.NC_AXIS_AXSTATE_WAIT:
-                    case SignalType.NC_AXIS_AXSTATE_POWION:
-                    case SignalType.NC_AXIS_AXSTATE_INT:
-                    case SignalType.NC_AXIS_AXSTATE_SRV:
-                    case SignalType.NC_AXIS_AXSTATE_PLC:
-                        signal.dataType = DiagUserDataType.DATA_BOOL;
+                    case SignalType.DrEnable:
+                    case SignalType.DrFreqReached:
+                    case SignalType.DrReady:
+                    case SignalType.DrProbeTriggered:
+                    case SignalType.DrIsReferred:
+                    case SignalType.DrStopReached:
+                    case SignalType.DrEmStop:
+                    case SignalType.DrActive:
+                    case SignalType.AxStopped:
+                    case SignalType.AxIsVel:
+                    case SignalType.AxZeroShiftInProgress:
+                    case SignalType.AxCanManMov:
+                    case SignalType.AxActInProgress:
+                    case SignalType.AxJogCmd:
+                    case SignalType.AxDeactInProgress:
+                    case SignalType.AxOutJogCmd:
+                        signal.dataType = DiagUserDataType.Bool;
                         signal.kind = SignalKind.STATE_SIGNAL;
                         break;
                     // Types outside the known axis lists return null, so the caller reports
@@ -625,7 +625,7 @@ namespace EvvaVo
             {
                 point = pointsList[itIndex];
 
-                // Every record, whatever its kind, adds one sample to the shared NC_SIGNAL_TIME
+                // Every record, whatever its kind, adds one sample to the shared Time
                 // series. That series therefore has one point per imported record and serves as
                 // the common time base.
                 result = AddTimePoint(point);
@@ -633,46 +633,46 @@ namespace EvvaVo
                 // Record kinds not listed here only contribute to the time base.
                 switch (point.header.data_type)
                 {
-                    case DiagDataType.nc_dbg_data:
+                    case DiagDataType.DbgNc:
                         result = AddDbgNcPoint(point);
                         break;
-                    case DiagDataType.soft_plc_dbg_data:
+                    case DiagDataType.DbgSoftPlc:
                         result = AddDbgSoftPlcPoint(point);
                         break;
-                    case DiagDataType.ethercat_dbg_data:
+                    case DiagDataType.DbgEthercat:
                         result = AddDbgEthercatPoint(point);
                         break;
-                    case DiagDataType.dbg_data:
+                    case DiagDataType.DbgDrvData:
                         result = AddDbgDrvPoint(point);
                         break;
-                    case DiagDataType.DRIVE:
+                    case DiagDataType.AxisPoint:
                         result = AddAxisPoint(point);
                         break;
-                    case DiagDataType.CHANNEL:
+                    case DiagDataType.ChanState:
                         result = AddChanPoint(point);
                         break;
-                    case DiagDataType.FILEPOS:
+                    case DiagDataType.FilePos:
                         result = AddChanPoint(point);
                         break;
-                    case DiagDataType.IPO:
+                    case DiagDataType.IpoState:
                         result = AddChanPoint(point);
                         break;
-                    case DiagDataType.COMMAND:
+                    case DiagDataType.IpoCmd:
                         result = AddChanPoint(point);
                         break;
-                    case DiagDataType.USER_MEAS:
-						// User measurements for channel 0 go to the global NC_SIGNAL_SENSOR_USER
-						// series. Any other channel number goes to the CH_SIGNAL_USER series of
+                    case DiagDataType.User:
+						// User measurements for channel 0 go to the global NcUserData
+						// series. Any other channel number goes to the ChanUserData series of
 						// that channel.
 						if (point.user_data.chanNum == 0)
 							result = AddUserMeasPoint(point);
 						else
 	                        result = AddChanPoint(point);
                         break;
-                    case DiagDataType.IPD:
+                    case DiagDataType.IpdData:
                         result = AddChanPoint(point);
                         break;
-                    case DiagDataType.SENSOR:
+                    case DiagDataType.Sensor:
                         result = AddSensorPoint(point);
                         break;
                 }
@@ -728,7 +728,7 @@ namespace EvvaVo
             AbstractMeasureChannel chan = null;
             AbstractMeasureSignal signal = null;
 
-            signal = GetMeasureSignal(SignalType.NC_SIGNAL_SENSOR_USER);
+            signal = GetMeasureSignal(SignalType.NcUserData);
             if (signal != null)
             {
                 PostProcessUserDataSignal(signal);
@@ -750,7 +750,7 @@ namespace EvvaVo
                 if (chan == null)
                     continue;
 
-                signal = chan.FindSignal(SignalType.CH_SIGNAL_USER);
+                signal = chan.FindSignal(SignalType.ChanUserData);
                 if (signal != null)
                 {
                     PostProcessUserDataSignal(signal);
@@ -794,7 +794,7 @@ namespace EvvaVo
             // When there are several points, a series that is already double is left as it is.
             // Types strictly between DATA_USER and DATA_UINT32 also stay with the kind and type
             // set at creation, and are never promoted to a plotted axis series.
-            if (first_type == DiagUserDataType.DATA_DOUBLE || (first_type > DiagUserDataType.DATA_USER && first_type < DiagUserDataType.DATA_UINT32))
+            if (first_type == DiagUserDataType.Double || (first_type > DiagUserDataType.None && first_type < DiagUserDataType.UInt32))
                 return;
 
             // The series becomes an axis signal only if every point carries the same user data
@@ -844,9 +844,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_tick != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_TIME);
+                signal = GetMeasureSignal(SignalType.NcTickTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -855,81 +855,81 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_worktime != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_PROC_TIME);
+                signal = GetMeasureSignal(SignalType.NcWorkTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //NC_SIGNAL_JOB_NULL_TIME
+            //NcSig1
             if (dbg_data._data.flags.uint8_use_sig[0] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_NULL_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig1);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //NC_SIGNAL_JOB_SOFTPLC_TIME
+            //NcSig2
             if (dbg_data._data.flags.uint8_use_sig[1] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_SOFTPLC_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig2);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //NC_SIGNAL_JOB_GATEWAY_TIME
+            //NcSig3
             if (dbg_data._data.flags.uint8_use_sig[2] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_GATEWAY_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig3);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //NC_SIGNAL_JOB_RPC_TIME
+            //NcSig4
             if (dbg_data._data.flags.uint8_use_sig[3] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_JOB_RPC_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig4);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //RT_SIGNAL_JOB_RPC_TIME
+            //NcSig5
             if (dbg_data._data.flags.uint8_use_sig[4] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.RT_SIGNAL_JOB_RPC_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig5);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //RT_SIGNAL_JOB_GATEWAY_TIME
+            //NcSig6
             if (dbg_data._data.flags.uint8_use_sig[5] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.RT_SIGNAL_JOB_GATEWAY_TIME);
+                signal = GetMeasureSignal(SignalType.NcSig6);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -952,9 +952,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_tick != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_TIME);
+                signal = GetMeasureSignal(SignalType.SoftPlcTickTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -963,9 +963,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_worktime != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_PROC_TIME);
+                signal = GetMeasureSignal(SignalType.SoftPlcWorkTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -974,9 +974,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_io_read != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.io_read_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.io_read_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_IO_READ);
+                signal = GetMeasureSignal(SignalType.SoftPlcIoReadTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -985,9 +985,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_io_write != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.io_write_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.io_write_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_IO_WRITE);
+                signal = GetMeasureSignal(SignalType.SoftPlcIoWriteTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -996,9 +996,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[0] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_0);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig1);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1007,9 +1007,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[1] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_1);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig2);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1018,9 +1018,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[2] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_2);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig3);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1029,9 +1029,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[3] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_3);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig4);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1040,9 +1040,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[4] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_4);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig5);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1051,9 +1051,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[5] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_5);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig6);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1062,9 +1062,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[6] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_6);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig7);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1073,9 +1073,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[7] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SOFTPLC_SIGNAL_7);
+                signal = GetMeasureSignal(SignalType.SoftPlcSig8);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1098,9 +1098,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_tick != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.tick_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_TIME);
+                signal = GetMeasureSignal(SignalType.EthercatTickTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1109,9 +1109,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_worktime != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.worktime_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_PROC_TIME);
+                signal = GetMeasureSignal(SignalType.EthercatWorkTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1120,9 +1120,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_io_read != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.io_read_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.io_read_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_IO_READ);
+                signal = GetMeasureSignal(SignalType.EthercatIoReadTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1131,9 +1131,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_io_write != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.io_write_mks, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.io_write_mks, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_IO_WRITE);
+                signal = GetMeasureSignal(SignalType.EthercatIoWriteTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1142,9 +1142,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[0] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_0);
+                signal = GetMeasureSignal(SignalType.EthercatSig1);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1153,9 +1153,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[1] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_1);
+                signal = GetMeasureSignal(SignalType.EthercatSig2);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1164,9 +1164,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[2] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_2);
+                signal = GetMeasureSignal(SignalType.EthercatSig3);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1175,9 +1175,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[3] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_3);
+                signal = GetMeasureSignal(SignalType.EthercatSig4);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1186,9 +1186,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[4] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_4);
+                signal = GetMeasureSignal(SignalType.EthercatSig5);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1197,9 +1197,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[5] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_5);
+                signal = GetMeasureSignal(SignalType.EthercatSig6);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1208,9 +1208,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[6] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_6);
+                signal = GetMeasureSignal(SignalType.EthercatSig7);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1219,9 +1219,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[7] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_KINEMATICS_SIGNAL_7);
+                signal = GetMeasureSignal(SignalType.EthercatSig8);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1244,9 +1244,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_nc_tick != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.meas_nc_tick, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.meas_nc_tick, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_MOTION_TIME);
+                signal = GetMeasureSignal(SignalType.DbgDrvTickTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1255,33 +1255,33 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_meas_nc_worktime != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.meas_nc_worktime, DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.meas_nc_worktime, DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_MOTION_PROC_TIME);
+                signal = GetMeasureSignal(SignalType.DbgDrvWorkTime);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //SignalType.CONTROLLER_CALC_ACC
+            //SignalType.DbgDrvSig1
             if (dbg_data._data.flags.uint8_use_sig[0] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[0], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_CONTROLLER_CALC_ACC);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig1);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //SignalType.CONTROLLER_SMOOTH_ACC
+            //SignalType.DbgDrvSig2
             if (dbg_data._data.flags.uint8_use_sig[1] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[1], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_CONTROLLER_SMOOTH_ACC);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig2);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1290,9 +1290,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[2] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[2], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIMELINE_COMPLETE);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig3);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1301,9 +1301,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[3] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[3], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIMELINE_ACTPOS_MODE);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig4);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1312,9 +1312,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[4] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[4], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIMELINE_CALC_ARG);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig5);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1323,9 +1323,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[5] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[5], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIMELINE_PREV_SWITCH);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig6);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1334,9 +1334,9 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[6] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[6], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIMELINE_ADJ_VALUE);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig7);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1345,33 +1345,33 @@ namespace EvvaVo
             if (dbg_data._data.flags.uint8_use_sig[7] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[7], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SYNC_SYNC_ERROR_WITHOUT_LP);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig8);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //SignalType.NC_SIGNAL_SYNC_IS_WAIT_COMP
+            //SignalType.DbgDrvSig9
             if (dbg_data._data.flags.uint8_use_sig[8] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[8], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[8], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SYNC_IS_WAIT_COMP);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig9);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
             }
 
-            //NC_SIGNAL_SYNC_ERROR_RANGE_CORR_COEFF
+            //DbgDrvSig10
             if (dbg_data._data.flags.uint8_use_sig[9] != 0)
             {
                 point = CreateBasePoint(point_data);
-                point.SetData(dbg_data._data.signals.signals[9], DiagUserDataType.DATA_INT32);
+                point.SetData(dbg_data._data.signals.signals[9], DiagUserDataType.Int32);
 
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SYNC_ERROR_RANGE_CORR_COEFF);
+                signal = GetMeasureSignal(SignalType.DbgDrvSig10);
                 result = AddDbgPointEnd(signal, point);
                 if (result != ErrorCodes.NoError)
                     return result;
@@ -1412,8 +1412,8 @@ namespace EvvaVo
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
 
-            point.SetData(point.tick_count, DiagUserDataType.DATA_UINT64);
-            signal = GetMeasureSignal(SignalType.NC_SIGNAL_TIME);
+            point.SetData(point.tick_count, DiagUserDataType.UInt64);
+            signal = GetMeasureSignal(SignalType.Time);
             if (signal == null)
                 return ErrorCodes.NullPointer;
 
@@ -1439,7 +1439,7 @@ namespace EvvaVo
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
 
-            point.SetData(value, DiagUserDataType.DATA_INT32);
+            point.SetData(value, DiagUserDataType.Int32);
             signal = GetAxisSignal(point_data.ax_data.axIndex, type);
 
             if (signal == null)
@@ -1458,43 +1458,43 @@ namespace EvvaVo
 
             switch (type)
             {
-                case SignalType.NC_AXIS_ACT_VEL:
-                case SignalType.NC_AXIS_DR_VEL:
-                case SignalType.NC_AXIS_PROG_VEL:
-                case SignalType.NC_AXIS_END_VEL:
-                case SignalType.NC_AXIS_CUR_DR_VEL:
-                case SignalType.NC_AXIS_CUR_DR_CALC_VEL:
-                case SignalType.NC_AXIS_CMD_DR_VEL:
+                case SignalType.AxActVel:
+                case SignalType.AxDrVel:
+                case SignalType.AxProgVel:
+                case SignalType.AxEndVel:
+                case SignalType.DrRegVel:
+                case SignalType.DrCalcVel:
+                case SignalType.DrCmdVel:
 
-                case SignalType.NC_AXIS_MOT_DIFF_VEL:
-                case SignalType.NC_AXIS_MOT_DIFF_CALC_VEL:
-                case SignalType.NC_AXIS_MOT_DIFF_REG_VEL:
+                case SignalType.CompAxVel_DrCur_DrCmd:
+                case SignalType.CompAxVel_DrCalc_DrCmd:
+                case SignalType.CompAxVel_DrReg_DrCmd:
                     // Velocity series take the velocity discretisation recorded with the axis
                     // sample, so raw int32 values can be scaled to physical units.
                     signal.discret_value = point_data.ax_data.vel_discr;
                     break;
-                case SignalType.NC_AXIS_ACT_POS:
-                case SignalType.NC_AXIS_DR_POS:
-                case SignalType.NC_AXIS_END_POS:
-                case SignalType.NC_AXIS_ENC_POS:
-                case SignalType.NC_AXIS_CMD_DR_POS:
-                case SignalType.NC_AXIS_COMP:
+                case SignalType.AxActPos:
+                case SignalType.AxDrPos:
+                case SignalType.AxEndPos:
+                case SignalType.AxEncPos:
+                case SignalType.DrCmdPos:
+                case SignalType.DrPosCompens:
 
-                case SignalType.NC_AXIS_MOT_DIFF_POS:
-                case SignalType.NC_AXIS_MOT_DIFF_ENC_POS:
-                case SignalType.NC_AXIS_MOT_DIFF_DR_POS:
+                case SignalType.CompAxPos_DrCur_DrCmd:
+                case SignalType.CompAxPos_DrEnc_DrCmd:
+                case SignalType.CompAxPos_DrCur_DrEnc:
                     // Position-like series, including compensation and the position differences,
                     // take the position discretisation.
                     signal.discret_value = point_data.ax_data.pos_discr;
                     break;
 
-                case SignalType.NC_AXIS_ACCEL:
-                case SignalType.NC_AXIS_CMD_DR_ACC:
+                case SignalType.AxAccel:
+                case SignalType.DrCmdAcc:
                     // Acceleration series take the acceleration discretisation from the record.
                     signal.discret_value = point_data.ax_data.acc_discr;
                     break;
 
-                case SignalType.NC_AXIS_CUR_DR_TORQ:
+                case SignalType.DrRelTorq:
                     // Torque has no discretisation in the record and uses a fixed factor of 0.001.
                     // For example, a raw value of 1500 is shown as 1.5.
                     signal.discret_value = 0.001;
@@ -1523,7 +1523,7 @@ namespace EvvaVo
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
 
-            point.SetData(value, DiagUserDataType.DATA_BOOL);
+            point.SetData(value, DiagUserDataType.Bool);
 
             signal = GetAxisSignal(point_data.ax_data.axIndex, type);
             if (signal == null)
@@ -1553,66 +1553,66 @@ namespace EvvaVo
             // unknown bits are ignored.
             DriveStateFlags flags = (DriveStateFlags)data;
 
-            if ((flags & DriveStateFlags.DRVSTATE_ENABLED) == DriveStateFlags.DRVSTATE_ENABLED)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_ENABLED);
+            if ((flags & DriveStateFlags.Enable) == DriveStateFlags.Enable)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrEnable);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_ENABLED);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrEnable);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_FOLLERROR) == DriveStateFlags.DRVSTATE_FOLLERROR)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_FOLLERROR);
+            if ((flags & DriveStateFlags.FreqReached) == DriveStateFlags.FreqReached)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrFreqReached);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_FOLLERROR);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrFreqReached);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_READY) == DriveStateFlags.DRVSTATE_READY)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_READY);
+            if ((flags & DriveStateFlags.Ready) == DriveStateFlags.Ready)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrReady);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_READY);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrReady);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_CLEARED) == DriveStateFlags.DRVSTATE_CLEARED)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_CLEARED);
+            if ((flags & DriveStateFlags.ProbeTriggered) == DriveStateFlags.ProbeTriggered)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrProbeTriggered);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_CLEARED);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrProbeTriggered);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_INDEX) == DriveStateFlags.DRVSTATE_INDEX)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_INDEX);
+            if ((flags & DriveStateFlags.IsReferred) == DriveStateFlags.IsReferred)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrIsReferred);
             else
-                AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_INDEX);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrIsReferred);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_STOP) == DriveStateFlags.DRVSTATE_STOP)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_STOP);
+            if ((flags & DriveStateFlags.StopReached) == DriveStateFlags.StopReached)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrStopReached);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_STOP);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrStopReached);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_FAULT) == DriveStateFlags.DRVSTATE_FAULT)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_FAULT);
+            if ((flags & DriveStateFlags.EmStop) == DriveStateFlags.EmStop)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrEmStop);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_FAULT);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrEmStop);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & DriveStateFlags.DRVSTATE_OK) == DriveStateFlags.DRVSTATE_OK)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_DRSTATE_OK);
+            if ((flags & DriveStateFlags.Active) == DriveStateFlags.Active)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.DrActive);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_DRSTATE_OK);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.DrActive);
 
             if (result != ErrorCodes.NoError)
                 return result;
@@ -1630,66 +1630,66 @@ namespace EvvaVo
             // boolean series.
             AxStateFlags flags = (AxStateFlags)data;
 
-            if ((flags & AxStateFlags.AXSTATE_AT_POINT) == AxStateFlags.AXSTATE_AT_POINT)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_AXATPOINT);
+            if ((flags & AxStateFlags.Stopped) == AxStateFlags.Stopped)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxStopped);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_AXATPOINT);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxStopped);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_MOTION) == AxStateFlags.AXSTATE_MOTION)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_MOTION);
+            if ((flags & AxStateFlags.IsVel) == AxStateFlags.IsVel)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxIsVel);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_MOTION);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxIsVel);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_RETURN) == AxStateFlags.AXSTATE_RETURN)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_RETURN);
+            if ((flags & AxStateFlags.ZeroShiftInProgress) == AxStateFlags.ZeroShiftInProgress)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxZeroShiftInProgress);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_RETURN);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxZeroShiftInProgress);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_WAIT) == AxStateFlags.AXSTATE_WAIT)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_WAIT);
+            if ((flags & AxStateFlags.CanManMov) == AxStateFlags.CanManMov)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxCanManMov);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_WAIT);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxCanManMov);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_POWION) == AxStateFlags.AXSTATE_POWION)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_POWION);
+            if ((flags & AxStateFlags.ActInProgress) == AxStateFlags.ActInProgress)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxActInProgress);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_POWION);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxActInProgress);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_INT) == AxStateFlags.AXSTATE_INT)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_INT);
+            if ((flags & AxStateFlags.JogCmd) == AxStateFlags.JogCmd)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxJogCmd);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_INT);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxJogCmd);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_SRV) == AxStateFlags.AXSTATE_SRV)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_SRV);
+            if ((flags & AxStateFlags.DeactInProgress) == AxStateFlags.DeactInProgress)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxDeactInProgress);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_SRV);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxDeactInProgress);
 
             if (result != ErrorCodes.NoError)
                 return result;
 
-            if ((flags & AxStateFlags.AXSTATE_PLC) == AxStateFlags.AXSTATE_PLC)
-                result = AddAxisDrStatePoint(point_data, true, SignalType.NC_AXIS_AXSTATE_PLC);
+            if ((flags & AxStateFlags.OutJogCmd) == AxStateFlags.OutJogCmd)
+                result = AddAxisDrStatePoint(point_data, true, SignalType.AxOutJogCmd);
             else
-                result = AddAxisDrStatePoint(point_data, false, SignalType.NC_AXIS_AXSTATE_PLC);
+                result = AddAxisDrStatePoint(point_data, false, SignalType.AxOutJogCmd);
 
             if (result != ErrorCodes.NoError)
                 return result;
@@ -1705,85 +1705,85 @@ namespace EvvaVo
         {
             ErrorCodes result = ErrorCodes.NoError;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axActPos, SignalType.NC_AXIS_ACT_POS);
+            result = AddAxisPoint(point_data, point_data.ax_data.axActPos, SignalType.AxActPos);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos, SignalType.NC_AXIS_DR_POS);
+            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos, SignalType.AxDrPos);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axEncPos, SignalType.NC_AXIS_ENC_POS);
+            result = AddAxisPoint(point_data, point_data.ax_data.axEncPos, SignalType.AxEncPos);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axActVel, SignalType.NC_AXIS_ACT_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.axActVel, SignalType.AxActVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axDrVel, SignalType.NC_AXIS_DR_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.axDrVel, SignalType.AxDrVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axEndPos, SignalType.NC_AXIS_END_POS);
+            result = AddAxisPoint(point_data, point_data.ax_data.axEndPos, SignalType.AxEndPos);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axEndVel, SignalType.NC_AXIS_END_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.axEndVel, SignalType.AxEndVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axAccel, SignalType.NC_AXIS_ACCEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.axAccel, SignalType.AxAccel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_pos, SignalType.NC_AXIS_CMD_DR_POS);
+            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_pos, SignalType.DrCmdPos);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_vel, SignalType.NC_AXIS_CMD_DR_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_vel, SignalType.DrCmdVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_reg_vel, SignalType.NC_AXIS_CUR_DR_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_reg_vel, SignalType.DrRegVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_calc_vel, SignalType.NC_AXIS_CUR_DR_CALC_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_calc_vel, SignalType.DrCalcVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_acc, SignalType.NC_AXIS_CMD_DR_ACC);
+            result = AddAxisPoint(point_data, point_data.ax_data.cmd_dr_acc, SignalType.DrCmdAcc);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.pos_compens, SignalType.NC_AXIS_COMP);
+            result = AddAxisPoint(point_data, point_data.ax_data.pos_compens, SignalType.DrPosCompens);
             if (result != ErrorCodes.NoError)
                 return result;
 
             // Enum and flag fields are stored as int32 so that they share the same axis point path
             // as numeric values.
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_status, SignalType.NC_AXIS_DRIVE_STATUS);
+            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_status, SignalType.DrStatus);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.dbg_sign1, SignalType.NC_AXIS_SIGNAL_1);
+            result = AddAxisPoint(point_data, point_data.ax_data.dbg_sign1, SignalType.DrDbgSign1);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.dbg_sign2, SignalType.NC_AXIS_SIGNAL_2);
+            result = AddAxisPoint(point_data, point_data.ax_data.dbg_sign2, SignalType.DrDbgSign2);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.curSwitchStateFlags, SignalType.NC_AXIS_SWITCH_STATE);
+            result = AddAxisPoint(point_data, (int)point_data.ax_data.curSwitchStateFlags, SignalType.DrSwitchFlags);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_cmd_mode, SignalType.NC_AXIS_CMD_DRIVE_MODE);
+            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_cmd_mode, SignalType.DrCmdMode);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.ax_mot_state, SignalType.NC_AXIS_MOT_STATE);
+            result = AddAxisPoint(point_data, (int)point_data.ax_data.ax_mot_state, SignalType.AxState);
             if (result != ErrorCodes.NoError)
                 return result;
 
@@ -1798,43 +1798,43 @@ namespace EvvaVo
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, point_data.ax_data.axProgVel, SignalType.NC_AXIS_PROG_VEL);
+            result = AddAxisPoint(point_data, point_data.ax_data.axProgVel, SignalType.AxProgVel);
             if (result != ErrorCodes.NoError)
                 return result;
 
             // Torque is cast to int32 for storage, which drops any fraction the source field may
             // hold.
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.cur_dr_torq, SignalType.NC_AXIS_CUR_DR_TORQ);
+            result = AddAxisPoint(point_data, (int)point_data.ax_data.cur_dr_torq, SignalType.DrRelTorq);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_POS
-            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos - point_data.ax_data.cmd_dr_pos, SignalType.NC_AXIS_MOT_DIFF_POS);
+            //CompAxPos_DrCur_DrCmd
+            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos - point_data.ax_data.cmd_dr_pos, SignalType.CompAxPos_DrCur_DrCmd);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_ENC_POS
-            result = AddAxisPoint(point_data, point_data.ax_data.axEncPos - point_data.ax_data.cmd_dr_pos, SignalType.NC_AXIS_MOT_DIFF_ENC_POS);
+            //CompAxPos_DrEnc_DrCmd
+            result = AddAxisPoint(point_data, point_data.ax_data.axEncPos - point_data.ax_data.cmd_dr_pos, SignalType.CompAxPos_DrEnc_DrCmd);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_DR_POS
-            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos - point_data.ax_data.axEncPos, SignalType.NC_AXIS_MOT_DIFF_DR_POS);
+            //CompAxPos_DrCur_DrEnc
+            result = AddAxisPoint(point_data, point_data.ax_data.axDrPos - point_data.ax_data.axEncPos, SignalType.CompAxPos_DrCur_DrEnc);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_VEL
-            result = AddAxisPoint(point_data, point_data.ax_data.axDrVel - point_data.ax_data.cmd_dr_vel, SignalType.NC_AXIS_MOT_DIFF_VEL);
+            //CompAxVel_DrCur_DrCmd
+            result = AddAxisPoint(point_data, point_data.ax_data.axDrVel - point_data.ax_data.cmd_dr_vel, SignalType.CompAxVel_DrCur_DrCmd);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_CALC_VEL
-            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_calc_vel - point_data.ax_data.cmd_dr_vel, SignalType.NC_AXIS_MOT_DIFF_CALC_VEL);
+            //CompAxVel_DrCalc_DrCmd
+            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_calc_vel - point_data.ax_data.cmd_dr_vel, SignalType.CompAxVel_DrCalc_DrCmd);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            //NC_AXIS_MOT_DIFF_REG_VEL
-            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_reg_vel - point_data.ax_data.cmd_dr_vel, SignalType.NC_AXIS_MOT_DIFF_REG_VEL);
+            //CompAxVel_DrReg_DrCmd
+            result = AddAxisPoint(point_data, point_data.ax_data.cur_dr_reg_vel - point_data.ax_data.cmd_dr_vel, SignalType.CompAxVel_DrReg_DrCmd);
             if (result != ErrorCodes.NoError)
                 return result;
 
@@ -1857,12 +1857,12 @@ namespace EvvaVo
 
             switch (point_data.header.data_type)
             {
-                case DiagDataType.CHANNEL:
+                case DiagDataType.ChanState:
                     point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-                    point.SetData(point_data.ch_data.chanState, DiagUserDataType.DATA_UINT32);
-                    signal = GetChannelSignal(point_data.ch_data.chanNum, SignalType.CH_SIGNAL_STATE);
+                    point.SetData(point_data.ch_data.chanState, DiagUserDataType.UInt32);
+                    signal = GetChannelSignal(point_data.ch_data.chanNum, SignalType.ChanState);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1873,8 +1873,8 @@ namespace EvvaVo
                     point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-                    point.SetData(point_data.ch_data.chanMode, DiagUserDataType.DATA_UINT32);
-                    signal = GetChannelSignal(point_data.ch_data.chanNum, SignalType.CH_SIGNAL_MODE);
+                    point.SetData(point_data.ch_data.chanMode, DiagUserDataType.UInt32);
+                    signal = GetChannelSignal(point_data.ch_data.chanNum, SignalType.ChanMode);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1882,7 +1882,7 @@ namespace EvvaVo
                     if (result != ErrorCodes.NoError)
                         return result;
                     break;
-                case DiagDataType.FILEPOS:
+                case DiagDataType.FilePos:
                     // File position points keep the level and version fields as well, while the
                     // plotted value is the file position.
                     fpoint = new FilePosMeasPoint();
@@ -1892,9 +1892,9 @@ namespace EvvaVo
                     fpoint.level = point_data.fp_data.level;
                     fpoint.subprog_version = point_data.fp_data.subprog_version;
                     fpoint.version = point_data.fp_data.version;
-                    fpoint.SetData(point_data.fp_data.filepos, DiagUserDataType.DATA_UINT64);
+                    fpoint.SetData(point_data.fp_data.filepos, DiagUserDataType.UInt64);
 
-                    signal = GetChannelSignal(point_data.fp_data.chanNum, SignalType.CH_SIGNAL_FILEPOS);
+                    signal = GetChannelSignal(point_data.fp_data.chanNum, SignalType.ChanFilePos);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1902,12 +1902,12 @@ namespace EvvaVo
                     if (result != ErrorCodes.NoError)
                         return result;
                     break;
-                case DiagDataType.IPO:
+                case DiagDataType.IpoState:
                     point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-                    point.SetData(point_data.ipo_data.ipoState, DiagUserDataType.DATA_UINT32);
-                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.CH_SIGNAL_IPO_STATE);
+                    point.SetData(point_data.ipo_data.ipoState, DiagUserDataType.UInt32);
+                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.ChanIpoState);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1918,8 +1918,8 @@ namespace EvvaVo
                     point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-                    point.SetData(point_data.ipo_data.ipoMode, DiagUserDataType.DATA_UINT32);
-                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.CH_SIGNAL_IPO_MODE);
+                    point.SetData(point_data.ipo_data.ipoMode, DiagUserDataType.UInt32);
+                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.ChanIpoMode);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1930,8 +1930,8 @@ namespace EvvaVo
                     point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-                    point.SetData(point_data.ipo_data.ipoError, DiagUserDataType.DATA_UINT32);
-                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.CH_SIGNAL_IPO_ERROR);
+                    point.SetData(point_data.ipo_data.ipoError, DiagUserDataType.UInt32);
+                    signal = GetChannelSignal(point_data.ipo_data.chanNum, SignalType.ChanIpoError);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1939,7 +1939,7 @@ namespace EvvaVo
                     if (result != ErrorCodes.NoError)
                         return result;
                     break;
-                case DiagDataType.COMMAND:
+                case DiagDataType.IpoCmd:
                     // Command points store the file position as their value and carry the command
                     // details with them. A second series records the command count.
                     cpoint = new IpoCmdMeasPoint();
@@ -1947,7 +1947,7 @@ namespace EvvaVo
                     cpoint.rel_time_mks = point_data.header.rel_time_mks;
                     cpoint.filepos = point_data.cmd_data.filepos;
                     cpoint.level = point_data.cmd_data.stack_level;
-                    cpoint.SetData(point_data.cmd_data.filepos, DiagUserDataType.DATA_UINT64);
+                    cpoint.SetData(point_data.cmd_data.filepos, DiagUserDataType.UInt64);
                     cpoint.commandType = point_data.cmd_data.commandType;
                     cpoint.commandState = point_data.cmd_data.commandState;
                     cpoint.bLastCommand = point_data.cmd_data.bLastCommand;
@@ -1955,7 +1955,7 @@ namespace EvvaVo
                     //Reserved
                     cpoint.reserve = point_data.cmd_data.reserve;
 
-                    signal = GetChannelSignal(point_data.cmd_data.chanNum, SignalType.CH_SIGNAL_CMD_ID);
+                    signal = GetChannelSignal(point_data.cmd_data.chanNum, SignalType.ChanIpoCmd);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1967,9 +1967,9 @@ namespace EvvaVo
 					point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-					point.SetData(point_data.cmd_data.cmd_count, DiagUserDataType.DATA_UINT64);
+					point.SetData(point_data.cmd_data.cmd_count, DiagUserDataType.UInt64);
 
-					signal = GetChannelSignal(point_data.cmd_data.chanNum, SignalType.CH_SIGNAL_CMD_COUNT);
+					signal = GetChannelSignal(point_data.cmd_data.chanNum, SignalType.ChanIpoCmdCount);
 					if (signal == null)
 					return ErrorCodes.NullPointer;
 
@@ -1979,14 +1979,14 @@ namespace EvvaVo
 						return result;
 
 					break;
-				case DiagDataType.USER_MEAS:
+				case DiagDataType.User:
                     upoint = new UserMeasPoint();
                     upoint.tick_count = point_data.header.tick_count;
                     upoint.rel_time_mks = point_data.header.rel_time_mks;
                     upoint.SetData(point_data.user_data.data, point_data.user_data.type);
                     upoint.size_in_bytes = point_data.user_data.size_in_bytes;
                     upoint.type = point_data.user_data.type;
-                    signal = GetChannelSignal(point_data.user_data.chanNum, SignalType.CH_SIGNAL_USER);
+                    signal = GetChannelSignal(point_data.user_data.chanNum, SignalType.ChanUserData);
                     if (signal == null)
                         return ErrorCodes.NullPointer;
 
@@ -1996,13 +1996,13 @@ namespace EvvaVo
                         return result;
                     break;
 
-                case DiagDataType.IPD:
+                case DiagDataType.IpdData:
 					point = new AbstractMeasPoint();
                     point.tick_count = point_data.header.tick_count;
                     point.rel_time_mks = point_data.header.rel_time_mks;
-					point.SetData(point_data.ipd_data.size, DiagUserDataType.DATA_UINT64);
+					point.SetData(point_data.ipd_data.size, DiagUserDataType.UInt64);
 
-					signal = GetChannelSignal(point_data.ipd_data.chanNum, SignalType.CH_SIGNAL_IPD_COUNT);
+					signal = GetChannelSignal(point_data.ipd_data.chanNum, SignalType.ChanIpdData);
 					if (signal == null)
 						return ErrorCodes.NullPointer;
 
@@ -2030,7 +2030,7 @@ namespace EvvaVo
             AbstractMeasureSignal signal = null;
             UserMeasPoint upoint = null;
 
-            if (point_data.header.data_type == DiagDataType.USER_MEAS)
+            if (point_data.header.data_type == DiagDataType.User)
             {
                 upoint = new UserMeasPoint();
                 upoint.tick_count = point_data.header.tick_count;
@@ -2038,7 +2038,7 @@ namespace EvvaVo
                 upoint.SetData(point_data.user_data.data, point_data.user_data.type);
                 upoint.size_in_bytes = point_data.user_data.size_in_bytes;
                 upoint.type = point_data.user_data.type;
-                signal = GetMeasureSignal(SignalType.NC_SIGNAL_SENSOR_USER);
+                signal = GetMeasureSignal(SignalType.NcUserData);
                 if (signal == null)
                     return ErrorCodes.NullPointer;
 
@@ -2070,7 +2070,7 @@ namespace EvvaVo
             // sensor 0.
             byte sensorNum = (byte)(point_data.sensor_data.sensorIndex + 1);
 
-            signal = GetSensorSignal(sensorNum, SignalType.NC_SIGNAL_SENSOR_VALUE);
+            signal = GetSensorSignal(sensorNum, SignalType.SensorTyped);
             if (signal == null)
                 return ErrorCodes.NullPointer;
 
@@ -2078,13 +2078,13 @@ namespace EvvaVo
             point.index = point_data.sensor_data.sensorIndex;
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
-            point.SetData(point_data.sensor_data.typed_value, DiagUserDataType.DATA_USER);
+            point.SetData(point_data.sensor_data.typed_value, DiagUserDataType.None);
 
             result = signal.AddPoint(point);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            signal = GetSensorSignal(sensorNum, SignalType.NC_SIGNAL_SENSOR_32);
+            signal = GetSensorSignal(sensorNum, SignalType.Sensor32);
             if (signal == null)
                 return ErrorCodes.NullPointer;
 
@@ -2092,13 +2092,13 @@ namespace EvvaVo
             point.index = point_data.sensor_data.sensorIndex;
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
-            point.SetData(point_data.sensor_data.sint32_value, DiagUserDataType.DATA_INT32);
+            point.SetData(point_data.sensor_data.sint32_value, DiagUserDataType.Int32);
 
             result = signal.AddPoint(point);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            signal = GetSensorSignal(sensorNum, SignalType.NC_SIGNAL_SENSOR_BOOL);
+            signal = GetSensorSignal(sensorNum, SignalType.SensorBool);
             if (signal == null)
                 return ErrorCodes.NullPointer;
 
@@ -2106,7 +2106,7 @@ namespace EvvaVo
             point.index = point_data.sensor_data.sensorIndex;
             point.tick_count = point_data.header.tick_count;
             point.rel_time_mks = point_data.header.rel_time_mks;
-            point.SetData(point_data.sensor_data.bool_value, DiagUserDataType.DATA_BOOL);
+            point.SetData(point_data.sensor_data.bool_value, DiagUserDataType.Bool);
 
             result = signal.AddPoint(point);
             if (result != ErrorCodes.NoError)

@@ -29,10 +29,10 @@ namespace EvvaVo
         /// </summary>
         public virtual ErrorCodes Init(AbstractMeasure measure)
         {
-            ErrorCodes result = ErrorCodes.NOERROR;
+            ErrorCodes result = ErrorCodes.NoError;
 
             if (null == measure)
-                return ErrorCodes.GENERICERROR;
+                return ErrorCodes.GenericError;
             
             // The measure is stored even if the allocations below fail, so a GENERICERROR can
             // leave this axis holding a measure but no list or map.
@@ -46,7 +46,7 @@ namespace EvvaVo
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                return ErrorCodes.GENERICERROR;
+                return ErrorCodes.GenericError;
             }
 
             return result;
@@ -83,7 +83,7 @@ namespace EvvaVo
                 index = this.signalList.GetCount() - 1;
                 while (index >= 0)
                 {
-                    if (ErrorCodes.NOERROR == this.signalList.GetAt(index, ref signal) &&
+                    if (ErrorCodes.NoError == this.signalList.GetAt(index, ref signal) &&
                         null != signal)
                     {
                         // The signal is unlinked from the list before its data is destroyed, so
@@ -107,7 +107,7 @@ namespace EvvaVo
         public virtual ErrorCodes AddSignal(AbstractMeasureSignal signal)
         {
             if (null == signal || null == this.signalList || null == this.ax_signMap)
-                return ErrorCodes.GENERICERROR;
+                return ErrorCodes.GenericError;
 
             // The owner is set before the signal is put in the map or list, so every stored signal
             // points back to this axis.

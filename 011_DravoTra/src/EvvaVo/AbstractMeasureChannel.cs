@@ -31,7 +31,7 @@ namespace EvvaVo
         {
             if (measure == null)
             {
-                return (ErrorCodes.MeasSignalNotInit);
+                return (ErrorCodes.NullPointer);
             }
 
             this.measure = measure;
@@ -39,7 +39,7 @@ namespace EvvaVo
             signalList = new AbstractTypedList<AbstractMeasureSignal>();
             if (signalList == null)
             {
-                return (ErrorCodes.MeasSignalNotInit);
+                return (ErrorCodes.NullPointer);
             }
 
             return (ErrorCodes.NoError);
@@ -84,7 +84,7 @@ namespace EvvaVo
         {
             if (signal == null || signalList == null)
             {
-                return (ErrorCodes.MeasSignalNotInit);
+                return (ErrorCodes.NullPointer);
             }
             // Duplicates are not checked; FindSignal returns the first signal of a given type.
             signal.channel = this;

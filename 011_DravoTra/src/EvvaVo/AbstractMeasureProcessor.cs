@@ -263,9 +263,9 @@ namespace EvvaVo
                 // Графические данные осцилограммы
                 measureData = new AbstractGraphicMeasure(this);
                 ErrorCodes erc = measureData.CreateGraphics();
-                if (erc != ErrorCodes.OK)
+                if (erc != ErrorCodes.NoError)
                 {
-                    return ErrorCodes.ERROR;
+                    return ErrorCodes.GenericError;
                 }
 
                 // такая серия может быть стандартной для любой осцилограммы
@@ -287,10 +287,10 @@ namespace EvvaVo
             catch (Exception e)
             {
                 Logger.LogException(e);
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         public void ReCreateBitmap(int width, int height)
         {
@@ -434,9 +434,9 @@ namespace EvvaVo
         {
             // Создаем графические объекты
             ErrorCodes erc=CreateGraphics();
-            if(erc != ErrorCodes.OK)
+            if(erc != ErrorCodes.NoError)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             ReleaseMeasure();
@@ -444,7 +444,7 @@ namespace EvvaVo
             // Проверяем визуализатор измерения
             if ((measureData==null))
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // При создании визуализатор будет уже настроен
@@ -454,20 +454,20 @@ namespace EvvaVo
             this.measure = measure;
             if (this.measure == null)
             {
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
             // Получаем измерение
             erc = measureData.SetMeasure(this.measure);
-            if (erc != ErrorCodes.OK)
+            if (erc != ErrorCodes.NoError)
             {
                 // On failure the measure is released again, so no half-set measure stays attached.
                 ReleaseMeasure();
                 this.measure = null;
-                return ErrorCodes.ERROR;
+                return ErrorCodes.GenericError;
             }
 
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
         public void DestroyData()
         {
@@ -788,7 +788,7 @@ namespace EvvaVo
         public bool IsRedrawedSignal(AbstractGraphicSignal graphSignal)
         {
             if (graphSignal == null || graphSignal.meas_signal == null || 
-                graphSignal.meas_signal.kind == SignalKind.NoSignal
+                graphSignal.meas_signal.kind == SignalKind.Undefined
                 || graphSignal.meas_signal.Visible == false)
             {
                 return false;
@@ -887,7 +887,7 @@ namespace EvvaVo
             AbstractMeasPoint measPoint = null;
 
             // Отрисовка последней точки
-            if (graphSignal.meas_signal.pointList.GetAt(n_i_1 - 1, ref measPoint) != ErrorCodes.OK)
+            if (graphSignal.meas_signal.pointList.GetAt(n_i_1 - 1, ref measPoint) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -901,7 +901,7 @@ namespace EvvaVo
             }
 
             // Отрисовка первой точки
-            if (graphSignal.meas_signal.pointList.GetAt(0, ref measPoint) != ErrorCodes.OK)
+            if (graphSignal.meas_signal.pointList.GetAt(0, ref measPoint) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -919,7 +919,7 @@ namespace EvvaVo
             // Пробегаем список сигналов
             for (int j = 0; j < n_i_1; j++)
             {
-                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.OK)
+                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.NoError)
                 {
                     GetPointCoords(measPoint, graphSignal, ref pix_x, ref pix_y);
 
@@ -1001,7 +1001,7 @@ namespace EvvaVo
             bool need_draw = true;
             AbstractMeasPoint last_measPoint = null;
 
-            if (graphSignal.meas_signal.pointList.GetAt(n_i_1 - 1, ref last_measPoint) != ErrorCodes.OK)
+            if (graphSignal.meas_signal.pointList.GetAt(n_i_1 - 1, ref last_measPoint) != ErrorCodes.NoError)
             {
                 return;
             }
@@ -1027,7 +1027,7 @@ namespace EvvaVo
             // сигналы рисуем
             for (int j = 0; j < n_i_1; j++)
             {
-                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.OK)
+                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.NoError)
                 {
                     pix_y = (float)graphSignal.GetImageFromValueY(measPoint.GetNativeValue());
 
@@ -1099,7 +1099,7 @@ namespace EvvaVo
             // сигналы рисуем
             for (int j = 0; j < n_i_1; j++)
             {
-                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.OK)
+                if (graphSignal.meas_signal.pointList.GetAt(j, ref measPoint) == ErrorCodes.NoError)
                 {
                     // Event marks are all drawn on the zero line of the signal, since events carry
                     // only a time.
@@ -1269,7 +1269,7 @@ namespace EvvaVo
 
                 switch (actCursor.Kind)
                 {
-                    case CursorKind.PointCursor:
+                    case CursorKind.SignalPoints:
                         measPoint = actCursor.Point;
                         if (measPoint == null)
                         {
@@ -1284,7 +1284,7 @@ namespace EvvaVo
                             deltaTick = measPoint.rel_time_mks; 
                         }
                         break;
-                    case CursorKind.TimeCursor:
+                    case CursorKind.TimePoints:
                         if (measureData.TimeTick )
                         {
                             deltaTick = actCursor.Tick; 
@@ -1382,7 +1382,7 @@ namespace EvvaVo
             try
             {
                 string s = "";
-                if (cursor.Kind == CursorKind.PointCursor && cursor.Point != null)
+                if (cursor.Kind == CursorKind.SignalPoints && cursor.Point != null)
                 {
                     s = cursor.Point.GetVisibleValue();
                 }

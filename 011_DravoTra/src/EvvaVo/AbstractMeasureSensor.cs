@@ -37,11 +37,11 @@ namespace EvvaVo
         /// </summary>
         public virtual ErrorCodes Init(AbstractMeasure measure)
         {
-            ErrorCodes result = ErrorCodes.NOERROR;
+            ErrorCodes result = ErrorCodes.NoError;
 
             // Must have a valid measurement
             if (null == measure)
-                return ErrorCodes.GENERICERROR;
+                return ErrorCodes.GenericError;
 
             this.measure = measure;
 
@@ -49,7 +49,7 @@ namespace EvvaVo
             // On failure Init returns at once, so the signals after it are never created and keep
             // their previous values; Clear still works because it checks each one for null.
             result = signal_typed.Init();
-            if (ErrorCodes.NOERROR != result)
+            if (ErrorCodes.NoError != result)
                 return result;
 
             // The back-link and the settings below are set only after the signal's own Init
@@ -57,32 +57,32 @@ namespace EvvaVo
             signal_typed.sensor = this;
             // All three signal types are fixed to sensor 1, whatever sensorNum is, so sensorNum
             // has no effect on which types are used.
-            signal_typed.type = SignalType.SENS_SIGNAL_SENS1_TYPED;
+            signal_typed.type = SignalType.SensorTyped;
             signal_typed.kind = SignalKind.SIGKIND_CAPTURED;
             // Signed 32-bit, typed value.
-            signal_typed.dataType = DiagUserDataType.DIAG_USDT_SINT32;
+            signal_typed.dataType = DiagUserDataType.Int32;
 
             signal_32 = new AbstractSensorSignal(measure);
             result = signal_32.Init();
-            if (ErrorCodes.NOERROR != result)
+            if (ErrorCodes.NoError != result)
                 return result;
             signal_32.sensor = this;
-            signal_32.type = SignalType.SENS_SIGNAL_SENS1_RAW32;
+            signal_32.type = SignalType.Sensor32;
             signal_32.kind = SignalKind.SIGKIND_CAPTURED;
             // The same 32 bits, read unsigned and raw.
-            signal_32.dataType = DiagUserDataType.DIAG_USDT_UINT32;
+            signal_32.dataType = DiagUserDataType.UInt32;
 
             signal_bool = new AbstractSensorSignal(measure);
             result = signal_bool.Init();
-            if (ErrorCodes.NOERROR != result)
+            if (ErrorCodes.NoError != result)
                 return result;
             signal_bool.sensor = this;
-            signal_bool.type = SignalType.SENS_SIGNAL_SENS1_RAW1;
+            signal_bool.type = SignalType.SensorBool;
             // A single line is plotted as a digital boolean rather than as a captured value.
             signal_bool.kind = SignalKind.SIGKIND_DIGBOOL;
-            signal_bool.dataType = DiagUserDataType.DIAG_USDT_BOOL;
+            signal_bool.dataType = DiagUserDataType.Bool;
 
-            return ErrorCodes.NOERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace EvvaVo
             // Time-range lookups compare against min_rel_time_mks, so with no points every
             // non-negative time passes that check.
             kind = SignalKind.Undefined;
-            dataType = DiagUserDataType.Unknown;
+            dataType = DiagUserDataType.None;
             format = "";
             min_native_value = 0;
             max_native_value = 0;
@@ -121,54 +121,54 @@ namespace EvvaVo
             switch (type)
             {
                 // --- по умолчанию видимы ---
-                case SignalType.DrTick:
-                case SignalType.DrWork:
-                case SignalType.Drv1:
-                case SignalType.Drv2:
-                case SignalType.Drv3:
-                case SignalType.Drv4:
-                case SignalType.Drv5:
-                case SignalType.Drv6:
-                case SignalType.Drv7:
-                case SignalType.Drv8:
-                case SignalType.Drv9:
-                case SignalType.Drv10:
-                case SignalType.SoftPlcTick:
-                case SignalType.SoftPlcWork:
-                case SignalType.SoftPlcIoRead:
-                case SignalType.SoftPlcIoWrite:
-                case SignalType.SoftPlc1:
-                case SignalType.SoftPlc2:
-                case SignalType.SoftPlc3:
-                case SignalType.SoftPlc4:
-                case SignalType.SoftPlc5:
-                case SignalType.SoftPlc6:
-                case SignalType.SoftPlc7:
-                case SignalType.SoftPlc8:
-                case SignalType.EthercatTick:
-                case SignalType.EthercatWork:
-                case SignalType.EthercatIoRead:
-                case SignalType.EthercatIoWrite:
-                case SignalType.Ethercat1:
-                case SignalType.Ethercat2:
-                case SignalType.Ethercat3:
-                case SignalType.Ethercat4:
-                case SignalType.Ethercat5:
-                case SignalType.Ethercat6:
-                case SignalType.Ethercat7:
-                case SignalType.Ethercat8:
-                case SignalType.NcTick:
-                case SignalType.NcWork:
-                case SignalType.Nc1:
-                case SignalType.Nc2:
-                case SignalType.Nc3:
-                case SignalType.Nc4:
-                case SignalType.Nc5:
-                case SignalType.Nc6:
-                case SignalType.DrCurPos:
-                case SignalType.DrCurVel:
-                case SignalType.ChFilePos:
-                case SignalType.SensTyp:
+                case SignalType.DbgDrvTickTime:
+                case SignalType.DbgDrvWorkTime:
+                case SignalType.DbgDrvSig1:
+                case SignalType.DbgDrvSig2:
+                case SignalType.DbgDrvSig3:
+                case SignalType.DbgDrvSig4:
+                case SignalType.DbgDrvSig5:
+                case SignalType.DbgDrvSig6:
+                case SignalType.DbgDrvSig7:
+                case SignalType.DbgDrvSig8:
+                case SignalType.DbgDrvSig9:
+                case SignalType.DbgDrvSig10:
+                case SignalType.SoftPlcTickTime:
+                case SignalType.SoftPlcWorkTime:
+                case SignalType.SoftPlcIoReadTime:
+                case SignalType.SoftPlcIoWriteTime:
+                case SignalType.SoftPlcSig1:
+                case SignalType.SoftPlcSig2:
+                case SignalType.SoftPlcSig3:
+                case SignalType.SoftPlcSig4:
+                case SignalType.SoftPlcSig5:
+                case SignalType.SoftPlcSig6:
+                case SignalType.SoftPlcSig7:
+                case SignalType.SoftPlcSig8:
+                case SignalType.EthercatTickTime:
+                case SignalType.EthercatWorkTime:
+                case SignalType.EthercatIoReadTime:
+                case SignalType.EthercatIoWriteTime:
+                case SignalType.EthercatSig1:
+                case SignalType.EthercatSig2:
+                case SignalType.EthercatSig3:
+                case SignalType.EthercatSig4:
+                case SignalType.EthercatSig5:
+                case SignalType.EthercatSig6:
+                case SignalType.EthercatSig7:
+                case SignalType.EthercatSig8:
+                case SignalType.NcTickTime:
+                case SignalType.NcWorkTime:
+                case SignalType.NcSig1:
+                case SignalType.NcSig2:
+                case SignalType.NcSig3:
+                case SignalType.NcSig4:
+                case SignalType.NcSig5:
+                case SignalType.NcSig6:
+                case SignalType.AxDrPos:
+                case SignalType.AxDrVel:
+                case SignalType.ChanFilePos:
+                case SignalType.SensorTyped:
                     return (true);
 
                 // по умолчанию не видимы
@@ -188,108 +188,108 @@ namespace EvvaVo
                     // Undefined gives an empty name, while unknown values fall through to "---".
                     case SignalType.Undefined: return "";
                     case SignalType.Time: return "Time";
-                    case SignalType.DrTick: return "DrvTick";
-                    case SignalType.DrWork: return "DrvWork";
-                    case SignalType.Drv1: return "Drv1";
-                    case SignalType.Drv2: return "Drv2";
-                    case SignalType.Drv3: return "Drv3";
-                    case SignalType.Drv4: return "Drv4";
-                    case SignalType.Drv5: return "Drv5";
-                    case SignalType.Drv6: return "Drv6";
-                    case SignalType.Drv7: return "Drv7";
-                    case SignalType.Drv8: return "Drv8";
-                    case SignalType.Drv9: return "Drv9";
-                    case SignalType.Drv10: return "Drv10";
-                    case SignalType.SoftPlcTick: return "SoftPlcTick";
-                    case SignalType.SoftPlcWork: return "SoftPlcWork";
-                    case SignalType.SoftPlcIoRead: return "SoftPlcIoRead";
-                    case SignalType.SoftPlcIoWrite: return "SoftPlcIoWrite";
-                    case SignalType.SoftPlc1: return "SoftPlc1";
-                    case SignalType.SoftPlc2: return "SoftPlc2";
-                    case SignalType.SoftPlc3: return "SoftPlc3";
-                    case SignalType.SoftPlc4: return "SoftPlc4";
-                    case SignalType.SoftPlc5: return "SoftPlc5";
-                    case SignalType.SoftPlc6: return "SoftPlc6";
-                    case SignalType.SoftPlc7: return "SoftPlc7";
-                    case SignalType.SoftPlc8: return "SoftPlc8";
-                    case SignalType.EthercatTick: return "EthercatTick";
-                    case SignalType.EthercatWork: return "EthercatWork";
-                    case SignalType.EthercatIoRead: return "EthercatIoRead";
-                    case SignalType.EthercatIoWrite: return "EthercatIoWrite";
-                    case SignalType.Ethercat1: return "Ethercat1";
-                    case SignalType.Ethercat2: return "Ethercat2";
-                    case SignalType.Ethercat3: return "Ethercat3";
-                    case SignalType.Ethercat4: return "Ethercat4";
-                    case SignalType.Ethercat5: return "Ethercat5";
-                    case SignalType.Ethercat6: return "Ethercat6";
-                    case SignalType.Ethercat7: return "Ethercat7";
-                    case SignalType.Ethercat8: return "Ethercat8";
-                    case SignalType.NcTick: return "NcTick";
-                    case SignalType.NcWork: return "NcWork";
-                    case SignalType.Nc1: return "Nc1";
-                    case SignalType.Nc2: return "Nc2";
-                    case SignalType.Nc3: return "Nc3";
-                    case SignalType.Nc4: return "Nc4";
-                    case SignalType.Nc5: return "Nc5";
-                    case SignalType.Nc6: return "Nc6";
+                    case SignalType.DbgDrvTickTime: return "DrvTick";
+                    case SignalType.DbgDrvWorkTime: return "DrvWork";
+                    case SignalType.DbgDrvSig1: return "Drv1";
+                    case SignalType.DbgDrvSig2: return "Drv2";
+                    case SignalType.DbgDrvSig3: return "Drv3";
+                    case SignalType.DbgDrvSig4: return "Drv4";
+                    case SignalType.DbgDrvSig5: return "Drv5";
+                    case SignalType.DbgDrvSig6: return "Drv6";
+                    case SignalType.DbgDrvSig7: return "Drv7";
+                    case SignalType.DbgDrvSig8: return "Drv8";
+                    case SignalType.DbgDrvSig9: return "Drv9";
+                    case SignalType.DbgDrvSig10: return "Drv10";
+                    case SignalType.SoftPlcTickTime: return "SoftPlcTick";
+                    case SignalType.SoftPlcWorkTime: return "SoftPlcWork";
+                    case SignalType.SoftPlcIoReadTime: return "SoftPlcIoRead";
+                    case SignalType.SoftPlcIoWriteTime: return "SoftPlcIoWrite";
+                    case SignalType.SoftPlcSig1: return "SoftPlc1";
+                    case SignalType.SoftPlcSig2: return "SoftPlc2";
+                    case SignalType.SoftPlcSig3: return "SoftPlc3";
+                    case SignalType.SoftPlcSig4: return "SoftPlc4";
+                    case SignalType.SoftPlcSig5: return "SoftPlc5";
+                    case SignalType.SoftPlcSig6: return "SoftPlc6";
+                    case SignalType.SoftPlcSig7: return "SoftPlc7";
+                    case SignalType.SoftPlcSig8: return "SoftPlc8";
+                    case SignalType.EthercatTickTime: return "EthercatTick";
+                    case SignalType.EthercatWorkTime: return "EthercatWork";
+                    case SignalType.EthercatIoReadTime: return "EthercatIoRead";
+                    case SignalType.EthercatIoWriteTime: return "EthercatIoWrite";
+                    case SignalType.EthercatSig1: return "Ethercat1";
+                    case SignalType.EthercatSig2: return "Ethercat2";
+                    case SignalType.EthercatSig3: return "Ethercat3";
+                    case SignalType.EthercatSig4: return "Ethercat4";
+                    case SignalType.EthercatSig5: return "Ethercat5";
+                    case SignalType.EthercatSig6: return "Ethercat6";
+                    case SignalType.EthercatSig7: return "Ethercat7";
+                    case SignalType.EthercatSig8: return "Ethercat8";
+                    case SignalType.NcTickTime: return "NcTick";
+                    case SignalType.NcWorkTime: return "NcWork";
+                    case SignalType.NcSig1: return "Nc1";
+                    case SignalType.NcSig2: return "Nc2";
+                    case SignalType.NcSig3: return "Nc3";
+                    case SignalType.NcSig4: return "Nc4";
+                    case SignalType.NcSig5: return "Nc5";
+                    case SignalType.NcSig6: return "Nc6";
                     case SignalType.AxActPos: return "AxActPos";
                     case SignalType.AxEndPos: return "AxEndPos";
                     case SignalType.AxActVel: return "AxActVel";
                     case SignalType.AxEndVel: return "AxEndVel";
                     case SignalType.AxProgVel: return "AxProgVel";
-                    case SignalType.DrCurAcc: return "DrCurAcc";
-                    case SignalType.DrCurPos: return "DrCurPos";
-                    case SignalType.DrEncPos: return "DrEncPos";
-                    case SignalType.DrCurVel: return "DrCurVel";
+                    case SignalType.AxAccel: return "DrCurAcc";
+                    case SignalType.AxDrPos: return "DrCurPos";
+                    case SignalType.AxEncPos: return "DrEncPos";
+                    case SignalType.AxDrVel: return "DrCurVel";
                     case SignalType.DrCmdPos: return "DrCmdPos";
                     case SignalType.DrCmdVel: return "DrCmdVel";
-                    case SignalType.DrRegOut: return "DrRegOut";
-                    case SignalType.DrSwitch: return "DrSwitch";
+                    case SignalType.DrRegVel: return "DrRegOut";
+                    case SignalType.DrSwitchFlags: return "DrSwitch";
                     case SignalType.DrCalcVel: return "DrCalcVel";
                     case SignalType.DrCmdAcc: return "DrCmdAcc";
-                    case SignalType.PosCompens: return "PosCompens";
+                    case SignalType.DrPosCompens: return "PosCompens";
                     case SignalType.DrStatus: return "DrStatus";
-                    case SignalType.DrDbg1: return "Dbg 1";
-                    case SignalType.DrDbg2: return "Dbg 2";
+                    case SignalType.DrDbgSign1: return "Dbg 1";
+                    case SignalType.DrDbgSign2: return "Dbg 2";
                     case SignalType.DrCmdMode: return "DrCmdMode";
                     case SignalType.DrRelTorq: return "DrRelTorq";
                     case SignalType.AxState: return "AxState";
-                    case SignalType.DrFreq: return "DrFreq";
-                    case SignalType.DrStop: return "DrStop";
-                    case SignalType.DrEn: return "DrEn";
-                    case SignalType.DrAct: return "DrAct";
+                    case SignalType.DrFreqReached: return "DrFreq";
+                    case SignalType.DrStopReached: return "DrStop";
+                    case SignalType.DrEnable: return "DrEn";
+                    case SignalType.DrActive: return "DrAct";
                     case SignalType.DrReady: return "DrReady";
                     case SignalType.DrEmStop: return "DrEmStop";
-                    case SignalType.DrProbe: return "DrProbe";
+                    case SignalType.DrProbeTriggered: return "DrProbe";
                     case SignalType.DrIsReferred: return "DrIsReferred";
                     case SignalType.AxIsVel: return "AxIsVel";
                     case SignalType.AxOutJogCmd: return "AxOutJogCmd";
-                    case SignalType.AxZeroShift: return "AxZeroShift";
-                    case SignalType.AxDrActRun: return "AxDrActRun";
-                    case SignalType.AxDrDeactRun: return "AxDrDeactRun";
+                    case SignalType.AxZeroShiftInProgress: return "AxZeroShift";
+                    case SignalType.AxActInProgress: return "AxDrActRun";
+                    case SignalType.AxDeactInProgress: return "AxDrDeactRun";
                     case SignalType.AxJogCmd: return "AxJogCmd";
-                    case SignalType.AxStop: return "AxStop";
+                    case SignalType.AxStopped: return "AxStop";
                     case SignalType.AxCanManMov: return "AxCanManMov";
-                    case SignalType.ChState: return "ChState";
-                    case SignalType.ChMode: return "ChMode";
-                    case SignalType.ChIpoState: return "ChIpoState";
-                    case SignalType.ChIpoMode: return "ChIpoMode";
-                    case SignalType.ChIpoErr: return "ChIpoErr";
-                    case SignalType.ChFilePos: return "ChFilePos";
-                    case SignalType.ChICmd: return "ChICmd";
-                    case SignalType.ChICmdCnt: return "ChICmdCnt";
-                    case SignalType.ChIpd: return "ChIpd";
-                    case SignalType.ChUser: return "ChUser";
-                    case SignalType.NcUser: return "NcUser";
-                    case SignalType.SensPhys: return "SensPhys";
-                    case SignalType.SensTyp: return "SensTyp";
-                    case SignalType.SensLog: return "SensLog";
-                    case SignalType.Dr_CurPosMinusCmdPos: return "Dr(Cur-Cmd)Pos";
-                    case SignalType.Dr_EncPosMinusCmdPos: return "Dr(Enc-Cmd)Pos";
-                    case SignalType.Dr_CurPosMinusEncPos: return "Dr(Cur-Enc)Pos";
-                    case SignalType.Dr_CurVelMinusCmdVel: return "Dr(Cur-Cmd)Vel";
-                    case SignalType.Dr_CalcVelMinusCmdVel: return "Dr(Calc-Cmd)Vel";
-                    case SignalType.Dr_RegOutMinusCmdVel: return "Dr(Reg-Cmd)Vel";
+                    case SignalType.ChanState: return "ChState";
+                    case SignalType.ChanMode: return "ChMode";
+                    case SignalType.ChanIpoState: return "ChIpoState";
+                    case SignalType.ChanIpoMode: return "ChIpoMode";
+                    case SignalType.ChanIpoError: return "ChIpoErr";
+                    case SignalType.ChanFilePos: return "ChFilePos";
+                    case SignalType.ChanIpoCmd: return "ChICmd";
+                    case SignalType.ChanIpoCmdCount: return "ChICmdCnt";
+                    case SignalType.ChanIpdData: return "ChIpd";
+                    case SignalType.ChanUserData: return "ChUser";
+                    case SignalType.NcUserData: return "NcUser";
+                    case SignalType.Sensor32: return "SensPhys";
+                    case SignalType.SensorTyped: return "SensTyp";
+                    case SignalType.SensorBool: return "SensLog";
+                    case SignalType.CompAxPos_DrCur_DrCmd: return "Dr(Cur-Cmd)Pos";
+                    case SignalType.CompAxPos_DrEnc_DrCmd: return "Dr(Enc-Cmd)Pos";
+                    case SignalType.CompAxPos_DrCur_DrEnc: return "Dr(Cur-Enc)Pos";
+                    case SignalType.CompAxVel_DrCur_DrCmd: return "Dr(Cur-Cmd)Vel";
+                    case SignalType.CompAxVel_DrCalc_DrCmd: return "Dr(Calc-Cmd)Vel";
+                    case SignalType.CompAxVel_DrReg_DrCmd: return "Dr(Reg-Cmd)Vel";
                     default: return "---";
                 }
             }
@@ -429,13 +429,13 @@ namespace EvvaVo
                 // координата
                 case SignalType.AxActPos:
                 case SignalType.AxEndPos:
-                case SignalType.DrCurPos:
-                case SignalType.DrEncPos:
+                case SignalType.AxDrPos:
+                case SignalType.AxEncPos:
                 case SignalType.DrCmdPos:
-                case SignalType.PosCompens:
-                case SignalType.Dr_CurPosMinusCmdPos:
-                case SignalType.Dr_EncPosMinusCmdPos:
-                case SignalType.Dr_CurPosMinusEncPos:
+                case SignalType.DrPosCompens:
+                case SignalType.CompAxPos_DrCur_DrCmd:
+                case SignalType.CompAxPos_DrEnc_DrCmd:
+                case SignalType.CompAxPos_DrCur_DrEnc:
                     double posVal = (double)value * discret_value;
                     visval += (posVal).ToString("F4") + " [mm]";
                     break;
@@ -443,20 +443,20 @@ namespace EvvaVo
                 // скорость
                 case SignalType.AxActVel:
                 case SignalType.AxEndVel:
-                case SignalType.DrCurVel:
+                case SignalType.AxDrVel:
                 case SignalType.AxProgVel:
                 case SignalType.DrCmdVel:
-                case SignalType.DrRegOut:
+                case SignalType.DrRegVel:
                 case SignalType.DrCalcVel:
-                case SignalType.Dr_CurVelMinusCmdVel:
-                case SignalType.Dr_CalcVelMinusCmdVel:
-                case SignalType.Dr_RegOutMinusCmdVel:
+                case SignalType.CompAxVel_DrCur_DrCmd:
+                case SignalType.CompAxVel_DrCalc_DrCmd:
+                case SignalType.CompAxVel_DrReg_DrCmd:
                     double speedVal = (double)value * discret_value;
                     visval += (speedVal).ToString("F4") + " [mm/sec]";
                     break;
 
                 // ускорение
-                case SignalType.DrCurAcc:
+                case SignalType.AxAccel:
                 case SignalType.DrCmdAcc:
                     double accVal = (double)value * discret_value;
                     visval += (accVal).ToString("F4") + " [mm/sec2]";
@@ -470,56 +470,56 @@ namespace EvvaVo
                     break;
 
                 // времена
-                case SignalType.DrTick:
-                case SignalType.DrWork:
-                case SignalType.SoftPlcTick:
-                case SignalType.SoftPlcWork:
-                case SignalType.SoftPlcIoRead:
-                case SignalType.SoftPlcIoWrite:
-                case SignalType.EthercatTick:
-                case SignalType.EthercatWork:
-                case SignalType.EthercatIoRead:
-                case SignalType.EthercatIoWrite:
-                case SignalType.NcTick:
-                case SignalType.NcWork:
+                case SignalType.DbgDrvTickTime:
+                case SignalType.DbgDrvWorkTime:
+                case SignalType.SoftPlcTickTime:
+                case SignalType.SoftPlcWorkTime:
+                case SignalType.SoftPlcIoReadTime:
+                case SignalType.SoftPlcIoWriteTime:
+                case SignalType.EthercatTickTime:
+                case SignalType.EthercatWorkTime:
+                case SignalType.EthercatIoReadTime:
+                case SignalType.EthercatIoWriteTime:
+                case SignalType.NcTickTime:
+                case SignalType.NcWorkTime:
                     visval += (value).ToString("G") + " [mks]";
                     break;
 
                 // пользовательские сигналы и другие
-                case SignalType.Drv1:
-                case SignalType.Drv2:
-                case SignalType.Drv3:
-                case SignalType.Drv4:
-                case SignalType.Drv5:
-                case SignalType.Drv6:
-                case SignalType.Drv7:
-                case SignalType.Drv8:
-                case SignalType.Drv9:
-                case SignalType.Drv10:
-                case SignalType.SoftPlc1:
-                case SignalType.SoftPlc2:
-                case SignalType.SoftPlc3:
-                case SignalType.SoftPlc4:
-                case SignalType.SoftPlc5:
-                case SignalType.SoftPlc6:
-                case SignalType.SoftPlc7:
-                case SignalType.SoftPlc8:
-                case SignalType.Ethercat1:
-                case SignalType.Ethercat2:
-                case SignalType.Ethercat3:
-                case SignalType.Ethercat4:
-                case SignalType.Ethercat5:
-                case SignalType.Ethercat6:
-                case SignalType.Ethercat7:
-                case SignalType.Ethercat8:
-                case SignalType.Nc1:
-                case SignalType.Nc2:
-                case SignalType.Nc3:
-                case SignalType.Nc4:
-                case SignalType.Nc5:
-                case SignalType.Nc6:
-                case SignalType.DrDbg1:
-                case SignalType.DrDbg2:
+                case SignalType.DbgDrvSig1:
+                case SignalType.DbgDrvSig2:
+                case SignalType.DbgDrvSig3:
+                case SignalType.DbgDrvSig4:
+                case SignalType.DbgDrvSig5:
+                case SignalType.DbgDrvSig6:
+                case SignalType.DbgDrvSig7:
+                case SignalType.DbgDrvSig8:
+                case SignalType.DbgDrvSig9:
+                case SignalType.DbgDrvSig10:
+                case SignalType.SoftPlcSig1:
+                case SignalType.SoftPlcSig2:
+                case SignalType.SoftPlcSig3:
+                case SignalType.SoftPlcSig4:
+                case SignalType.SoftPlcSig5:
+                case SignalType.SoftPlcSig6:
+                case SignalType.SoftPlcSig7:
+                case SignalType.SoftPlcSig8:
+                case SignalType.EthercatSig1:
+                case SignalType.EthercatSig2:
+                case SignalType.EthercatSig3:
+                case SignalType.EthercatSig4:
+                case SignalType.EthercatSig5:
+                case SignalType.EthercatSig6:
+                case SignalType.EthercatSig7:
+                case SignalType.EthercatSig8:
+                case SignalType.NcSig1:
+                case SignalType.NcSig2:
+                case SignalType.NcSig3:
+                case SignalType.NcSig4:
+                case SignalType.NcSig5:
+                case SignalType.NcSig6:
+                case SignalType.DrDbgSign1:
+                case SignalType.DrDbgSign2:
                     visval += (value).ToString("G");
                     break;
 
@@ -577,7 +577,7 @@ namespace EvvaVo
             pointList = new AbstractTypedList<AbstractMeasPoint>();
             if (pointList == null)
             {
-                return (ErrorCodes.MeasSignalNotInit);
+                return (ErrorCodes.NullPointer);
             }
             return (ErrorCodes.NoError);
 
@@ -609,7 +609,7 @@ namespace EvvaVo
             // not-initialised code.
             if (point == null || pointList == null)
             {
-                return (ErrorCodes.MeasSignalNotInit);
+                return (ErrorCodes.NullPointer);
             }
             // The owner is set before GetNativeValue so overrides that need the signal can see it.
             point.signal = this;
@@ -746,23 +746,23 @@ namespace EvvaVo
                     // Channel state signals are shown as enum names; if the boxed value does not
                     // unbox to the enum, the error is logged and the dataType formatting below is
                     // used.
-                    case SignalType.ChState:
+                    case SignalType.ChanState:
                         ChannelStates chState = (ChannelStates)data;
                         return (chState.ToString());
 
-                    case SignalType.ChMode:
+                    case SignalType.ChanMode:
                         ChannelModes chMode = (ChannelModes)data;
                         return (chMode.ToString());
 
-                    case SignalType.ChIpoState:
+                    case SignalType.ChanIpoState:
                         IpoStates ipoState = (IpoStates)data;
                         return (ipoState.ToString());
 
-                    case SignalType.ChIpoMode:
+                    case SignalType.ChanIpoMode:
                         IpoModes ipoMode = (IpoModes)data;
                         return (ipoMode.ToString());
 
-                    case SignalType.ChIpoErr:
+                    case SignalType.ChanIpoError:
                         IpoErrors ipoErr = (IpoErrors)data;
                         return (ipoErr.ToString());
 
@@ -775,7 +775,7 @@ namespace EvvaVo
 
             switch (dataType)
             {
-                case DiagUserDataType.BOOL:
+                case DiagUserDataType.Bool:
                     if (data is bool)
                     {
                       // BOOL accepts a boxed bool or byte, matching SetData.
@@ -787,25 +787,25 @@ namespace EvvaVo
                             ((byte)data == 0) ? "false" : "true";
                     }
 
-                case DiagUserDataType.SignedInt8:
+                case DiagUserDataType.Int8:
                     return ((sbyte)data).ToString(format);
 
-                case DiagUserDataType.UnsignedInt8:
+                case DiagUserDataType.UInt8:
                     return ((byte)data).ToString(format);
 
-                case DiagUserDataType.SignedInt16:
+                case DiagUserDataType.Int16:
                     return ((Int16)data).ToString(format);
 
-                case DiagUserDataType.UnsignedInt16:
+                case DiagUserDataType.UInt16:
                     return ((UInt16)data).ToString(format);
 
-                case DiagUserDataType.SignedInt32:
+                case DiagUserDataType.Int32:
                     return ((Int32)data).ToString(format);
 
-                case DiagUserDataType.UnsignedInt32:
+                case DiagUserDataType.UInt32:
                     return ((UInt32)data).ToString(format);
 
-                case DiagUserDataType.Float64:
+                case DiagUserDataType.Double:
                     return ((double)data).ToString(format);
 
                 case DiagUserDataType.String:
@@ -813,13 +813,13 @@ namespace EvvaVo
                     // exception is not caught here.
                     return (Encoding.ASCII.GetString((byte[])data));
 
-                case DiagUserDataType.EnumFile:
+                case DiagUserDataType.Enum:
                     return (data.ToString());
 
-                case DiagUserDataType.Boolean:
+                case DiagUserDataType.Bin:
                 default:
                     // типы между Float64 и String выводим как есть, прочие не поддерживаются
-                    if (dataType > DiagUserDataType.Float64 && dataType < DiagUserDataType.String)
+                    if (dataType > DiagUserDataType.Double && dataType < DiagUserDataType.String)
                     {
                         return (data.ToString());
                     }

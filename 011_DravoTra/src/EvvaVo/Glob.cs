@@ -209,12 +209,12 @@ namespace EvvaVo
             line_num = 38;
             // The direction defaults to Unknown. Only -1 and 1 map to a direction, and an
             // unparsable line is not an error.
-            data.Direction = SpindelMotionDirection.Unknown;
+            data.Direction = SpindelMotionDirection.Off;
             int n;
             if (BaseInvariantDataParser.TryParseInt32(lines[line_num - 1], out n))
             {
-                if (n == -1) data.Direction = SpindelMotionDirection.Reverse;
-                if (n == 1) data.Direction = SpindelMotionDirection.Forward;
+                if (n == -1) data.Direction = SpindelMotionDirection.CCW;
+                if (n == 1) data.Direction = SpindelMotionDirection.CW;
             }
 
             line_num = 39;

@@ -1,5 +1,5 @@
 using EvvaVo;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using System;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

@@ -328,12 +328,12 @@ namespace EvvaVo
 
             if (xyPointsList == null)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             if (xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Ok;
+                return ErrorCodes.NoError;
             }
 
             int count = xyPointsList.Count;
@@ -346,7 +346,7 @@ namespace EvvaVo
                 xyPointsList[i].y_cur -= y_shift;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
 
@@ -357,7 +357,7 @@ namespace EvvaVo
             ax_indexes_list = null;
             if (rawPointsList == null || rawPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_kg_file;
+                return ErrorCodes.Error_file_absent;
             }
 
             try
@@ -369,12 +369,12 @@ namespace EvvaVo
                 {
                     // Only axis records carry an axis index. The result is sorted and holds no
                     // duplicates.
-                    if (rawPointsList[i].header.data_type != DiagDataType.DDT_AX_DATA)
+                    if (rawPointsList[i].header.data_type != DiagDataType.AxisPoint)
                     {
                         continue;
                     }
 
-                    if (rawPointsList[i].header.data_type == DiagDataType.DDT_AX_DATA
+                    if (rawPointsList[i].header.data_type == DiagDataType.AxisPoint
                         && !ax_indexes_list.Contains((int)rawPointsList[i].ax_data.axIndex)
                         )
                     {
@@ -387,10 +387,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace EvvaVo
             int initial_time_mks = -1;
             if (srcPointsList == null || srcPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             double pos_discr_x = 0;
@@ -439,7 +439,7 @@ namespace EvvaVo
                 {
                     var _pt = pt;
 
-                    if (_pt.header.data_type != DiagDataType.DDT_AX_DATA)
+                    if (_pt.header.data_type != DiagDataType.AxisPoint)
                     {
                         continue;
                     }
@@ -451,7 +451,7 @@ namespace EvvaVo
                 count = axDataPointsList.Count;
                 if (count <= 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_kg_file;
+                    return ErrorCodes.Error_file_absent;
                 }
 
                 aver_discr /= count;
@@ -525,7 +525,7 @@ namespace EvvaVo
                 }
                 if (createdPointsList.Count <= 0 || initial_time_mks < 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_data;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 // X and Y share one resolution. Mixed per-axis resolutions are not kept apart
@@ -584,7 +584,7 @@ namespace EvvaVo
 
                 if (xyPointsList.Count <= 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_data;
+                    return ErrorCodes.Error_no_data;
                 }
 
 
@@ -592,10 +592,10 @@ namespace EvvaVo
 
             catch
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes GetMaxXyData(
@@ -609,7 +609,7 @@ namespace EvvaVo
 
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             next_x = cmd ? xyPointsList[0].x_cmd : xyPointsList[0].x_cur;
@@ -645,7 +645,7 @@ namespace EvvaVo
                 }
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes GetCenterShiftXyData(
@@ -656,7 +656,7 @@ namespace EvvaVo
             double next_y = 0;
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             next_x = b_cmd ? xyPointsList[0].x_cmd : xyPointsList[0].x_cur;
@@ -672,7 +672,7 @@ namespace EvvaVo
             x = next_x / count;
             y = next_y / count;
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes GetCmdXyData(
@@ -685,7 +685,7 @@ namespace EvvaVo
             new_xyPointsList = null;
             if (xyPointsList == null || xyPointsList.Count <= 1)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             try
@@ -709,10 +709,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes RemoveDoubleXyData(
@@ -721,7 +721,7 @@ namespace EvvaVo
         {
             if (xyPointsList == null || xyPointsList.Count <= 1)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             try
@@ -750,10 +750,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes GetXyMeanRadius(
@@ -763,7 +763,7 @@ namespace EvvaVo
             radius = 0;
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
             try
             {
@@ -787,10 +787,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes GetXySegmentRadius(
@@ -802,43 +802,43 @@ namespace EvvaVo
             ref double r_bottom
             )
         {
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
             List<CircleXyPoint> xyLeft;
             List<CircleXyPoint> xyTop;
             List<CircleXyPoint> xyRigth;
             List<CircleXyPoint> xyBottom;
 
             ec = GetXySegments(xyPointsList, b_cmd, out xyLeft, out xyTop, out xyRigth, out xyBottom);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = GetXyMeanRadius(xyLeft, b_cmd, ref r_left);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = GetXyMeanRadius(xyTop, b_cmd, ref r_top);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = GetXyMeanRadius(xyRigth, b_cmd, ref r_right);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = GetXyMeanRadius(xyBottom, b_cmd, ref r_bottom);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -861,11 +861,11 @@ namespace EvvaVo
 
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
             if (xyPointsList.Count < 4)
             { // слишком мало точек
-                return ErrorCodes.Error_Parameter_pt_count;
+                return ErrorCodes.BadArgs;
             }
 
             try
@@ -922,17 +922,17 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
             // Every segment needs at least two points, otherwise its mean radius would say little
             // about that side of the circle.
             if (xyLeft.Count <= 1 || xyTop.Count <= 1 || xyRigth.Count <= 1 || xyBottom.Count <= 1)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -942,23 +942,23 @@ namespace EvvaVo
         public static ErrorCodes SetXyClockWise(
             ref List<CircleXyPoint> xyPointsList)
         {
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
             if (xyPointsList == null || xyPointsList.Count <= 1)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             List<CircleXyPoint> newPointsList = null;
             // Points with a repeated command position are removed first, so that the
             // within-segment comparisons never see a zero move.
             ec = GetCmdXyData(xyPointsList, out newPointsList);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
             if (newPointsList == null || newPointsList.Count < 1)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
             try
             {
@@ -990,7 +990,7 @@ namespace EvvaVo
 
                 if (dir == CircleXyPoint.Direction.Unknown)
                 {
-                    return ErrorCodes.Error_PcPoint_no_data;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 count = xyPointsList.Count;
@@ -1012,10 +1012,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes RemoveRemotePoints(
@@ -1024,11 +1024,11 @@ namespace EvvaVo
         {
             if (radius_percent == 0)
             {
-                return ErrorCodes.Ok;
+                return ErrorCodes.NoError;
             }
             if (xyPointsList == null || xyPointsList.Count <= 1 || radius <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_data;
+                return ErrorCodes.Error_no_data;
             }
 
             // The band is symmetric around the radius. Example: radius 50 and 10 percent keep
@@ -1066,7 +1066,7 @@ namespace EvvaVo
                 // needs.
                 if (newPointsList.Count < 4)
                 {
-                    return ErrorCodes.Error_PcPoint_no_data;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 // The caller's reference is replaced only on success; on failure the list stays as
@@ -1075,10 +1075,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
 
@@ -1093,7 +1093,7 @@ namespace EvvaVo
         {
             if (src == null || src.Count <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             try
@@ -1115,10 +1115,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1144,13 +1144,13 @@ namespace EvvaVo
             double r_right = 0;
             double r_bottom = 0;
 
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
 
             uint i = 0;
 
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             List<CircleXyPoint> next_xyPointsList = null;
@@ -1158,7 +1158,7 @@ namespace EvvaVo
             try
             {
                 ec = CloneXyData(xyPointsList, ref next_xyPointsList);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
@@ -1166,13 +1166,13 @@ namespace EvvaVo
                 // The first guess for the centre is always the command centroid (b_cmd is true),
                 // whichever trace is measured afterwards.
                 ec = CenteringXyData(ref next_xyPointsList, true, ref x_shift_mm, ref y_shift_mm);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
 
                 ec = GetXyMeanRadius(next_xyPointsList, b_cmd, ref radius_mm);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
@@ -1181,14 +1181,14 @@ namespace EvvaVo
                 // twice the mean. This drops only the far outliers before the first centring
                 // passes, so they cannot skew the segment radii.
                 ec = RemoveRemotePoints(ref next_xyPointsList, b_cmd, radius_mm, 100);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
                 for (i = 0; i < cycles; ++i)
                 {
                     ec = GetXySegmentRadius(next_xyPointsList, b_cmd, ref r_left, ref r_top, ref r_right, ref r_bottom);
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         return ec;
                     }
@@ -1203,7 +1203,7 @@ namespace EvvaVo
                     radius_mm = (r_left + r_top + r_right + r_bottom) / 4;
 
                     ec = ShiftXyData(ref next_xyPointsList, next_x_shift_mm, next_y_shift_mm);
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         return ec;
                     }
@@ -1218,14 +1218,14 @@ namespace EvvaVo
                 // refined radius. It is followed by the same number of centring passes on the
                 // reduced set.
                 ec = RemoveRemotePoints(ref next_xyPointsList, b_cmd, radius_mm, radius_percent);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
                 for (i = 0; i < cycles; ++i)
                 {
                     ec = GetXySegmentRadius(next_xyPointsList, b_cmd, ref r_left, ref r_top, ref r_right, ref r_bottom);
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         return ec;
                     }
@@ -1235,7 +1235,7 @@ namespace EvvaVo
                     radius_mm = (r_left + r_top + r_right + r_bottom) / 4;
 
                     ec = ShiftXyData(ref next_xyPointsList, next_x_shift_mm, next_y_shift_mm);
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         return ec;
                     }
@@ -1250,10 +1250,10 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static ErrorCodes CenteringXyData(
@@ -1261,26 +1261,26 @@ namespace EvvaVo
            bool b_cmd,
            ref double x_shift, ref double y_shift)
         {
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
             if (xyPointsList == null || xyPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
             x_shift = 0;
             y_shift = 0;
             ec = GetCenterShiftXyData(xyPointsList, b_cmd, ref x_shift, ref y_shift);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = ShiftXyData(ref xyPointsList, x_shift, y_shift);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         public static void TracePoints(
@@ -1323,7 +1323,7 @@ namespace EvvaVo
         {
             if (xyPointsList == null || xyPointsList.Count <= 2)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             List<CircleXyPoint> new_xyPointsList = null;
@@ -1382,7 +1382,7 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
 
             if (trace_time_max_mks > 0)
@@ -1390,7 +1390,7 @@ namespace EvvaVo
                 Trace.WriteLine("After RangeXyData");
                 TracePoints(xyPointsList, trace_time_min_mks, trace_time_max_mks);
             }
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
 
@@ -1416,27 +1416,27 @@ namespace EvvaVo
             radius_mm = 0;
             if (xyPointsList == null || xyPointsList.Count <= 3)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
 
             double x_shift_mm = 0;
             double y_shift_mm = 0;
 
             ec = FindShiftAndRadius(xyPointsList, b_cmd, cycles, radius_percent, ref x_shift_mm, ref y_shift_mm, ref radius_mm);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
             ec = ShiftXyData(ref xyPointsList, x_shift_mm, y_shift_mm);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 return ec;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1451,7 +1451,7 @@ namespace EvvaVo
 
             if (xyPointsList == null || xyPointsList.Count <= 2 || max_delta_for_mks <= 0)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             CircleXyPoint prev_pt = xyPointsList[0];
@@ -1539,7 +1539,7 @@ namespace EvvaVo
                 prev_pt = next_pt;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -1558,7 +1558,7 @@ namespace EvvaVo
             List<DiagPointData_t> createdPointsList = null;
             if (rawPointsList == null || rawPointsList.Count <= 0)
             {
-                return ErrorCodes.Error_PcPoint_no_kg_file;
+                return ErrorCodes.Error_file_absent;
             }
 
             double pos_discr_x = 0;
@@ -1580,7 +1580,7 @@ namespace EvvaVo
                 for (i = 0; i < count; ++i)
                 {
                     bool bprocessed = false;
-                    if (rawPointsList[i].header.data_type != DiagDataType.DDT_AX_DATA)
+                    if (rawPointsList[i].header.data_type != DiagDataType.AxisPoint)
                     {
                         continue;
                     }
@@ -1624,7 +1624,7 @@ namespace EvvaVo
 
                 if (createdPointsList.Count <= 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_kg_file;
+                    return ErrorCodes.Error_file_absent;
                 }
 
                 xyzPointsList.Add(new XyzPoint(pos_discr_x * x_pos, pos_discr_x * y_pos, pos_discr_x * z_pos));
@@ -1657,17 +1657,17 @@ namespace EvvaVo
 
                 if (xyzPointsList.Count <= 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_kg_file;
+                    return ErrorCodes.Error_file_absent;
                 }
 
             }
 
             catch
             {
-                return ErrorCodes.Error_PcPoint_no_kg_file;
+                return ErrorCodes.Error_file_absent;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
 
@@ -1676,10 +1676,10 @@ namespace EvvaVo
         {
             if (rawPointsList == null || rawPointsList.Count <= 0 || string.IsNullOrEmpty(fullFileName))
             {
-                return ErrorCodes.Error_PcPoint_no_kg_file;
+                return ErrorCodes.Error_file_absent;
             }
 
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
             Guid session_id = Guid.Empty;
             int count = rawPointsList.Count;
             int percent_count = count / 100;
@@ -1700,7 +1700,7 @@ namespace EvvaVo
                     using (StreamWriter sw = new StreamWriter(fs))
                     {
                         ec = GetXyzData(rawPointsList, AxDataKind.DRVASS, out xyzPointsList);
-                        if (ec != ErrorCodes.Ok)
+                        if (ec != ErrorCodes.NoError)
                         {
                             return ec;
                         }
@@ -1708,7 +1708,7 @@ namespace EvvaVo
                         count = xyzPointsList.Count;
                         if (count <= 2)
                         {
-                            return ErrorCodes.Error_PcPoint_no_kg_file;
+                            return ErrorCodes.Error_file_absent;
                         }
                         // The session opens only after the data is prepared, so a failed
                         // extraction leaves no session to close.
@@ -1756,10 +1756,10 @@ namespace EvvaVo
                 {
                     server.EndOfSession(session_id);
                 }
-                return ErrorCodes.Error_PcPoint_save_file;
+                return ErrorCodes.Error_file_write;
             }
 
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         #endregion
         public override ErrorCodes ReadMeasure(FilterSettings filter)
@@ -1770,23 +1770,23 @@ namespace EvvaVo
             }
             if (rawPointsList == null)
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
             Clear();
 
             _kg_data = null;
 
             if (server == null
-                || server.NcFunctions.GetMeasInfo(out rawMeasInfo) != ErrorCodes.Ok
-                || rawMeasInfo.meas_state == DiagMeasureState.DMS_DISABLED
+                || server.NcFunctions.GetMeasInfo(out rawMeasInfo) != ErrorCodes.NoError
+                || rawMeasInfo.meas_state == DiagMeasureState.Ready
                 || rawMeasInfo.cur_meas_size == 0
                 )
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             byte[] data = new byte[rawMeasInfo.cur_meas_size];
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
 
             Int32 iReadBufferSize = (Int32)PcNcConstants.FileBufferSize;
             // The block count is rounded up, so the last block reads only the remainder.
@@ -1829,14 +1829,14 @@ namespace EvvaVo
                     if (server != null) for(int ii = 0; ii < tryes; ++ii)
                      {
                             ec = server.NcFunctions.ReadMeasData(cur_pos, inc_size, cur_pos, ref data, out read_size);
-                        if (ec != ErrorCodes.Ok)
+                        if (ec != ErrorCodes.NoError)
                         {
                             System.Threading.Thread.Sleep(50);
                             NcApplication.DoEvents();
                         }
                     }
 
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         // A failure in the first block has no data worth keeping, so Ok is
                         // returned from an empty buffer. Later failures trim the buffer to what
@@ -1851,7 +1851,7 @@ namespace EvvaVo
                             rawMeasInfo.cur_meas_size = (uint)cur_pos;
                             Array.Copy(data, new_data, cur_pos);
                             data = new_data;
-                            ec = ErrorCodes.Ok_But_restricted_measure;
+                            ec = ErrorCodes.OperationResultIncomplete;
                             break;
                         }
                     }
@@ -1875,29 +1875,29 @@ namespace EvvaVo
 
             switch (ec)
             {
-                case ErrorCodes.Ok:
-                case ErrorCodes.Ok_But_restricted_measure:
+                case ErrorCodes.NoError:
+                case ErrorCodes.OperationResultIncomplete:
                     {
                         ErrorCodes ec_read = ReadMeasureFromNc(data, filter);
                         switch (ec_read)
                         {
-                            case ErrorCodes.Ok:
-                            case ErrorCodes.Ok_But_restricted_measure:
+                            case ErrorCodes.NoError:
+                            case ErrorCodes.OperationResultIncomplete:
                                 {
-                                    if (ec == ErrorCodes.Ok_But_restricted_measure || ec_read == ErrorCodes.Ok_But_restricted_measure)
+                                    if (ec == ErrorCodes.OperationResultIncomplete || ec_read == ErrorCodes.OperationResultIncomplete)
                                     {
-                                        return ErrorCodes.Ok_But_restricted_measure;
+                                        return ErrorCodes.OperationResultIncomplete;
                                     }
-                                    return ErrorCodes.Ok;
+                                    return ErrorCodes.NoError;
                                 }
                             default:
-                                return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                return ErrorCodes.TransferError;
                         }
 
 
                     }
                 default:
-                    return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                    return ErrorCodes.TransferError;
             }
         }
 
@@ -1911,14 +1911,14 @@ namespace EvvaVo
         {
             _kg_data = null;
             var ec = InternalReadMeasureFromNc(data, filter);
-            if (ec != ErrorCodes.Ok)
+            if (ec != ErrorCodes.NoError)
             {
                 if (PointsList != null && PointsList.Count > 0)
                 {
-                    return ErrorCodes.Ok_But_restricted_measure;
+                    return ErrorCodes.OperationResultIncomplete;
                 }
 
-                return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                return ErrorCodes.TransferError;
             }
 
             return ec;
@@ -1930,7 +1930,7 @@ namespace EvvaVo
                 || data == null || data.Length == 0
                 )
             {
-                return ErrorCodes.Error_Parameter;
+                return ErrorCodes.BadArgs;
             }
 
             NcSensorDataHelper sensorHelper = null;
@@ -1938,7 +1938,7 @@ namespace EvvaVo
             int iDataSize = data.Length;
             Int32 iOffset = 0;
             Guid sesId = Guid.Empty;
-            ErrorCodes ec = ErrorCodes.Ok;
+            ErrorCodes ec = ErrorCodes.NoError;
             DiagPointData_t RawPoint;
 
             AbstractAxis act_axis = null;
@@ -1950,7 +1950,7 @@ namespace EvvaVo
                 // Connecting loads the sensor list that sensor records use below. The helper is
                 // disconnected at once, and its sensor list is still used afterwards.
                 ec = sensorHelper.Connect(server);
-                if (ec != ErrorCodes.Ok)
+                if (ec != ErrorCodes.NoError)
                 {
                     return ec;
                 }
@@ -1959,7 +1959,7 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                return ErrorCodes.TransferError;
             }
 
             sesId = server.StartOfSession(SessionReasons.SesDiag_Read);
@@ -1984,52 +1984,52 @@ namespace EvvaVo
                         RawPoint = new DiagPointData_t();
                         if (RawPoint.header.NcRead(data, ref iOffset) == false)
                         {
-                            return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                            return ErrorCodes.TransferError;
                         }
 
                         switch (RawPoint.header.data_type)
                         {
-                            case DiagDataType.DDT_DBG_NC_DATA:
+                            case DiagDataType.DbgNc:
                                 {
                                     if (RawPoint.dbgNcData.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_DBG_PLC_DATA:
+                            case DiagDataType.DbgSoftPlc:
                                 {
                                     if (RawPoint.dbgSoftPlcData.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_DBG_ECAT_DATA:
+                            case DiagDataType.DbgEthercat:
                                 {
                                     if (RawPoint.dbgEthercatData.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_DBG_DRV_DATA:
+                            case DiagDataType.DbgDrvData:
                                 {
                                     if (RawPoint.dbgDrvData.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_AX_DATA:
+                            case DiagDataType.AxisPoint:
                                 {
                                     if (RawPoint.ax_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     // Records for disabled axes are dropped after being read, so
                                     // the offset still moves past them.
@@ -2053,65 +2053,65 @@ namespace EvvaVo
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_CHNL_DATA:
+                            case DiagDataType.ChanState:
                                 {
                                     if (RawPoint.ch_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_IPO_DATA:
+                            case DiagDataType.IpoState:
                                 {
                                     if (RawPoint.ipo_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_FP_DATA:
+                            case DiagDataType.FilePos:
                                 {
                                     if (RawPoint.fp_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_CMD_DATA:
+                            case DiagDataType.IpoCmd:
                                 {
                                     if (RawPoint.cmd_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_USER_DATA:
+                            case DiagDataType.User:
                                 {
                                     if (RawPoint.user_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_IPD_DATA:
+                            case DiagDataType.IpdData:
                                 {
                                     if (RawPoint.ipd_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     rawPointsList.Add(RawPoint);
                                     break;
                                 }
-                            case DiagDataType.DDT_SENSOR_DATA:
+                            case DiagDataType.Sensor:
                                 {
                                     if (RawPoint.sensor_data.NcRead(data, ref iOffset) == false)
                                     {
-                                        return ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                                        return ErrorCodes.TransferError;
                                     }
                                     if (sensorHelper.Sensors[(int)RawPoint.sensor_data.sensorIndex].GetTypedValueDouble(RawPoint.sensor_data.sint32_value, out discr, out txt))
                                     {
@@ -2136,11 +2136,11 @@ namespace EvvaVo
                     }
                     catch
                     {
-                        ec = ErrorCodes.Error_MessageFunc_ReadMeasureFromNc;
+                        ec = ErrorCodes.TransferError;
                         break;
                     }
 
-                    if (ec != ErrorCodes.Ok)
+                    if (ec != ErrorCodes.NoError)
                     {
                         break;
                     }
@@ -2165,7 +2165,7 @@ namespace EvvaVo
         {
             if (!File.Exists(filename))
             {
-                return ErrorCodes.Error_FileNotExist;
+                return ErrorCodes.Error_file_absent;
             }
 
             var kg_text = File.ReadAllText(filename);
@@ -2183,12 +2183,12 @@ namespace EvvaVo
             {
                 if (KgHandler.ParseKg(content, out _kg_data) != 0)
                 {
-                    return ErrorCodes.Error_PcPoint_no_kg_file;
+                    return ErrorCodes.Error_file_absent;
                 }
 
                 if (_kg_data.PointsList == null || _kg_data.PointsList.Count <= 0)
                 {
-                    return ErrorCodes.Error_PC_circ_diag_no_points;
+                    return ErrorCodes.Error_no_data;
                 }
 
                 if (rawPointsList == null)
@@ -2197,7 +2197,7 @@ namespace EvvaVo
                 }
                 if (rawPointsList == null)
                 {
-                    return ErrorCodes.Error_Parameter;
+                    return ErrorCodes.BadArgs;
                 }
                 Clear();
 
@@ -2205,10 +2205,10 @@ namespace EvvaVo
                 rawMeasInfo.tick_value = 100; // mks
                 rawMeasInfo.max_meas_size = (uint)_kg_data.PointsList.Count;
                 rawMeasInfo.cur_meas_size = (uint)_kg_data.PointsList.Count;
-                rawMeasInfo.meas_state = DiagMeasureState.DMS_STOPPED;
-                rawMeasInfo.meas_control = DiagMeasureControl.DMC_STOP;
-                rawMeasInfo.meas_kind = DiagMeasureKind.DDT_AX_DATA;
-                rawMeasInfo.meas_data_type = DiagDataType.DDT_AX_DATA;
+                rawMeasInfo.meas_state = DiagMeasureState.End;
+                rawMeasInfo.meas_control = DiagMeasureControl.Stop;
+                rawMeasInfo.meas_kind = DiagMeasureKind.Time;
+                rawMeasInfo.meas_data_type = DiagDataType.AxisPoint;
 
                 int i = 0;
                 KgPointData pt;
@@ -2243,7 +2243,7 @@ namespace EvvaVo
                     rawPt1.header.tick_count = (UInt32)(mks / rawMeasInfo.tick_value);
                     rawPt1.header.rel_time_mks = (UInt32)mks;
                     rawPt1.header.data_len = 12;
-                    rawPt1.header.data_type = DiagDataType.DDT_AX_DATA;
+                    rawPt1.header.data_type = DiagDataType.AxisPoint;
                     rawPt1.ax_data.axIndex = 0;
                     rawPt1.ax_data.axDrPos = (Int32)(d1 / pos_discr);
                     rawPt1.ax_data.pos_discr = pos_discr;
@@ -2254,7 +2254,7 @@ namespace EvvaVo
                     rawPt2.header.tick_count = (UInt32)(mks / rawMeasInfo.tick_value);
                     rawPt2.header.rel_time_mks = (UInt32)mks;
                     rawPt2.header.data_len = 12;
-                    rawPt2.header.data_type = DiagDataType.DDT_AX_DATA;
+                    rawPt2.header.data_type = DiagDataType.AxisPoint;
                     rawPt2.ax_data.axIndex = 1;
                     rawPt2.ax_data.axDrPos = (Int32)(d2 / pos_discr);
                     rawPt2.ax_data.pos_discr = pos_discr;
@@ -2288,9 +2288,9 @@ namespace EvvaVo
             }
             catch
             {
-                return ErrorCodes.Error_NC_diag_exception;
+                return ErrorCodes.ExceptionError;
             }
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
@@ -2308,24 +2308,24 @@ namespace EvvaVo
             xyPointsList = null;
             if (ax_x_index < 0 || ax_y_index < 0)
             {
-                return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Не определены оси для показа");
+                return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Не определены оси для показа");
             }
             if (rawPointsList == null || rawPointsList.Count <= 0)
             {
-                return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Нет данных для показа");
+                return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Нет данных для показа");
             }
 
             try
             {
                 if (GetXyData(rawPointsList, (uint)ax_x_index, (uint)ax_y_index,
-                    use_enc, out xyPointsList) != ErrorCodes.Ok)
+                    use_enc, out xyPointsList) != ErrorCodes.NoError)
                 {
-                    return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Нет данных для показа");
+                    return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Нет данных для показа");
                 }
 
                 if (xyPointsList.Count <= 3)
                 {
-                    return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Нет данных для показа");
+                    return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Нет данных для показа");
                 }
 
                 // The return codes are ignored. On failure the list is left unchanged, and
@@ -2341,9 +2341,9 @@ namespace EvvaVo
                 // takes its direction from the command path.
                 if (kg_data != null && kg_data.AllMeasTimeMks > 0)
                 {
-                    if (NormalizeXyData(ref xyPointsList, false, del_rem_pt_percent, out radius_mm) != ErrorCodes.Ok)
+                    if (NormalizeXyData(ref xyPointsList, false, del_rem_pt_percent, out radius_mm) != ErrorCodes.NoError)
                     {
-                        return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Не удалось определить параметры окружности");
+                        return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Не удалось определить параметры окружности");
                     }
 
                     if (kg_data.NomPathElemCount == 0 && kg_data.MeanRadius > 0 && kg_data.MeasuringAngle != kg_data.StartingAngle)
@@ -2365,10 +2365,10 @@ namespace EvvaVo
                     }
 
 
-                    if (kg_data.Direction != SpindelMotionDirection.SMD_UNDEFINED)
+                    if (kg_data.Direction != SpindelMotionDirection.Off)
                     {
                         CircleXyPoint.Direction dir = CircleXyPoint.Direction.Unknown;
-                        if (kg_data.Direction == SpindelMotionDirection.SMD_CLOCKWISE)
+                        if (kg_data.Direction == SpindelMotionDirection.CW)
                         {
                             dir = CircleXyPoint.Direction.CW;
                         }
@@ -2388,15 +2388,15 @@ namespace EvvaVo
                 }
                 else
                 {
-                    if (NormalizeXyData(ref xyPointsList, true, del_rem_pt_percent, out radius_mm) != ErrorCodes.Ok)
+                    if (NormalizeXyData(ref xyPointsList, true, del_rem_pt_percent, out radius_mm) != ErrorCodes.NoError)
                     {
-                        return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Не удалось определить параметры окружности");
+                        return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Не удалось определить параметры окружности");
                     }
 
 
-                    if (SetXyClockWise(ref xyPointsList) != ErrorCodes.Ok)
+                    if (SetXyClockWise(ref xyPointsList) != ErrorCodes.NoError)
                     {
-                        return new Tuple<ErrorCodes, string>(ErrorCodes.Error_Parameter, "Не удалось определить направление движения по окружности");
+                        return new Tuple<ErrorCodes, string>(ErrorCodes.BadArgs, "Не удалось определить направление движения по окружности");
                     }
                 }
 
@@ -2404,10 +2404,10 @@ namespace EvvaVo
 
             catch
             {
-                return new Tuple<ErrorCodes, string>(ErrorCodes.Error_PC_nmv_exception, "Исключение при обработке данных");
+                return new Tuple<ErrorCodes, string>(ErrorCodes.ExceptionError, "Исключение при обработке данных");
             }
 
-            return new Tuple<ErrorCodes, string>(ErrorCodes.Ok, "");
+            return new Tuple<ErrorCodes, string>(ErrorCodes.NoError, "");
         }
 
 

@@ -27,7 +27,7 @@ namespace EvvaVo
         {
             // The name is cleared whenever the server is absent or not Ready, so the grid never
             // shows a stale name from an earlier connection.
-            if (server == null || server.NcFunctions == null || server.AxesList == null || server.ConnectState != ConnectStates.Ready)
+            if (server == null || server.NcFunctions == null || server.AxesList == null || server.ConnectState != ConnectStates.Connected)
             {
                 _axName = "";
                 return;
@@ -222,24 +222,24 @@ namespace EvvaVo
             }
             if (this.rawPointsList == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             this.server = server;
             if (this.server == null || this.server.NcFunctions == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
-            if (server.ConnectState == ConnectStates.Ready)
+            if (server.ConnectState == ConnectStates.Connected)
             {
                 // The measurement info is checked only while the connection is Ready. When not
                 // connected, Init still succeeds, so file loading works offline.
-                if (this.server.NcFunctions.GetMeasInfo(out this.rawMeasInfo) != ErrorCodes.ERR_NOERR || this.rawMeasInfo.meas_state == DiagMeasureState.MEAS_NONE || this.rawMeasInfo.cur_meas_size == 0)
+                if (this.server.NcFunctions.GetMeasInfo(out this.rawMeasInfo) != ErrorCodes.NoError || this.rawMeasInfo.meas_state == DiagMeasureState.Ready || this.rawMeasInfo.cur_meas_size == 0)
                 {
-                    return ErrorCodes.ERR_CodeSys;
+                    return ErrorCodes.GenericError;
                 }
             }
             this.isInit = true;
-            return ErrorCodes.ERR_NOERR;
+            return ErrorCodes.NoError;
         }
 
         public void Clear()
@@ -262,17 +262,17 @@ namespace EvvaVo
             }
             if (this.rawPointsList == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             this.Clear();
             int dwRead = 0;
-            ErrorCodes err = ErrorCodes.ERR_NOERR;
+            ErrorCodes err = ErrorCodes.NoError;
             // Fresh measurement info is fetched on every read, so the buffer is sized to what the
             // controller holds now, not at Init. An empty or inactive measurement is reported as
             // an error.
-            if (this.server == null || this.server.NcFunctions.GetMeasInfo(out this.rawMeasInfo) != ErrorCodes.ERR_NOERR || this.rawMeasInfo.meas_state == DiagMeasureState.MEAS_NONE || this.rawMeasInfo.cur_meas_size == 0)
+            if (this.server == null || this.server.NcFunctions.GetMeasInfo(out this.rawMeasInfo) != ErrorCodes.NoError || this.rawMeasInfo.meas_state == DiagMeasureState.Ready || this.rawMeasInfo.cur_meas_size == 0)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             byte[] data = new byte[this.rawMeasInfo.cur_meas_size];
             int blockSize = PcNcConstants.FileBufferSize;
@@ -309,7 +309,7 @@ namespace EvvaVo
                 }
                 // A failed block stops the loop. The session is still ended below and the partial
                 // buffer is discarded.
-                if (err != ErrorCodes.ERR_NOERR)
+                if (err != ErrorCodes.NoError)
                 {
                     break;
                 }
@@ -324,9 +324,9 @@ namespace EvvaVo
                 }
             }
             this.server.EndOfSession(sessionId);
-            if (err != ErrorCodes.ERR_NOERR)
+            if (err != ErrorCodes.NoError)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             // The controller buffer has no file header, so it is decoded by the controller-format
             // parser rather than ReadMeasure.
@@ -337,7 +337,7 @@ namespace EvvaVo
         {
             if (rawPointsList == null || rawPointsList.Count <= 0 || string.IsNullOrEmpty(fullFileName))
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             Guid sessionId = Guid.Empty;
             int count = rawPointsList.Count;
@@ -379,7 +379,7 @@ namespace EvvaVo
                                 // A failed point write returns early. The using blocks still close
                                 // the file, but the session is left open and a truncated file
                                 // remains on disk.
-                                return ErrorCodes.ERR_CodeSys;
+                                return ErrorCodes.GenericError;
                             }
                             doCounter++;
                             if (doCounter >= BarStep)
@@ -408,9 +408,9 @@ namespace EvvaVo
                 {
                     this.server.EndOfSession(sessionId);
                 }
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
-            return ErrorCodes.ERR_NOERR;
+            return ErrorCodes.NoError;
         }
 
         public virtual ErrorCodes ReadRawData(string fullFileName, FilterSettings filter)
@@ -421,11 +421,11 @@ namespace EvvaVo
             }
             if (this.rawPointsList == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             if (string.IsNullOrEmpty(fullFileName) || !System.IO.File.Exists(fullFileName))
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             try
             {
@@ -436,7 +436,7 @@ namespace EvvaVo
             catch(Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
         }
 
@@ -444,18 +444,18 @@ namespace EvvaVo
         {
             if (this.server == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             if (data == null || data.Length == 0)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             NcSensorDataHelper sensorsHelper = null;
             DiagPointData_t item;
             int rawDataLen = data.Length;
             int IP = 0;
             Guid sessionId = Guid.Empty;
-            ErrorCodes err = ErrorCodes.ERR_NOERR;
+            ErrorCodes err = ErrorCodes.NoError;
             int count = 0;
             // Progress here counts bytes, not points: about every 1% of the buffer length, with a
             // minimum step of 2.
@@ -482,7 +482,7 @@ namespace EvvaVo
                 // is started.
                 sensorsHelper = new NcSensorDataHelper();
                 err = sensorsHelper.Connect(this.server);
-                if (err != ErrorCodes.ERR_NOERR)
+                if (err != ErrorCodes.NoError)
                 {
                     return err;
                 }
@@ -491,7 +491,7 @@ namespace EvvaVo
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             sessionId = this.server.StartOfSession(SessionReasons.LoadingMeasurementFromFile);
             try
@@ -504,51 +504,51 @@ namespace EvvaVo
                         item = new DiagPointData_t();
                         if (!item.header.NcRead(data, ref IP))
                         {
-                            return ErrorCodes.ERR_CodeSys;
+                            return ErrorCodes.GenericError;
                         }
                         switch (item.header.data_type)
                         {
-                            case DiagDataType.DIAG_DATA_NCDEBUG_TASK:
+                            case DiagDataType.DbgNc:
                                 {
                                     if (!item.dbgNcData.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_PLCDEBUG_TASK:
+                            case DiagDataType.DbgSoftPlc:
                                 {
                                     if (!item.dbgSoftPlcData.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_ETHERCAT_TASK:
+                            case DiagDataType.DbgEthercat:
                                 {
                                     if (!item.dbgEthercatData.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_DRIVETASK:
+                            case DiagDataType.DbgDrvData:
                                 {
                                     if (!item.dbgDrvData.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_AXISTASK:
+                            case DiagDataType.AxisPoint:
                                 {
                                     if (!item.ax_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     // A point is kept when there is no filter, or its axis index
                                     // is beyond the filter's axis list, or that axis is enabled.
@@ -570,65 +570,65 @@ namespace EvvaVo
                                     }
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_CHANTASK:
+                            case DiagDataType.ChanState:
                                 {
                                     if (!item.ch_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_IPOTASK:
+                            case DiagDataType.IpoState:
                                 {
                                     if (!item.ipo_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_FPTTASK:
+                            case DiagDataType.FilePos:
                                 {
                                     if (!item.fp_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_CMDTASK:
+                            case DiagDataType.IpoCmd:
                                 {
                                     if (!item.cmd_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_USER:
+                            case DiagDataType.User:
                                 {
                                     if (!item.user_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_IPDTASK:
+                            case DiagDataType.IpdData:
                                 {
                                     if (!item.ipd_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     this.rawPointsList.Add(item);
                                 }
                                 break;
-                            case DiagDataType.DIAG_DATA_V2_SENSOR:
+                            case DiagDataType.Sensor:
                                 {
                                     if (!item.sensor_data.NcRead(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                     // Sensors is indexed straight by the index read from the
                                     // record. An index outside the helper's list throws, and the
@@ -653,19 +653,19 @@ namespace EvvaVo
                                 {
                                     this.server.EndOfSession(sessionId);
                                     Trace.WriteLine("NcMeasure::ReadMeasureFromNc - error, counter = " + count.ToString());
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                         }
                     }
                     catch (Exception exc)
                     {
                         Logger.LogException(exc);
-                        err = ErrorCodes.ERR_CodeSys;
+                        err = ErrorCodes.GenericError;
                         break;
                     }
                     // Leaves the loop after an exception caught inside it. Returns from the switch
                     // skip the remaining steps, while the finally block still ends the session.
-                    if (err != ErrorCodes.ERR_NOERR)
+                    if (err != ErrorCodes.NoError)
                     {
                         break;
                     }
@@ -694,18 +694,18 @@ namespace EvvaVo
             }
             if (this.rawPointsList == null)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             this.Clear();
             if (data == null || data.Length <= 16)
             {
-                return ErrorCodes.ERR_CodeSys;
+                return ErrorCodes.GenericError;
             }
             int rawDataLen = data.Length;
             DiagPointData_t item;
             int IP = 0;
             Guid sessionId = Guid.Empty;
-            ErrorCodes err = ErrorCodes.ERR_NOERR;
+            ErrorCodes err = ErrorCodes.NoError;
             if (this.server != null)
             {
                 sessionId = this.server.StartOfSession(SessionReasons.LoadingMeasurementFromFile);
@@ -742,47 +742,47 @@ namespace EvvaVo
                     item = new DiagPointData_t();
                     if (!item.header.Read(data, ref IP))
                     {
-                        return ErrorCodes.ERR_CodeSys;
+                        return ErrorCodes.GenericError;
                     }
                     switch (item.header.data_type)
                     {
-                        case DiagDataType.DIAG_DATA_NCDEBUG_TASK:
+                        case DiagDataType.DbgNc:
                             {
                                 if (!item.dbgNcData.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_PLCDEBUG_TASK:
+                        case DiagDataType.DbgSoftPlc:
                             {
                                 if (!item.dbgSoftPlcData.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_ETHERCAT_TASK:
+                        case DiagDataType.DbgEthercat:
                             {
                                 if (!item.dbgEthercatData.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_DRIVETASK:
+                        case DiagDataType.DbgDrvData:
                             {
                                 if (!item.dbgDrvData.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_AXISTASK:
+                        case DiagDataType.AxisPoint:
                             {
                                 // Old files store axis points in a different layout, so the reader
                                 // is chosen by the header check rather than per record.
@@ -790,14 +790,14 @@ namespace EvvaVo
                                 {
                                     if (!item.ax_data.ReadOld(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                 }
                                 else
                                 {
                                     if (!item.ax_data.Read(data, ref IP))
                                     {
-                                        return ErrorCodes.ERR_CodeSys;
+                                        return ErrorCodes.GenericError;
                                     }
                                 }
                                 // Same axis filter rule as the controller path: a missing filter
@@ -808,65 +808,65 @@ namespace EvvaVo
                                 }
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_CHANTASK:
+                        case DiagDataType.ChanState:
                             {
                                 if (!item.ch_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_IPOTASK:
+                        case DiagDataType.IpoState:
                             {
                                 if (!item.ipo_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_FPTTASK:
+                        case DiagDataType.FilePos:
                             {
                                 if (!item.fp_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_CMDTASK:
+                        case DiagDataType.IpoCmd:
                             {
                                 if (!item.cmd_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_USER:
+                        case DiagDataType.User:
                             {
                                 if (!item.user_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_IPDTASK:
+                        case DiagDataType.IpdData:
                             {
                                 if (!item.ipd_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
                             break;
-                        case DiagDataType.DIAG_DATA_V2_SENSOR:
+                        case DiagDataType.Sensor:
                             {
                                 if (!item.sensor_data.Read(data, ref IP))
                                 {
-                                    return ErrorCodes.ERR_CodeSys;
+                                    return ErrorCodes.GenericError;
                                 }
                                 this.rawPointsList.Add(item);
                             }
@@ -885,16 +885,16 @@ namespace EvvaVo
                                 // points read so far. A file with trailing or unrecognised data
                                 // still loads partially, whereas the controller path treats the
                                 // same case as an error.
-                                return ErrorCodes.ERR_NOERR;
+                                return ErrorCodes.NoError;
                             }
                     }
                 }
                 catch (Exception exc)
                 {
                     Logger.LogException(exc);
-                    err = ErrorCodes.ERR_CodeSys;
+                    err = ErrorCodes.GenericError;
                 }
-                if (err != ErrorCodes.ERR_NOERR)
+                if (err != ErrorCodes.NoError)
                 {
                     break;
                 }
