@@ -148,7 +148,7 @@ namespace DravoTra
 				if (_Server.MachParams != null)
 				{
 					_Server.MachParams.OnUpdate +=
-						new EventHandler<EventArgs>(MachParams_OnUpdate);
+						new EventHandler(MachParams_OnUpdate);
 					_areMPwatched = true;
 				}
 			}
@@ -356,7 +356,7 @@ namespace DravoTra
 				if (_Server.MachParams != null)
 				{
 					_Server.MachParams.OnUpdate +=
-						new EventHandler<EventArgs>(MachParams_OnUpdate);
+						new EventHandler(MachParams_OnUpdate);
 					_areMPwatched = true;
 				}
 			}
@@ -412,7 +412,7 @@ namespace DravoTra
 			if (_Server != null && _Server.MachParams != null && _areMPwatched)
 			{
 				_Server.MachParams.OnUpdate -=
-					new EventHandler<EventArgs>(MachParams_OnUpdate);
+					new EventHandler(MachParams_OnUpdate);
 			}
 			if (_Server != null)
 			{

@@ -563,44 +563,44 @@ namespace DravoTra
         doc.Load(filename);
         XmlElement root_element = doc.DocumentElement;
         // Get some specific nodes
-        XmlElement el = PcNcXmlUtilities.FindChildElement(root_element, "Settings");
+        XmlElement el = XmlUtils.FindChildElement(root_element, "Settings");
         if (el != null)
         {
           // Settings are optional. Each attribute that is absent keeps the default (radius 100 mm)
           // or the current check box state. The check boxes are changed immediately, even if
           // parsing points fails later.
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "radius_mm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "radius_mm") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             radius_mm = double.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "lim_mkm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             lim_mkm = uint.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_circle") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_circle") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_ref_circle.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_cmd") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_cmd") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_cmd.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_lim") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_lim") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_lim.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_legend") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_legend") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_legend.Checked = Boolean.Parse(data_str);
           }
         }
-        el = PcNcXmlUtilities.FindChildElement(root_element, "Points");
+        el = XmlUtils.FindChildElement(root_element, "Points");
         if (el != null)
         {
           if (el.HasChildNodes)
@@ -611,20 +611,20 @@ namespace DravoTra
             foreach (XmlNode item in el.ChildNodes)
             {
               CircleXyPoint pt = new CircleXyPoint();
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "x_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cmd") as string;
               pt.x_cmd = double.Parse(data_str);
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "x_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cur") as string;
               pt.x_cur = double.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "y_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cmd") as string;
               pt.y_cmd = double.Parse(data_str);
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "y_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cur") as string;
               pt.y_cur = double.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "time_mks") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "time_mks") as string;
               pt.time_mks = uint.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "dir") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "dir") as string;
               // dir is stored as the enum member name, as written by pt.dir.ToString(), so
               // renaming enum members breaks reading older files.
               pt.dir = (CircleXyPoint.Direction)(Enum.Parse(typeof(CircleXyPoint.Direction), data_str));
@@ -652,7 +652,7 @@ namespace DravoTra
         XmlDocument doc = new XmlDocument();
         doc.LoadXml("<?xml version=\"1.0\" encoding=\"utf-8\"?><CircleDiagram></CircleDiagram>");
         XmlElement root_element = doc.DocumentElement;
-        XmlElement el = PcNcXmlUtilities.AddChildElement(doc, root_element, "Settings");
+        XmlElement el = XmlUtils.AddChildElement(doc, root_element, "Settings");
         // Values are formatted with the current culture, so a file round-trips only between
         // machines with the same decimal separator.
         el.SetAttribute("radius_mm", this._radius_mm.ToString());
@@ -663,14 +663,14 @@ namespace DravoTra
         el.SetAttribute("show_legend", this._show_legend.ToString());
 
         // запишем данные
-        el = PcNcXmlUtilities.AddChildElement(doc, root_element, "Points");
+        el = XmlUtils.AddChildElement(doc, root_element, "Points");
         // запишем данные
         if (this._xyPointsList != null && this._xyPointsList.Count > 0)
         {
           for (int ii = 0; ii < this._xyPointsList.Count; ii++)
           {
             CircleXyPoint pt = this._xyPointsList[ii];
-            XmlElement el_pt = PcNcXmlUtilities.AddChildElement(doc, el, "Point");
+            XmlElement el_pt = XmlUtils.AddChildElement(doc, el, "Point");
             // index is written for readability only. The reader ignores it and relies on element
             // order.
             el_pt.SetAttribute("index", ii.ToString());
@@ -1473,43 +1473,43 @@ namespace DravoTra
         doc.Load(filename);
         XmlElement root_element = doc.DocumentElement;
         // Get some specific nodes
-        XmlElement el = PcNcXmlUtilities.FindChildElement(root_element, "Settings");
+        XmlElement el = XmlUtils.FindChildElement(root_element, "Settings");
         if (el != null)
         {
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "radius_mm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "radius_mm") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             radius_mm = double.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "lim_mkm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             // The parsed value is discarded, so the background never changes the zoom limit. A
             // malformed value still throws and fails the read.
             uint.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_circle") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_circle") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_ref_circle.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_cmd") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_cmd") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_cmd.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_lim") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_lim") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_lim.Checked = Boolean.Parse(data_str);
           }
-          data_str = PcNcXmlUtilities.GetAttributeValue(el, "show_legend") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_legend") as string;
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_legend.Checked = Boolean.Parse(data_str);
           }
         }
-        el = PcNcXmlUtilities.FindChildElement(root_element, "Points");
+        el = XmlUtils.FindChildElement(root_element, "Points");
         if (el != null)
         {
           if (el.HasChildNodes)
@@ -1517,20 +1517,20 @@ namespace DravoTra
             foreach (XmlNode item in el.ChildNodes)
             {
               CircleXyPoint pt = new CircleXyPoint();
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "x_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cmd") as string;
               pt.x_cmd = double.Parse(data_str);
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "x_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cur") as string;
               pt.x_cur = double.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "y_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cmd") as string;
               pt.y_cmd = double.Parse(data_str);
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "y_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cur") as string;
               pt.y_cur = double.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "time_mks") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "time_mks") as string;
               pt.time_mks = uint.Parse(data_str);
 
-              data_str = PcNcXmlUtilities.GetAttributeValue(item, "dir") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "dir") as string;
               pt.dir = (CircleXyPoint.Direction)(Enum.Parse(typeof(CircleXyPoint.Direction), data_str));
 
               xyPointsList.Add(pt);

@@ -938,23 +938,23 @@ namespace DravoTra
 
                         // cur X
                         string str = "";
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cur_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posX") as string;
                         // Numbers are parsed and written with the current culture, so a file saved
                         // under one decimal separator may not load under another.
                         p.x_cur = Double.Parse(str);
                         // cur Y
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cur_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posY") as string;
                         p.y_cur = Double.Parse(str);
                         
                         // cmd X
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cmd_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posX") as string;
                         p.x_cmd = Double.Parse(str);
                         // cmd Y
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cmd_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posY") as string;
                         p.y_cmd = Double.Parse(str);
                         
                         // время
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "Mks") as string;
+                        str = XmlUtils.GetAttributeValue(point, "Mks") as string;
                         // Timestamps must fit in UInt32; otherwise parsing throws and loading
                         // stops at that point.
                         p.time_mks = UInt32.Parse(str);
@@ -992,7 +992,7 @@ namespace DravoTra
                 {
                     CircleXyPoint item = _pointsList[i];
 
-                    XmlElement point = EvvaVo.PcNcXmlUtilities.AddChildElement(xmlDoc, root, "Point");
+                    XmlElement point = XmlUtils.AddChildElement(xmlDoc, root, "Point");
                     
                     point.SetAttribute("cur_posX", item.x_cur.ToString());
                     point.SetAttribute("cur_posY", item.y_cur.ToString());

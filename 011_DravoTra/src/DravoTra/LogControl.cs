@@ -125,7 +125,7 @@ namespace DravoTra
             // refreshed.
             if (LogMode == MessageLogs.MessageHistory)
             {
-                EvvaVo.MessageLog.ClearMessagesHistory();
+                Singleton<EvvaVo.MessageLog>.Instance.ClearMessagesHistory();
                 UpdateView();
             }
         }
@@ -230,7 +230,7 @@ namespace DravoTra
             {
                 foreach (AbstractEWI evt in list)
                 {
-                    // NC messages are shown only while the current user level is NcUserLevel.NcDeveloper.
+                    // DevInfo messages are shown only while the current user level is NcUserLevel.NcDeveloper.
                     // All other types are always shown.
                     if (evt.Type != EwiTypes.DevInfo || Singleton<ConnectionManager>.Instance.userManager.CurrentLevel == NcUserLevel.NcDeveloper)
                     {

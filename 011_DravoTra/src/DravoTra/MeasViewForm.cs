@@ -169,7 +169,7 @@ namespace DravoTra
         // through ReadKgFile.
         if (open_file.FilterIndex == 1)
         {
-          if (kg_nc_meas.ReadRawData(open_file.FileName) != ErrorCodes.NoError)
+          if (kg_nc_meas.ReadRawData(open_file.FileName, null) != ErrorCodes.NoError)
             return;
           this.PointsList = kg_nc_meas.PointsList;
         }
@@ -846,9 +846,8 @@ namespace DravoTra
         s = s + add;
       }
 
-      using (EditFileForm eff = new EditFileForm())
+      using (LabSimpleTextForm eff = new LabSimpleTextForm(s))
       {
-        eff.EditText = s;
         eff.ShowDialog();
       }
 

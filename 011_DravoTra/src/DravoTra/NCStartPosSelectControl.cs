@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using EvvaVo;
-using EvvaVo.HelperTypes;
 using PcNcTerminalCommon;
 using System.Diagnostics;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PcNc.CodeEditor;
 using EvvaVo;
-using DravoTra.Helpers;
 using PcNcTerminalCommon;
 
 // ReSharper disable ArgumentsStyleAnonymousFunction
@@ -888,7 +887,7 @@ namespace DravoTra
 		{
 			get
 			{
-				return _ncCodeEditor.SearchParams != null && _ncCodeEditor.SearchParams.ActiveMode == FindDialog.EditorMode.ReplaceDialog;
+				return _ncCodeEditor.SearchParams != null && _ncCodeEditor.SearchParams.ActiveMode == (int)FindDialog.EditorMode.ReplaceDialog;
 			}
 		}
 

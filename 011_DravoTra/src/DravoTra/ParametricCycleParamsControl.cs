@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using EvvaVo;
-using EvvaVo.HelperTypes;
 using PcNcTerminalCommon;
 using System.ComponentModel;
 using GraphPlotter;

@@ -6,7 +6,7 @@ using System.Xml;
 public static class XmlUtils
 {
     public static XmlElement AddChildElement(
-        XmlDocument xmlDoc, XmlElement xmlElement, string Name, string Value)
+        XmlDocument xmlDoc, XmlElement xmlElement, string Name, string Value = null)
     {
         var child = xmlDoc.CreateElement(Name);
         // An empty or null Value leaves the element with no text node, giving an empty element.
@@ -17,6 +17,12 @@ public static class XmlUtils
         // AppendChild returns XmlNode; the cast keeps the element typed. The child is created by
         // xmlDoc, so xmlElement must belong to that same document or AppendChild throws.
         return xmlElement.AppendChild(child) as XmlElement;
+    }
+
+    public static XmlElement FindChildElement(XmlElement xmlElement, string Name)
+    {
+        // The first child element with this name, or null.
+        return xmlElement[Name];
     }
 
     public static string GetAttributeValue(XmlNode node, string attrName)

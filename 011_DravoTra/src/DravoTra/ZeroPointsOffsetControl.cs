@@ -194,7 +194,7 @@ namespace DravoTra
         {
             // Both grids are rebuilt from scratch here, columns included, so the axis list may
             // change between calls; drawing is suspended until Resume at the end.
-            WndUpdateSuspender.Suspend(this);
+            SuspendDrawing();
 
             dataGridViewOffset.Rows.Clear();
             dataGridViewOffset.Columns.Clear();
@@ -293,7 +293,7 @@ namespace DravoTra
             dataGridViewOffset.TopLeftHeaderCell.Value = "P" + (_pageIndex + 1).ToString();
             dataGridViewWCS.TopLeftHeaderCell.Value = "P" + (_pageIndex + 1).ToString();
 
-            WndUpdateSuspender.Resume(this);
+            ResumeDrawing();
         }
 
         private void UpdateZDataFromTable()
@@ -393,7 +393,7 @@ namespace DravoTra
             // replaced by the result, passed through float and written with a dot. That keeps
             // about seven significant digits, so 123.4567891 becomes 123.4568.
             ExpressionParser.ExprParserErrors error = parser.Evaluate(e.FormattedValue.ToString().Replace(',', '.'), out value);
-            if (error == ExpressionParser.ExprParserErrors.NoError)
+            if (error == ExpressionParser.ExprParserErrors.OK)
             {
                 if (sender is DataGridView && (sender as DataGridView).EditingControl != null)
                 {
