@@ -665,7 +665,7 @@ namespace DravoTra
     }
 
     /// <summary>
-    /// Returns kNoData for an empty list. It returns kSystem for three or fewer XY points or any
+    /// Returns Error_no_data for an empty list. It returns GenericError for three or fewer XY points or any
     /// exception.
     /// </summary>
     protected ErrorCodes Prepare2dDiagData(uint ax_x_index, uint ax_y_index, bool use_enc, out System.Collections.Generic.List<KgNcMeasure.CircleXyPoint> xyPointsList)

@@ -371,9 +371,9 @@ namespace DravoTra
 			try
 			{
 				_fileOfData = fileData;
-				// A null fileData throws here, and the method returns UnknownError.
+				// A null fileData throws here, and the method returns GenericError.
 				_NcFileName = _fileOfData.FileName;
-				// This runs before the server check. So even when ServerIsOff is returned, the
+				// This runs before the server check. So even when GenericError is returned for a missing server, the
 				// editor already shows an empty text and _NcFileName names the new file.
 				_listForEdit.Clear();
 				_ncCodeEditor.TextForEdit = new List<string>();
@@ -398,7 +398,7 @@ namespace DravoTra
 				{
 					programFile.FileLoaded -= _programFileForEdit_FileLoaded;
 					// RunWorkerAsync throws InvalidOperationException while a previous read is
-					// still running. Here that ends in the catch and returns UnknownError.
+					// still running. Here that ends in the catch and returns GenericError.
 					_backgroundWorker1.RunWorkerAsync(programFile);
 				}
 				else
@@ -607,11 +607,11 @@ namespace DravoTra
 							fileName = newName;
 						}
 
-						// Only UnknownError aborts; any other code falls through with fileExist as
+						// Only Error_folder_absent (no NC file tree) aborts; any other code falls through with fileExist as
 						// returned. The early returns still unlock the buttons in finally but skip
 						// the Dirty reset.
 						errorCode = _Server.FileManager.IsNcFileExist(fileName, out fileExist);
-						if(errorCode == ErrorCodes.GenericError)
+						if(errorCode == ErrorCodes.Error_folder_absent)
 						{
 							PCNCMessageBox.Show(
 								"Ошибка файловой системы СЧПУ или ошибка соединения. " +
@@ -668,7 +668,7 @@ namespace DravoTra
 									var save = false;
 									// Keeps asking for names until one does not exist, or until
 									// one exists, is not busy and the overwrite is confirmed.
-									// Cancel, or No after a busy warning, returns UnknownError; No
+									// Cancel, or No after a busy warning, returns GenericError; No
 									// to the overwrite question just asks again.
 									while(!save)
 									{
@@ -681,7 +681,7 @@ namespace DravoTra
 										}
 
 										errorCode = _Server.FileManager.IsNcFileExist(getNameDialogueResult.FileName, out fileExist);
-										if(errorCode == ErrorCodes.GenericError)
+										if(errorCode == ErrorCodes.Error_folder_absent)
 										{
 											PCNCMessageBox.Show("Ошибка файловой системы СЧПУ или ошибка соединения. " +
 												"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -818,7 +818,7 @@ namespace EvvaVo
 
                 case DiagUserDataType.Bin:
                 default:
-                    // типы между Float64 и String выводим как есть, прочие не поддерживаются
+                    // типы между Double и String выводим как есть, прочие не поддерживаются
                     if (dataType > DiagUserDataType.Double && dataType < DiagUserDataType.String)
                     {
                         return (data.ToString());

@@ -430,7 +430,7 @@ namespace EvvaVo
             try
             {
                 // The whole file is loaded into memory and parsed with the header-aware reader.
-                // I/O errors are logged and reported as ERR_CodeSys.
+                // I/O errors are logged and reported as GenericError.
                 return this.ReadMeasure(System.IO.File.ReadAllBytes(fullFileName), filter);
             }
             catch(Exception exc)
@@ -632,7 +632,7 @@ namespace EvvaVo
                                     }
                                     // Sensors is indexed straight by the index read from the
                                     // record. An index outside the helper's list throws, and the
-                                    // inner catch turns that into ERR_CodeSys and stops the loop.
+                                    // inner catch turns that into GenericError and stops the loop.
                                     if (sensorsHelper.Sensors[(int)item.sensor_data.sensorIndex].GetTypedValueDouble(item.sensor_data.sint32_value, out dblValue, out strValue))
                                     {
                                         item.sensor_data.typed_value = dblValue;
