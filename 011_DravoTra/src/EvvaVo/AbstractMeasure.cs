@@ -297,7 +297,7 @@ namespace EvvaVo
                 signal.measure = this;
 
                 signal.type = type;
-                // DATA_DOUBLE is the default. Only the types listed below override it.
+                // Double is the default. Only the types listed below override it.
                 signal.dataType = DiagUserDataType.Double;
 
                 switch (type)
@@ -792,7 +792,7 @@ namespace EvvaVo
             }
 
             // When there are several points, a series that is already double is left as it is.
-            // Types strictly between DATA_USER and DATA_UINT32 also stay with the kind and type
+            // Types strictly between None and UInt32 also stay with the kind and type
             // set at creation, and are never promoted to a plotted axis series.
             if (first_type == DiagUserDataType.Double || (first_type > DiagUserDataType.None && first_type < DiagUserDataType.UInt32))
                 return;
