@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PcNc.CodeEditor;
 using EvvaVo;
-using DravoTra.Helpers;
 using PcNcTerminalCommon;
 
 // ReSharper disable ArgumentsStyleAnonymousFunction
@@ -372,16 +371,16 @@ namespace DravoTra
 			try
 			{
 				_fileOfData = fileData;
-				// A null fileData throws here, and the method returns UnknownError.
+				// A null fileData throws here, and the method returns GenericError.
 				_NcFileName = _fileOfData.FileName;
-				// This runs before the server check. So even when ServerIsOff is returned, the
+				// This runs before the server check. So even when GenericError is returned for a missing server, the
 				// editor already shows an empty text and _NcFileName names the new file.
 				_listForEdit.Clear();
 				_ncCodeEditor.TextForEdit = new List<string>();
 
 				if((_Server == null) || (_Server.ConnectState != ConnectStates.Connected) || (_Server.FileManager == null))
 				{
-					return ErrorCodes.ServerIsOff;
+					return ErrorCodes.GenericError;
 				}
 
 				AbstractProgramFile programFile;
@@ -399,7 +398,7 @@ namespace DravoTra
 				{
 					programFile.FileLoaded -= _programFileForEdit_FileLoaded;
 					// RunWorkerAsync throws InvalidOperationException while a previous read is
-					// still running. Here that ends in the catch and returns UnknownError.
+					// still running. Here that ends in the catch and returns GenericError.
 					_backgroundWorker1.RunWorkerAsync(programFile);
 				}
 				else
@@ -413,7 +412,7 @@ namespace DravoTra
 			catch(Exception exception)
 			{
 				Logger.LogException(exception);
-				return ErrorCodes.UnknownError;
+				return ErrorCodes.GenericError;
 			}
 
 			return ErrorCodes.NoError;
@@ -608,17 +607,17 @@ namespace DravoTra
 							fileName = newName;
 						}
 
-						// Only UnknownError aborts; any other code falls through with fileExist as
+						// Only Error_folder_absent (no NC file tree) aborts; any other code falls through with fileExist as
 						// returned. The early returns still unlock the buttons in finally but skip
 						// the Dirty reset.
 						errorCode = _Server.FileManager.IsNcFileExist(fileName, out fileExist);
-						if(errorCode == ErrorCodes.UnknownError)
+						if(errorCode == ErrorCodes.Error_folder_absent)
 						{
 							PCNCMessageBox.Show(
 								"Ошибка файловой системы СЧПУ или ошибка соединения. " +
 								"Операции с файлами на текущий момент невозможны.",
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
-							return ErrorCodes.UnknownError;
+							return ErrorCodes.GenericError;
 						}
 
 						if(fileExist)
@@ -637,12 +636,12 @@ namespace DravoTra
 							}
 
 							errorCode = _Server.FileManager.IsNcFileOrDirInUse(fileName, false, out fileInUse);
-							if(errorCode == ErrorCodes.UnknownError)
+							if(errorCode == ErrorCodes.GenericError)
 							{
 								PCNCMessageBox.Show(
 									"Ошибка файловой системы СЧПУ или ошибка соединения. " +
 									"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-								return ErrorCodes.UnknownError;
+								return ErrorCodes.GenericError;
 							}
 
 							// While this is true, an existing target file is removed before
@@ -669,7 +668,7 @@ namespace DravoTra
 									var save = false;
 									// Keeps asking for names until one does not exist, or until
 									// one exists, is not busy and the overwrite is confirmed.
-									// Cancel, or No after a busy warning, returns UnknownError; No
+									// Cancel, or No after a busy warning, returns GenericError; No
 									// to the overwrite question just asks again.
 									while(!save)
 									{
@@ -678,15 +677,15 @@ namespace DravoTra
 
 										if(getNameDialogueResult.Result == DialogResult.Cancel)
 										{
-											return ErrorCodes.UnknownError;
+											return ErrorCodes.GenericError;
 										}
 
 										errorCode = _Server.FileManager.IsNcFileExist(getNameDialogueResult.FileName, out fileExist);
-										if(errorCode == ErrorCodes.UnknownError)
+										if(errorCode == ErrorCodes.Error_folder_absent)
 										{
 											PCNCMessageBox.Show("Ошибка файловой системы СЧПУ или ошибка соединения. " +
 												"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-											return ErrorCodes.UnknownError;
+											return ErrorCodes.GenericError;
 										}
 										if(fileExist)
 										{
@@ -694,11 +693,11 @@ namespace DravoTra
 											// does not carry over to this one.
 											fileInUse = false;
 											errorCode = _Server.FileManager.IsNcFileOrDirInUse(getNameDialogueResult.FileName, false, out fileInUse);
-											if(errorCode == ErrorCodes.UnknownError)
+											if(errorCode == ErrorCodes.GenericError)
 											{
 												PCNCMessageBox.Show("Ошибка файловой системы СЧПУ или ошибка соединения. " +
 													"Операции с файлами на текущий момент невозможны.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-												return ErrorCodes.UnknownError;
+												return ErrorCodes.GenericError;
 											}
 										}
 										else
@@ -719,7 +718,7 @@ namespace DravoTra
 													MessageBoxButtons.YesNo,
 													MessageBoxIcon.Error) == DialogResult.No)
 											{
-												return ErrorCodes.UnknownError;
+												return ErrorCodes.GenericError;
 											}
 										}
 										else if(fileExist)
@@ -742,7 +741,7 @@ namespace DravoTra
 								}
 								else
 								{
-									return ErrorCodes.UnknownError;
+									return ErrorCodes.GenericError;
 								}
 							}
 
@@ -750,11 +749,11 @@ namespace DravoTra
 							{
 								// стираем файл.
 								errorCode = _Server.FileManager.RemoveNcFile(fileName);
-								if(errorCode == ErrorCodes.UnknownError)
+								if(errorCode == ErrorCodes.GenericError)
 								{
 									PCNCMessageBox.Show("Ошибка файловой системы СЧПУ. " +
 														"Не удалось очистить файл перед записью.", MessageBoxButtons.OK, MessageBoxIcon.Error);
-									return ErrorCodes.UnknownError;
+									return ErrorCodes.GenericError;
 								}
 							}
 						}
@@ -764,7 +763,7 @@ namespace DravoTra
 						errorCode = _Server.FileManager.WriteNcFile(fileName, testNCText, sessionID);
 						// A failed write is only reported. The method still goes on to the
 						// new-name check and returns this code.
-						if(errorCode == ErrorCodes.UnknownError)
+						if(errorCode == ErrorCodes.GenericError)
 						{
 							PCNCMessageBox.Show("Не удалось записать файл в СЧПУ. Возможно файл занят.", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
@@ -784,7 +783,7 @@ namespace DravoTra
 							System.Threading.Thread.Sleep(1 * 1000);
 
 							FileData fileData = null;
-							if(_Server.FileManager.FindNcFile(fileName, out fileData) != ErrorCodes.UnknownError)
+							if(_Server.FileManager.FindNcFile(fileName, out fileData) != ErrorCodes.GenericError)
 							{
 								if(fileData != null)
 								{
@@ -888,7 +887,7 @@ namespace DravoTra
 		{
 			get
 			{
-				return _ncCodeEditor.SearchParams != null && _ncCodeEditor.SearchParams.ActiveMode == FindDialog.EditorMode.ReplaceDialog;
+				return _ncCodeEditor.SearchParams != null && _ncCodeEditor.SearchParams.ActiveMode == (int)FindDialog.EditorMode.ReplaceDialog;
 			}
 		}
 
