@@ -10,7 +10,8 @@
 // Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
 // Under mono, another process sees a mono process under the name of the runtime's file
 // (mono-sgen), so on Linux WinNc.exe starts itself again in the same process (execv) through a
-// copy of the runtime named WinNc beside WinNc.exe.
+// copy of the runtime named WinNc beside WinNc.exe. (A mono program sees a child that it started
+// itself under the full path of that copy: tests/KernelFixture.cs starts it through a shell.)
 // It ends on the client's exit request (NcServerRequestType.NcExit) or on Ctrl+C.
 using System;
 using System.IO;
