@@ -22,8 +22,8 @@ namespace Tests
 
     /// <summary>
     /// Starts the NC kernel stand-in (mono stubs/WinNc/bin/Debug/WinNc.exe) with its NC files in a
-    /// fresh temp folder, waits until 127.0.0.1:55555 accepts, and kills it by its process id at
-    /// the end. Connect gives a client joined to it the way the terminal's ConnectionManager does.
+    /// fresh temp folder, waits until it listens on 127.0.0.1:55555, and kills it by its process id
+    /// at the end. Connect gives a client joined to it the way the terminal's ConnectionManager does.
     /// </summary>
     public class KernelFixture : IDisposable
     {
@@ -41,7 +41,7 @@ namespace Tests
         public KernelFixture()
         {
             // A kernel left from another run would answer in place of this one.
-            if (!WaitFor(() => !Accepts(), 60000))
+            if (!WaitFor(PortFree, 60000))
                 throw new InvalidOperationException("127.0.0.1:" + PcNcConstants.SyncPortNum + " is taken by another process");
             string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(KernelFixture).Assembly.Location),
                 "..", "..", "stubs", "WinNc", "bin", "Debug", "WinNc.exe"));
@@ -61,7 +61,8 @@ namespace Tests
             shell.Start();
             shell.BeginOutputReadLine();
             pid = int.Parse(shell.StandardError.ReadLine());
-            if (!WaitFor(() => shell.HasExited || Accepts(), 30000) || shell.HasExited)
+            // It says where it listens once both of its ports accept.
+            if (!WaitFor(() => shell.HasExited || Output.Contains("WinNc stand-in: " + Host), 30000) || shell.HasExited)
             {
                 Dispose();
                 throw new InvalidOperationException("The kernel stand-in did not start: " + Output);
@@ -88,19 +89,25 @@ namespace Tests
             return true;
         }
 
-        static bool Accepts()
+        /// <summary>
+        /// Whether nothing listens on the kernel's port (tried by binding it, so that no other
+        /// kernel sees a connection).
+        /// </summary>
+        static bool PortFree()
         {
-            using (TcpClient c = new TcpClient())
+            TcpListener probe = new TcpListener(IPAddress.Loopback, PcNcConstants.SyncPortNum);
+            try
             {
-                try
-                {
-                    c.Connect(IPAddress.Loopback, PcNcConstants.SyncPortNum);
-                    return true;
-                }
-                catch (SocketException)
-                {
-                    return false;
-                }
+                probe.Start();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            finally
+            {
+                probe.Stop();
             }
         }
 
