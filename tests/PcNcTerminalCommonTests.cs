@@ -119,10 +119,25 @@ namespace Tests
             connection.AutoReconnect = false;
             MachineSettings machine = Singleton<SettingsContainer>.Instance.MachineSettings;
             machine.RemoteKernel = true;
-            machine.NcIpAddress = KernelFixture.Host;
+            ConnectEventArgs last = null;
+            OnChangeConnectionState watch = (s, e) => last = e;
+            connection.ConnectionStateChanged += watch;
+            int wait = PcNcConstants.max_connect_wait_ms;
             try
             {
+                // Nothing listens there: the attempt fails and says so; the worker then disconnects.
+                PcNcConstants.max_connect_wait_ms = 500;
+                machine.NcIpAddress = "127.0.0.2";
+                Assert.False(connection.ConnectSync());
+                Assert.True(last.ConnectFailure);
+                Assert.False(connection.Connected);
+                connection.Disconnect();
+                PcNcConstants.max_connect_wait_ms = wait;
+
+                machine.NcIpAddress = KernelFixture.Host;
                 Assert.True(connection.ConnectSync());
+                Assert.Equal(ConnectStates.Connected, last.State);
+                Assert.False(last.ConnectFailure);
                 Assert.True(connection.Connected);
                 Assert.Equal(NcUserLevel.Spectator, connection.userManager.CurrentLevel);
                 // The terminal announced itself to the kernel: description, active state.
@@ -135,7 +150,9 @@ namespace Tests
             }
             finally
             {
+                PcNcConstants.max_connect_wait_ms = wait;
                 connection.Disconnect();
+                connection.ConnectionStateChanged -= watch;
             }
             Assert.False(connection.Connected);
         }

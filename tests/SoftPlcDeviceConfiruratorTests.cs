@@ -80,6 +80,11 @@ namespace Tests
                 fromKernel.SetConfigHandler(handler);
                 Assert.Equal(CfgState.Sync, fromKernel.ExecCommand(CfgOpCodes.LoadFromKernel));
                 Assert.Equal(xml, Xml(fromKernel));
+
+                // With nothing in the kernel a load fails and keeps what the configurator holds.
+                Assert.Equal(ErrorCodes.NoError, handler.ClearPlcConfig());
+                Assert.Equal(CfgState.Edit, fromKernel.ExecCommand(CfgOpCodes.LoadFromKernel));
+                Assert.Equal(xml, Xml(fromKernel));
                 handler.Disconnect();
             }
             finally
