@@ -2,10 +2,9 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using EvvaVo;
-using EvvaVo.HelperTypes;
 using PcNcTerminalCommon;
 using System.ComponentModel;
-using PcNcGraphPlotter;
+using GraphPlotter;
 
 namespace DravoTra
 {
@@ -41,7 +40,7 @@ namespace DravoTra
             // The child control list is cleared after the base initialization, so it is empty when
             // InitControl returns.
             _ChildControls.Clear();
-            return ErrorCodes.NO_ERROR;
+            return ErrorCodes.NoError;
         }
 
         /// <summary>
