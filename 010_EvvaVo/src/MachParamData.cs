@@ -26,7 +26,7 @@ namespace EvvaVo
         /// <summary>
         /// Данные обновлены (прочитаны из ядра или заменены целиком).
         /// </summary>
-        public event EventHandler<EventArgs> OnUpdate;
+        public event EventHandler OnUpdate;
 
         /// <summary>
         /// server == null даёт блок параметров по умолчанию без связи с ядром.
@@ -212,7 +212,7 @@ namespace EvvaVo
 
         protected void FireUpdate()
         {
-            EventHandler<EventArgs> h = OnUpdate;
+            EventHandler h = OnUpdate;
             if (h != null)
                 h(this, EventArgs.Empty);
         }

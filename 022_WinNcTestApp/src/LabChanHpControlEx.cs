@@ -227,7 +227,7 @@ namespace WinNcTestApp
 
                 if (_Server.MachParams != null)
                 {
-                    _Server.MachParams.OnUpdate += new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
                     // Records the subscription, so teardown removes only what was added.
                     _areMPwatched = true;
                 }
@@ -283,7 +283,7 @@ namespace WinNcTestApp
             if (args.state == ConnectStates.Connected)
                 if (_Server.MachParams != null)
                 {
-                    _Server.MachParams.OnUpdate += new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
                     _areMPwatched = true;
                 }
             UpdateData();
@@ -298,7 +298,7 @@ namespace WinNcTestApp
                 dataGridView1.CellContentClick -= new DataGridViewCellEventHandler(dataGridView1_CellContentClick);
                 dataGridView1.CellValueChanged -= new DataGridViewCellEventHandler(dataGridView1_CellValueChanged);
                 if (_Server.MachParams != null && _areMPwatched)
-                    _Server.MachParams.OnUpdate -= new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate -= new EventHandler(MachParams_OnUpdate);
 
                 if (_Server != null)
                     _Server.ChangeConnectState -= new OnChangeConnectState(_Server_ChangeConnectState);

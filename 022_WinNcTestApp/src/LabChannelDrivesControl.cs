@@ -97,7 +97,7 @@ namespace WinNcTestApp
             if (_Server != null)
             {
                 _Server.ChangeConnectState += new OnChangeConnectState(_Server_ChangeConnectState);
-                _Server.MachParams.OnUpdate += new EventHandler<EventArgs>(MachParams_OnUpdate);
+                _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
             } 
 
             _timer = new System.Timers.Timer();
@@ -147,7 +147,7 @@ namespace WinNcTestApp
                     
                     if (_Server.MachParams != null)
                     {
-                        _Server.MachParams.OnUpdate -= new EventHandler<EventArgs>(MachParams_OnUpdate);
+                        _Server.MachParams.OnUpdate -= new EventHandler(MachParams_OnUpdate);
                     }
                 }
                 base.DestroyControl();
