@@ -97,7 +97,6 @@ namespace WinNcTestApp
 				comboBox_ip.Items.Add(System.Net.IPAddress.Loopback.ToString());
 			comboBox_ip.SelectedIndex = 0;
 
-			SetTitle("Тест NC сервера, не подключен");
 			UpdateParamTypeButton();
 			UpdateButtons();
 		}
