@@ -2216,8 +2216,8 @@ namespace EvvaVo
                 DiagPointData_t rawPt1;
                 DiagPointData_t rawPt2;
 
-                // Kg coordinates are stored as integer counts of 1e-5, so anything finer than
-                // 0.00001 is truncated toward zero.
+                // Kg coordinates are stored as integer counts of 1e-5, rounded to the nearest
+                // 0.00001.
                 double pos_discr = 1e-5; // разрешение координаты [ед/дискрету]
                 double vel_discr = 1e-4;
 
@@ -2245,7 +2245,7 @@ namespace EvvaVo
                     rawPt1.header.data_len = 12;
                     rawPt1.header.data_type = DiagDataType.AxisPoint;
                     rawPt1.ax_data.axIndex = 0;
-                    rawPt1.ax_data.axDrPos = (Int32)(d1 / pos_discr);
+                    rawPt1.ax_data.axDrPos = (Int32)Math.Round(d1 / pos_discr);
                     rawPt1.ax_data.pos_discr = pos_discr;
                     rawPt1.ax_data.vel_discr = vel_discr;
 
@@ -2256,7 +2256,7 @@ namespace EvvaVo
                     rawPt2.header.data_len = 12;
                     rawPt2.header.data_type = DiagDataType.AxisPoint;
                     rawPt2.ax_data.axIndex = 1;
-                    rawPt2.ax_data.axDrPos = (Int32)(d2 / pos_discr);
+                    rawPt2.ax_data.axDrPos = (Int32)Math.Round(d2 / pos_discr);
                     rawPt2.ax_data.pos_discr = pos_discr;
                     rawPt2.ax_data.vel_discr = vel_discr;
 

@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DravoTra;
+using EvvaVo;
+using Xunit;
+
+namespace Tests
+{
+    public class DravoTraTests
+    {
+        static DiagPointData_t Axis(uint tick, byte axIndex, int drPos)
+        {
+            var p = new DiagPointData_t();
+            p.header.tick_count = tick;
+            p.header.rel_time_mks = tick * 1000;
+            p.header.data_type = DiagDataType.AxisPoint;
+            p.ax_data.axIndex = axIndex;
+            p.ax_data.axDrPos = drPos;
+            p.ax_data.axActPos = drPos + 1;
+            p.ax_data.pos_discr = 0.001;
+            p.ax_data.vel_discr = 0.01;
+            p.ax_data.acc_discr = 0.1;
+            return p;
+        }
+
+        static DiagPointData_t User(uint tick, byte chan, double value)
+        {
+            var p = new DiagPointData_t();
+            p.header.tick_count = tick;
+            p.header.rel_time_mks = tick * 1000;
+            p.header.data_type = DiagDataType.User;
+            p.user_data.chanNum = chan;
+            p.user_data.type = DiagUserDataType.Double;
+            p.user_data.data = BitConverter.GetBytes(value);
+            p.user_data.size_in_bytes = 8;
+            return p;
+        }
+
+        static List<DiagPointData_t> Points()
+        {
+            var list = new List<DiagPointData_t> { Axis(1, 0, 100), Axis(1, 1, -200), User(1, 0, 1.5), Axis(2, 0, 150), Axis(2, 1, -250), User(2, 0, 2.5) };
+            var fp = new DiagPointData_t();
+            fp.header.tick_count = 3;
+            fp.header.rel_time_mks = 3000;
+            fp.header.data_type = DiagDataType.FilePos;
+            fp.fp_data.chanNum = 1;
+            fp.fp_data.filepos = 4242;
+            list.Add(fp);
+            return list;
+        }
+
+        static string TempFile(string ext)
+        {
+            return Path.Combine(Path.GetTempPath(), "dravotra-" + Guid.NewGuid().ToString("N") + ext);
+        }
+
+        [Fact]
+        public void MeasurementFileIsSavedAndReadBackIntoSignals()
+        {
+            string file = TempFile(".ncmeas");
+            try
+            {
+                Assert.Equal(ErrorCodes.NoError, new KgNcMeasure().SaveRawData(Points(), file));
+                var read = new KgNcMeasure();
+                Assert.Equal(ErrorCodes.NoError, read.ReadRawData(file, null));
+                Assert.Equal(7, read.PointsList.Count);
+                Assert.Equal(-250, read.PointsList[4].ax_data.axDrPos);
+                Assert.Equal(0.001, read.PointsList[4].ax_data.pos_discr);
+                Assert.Equal(4242u, read.PointsList[6].fp_data.filepos);
+
+                // The viewer window shows what was read, as the measuring screen opens it.
+                using (var form = new MeasViewForm(new AbstractServer(null)))
+                {
+                    form.PointsList = read.PointsList;
+                    form.Show();
+                    Application.DoEvents();
+                    AbstractMeasure m = form.Viewer.Measure;
+                    Assert.Equal(2, m.axesList.GetCount());
+                    AbstractMeasureSignal pos = m.GetAxisSignal(1, SignalType.AxDrPos);
+                    Assert.Equal(2, pos.pointList.GetCount());
+                    Assert.Equal(-250, pos.pointList[1].GetNativeValue());
+                    Assert.Equal(0.001, pos.discret_value);
+                    Assert.Equal(2.5, m.GetMeasureSignal(SignalType.NcUserData).pointList[1].GetNativeValue());
+                    Assert.Equal(4242, m.GetChannelSignal(1, SignalType.ChanFilePos).pointList[0].GetNativeValue());
+                    form.Close();
+                }
+
+                // An axis switched off in the measuring filter is left out when reading.
+                var filter = new FilterSettings();
+                ((AxisMeasSettings)filter.Axes[1]).Enabled = false;
+                Assert.Equal(ErrorCodes.NoError, read.ReadRawData(file, filter));
+                Assert.Equal(5, read.PointsList.Count);
+                Assert.DoesNotContain(read.PointsList, p => p.header.data_type == DiagDataType.AxisPoint && p.ax_data.axIndex == 1);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void MalformedMeasurementFilesAreRefused()
+        {
+            string file = TempFile(".ncmeas");
+            try
+            {
+                var meas = new KgNcMeasure();
+                Assert.Equal(ErrorCodes.GenericError, meas.ReadRawData(file, null));
+                Assert.Equal(ErrorCodes.GenericError, meas.SaveRawData(new List<DiagPointData_t>(), file));
+                Assert.Equal(ErrorCodes.NoError, meas.SaveRawData(Points(), file));
+                byte[] data = File.ReadAllBytes(file);
+                File.WriteAllBytes(file, data.Take(data.Length - 3).ToArray());
+                Assert.Equal(ErrorCodes.GenericError, meas.ReadRawData(file, null));
+                File.WriteAllBytes(file, data.Take(16).ToArray());
+                Assert.Equal(ErrorCodes.GenericError, meas.ReadRawData(file, null));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void OldMeasurementFileWithoutHeaderIsReadInTheOldLayout()
+        {
+            string file = TempFile(".ncmeas");
+            try
+            {
+                using (var w = new BinaryWriter(File.Create(file)))
+                {
+                    w.Write(7u);                        // tick
+                    w.Write(7000u);                     // time, mks
+                    w.Write((byte)0);
+                    w.Write((byte)DiagDataType.AxisPoint);
+                    w.Write(new byte[] { 2, 0, 0, 0 }); // axis index, flags, modes
+                    for (int i = 0; i < 11; i++)
+                        w.Write(i == 5 ? 1234 : 0);     // positions ... axDrPos is the 6th
+                    w.Write((short)0);                  // state flags
+                    w.Write((short)0);                  // torque
+                    w.Write(0);                         // programmed velocity
+                    w.Write(0.0001);
+                    w.Write(0.01);
+                    w.Write(0.1);
+                }
+                var meas = new KgNcMeasure();
+                Assert.Equal(ErrorCodes.NoError, meas.ReadRawData(file, null));
+                DiagPointData_t p = Assert.Single(meas.PointsList);
+                Assert.Equal(2, p.ax_data.axIndex);
+                Assert.Equal(1234, p.ax_data.axDrPos);
+                Assert.Equal(0.0001, p.ax_data.pos_discr);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        static DataGridView Grid(Control owner, string name)
+        {
+            return (DataGridView)owner.Controls[name];
+        }
+
+        // Types a value into a cell as the operator does: the cell's own validating and end-edit
+        // handlers run.
+        static void Type(DataGridView grid, int col, int row, string text)
+        {
+            grid.CurrentCell = grid[col, row];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            Assert.True(grid.EndEdit());
+        }
+
+        [Fact]
+        public void ZeroOffsetsEditedInTheTableAreWrittenToFilesAndReadBack()
+        {
+            string bin = TempFile(".zshft_bin"), xml = TempFile(".zshft_xml");
+            using (var form = new Form())
+            {
+                var screen = new PcNcTerminalCommon.BaseUserScreen { Dock = DockStyle.Fill };
+                var zero = new ZeroPointsOffsetControl { Dock = DockStyle.Fill };
+                screen.Controls.Add(zero);
+                form.Controls.Add(screen);
+                form.Show();
+                zero.ActiveChannel = new AbstractChannel(null, 1);
+                zero.PageIndex = 2;
+                zero.PageIndex = 32;
+                Assert.Equal(2, zero.PageIndex);
+                DataGridView offsets = Grid(zero, "dataGridViewOffset"), wcs = Grid(zero, "dataGridViewWCS");
+                Assert.Equal(new[] { "X", "Y", "Z" }, new[] { offsets.Columns[0].HeaderText, offsets.Columns[1].HeaderText, offsets.Columns[2].HeaderText });
+                Type(offsets, 1, 3, "21");      // G57, Y
+                Type(wcs, 3, 0, "45");          // G154, phi
+                Assert.True(zero.IsModified);
+                zero.ApplyTable();
+                Assert.False(zero.IsModified);
+                ZeroShiftTable_t table = zero.ZeroShiftData.ZeroShiftTable;
+                Assert.Equal(21.0, table.wcs_zs_tables[3 * 32 + 2].axe_values[(int)HardwareAxisLabels.Y_AXIS].value);
+                Assert.Equal(45.0, table.wcs_tables[0 * 32 + 2].axe_values[(int)HardwareAxisLabels.A_AXIS].value);
+
+                try
+                {
+                    Assert.True(zero.ZeroShiftData.SaveAs(bin));
+                    var back = new ZeroShiftData(null);
+                    Assert.True(back.Load(bin));
+                    Assert.Equal(21.0, back.ZeroShiftTable.wcs_zs_tables[3 * 32 + 2].axe_values[(int)HardwareAxisLabels.Y_AXIS].value);
+                    File.WriteAllBytes(xml, new byte[100]);
+                    Assert.False(back.Load(xml));
+
+                    // The XML file as the zero-offset screen writes and loads it.
+                    Assert.True(PcNcSaveLoad.SaveXml(table, xml, true));
+                    zero.ActiveChannel = new AbstractChannel(null, 1);
+                    Assert.Equal(0.0, zero.ZeroShiftData.ZeroShiftTable.wcs_zs_tables[3 * 32 + 2].axe_values[(int)HardwareAxisLabels.Y_AXIS].value);
+                    ZeroShiftTable_t loaded = zero.ZeroShiftData.ZeroShiftTable;
+                    Assert.True(PcNcSaveLoad.LoadXml(loaded, xml));
+                    zero.ZeroShiftData.SetTable(loaded);
+                    zero.UpdateTable();
+                    Assert.Equal(21.0, offsets[1, 3].Value);
+                    Assert.Equal(45.0, wcs[3, 0].Value);
+                }
+                finally
+                {
+                    File.Delete(bin);
+                    File.Delete(xml);
+                }
+            }
+        }
+
+        // A Heidenhain circular test file (format 7): 100 header lines, then one line per point
+        // "d1 <tab> d2 <tab> delta time".
+        static string KgFile(int version, int points, double radius)
+        {
+            var lines = new string[100 + points + 1];
+            for (int i = 0; i < lines.Length; i++)
+                lines[i] = "";
+            lines[0] = version.ToString();
+            lines[2] = "0";
+            lines[3] = points.ToString();
+            lines[32] = "2020-01-02 03:04:05";
+            lines[33] = "1000";
+            lines[34] = "0";
+            lines[37] = "1";
+            lines[38] = points.ToString();
+            lines[39] = radius.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            lines[40] = "0";
+            lines[54] = "1";
+            lines[55] = "0";
+            lines[56] = "360";
+            for (int i = 0; i < points; i++)
+            {
+                double a = -2 * Math.PI * i / points;
+                lines[100 + i] = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F5}\t{1:F5}\t1000", radius * Math.Cos(a), radius * Math.Sin(a));
+            }
+            return string.Join("\r\n", lines);
+        }
+
+        class CircleView : LabCircleDiagControl
+        {
+            public List<KgNcMeasure.CircleXyPoint> Points { get { return _xyPointsList; } }
+            public double Radius { get { return _radius_mm; } }
+        }
+
+        [Fact]
+        public void HeidenhainFileGivesTheCircleDiagramWhichIsSavedAndReadBack()
+        {
+            string kg = TempFile(".kgk"), circle = TempFile(".circle");
+            try
+            {
+                File.WriteAllText(kg, KgFile(7, 72, 50));
+                var meas = new KgNcMeasure();
+                Assert.Equal(ErrorCodes.NoError, meas.ReadKgFile(kg));
+                Assert.Equal(144, meas.PointsList.Count);
+                // Each point line gives drive positions of axes 0 and 1 in steps of 0.00001.
+                string[] lines = File.ReadAllLines(kg);
+                for (int i = 0; i < 72; i++)
+                {
+                    string[] f = lines[100 + i].Split('\t');
+                    Assert.Equal(int.Parse(f[0].Replace(".", "")), meas.PointsList[2 * i].ax_data.axDrPos);
+                    Assert.Equal(int.Parse(f[1].Replace(".", "")), meas.PointsList[2 * i + 1].ax_data.axDrPos);
+                }
+                Assert.Equal(SpindelMotionDirection.CW, meas.KgData.Direction);
+
+                List<KgNcMeasure.CircleXyPoint> list;
+                double radius;
+                var res = KgNcMeasure.PreparePointsForCircDiag(meas.PointsList, meas.KgData, 0, 1, false, 20, out list, out radius);
+                Assert.Equal(ErrorCodes.NoError, res.Item1);
+                Assert.Equal(50.0, radius);
+                Assert.All(list, p => Assert.Equal(KgNcMeasure.CircleXyPoint.Direction.CW, p.dir));
+                Assert.All(list, p => Assert.Equal(50.0, Math.Sqrt(p.x_cmd * p.x_cmd + p.y_cmd * p.y_cmd), 6));
+
+                using (var form = new Form())
+                {
+                    var view = new CircleView();
+                    form.Controls.Add(view);
+                    view.ShowPoints(kg, list, radius);
+                    Assert.Equal(ErrorCodes.NoError, view.WriteCircleDiagData(circle));
+                    var back = new CircleView();
+                    form.Controls.Add(back);
+                    Assert.Equal(ErrorCodes.NoError, back.ReadCircleDiagData(circle));
+                    Assert.Equal(50.0, back.Radius);
+                    Assert.Equal(list.Count, back.Points.Count);
+                    Assert.Equal(list[5].x_cur, back.Points[5].x_cur, 9);
+                    Assert.Equal(list[5].time_mks, back.Points[5].time_mks);
+                }
+            }
+            finally
+            {
+                File.Delete(kg);
+                File.Delete(circle);
+            }
+        }
+    
+        [Fact]
+        public void MalformedHeidenhainFilesAreRefused()
+        {
+            var meas = new KgNcMeasure();
+            Assert.Equal(ErrorCodes.Error_file_absent, meas.ReadKgFile(TempFile(".kgk")));
+            Assert.NotEqual(ErrorCodes.NoError, meas.ReadKgMeasure(KgFile(6, 8, 50)));
+            string text = KgFile(7, 8, 50);
+            Assert.NotEqual(ErrorCodes.NoError, meas.ReadKgMeasure(text.Substring(0, text.LastIndexOf("\r\n", text.Length - 3))));
+            Assert.NotEqual(ErrorCodes.NoError, meas.ReadKgMeasure(text.Replace("50.00000\t", "5O.00000\t")));
+            Assert.NotEqual(ErrorCodes.NoError, meas.ReadKgMeasure(text.Replace("50.00000\t0.00000\t1000", "50.00000")));
+            Assert.Equal(ErrorCodes.NoError, meas.ReadKgMeasure(text));
+            Assert.Equal(16, meas.PointsList.Count);
+        }
+    }
+}
