@@ -92,7 +92,8 @@ namespace EvvaVo
         }
 
         /// <summary>
-        /// Обмен таблицей с ядром частями, которые помещаются в один пакет; адрес и размер части - в байтах.
+        /// Обмен таблицей с ядром частями, которые помещаются в один пакет; адрес и размер части - в байтах
+        /// (запись берёт часть по адресу из всей таблицы, чтение кладёт часть в начало буфера).
         /// </summary>
         protected ErrorCodes KernelExchange(bool write, byte[] data)
         {
@@ -106,8 +107,7 @@ namespace EvvaVo
                 ErrorCodes ec;
                 if (write)
                 {
-                    Array.Copy(data, address, buf, 0, count);
-                    ec = _server.NcFunctions.SetZeroShiftTableData(address, count, buf);
+                    ec = _server.NcFunctions.SetZeroShiftTableData(address, count, data);
                 }
                 else
                 {
