@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DravoTra;
 using EvvaVo;
+using PcNcCommClient;
+using PcNcTerminalCommon;
 using Xunit;
 
 namespace Tests
@@ -158,14 +161,14 @@ namespace Tests
             }
         }
 
-        static DataGridView Grid(Control owner, string name)
+        internal static DataGridView Grid(Control owner, string name)
         {
             return (DataGridView)owner.Controls[name];
         }
 
         // Types a value into a cell as the operator does: the cell's own validating and end-edit
         // handlers run.
-        static void Type(DataGridView grid, int col, int row, string text)
+        internal static void Type(DataGridView grid, int col, int row, string text)
         {
             grid.CurrentCell = grid[col, row];
             Assert.True(grid.BeginEdit(true));
@@ -179,7 +182,7 @@ namespace Tests
             string bin = TempFile(".zshft_bin"), xml = TempFile(".zshft_xml");
             using (var form = new Form())
             {
-                var screen = new PcNcTerminalCommon.BaseUserScreen { Dock = DockStyle.Fill };
+                var screen = new BaseUserScreen { Dock = DockStyle.Fill };
                 var zero = new ZeroPointsOffsetControl { Dock = DockStyle.Fill };
                 screen.Controls.Add(zero);
                 form.Controls.Add(screen);
@@ -310,7 +313,7 @@ namespace Tests
                 File.Delete(circle);
             }
         }
-    
+
         [Fact]
         public void MalformedHeidenhainFilesAreRefused()
         {
@@ -323,6 +326,181 @@ namespace Tests
             Assert.NotEqual(ErrorCodes.NoError, meas.ReadKgMeasure(text.Replace("50.00000\t0.00000\t1000", "50.00000")));
             Assert.Equal(ErrorCodes.NoError, meas.ReadKgMeasure(text));
             Assert.Equal(16, meas.PointsList.Count);
+        }
+    }
+
+    [Collection("Kernel")]
+    public class DravoTraKernelTests
+    {
+        readonly KernelFixture kernel;
+
+        public DravoTraKernelTests(KernelFixture kernel)
+        {
+            this.kernel = kernel;
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(sw.ElapsedMilliseconds < 10000, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void ZeroOffsetsAreSentToTheKernelAndReadBack()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                using (var form = new Form())
+                {
+                    var screen = new BaseUserScreen { Dock = DockStyle.Fill };
+                    var zero = new ZeroPointsOffsetControl { Dock = DockStyle.Fill };
+                    screen.Controls.Add(zero);
+                    form.Controls.Add(screen);
+                    form.Show();
+                    zero.InitControl(client, true);
+                    AbstractChannel chan = client.ChanList.Find(1);
+                    zero.ActiveChannel = chan;
+                    DataGridView offsets = DravoTraTests.Grid(zero, "dataGridViewOffset");
+                    DravoTraTests.Type(offsets, 2, 1, "-7.25");     // G55, Z
+                    zero.ApplyTable();
+                    Assert.Equal(ErrorCodes.NoError, zero.ZeroShiftData.SendToKernel());
+
+                    var read = new ZeroShiftData(client);
+                    Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                    Assert.Equal(-7.25, read.ZeroShiftTable.wcs_zs_tables[1 * 32].axe_values[(int)HardwareAxisLabels.Z_AXIS].value);
+
+                    // Showing the screen again reloads the table from the kernel.
+                    zero.ActiveChannel = chan;
+                    Assert.Equal(-7.25, offsets[2, 1].Value);
+                }
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        [Fact]
+        public void MachineParameterEditedInTheControlIsWrittenToTheKernel()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                WaitFor(() => client.MachParams != null && client.MachParams.AreDataValid);
+                using (var form = new Form())
+                {
+                    var control = new MachParamControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(control);
+                    form.Show();
+                    control.Link(client);
+                    bool value = !client.MachParams.DataHolder.Global.JogAfterStopOnly;
+                    client.MachParams.DataHolder.Global.JogAfterStopOnly = value;
+                    control.InvalidateParams();
+                    Assert.True(control.IsModified);
+                    control.Write();
+                    Assert.False(control.IsModified);
+
+                    var read = new MachParamData(client);
+                    Assert.Equal(ErrorCodes.NoError, read.Update());
+                    Assert.Equal(value, read.DataHolder.Global.JogAfterStopOnly);
+                }
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        static T Find<T>(Control c) where T : Control
+        {
+            foreach (Control child in c.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        class Owner : IEditorOwner
+        {
+            public int Changes, Locks;
+            public void SetTextChanged(object sender) { Changes++; }
+            public void SetCaretPos(System.Drawing.Point pos, int offset) { }
+            public void SetCaretPos(System.Drawing.Point pos, int offset, string find, string replace) { }
+            public void LockUIButtons() { Locks++; }
+            public void UnlockUIButtons() { Locks--; }
+        }
+
+        [Fact]
+        public void NcCodeEditorOpensAProgramAndSavesTheEditedText()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                string name = PcNcConstants.RootDirName_C + "/EditorTest.mpf";
+                Assert.Equal(ErrorCodes.NoError, client.FileManager.WriteNcFile(name, "G0 X0\r\nM30\r\n"));
+                FileData fd = null;
+                WaitFor(() => client.FileManager.FindNcFile(name, out fd) == ErrorCodes.NoError);
+                using (var form = new Form())
+                {
+                    var editor = new NcCodeEditor { Dock = DockStyle.Fill };
+                    form.Controls.Add(editor);
+                    form.Show();
+                    editor.InitControl(client, true);
+                    var owner = new Owner();
+                    editor.Owner = owner;
+                    Assert.Equal(ErrorCodes.NoError, editor.SetFileForEdit(fd));
+                    WaitFor(() => !editor.BkGrndWork && editor.EditText.Contains("M30"));
+                    Assert.False(editor.Dirty);
+
+                    // The operator types over the X value.
+                    RichTextBox area = Find<RichTextBox>(editor);
+                    area.Select(area.Text.IndexOf("X0") + 1, 1);
+                    area.SelectedText = "15";
+                    Assert.True(editor.Dirty);
+                    Assert.True(owner.Changes > 0);
+                    Assert.Equal(DialogResult.OK, editor.SaveDialogRequest(false, false));
+                    Assert.False(editor.Dirty);
+                    Assert.Equal(0, owner.Locks);
+                }
+                Assert.Equal("G0 X15\r\nM30", File.ReadAllText(Path.Combine(kernel.NcRoot, "EditorTest.mpf")));
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        [Fact]
+        public void MeasuringControlChoosesWhatTheKernelRecords()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                using (var form = new Form())
+                {
+                    var meas = new MeasControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(meas);
+                    form.Show();
+                    Assert.Equal(ErrorCodes.NoError, meas.InitControl(client, true));
+                    meas.HandleConfigItem(DiagDataType.User, true);
+                    meas.HandleConfigItem(DiagDataType.AxisPoint, true);
+                    Assert.Equal(DiagDataType.User | DiagDataType.AxisPoint, meas.NcMeasInfo.meas_data_type);
+                    meas.HandleConfigItem(DiagDataType.User, false);
+                    Assert.Equal(DiagDataType.AxisPoint, meas.NcMeasInfo.meas_data_type);
+                }
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
         }
     }
 }
