@@ -314,6 +314,38 @@ namespace Tests
             }
         }
 
+        [Theory]
+        [InlineData(1, KgNcMeasure.CircleXyPoint.Direction.CCW)]
+        [InlineData(-1, KgNcMeasure.CircleXyPoint.Direction.CW)]
+        public void CircleDiagramOfAMeasuredTraceIsCentredAndGetsItsDirection(int turn, KgNcMeasure.CircleXyPoint.Direction dir)
+        {
+            // Axes 0 and 1 run twice round a circle of radius 20 around (5, -3), in steps of 0.001;
+            // the drive position lags the command by 0.004 along X.
+            var raw = new List<DiagPointData_t>();
+            for (uint i = 0; i < 200; i++)
+            {
+                double a = turn * 2 * Math.PI * i / 100;
+                DiagPointData_t x = Axis(i, 0, (int)Math.Round((5 + 20 * Math.Cos(a)) * 1000) - 4);
+                x.ax_data.cmd_dr_pos = x.ax_data.axDrPos + 4;
+                DiagPointData_t y = Axis(i, 1, (int)Math.Round((-3 + 20 * Math.Sin(a)) * 1000));
+                y.ax_data.cmd_dr_pos = y.ax_data.axDrPos;
+                raw.Add(x);
+                raw.Add(y);
+            }
+            List<int> axes;
+            Assert.Equal(ErrorCodes.NoError, KgNcMeasure.GetAxesIndexesList(raw, out axes));
+            Assert.Equal(new[] { 0, 1 }, axes);
+
+            List<KgNcMeasure.CircleXyPoint> list;
+            double radius;
+            var res = KgNcMeasure.PreparePointsForCircDiag(raw, null, 0, 1, false, 0, out list, out radius);
+            Assert.Equal(ErrorCodes.NoError, res.Item1);
+            Assert.Equal(20.0, radius);
+            Assert.All(list, p => Assert.Equal(20.0, Math.Sqrt(p.x_cmd * p.x_cmd + p.y_cmd * p.y_cmd), 2));
+            Assert.All(list, p => Assert.Equal(0.004, p.x_cmd - p.x_cur, 9));
+            Assert.All(list, p => Assert.Equal(dir, p.dir));
+        }
+
         [Fact]
         public void MalformedHeidenhainFilesAreRefused()
         {

@@ -165,9 +165,9 @@ namespace EvvaVo
                                 switch (seg2)
                                 {
                                     case CircleSegment.BottomRight:
-                                        return Direction.CCW;
-                                    case CircleSegment.TopLeft:
                                         return Direction.CW;
+                                    case CircleSegment.TopLeft:
+                                        return Direction.CCW;
                                     default:
                                         return Direction.Unknown;
                                 }
