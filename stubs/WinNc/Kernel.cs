@@ -294,6 +294,7 @@ namespace WinNc
 				case NcServerRequestType.ToolTable:
 				case NcServerRequestType.ToolContainers:
 				case NcServerRequestType.ZeroShiftTable:
+				case NcServerRequestType.CommonPlcMemData:
 					return Block(kind, "server/" + type, r, w);
 				case NcServerRequestType.ClientsCount:
 					w.Write((uint)clients.Length);
