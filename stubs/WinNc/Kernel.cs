@@ -48,7 +48,13 @@ namespace WinNc
 		readonly byte[][] clients = new byte[PcNcConstants.MaxConnectedClients_C][];
 		readonly Dictionary<string, byte[]> values = new Dictionary<string, byte[]>();
 		readonly Dictionary<string, byte[]> plcMemory = new Dictionary<string, byte[]>();
+		/// <summary>
+		/// User level by password hash (ChangePassword sets one, CanLogin looks it up; an unknown
+		/// hash is refused). None is known at the start.
+		/// </summary>
+		readonly Dictionary<string, short> passwords = new Dictionary<string, short>();
 		readonly SoftPlc softPlc;
+		int clientsVersion;
 
 		public Kernel(string root)
 		{
@@ -86,7 +92,10 @@ namespace WinNc
 		public void AddConnection(Connection c)
 		{
 			lock (this)
+			{
 				connections.Add(c);
+				ClientsChanged();
+			}
 		}
 
 		public void RemoveClient(Connection c)
@@ -95,9 +104,21 @@ namespace WinNc
 			{
 				connections.Remove(c);
 				clients[c.Id] = null;
+				ClientsChanged();
 			}
 			if (c.Async != null)
 				c.Async.Close();
+		}
+
+		/// <summary>
+		/// Async server packet on every change of the clients list: u16 message type, i32 version.
+		/// </summary>
+		void ClientsChanged()
+		{
+			byte[] p = new byte[6];
+			BitConverter.GetBytes((ushort)NcServerMessageType.CommClients).CopyTo(p, 0);
+			BitConverter.GetBytes(++clientsVersion).CopyTo(p, 2);
+			SendAsync(NcObjectType.Server, p);
 		}
 
 		/// <summary>
@@ -311,6 +332,15 @@ namespace WinNc
 				case NcServerRequestType.ClientState:
 				case NcServerRequestType.ClientChannel:
 					return Client(kind, type, r, data.Length, w);
+				case NcServerRequestType.ChangePassword:
+					passwords[BitConverter.ToString(data, 2, 16)] = BitConverter.ToInt16(data, 0);
+					return ErrorCodes.NoError;
+				case NcServerRequestType.CanLogin:
+					short level;
+					if (!passwords.TryGetValue(BitConverter.ToString(data, 0, 16), out level))
+						return ErrorCodes.BadArgs;
+					w.Write((int)level);
+					return ErrorCodes.NoError;
 				case NcServerRequestType.NcXdata:
 					if (kind == NcRequestKind.Watch || kind == NcRequestKind.Break)
 						return ErrorCodes.NoError;
@@ -395,6 +425,9 @@ namespace WinNc
 						w.Write(rec, 70, 4);
 					break;
 			}
+			// A request with more than the index wrote to the record.
+			if (length > 4)
+				ClientsChanged();
 			return ErrorCodes.NoError;
 		}
 
