@@ -501,6 +501,7 @@ namespace Tests
                     Assert.Equal(DialogResult.OK, editor.SaveDialogRequest(false, false));
                     Assert.False(editor.Dirty);
                     Assert.Equal(0, owner.Locks);
+                    editor.DestroyControl();
                 }
                 Assert.Equal("G0 X15\r\nM30", File.ReadAllText(Path.Combine(kernel.NcRoot, "EditorTest.mpf")));
             }

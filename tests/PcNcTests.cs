@@ -40,6 +40,8 @@ namespace Tests
         {
             var ed = new Editor();
             form.Controls.Add(ed);
+            // Closed as its owner closes it, so that its idle handler does not outlive the form.
+            form.Disposed += (s, e) => ed.DestroyDestroyControl();
             ed.Server = new AbstractServer(null);
             ed.EditText = Program;
             Application.DoEvents();
