@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+using FBComponents;
+using FBViewer;
+using Xunit;
+
+namespace Tests
+{
+    public class FunctionBlockTests
+    {
+        // The components as the editor sets them up: the manager carries the drawing settings.
+        static FBComponentManager Components()
+        {
+            return new FBComponentManager { ComponentsSettings = new FBComponentsSettings() };
+        }
+
+        static FBViewerControl Diagram(out BlockGraph input, out BlockGraph and, out BlockGraph output)
+        {
+            var viewer = new FBViewerControl(TypeFBDocument.FBV_Project, Components());
+            viewer.AddFbObject(SoftPLCObjectType.OUT);
+            viewer.AddFbObject(SoftPLCObjectType.AND);
+            viewer.AddFbObject(SoftPLCObjectType.IN);
+            var blocks = viewer.ModelHandler.GetListFbBlocks();
+            output = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.OUT);
+            and = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.AND);
+            input = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.IN);
+            // As the editor joins two hovered contacts: the link, then its bend points.
+            viewer.ModelHandler.AddConnection(and.Model.ID, 0, input.Model.ID, 0).InitFracturePoints(1);
+            viewer.ModelHandler.AddConnection(output.Model.ID, 0, and.Model.ID, 0).InitFracturePoints(1);
+            // As the editor places a region drawn with the mouse.
+            viewer.AddFbObject(viewer.GraphModelHandler.CreateNewRegion("Area", new System.Drawing.Rectangle(0, 0, 300, 200)), true);
+            return viewer;
+        }
+
+        [Fact]
+        public void DiagramIsSavedAsXmlAndLoadedBackEqual()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                var viewer = Diagram(out var input, out var and, out var output);
+                and.Model.Name = "Gate";
+                Assert.True(viewer.SaveAs(file, FileType.XML));
+
+                var loaded = new FBViewerControl(TypeFBDocument.FBV_Project, Components());
+                loaded.LoadModel(file, FileType.XML);
+                var h = loaded.ModelHandler;
+                Assert.Equal(3, h.GetCountBlocks());
+                Assert.Equal(2, h.GetCountConnections());
+                Assert.Equal("Area", h.GetListRegionModels().Single().Name);
+                var gate = h.GetListFbBlocks().Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.AND);
+                Assert.Equal("Gate", gate.Model.Name);
+                Assert.Equal(and.Model.ID, gate.Model.ID);
+                Assert.Contains(h.GetListConnections(), c => c.Model.InputBlockIndex == gate.Model.ID && c.Model.OutputBlockIndex == input.Model.ID);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SorterOrdersBlocksAlongTheConnections()
+        {
+            var viewer = Diagram(out var input, out var and, out var output);
+            var sorter = new ModelSorterService();
+            sorter.Init(viewer.ModelHandler);
+            Assert.True(sorter.SortModelObjects().result);
+            Assert.True(input.Model.ZOrder < and.Model.ZOrder);
+            Assert.True(and.Model.ZOrder < output.Model.ZOrder);
+        }
+
+        [Fact]
+        public void DuplicateIdsAreFoundAndFixed()
+        {
+            var viewer = Diagram(out var input, out var and, out var output);
+            Assert.True(viewer.VerifyModel());
+            output.Model.ID = input.Model.ID;
+            Assert.False(viewer.VerifyModel());
+            Assert.True(viewer.FixIDsObjects());
+            Assert.True(viewer.VerifyModel());
+            Assert.Equal(3, viewer.ModelHandler.GetListFbBlocks().Select(b => b.Model.ID).Distinct().Count());
+        }
+
+        [Fact]
+        public void BlockRecordForTheKernelReadsBack()
+        {
+            var viewer = Diagram(out var input, out var and, out var output);
+            byte[] data = null;
+            int size = 0;
+            Assert.True(and.Model.GetByte(ref data, ref size));
+            Assert.True(size > 0);
+            var back = viewer.ModelHandler.GetPlcObjectFromByte(data, 0);
+            Assert.Equal(SoftPLCObjectType.AND, back.ModelPlcObject.TypeObjectPLC);
+            Assert.Equal(and.Model.ID, back.ModelPlcObject.ID);
+        }
+    }
+}
