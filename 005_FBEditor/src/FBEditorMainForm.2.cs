@@ -885,7 +885,7 @@ namespace FBEditor
         {
             // Each click opens a new, separate visualization window on the kernel server
             // connection.
-            ProcessVisualizationForm procVisForm = new ProcessVisualizationForm(plcKernelHandler.Server);
+            TurnMachineVisualization procVisForm = new TurnMachineVisualization(plcKernelHandler.Server);
             procVisForm.Show();
         }
 

@@ -7,6 +7,7 @@ using EvvaVo;
 using System.Net.NetworkInformation;
 using FBViewer;
 using SoftPlcLogger;
+using FBEditor.Library;
 
 namespace FBEditor
 {
@@ -22,56 +23,56 @@ namespace FBEditor
         {
             switch (state)
             {
-                case SoftPlcStates.Configuration:
+                case SoftPlcStates.SOFT_PLC_CREATE_CFG_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.Text = "КОНФИГУРИРОВАНИЕ";
                         break;
                     }
-                case SoftPlcStates.Fail:
+                case SoftPlcStates.SOFT_PLC_ERROR_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Red;
                         StatusRun2.ForeColor = System.Drawing.Color.Red;
                         StatusRun2.Text = "ОШИБКА";
                         break;
                     }
-                case SoftPlcStates.Ready:
+                case SoftPlcStates.SOFT_PLC_NO_CFG_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.Text = "ГОТОВ К КОНФИГУРАЦИИ";
                         break;
                     }
-                case SoftPlcStates.ReadyToStart:
+                case SoftPlcStates.SOFT_PLC_READY_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.Text = "ГОТОВ К ЗАПУСКУ";
                         break;
                     }
-                case SoftPlcStates.Run:
+                case SoftPlcStates.SOFT_PLC_RUN_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Green;
                         StatusRun2.ForeColor = System.Drawing.Color.Green;
                         StatusRun2.Text = "ЗАПУЩЕНО";
                         break;
                     }
-                case SoftPlcStates.Pause:
+                case SoftPlcStates.SOFT_PLC_PAUSE_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.ForeColor = System.Drawing.Color.Orange;
                         StatusRun2.Text = "ПАУЗА В РАБОТЕ ПРОГРАММЫ";
                         break;
                     }
-                case SoftPlcStates.Prepared:
+                case SoftPlcStates.SOFT_PLC_PREPARE_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Cyan;
                         StatusRun2.ForeColor = System.Drawing.Color.Cyan;
                         StatusRun2.Text = "ИДЁТ ПОДГОТОВКА ЯДРА";
                         break;
                     }
-                case SoftPlcStates.Unknown:
+                case SoftPlcStates.SOFT_PLC_UNK_C:
                     {
                         StatusRun1.ForeColor = System.Drawing.Color.Red;
                         StatusRun2.ForeColor = System.Drawing.Color.Red;
@@ -103,7 +104,7 @@ namespace FBEditor
 
                 // Fail is handled like Run, so Stop and Pause stay available, which lets a failed
                 // program be stopped.
-                if ((state == SoftPlcStates.Run) || (state == SoftPlcStates.Fail))
+                if ((state == SoftPlcStates.SOFT_PLC_RUN_C) || (state == SoftPlcStates.SOFT_PLC_ERROR_C))
                 {
                     StartToolStripButton.Enabled = false;
                     StartToolStripMenuItem.Enabled = false;
@@ -134,7 +135,7 @@ namespace FBEditor
                     TestToolStripButton.Enabled = false;
                     VerifyToolStripButton.Enabled = false;
                 }
-                else if (state == SoftPlcStates.Pause)
+                else if (state == SoftPlcStates.SOFT_PLC_PAUSE_C)
                 {
                     StartToolStripButton.Enabled = true;
                     StartToolStripMenuItem.Enabled = true;
@@ -154,7 +155,7 @@ namespace FBEditor
                     TestToolStripButton.Enabled = false;
                     VerifyToolStripButton.Enabled = false;
                 }
-                else if (state == SoftPlcStates.Unknown || state == SoftPlcStates.Prepared)
+                else if (state == SoftPlcStates.SOFT_PLC_UNK_C || state == SoftPlcStates.SOFT_PLC_PREPARE_C)
                 {
                     StartToolStripButton.Enabled = false;
                     StartToolStripMenuItem.Enabled = false;
@@ -202,9 +203,9 @@ namespace FBEditor
         {
             // The debug button is forced off in ReadyToStart, Fail and Unknown; in other states it
             // also stays unchanged when no document is active.
-            if ((plcState == SoftPlcStates.ReadyToStart) ||
-                (plcState == SoftPlcStates.Fail) ||
-                (plcState == SoftPlcStates.Unknown))
+            if ((plcState == SoftPlcStates.SOFT_PLC_READY_C) ||
+                (plcState == SoftPlcStates.SOFT_PLC_ERROR_C) ||
+                (plcState == SoftPlcStates.SOFT_PLC_UNK_C))
             {
                 DebugToolStripButton.Checked = false;
                 DebugToolStripButton.Enabled = false;
@@ -301,7 +302,7 @@ namespace FBEditor
                             toolStripStatusLabel4.ForeColor = System.Drawing.Color.Green;
                             break;
                         }
-                    case ConnectStates.Connecting:
+                    case ConnectStates.ConnectInProgress:
                         {
                             toolStripStatusLabel1.Text = "ПОДКЛЮЧЕНИЕ...";
                             toolStripStatusLabel1.ForeColor = System.Drawing.Color.Orange;
@@ -319,7 +320,7 @@ namespace FBEditor
                             toolStripStatusLabel4.ForeColor = System.Drawing.Color.Red;
                             break;
                         }
-                    case ConnectStates.Disconnecting:
+                    case ConnectStates.DisconnectInProgress:
                         {
                             toolStripStatusLabel1.Text = "ОТКЛЮЧЕНИЕ...";
                             toolStripStatusLabel1.ForeColor = System.Drawing.Color.Orange;
@@ -584,7 +585,7 @@ namespace FBEditor
             // kernel operations act on the selected tab.
             plcKernelHandler.PlcModel = activeDocument.ModelHandler;
 
-            EvvaVo.SoftPlcStates plcState = EvvaVo.SoftPlcStates.Unknown;
+            EvvaVo.SoftPlcStates plcState = EvvaVo.SoftPlcStates.SOFT_PLC_UNK_C;
             if (plcKernelHandler.ClientNc != null
                     && plcKernelHandler.ClientNc.ConnectState == EvvaVo.ConnectStates.Connected)
             {
@@ -592,7 +593,7 @@ namespace FBEditor
 
                 // The kernel follows the newly selected document only while running in debug and
                 // only if that document is the debug model or a viewer nested anywhere below it.
-                if (plcState == SoftPlcStates.Run && debugModel != null)
+                if (plcState == SoftPlcStates.SOFT_PLC_RUN_C && debugModel != null)
                 {
                     if (debugModel.Equals(activeDocument))
                     {
@@ -1004,7 +1005,7 @@ namespace FBEditor
         {
             if (activeDocument != null)
             {
-                SoftPlcVariablesManager.VarEditTableForm varManager = new SoftPlcVariablesManager.VarEditTableForm();
+                VarEditTableForm varManager = new VarEditTableForm();
                 varManager.SetVariableStore(activeDocument.VariableStore);
                 varManager.InitServer(plcKernelHandler.Server);
                 varManager.InitModel(activeDocument.ModelHandler);

@@ -16,6 +16,7 @@ using System.ComponentModel;
 
 using System.Drawing;
 using SoftPlcVisualizationTurningMachine;
+using FBEditor.Plc_Load_Actions;
 
 namespace FBEditor
 {

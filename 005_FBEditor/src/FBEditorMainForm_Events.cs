@@ -968,11 +968,11 @@ namespace FBEditor
 			if (!fbSettings.UpdateDataFromCore)
 				return;
 			//  если програма работает, и запущен механизм отладки ФБ...
-			if (SoftPlcStates == SoftPlcStates.RUN && debugModelOn)
+			if (SoftPlcStates == SoftPlcStates.SOFT_PLC_RUN_C && debugModelOn)
 			{
                 // Contact values are redrawn only when data was read without error and the shown
                 // document is the debug model or one of its linked viewers.
-                if (plcKernelHandler.UpdatePlcObjectsData(plcKernelHandler.PlcModel) == ErrorCodes.NoErrors)
+                if (plcKernelHandler.UpdatePlcObjectsData(plcKernelHandler.PlcModel) == ErrorCodes.NoError)
                     if (activeDocument.Equals(debugModel) ||
 					   findLinkedViewers(debugModel, activeDocument)
 					)
@@ -1016,15 +1016,15 @@ namespace FBEditor
 			// Without a connected client the state shown is SoftPlcNotDefined.
 			if (plcKernelHandler.ClientNc == null || ((ISimpleNcFunctions)plcKernelHandler.ClientNc).ConnectState != ConnectStates.Connected)
 			{
-				UpdateInfoModelState(SoftPlcStates.SoftPlcNotDefined);
+				UpdateInfoModelState(EvvaVo.SoftPlcStates.SOFT_PLC_UNK_C);
 				return;
 			}
-			EvvaVo.SoftPlcStates SoftPlcStates = SoftPlcStates.SoftPlcNotDefined;
+			EvvaVo.SoftPlcStates SoftPlcStates = SoftPlcStates.SOFT_PLC_UNK_C;
 			plcKernelHandler.GetPlcModelState(out SoftPlcStates);
 			UpdateInfoModelState(SoftPlcStates);
 
 			// Debugging stops whenever the PLC is not in RUN while a debug model is set.
-			if (SoftPlcStates != EvvaVo.SoftPlcStates.RUN && debugModel != null)
+			if (SoftPlcStates != EvvaVo.SoftPlcStates.SOFT_PLC_RUN_C && debugModel != null)
 			{
 				stopDebugModel();
 			}

@@ -148,16 +148,16 @@ namespace FBEditor
                         ioVar.Address = Convert.ToInt32(device.InpCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
                         ioVar.BitIndex = offsetBitIndex - offsetBitIndex / 8 * 8;                         //Вычисление индекса бита
 
-                        if (slot.SlotType == EvvaVo.SoftPlcSlotType.BDIn
-                            || slot.SlotType == EvvaVo.SoftPlcSlotType.BDin32)
+                        if (slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalInput
+                            || slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Bit;
                             // A bit slot advances by one bit per variable, while the Analog
                             // branch below advances by 4.
                             offsetBitIndex += 1;
                         }
-                        else if (slot.SlotType == EvvaVo.SoftPlcSlotType.ADC32
-                               || slot.SlotType == EvvaVo.SoftPlcSlotType.BDID32)
+                        else if (slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogInput
+                               || slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
@@ -180,14 +180,14 @@ namespace FBEditor
                         ioVar.Address = Convert.ToInt32(device.OutCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
                         ioVar.BitIndex = offsetBitIndex - offsetBitIndex / 8 * 8;                      //Вычисление индекса бита
 
-                        if (slot.SlotType == EvvaVo.SoftPlcSlotType.BDOut
-                            || slot.SlotType == EvvaVo.SoftPlcSlotType.BDin32)
+                        if (slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalOutput
+                            || slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Bit;
                             offsetBitIndex += 1;
                         }
-                        else if (slot.SlotType == EvvaVo.SoftPlcSlotType.DAC32
-                            || slot.SlotType == EvvaVo.SoftPlcSlotType.BDID32)
+                        else if (slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogOutput
+                            || slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
@@ -284,7 +284,7 @@ namespace FBEditor
                                                             ioVar.ReadOnly,
                                                             ioVar.Name,
                                                             ioVar.Description,
-                                                            EditorCommon.GetEnumDescription(ioVar.TypeValue),
+                                                            EvvaVo.EnumUtilities.GetDescription(ioVar.TypeValue),
                                                             ioVar.Address.ToString(),
                                                             ioVar.BitIndex.ToString(),
                                                             ioVar.Value
