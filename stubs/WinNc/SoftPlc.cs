@@ -8,6 +8,7 @@ namespace WinNc
 	/// The soft-PLC requests (Xdata: u32 task id, u32 op code, data; answer u32 count + bytes):
 	/// its version, and a model that is loaded from the native model file (Ready), run, paused,
 	/// stopped (Ready again) and cleared (no configuration). It executes nothing; a loaded model counts as one object.
+	/// The model id, the PLC settings (7 bytes) and the object values are kept as a client sets them and read back.
 	/// </summary>
 	class SoftPlc
 	{
@@ -18,6 +19,9 @@ namespace WinNc
 
 		readonly NcFiles files;
 		SoftPlcStates state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+		byte[] modelId = new byte[8];
+		byte[] settings = { 9, 0, 0, 0, 0, 1, 0 };
+		byte[] values = new byte[4];
 
 		public SoftPlc(NcFiles files)
 		{
@@ -57,6 +61,28 @@ namespace WinNc
 					break;
 				case SoftPlcOpCodes.ClearModel:
 					state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+					modelId = new byte[8];
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetModelId:
+					reply = modelId;
+					break;
+				case SoftPlcOpCodes.SetModelId:
+					modelId = r.ReadBytes(8);
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetSettings:
+					reply = settings;
+					break;
+				case SoftPlcOpCodes.SetSettings:
+					settings = r.ReadBytes(settings.Length);
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetSoftPlcValues:
+					reply = values;
+					break;
+				case SoftPlcOpCodes.SetSoftPlcValues:
+					values = r.ReadBytes((int)(r.BaseStream.Length - r.BaseStream.Position));
 					reply = new byte[0];
 					break;
 				default:
