@@ -938,23 +938,23 @@ namespace DravoTra
 
                         // cur X
                         string str = "";
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cur_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posX") as string;
                         // Numbers are parsed and written with the current culture, so a file saved
                         // under one decimal separator may not load under another.
                         p.x_cur = Double.Parse(str);
                         // cur Y
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cur_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posY") as string;
                         p.y_cur = Double.Parse(str);
                         
                         // cmd X
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cmd_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posX") as string;
                         p.x_cmd = Double.Parse(str);
                         // cmd Y
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "cmd_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posY") as string;
                         p.y_cmd = Double.Parse(str);
                         
                         // время
-                        str = EvvaVo.PcNcXmlUtilities.GetAttributeValue(point, "Mks") as string;
+                        str = XmlUtils.GetAttributeValue(point, "Mks") as string;
                         // Timestamps must fit in UInt32; otherwise parsing throws and loading
                         // stops at that point.
                         p.time_mks = UInt32.Parse(str);
@@ -992,7 +992,7 @@ namespace DravoTra
                 {
                     CircleXyPoint item = _pointsList[i];
 
-                    XmlElement point = EvvaVo.PcNcXmlUtilities.AddChildElement(xmlDoc, root, "Point");
+                    XmlElement point = XmlUtils.AddChildElement(xmlDoc, root, "Point");
                     
                     point.SetAttribute("cur_posX", item.x_cur.ToString());
                     point.SetAttribute("cur_posY", item.y_cur.ToString());
@@ -1063,7 +1063,7 @@ namespace DravoTra
                 // width and height ratios, so both axes fit. Example: a 540x400 plot area over a
                 // 100x50 box gives ratios 5.4 and 8, so the scale is 5.4, and 4.32 after the 0.8
                 // margin.
-                if (EvvaVo.KgNcMeasure.GetMaxXyData(_pointsList, true, out rd) != ErrorCodes.Ok)
+                if (EvvaVo.KgNcMeasure.GetMaxXyData(_pointsList, true, out rd) != ErrorCodes.NoError)
                     return;
                 
                 // Пересчитываем коэфф
@@ -1132,19 +1132,19 @@ namespace DravoTra
         {
             // Проверка
             if ((_pointsList == null) || (_pointsList.Count <= 2))
-                return ErrorCodes.NoData;
+                return ErrorCodes.Error_no_data;
 
-            EvvaVo.ErrorCodes rez = EvvaVo.ErrorCodes.Ok;
+            EvvaVo.ErrorCodes rez = EvvaVo.ErrorCodes.NoError;
                        
             rez = KgNcMeasure.RangeXyData(ref _pointsList);
-            if (rez != ErrorCodes.Ok)
+            if (rez != ErrorCodes.NoError)
                 return rez;
             
             rez = KgNcMeasure.RemoveDoubleXyData(ref _pointsList);
-            if (rez != ErrorCodes.Ok)
+            if (rez != ErrorCodes.NoError)
                 return rez;
             
-            return ErrorCodes.Ok;
+            return ErrorCodes.NoError;
         }
         #endregion Вспомогательные функции
 

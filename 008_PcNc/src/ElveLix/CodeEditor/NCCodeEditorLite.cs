@@ -8,8 +8,8 @@ using System.Text;
 using System.Collections;
 using System.Drawing.Drawing2D;
 using EvvaVo;
-using ElveLixTerminalCommon;
-namespace ElveLix.CodeEditor
+using PcNcTerminalCommon;
+namespace PcNc.CodeEditor
 {
     /// <summary>
     /// Editable variant of the NC editor. It adds dragging of text inside the text area and
@@ -103,7 +103,8 @@ namespace ElveLix.CodeEditor
                     this._textEditorArea.SelectAll();
                 }
                 int cursorPosStart = this._textEditorArea.SelectionStart;
-                int cursorPosEnd = this._textEditorArea.SelectionStart + _textEditorArea.SelectionLength;
+                // SelectedText, not SelectionLength: under Mono the latter counts each line break twice.
+                int cursorPosEnd = this._textEditorArea.SelectionStart + _textEditorArea.SelectedText.Length;
                 int selectionTempCounter = 0;
                 int selectionLinesStart = 0;
                 int selectionLinesEnd = 0;
@@ -123,7 +124,7 @@ namespace ElveLix.CodeEditor
                 // Kept so the user's selection can be put back afterwards, shifted by the
                 // characters the new numbers add.
                 int selStart = this._textEditorArea.SelectionStart;
-                int selLen = this._textEditorArea.SelectionLength;
+                int selLen = this._textEditorArea.SelectedText.Length;
             
                 bool change = false;
                 DataClipboard cb = default(DataClipboard);
@@ -230,7 +231,7 @@ namespace ElveLix.CodeEditor
 
                 }catch(Exception exc){
                     Logger.LogException(exc);
-                    ELVELIXMessageBox.Show("Error in NCCodeEditorLite NumerateStrings: " + exc.Message + "\n Source: " + exc.Source + "\n Stack:" + exc.StackTrace);
+                    PCNCMessageBox.Show("Error in NCCodeEditorLite NumerateStrings: " + exc.Message + "\n Source: " + exc.Source + "\n Stack:" + exc.StackTrace);
                 } finally {
                     Set_Clipboard(cb);
                     this._textEditorArea.SelectionStart = selStart;
