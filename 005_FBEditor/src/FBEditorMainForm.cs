@@ -418,13 +418,14 @@ namespace FBEditor
         public virtual void NewDocumentInNewPage(ref FBViewerControl fbDocument)
         {
             int tabCount = tabControlDocuments.TabPages.Count;
-            tabControlDocuments.TabPages.Add(tabCount.ToString(), "");
             fbDocument.ViewerSettings = fbSettings.ViewerSettings;
             fbDocument.Name = EditorCommon.NameOfFbViewer;
-            fbDocument.Parent = tabControlDocuments.TabPages[tabCount];
             fbDocument.ContextMenuStrip = contextMenuViewer;
+            // On Mono the first page added is selected at once, so the editor is listed and the
+            // page carries its code before the page is added.
             listPlcEditors.Add(fbDocument);
-            tabControlDocuments.TabPages[tabCount].Tag = fbDocument.UniqueModelCode;
+            tabControlDocuments.TabPages.Add(new TabPage { Name = tabCount.ToString(), Tag = fbDocument.UniqueModelCode });
+            fbDocument.Parent = tabControlDocuments.TabPages[tabCount];
             fbDocument.Dock = DockStyle.Fill;
             tabControlDocuments.SelectedIndex = tabCount;
 
@@ -504,6 +505,12 @@ namespace FBEditor
             if (tabControlDocuments.TabPages.Count == 0)
             {
                 updateMainMenu();
+                updateMainText();
+            }
+            else if (activeDocument == null)
+            {
+                // Mono may leave the index on the next page without raising the change.
+                changeActiveFbDocument();
                 updateMainText();
             }
 

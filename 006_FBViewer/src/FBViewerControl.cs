@@ -1099,7 +1099,7 @@ namespace FBViewer
                                         connection.Top - minYCoordinate + halfOffset);
             }
 
-            tempBMP.Save(fileName);
+            tempBMP.Save(fileName, ImageFormat.Jpeg);
             gTemp.Dispose();
         }
 
