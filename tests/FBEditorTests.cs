@@ -11,13 +11,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class FBEditorTests
+    public partial class FBEditorTests
     {
         /// <summary>
         /// The editor's main form as Program.Main builds it. Messages go only to its log (no message
         /// boxes), and documents are added as the new-document wizard's "Создать" adds them.
         /// </summary>
-        class Editor : FBEditorMainForm
+        internal class Editor : FBEditorMainForm
         {
             public Editor() : base("127.0.0.1", false, false)
             {
@@ -28,6 +28,9 @@ namespace Tests
             }
 
             public IPLC_Editor Active => activeDocument;
+            public FBEditorSettings Settings => fbSettings;
+            public FBEditor.Plc_Load_Actions.IPlcModelToKernelHandler Kernel => plcKernelHandler;
+            public bool Debugging => debugModelOn;
             public IPlcLoggerHandler Log => plcLogger;
             public FBComponentManager Components => componentsManager;
             public ToolStrip Palette => toolStripMenuBlocks;
@@ -55,7 +58,7 @@ namespace Tests
         /// <summary>
         /// Opens the palette group if it is closed and clicks the block, as clicks on the palette do
         /// </summary>
-        static BlockGraph Place(Editor editor, string group, string block)
+        internal static BlockGraph Place(Editor editor, string group, string block)
         {
             foreach (string text in new[] { group, block })
             {
@@ -67,7 +70,7 @@ namespace Tests
             return editor.Active.ModelHandler.GetListFbBlocks().Last();
         }
 
-        static void Connect(IPLC_Editor doc, BlockGraph from, BlockGraph to)
+        internal static void Connect(IPLC_Editor doc, BlockGraph from, BlockGraph to)
         {
             var g = doc.GraphModelHandler;
             g.contactOutputSelect = from.Outputs[0];
@@ -165,6 +168,171 @@ namespace Tests
             {
                 foreach (var f in new[] { xml, old, jpg })
                     File.Delete(f);
+            }
+        }
+
+        [Fact]
+        public void UserBlockLibraryIsMadeImportedPlacedOpenedAndRemoved()
+        {
+            string lib = Temp(".fbl");
+            try
+            {
+                using (var editor = new Editor())
+                {
+                    var libDoc = editor.New(TypeFBDocument.FBL_Library_Edit, lib);
+                    var input = Place(editor, "Входы/выходы", "IN");
+                    var not = Place(editor, "Логические", "NOT");
+                    var output = Place(editor, "Входы/выходы", "OUT");
+                    Connect(libDoc, input, not);
+                    Connect(libDoc, not, output);
+                    // as the library settings form's name field and "<" buttons do
+                    var handler = libDoc.GetUserBlockHandler();
+                    handler.NameBlock = "Inverter";
+                    handler.AddInOutBlock(IOType.Input, input.Model.ID);
+                    handler.AddInOutBlock(IOType.Output, output.Model.ID);
+                    editor.Click("SaveToolStripMenuItem");
+
+                    // imported as ImportLibrary does after its dialog
+                    var temp = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, editor.Components);
+                    temp.LoadModel(lib, FileType.XML);
+                    editor.Components.ImportUserBlock(temp.GetUserBlockHandler().GetUserBlockGraphFull(), false, true);
+                    temp.Dispose();
+
+                    var project = editor.New(TypeFBDocument.FBV_Project, "Новый документ");
+                    var block = Place(editor, "Пользовательские", "Inverter");
+                    Assert.IsType<UserBlockGraphSimple>(block);
+                    Assert.Equal(1, block.Inputs.Count);
+                    editor.Call("activeFbDocument_PlcObjectClick", project, new PlcObjectClickEventArgs(block, true));
+                    Assert.Equal(TypeFBDocument.FBL_Library_View, editor.Active.TypeDocument);
+                    Assert.Equal(3, editor.Active.ModelHandler.GetCountBlocks());
+                    Assert.Equal(2, editor.Active.ModelHandler.GetCountConnections());
+
+                    editor.Click("ContextMenuRemoveAllUserBlocks");
+                    Assert.Single(editor.Components.ListUserObjects);
+                    Assert.True(editor.CloseActiveTab());
+                    Assert.Same(project, editor.Active);
+                    editor.Click("SelectAllToolStripMenuItem");
+                    editor.Click("DelToolStripMenuItem");
+                    editor.Click("ContextMenuRemoveAllUserBlocks");
+                    Assert.Empty(editor.Components.ListUserObjects);
+                }
+            }
+            finally
+            {
+                File.Delete(lib);
+            }
+        }
+
+        [Fact]
+        public void DuplicateIdsAreReportedAndFixedAndTheModelIsSorted()
+        {
+            using (var editor = new Editor())
+            {
+                var doc = editor.New(TypeFBDocument.FBV_Project, "Новый документ");
+                var input = Place(editor, "Входы/выходы", "IN");
+                var and = Place(editor, "Логические", "AND");
+                var output = Place(editor, "Входы/выходы", "OUT");
+                Connect(doc, and, output);
+                Connect(doc, input, and);
+                output.Model.ID = input.Model.ID;
+                editor.Click("VerifyModelToolStripMenuItem");
+                Assert.Equal(PlcMsgType.Warning, editor.Log.GetMessages().Last().MsgHeader.MsgType);
+                editor.Click("FixIDsToolStripMenuItem");
+                editor.Click("VerifyModelToolStripMenuItem");
+                Assert.Equal(PlcMsgType.Success, editor.Log.GetMessages().Last().MsgHeader.MsgType);
+
+                editor.Click("SortModel_ToolStripMenuItem");
+                Assert.Equal("Сортировка успешно завершена", editor.Log.GetMessages().Last().MsgHeader.TextHeader);
+                Assert.True(input.Model.ZOrder < and.Model.ZOrder && and.Model.ZOrder < output.Model.ZOrder);
+            }
+        }
+
+        static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        static void Handler(object owner, string name)
+        {
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { null, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void VariablesAreAddedSavedImportedSearchedAndBound()
+        {
+            string io = Temp(".io");
+            try
+            {
+                using (var editor = new Editor())
+                {
+                    var doc = editor.New(TypeFBDocument.FBV_Project, "Новый документ");
+                    var input = Place(editor, "Входы/выходы", "IN");
+                    var output = Place(editor, "Входы/выходы", "OUT");
+                    input.Model.Name = "Start";
+                    output.Model.Name = "Lamp";
+                    ((InOutBlock)output.Model).Address = 1;
+                    int count = doc.VariableStore.ListVariables.Count;
+
+                    // as openVariablesManager prepares the table, then its buttons
+                    var form = new VarEditTableForm();
+                    form.SetVariableStore(doc.VariableStore);
+                    form.InitServer(null);
+                    form.InitModel(doc.ModelHandler);
+                    Handler(form, "btnAddVar_Click");
+                    Handler(form, "btnAddFromModel_Click");
+                    Handler(form, "buttonOk_Click");
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    Assert.Equal(count + 3, doc.VariableStore.ListVariables.Count);
+                    ((VarTableControl)Field(form, "varTableControl")).SavePlcVariablesToFile(io);
+
+                    var other = new VarEditTableForm();
+                    other.SetVariableStore(new VariableStore());
+                    var table = (VarTableControl)Field(other, "varTableControl");
+                    table.OpenPlcVariablesFromFile(io, true);
+                    Assert.Equal(count + 3, table.GetListIOVars().Count);
+                    ((TextBox)Field(other, "textBoxSearch")).Text = "Lamp";
+                    Handler(other, "btSearch_Click");
+                    Assert.Equal("Lamp", table.GetSelectedIo().Single().Name);
+
+                    doc.GraphModelHandler.ChangeSelectStateBlock(input, true, false, true);
+                    editor.Call("showFormForCreateVar", input);
+                    var inOut = (InOutBlock)input.Model;
+                    Assert.True(inOut.BindToVar);
+                    Assert.Equal("@Start", inOut.Name);
+                    Assert.Contains(inOut, doc.VariableStore.Bind_VarToBlocks[doc.VariableStore.GetIoVarByName("Start").Id]);
+                }
+            }
+            finally
+            {
+                File.Delete(io);
+            }
+        }
+
+        [Fact]
+        public void SettingsAreAppliedAndTheLogAndServiceWindowsOpenFromTheMenu()
+        {
+            using (var editor = new Editor())
+            {
+                editor.Settings.PeriodUpdateTerminal = 500;
+                editor.Settings.AutoSave = false;
+                editor.Call("OnChangeSettings", null, EventArgs.Empty);
+                Assert.Equal(500, ((Timer)Field(editor, "timer_upd_info")).Interval);
+                Assert.False(((Timer)Field(editor, "timer_autosave")).Enabled);
+
+                editor.Log.AddLogMessage(PlcMsgSender.FBEditor, PlcMsgType.Error, "Проверка", "Первое", "", false);
+                editor.Click("LogToolStripMenuItem");
+                var logForm = Application.OpenForms.OfType<SoftPlcLoggerForm>().Single();
+                var rows = (ListView)Field(logForm, "listViewLog");
+                Assert.Equal(editor.Log.GetMessages().Count, rows.Items.Count);
+                editor.Log.AddLogMessage(PlcMsgSender.FBEditor, PlcMsgType.Info, "Проверка", "Второе", "", false);
+                Assert.Equal("Второе", rows.Items[rows.Items.Count - 1].SubItems[4].Text);
+                logForm.Close();
+
+                foreach (string item in new[] { "DeviceConfigToolStripMenuItem", "visualizationToolStripMenuItem", "testVisToolStripMenuItem1" })
+                    editor.Click(item);
+                var windows = Application.OpenForms.Cast<Form>().Where(f => f != editor && f.Visible).ToList();
+                Assert.Equal(new[] { "SoftPlcDeviceConfigForm", "TurnMachineVisualization", "SoftPlcTestVisualization" }, windows.Select(f => f.GetType().Name));
+                windows.ForEach(f => f.Close());
             }
         }
     }
