@@ -915,13 +915,13 @@ namespace PcNcCommClient
 				// (если колличество байт < 0 - так же не нормально, но хрен его знает почему так бывает)
 				switch (error)
 				{
-					case SocketError.WouldBlock:
 					case SocketError.Success:
 						// все ок
 						break;
 					// A receive timeout is normal while the link is idle. It only ends the thread
 					// once the state has left Connected, which is how a disconnect in progress
-					// stops the loop.
+					// stops the loop. On Linux (Mono) the timeout of a blocking receive is reported as WouldBlock.
+					case SocketError.WouldBlock:
 					case SocketError.TimedOut:
 						// истёк таймаут, можно продолжать
 						if (ConnectState != ConnectStates.Connected)
