@@ -282,6 +282,10 @@ namespace FBEditor
             processName = Process.GetCurrentProcess().ProcessName;
 
             InitializeComponent();
+            // Mono does not turn a strip in the left panel vertical as .NET does, and lays the left
+            // panel from the container's top, under the tool strips that the form places there.
+            toolStripMenuBlocks.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
+            toolStripMenuBlocks.Padding = new Padding(0, toolStripFileWork.Height, 0, 0);
 
             listPlcObjectsControl = new ListPlcObjectsControl();
             splitContainer2.Panel1.Controls.Add(listPlcObjectsControl);
