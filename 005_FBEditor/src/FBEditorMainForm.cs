@@ -16,6 +16,7 @@ using System.ComponentModel;
 
 using System.Drawing;
 using SoftPlcVisualizationTurningMachine;
+using FBEditor.Plc_Load_Actions;
 
 namespace FBEditor
 {
@@ -281,6 +282,10 @@ namespace FBEditor
             processName = Process.GetCurrentProcess().ProcessName;
 
             InitializeComponent();
+            // Mono does not turn a strip in the left panel vertical as .NET does, and lays the left
+            // panel from the container's top, under the tool strips that the form places there.
+            toolStripMenuBlocks.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
+            toolStripMenuBlocks.Padding = new Padding(0, toolStripFileWork.Height, 0, 0);
 
             listPlcObjectsControl = new ListPlcObjectsControl();
             splitContainer2.Panel1.Controls.Add(listPlcObjectsControl);
@@ -417,13 +422,14 @@ namespace FBEditor
         public virtual void NewDocumentInNewPage(ref FBViewerControl fbDocument)
         {
             int tabCount = tabControlDocuments.TabPages.Count;
-            tabControlDocuments.TabPages.Add(tabCount.ToString(), "");
             fbDocument.ViewerSettings = fbSettings.ViewerSettings;
             fbDocument.Name = EditorCommon.NameOfFbViewer;
-            fbDocument.Parent = tabControlDocuments.TabPages[tabCount];
             fbDocument.ContextMenuStrip = contextMenuViewer;
+            // On Mono the first page added is selected at once, so the editor is listed and the
+            // page carries its code before the page is added.
             listPlcEditors.Add(fbDocument);
-            tabControlDocuments.TabPages[tabCount].Tag = fbDocument.UniqueModelCode;
+            tabControlDocuments.TabPages.Add(new TabPage { Name = tabCount.ToString(), Tag = fbDocument.UniqueModelCode });
+            fbDocument.Parent = tabControlDocuments.TabPages[tabCount];
             fbDocument.Dock = DockStyle.Fill;
             tabControlDocuments.SelectedIndex = tabCount;
 
@@ -503,6 +509,12 @@ namespace FBEditor
             if (tabControlDocuments.TabPages.Count == 0)
             {
                 updateMainMenu();
+                updateMainText();
+            }
+            else if (activeDocument == null)
+            {
+                // Mono may leave the index on the next page without raising the change.
+                changeActiveFbDocument();
                 updateMainText();
             }
 
