@@ -215,7 +215,7 @@ namespace WinNcTestApp
         public override ErrorCodes InitControl(AbstractServer server, bool activate)
         {
             ErrorCodes ret = base.InitControl(server, activate);
-            if (ret != ErrorCodes.OK)
+            if (ret != ErrorCodes.NoError)
                 return ret;
 
             // Eight buttons, matching the 1 to 8 range accepted by the click handler.
@@ -227,7 +227,7 @@ namespace WinNcTestApp
 
                 if (_Server.MachParams != null)
                 {
-                    _Server.MachParams.OnUpdate += new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
                     // Records the subscription, so teardown removes only what was added.
                     _areMPwatched = true;
                 }
@@ -241,7 +241,7 @@ namespace WinNcTestApp
             }
             catch { }
             UpdateData();
-            return ErrorCodes.OK;
+            return ErrorCodes.NoError;
         }
 
         protected override void InternalSetChannel(AbstractChannel channel)
@@ -283,7 +283,7 @@ namespace WinNcTestApp
             if (args.state == ConnectStates.Connected)
                 if (_Server.MachParams != null)
                 {
-                    _Server.MachParams.OnUpdate += new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
                     _areMPwatched = true;
                 }
             UpdateData();
@@ -298,7 +298,7 @@ namespace WinNcTestApp
                 dataGridView1.CellContentClick -= new DataGridViewCellEventHandler(dataGridView1_CellContentClick);
                 dataGridView1.CellValueChanged -= new DataGridViewCellEventHandler(dataGridView1_CellValueChanged);
                 if (_Server.MachParams != null && _areMPwatched)
-                    _Server.MachParams.OnUpdate -= new EventHandler<EventArgs>(MachParams_OnUpdate);
+                    _Server.MachParams.OnUpdate -= new EventHandler(MachParams_OnUpdate);
 
                 if (_Server != null)
                     _Server.ChangeConnectState -= new OnChangeConnectState(_Server_ChangeConnectState);
