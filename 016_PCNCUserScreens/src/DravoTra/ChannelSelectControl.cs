@@ -86,7 +86,7 @@ namespace DravoTra
         /// </summary>
         public void DoSelectChannel()
         {
-            if (_grid.CurrentRow == null)
+            if (_grid.CurrentRow == null || _grid.CurrentRow.Tag == null)
                 return;
             _ScreenManager.ActiveChannel = (AbstractChannel)_grid.CurrentRow.Tag;
             UpdateChannelsInfo();
@@ -110,9 +110,10 @@ namespace DravoTra
         {
             get
             {
-                if (_grid.CurrentRow == null || _Server == null || _Server.MachParams == null || !_Server.MachParams.AreDataValid)
+                AbstractChannel ch = _grid.CurrentRow == null ? null : _grid.CurrentRow.Tag as AbstractChannel;
+                if (ch == null || _Server == null || _Server.MachParams == null || !_Server.MachParams.AreDataValid)
                     return null;
-                int index = ((AbstractChannel)_grid.CurrentRow.Tag).Number - 1;
+                int index = ch.Number - 1;
                 var channels = _Server.MachParams.DataHolder.Channels;
                 return index >= 0 && index < channels.Count ? channels[index] : null;
             }
