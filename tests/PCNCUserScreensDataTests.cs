@@ -1,0 +1,179 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using DravoTra;
+using EvvaVo;
+using PcNcCommClient;
+using PcNcTerminalCommon;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The terminal's data screens (tools, zero offsets, machine parameters, ...), each opened by
+    /// ScreenManager by its type name on the terminal connected to the kernel stand-in, and
+    /// driven through its own panel-button handlers. What a screen sends is read back from the
+    /// stand-in through a second client.
+    /// </summary>
+    [Collection("Kernel")]
+    public class PCNCUserScreensDataTests
+    {
+        readonly KernelFixture kernel;
+
+        public PCNCUserScreensDataTests(KernelFixture kernel)
+        {
+            this.kernel = kernel;
+        }
+
+        static FPanelControl fPanel;
+
+        /// <summary>
+        /// The screen manager set up on a main form as PCNCMainForm does (once for the run), and
+        /// the terminal connected to the stand-in through ConnectionManager.
+        /// </summary>
+        static ScreenManager Connect()
+        {
+            ScreenManager screens = Singleton<ScreenManager>.Instance;
+            if (fPanel == null)
+            {
+                BaseNcForm form = new BaseNcForm();
+                Panel panel = new Panel();
+                form.Controls.Add(panel);
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
+                fPanel = new FPanelControl(8);
+                screens.Init(form, panel, fPanel, new MPanelControl(8), new SPanelControl(8),
+                    Singleton<SettingsContainer>.Instance, null, new MessagesControl(), null, null);
+            }
+            ConnectionManager connection = Singleton<ConnectionManager>.Instance;
+            connection.AutoReconnect = false;
+            Singleton<SettingsContainer>.Instance.MachineSettings.RemoteKernel = true;
+            Singleton<SettingsContainer>.Instance.MachineSettings.NcIpAddress = KernelFixture.Host;
+            Assert.True(connection.ConnectSync());
+            Assert.NotNull(screens.Server);
+            return screens;
+        }
+
+        static T Open<T>(ScreenManager screens, string name) where T : BaseUserScreen
+        {
+            Type type = typeof(PCNCUserScreens.ToolsScreen).Assembly.GetType("PCNCUserScreens." + name);
+            return (T)screens.NewStandardScreen(type);
+        }
+
+        static void Press(BaseUserScreen screen, int index)
+        {
+            screen.OnFPanelButtonClicked(fPanel.Buttons[index]);
+        }
+
+        static void Done(ScreenManager screens)
+        {
+            screens.GoToStartScreen();
+            Singleton<ConnectionManager>.Instance.Disconnect();
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.ElapsedMilliseconds < 10000)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(done());
+        }
+
+        static T Find<T>(Control c) where T : Control
+        {
+            foreach (Control child in c.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void ToolsScreenSendsTheEditedToolTable()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen");
+                ToolsControl tools = Find<ToolsControl>(screen);
+                ToolTableHandler handler = tools.ToolTableHandler;
+                Assert.NotNull(handler);
+                short number = (short)(handler._ToolTable.Tools[5].tool_number + 17);
+                handler._ToolTable.Tools[5].tool_number = number;
+                handler._ToolTable.Tools[5].cutting_edge_count = 3;
+                Press(screen, 0);       // Применить
+
+                ToolTableData read = new ToolTableData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(read.GetTool(5, ref tool));
+                Assert.Equal(number, tool.tool_number);
+                Assert.Equal(3, tool.cutting_edge_count);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void ZeroPointsOffsetScreenSendsTheEditedOffset()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<PCNCUserScreens.ZeroPointsOffsetScreen>(screens, "ZeroPointsOffsetScreen");
+                ZeroPointsOffsetControl zero = Find<ZeroPointsOffsetControl>(screen);
+                DataGridView offsets = DravoTraTests.Grid(zero, "dataGridViewOffset");
+                DravoTraTests.Type(offsets, 2, 1, "12.5");      // G55, Z
+                Press(screen, 0);       // Применить
+
+                var read = new ZeroShiftData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                Assert.Equal(12.5, read.ZeroShiftTable.wcs_zs_tables[1 * 32].axe_values[(int)HardwareAxisLabels.Z_AXIS].value);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void MachParamScreenAppliesTheEditedParameter()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                WaitFor(() => screens.Server.MachParams != null && screens.Server.MachParams.AreDataValid);
+                var screen = Open<PCNCUserScreens.MachParamScreen>(screens, "MachParamScreen");
+                MachParamControl control = Find<MachParamControl>(screen);
+                bool value = !screens.Server.MachParams.DataHolder.Global.JogAfterStopOnly;
+                screens.Server.MachParams.DataHolder.Global.JogAfterStopOnly = value;
+                control.InvalidateParams();
+                Assert.True(control.IsModified);
+                Press(screen, 0);       // Применить
+                Assert.False(control.IsModified);
+
+                var read = new MachParamData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.Update());
+                Assert.Equal(value, read.DataHolder.Global.JogAfterStopOnly);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+    }
+}
