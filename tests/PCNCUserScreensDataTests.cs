@@ -175,5 +175,36 @@ namespace Tests
                 Done(screens);
             }
         }
+            [Fact]
+        public void BatchSettingsScreenExportsTheSettingsAndSendsThemBack()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".allsetbin");
+            string name = NativeFileNames.CompensationsFile.ToString();
+            try
+            {
+                byte[] saved = { 1, 2, 3, 4, 5 };
+                Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.WriteNativeFile(reader, name, saved, false));
+                var screen = Open<PCNCUserScreens.BatchSettingsScreen>(screens, "BatchSettingsScreen");
+                BatchSettingsControl batch = Find<BatchSettingsControl>(screen);
+                Press(screen, 3);       // Загрузить из ЧПУ
+                // Buttons 1 and 2 ask for the file in a dialog, then call these.
+                batch.SaveFile(file);
+                Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.WriteNativeFile(reader, name, new byte[] { 9 }, false));
+                batch.LoadFile(file);
+                Press(screen, 4);       // Отправить в ЧПУ
+
+                byte[] back;
+                Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.ReadNativeFile(reader, name, out back));
+                Assert.Equal(saved, back);
+            }
+            finally
+            {
+                File.Delete(file);
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
     }
 }
