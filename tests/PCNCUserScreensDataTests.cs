@@ -125,6 +125,36 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolEditScreenSendsTheToolWithTheAddedEdge()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var list = Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen");
+                ToolTableHandler handler = Find<ToolsControl>(list).ToolTableHandler;
+                int edges = handler._ToolTable.Tools[7].cutting_edge_count;
+                Assert.True(edges < 4);
+                // As the tools screen's F6 opens it for the selected tool.
+                var screen = new PCNCUserScreens.ToolEditScreen(screens.Server, ref handler, 7, 0, false);
+                screens.NewScreen(screen);
+                Press(screen, 2);       // Добавить кромку
+                Press(screen, 0);       // Применить
+
+                ToolTableData read = new ToolTableData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(read.GetTool(7, ref tool));
+                Assert.Equal(edges + 1, tool.cutting_edge_count);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void ZeroPointsOffsetScreenSendsTheEditedOffset()
         {
             ScreenManager screens = Connect();
