@@ -27,7 +27,7 @@ namespace Tests
         /// The terminal's start: one main form (kept for the whole run) with its screen panel, and
         /// the screen manager set up on it before any connection, as PCNCMainForm does.
         /// </summary>
-        static ScreenManager InitScreens()
+        internal static ScreenManager InitScreens()
         {
             ScreenManager screens = Singleton<ScreenManager>.Instance;
             if (mainForm == null)
@@ -36,9 +36,12 @@ namespace Tests
                 mainForm = new BaseNcForm();
                 Panel panel = new Panel();
                 mainForm.Controls.Add(panel);
+                DravoTra.StatusBarControl bar = new DravoTra.StatusBarControl();
+                mainForm.Controls.Add(bar);
+                bar.SettingsContainer = Singleton<SettingsContainer>.Instance;
                 Assert.NotEqual(System.IntPtr.Zero, mainForm.Handle);
                 screens.Init(mainForm, panel, new FPanelControl(8), new MPanelControl(8), new SPanelControl(8),
-                    Singleton<SettingsContainer>.Instance, null, new MessagesControl(), null, null);
+                    Singleton<SettingsContainer>.Instance, null, new MessagesControl(), bar, bar);
             }
             return screens;
         }

@@ -70,7 +70,7 @@ namespace PCNCUserScreens
         /// </summary>
         private void NcFileManagerControl1_FileSelected(object sender, SelectedFileEventArgs e)
         {
-            if (_ScreenManager.ActiveChannel.State != ChannelStates.Ready || _ScreenManager.ActiveChannel.Mode != ChannelModes.MDI
+            if (_ScreenManager.ActiveChannel.State != ChannelStates.Ready || _ScreenManager.ActiveChannel.Mode != ChannelModes.Auto
                 || !ncFileManagerControl1.CanSelectFile())
             {
                 return;
@@ -137,7 +137,7 @@ namespace PCNCUserScreens
             {
                 FileSystemHelpers.IsFileAccessAllowedForUser((directory != null && directory.IsCyclesDirectory) || fd == null ? directory : fd);
 
-                fPanel.Buttons[0].ButtonEnabled = _ScreenManager.ActiveChannel.State == ChannelStates.Ready && _ScreenManager.ActiveChannel.Mode == ChannelModes.MDI
+                fPanel.Buttons[0].ButtonEnabled = _ScreenManager.ActiveChannel.State == ChannelStates.Ready && _ScreenManager.ActiveChannel.Mode == ChannelModes.Auto
                         && ncFileManagerControl1.CanSelectFile();
                 fPanel.Buttons[1].ButtonEnabled =ncFileManagerControl1.CanSelectFile();
                 fPanel.Buttons[2].ButtonEnabled = ncFileManagerControl1.CanModifyCurrentDirectory();

@@ -436,7 +436,7 @@ namespace WinNc
 		#region Channels and axes
 
 		/// <summary>
-		/// Channels start Ready in Jog mode. Reset makes a channel Ready, start makes it Run, stop
+		/// Channels start Ready in Jog mode. Reset makes a channel Ready, a selected program ReadyForStart, start makes it Run, stop
 		/// makes it Paused; a new state or mode goes out as an async packet.
 		/// </summary>
 		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
@@ -455,6 +455,10 @@ namespace WinNc
 					break;
 				case NcChannelRequestType.ChanReset:
 					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Ready);
+					break;
+				case NcChannelRequestType.ChanProgSelect:
+					if (kind == NcRequestKind.SetData)
+						SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.ReadyForStart);
 					break;
 				case NcChannelRequestType.ChanProcStart:
 					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Run);

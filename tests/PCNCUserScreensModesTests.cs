@@ -1,0 +1,168 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using EvvaVo;
+using PCNCUserScreens;
+using PcNcTerminalCommon;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The terminal's mode screens, opened by name as the screen manager does, on the terminal
+    /// connected to the kernel stand-in; each job runs through the screen's own button handlers.
+    /// </summary>
+    [Collection("Kernel")]
+    public class PCNCUserScreensModesTests
+    {
+        readonly KernelFixture kernel;
+
+        public PCNCUserScreensModesTests(KernelFixture kernel)
+        {
+            this.kernel = kernel;
+        }
+
+        /// <summary>
+        /// The F-panel button with the given index, as the panel hands it to the screen.
+        /// </summary>
+        static readonly FPanelControl fPanel = new FPanelControl(8);
+
+        static IPCNCButton F(int index)
+        {
+            return fPanel.Buttons[index];
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(sw.ElapsedMilliseconds < 10000, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        static T Find<T>(Control c) where T : Control
+        {
+            foreach (Control child in c.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Runs a job with the terminal connected (ConnectionManager, as PCNCMainForm does) and a
+        /// fresh screen of the given name; the screen manager's active channel is channel 1.
+        /// </summary>
+        static void WithScreen<T>(string name, Action<ScreenManager, T> job) where T : BaseUserScreen
+        {
+            ScreenManager screens = PcNcTerminalCommonTests.InitScreens();
+            // The terminal's main window is on screen.
+            screens.MainForm.Show();
+            ConnectionManager connection = Singleton<ConnectionManager>.Instance;
+            connection.AutoReconnect = false;
+            MachineSettings machine = Singleton<SettingsContainer>.Instance.MachineSettings;
+            machine.RemoteKernel = true;
+            machine.NcIpAddress = KernelFixture.Host;
+            try
+            {
+                Assert.True(connection.ConnectSync());
+                Type type = typeof(MDIModeScreen).Assembly.GetType(name);
+                T screen = (T)screens.NewStandardScreen(type);
+                Assert.Same(screen, screens.ActiveScreen);
+                job(screens, screen);
+            }
+            finally
+            {
+                screens.GoToStartScreen();
+                screens.ClearPersistentScreens();
+                connection.Disconnect();
+            }
+        }
+
+        static void SetMode(ScreenManager screens, ChannelModes mode)
+        {
+            if (screens.ActiveChannel.Mode == mode)
+                return;
+            Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.ChangeMode, mode));
+            WaitFor(() => screens.ActiveChannel.Mode == mode);
+        }
+
+        /// <summary>
+        /// An NC program written into the kernel, and its entry in the kernel's file tree.
+        /// </summary>
+        FileData NcFile(ScreenManager screens, string shortName, string text)
+        {
+            string name = PcNcConstants.RootDirName_C + "/" + shortName;
+            Assert.Equal(ErrorCodes.NoError, screens.Server.FileManager.WriteNcFile(name, text));
+            FileData fd = null;
+            WaitFor(() => screens.Server.FileManager.FindNcFile(name, out fd) == ErrorCodes.NoError && fd != null);
+            return fd;
+        }
+
+        [Fact]
+        public void MdiBlockTypedOnTheScreenIsSentToTheChannel()
+        {
+            WithScreen<MDIModeScreen>("PCNCUserScreens.MDIModeScreen", (screens, mdi) =>
+            {
+                SetMode(screens, ChannelModes.MDI);
+                mdi.MdiStrings = new System.Collections.Generic.List<string> { "G0 X12.5" };
+                ((MDIMode_GOST)mdi.ActiveView).OnMDIShowView();
+                mdi.OnFPanelButtonClicked(F(0));
+                string back;
+                Assert.Equal(ErrorCodes.NoError, ((PcNcCommClient.AbstractCommClient)screens.Server).GetChannelMdiString(1, out back));
+                Assert.Equal("G0 X12.5", back.TrimEnd());
+            });
+        }
+
+        [Fact]
+        public void AutoModeSelectsAProgramFromTheFileScreenAndStarts()
+        {
+            WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
+            {
+                FileData fd = NcFile(screens, "AutoTest.mpf", "G0 X1\r\nM30\r\n");
+                // Программа is chosen in Auto with the channel ready.
+                SetMode(screens, ChannelModes.Auto);
+                auto.OnFPanelButtonClicked(F(0));
+                FileScreen files = Assert.IsType<FileScreen>(screens.ActiveScreen);
+                DravoTra.NcFileManagerControl manager = Find<DravoTra.NcFileManagerControl>(files);
+                manager.SelectFileRowIfCan(fd);
+                files.OnFPanelButtonClicked(F(0));
+                // The file screen hands the file to the auto screen and goes back to it.
+                Assert.Same(auto, screens.ActiveScreen);
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.Run);
+            });
+        }
+
+        [Fact]
+        public void FileScreenListsTheKernelFilesAndOpensOneInTheEditor()
+        {
+            WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>
+            {
+                FileData fd = NcFile(screens, "FileScreenTest.mpf", "G0 X0\r\nM30\r\n");
+                DravoTra.NcFileManagerControl manager = Find<DravoTra.NcFileManagerControl>(files);
+                manager.SelectFileRowIfCan(fd);
+                Assert.Equal("FileScreenTest.mpf", Assert.Single(manager.GetSelectedFiles()).ShortFileName);
+                Assert.True(manager.CanDelete());
+
+                // Редактор: the editor screen opens the file; the operator edits and saves it.
+                files.OnFPanelButtonClicked(F(1));
+                EditorScreen editor = Assert.IsType<EditorScreen>(screens.ActiveScreen);
+                RichTextBox area = Find<RichTextBox>(editor);
+                WaitFor(() => area.Text.Contains("M30"));
+                area.Select(area.Text.IndexOf("X0") + 1, 1);
+                area.SelectedText = "15";
+                editor.OnFPanelButtonClicked(F(5));
+                WaitFor(() => File.ReadAllText(Path.Combine(kernel.NcRoot, "FileScreenTest.mpf")) == "G0 X15\r\nM30");
+            });
+        }
+    }
+}
