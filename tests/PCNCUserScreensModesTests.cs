@@ -28,6 +28,7 @@ namespace Tests
         /// The F-panel button with the given index, as the panel hands it to the screen.
         /// </summary>
         static readonly FPanelControl fPanel = new FPanelControl(8);
+        static readonly SPanelControl sPanel = new SPanelControl(8);
 
         static IPCNCButton F(int index)
         {
@@ -162,6 +163,44 @@ namespace Tests
                 area.SelectedText = "15";
                 editor.OnFPanelButtonClicked(F(5));
                 WaitFor(() => File.ReadAllText(Path.Combine(kernel.NcRoot, "FileScreenTest.mpf")) == "G0 X15\r\nM30");
+            });
+        }
+
+        [Fact]
+        public void ServiceScreenLogsInWithAPasswordTheKernelKnows()
+        {
+            WithScreen<ServiceScreen>("PCNCUserScreens.ServiceScreen", (screens, service) =>
+            {
+                // The kernel knows a Programmer password, as MD5 over its UTF-16 bytes.
+                byte[] hash = new System.Security.Cryptography.MD5CryptoServiceProvider().ComputeHash(System.Text.Encoding.Unicode.GetBytes("Программист"));
+                Assert.Equal(ErrorCodes.NoError, ((PcNcCommClient.AbstractCommClient)screens.Server).ChangePassword(hash, 3));
+
+                // The password screen waits in its own loop: the operator types there and presses
+                // OK; if it never shows, the connection is dropped, which ends the wait.
+                Stopwatch sw = Stopwatch.StartNew();
+                System.Windows.Forms.Timer operatorHand = new System.Windows.Forms.Timer { Interval = 50 };
+                operatorHand.Tick += (s, e) =>
+                {
+                    UMPasswordValueScreen dialog = screens.ActiveScreen as UMPasswordValueScreen;
+                    if (dialog != null)
+                    {
+                        operatorHand.Stop();
+                        Find<TextBox>(dialog).Text = "Программист";
+                        dialog.OnFPanelButtonClicked(F(0));
+                    }
+                    else if (sw.ElapsedMilliseconds > 10000)
+                    {
+                        operatorHand.Stop();
+                        Singleton<ConnectionManager>.Instance.Disconnect();
+                    }
+                };
+                operatorHand.Start();
+                service.OnSPanelButtonClicked(sPanel.Buttons[0]);
+                operatorHand.Dispose();
+                Assert.Equal(NcUserLevel.Programmer, Singleton<ConnectionManager>.Instance.userManager.CurrentLevel);
+
+                service.OnSPanelButtonClicked(sPanel.Buttons[1]);
+                Assert.Equal(NcUserLevel.Spectator, Singleton<ConnectionManager>.Instance.userManager.CurrentLevel);
             });
         }
     }
