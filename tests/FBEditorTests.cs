@@ -328,9 +328,10 @@ namespace Tests
                 Assert.Equal("Второе", rows.Items[rows.Items.Count - 1].SubItems[4].Text);
                 logForm.Close();
 
+                var before = Application.OpenForms.Cast<Form>().ToList();
                 foreach (string item in new[] { "DeviceConfigToolStripMenuItem", "visualizationToolStripMenuItem", "testVisToolStripMenuItem1" })
                     editor.Click(item);
-                var windows = Application.OpenForms.Cast<Form>().Where(f => f != editor && f.Visible).ToList();
+                var windows = Application.OpenForms.Cast<Form>().Where(f => f != editor && f.Visible && !before.Contains(f)).ToList();
                 Assert.Equal(new[] { "SoftPlcDeviceConfigForm", "TurnMachineVisualization", "SoftPlcTestVisualization" }, windows.Select(f => f.GetType().Name));
                 windows.ForEach(f => f.Close());
             }

@@ -35,17 +35,8 @@ namespace Tests
         /// </summary>
         static ScreenManager Connect()
         {
-            ScreenManager screens = Singleton<ScreenManager>.Instance;
-            if (fPanel == null)
-            {
-                BaseNcForm form = new BaseNcForm();
-                Panel panel = new Panel();
-                form.Controls.Add(panel);
-                Assert.NotEqual(IntPtr.Zero, form.Handle);
-                fPanel = new FPanelControl(8);
-                screens.Init(form, panel, fPanel, new MPanelControl(8), new SPanelControl(8),
-                    Singleton<SettingsContainer>.Instance, null, new MessagesControl(), null, null);
-            }
+            ScreenManager screens = PcNcTerminalCommonTests.InitScreens();
+            fPanel = PcNcTerminalCommonTests.FPanel;
             ConnectionManager connection = Singleton<ConnectionManager>.Instance;
             connection.AutoReconnect = false;
             Singleton<SettingsContainer>.Instance.MachineSettings.RemoteKernel = true;

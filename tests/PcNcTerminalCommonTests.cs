@@ -27,6 +27,8 @@ namespace Tests
         /// The terminal's start: one main form (kept for the whole run) with its screen panel, and
         /// the screen manager set up on it before any connection, as PCNCMainForm does.
         /// </summary>
+        internal static FPanelControl FPanel;
+
         internal static ScreenManager InitScreens()
         {
             ScreenManager screens = Singleton<ScreenManager>.Instance;
@@ -40,7 +42,8 @@ namespace Tests
                 mainForm.Controls.Add(bar);
                 bar.SettingsContainer = Singleton<SettingsContainer>.Instance;
                 Assert.NotEqual(System.IntPtr.Zero, mainForm.Handle);
-                screens.Init(mainForm, panel, new FPanelControl(8), new MPanelControl(8), new SPanelControl(8),
+                FPanel = new FPanelControl(8);
+                screens.Init(mainForm, panel, FPanel, new MPanelControl(8), new SPanelControl(8),
                     Singleton<SettingsContainer>.Instance, null, new MessagesControl(), bar, bar);
             }
             return screens;
