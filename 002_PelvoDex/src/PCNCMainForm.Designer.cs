@@ -84,7 +84,7 @@ namespace PelvoDex
             this.messagesControl1.ControlFontLargeSize = 1.25F;
             this.messagesControl1.ControlFontSmallSize = 0.75F;
             this.messagesControl1.ControlForeColor = System.Drawing.SystemColors.ControlText;
-            this.messagesControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.Normal;
+            this.messagesControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.NormalSize;
             this.messagesControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.messagesControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.messagesControl1.ForeColor = System.Drawing.SystemColors.ControlText;
