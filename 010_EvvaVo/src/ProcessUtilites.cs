@@ -191,7 +191,7 @@ namespace EvvaVo {
 			if ( !TextUtilites.GetAppFileName( out strDir, out string appShortFileName ) ) {
 				return false;
 			}
-			strFullFileName = strDir + "\\" + procName;
+			strFullFileName = Path.Combine( strDir, procName );
 			return true;
 		}
 
