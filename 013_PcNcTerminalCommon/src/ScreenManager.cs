@@ -2275,8 +2275,8 @@ namespace PcNcTerminalCommon
 
 				try
 				{
-					if (!Directory.Exists("Settings"))
-						Directory.CreateDirectory("Settings");
+					if (!Directory.Exists(Path.GetDirectoryName(SettingsFile)))
+						Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
 
 					using (FileStream resFileStream = new FileStream(SettingsFile, FileMode.Create))
 					{
