@@ -34,8 +34,6 @@ namespace Tests
         class Editor : NCCodeEditorLite
         {
             public void Search(SearchParameters p) { _s_params = p; }
-            // The program's owners detach a dropped editor from Application.Idle; do the same on dispose.
-            protected override void Dispose(bool disposing) { DettachFromOnIdleInternal(); base.Dispose(disposing); }
         }
 
         static Editor Open(Form form)

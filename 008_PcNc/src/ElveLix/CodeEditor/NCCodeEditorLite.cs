@@ -286,6 +286,8 @@ namespace PcNc.CodeEditor
 
         protected override void Dispose(bool disposing)
         {
+            // A disposed editor leaves Application.Idle, which it joined when given text.
+            DettachFromOnIdleInternal();
             if (disposing && (components != null))
             {
                 components.Dispose();
