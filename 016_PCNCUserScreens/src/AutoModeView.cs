@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Media;
 using DravoTra;
 using PcNcTerminalCommon;
-using PcNcGraphPlotter;
+using GraphPlotter;
 using PCNCUserScreens.Properties;
 using EvvaVo;
 
@@ -25,7 +25,7 @@ namespace PCNCUserScreens
 		    base.InitControl(server, activate);
 		    _ParentScreen = parentScreen;
 
-		    return ErrorCodes.INTC_NONE;
+		    return ErrorCodes.NoError;
 		}
 
 		public virtual void SetUserZeroOffset()

@@ -155,7 +155,7 @@ namespace PCNCUserScreens
             // The channel's workpiece parameters overwrite the local settings each time the screen
             // is shown. They also become the baseline for the version checks in the watching
             // timer.
-            if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out m_WParams) == ErrorCodes.Success)
+            if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out m_WParams) == ErrorCodes.NoError)
             {
                 UpdateWPSettings(m_WParams);
                 SetDefaultCameraOri(m_Settings.CuttingMode);
@@ -314,7 +314,7 @@ namespace PCNCUserScreens
                 fPanel.Buttons[4].ButtonText = "";
 
                 fPanel.Buttons[5].ButtonText = "Демо\nрежим";
-                fPanel.Buttons[5].ButtonType = PCNCButtonType.OnOff;
+                fPanel.Buttons[5].ButtonType = PCNCButtonType.Checkbox;
                 fPanel.Buttons[5].Checked = modelView.DemoMode;
                 // Demo mode can only be switched in milling; the other modes clear it when the
                 // camera is set.
@@ -325,11 +325,11 @@ namespace PCNCUserScreens
             }
             else
             {
-                ChannelModes chanMode = ChannelModes.ModeManual;
+                ChannelModes chanMode = ChannelModes.Manual;
                 if (_ScreenManager.ActiveChannel != null) chanMode = _ScreenManager.ActiveChannel.Mode;
 
                 fPanel.Buttons[0].ButtonText = _Resources.GetString("SelectProgram");
-                fPanel.Buttons[0].ButtonEnabled = !m_bCycleActive && chanMode == ChannelModes.ModeAuto;
+                fPanel.Buttons[0].ButtonEnabled = !m_bCycleActive && chanMode == ChannelModes.Auto;
 
                 fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Возврат";
 
@@ -340,7 +340,7 @@ namespace PCNCUserScreens
                 fPanel.Buttons[2].ButtonEnabled = !m_bCycleActive && !m_bSaveLoadInProgress;
 
                 fPanel.Buttons[3].ButtonText = "Установить\nзаготовку...";
-                fPanel.Buttons[3].ButtonType = PCNCButtonType.Normal;
+                fPanel.Buttons[3].ButtonType = PCNCButtonType.Button;
                 fPanel.Buttons[3].ButtonEnabled = !m_bCycleActive && !m_bSaveLoadInProgress;
 
                 fPanel.Buttons[4].ButtonText = "Параметры\nсимуляции...";
@@ -366,10 +366,10 @@ namespace PCNCUserScreens
                     break;
             }
 
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[1], StandartSKeys.S1, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[2], StandartSKeys.S2, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[3], StandartSKeys.S3, true);
-            ButtonHelpers.SetStandartSKey(sPanel.Buttons[4], StandartSKeys.S4, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[1], StandartSKeys.Up, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[2], StandartSKeys.Left, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[3], StandartSKeys.Right, true);
+            ButtonHelpers.SetStandartSKey(sPanel.Buttons[4], StandartSKeys.Down, true);
 
             sPanel.Buttons[5].ButtonText = "Сброс вида";
             sPanel.Buttons[6].ButtonText = m_bFullScreen ? "Стандартный\nвид" : "Полноэкранный\nвид";
@@ -379,7 +379,7 @@ namespace PCNCUserScreens
 
         private void LoadFile(FileData file)
         {
-            _ScreenManager.ActiveChannel.ExecuteCommand((ChannelCommandTypes)ApplicationCommands.CloseSendAndRun, (object)((NcFileInfo)file).FileName);
+            _ScreenManager.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, (object)((NcFileInfo)file).FileName);
         }
 
         public void ReceiveFile(FileData file)
@@ -1142,7 +1142,7 @@ namespace PCNCUserScreens
                 {
                     m_WatchingTimer.Enabled = false;
                     w_params = new WorkpieceParams_t();
-                    if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out w_params) != ErrorCodes.Success)
+                    if (_Server.NcFunctions.GetChannelWorkpieceParams(_ScreenManager.ActiveChannel.Number, out w_params) != ErrorCodes.NoError)
                     {
                         return;
                     }
@@ -1476,7 +1476,7 @@ namespace PCNCUserScreens
             }
 
             ToolParam_t tool = new ToolParam_t();
-            if (tool_edge_index >= 4 || !_Server.ToolTable.GetTool(tool_index, ref tool))
+            if (tool_edge_index >= 4 || !_Server.ToolTable.GetTool((int)tool_index, ref tool))
             {
                 p.tool_ready = false;
             }
@@ -1489,8 +1489,8 @@ namespace PCNCUserScreens
 
             NcChannelToolPosAndOriData data = new NcChannelToolPosAndOriData();
 
-            if (_Server.NcFunctions.GetChannelToolPosAndOriData(chan.Number, CoordinateSystemType.MachiningSystem, out data)
-                != ErrorCodes.Success)
+            if (_Server.NcFunctions.GetChannelToolPosAndOriData(chan.Number, CoordinateSystemType.MCS, out data)
+                != ErrorCodes.NoError)
             {
                 return false;
             }
@@ -1500,7 +1500,7 @@ namespace PCNCUserScreens
 
             // In turning mode a MillingLatheTool gets a fixed orientation (theta = pi/2) in place
             // of the programmed angles.
-            if (p.tool_ready && p.tool.tool_group == ToolGroupType.MillingLatheTool
+            if (p.tool_ready && p.tool.tool_group == ToolGroupType.MillingCutters
                 && m_Settings.CuttingMode == CuttingSimulationMode.Turning)
             {
                 OriAnglesF ori = new OriAnglesF(0.0f, (float)Math.PI / 2, 0.0f);
@@ -1842,7 +1842,7 @@ namespace PCNCUserScreens
             this.modelView.ControlFontLargeSize = 1.25F;
             this.modelView.ControlFontSmallSize = 0.75F;
             this.modelView.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.modelView.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.modelView.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.modelView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.modelView.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.modelView.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -1866,7 +1866,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.ControlFontLargeSize = 1.25F;
             this.channelAxisControl1.ControlFontSmallSize = 0.75F;
             this.channelAxisControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.channelAxisControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelAxisControl1.CurrentValueWidth = 0;
             this.channelAxisControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelAxisControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
@@ -1876,7 +1876,7 @@ namespace PCNCUserScreens
             this.channelAxisControl1.HeaderForeColor = System.Drawing.Color.Empty;
             this.channelAxisControl1.HeaderWidth = 0;
             this.channelAxisControl1.Icon = new PcNcTerminalCommon.Icons[32];
-            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.LittleAxisPositions;
+            this.channelAxisControl1.IconType = DravoTra.AxisCoordControlIconTypes.Axis;
             this.channelAxisControl1.Location = new System.Drawing.Point(0, 0);
             this.channelAxisControl1.MaxAxisNumber = 0;
             this.channelAxisControl1.Name = "channelAxisControl1";
@@ -1905,7 +1905,7 @@ namespace PCNCUserScreens
             this.programViewControl1.ControlFontLargeSize = 1.25F;
             this.programViewControl1.ControlFontSmallSize = 0.75F;
             this.programViewControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.programViewControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.programViewControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.programViewControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.programViewControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
@@ -1931,7 +1931,7 @@ namespace PCNCUserScreens
             this.channelSpindleControl1.ControlFontLargeSize = 1.25F;
             this.channelSpindleControl1.ControlFontSmallSize = 0.75F;
             this.channelSpindleControl1.ControlForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeFontSize;
+            this.channelSpindleControl1.CurrentCtrlFontSizeKind = PcNcTerminalCommon.FontSizeKind.LargeSize;
             this.channelSpindleControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.channelSpindleControl1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
             this.channelSpindleControl1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using EvvaVo.PCNCItem;
 using EvvaVo;
-using EvvaVo.PCNCItem.Interface;
 using PcNcTerminalCommon;
 using DravoTra;
 
@@ -22,7 +20,7 @@ namespace PCNCUserScreens
       InitializeComponent();
     }
 
-    private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.PART_COORD_SYSTEM;
+    private CoordinateSystemType _currentCoordinateSystem = CoordinateSystemType.WCS;
 
     public void SetUserZeroOffset()
     {
@@ -46,7 +44,7 @@ namespace PCNCUserScreens
       _ChildControls.Clear();
       _ChildControls.Add(graphicMotionControl);
 
-      return ErrorCodes.OK;
+      return ErrorCodes.NoError;
     }
 
     public void SetProgramViewCtrl(ProgramViewControl progCtrl)

@@ -11,6 +11,7 @@ namespace WinNc
 	/// its version, and a model that is loaded from the native model file (Ready), run, paused,
 	/// stopped (Ready again) and cleared (no configuration). It executes nothing; a loaded model counts as one object.
 	/// The device configuration is kept as it was sent and read back from there.
+	/// The model id, the PLC settings (7 bytes) and the object values are kept as a client sets them and read back.
 	/// </summary>
 	class SoftPlc
 	{
@@ -21,6 +22,9 @@ namespace WinNc
 
 		readonly NcFiles files;
 		SoftPlcStates state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+		byte[] modelId = new byte[8];
+		byte[] settings = { 9, 0, 0, 0, 0, 1, 0 };
+		byte[] values = new byte[4];
 		/// <summary>
 		/// The device configuration as it was sent (ReceiveCfgHeader, ReceiveDevice, ReceiveSlot:
 		/// the bytes after the op code), answered back as it was (SendCfgHeader, SendDevice,
@@ -93,6 +97,28 @@ namespace WinNc
 					break;
 				case SoftPlcOpCodes.ClearModel:
 					state = SoftPlcStates.SOFT_PLC_NO_CFG_C;
+					modelId = new byte[8];
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetModelId:
+					reply = modelId;
+					break;
+				case SoftPlcOpCodes.SetModelId:
+					modelId = rest.Take(8).ToArray();
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetSettings:
+					reply = settings;
+					break;
+				case SoftPlcOpCodes.SetSettings:
+					settings = rest.Take(settings.Length).ToArray();
+					reply = new byte[0];
+					break;
+				case SoftPlcOpCodes.GetSoftPlcValues:
+					reply = values;
+					break;
+				case SoftPlcOpCodes.SetSoftPlcValues:
+					values = rest;
 					reply = new byte[0];
 					break;
 				default:
