@@ -32,6 +32,7 @@ namespace Tests
             Assert.Equal(8, form.FPanel.Buttons.Length);
             Assert.Same(form.SettingsContainer, Singleton<ScreenManager>.Instance.SettingsContainer);
 
+            var open = Application.OpenForms.Cast<Form>().Where(f => !f.IsDisposed).ToList();
             timer.Start();
             form.Show();
             timer.Dispose();
@@ -41,6 +42,9 @@ namespace Tests
             Assert.EndsWith("\n\n" + fingerprint, text);
             Assert.Equal(fingerprint, Clipboard.GetText());
             Assert.True(form.IsDisposed);
+            // Nothing of the start past the check: no virtual panel, no window left open (mono keeps a form
+            // closed in Load in OpenForms, disposed).
+            Assert.Equal(open, Application.OpenForms.Cast<Form>().Where(f => !f.IsDisposed));
         }
 
         [Fact]

@@ -443,6 +443,10 @@ namespace PelvoDex
         {
             // TopMost and position are applied again once the window is visible. The controller
             // connection starts only after this.
+            // A form closed in Load (licence refused) has no Shown in WinForms; mono raises it all the same.
+            if (IsDisposed)
+                return;
+
             TopMost = Singleton<ScreenManager>.Instance.SettingsContainer.InterfaceSettings.TopMost;
 
             Singleton<ScreenManager>.Instance.PositionMainWindow();
