@@ -18,9 +18,21 @@ namespace Tests
             return FormType.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
-        static string Generate(Form form, string text, params Font[] wordFonts)
+        static void Handler(Form form, string name, object sender)
+        {
+            FormType.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new[] { sender, EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Types the text and gives each word in turn its font as a user does: the family from the
+        /// font box, then the size from the size box, then bold through its label where asked. The
+        /// text box repaints after every pick.
+        /// </summary>
+        static string Generate(Form form, string text, params (string family, string size, bool bold)[] wordFonts)
         {
             var box = (RichTextBox)Field(form, "textBox_StrLine");
+            var families = (ComboBox)Field(form, "comboBoxFont");
+            var sizes = (ComboBox)Field(form, "comboBoxFontSize");
             box.Text = text;
             int start = 0;
             foreach (var font in wordFonts)
@@ -28,7 +40,14 @@ namespace Tests
                 int end = text.IndexOf(' ', start);
                 if (end < 0) end = text.Length;
                 box.Select(start, end - start);
-                box.SelectionFont = font;
+                Handler(form, "textBox_StrLine_Click", box);
+                families.SelectedIndex = families.Items.IndexOf(font.family);
+                box.Refresh();
+                sizes.SelectedIndex = sizes.Items.IndexOf(font.size);
+                box.Refresh();
+                if (font.bold)
+                    Handler(form, "labelFont_Click", Field(form, "labelBold"));
+                box.Refresh();
                 start = end + 1;
             }
             FormType.GetMethod("toolStripButton_DrawGCode_Click", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -41,7 +60,11 @@ namespace Tests
         {
             using (var form = (Form)Activator.CreateInstance(FormType, true))
             {
-                string gcode = Generate(form, "Ab cd", new Font(FontFamily.GenericSansSerif, 14f), new Font(FontFamily.GenericSerif, 20f, FontStyle.Bold));
+                form.Show();
+                string gcode = Generate(form, "Ab cd", ("DejaVu Sans", "16", false), ("DejaVu Serif", "20", true));
+                var box = (RichTextBox)Field(form, "textBox_StrLine");
+                box.Select(3, 2);
+                Assert.Equal(("DejaVu Serif", 20f, FontStyle.Bold), (box.SelectionFont.Name, box.SelectionFont.Size, box.SelectionFont.Style));
                 // The form empties its outline after writing the program: rebuild it for the check.
                 FormType.GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
                 var path = (GraphicsPath)Field(form, "Path");

@@ -653,23 +653,21 @@ namespace FontToGcode
 
         private void SetFont(float size)
         {
-            using (FontFamily fontFamily = new FontFamily(
-                    comboBoxFont.GetItemText(comboBoxFont.Items[comboBoxFont.SelectedIndex])))
+            // The font and its family are not disposed here: the text box keeps drawing the
+            // selection with them and the outlines are built from them later.
+            FontFamily fontFamily = new FontFamily(
+                    comboBoxFont.GetItemText(comboBoxFont.Items[comboBoxFont.SelectedIndex]));
+            Font fT = new Font(fontFamily, size,
+                GetFontStyleBold() | GetFontStyleItalic() |
+                GetFontStyleUnderline() | GetFontStyleStrikeout());
+            // The font is applied, and the preview redrawn, only when text is selected.
+            // With no selection, nothing changes.
+            if (textBox_StrLine.SelectedText != "")
             {
-                using (Font fT = new Font(fontFamily, size,
-                    GetFontStyleBold() | GetFontStyleItalic() |
-                    GetFontStyleUnderline() | GetFontStyleStrikeout()))
-                {
-                    // The font is applied, and the preview redrawn, only when text is selected.
-                    // With no selection, nothing changes.
-                    if (textBox_StrLine.SelectedText != "")
-                    {
-                        textBox_StrLine.SelectionFont = fT;
-                        textBox_StrLine.Focus();
-                        Init();
-                        DrawText();
-                    }
-                }
+                textBox_StrLine.SelectionFont = fT;
+                textBox_StrLine.Focus();
+                Init();
+                DrawText();
             }
         }
 
