@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EvvaVo;
@@ -43,7 +44,7 @@ namespace Tests
         /// <summary>
         /// Pumps the form's messages (posted connects, async updates) until the condition holds.
         /// </summary>
-        static bool Until(Func<bool> condition, int timeoutMs = 10000)
+        internal static bool Until(Func<bool> condition, int timeoutMs = 10000)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!condition())
@@ -126,6 +127,108 @@ namespace Tests
             finally
             {
                 Handler(form, "button_feed_stop_Click");
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void MotionBlockButtonSetsAndClearsTheBlock()
+        {
+            Form1 form = Connected();
+            try
+            {
+                Handler(form, "button_MotionBlock_Click");
+                Assert.Equal(PlcMotionBlockReason.Blocked, Client(form).GetMotionBlockState());
+                Handler(form, "button_MotionBlock_Click");
+                Assert.Equal(PlcMotionBlockReason.PMBR_NoBlock, Client(form).GetMotionBlockState());
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void FileTransferTestPassesWithItsOfferedName()
+        {
+            Form1 form = Connected();
+            string answer = null;
+            // The result comes in a message box: under mono a modal form whose loop runs this timer.
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    answer = (string)Field(box, "msgbox_text");
+                    box.Close();
+                }
+            };
+            try
+            {
+                ((NumericUpDown)Field(form, "numericUpDown_TestFileSize")).Value = 0.1M;
+                timer.Start();
+                Handler(form, "button_auto_test_fs_1_Click");
+                Assert.EndsWith("данные совпадают", answer);
+            }
+            finally
+            {
+                timer.Dispose();
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// The CPLCM tab: the test control writes its drive command into the common PLC memory at the
+        /// reserved offset that the tab's refresh read, and the variables tree shows the channel.
+        /// </summary>
+        [Fact]
+        public void CplcmTabWritesTheDriveCommandAndShowsTheChannelVariables()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_var_cplcm");
+                object test = Field(form, "labCplmTestControl1");
+                ((ComboBox)Field(test, "comboBox_cmd")).SelectedIndex = 3;
+                ((TextBox)Field(test, "textBox_param_1")).Text = "7";
+                ((TextBox)Field(test, "textBox_param_2")).Text = "-8";
+                ((TextBox)Field(test, "textBox_param_3")).Text = "9";
+                Label line = (Label)Field(test, "label_text");
+                Assert.True(Until(() => line.Text != ""));
+                Handler(test, "button_set_Click");
+                uint at = ((CommonPlcMemInfoData)Field(test, "_common_plc_mem_info")).ReservedMemOffset;
+                byte[] data;
+                Assert.Equal(ErrorCodes.NoError, Client(form).NcFunctions.GetCommonPlcMemData(at, 13, out data));
+                Assert.Equal(new byte[] { 3, 7, 0, 0, 0, 0xF8, 0xFF, 0xFF, 0xFF, 9, 0, 0, 0 }, data);
+
+                TreeView vars = (TreeView)Field(Field(form, "varViewControl1"), "treeView_vars");
+                Assert.True(Until(() => vars.Nodes.Count == 1 && vars.Nodes[0].Text == "Канал 1"));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// The regulator of one drive on the drives' regulators tab follows its drive index (its
+        /// values wait for the drive driver, which the stand-in refuses).
+        /// </summary>
+        [Fact]
+        public void RegulatorsTabShowsTheChosenDrive()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_drives");
+                ((TabControl)Field(form, "tabControl_drives")).SelectedTab = (TabPage)Field(form, "tabPage_drives_reg");
+                object reg = Field(form, "oneRegSimpleControl1");
+                ((NumericUpDown)Field(reg, "numericUpDown_one_reg_drive_index")).Value = 1;
+                DataGridViewColumn column = (DataGridViewColumn)Field(reg, "_column_value");
+                Assert.True(Until(() => column.HeaderText.StartsWith("Привод 2")), column.HeaderText);
+            }
+            finally
+            {
                 form.Close();
             }
         }

@@ -101,6 +101,7 @@ namespace WinNcTestApp
 		private System.Windows.Forms.DataGridView dataGridView_Regulators;
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private LabRegControl labRegControl1;
+		private OneRegSimpleControl oneRegSimpleControl1;
 		private System.Windows.Forms.NumericUpDown numericUpDown_regulator_ampl;
 		private System.Windows.Forms.TextBox textBox_reg_text_value;
 		private System.Windows.Forms.Label label_unit;
@@ -249,6 +250,8 @@ namespace WinNcTestApp
 		private System.Windows.Forms.TabPage tabPage_var_cplcm;
 		private System.Windows.Forms.TreeView treeView_vars;
 		private CommonPlcMemControl commonPlcMemControl1;
+		private VarViewControl varViewControl1;
+		private LabCplmTestControl labCplmTestControl1;
 		private System.Windows.Forms.Timer timer_GUI_refresh;
 
 		/// <summary>
@@ -484,6 +487,9 @@ namespace WinNcTestApp
 			this.labRegControl1.Name = "labRegControl1";
 			this.labRegControl1.Size = new System.Drawing.Size(450, 380);
 			this.labRegControl1.RegulatorTypeChanged += new System.EventHandler<EvvaVo.ChangeRegulatorTypeEventData>(this.labRegControl1_RegulatorTypeChanged);
+			this.oneRegSimpleControl1 = new OneRegSimpleControl();
+			this.oneRegSimpleControl1.Name = "oneRegSimpleControl1";
+			this.oneRegSimpleControl1.Size = new System.Drawing.Size(416, 380);
 			this.numericUpDown_regulator_ampl = NewNumeric("numericUpDown_regulator_ampl", -1000000000, 1000000000, 0, 100);
 			this.numericUpDown_regulator_ampl.ValueChanged += new System.EventHandler(this.numericUpDown_regulator_ampl_ValueChanged);
 			this.textBox_reg_text_value = NewTextBox("textBox_reg_text_value", 100, 0, false);
@@ -500,7 +506,7 @@ namespace WinNcTestApp
 			this.button_show_regulators_form = NewButton("button_show_regulators_form", "Регуляторы...", new System.EventHandler(this.button_show_regulators_form_Click));
 			this.button_show_x = NewButton("button_show_x", "Осциллограф...", new System.EventHandler(this.button_show_x_Click));
 			AddFlow(this.tabPage_drives_reg, new System.Windows.Forms.Control[] {
-				this.comboBox_regulator_select_drive, this.comboBox_regulator_action_type, this.numericUpDown_regulator_ampl, this.textBox_reg_text_value, this.label_unit, this.checkBox_reg_autoset_ampl, NewLabel("", "Доп. время, мс", 90), this.numericUpDown_reg_add_time_ms, this.button_regulator_test_impulse, this.button_regulator_test_step, this.button_regulator_test_hz, this.button_regulator_0_vel, this.button_regulator_0_vel_all_drives, this.button_norm_drv_reg, this.button_show_regulators_form, this.button_show_x, this.dataGridView_Regulators, this.labRegControl1, this.pictureBox1 });
+				this.comboBox_regulator_select_drive, this.comboBox_regulator_action_type, this.numericUpDown_regulator_ampl, this.textBox_reg_text_value, this.label_unit, this.checkBox_reg_autoset_ampl, NewLabel("", "Доп. время, мс", 90), this.numericUpDown_reg_add_time_ms, this.button_regulator_test_impulse, this.button_regulator_test_step, this.button_regulator_test_hz, this.button_regulator_0_vel, this.button_regulator_0_vel_all_drives, this.button_norm_drv_reg, this.button_show_regulators_form, this.button_show_x, this.dataGridView_Regulators, this.labRegControl1, this.oneRegSimpleControl1, this.pictureBox1 });
 			this.textBox_reg_text_value.TextChanged += new System.EventHandler(this.textBox_reg_text_value_TextChanged);
 			this.tabPage_drives_param = NewTabPage("tabPage_drives_param", "Параметры приводов");
 			this.tabControl_drives.TabPages.Add(this.tabPage_drives_param);
@@ -724,7 +730,7 @@ namespace WinNcTestApp
 			this.numericUpDown_TestFileSize = NewNumeric("numericUpDown_TestFileSize", 0.1M, 100, 1, 60);
 			this.numericUpDown_TestFileSize.DecimalPlaces = 1;
 			this.textBox_NcAutoTestFileName = NewTextBox("textBox_NcAutoTestFileName", 150, 0, false);
-			this.textBox_NcAutoTestFileName.Text = "autotest.bin";
+			this.textBox_NcAutoTestFileName.Text = PcNcConstants.RootDirName_C + "/autotest.bin";
 			this.button_auto_test_fs_1 = NewButton("button_auto_test_fs_1", "Тест передачи файлов", new System.EventHandler(this.button_auto_test_fs_1_Click));
 			this.button_testXdata = NewButton("button_testXdata", "X data", new System.EventHandler(this.button_testXdata_Click));
 			this.button_ExDiagStart = NewButton("button_ExDiagStart", "Старт расш. диагн.", new System.EventHandler(this.button_ExDiagStart_Click));
@@ -773,8 +779,14 @@ namespace WinNcTestApp
 			this.commonPlcMemControl1 = new CommonPlcMemControl();
 			this.commonPlcMemControl1.Name = "commonPlcMemControl1";
 			this.commonPlcMemControl1.Size = new System.Drawing.Size(750, 450);
+			this.varViewControl1 = new VarViewControl();
+			this.varViewControl1.Name = "varViewControl1";
+			this.varViewControl1.Size = new System.Drawing.Size(500, 450);
+			this.labCplmTestControl1 = new LabCplmTestControl();
+			this.labCplmTestControl1.Name = "labCplmTestControl1";
+			this.labCplmTestControl1.Size = new System.Drawing.Size(750, 55);
 			AddFlow(this.tabPage_var_cplcm, new System.Windows.Forms.Control[] {
-				this.treeView_vars, this.commonPlcMemControl1 });
+				this.treeView_vars, this.commonPlcMemControl1, this.varViewControl1, this.labCplmTestControl1 });
 
 			// Таймер вывода и окно
 			this.timer_GUI_refresh = new System.Windows.Forms.Timer(this.components);

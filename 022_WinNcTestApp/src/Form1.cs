@@ -98,6 +98,7 @@ namespace WinNcTestApp
 			percent ++;
 
             commonPlcMemControl1.InitControl( client, true);
+            labCplmTestControl1.InitControl( client, true);
 			client.UpdateSessionState( session_id, steps, percent);
 			percent ++;
 

@@ -374,12 +374,12 @@ namespace WinNcTestApp
             if (this.client == null)
                 return;
 
-            // Toggles the state: when motion is not blocked it calls BlockMotion(false), otherwise
-            // BlockMotion(true).
+            // Toggles the state: when motion is not blocked it calls BlockMotion(true), otherwise
+            // BlockMotion(false).
             if (this.client.GetMotionBlockState() == PlcMotionBlockReason.PMBR_NoBlock)
-                this.client.BlockMotion(false);
-            else
                 this.client.BlockMotion(true);
+            else
+                this.client.BlockMotion(false);
         }
 
         private void button_mode_Manual_Click(object sender, EventArgs e)

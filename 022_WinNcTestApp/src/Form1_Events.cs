@@ -660,6 +660,7 @@ namespace WinNcTestApp
 			if (IsTabActive(tabPage_var_cplcm))
 			{
 				commonPlcMemControl1.UpdateNcInfo();
+				labCplmTestControl1.UpdateData();
 				return;
 			}
 
