@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using EvvaVo;
 using FBComponents;
 using FBEditor;
 using FBViewer;
 using SoftPlcLogger;
+using SoftPlcVisualization;
 using Xunit;
 using static Tests.FBEditorTests;
 
@@ -121,6 +123,36 @@ namespace Tests
                     editor.Call("UpdateKernelSettings");
                     Assert.Equal(5, editor.Settings.KernelPlcSettings.K_fast);
                     Assert.True(editor.Settings.KernelPlcSettings.UpdateVisualization);
+                }
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
+        [Fact]
+        public void ArTestWindowShowsTheValueAtItsAddress()
+        {
+            var client = kernel.Connect();
+            try
+            {
+                using (var editor = new Editor())
+                {
+                    editor.Connect(client);
+                    editor.Click("testVisToolStripMenuItem1");
+                    var window = Application.OpenForms.OfType<SoftPlcTestVisualization.SoftPlcTestVisualization>().Single();
+                    try
+                    {
+                        Assert.Equal(ErrorCodes.NoError, client.NcFunctions.SetCommonPlcMemData(100, 4, BitConverter.GetBytes(123456)));
+                        window.Controls.OfType<NumericUpDown>().Single().Value = 100;
+                        var value = window.Controls.OfType<PlcValue>().Single();
+                        Assert.True(WinNcTestAppTests.Until(() => value.TextValue == "123456"), value.TextValue);
+                    }
+                    finally
+                    {
+                        window.Close();
+                    }
                 }
             }
             finally

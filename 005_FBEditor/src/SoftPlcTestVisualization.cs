@@ -8,7 +8,8 @@ namespace SoftPlcTestVisualization
 {
     /// <summary>
     /// Проверка визуализации: байт общей памяти ПЛК по заданному адресу - восемь его битов
-    /// (отметка бита пишет его в память) и значение байта, обновляемые по таймеру
+    /// (отметка бита пишет его в память) и целое с этого адреса (4 байта), обновляемые по
+    /// таймеру
     /// </summary>
     public class SoftPlcTestVisualization : Form
     {
@@ -27,7 +28,7 @@ namespace SoftPlcTestVisualization
             Controls.Add(numericAddress);
             for (int bit = 0; bit < 8; bit++)
                 addPlcObject(new PlcDigitalInput { TextOff = "Бит " + bit + ": 0", TextOn = "Бит " + bit + ": 1", CommonPlcMemoryBit = bit, Location = new Point(12, 44 + bit * 28), Size = new Size(150, 24) });
-            addPlcObject(new PlcValue { Location = new Point(180, 44), Size = new Size(150, 24) });
+            addPlcObject(new PlcValue { ValueType = FBComponents.TypeValue.Digital, Location = new Point(180, 44), Size = new Size(150, 24) });
             timer.Tick += (s, e) => plcObjects.ForEach(o => o.UpdateData());
             timer.Enabled = server != null;
             FormClosed += (s, e) => timer.Dispose();
