@@ -227,5 +227,25 @@ namespace Tests
                 Done(screens);
             }
         }
+
+        [Fact]
+        public void MKeyDataSetInTheKernelReachesTheTerminal()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient plc = kernel.Connect();
+            try
+            {
+                // As a PLC sets the text and image of M key 3.
+                byte[] key = { 5, 2, 0, 0 };
+                Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(2), 4, key));
+                WaitFor(() => screens.Server.MKeyData[2].text_index == 5);
+                Assert.Equal(2, screens.Server.MKeyData[2].image_index);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(plc);
+                Done(screens);
+            }
+        }
     }
 }
