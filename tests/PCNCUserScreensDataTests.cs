@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DravoTra;
@@ -229,6 +230,149 @@ namespace Tests
         }
 
         [Fact]
+        public void PlcDiagnosticsScreenShowsTheInputsTheKernelHolds()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                CommonPlcMemInfoData info;
+                Assert.Equal(ErrorCodes.NoError, reader.GetCommonPlcMemInfo(out info));
+                Assert.Equal(ErrorCodes.NoError, reader.SetCommonPlcMemData(info.InputsMemOffset + 3, 1, new byte[] { 0xA5 }));
+                var screen = Open<BaseUserScreen>(screens, "PlcDiagnosticsScreen");
+                Press(screen, 0);       // Входы
+                DataGridView grid = Find<DataGridView>(screen);
+                Assert.Equal(64, grid.Rows.Count);
+                Assert.Equal("10100101", grid.Rows[3].Cells[2].Value);
+                Assert.Equal("", screen.HelpText);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void VariablesScreenShowsTheNcVariables()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                long count = 42;
+                double depth = 2.5;
+                Assert.Equal(ErrorCodes.NoError, SysVarUtilites.WriteIntPermVar(reader, 5, ref count));
+                Assert.Equal(ErrorCodes.NoError, SysVarUtilites.WriteDblPermVar(reader, 7, ref depth));
+                var screen = Open<BaseUserScreen>(screens, "VariablesScreen");
+                DataGridView grid = Find<DataGridView>(screen);
+                // Two header rows, the integers, a header row, the doubles.
+                int doubles = 3 + PcNcConstants.PERM_INT_VARS_COUNT_C;
+                Assert.Equal("42", grid.Rows[2 + 5].Cells["cValue"].Value);
+                Assert.Equal(2.5.ToString(), grid.Rows[doubles + 7].Cells["cValue"].Value);
+                Assert.Equal("0", grid.Rows[doubles + 8].Cells["cValue"].Value);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void CuttingSimulationBlankDialogOpensWithTheKernelsWorkpiece()
+        {
+            ScreenManager screens = Connect();
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "CuttingSimulationScreen");
+                object settings = screen.GetType().GetField("m_Settings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+                // What the screen's "Заготовка" opens.
+                var dialog = (BaseUserScreen)Activator.CreateInstance(typeof(PCNCUserScreens.ToolsScreen).Assembly.GetType("PCNCUserScreens.WorkpieceSettingsDialog"), settings);
+                Assert.Equal("100", Find<TextBox>(dialog).Text);
+            }
+            finally
+            {
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void KinematicSettingsScreenSendsTheEditedKinematics()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "KinematicSettingsScreen");
+                var all = (AllChannelsKinematicSettingsHolder)Find<PropertyGrid>(screen).SelectedObject;
+                Assert.Equal(ChannelKinematics.NullTransform, all.KinematicParams[0].Type);
+                all.KinematicParams[0].Type = ChannelKinematics.LLLRR;
+                Press(screen, 0);       // Применить
+
+                var read = new KinematicSettingsContainer(reader);
+                Assert.True(read.LoadFromKernel());
+                Assert.Equal(ChannelKinematics.LLLRR, read.SettingsHolder.KinematicParams[0].Type);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void PlcConfigScreenSendsTheAddedChannelAndMCommand()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "PlcConfigScreen");
+                Assert.Equal("", screen.HelpText);
+                TreeView tree = Find<TreeView>(screen);
+                tree.SelectedNode = tree.Nodes[0];
+                Press(screen, 4);       // Добавить канал
+                tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                Press(screen, 4);       // Добавить М-команду
+                Press(screen, 0);       // Отправить в ЧПУ
+
+                var read = new MCommandsConfig();
+                read.SetConfigHandler(new PlcConfigHandler { ClientNc = reader });
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                Assert.Equal(1, read.GetChildCount());
+                Assert.Equal(1, read.GetChannelAt(0).GetChildCount());
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void MeasControlScreenStartsAndStopsTheMeasurement()
+        {
+            ScreenManager screens = Connect();
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "MeasControlScreen");
+                Assert.True(fPanel.Buttons[0].ButtonEnabled);
+                Press(screen, 0);       // Старт
+                WaitFor(() => fPanel.Buttons[2].ButtonEnabled && !fPanel.Buttons[0].ButtonEnabled);
+                Press(screen, 2);       // Стоп
+                WaitFor(() => !fPanel.Buttons[2].ButtonEnabled && fPanel.Buttons[1].ButtonEnabled);
+                DiagMeasInfo_t info;
+                Assert.Equal(ErrorCodes.NoError, screens.Server.NcFunctions.GetMeasInfo(out info));
+                Assert.Equal(DiagMeasureState.End, info.meas_state);
+            }
+            finally
+            {
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void MKeyDataSetInTheKernelReachesTheTerminal()
         {
             ScreenManager screens = Connect();
@@ -245,6 +389,36 @@ namespace Tests
             {
                 KernelFixture.Disconnect(plc);
                 Done(screens);
+            }
+        }
+
+        [Fact]
+        public void UpdateFirmwareScreenSendsTheFirmwareThatTheKernelKeeps()
+        {
+            ScreenManager screens = Connect();
+            byte[] firmware = { 7, 1, 2, 3, 4, 5, 6, 7, 8 };
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "UpdateFirmwareScreen");
+                // What its send button does with the chosen file; then the kernel restarts.
+                screen.GetType().GetMethod("InternalSendFirmwareToNcDirect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, new object[] { firmware });
+                // The terminal drops its client when the kernel goes.
+                WaitFor(() => Singleton<ConnectionManager>.Instance._Client == null);
+            }
+            finally
+            {
+                Done(screens);
+            }
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                byte[] kept;
+                Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.ReadNativeFile(reader, "GarriToFirmware", out kept));
+                Assert.Equal(firmware, kept);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
             }
         }
     }

@@ -47,9 +47,15 @@ namespace Tests
                 Assert.Equal(NcUserLevel.Operator, users.CurrentLevel);
                 Assert.False(users.Login("наладчик"));
 
+                // A level's new password replaces its old one.
+                Assert.True(users.Login("Программист"));
+                Assert.True(users.SetPasswordForUserLevel(NcUserLevel.Operator, "оператор"));
+                Assert.False(users.Login("оп"));
+                Assert.True(users.Login("оператор"));
+
                 users.Logout();
                 Assert.Equal(NcUserLevel.Spectator, users.CurrentLevel);
-                Assert.Equal(new[] { NcUserLevel.Programmer, NcUserLevel.Operator, NcUserLevel.Spectator }, changes.ToArray());
+                Assert.Equal(new[] { NcUserLevel.Programmer, NcUserLevel.Operator, NcUserLevel.Programmer, NcUserLevel.Operator, NcUserLevel.Spectator }, changes.ToArray());
             }
             finally
             {

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EvvaVo;
+using PcNcCommClient;
 using WinNcTestApp;
 using Xunit;
 
@@ -54,6 +57,29 @@ namespace Tests
                 System.Threading.Thread.Sleep(20);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Runs a handler that shows modal windows (message boxes, dialogs): under mono each runs
+        /// a loop of its own, where this timer closes it as the user's OK would. Gives the windows.
+        /// </summary>
+        static List<Form> Modal(Action handler)
+        {
+            List<Form> shown = new List<Form>();
+            using (Timer t = new Timer { Interval = 200 })
+            {
+                t.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !shown.Contains(f)).ToList())
+                    {
+                        shown.Add(f);
+                        f.Close();
+                    }
+                };
+                t.Start();
+                handler();
+            }
+            return shown;
         }
 
         static AbstractServer Client(Form1 form)
@@ -143,6 +169,95 @@ namespace Tests
                 Assert.True(panel.Visible);
                 hide.Checked = true;
                 Assert.Null(Field(form, "_operationPanelForm"));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KernelVersionShowsTheKernelsVersions()
+        {
+            Form1 form = Connected();
+            try
+            {
+                Form info = Modal(() => Handler(form, "button_nc_drv_info_Click")).Single();
+                NC_VERSION_T version = (NC_VERSION_T)((PropertyGrid)Field(info, "propertyGrid1")).SelectedObject;
+                Assert.Equal((uint)PcNcConstants.NC_MAJOR_VERSION, version.kernel_version.nc_major_version);
+                Assert.Equal((uint)PcNcConstants.NC_MP_MINOR_VERSION_C, version.kernel_version.mp_minor_version);
+                Assert.Equal((IntPtr.Size * 8).ToString(), version.kernel_version.RuntimePlatformBitness);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void MachParamsApplyWritesThemToTheKernel()
+        {
+            Form1 form = Connected();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                AbstractServer client = Client(form);
+                Assert.True(Until(() => client.MachParams != null && client.MachParams.AreDataValid));
+                bool value = !client.MachParams.DataHolder.Global.JogAfterStopOnly;
+                client.MachParams.DataHolder.Global.JogAfterStopOnly = value;
+                // As "Машинные параметры" opens it; its "Применить" reports in a message box.
+                Form f = new MachParamForm(client);
+                f.Show();
+                Form box = Modal(() => ((Button)Field(f, "button_OK")).PerformClick()).Single();
+                f.Close();
+                Assert.Equal("Машинные параметры успешно загружены в станок", Field(box, "msgbox_text"));
+
+                var read = new MachParamData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.Update());
+                Assert.Equal(value, read.DataHolder.Global.JogAfterStopOnly);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KernelLogListsTheRecordsTheKernelKeeps()
+        {
+            Form1 form = Connected();
+            try
+            {
+                Assert.Equal(ErrorCodes.NoError, Client(form).NcFunctions.AddLogRecord(1, "Tool T3 changed"));
+                LabLogControl logs = (LabLogControl)Field(form, "labLogControl1");
+                logs.UpdateLogs();
+                ComboBox names = (ComboBox)Field(logs, "_comboLogs");
+                names.SelectedIndex = names.Items.Count - 1;
+                string text = ((TextBox)Field(logs, "_textBox")).Text;
+                Assert.Contains("chan 1, Tool T3 changed", text);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void KernelResetRestartsTheKernelInItsStartState()
+        {
+            Form1 form = Connected();
+            try
+            {
+                Handler(form, "button_mode_Auto_Click");
+                Assert.True(Until(() => Client(form).ChanList.GetAt(0).Mode == ChannelModes.Auto));
+                Handler(form, "button_resetNC_Click");
+                // The dropped connection ends the form's client.
+                Assert.True(Until(() => Client(form) == null && !(bool)Field(form, "isClientConnected")));
+
+                Handler(form, "button_Connect_Click");
+                Assert.True(Until(() => Client(form) != null && Client(form).ConnectState == ConnectStates.Connected));
+                Assert.Equal(ChannelModes.Jog, Client(form).ChanList.GetAt(0).Mode);
             }
             finally
             {

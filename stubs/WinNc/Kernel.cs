@@ -15,9 +15,11 @@ namespace WinNc
 	class Connection
 	{
 		public readonly int Id;
+		public TcpClient Sync;
 		public TcpClient Async;
 		public byte[] SpecBuffer;
 		public string SpecReadName;
+		public bool SpecMp;
 
 		public Connection(int id)
 		{
@@ -29,10 +31,10 @@ namespace WinNc
 	/// The kept state and the answers. Every request is handled under one lock. One channel (active
 	/// on the panel) and three axes X, Y, Z in it. Values that the kernel does not compute are kept
 	/// as the bytes that a client set, keyed by request, and read back from there; a value never
-	/// set reads as zeros. A request type that the protocol enums do not name, a driver request or
-	/// any other object type answers an error.
+	/// set reads as zeros. A request type that the protocol enums do not name, a driver request
+	/// other than a variable command or any other object type answers an error.
 	/// </summary>
-	class Kernel
+	partial class Kernel
 	{
 		const int ChannelCount = 1;
 		const int AxesCount = 3;
@@ -49,8 +51,8 @@ namespace WinNc
 		readonly Dictionary<string, byte[]> values = new Dictionary<string, byte[]>();
 		readonly Dictionary<string, byte[]> plcMemory = new Dictionary<string, byte[]>();
 		/// <summary>
-		/// User level by password hash (ChangePassword sets one, CanLogin looks it up; an unknown
-		/// hash is refused). None is known at the start.
+		/// User level by password hash (ChangePassword sets the one of a level, CanLogin looks it
+		/// up; an unknown hash is refused). None is known at the start.
 		/// </summary>
 		readonly Dictionary<string, short> passwords = new Dictionary<string, short>();
 		readonly SoftPlc softPlc;
@@ -66,6 +68,7 @@ namespace WinNc
 				values["channel" + chan + "/" + NcChannelRequestType.ChanState] = BitConverter.GetBytes((uint)ChannelStates.Ready);
 				values["channel" + chan + "/" + NcChannelRequestType.ChanMode] = BitConverter.GetBytes((uint)ChannelModes.Jog);
 			}
+			StartState();
 		}
 
 		#region Clients and async packets
@@ -218,6 +221,8 @@ namespace WinNc
 					return Files.Handle(c, m.fileRequest.requestType, Data(m.fileRequest.transferredToNcData), w);
 				case NcObjectType.PLC:
 					return Plc(q.Kind, m.plcRequest, Data(m.plcRequest.transferredToNcData), w);
+				case NcObjectType.Driver:
+					return Driver(m.driverRequest.requestType, Data(m.driverRequest.transferredToNcData), w);
 			}
 			return ErrorCodes.Error_not_implemented;
 		}
@@ -304,7 +309,8 @@ namespace WinNc
 					w.Write((ulong)t);
 					return ErrorCodes.NoError;
 				case NcServerRequestType.NcExit:
-					exit = true;
+					exit = BitConverter.ToUInt16(data, 0) == (ushort)NcExitCodes.NcExit_Shutdown;
+					Restarting = !exit;
 					return ErrorCodes.NoError;
 				case NcServerRequestType.MachParamSize:
 					w.Write((uint)Marshal.SizeOf(typeof(NcMachParam_t)));
@@ -333,8 +339,7 @@ namespace WinNc
 				case NcServerRequestType.ClientChannel:
 					return Client(kind, type, r, data.Length, w);
 				case NcServerRequestType.ChangePassword:
-					passwords[BitConverter.ToString(data, 2, 16)] = BitConverter.ToInt16(data, 0);
-					return ErrorCodes.NoError;
+					return ChangePassword(data);
 				case NcServerRequestType.CanLogin:
 					short level;
 					if (!passwords.TryGetValue(BitConverter.ToString(data, 0, 16), out level))
@@ -344,7 +349,19 @@ namespace WinNc
 				case NcServerRequestType.NcXdata:
 					if (kind == NcRequestKind.Watch || kind == NcRequestKind.Break)
 						return ErrorCodes.NoError;
+					if (BitConverter.ToUInt32(data, 0) == (uint)NcTxcCodes.NC_XCODE_HAL_SPECIFIC_CMD)
+						return MCommands(r, w);
 					return softPlc.Handle(r, w);
+				case NcServerRequestType.CommonPlcMemInfo:
+					return CommonPlcMemInfo(w);
+				case NcServerRequestType.NcGetVersionEx:
+					return VersionEx(w);
+				case NcServerRequestType.GetMeasInfo:
+				case NcServerRequestType.SetMeasControl:
+					return Measurement(type, data, w);
+				case NcServerRequestType.AddLogRecord:
+					Log(BitConverter.ToInt32(data, 0), Encoding.ASCII.GetString(data, 8, BitConverter.ToInt32(data, 4)));
+					return ErrorCodes.NoError;
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
@@ -466,6 +483,8 @@ namespace WinNc
 				case NcChannelRequestType.ChanProcStop:
 					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Paused);
 					break;
+				case NcChannelRequestType.ChanKinematic:
+					return Kinematic(kind, chan, data, w);
 			}
 			return Value("channel/" + type, "channel" + chan + "/" + type, kind, data, w);
 		}

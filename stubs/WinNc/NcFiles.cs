@@ -11,10 +11,10 @@ namespace WinNc
 	/// The NC file system, kept as a folder of its own whose top is the NC root (/NC), and the
 	/// kernel's native files (spec-file requests), kept in memory by name.
 	/// </summary>
-	class NcFiles
+	partial class NcFiles
 	{
 		public readonly string Root;
-		readonly Kernel kernel;
+		Kernel kernel;
 		readonly Dictionary<string, int> useCounters = new Dictionary<string, int>();
 		readonly Dictionary<string, FileTypes> types = new Dictionary<string, FileTypes>();
 		readonly Dictionary<string, string> progTable = new Dictionary<string, string>();
@@ -215,6 +215,8 @@ namespace WinNc
 					r.ReadInt32();
 					name = NameWithLength(r);
 					path = HostPath(name);
+					if (path == null && type == NcFileRequestType.OpenFileForWritingDirect)
+						return OpenDirect(name, w);
 					if (path == null || Directory.Exists(path) || !Directory.Exists(Path.GetDirectoryName(path)))
 						return ErrorCodes.Error_file_name;
 					bool created = !File.Exists(path);
@@ -236,6 +238,8 @@ namespace WinNc
 						r.ReadBytes(r.ReadInt32() - count);
 					if (!handles.TryGetValue(h, out name))
 						return ErrorCodes.BadArgs;
+					if (HostPath(name) == null)
+						return WriteDirect(name, pos, r.ReadBytes(count), w);
 					using (FileStream f = new FileStream(HostPath(name), FileMode.Open, FileAccess.Write))
 					{
 						f.Position = pos;
@@ -249,7 +253,8 @@ namespace WinNc
 					if (!handles.TryGetValue(h, out name))
 						return ErrorCodes.BadArgs;
 					handles.Remove(h);
-					FileEvent(EwiFileKinds.ChangeFile, name, EwiFileInfoTypes.FileSize, (int)new FileInfo(HostPath(name)).Length);
+					if (HostPath(name) != null)
+						FileEvent(EwiFileKinds.ChangeFile, name, EwiFileInfoTypes.FileSize, (int)new FileInfo(HostPath(name)).Length);
 					return ErrorCodes.NoError;
 				case NcFileRequestType.OpenFileForReading:
 					name = Rest(r);
@@ -326,7 +331,7 @@ namespace WinNc
 					reply = BitConverter.GetBytes((uint)file.Length);
 					break;
 				case SpecFileCommand_t.FileOp.Read:
-					file = GetNativeFile(c.SpecReadName ?? "");
+					file = c.SpecReadName != null ? GetNativeFile(c.SpecReadName) : c.SpecBuffer;
 					if (file == null || p0 + p1 > file.Length)
 						return ErrorCodes.Error_file_read;
 					reply = new byte[p1];
@@ -347,6 +352,9 @@ namespace WinNc
 					nativeFiles[name] = c.SpecBuffer;
 					break;
 				case SpecFileCommand_t.FileOp.EndIo:
+					if (c.SpecMp && (p0 & (uint)SpecFileCommand_t.EndIoFlags.MpApply) != 0)
+						kernel.MachParams = c.SpecBuffer;
+					c.SpecMp = false;
 					c.SpecBuffer = null;
 					c.SpecReadName = null;
 					break;
@@ -357,6 +365,14 @@ namespace WinNc
 				case SpecFileCommand_t.FileOp.RemoveFile:
 					if (!nativeFiles.Remove(name))
 						return ErrorCodes.Error_file_absent;
+					break;
+				case SpecFileCommand_t.FileOp.Create:
+					reply = Create(c, (SpecFileCreateOp)p1, name);
+					if (reply == null)
+						return ErrorCodes.Error_file_absent;
+					break;
+				case SpecFileCommand_t.FileOp.ClearLogs:
+					logs.Clear();
 					break;
 				default:
 					return ErrorCodes.Error_not_implemented;

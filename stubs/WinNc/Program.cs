@@ -4,15 +4,18 @@
 // PcNcConstants.SyncPortNum = 55555 and the async port PcNcConstants.AsyncPortNum), makes the
 // handshake that 009's AbstractCommTcpClient expects, reads the requests built by EvvaVo's
 // NcRequest classes and answers each from the state it keeps, so that what a client sets it reads
-// back. On the async socket it sends a packet when a channel's state or mode, an NC file or the
-// clients list changes through a request. Its process name under mono is WinNc, which
-// ProcessUtilites.IsNcExist looks for when the target is the loopback.
+// back. On the async socket it sends a packet when a channel's state or mode, an NC file, the
+// clients list, the measurement state or the machine parameters change through a request. Its
+// process name under mono is WinNc, which ProcessUtilites.IsNcExist looks for when the target is
+// the loopback.
 // Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
 // Under mono, another process sees a mono process under the name of the runtime's file
 // (mono-sgen), so on Linux WinNc.exe starts itself again in the same process (execv) through a
 // copy of the runtime named WinNc beside WinNc.exe. (A mono program sees a child that it started
 // itself under the full path of that copy: tests/KernelFixture.cs starts it through a shell.)
-// It ends on the client's exit request (NcServerRequestType.NcExit) or on Ctrl+C.
+// It ends on the client's exit request (NcServerRequestType.NcExit, shut down) or on Ctrl+C; a
+// reset request (NcExit, hard or soft reset) restarts it: the clients are dropped and reconnect
+// to a kernel in its start state (with the files and logs that it keeps).
 using System;
 using System.IO;
 using System.Net;
@@ -27,11 +30,16 @@ namespace WinNc
 {
 	class Program
 	{
+		/// <summary>
+		/// The kernel that serves new clients.
+		/// </summary>
+		static Kernel kernel;
+
 		static void Main(string[] args)
 		{
 			RunAsWinNc(args);
 			string root = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NcFs");
-			Kernel kernel = new Kernel(root);
+			kernel = new Kernel(root);
 			TcpListener syncListener = new TcpListener(IPAddress.Loopback, PcNcConstants.SyncPortNum);
 			TcpListener asyncListener = new TcpListener(IPAddress.Loopback, PcNcConstants.AsyncPortNum);
 			syncListener.Start();
@@ -42,7 +50,8 @@ namespace WinNc
 			while (true)
 			{
 				TcpClient client = syncListener.AcceptTcpClient();
-				new Thread(() => Serve(kernel, client, asyncListener)) { IsBackground = true }.Start();
+				Kernel k = kernel;
+				new Thread(() => Serve(k, client, asyncListener)) { IsBackground = true }.Start();
 			}
 		}
 
@@ -100,6 +109,7 @@ namespace WinNc
 					if (id < 0)
 						return;
 					c = new Connection(id);
+					c.Sync = client;
 					w.Write(PcNcConstants.AsyncPortNum);
 					w.Flush();
 					var accept = asyncListener.AcceptTcpClientAsync();
@@ -136,6 +146,14 @@ namespace WinNc
 					{
 						Console.WriteLine("WinNc stand-in: exit requested by client {0}", c.Id);
 						Environment.Exit(0);
+					}
+					if (kernel.Restarting)
+					{
+						kernel.Log(0, "restart requested by client " + c.Id);
+						lock (handshakeLock)
+							Program.kernel = new Kernel(kernel);
+						kernel.CloseAll();
+						return;
 					}
 				}
 			}
