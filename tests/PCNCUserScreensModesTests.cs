@@ -167,6 +167,30 @@ namespace Tests
         }
 
         [Fact]
+        public void MeasuringCycleSelectsItsProgramAndStarts()
+        {
+            // The kernel's folder of measuring cycles.
+            Directory.CreateDirectory(Path.Combine(kernel.NcRoot, "cycles"));
+            string program = Path.Combine(kernel.NcRoot, "cycles", "For_G102.nc");
+            WithScreen<ManualMeasureParametricScreen>("PCNCUserScreens.ManualMeasureParametricScreen", (screens, measure) =>
+            {
+                AbstractChannel channel = screens.ActiveChannel;
+                channel.ExecuteCommand(ChannelCommandTypes.Reset, null);
+                WaitFor(() => channel.State == ChannelStates.Ready);
+                SetMode(screens, ChannelModes.Manual);
+                // Начать измерение: the cycle writes its program, selects and starts it.
+                measure.OnSPanelButtonClicked(sPanel.Buttons[0]);
+                WaitFor(() => channel.State == ChannelStates.Run);
+                Assert.Equal(ChannelModes.Auto, channel.Mode);
+                Assert.Contains("G102", File.ReadAllText(program));
+                // Reset ends the run; the cycle then removes its program.
+                channel.ExecuteCommand(ChannelCommandTypes.Reset, null);
+                WaitFor(() => !File.Exists(program));
+                Thread.Sleep(500);
+            });
+        }
+
+        [Fact]
         public void ServiceScreenLogsInWithAPasswordTheKernelKnows()
         {
             WithScreen<ServiceScreen>("PCNCUserScreens.ServiceScreen", (screens, service) =>

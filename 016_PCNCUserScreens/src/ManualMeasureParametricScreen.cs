@@ -538,11 +538,11 @@ namespace PCNCUserScreens
         private void MeasurementThread()
         {
             var channel = ScreenManager.Instance.ActiveChannel;
-            if (channel.Mode != ChannelModes.Manual)
+            if (channel.Mode != ChannelModes.Auto)
             {
-                // The channel is put in Manual mode before the cycle program is written and
-                // selected.
-                channel.ExecuteCommand(ChannelCommandTypes.ChangeMode, ChannelModes.Manual);
+                // The channel is put in Auto mode before the cycle program is written and
+                // selected: the channel selects a program only in Auto.
+                channel.ExecuteCommand(ChannelCommandTypes.ChangeMode, ChannelModes.Auto);
             }
             // Picks the cycle file names from the active cycle. The names must match the cases of
             // the text switch below.
