@@ -1199,8 +1199,9 @@ namespace PCNCUserScreens
                             {
                                 // MemoryFailPoint reserves 16 MB up front. If that much is not
                                 // available it throws InsufficientMemoryException before the model
-                                // is touched, instead of failing partway through a step.
-                                using (MemoryFailPoint m = new MemoryFailPoint(16))
+                                // is touched, instead of failing partway through a step. Mono has
+                                // no MemoryFailPoint, so there the step runs without it.
+                                using (MemoryFailPoint m = OSUtilites.IsRunningMono() ? null : new MemoryFailPoint(16))
                                 {
                                     res = MakeProcessingStep(m_PrevPoint, pt);
                                 }
