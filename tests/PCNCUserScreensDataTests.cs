@@ -247,5 +247,42 @@ namespace Tests
                 Done(screens);
             }
         }
+
+        [Fact]
+        public void MKeysShowTheShippedTextsAndWriteTheirCommandsToThePlc()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient plc = kernel.Connect();
+            Func<uint, byte> output = address =>
+            {
+                byte b;
+                Assert.Equal(ErrorCodes.NoError, plc.GetPlcByte(PlcDeviceTypes.NcPanel, PlcDataKinds.Output, address, out b));
+                return b;
+            };
+            try
+            {
+                // The PLC gives M keys 1 and 3 the texts 1 and 3 of plc_config\PlcConfig.xml.
+                Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(1), 4, new byte[] { 1, 0, 0, 0 }));
+                Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(3), 4, new byte[] { 3, 0, 0, 0 }));
+                WaitFor(() => screens.Server.MKeyData[1].text_index == 1 && screens.Server.MKeyData[3].text_index == 3);
+                Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen");
+                MPanelControl keys = PcNcTerminalCommonTests.MPanel;
+                Assert.Equal("Охлаждение", keys.Buttons[1].ButtonText);
+                Assert.Equal("Освещение", keys.Buttons[3].ButtonText);
+
+                // Key 1 writes its command to its address; key 3 is a switch: on, then off.
+                keys.Buttons[1].ButtonClick();
+                WaitFor(() => output(10) == 1);
+                keys.Buttons[3].ButtonClick();
+                WaitFor(() => output(12) == 1);
+                keys.Buttons[3].ButtonClick();
+                WaitFor(() => output(12) == 0);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(plc);
+                Done(screens);
+            }
+        }
     }
 }

@@ -28,6 +28,7 @@ namespace Tests
         /// the screen manager set up on it before any connection, as PCNCMainForm does.
         /// </summary>
         internal static FPanelControl FPanel;
+        internal static MPanelControl MPanel;
 
         internal static ScreenManager InitScreens()
         {
@@ -41,9 +42,11 @@ namespace Tests
                 DravoTra.StatusBarControl bar = new DravoTra.StatusBarControl();
                 mainForm.Controls.Add(bar);
                 bar.SettingsContainer = Singleton<SettingsContainer>.Instance;
+                MPanel = new MPanelControl(8);
+                mainForm.Controls.Add(MPanel);
                 Assert.NotEqual(System.IntPtr.Zero, mainForm.Handle);
                 FPanel = new FPanelControl(8);
-                screens.Init(mainForm, panel, FPanel, new MPanelControl(8), new SPanelControl(8),
+                screens.Init(mainForm, panel, FPanel, MPanel, new SPanelControl(8),
                     Singleton<SettingsContainer>.Instance, null, new MessagesControl(), bar, bar);
             }
             return screens;
