@@ -51,14 +51,15 @@ namespace Tests
             return done();
         }
 
-        [Fact]
-        public void ChannelModeKeySetsTheKernelsChannelMode()
+        /// <summary>
+        /// The panel on a client that the terminal made active on channel 1 (ConnectionManager,
+        /// ScreenManager.ActiveChannel), in Jog mode.
+        /// </summary>
+        void WithPanel(Action<AbstractCommClient, GarriToOpPanelControl> job)
         {
             AbstractCommClient client = kernel.Connect();
             try
             {
-                // The terminal makes its client active (ConnectionManager) and names its channel
-                // (ScreenManager.ActiveChannel).
                 uint index;
                 Assert.Equal(ErrorCodes.NoError, client.NcFunctions.GetClientIndex(out index));
                 Assert.Equal(ErrorCodes.NoError, client.NcFunctions.SetClientState(index, NcClientStates.Active));
@@ -71,12 +72,7 @@ namespace Tests
                     panel.ScaleModifier = 1;
                     panel.LoadLocalConfig("PanelConfig_Micro");
                     panel.Client = client;
-                    GarriToPanelButton auto = panel.Buttons.Find(b => b.Config.Function == KeyFuncTypes.ChanMode_Auto);
-                    typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(auto, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
-
-                    ChannelModes mode = ChannelModes.Jog;
-                    Assert.True(PumpUntil(() => client.GetChannelMode(1, out mode) == ErrorCodes.NoError && mode == ChannelModes.Auto));
+                    job(client, panel);
                     panel.Client = null;
                 }
             }
@@ -84,6 +80,64 @@ namespace Tests
             {
                 KernelFixture.Disconnect(client);
             }
+        }
+
+        static void Click(GarriToOpPanelControl panel, KeyFuncTypes function, string param = null)
+        {
+            GarriToPanelButton key = panel.Buttons.Find(b => b.Config.Function == function && (param == null || b.Config.FunctionParam == param));
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(key, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+        }
+
+        [Fact]
+        public void ChannelModeKeySetsTheKernelsChannelMode()
+        {
+            WithPanel((client, panel) =>
+            {
+                Click(panel, KeyFuncTypes.ChanMode_Auto);
+                ChannelModes mode = ChannelModes.Jog;
+                Assert.True(PumpUntil(() => client.GetChannelMode(1, out mode) == ErrorCodes.NoError && mode == ChannelModes.Auto));
+            });
+        }
+
+        [Fact]
+        public void AxisKeyAndJogPlusStepTheSelectedAxis()
+        {
+            WithPanel((client, panel) =>
+            {
+                AbstractChannel channel = client.ChanList.GetAt(0);
+                Assert.Equal(new[] { "X", "Y", "Z" }, channel.AxesListWithoutSpindles.Select(a => a.Name));
+                Click(panel, KeyFuncTypes.SelectAxisByNumber, "2");
+                Assert.True(PumpUntil(() => channel.ChannelHandwheels[0].ChanAxNumber == 2));
+                // One step of the axis' default jog value (machine parameters) times the ratio 1.
+                AbstractAxis y = channel.AxesList.GetAt(1);
+                double start = y.Position;
+                Click(panel, KeyFuncTypes.JogPlus);
+                Assert.True(PumpUntil(() => Math.Abs(y.Position - start - 1.0) < 1e-9));
+            });
+        }
+
+        [Fact]
+        public void ReferenceModeAndStartKeysReferenceTheChannelAxes()
+        {
+            WithPanel((client, panel) =>
+            {
+                bool referenced = true;
+                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.IsAxisReferenced(0, out referenced));
+                Assert.False(referenced);
+                Click(panel, KeyFuncTypes.ChanMode_Ref);
+                Assert.True(PumpUntil(() => client.ChanList.GetAt(0).Mode == ChannelModes.Reference));
+                Click(panel, KeyFuncTypes.ChanControl_Start);
+                Assert.True(PumpUntil(() => client.ChanList.GetAt(0).IsReferred));
+                foreach (AbstractAxis axis in client.ChanList.GetAt(0).AxesListWithoutSpindles)
+                {
+                    Assert.Equal(ErrorCodes.NoError, client.NcFunctions.IsAxisReferenced(axis.Index, out referenced));
+                    Assert.True(referenced);
+                }
+                // The second channel's axis is not.
+                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.IsAxisReferenced(3, out referenced));
+                Assert.False(referenced);
+            });
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using EvvaVo;
@@ -119,6 +120,11 @@ namespace Tests
                 string back;
                 Assert.Equal(ErrorCodes.NoError, ((PcNcCommClient.AbstractCommClient)screens.Server).GetChannelMdiString(1, out back));
                 Assert.Equal("G0 X12.5", back.TrimEnd());
+
+                // The block runs as a program does.
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+                WaitFor(() => screens.ActiveChannel.AxesList.GetAt(0).Position == 12.5 && screens.ActiveChannel.State == ChannelStates.Ready);
             });
         }
 
@@ -127,7 +133,7 @@ namespace Tests
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
             {
-                FileData fd = NcFile(screens, "AutoTest.mpf", "G0 X1\r\nM30\r\n");
+                FileData fd = NcFile(screens, "AutoTest.mpf", "G0 X1 Y2 Z3\r\nG1 X4 (X5)\r\nM30\r\nX6\r\n");
                 // Программа is chosen in Auto with the channel ready.
                 SetMode(screens, ChannelModes.Auto);
                 auto.OnFPanelButtonClicked(F(0));
@@ -140,6 +146,46 @@ namespace Tests
                 WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
                 WaitFor(() => screens.ActiveChannel.State == ChannelStates.Run);
+
+                // It walks the program block by block and ends at M30, the file position on that
+                // block, the axes and the tool where the blocks put them.
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.Ready);
+                Assert.Equal(fd.FileName, screens.ActiveChannel.FilePosition.Filename);
+                Assert.Equal("G0 X1 Y2 Z3\r\nG1 X4 (X5)\r\n".Length, screens.ActiveChannel.FilePosition.Filepos);
+                WaitFor(() => screens.ActiveChannel.AxesListWithoutSpindles.Select(a => a.Position).SequenceEqual(new[] { 4.0, 2, 3 }));
+                NcChannelToolPosAndOriData tool;
+                Assert.Equal(ErrorCodes.NoError, screens.Server.NcFunctions.GetChannelToolPosAndOriData(1, CoordinateSystemType.MCS, out tool));
+                Assert.Equal(new[] { 4.0, 2, 3 }, new[] { tool.prg_pos.x, tool.prg_pos.y, tool.prg_pos.z });
+            });
+        }
+
+        [Fact]
+        public void TwoChannelViewShowsBothChannels()
+        {
+            WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
+            {
+                // Смена экрана offers the two-channel view.
+                auto.OnFPanelButtonClicked(F(5));
+                Assert.True(PcNcTerminalCommonTests.FPanel.Buttons[4].ButtonEnabled);
+                auto.OnFPanelButtonClicked(F(4));
+                Assert.IsType<PCNCUserScreens.AutoModeViews.AutoMode_Split>(auto.ActiveView);
+
+                // Its channel choice pairs channel 1 with channel 2, which has an axis of its own.
+                auto.OnFPanelButtonClicked(F(2));
+                WaitFor(() => screens.ActiveScreen is ChannelsSelectDialogScreen);
+                ChannelsSelectDialogScreen choice = (ChannelsSelectDialogScreen)screens.ActiveScreen;
+                for (int i = 0; i < 2; i++)
+                {
+                    ListBox list = (ListBox)typeof(ChannelsSelectDialogScreen).GetField("listBox" + (i + 1),
+                        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(choice);
+                    WaitFor(() => list.Items.Count == 2);
+                    list.SelectedIndex = i;
+                }
+                choice.OnFPanelButtonClicked(F(0));
+                WaitFor(() => screens.ActiveScreen == auto);
+                Assert.Equal(new[] { 1, 2 }, screens.SelectedChannels.Select(c => c.Number));
+                Assert.Equal("X", Assert.Single(screens.SelectedChannels[1].AxesListWithoutSpindles).Name);
+                Assert.Equal(1, screens.ActiveChannel.Number);
             });
         }
 

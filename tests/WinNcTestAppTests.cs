@@ -83,7 +83,7 @@ namespace Tests
                 TextBox output = (TextBox)Field(form, "textBox_Output");
                 Assert.True(Until(() => output.Text.Contains("Терминальный клиент готов")));
                 Assert.Contains("Соединение с 127.0.0.1 установлено", output.Text);
-                Assert.Equal(1, Client(form).ChanList.GetCount());
+                Assert.Equal(2, Client(form).ChanList.GetCount());
                 Assert.Equal("Норма", ((Label)Field(form, "label_Mot_block")).Text);
 
                 Handler(form, "button_Connect_Click");
@@ -101,6 +101,7 @@ namespace Tests
         public void ChannelModesFeedStopAndOverrideReset()
         {
             Form1 form = Connected();
+            Button feedStop = (Button)Field(form, "button_feed_stop");
             try
             {
                 AbstractServer client = Client(form);
@@ -110,22 +111,40 @@ namespace Tests
                 Handler(form, "button_mode_Auto_Click");
                 Assert.True(Until(() => channel.Mode == ChannelModes.Auto));
 
-                bool stopped;
+                // The button shows the kernel's feed stop once the kernel reports it.
                 Handler(form, "button_feed_stop_Click");
-                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.GetChannelFeedStop(1, out stopped));
-                Assert.True(stopped);
+                Assert.True(Until(() => feedStop.BackColor == System.Drawing.Color.DarkRed));
 
-                // A double click on the overrides box puts both back to 100%.
+                // So does the overrides box; a double click puts both back to 100%.
+                TextBox overs = (TextBox)Field(form, "textBox_overs");
                 Assert.Equal(ErrorCodes.NoError, client.NcFunctions.SetChannelFeedOverride(1, 0.5));
+                Assert.True(Until(() => overs.Text.Contains("FO=50%") && overs.Text.Contains("Fst")));
                 Handler(form, "textBox_overs_MouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
-                double over;
-                int version;
-                Assert.Equal(ErrorCodes.NoError, ((dynamic)client).GetChannelFeedOverride(1, out over, out version));
-                Assert.Equal(1.0, over);
+                Assert.True(Until(() => overs.Text.StartsWith("SO=100%, FO=100%")));
             }
             finally
             {
                 Handler(form, "button_feed_stop_Click");
+                Assert.True(Until(() => feedStop.BackColor != System.Drawing.Color.DarkRed));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void JogPlusMovesTheAxisByTheStep()
+        {
+            Form1 form = Connected();
+            try
+            {
+                AbstractAxis x = Client(form).ChanList.GetAt(0).AxesList.GetAt(0);
+                Assert.Equal("X", x.Name);
+                double start = x.Position;
+                // The reference tab's jog step is 1 mm on its first axis.
+                Handler(Field(form, "chanRefControl1"), "button_plus_Click");
+                Assert.True(Until(() => Math.Abs(x.Position - start - 1.0) < 1e-9));
+            }
+            finally
+            {
                 form.Close();
             }
         }

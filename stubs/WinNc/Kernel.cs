@@ -26,16 +26,16 @@ namespace WinNc
 	}
 
 	/// <summary>
-	/// The kept state and the answers. Every request is handled under one lock. One channel (active
-	/// on the panel) and three axes X, Y, Z in it. Values that the kernel does not compute are kept
-	/// as the bytes that a client set, keyed by request, and read back from there; a value never
-	/// set reads as zeros. A request type that the protocol enums do not name, a driver request or
-	/// any other object type answers an error.
+	/// The kept state and the answers. Every request is handled under one lock. Two channels (the
+	/// first active on the panel), their axes and runs (Channels.cs). Values that the kernel does
+	/// not compute are kept as the bytes that a client set, keyed by request, and read back from
+	/// there; a value never set reads as zeros. A request type that the protocol enums do not name,
+	/// a driver request or any other object type answers an error.
 	/// </summary>
-	class Kernel
+	partial class Kernel
 	{
-		const int ChannelCount = 1;
-		const int AxesCount = 3;
+		const int ChannelCount = 2;
+		const int AxesCount = 4;
 		/// <summary>
 		/// Zeros after a kept value, so that every reader of a fixed layout (values, version words,
 		/// marshalled structs) finds its bytes.
@@ -66,6 +66,7 @@ namespace WinNc
 				values["channel" + chan + "/" + NcChannelRequestType.ChanState] = BitConverter.GetBytes((uint)ChannelStates.Ready);
 				values["channel" + chan + "/" + NcChannelRequestType.ChanMode] = BitConverter.GetBytes((uint)ChannelModes.Jog);
 			}
+			InitChannels();
 		}
 
 		#region Clients and async packets
@@ -230,16 +231,12 @@ namespace WinNc
 		/// </summary>
 		static readonly Dictionary<string, Type> blobTypes = new Dictionary<string, Type>
 		{
-			{ "channel/" + NcChannelRequestType.ChanAxesInfo, typeof(NcChannelAxesInfo) },
-			{ "channel/" + NcChannelRequestType.ChanAxesData, typeof(NcChannelAxesData) },
 			{ "channel/" + NcChannelRequestType.ChanIpoParams, typeof(InterpolationParams_t) },
 			{ "channel/" + NcChannelRequestType.ChanWorkpieceParams, typeof(WorkpieceParams_t) },
 			{ "channel/" + NcChannelRequestType.ChanGetChanInfo, typeof(OperChannelData_t) },
 			{ "channel/" + NcChannelRequestType.ChanToolData, typeof(ToolParam_t) },
 			{ "channel/" + NcChannelRequestType.ChanContourInfo, typeof(NcContourInfo_t) },
 			{ "channel/" + NcChannelRequestType.ChanContourData, typeof(DrivesReposCmdData_t) },
-			{ "channel/" + NcChannelRequestType.ChanToolPosAndOriData, typeof(NcChannelToolPosAndOriData) },
-			{ "channel/" + NcChannelRequestType.ChanHandwheelData, typeof(ChannelHandwheel_t) },
 			{ "channel/" + NcChannelRequestType.ChanRunSearch, typeof(ChannelSearchData_t) },
 			{ "axis/" + NcAxisRequestType.AxisInfoEx, typeof(NcAxisInfo_t) },
 		};
@@ -317,6 +314,11 @@ namespace WinNc
 				case NcServerRequestType.ZeroShiftTable:
 				case NcServerRequestType.CommonPlcMemData:
 					return Block(kind, "server/" + type, r, w);
+				case NcServerRequestType.NcJogRelPos:
+				case NcServerRequestType.NcJogAbsPos:
+					return Jog(type, data);
+				case NcServerRequestType.AllDrvOperData:
+					return DriveOperData(w);
 				case NcServerRequestType.ClientsCount:
 					w.Write((uint)clients.Length);
 					return ErrorCodes.NoError;
@@ -436,8 +438,8 @@ namespace WinNc
 		#region Channels and axes
 
 		/// <summary>
-		/// Channels start Ready in Jog mode. Reset makes a channel Ready, a selected program ReadyForStart, start makes it Run, stop
-		/// makes it Paused; a new state or mode goes out as an async packet.
+		/// Channels start Ready in Jog mode. Reset makes a channel Ready, a selected program ReadyForStart, start makes it Run
+		/// (Channels.cs), stop makes it Paused; a new state or mode goes out as an async packet.
 		/// </summary>
 		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
 		{
@@ -458,14 +460,34 @@ namespace WinNc
 					break;
 				case NcChannelRequestType.ChanProgSelect:
 					if (kind == NcRequestKind.SetData)
+					{
+						Select(chan, Encoding.Unicode.GetString(data));
 						SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.ReadyForStart);
+					}
 					break;
 				case NcChannelRequestType.ChanProcStart:
-					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Run);
+					Start(chan);
 					break;
 				case NcChannelRequestType.ChanProcStop:
 					SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Paused);
 					break;
+				case NcChannelRequestType.ChanFeedStop:
+				case NcChannelRequestType.ChanFeedrateOverride:
+				case NcChannelRequestType.ChanSpindleOverride:
+				case NcChannelRequestType.ChanExternFeedOver:
+					if (kind == NcRequestKind.SetData)
+						ValueChanged(chan, type, data);
+					break;
+				case NcChannelRequestType.ChanFilePos:
+				case NcChannelRequestType.ChanStackDeep:
+				case NcChannelRequestType.ChanStackData:
+				case NcChannelRequestType.ChanMdiString:
+				case NcChannelRequestType.ChanAxesInfo:
+				case NcChannelRequestType.ChanAxesData:
+				case NcChannelRequestType.ChanToolPosAndOriData:
+				case NcChannelRequestType.ChanHandwheelAxAssignment:
+				case NcChannelRequestType.ChanHandwheelData:
+					return ChannelData(kind, type, chan, data, w);
 			}
 			return Value("channel/" + type, "channel" + chan + "/" + type, kind, data, w);
 		}
@@ -487,29 +509,20 @@ namespace WinNc
 			if (index < 0 || index >= AxesCount || !Enum.IsDefined(typeof(NcAxisRequestType), type))
 				return ErrorCodes.BadArgs;
 			string key = "axis" + index + "/" + type;
-			string name = ((char)('X' + index)).ToString();
 			switch (type)
 			{
 				case NcAxisRequestType.AxisName:
-					WriteString(w, name);
+					WriteString(w, axes[index].Name);
 					return ErrorCodes.NoError;
 				case NcAxisRequestType.AxisChannel:
 					if (kind == NcRequestKind.GetData && !values.ContainsKey(key))
-						values[key] = BitConverter.GetBytes(1);
+						values[key] = BitConverter.GetBytes(axes[index].Channel);
 					break;
 				case NcAxisRequestType.AxisInfo:
-					AxInfo_t info = new AxInfo_t();
-					info.axIndex = (uint)index;
-					info.chan_num = 1;
-					info.name = new byte[40];
-					info.name_len_bytes = (uint)Encoding.Unicode.GetBytes(name, 0, name.Length, info.name, 0);
-					info.nc_ax_info = new NcAxisInfo_t();
-					info.reserved = new byte[784];
-					byte[] bytes = new byte[Marshal.SizeOf(info)];
-					MarshalHelper.StructToByteArray(info, ref bytes, 0);
-					w.Write(bytes.Length);
-					w.Write(bytes);
-					return ErrorCodes.NoError;
+				case NcAxisRequestType.AxisDiscr:
+				case NcAxisRequestType.AxisIsRef:
+				case NcAxisRequestType.AxisSetRefPoint:
+					return AxisData(kind, type, index, data, w);
 			}
 			return Value("axis/" + type, key, kind, data, w);
 		}

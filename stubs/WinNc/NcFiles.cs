@@ -44,7 +44,7 @@ namespace WinNc
 		/// <summary>
 		/// Host path of an NC name under /NC, or null.
 		/// </summary>
-		string HostPath(string ncName)
+		public string HostPath(string ncName)
 		{
 			string top = PcNcConstants.RootDirName_C;
 			if (ncName != top && !ncName.StartsWith(top + "/"))

@@ -1,11 +1,11 @@
 // WinNc: a plain stand-in for the NC kernel, the controller process that commands the machine
-// tool's drives and that these machines lack. It is no controller: it moves no axis and runs no
-// program. It lets the project's programs connect and work: it listens on 127.0.0.1 only (TCP
+// tool's drives and that these machines lack. It is no controller: it commands no drive; a run
+// only walks the program's blocks and takes their X/Y/Z words as the axes' positions. It lets the project's programs connect and work: it listens on 127.0.0.1 only (TCP
 // PcNcConstants.SyncPortNum = 55555 and the async port PcNcConstants.AsyncPortNum), makes the
 // handshake that 009's AbstractCommTcpClient expects, reads the requests built by EvvaVo's
 // NcRequest classes and answers each from the state it keeps, so that what a client sets it reads
-// back. On the async socket it sends a packet when a channel's state or mode, an NC file or the
-// clients list changes through a request. Its process name under mono is WinNc, which
+// back. On the async socket it sends a packet when a channel's state, mode, file position, feed
+// stop, overrides or handwheels, an NC file or the clients list change. Its process name under mono is WinNc, which
 // ProcessUtilites.IsNcExist looks for when the target is the loopback.
 // Start:  mono WinNc.exe [folder of the NC file system, default: NcFs beside WinNc.exe]
 // Under mono, another process sees a mono process under the name of the runtime's file
