@@ -213,6 +213,55 @@ namespace Tests
         }
 
         [Fact]
+        public void CuttingSimulationRemovesMaterialAlongTheToolPath()
+        {
+            WithScreen<CuttingSimulationScreen>("PCNCUserScreens.CuttingSimulationScreen", (screens, sim) =>
+            {
+                // The channel's tool (tool 0, edge 0): a milling cutter of radius 5.
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(screens.Server.ToolTable.GetTool(0, ref tool));
+                tool.tool_group = ToolGroupType.MillingCutters;
+                tool.cutting_edge[0].radius = 5;
+                screens.Server.ToolTable.SetTool(tool, 0);
+                Assert.Equal(ErrorCodes.NoError, screens.Server.ToolTable.SendToKernel());
+                FileData fd = NcFile(screens, "Cut.mpf", "G1 X10 Y50 Z95\r\nX90\r\nM30\r\n");
+
+                // Параметры симуляции: milling, the tool positions taken as the kernel reports them.
+                System.Windows.Forms.Timer operatorHand = new System.Windows.Forms.Timer { Interval = 50 };
+                operatorHand.Tick += (s, e) =>
+                {
+                    CuttingParamsDialog dialog = screens.ActiveScreen as CuttingParamsDialog;
+                    if (dialog != null)
+                    {
+                        operatorHand.Stop();
+                        dialog.CuttingMode = VoxelModeling.CuttingSimulationMode.Milling;
+                        dialog.DataFiltration = false;
+                        dialog.OnFPanelButtonClicked(F(0));
+                    }
+                };
+                operatorHand.Start();
+                sim.OnFPanelButtonClicked(F(4));
+                operatorHand.Dispose();
+
+                // Запустить процесс, then the program runs in Auto.
+                sim.OnFPanelButtonClicked(F(5));
+                screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Reset, null);
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.Ready);
+                SetMode(screens, ChannelModes.Auto);
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, ((NcFileInfo)fd).FileName));
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+
+                // The cut along Y50 at Z95 takes the material above it; below and beside it stays.
+                VoxelModeling.VoxelModelView view = Find<VoxelModeling.VoxelModelView>(sim);
+                WaitFor(() => !VoxelModelingTests.Material(view, 50, 50, 97));
+                Assert.True(VoxelModelingTests.Material(view, 50, 50, 90));
+                Assert.True(VoxelModelingTests.Material(view, 50, 20, 97));
+                sim.OnFPanelButtonClicked(F(5));
+            });
+        }
+
+        [Fact]
         public void MeasuringCycleSelectsItsProgramAndStarts()
         {
             // The kernel's folder of measuring cycles.
@@ -229,8 +278,7 @@ namespace Tests
                 WaitFor(() => channel.State == ChannelStates.Run);
                 Assert.Equal(ChannelModes.Auto, channel.Mode);
                 Assert.Contains("G102", File.ReadAllText(program));
-                // Reset ends the run; the cycle then removes its program.
-                channel.ExecuteCommand(ChannelCommandTypes.Reset, null);
+                // The run ends at M30; the cycle then removes its program and refreshes the panels.
                 WaitFor(() => !File.Exists(program));
                 Thread.Sleep(500);
             });

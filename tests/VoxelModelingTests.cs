@@ -16,6 +16,22 @@ namespace Tests
                 .Invoke(m, new object[] { (int)(x * cell), (int)(y * cell), (int)(z * cell) });
         }
 
+        /// <summary>
+        /// Material at a point of a view's model, read under the model's lock.
+        /// </summary>
+        internal static bool Material(VoxelModelView view, float x, float y, float z)
+        {
+            view.LockModel();
+            try
+            {
+                return Material(view.Model, x, y, z);
+            }
+            finally
+            {
+                view.UnlockModel();
+            }
+        }
+
         [Fact]
         public void MillingStepRemovesMaterialAlongThePathAndExportsStl()
         {
