@@ -72,12 +72,13 @@ namespace WinNc
 		}
 
 		/// <summary>
-		/// Drops every client, both sockets, so that they connect again.
+		/// Drops every client, both sockets, so that they connect again, and stops the runs.
 		/// </summary>
 		public void CloseAll()
 		{
 			lock (this)
 			{
+				runTimer.Dispose();
 				foreach (Connection c in connections)
 				{
 					c.Sync.Close();
