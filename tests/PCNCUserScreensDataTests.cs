@@ -438,11 +438,11 @@ namespace Tests
                 // The PLC gives M keys 1 and 3 the texts 1 and 3 of plc_config\PlcConfig.xml.
                 Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(1), 4, new byte[] { 1, 0, 0, 0 }));
                 Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(3), 4, new byte[] { 3, 0, 0, 0 }));
-                WaitFor(() => screens.Server.MKeyData[1].text_index == 1 && screens.Server.MKeyData[3].text_index == 3);
-                Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen");
+                // The M panel follows the M-key data as the kernel changes it.
                 MPanelControl keys = PcNcTerminalCommonTests.MPanel;
-                Assert.Equal("Охлаждение", keys.Buttons[1].ButtonText);
-                Assert.Equal("Освещение", keys.Buttons[3].ButtonText);
+                WaitFor(() => keys.Buttons[1].ButtonText == "Охлаждение" && keys.Buttons[3].ButtonText == "Освещение");
+                Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(2), 4, new byte[] { 2, 0, 0, 0 }));
+                WaitFor(() => keys.Buttons[2].ButtonText == "Смазка");
 
                 // Key 1 writes its command to its address; key 3 is a switch: on, then off.
                 keys.Buttons[1].ButtonClick();

@@ -930,10 +930,7 @@ namespace PcNcTerminalCommon
 			else if (_OpPanelData.Equals(_Server.OpPanelData))
 				return;
 
-			_OpPanelData = _Server.OpPanelData;
-
-			if (_Server.OpPanelData.Equals(_OpPanelData))
-				return;
+			_OpPanelData.SetBytes(_Server.OpPanelData.GetBytes());
 
 			//if some dialog is active.. update only panel F
 			if (Singleton<CommonButtonsController>.Instance != null
