@@ -111,6 +111,9 @@ namespace Tests
                 Assert.Contains("Соединение с 127.0.0.1 установлено", output.Text);
                 Assert.Equal(2, Client(form).ChanList.GetCount());
                 Assert.Equal("Норма", ((Label)Field(form, "label_Mot_block")).Text);
+                // The channel tab lists the channel's axes X, Y, Z.
+                DataGridView axes = (DataGridView)Field(Field(form, "ChanAxesControlHor1"), "dataGridView_ax");
+                Assert.True(Until(() => axes.Rows.Count == 3));
 
                 Handler(form, "button_Connect_Click");
                 Assert.True(Until(() => Client(form) == null));

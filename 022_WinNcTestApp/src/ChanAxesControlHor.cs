@@ -230,7 +230,7 @@ namespace WinNcTestApp
                 return;
             }
 
-            _data_changed = !ChanAxesData.AreEquiv(_chan_axes_data, new_chan_axes_data);
+            _data_changed |= !ChanAxesData.AreEquiv(_chan_axes_data, new_chan_axes_data);
             _chan_axes_data = new_chan_axes_data.Clone();
 
             UnlockGui();

@@ -798,7 +798,7 @@ namespace WinNcTestApp
 			this.Controls.Add(this.panel_output);
 			this.Controls.Add(this.flowLayoutPanel_top);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-			this.ClientSize = new System.Drawing.Size(1280, 900);
+			this.ClientSize = new System.Drawing.Size(1240, 900);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "Form1";
 			this.Text = "Тест NC сервера";
