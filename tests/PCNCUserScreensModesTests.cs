@@ -167,6 +167,30 @@ namespace Tests
         }
 
         [Fact]
+        public void EditorKeysComeBackWhenTheFileHasLoaded()
+        {
+            WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>
+            {
+                DravoTra.NcFileManagerControl manager = Find<DravoTra.NcFileManagerControl>(files);
+                // The second program opens in the editor kept from the first, once the
+                // connection has settled: nothing but the end of the load refreshes its keys.
+                foreach (string name in new[] { "EditorKeysA.mpf", "EditorKeysB.mpf" })
+                {
+                    manager.SelectFileRowIfCan(NcFile(screens, name, "G0 X0\r\n" + name + "\r\n"));
+                    files.OnFPanelButtonClicked(F(1));
+                    EditorScreen editor = Assert.IsType<EditorScreen>(screens.ActiveScreen);
+                    WaitFor(() => Find<RichTextBox>(editor).Text.Contains(name));
+                    // Выход, pressed on the terminal's own panel, once the load has ungreyed it.
+                    PCNCButtonControl exit = (PCNCButtonControl)PcNcTerminalCommonTests.FPanel.Buttons[7];
+                    Assert.NotEqual(IntPtr.Zero, PcNcTerminalCommonTests.FPanel.Handle);
+                    WaitFor(() => exit.ButtonEnabled);
+                    exit.ButtonClick();
+                    WaitFor(() => screens.ActiveScreen == files);
+                }
+            });
+        }
+
+        [Fact]
         public void ServiceScreenLogsInWithAPasswordTheKernelKnows()
         {
             WithScreen<ServiceScreen>("PCNCUserScreens.ServiceScreen", (screens, service) =>

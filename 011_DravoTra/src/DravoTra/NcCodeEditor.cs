@@ -79,9 +79,10 @@ namespace DravoTra
 			
 			_ncCodeEditor.KeyDown += _ncCodeEditor_KeyDown;
 
-			// Only DoWork is handled, so the file is copied and handed to the editor on the worker
-			// thread.
+			// The file is copied and handed to the editor on the worker thread; when it ends, the
+			// owner refreshes its panels, which it greyed for the load.
 			_backgroundWorker1.DoWork += backgroundWorker1_DoWork;
+			_backgroundWorker1.RunWorkerCompleted += (s, e) => { if(_owner != null) _owner.SetTextChanged(this); };
 		}
 
 		/// <summary>
