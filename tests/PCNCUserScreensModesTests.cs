@@ -191,6 +191,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ParametricCycleFormShowsTheShippedCycle()
+        {
+            // The terminal runs in its own folder, where the build puts cycles_config.
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Application.StartupPath);
+            try
+            {
+                WithScreen<EditorScreen>("PCNCUserScreens.EditorScreen", (screens, editor) =>
+                {
+                    editor.OnSPanelButtonClicked(sPanel.Buttons[5]);        // Вставить парам. программу
+                    ParamProgramScreen form = Assert.IsType<ParamProgramScreen>(screens.ActiveScreen);
+                    Assert.Equal("Сверление одного отверстия", Find<DravoTra.BaseControlPanel>(form).HeaderText);
+                    DataGridView cycle = Find<DataGridView>(form);
+                    Assert.Equal(new object[] { "X", "Y", "R", "Z", "F" }, new object[] { cycle[0, 0].Value, cycle[0, 1].Value, cycle[0, 2].Value, cycle[0, 3].Value, cycle[0, 4].Value });
+                    Assert.Equal("-10", cycle[1, 3].Value);
+                });
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
+            }
+        }
+
+        [Fact]
         public void ServiceScreenLogsInWithAPasswordTheKernelKnows()
         {
             WithScreen<ServiceScreen>("PCNCUserScreens.ServiceScreen", (screens, service) =>
