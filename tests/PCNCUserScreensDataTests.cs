@@ -146,6 +146,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolContainersScreenSendsTheTypedCapacity()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<PCNCUserScreens.ToolContainersScreen>(screens, "ToolContainersScreen");
+                DataGridView grid = Find<DataGridView>(screen);
+                DravoTraTests.Type(grid, grid.Columns["Capacity"].Index, 1, "12");
+                Press(screen, 0);       // Применить
+
+                var read = new ToolContainersData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                Assert.Equal(12, read.GetTable().Containers[1].capacity);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void ZeroPointsOffsetScreenSendsTheEditedOffset()
         {
             ScreenManager screens = Connect();

@@ -10,6 +10,16 @@ namespace PcNcTerminalCommon
 	/// </summary>
 	public class DoubleCheckConverter : TypeConverter
 	{
+		readonly Type _type;
+
+		/// <summary>
+		/// The property's type, as in IntCheckConverter: a grid cell converts without a context.
+		/// </summary>
+		public DoubleCheckConverter(Type type)
+		{
+			_type = type;
+		}
+
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
 			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
@@ -24,7 +34,7 @@ namespace PcNcTerminalCommon
 			if (!double.TryParse(s.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out number) ||
 				double.IsNaN(number) || double.IsInfinity(number))
 				throw new FormatException("Значение должно быть числом");
-			Type type = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.PropertyType : typeof(double);
+			Type type = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.PropertyType : _type;
 			return Convert.ChangeType(number, type, CultureInfo.InvariantCulture);
 		}
 	}

@@ -10,6 +10,17 @@ namespace PcNcTerminalCommon
 	/// </summary>
 	public class IntCheckConverter : TypeConverter
 	{
+		readonly Type _type;
+
+		/// <summary>
+		/// TypeDescriptor gives a converter named in TypeConverterAttribute the property's type,
+		/// for the callers that convert without a context (a grid cell, ConvertFromString).
+		/// </summary>
+		public IntCheckConverter(Type type)
+		{
+			_type = type;
+		}
+
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
 			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
@@ -23,7 +34,7 @@ namespace PcNcTerminalCommon
 			long number;
 			if (!long.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out number) || !IsAllowed(number))
 				throw new FormatException(ErrorText);
-			Type type = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.PropertyType : typeof(int);
+			Type type = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.PropertyType : _type;
 			// Out of the property type's range gives OverflowException, also shown by the grid.
 			return Convert.ChangeType(number, type, CultureInfo.InvariantCulture);
 		}

@@ -5,6 +5,10 @@ namespace PcNcTerminalCommon
 	/// </summary>
 	public class UIntCheckConverter : IntCheckConverter
 	{
+		public UIntCheckConverter(System.Type type) : base(type)
+		{
+		}
+
 		protected override bool IsAllowed(long number)
 		{
 			return number >= 0;
