@@ -146,6 +146,40 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolEditScreenTakesTypedEdgeValuesAndFlagsBadOnes()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                ToolTableHandler handler = Find<ToolsControl>(Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen")).ToolTableHandler;
+                var screen = new PCNCUserScreens.ToolEditScreen(screens.Server, ref handler, 9, 0, false);
+                screens.NewScreen(screen);
+                DataGridView values = Find<DataGridView>(screen);
+                int value = 2;      // Значение
+                DravoTraTests.Type(values, value, 3, "2.5");        // R
+                values.CurrentCell = values[value, 0];              // L1
+                Assert.True(values.BeginEdit(true));
+                values.EditingControl.Text = "abc";
+                values.EndEdit();
+                Assert.Equal("Введены неверные данные", screen.HelpText);
+                values.CancelEdit();
+                Press(screen, 0);       // Применить
+
+                ToolTableData read = new ToolTableData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(read.GetTool(9, ref tool));
+                Assert.Equal(2.5f, tool.cutting_edge[0].radius);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void ToolContainersScreenSendsTheTypedCapacity()
         {
             ScreenManager screens = Connect();

@@ -174,7 +174,8 @@ namespace DravoTra
             AddValue(tool, edgeIndex, "L3", "Длина 3", edge.lenght3, edge.wlenght3);
             AddValue(tool, edgeIndex, "R", "Радиус", edge.radius, edge.wradius);
             AddValue(tool, edgeIndex, "R1", "Радиус 1", edge.radius1, edge.wradius1);
-            _valuesGrid.DataSource = _values;
+            // A BindingList: under Mono the grid leaves a plain list's rows read-only.
+            _valuesGrid.DataSource = new System.ComponentModel.BindingList<ToolValueHandler>(_values);
         }
 
         private void AddValue(ToolParam_t tool, int edgeIndex, string name, string rName, float value, float correction)
