@@ -123,6 +123,38 @@ namespace Tests
         }
 
         [Fact]
+        public void MdiBlocksTypedAfterLeavingTheEditorKeepTheirOrder()
+        {
+            WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>
+            {
+                // A program opened in the editor, which is kept when the operator leaves it.
+                Find<DravoTra.NcFileManagerControl>(files).SelectFileRowIfCan(NcFile(screens, "MdiAfterEditor.mpf", "G0 X0\r\nM30\r\n"));
+                files.OnFPanelButtonClicked(F(1));
+                WaitFor(() => Find<RichTextBox>(screens.ActiveScreen).Text.Contains("M30"));
+                screens.PrevScreen();
+
+                MDIModeScreen mdi = (MDIModeScreen)screens.NewStandardScreen(typeof(MDIModeScreen));
+                SetMode(screens, ChannelModes.MDI);
+                PcNc.CodeEditor.NCCodeEditorLite editor = Find<PcNc.CodeEditor.NCCodeEditorLite>((Control)mdi.ActiveView);
+                RichTextBox area = Find<RichTextBox>(editor);
+                Assert.True(area.Focus());
+                area.SelectedText = "G0 X12.5";
+                // The editor's line table follows the text while the message loop is idle.
+                WaitFor(() => { Application.RaiseIdle(EventArgs.Empty); return editor.BuffLines[0] == "G0 X12.5"; });
+                // Return, handed to the message filters as the message loop does.
+                Message key = Message.Create(area.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
+                Assert.True(Application.FilterMessage(ref key));
+                Assert.True(area.Focused);
+                area.SelectedText = "G1 Y5 F100";
+
+                mdi.OnFPanelButtonClicked(F(0));
+                string back;
+                Assert.Equal(ErrorCodes.NoError, ((PcNcCommClient.AbstractCommClient)screens.Server).GetChannelMdiString(1, out back));
+                Assert.Equal("G0 X12.5\nG1 Y5 F100", back.Replace("\r", "").TrimEnd());
+            });
+        }
+
+        [Fact]
         public void AutoModeSelectsAProgramFromTheFileScreenAndStarts()
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>

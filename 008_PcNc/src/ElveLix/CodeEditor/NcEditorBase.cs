@@ -191,6 +191,11 @@ namespace PcNc.CodeEditor
 		public bool PreFilterMessage(ref Message m) {
 			if (_handleMouseAndKeys == false)
 				return false;
+			// Every editor filters every message. Under Mono the text area of an editor on no form
+			// (a screen or view left, kept for later) can still take the focus, and with it the
+			// keys and Return of the editor on display: such an editor leaves them alone.
+			if (_textEditorArea.FindForm() == null)
+				return false;
 			// _doFocus 1 requests one refocus on the next message. Mouse enter, selection and
 			// closing the dialog all set it back to 1.
 			if (_textEditorArea.CanSelect && _doFocus == 1) {
