@@ -157,20 +157,21 @@ namespace Tests
                 screens.NewScreen(screen);
                 DataGridView values = Find<DataGridView>(screen);
                 int value = 2;      // Значение
-                DravoTraTests.Type(values, value, 3, "2.5");        // R
-                values.CurrentCell = values[value, 0];              // L1
+                // L1: a bad value shows the screen's message, a number is taken.
+                values.CurrentCell = values[value, 0];
                 Assert.True(values.BeginEdit(true));
                 values.EditingControl.Text = "abc";
                 values.EndEdit();
                 Assert.Equal("Введены неверные данные", screen.HelpText);
                 values.CancelEdit();
+                DravoTraTests.Type(values, value, 0, "2.5");
                 Press(screen, 0);       // Применить
 
                 ToolTableData read = new ToolTableData(reader);
                 Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
                 ToolParam_t tool = new ToolParam_t();
                 Assert.True(read.GetTool(9, ref tool));
-                Assert.Equal(2.5f, tool.cutting_edge[0].radius);
+                Assert.Equal(2.5f, tool.cutting_edge[0].lenght1);
             }
             finally
             {

@@ -91,6 +91,12 @@ namespace Tests
         {
             if (screens.ActiveChannel.Mode == mode)
                 return;
+            // A program started by another test keeps the channel from changing mode.
+            if (screens.ActiveChannel.State == ChannelStates.Run)
+            {
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Reset, null));
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.Ready);
+            }
             Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.ChangeMode, mode));
             WaitFor(() => screens.ActiveChannel.Mode == mode);
         }
