@@ -144,6 +144,8 @@ namespace Tests
                 PcNc.CodeEditor.NCCodeEditorLite editor = Find<PcNc.CodeEditor.NCCodeEditorLite>((Control)mdi.ActiveView);
                 RichTextBox area = Find<RichTextBox>(editor);
                 Assert.True(area.Focus());
+                // Over what the channel's MDI string left in the editor.
+                area.SelectAll();
                 area.SelectedText = "G0 X12.5";
                 // The editor's line table follows the text while the message loop is idle.
                 WaitFor(() => { Application.RaiseIdle(EventArgs.Empty); return editor.BuffLines[0] == "G0 X12.5"; });
