@@ -147,6 +147,64 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolEditScreenTakesTypedEdgeValuesAndFlagsBadOnes()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                ToolTableHandler handler = Find<ToolsControl>(Open<PCNCUserScreens.ToolsScreen>(screens, "ToolsScreen")).ToolTableHandler;
+                var screen = new PCNCUserScreens.ToolEditScreen(screens.Server, ref handler, 9, 0, false);
+                screens.NewScreen(screen);
+                DataGridView values = Find<DataGridView>(screen);
+                int value = 2;      // Значение
+                // L1: a bad value shows the screen's message, a number is taken.
+                values.CurrentCell = values[value, 0];
+                Assert.True(values.BeginEdit(true));
+                values.EditingControl.Text = "abc";
+                values.EndEdit();
+                Assert.Equal("Введены неверные данные", screen.HelpText);
+                values.CancelEdit();
+                DravoTraTests.Type(values, value, 0, "2.5");
+                Press(screen, 0);       // Применить
+
+                ToolTableData read = new ToolTableData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                ToolParam_t tool = new ToolParam_t();
+                Assert.True(read.GetTool(9, ref tool));
+                Assert.Equal(2.5f, tool.cutting_edge[0].lenght1);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void ToolContainersScreenSendsTheTypedCapacity()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                var screen = Open<PCNCUserScreens.ToolContainersScreen>(screens, "ToolContainersScreen");
+                DataGridView grid = Find<DataGridView>(screen);
+                DravoTraTests.Type(grid, grid.Columns["Capacity"].Index, 1, "12");
+                Press(screen, 0);       // Применить
+
+                var read = new ToolContainersData(reader);
+                Assert.Equal(ErrorCodes.NoError, read.LoadFromKernel());
+                Assert.Equal(12, read.GetTable().Containers[1].capacity);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void ZeroPointsOffsetScreenSendsTheEditedOffset()
         {
             ScreenManager screens = Connect();

@@ -92,6 +92,12 @@ namespace Tests
         {
             if (screens.ActiveChannel.Mode == mode)
                 return;
+            // A program started by another test keeps the channel from changing mode.
+            if (screens.ActiveChannel.State == ChannelStates.Run)
+            {
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Reset, null));
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.Ready);
+            }
             Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.ChangeMode, mode));
             WaitFor(() => screens.ActiveChannel.Mode == mode);
         }
@@ -125,6 +131,40 @@ namespace Tests
                 WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
                 WaitFor(() => screens.ActiveChannel.AxesList.GetAt(0).Position == 12.5 && screens.ActiveChannel.State == ChannelStates.Ready);
+            });
+        }
+
+        [Fact]
+        public void MdiBlocksTypedAfterLeavingTheEditorKeepTheirOrder()
+        {
+            WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>
+            {
+                // A program opened in the editor, which is kept when the operator leaves it.
+                Find<DravoTra.NcFileManagerControl>(files).SelectFileRowIfCan(NcFile(screens, "MdiAfterEditor.mpf", "G0 X0\r\nM30\r\n"));
+                files.OnFPanelButtonClicked(F(1));
+                WaitFor(() => Find<RichTextBox>(screens.ActiveScreen).Text.Contains("M30"));
+                screens.PrevScreen();
+
+                MDIModeScreen mdi = (MDIModeScreen)screens.NewStandardScreen(typeof(MDIModeScreen));
+                SetMode(screens, ChannelModes.MDI);
+                PcNc.CodeEditor.NCCodeEditorLite editor = Find<PcNc.CodeEditor.NCCodeEditorLite>((Control)mdi.ActiveView);
+                RichTextBox area = Find<RichTextBox>(editor);
+                Assert.True(area.Focus());
+                // Over what the channel's MDI string left in the editor.
+                area.SelectAll();
+                area.SelectedText = "G0 X12.5";
+                // The editor's line table follows the text while the message loop is idle.
+                WaitFor(() => { Application.RaiseIdle(EventArgs.Empty); return editor.BuffLines[0] == "G0 X12.5"; });
+                // Return, handed to the message filters as the message loop does.
+                Message key = Message.Create(area.Handle, 0x100, (IntPtr)Keys.Return, IntPtr.Zero);
+                Assert.True(Application.FilterMessage(ref key));
+                Assert.True(area.Focused);
+                area.SelectedText = "G1 Y5 F100";
+
+                mdi.OnFPanelButtonClicked(F(0));
+                string back;
+                Assert.Equal(ErrorCodes.NoError, ((PcNcCommClient.AbstractCommClient)screens.Server).GetChannelMdiString(1, out back));
+                Assert.Equal("G0 X12.5\nG1 Y5 F100", back.Replace("\r", "").TrimEnd());
             });
         }
 
@@ -262,6 +302,30 @@ namespace Tests
         }
 
         [Fact]
+        public void EditorKeysComeBackWhenTheFileHasLoaded()
+        {
+            WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>
+            {
+                DravoTra.NcFileManagerControl manager = Find<DravoTra.NcFileManagerControl>(files);
+                // The second program opens in the editor kept from the first, once the
+                // connection has settled: nothing but the end of the load refreshes its keys.
+                foreach (string name in new[] { "EditorKeysA.mpf", "EditorKeysB.mpf" })
+                {
+                    manager.SelectFileRowIfCan(NcFile(screens, name, "G0 X0\r\n" + name + "\r\n"));
+                    files.OnFPanelButtonClicked(F(1));
+                    EditorScreen editor = Assert.IsType<EditorScreen>(screens.ActiveScreen);
+                    WaitFor(() => Find<RichTextBox>(editor).Text.Contains(name));
+                    // Выход, pressed on the terminal's own panel, once the load has ungreyed it.
+                    PCNCButtonControl exit = (PCNCButtonControl)PcNcTerminalCommonTests.FPanel.Buttons[7];
+                    Assert.NotEqual(IntPtr.Zero, PcNcTerminalCommonTests.FPanel.Handle);
+                    WaitFor(() => exit.ButtonEnabled);
+                    exit.ButtonClick();
+                    WaitFor(() => screens.ActiveScreen == files);
+                }
+            });
+        }
+
+        [Fact]
         public void MeasuringCycleSelectsItsProgramAndStarts()
         {
             // The kernel's folder of measuring cycles.
@@ -282,6 +346,30 @@ namespace Tests
                 WaitFor(() => !File.Exists(program));
                 Thread.Sleep(500);
             });
+        }
+
+        [Fact]
+        public void ParametricCycleFormShowsTheShippedCycle()
+        {
+            // The terminal runs in its own folder, where the build puts cycles_config.
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Application.StartupPath);
+            try
+            {
+                WithScreen<EditorScreen>("PCNCUserScreens.EditorScreen", (screens, editor) =>
+                {
+                    editor.OnSPanelButtonClicked(sPanel.Buttons[5]);        // Вставить парам. программу
+                    ParamProgramScreen form = Assert.IsType<ParamProgramScreen>(screens.ActiveScreen);
+                    Assert.Equal("Сверление одного отверстия", Find<DravoTra.BaseControlPanel>(form).HeaderText);
+                    DataGridView cycle = Find<DataGridView>(form);
+                    Assert.Equal(new object[] { "X", "Y", "R", "Z", "F" }, new object[] { cycle[0, 0].Value, cycle[0, 1].Value, cycle[0, 2].Value, cycle[0, 3].Value, cycle[0, 4].Value });
+                    Assert.Equal("-10", cycle[1, 3].Value);
+                });
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
+            }
         }
 
         [Fact]
