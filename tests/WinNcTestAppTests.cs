@@ -249,7 +249,7 @@ namespace Tests
                 Assert.Equal(new byte[] { 3, 7, 0, 0, 0, 0xF8, 0xFF, 0xFF, 0xFF, 9, 0, 0, 0 }, data);
 
                 TreeView vars = (TreeView)Field(Field(form, "varViewControl1"), "treeView_vars");
-                Assert.True(Until(() => vars.Nodes.Count == 1 && vars.Nodes[0].Text == "Канал 1"));
+                Assert.True(Until(() => vars.Nodes.Count == 2 && vars.Nodes[0].Text == "Канал 1"));
             }
             finally
             {
