@@ -20,7 +20,8 @@ namespace PCNCUserScreens
     {
         /// <summary>
         /// Static, so the model is shared by every instance of this screen. The first instance
-        /// adopts the model its view created; later instances reuse it.
+        /// adopts the model its view created; later instances reuse it until DestroyControl
+        /// disposes it.
         /// </summary>
         private static VoxelModeling.VoxelModel s_Model = null;
 
@@ -206,6 +207,7 @@ namespace PCNCUserScreens
                 modelView.Model.Dispose();
             }
             modelView.Model = null;
+            s_Model = null;
 
             SaveSettings();
 
