@@ -356,6 +356,24 @@ namespace Tests
         }
 
         [Fact]
+        public void CuttingSimulationScreenOpenedAgainShowsAWholeBlank()
+        {
+            ScreenManager screens = Connect();
+            try
+            {
+                // Closed (as on leaving it or on a lost connection), then opened anew.
+                Open<BaseUserScreen>(screens, "CuttingSimulationScreen");
+                screens.GoToStartScreen();
+                var screen = Open<BaseUserScreen>(screens, "CuttingSimulationScreen");
+                Assert.True(VoxelModelingTests.Material(Find<VoxelModeling.VoxelModelView>(screen), 50, 50, 50));
+            }
+            finally
+            {
+                Done(screens);
+            }
+        }
+
+        [Fact]
         public void KinematicSettingsScreenSendsTheEditedKinematics()
         {
             ScreenManager screens = Connect();
