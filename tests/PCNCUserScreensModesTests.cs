@@ -200,6 +200,24 @@ namespace Tests
         }
 
         [Fact]
+        public void JogStepShowsTheNewPositionInTheAxisRows()
+        {
+            WithScreen<JogScreen>("PCNCUserScreens.JogScreen", (screens, jog) =>
+            {
+                SetMode(screens, ChannelModes.Jog);
+                DravoTra.AxisCoordControl2 row = Find<DravoTra.AxisCoordControl2>(Find<DravoTra.ChannelAxisControl>(jog));
+                Control value = row.Controls.Find("labelCurrentValue", true)[0];
+                AbstractAxis x = screens.ActiveChannel.AxesList.GetAt(0);
+                Assert.Same(x, row.AttachedAxis);
+                WaitFor(() => value.Text == x.Position.ToString(row.ValueFormat));
+                // A step of 1.5 mm on X, as the operator panel sends it.
+                double step = x.Position + 1.5;
+                Assert.Equal(ErrorCodes.NoError, screens.Server.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx, 1, 0, 1500));
+                WaitFor(() => value.Text == step.ToString(row.ValueFormat));
+            });
+        }
+
+        [Fact]
         public void TwoChannelViewShowsBothChannels()
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>

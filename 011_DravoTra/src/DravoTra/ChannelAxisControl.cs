@@ -230,6 +230,22 @@ namespace DravoTra
             UpdateAxesList();
         }
 
+        /// <summary>
+        /// Каждая строка получает данные своей оси из данных осей канала в системе координат контрола.
+        /// </summary>
+        public override void NcDataUpdate()
+        {
+            ChanAxesData data;
+            if (_activeChannel == null || _activeChannel.GetChannelAxesData(_CurrentCoordinateSystem, out data) != ErrorCodes.NoError || data.prog_axes == null)
+                return;
+            foreach (AxisCoordControl2 ctrl in _AxisControls)
+            {
+                ChanAxisData axisData = data.prog_axes.Find(a => ctrl.AttachedAxis != null && a.ax_number == ctrl.AttachedAxis.Index + 1);
+                if (axisData != null)
+                    ctrl.UpdateProgAxisData(axisData);
+            }
+        }
+
         protected override void OnDestroyControl()
         {
             foreach (AxisCoordControl2 ctrl in _AxisControls)
