@@ -309,6 +309,8 @@ namespace Tests
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, ((NcFileInfo)fd).FileName));
                 WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+                // The program pane shows the running program.
+                WaitFor(() => (string)Find<DravoTra.LabProgramControl>(sim).DataGridView[2, 0].Value == "G1 X10 Y50 Z95");
 
                 // The cut along Y50 at Z95 takes the material above it; below and beside it stays.
                 VoxelModeling.VoxelModelView view = Find<VoxelModeling.VoxelModelView>(sim);

@@ -34,6 +34,8 @@ namespace PCNCUserScreens
         private Stopwatch m_simulationWatch;
         private Stopwatch m_kernelDataWatch;
         private System.Windows.Forms.Timer m_WatchingTimer;
+        // Опрашивает контролы ЧПУ экрана (оси, программу, шпиндель), как помощник BaseMainScreen.
+        private NcControlHelper m_NcHelper;
         private CancellationTokenSource m_ThreadCancelationSource = new CancellationTokenSource();
         private float m_MaxChannelFeed = 5000.0f;
 
@@ -60,6 +62,7 @@ namespace PCNCUserScreens
         public CuttingSimulationScreen()
         {
             InitializeComponent();
+            m_NcHelper = new NcControlHelper(this, null);
             LoadSettings();
 
             m_CuttingPoints = new ConcurrentQueue<CuttingPoint>();
@@ -128,8 +131,14 @@ namespace PCNCUserScreens
             channelAxisControl1.ShowDistanceInsteadEndPosition = false;
             programViewControl1.ShowNumbers = true;
             channelSpindleControl1.ShowActualValues = _ScreenManager.SettingsContainer.LayoutSettings.ShowActualValues;
+            m_NcHelper.Server = server;
 
             return base.InitControl(server, activate);
+        }
+
+        public override void ReloadControls()
+        {
+            m_NcHelper.ReloadControls(this);
         }
 
         public void SetStandardInfoViewSettings(bool bShowNumbers, bool bShowDistance, CoordinateSystemType cs)
@@ -182,6 +191,7 @@ namespace PCNCUserScreens
         /// </summary>
         public override void DestroyControl()
         {
+            m_NcHelper.DestroyMainNcControl();
             m_ThreadCancelationSource.Cancel();
             if (!m_SimulationThread.Join(1000))
             {
