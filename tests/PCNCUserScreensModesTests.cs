@@ -200,6 +200,24 @@ namespace Tests
         }
 
         [Fact]
+        public void JogStepShowsTheNewPositionInTheAxisRows()
+        {
+            WithScreen<JogScreen>("PCNCUserScreens.JogScreen", (screens, jog) =>
+            {
+                SetMode(screens, ChannelModes.Jog);
+                DravoTra.AxisCoordControl2 row = Find<DravoTra.AxisCoordControl2>(Find<DravoTra.ChannelAxisControl>(jog));
+                Control value = row.Controls.Find("labelCurrentValue", true)[0];
+                AbstractAxis x = screens.ActiveChannel.AxesList.GetAt(0);
+                Assert.Same(x, row.AttachedAxis);
+                WaitFor(() => value.Text == x.Position.ToString(row.ValueFormat));
+                // A step of 1.5 mm on X, as the operator panel sends it.
+                double step = x.Position + 1.5;
+                Assert.Equal(ErrorCodes.NoError, screens.Server.NcFunctions.NcJogRelPos(NcAxAssignment.ChanAx, 1, 0, 1500));
+                WaitFor(() => value.Text == step.ToString(row.ValueFormat));
+            });
+        }
+
+        [Fact]
         public void TwoChannelViewShowsBothChannels()
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
@@ -291,6 +309,8 @@ namespace Tests
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, ((NcFileInfo)fd).FileName));
                 WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart);
                 Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+                // The program pane shows the running program.
+                WaitFor(() => (string)Find<DravoTra.LabProgramControl>(sim).DataGridView[2, 0].Value == "G1 X10 Y50 Z95");
 
                 // The cut along Y50 at Z95 takes the material above it; below and beside it stays.
                 VoxelModeling.VoxelModelView view = Find<VoxelModeling.VoxelModelView>(sim);
