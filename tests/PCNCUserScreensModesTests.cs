@@ -253,6 +253,30 @@ namespace Tests
         }
 
         [Fact]
+        public void FileScreenFromTheStartListsTheKernelFilesAfterAProgramWasChosenInAuto()
+        {
+            WithScreen<StartScreen>("PCNCUserScreens.StartScreen", (screens, start) =>
+            {
+                FileData fd = NcFile(screens, "StartFiles.mpf", "G0 X0\r\nM30\r\n");
+                // Автомат, Выбор программы, Возврат, back to the start screen.
+                start.OnFPanelButtonClicked(F(0));
+                WaitFor(() => screens.ActiveScreen is AutoModeScreen);
+                ((AutoModeScreen)screens.ActiveScreen).OnFPanelButtonClicked(F(0));
+                FileScreen chosen = Assert.IsType<FileScreen>(screens.ActiveScreen);
+                chosen.OnFPanelButtonClicked(F(7));
+                screens.PrevScreen();
+                Assert.Same(start, screens.ActiveScreen);
+
+                // Файлы: a new file screen, not the one kept for Auto, lists the kernel's files.
+                start.OnFPanelButtonClicked(F(4));
+                WaitFor(() => screens.ActiveScreen is FileScreen && screens.ActiveScreen != chosen);
+                DravoTra.NcFileManagerControl manager = Find<DravoTra.NcFileManagerControl>(screens.ActiveScreen);
+                manager.SelectFileRowIfCan(fd);
+                Assert.Equal("StartFiles.mpf", Assert.Single(manager.GetSelectedFiles()).ShortFileName);
+            });
+        }
+
+        [Fact]
         public void CuttingSimulationRemovesMaterialAlongTheToolPath()
         {
             WithScreen<CuttingSimulationScreen>("PCNCUserScreens.CuttingSimulationScreen", (screens, sim) =>

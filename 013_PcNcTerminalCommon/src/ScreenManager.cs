@@ -2459,7 +2459,8 @@ namespace PcNcTerminalCommon
 		/// <returns>Флаг постоянного экрана</returns>
 		public bool IsPersistentScreen(BaseUserScreen screen)
 		{
-			return _PersistentScreens.ContainsKey(screen.GetType());
+			// Persistent is the cached instance itself, not any screen of its type.
+			return _PersistentScreens.ContainsValue(screen);
 		}
 
 		/// <summary>
