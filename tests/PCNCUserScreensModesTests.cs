@@ -373,7 +373,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ParametricCycleFormShowsTheShippedCycle()
+        public void ParametricCycleFormInsertsTheShippedCycleAtTheEditorsCaret()
         {
             // The terminal runs in its own folder, where the build puts cycles_config.
             string folder = Directory.GetCurrentDirectory();
@@ -382,12 +382,51 @@ namespace Tests
             {
                 WithScreen<EditorScreen>("PCNCUserScreens.EditorScreen", (screens, editor) =>
                 {
+                    editor.FileData = NcFile(screens, "Cycle.mpf", "G0 X0\r\nM30\r\n");
+                    RichTextBox area = Find<RichTextBox>(editor);
+                    WaitFor(() => area.Text.Contains("M30"));
+                    area.Select(area.Text.IndexOf("M30"), 0);
                     editor.OnSPanelButtonClicked(sPanel.Buttons[5]);        // Вставить парам. программу
                     ParamProgramScreen form = Assert.IsType<ParamProgramScreen>(screens.ActiveScreen);
                     Assert.Equal("Сверление одного отверстия", Find<DravoTra.BaseControlPanel>(form).HeaderText);
                     DataGridView cycle = Find<DataGridView>(form);
                     Assert.Equal(new object[] { "X", "Y", "R", "Z", "F" }, new object[] { cycle[0, 0].Value, cycle[0, 1].Value, cycle[0, 2].Value, cycle[0, 3].Value, cycle[0, 4].Value });
                     Assert.Equal("-10", cycle[1, 3].Value);
+                    Assert.Equal("Вставить", PcNcTerminalCommonTests.FPanel.Buttons[0].ButtonText);
+
+                    // The screen area as big as the terminal's (the test panel shows no row of the grid).
+                    System.Drawing.Size size = form.Parent.Size;
+                    form.Parent.Size = new System.Drawing.Size(800, 600);
+                    // The operator types into the value cells; "abc" in F is refused with a message
+                    // (a modal box whose loop runs this timer) and the form stays.
+                    string message = null;
+                    System.Windows.Forms.Timer operatorHand = new System.Windows.Forms.Timer { Interval = 200 };
+                    operatorHand.Tick += (s, e) =>
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                        {
+                            message = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box);
+                            box.Close();
+                        }
+                    };
+                    operatorHand.Start();
+                    DravoTraTests.Type(cycle, 1, 0, "25");
+                    DravoTraTests.Type(cycle, 1, 1, "15");
+                    DravoTraTests.Type(cycle, 1, 3, "-12.5");
+                    cycle.CurrentCell = cycle[1, 4];
+                    cycle.BeginEdit(true);
+                    cycle.EditingControl.Text = "abc";
+                    form.OnFPanelButtonClicked(F(0));                       // Вставить
+                    operatorHand.Dispose();
+                    Assert.Equal("Недопустимое значение параметра F: \"abc\"", message);
+                    Assert.Same(form, screens.ActiveScreen);
+
+                    // With F back as it was, the cycle's block lands at the caret and the editor is back.
+                    cycle.CancelEdit();
+                    form.OnFPanelButtonClicked(F(0));
+                    Assert.Same(editor, screens.ActiveScreen);
+                    Assert.Equal("G0 X0\nG81 X25 Y15 R2 Z-12.5 F100\nM30", area.Text.Replace("\r", ""));
+                    editor.Parent.Size = size;
                 });
             }
             finally

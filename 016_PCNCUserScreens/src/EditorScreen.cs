@@ -186,6 +186,7 @@ namespace PCNCUserScreens {
 				}
 				case 5: {
 					var pps = new ParamProgramScreen();
+					pps._DlgCycleBlock = _ncCodeEditor.InsertText;
 					this._ScreenManager.NewScreen(pps);
 					break;
 				}

@@ -11,6 +11,10 @@ namespace PCNCUserScreens
    {
       private System.ComponentModel.IContainer components;
       private DravoTra.ParamProgramControl paramProgramControl = new DravoTra.ParamProgramControl();
+      /// <summary>
+      /// Вставка кадра цикла в редактор, из которого вызван экран.
+      /// </summary>
+      public Action<string> _DlgCycleBlock;
 
       public ParamProgramScreen()
       {
@@ -36,14 +40,18 @@ namespace PCNCUserScreens
       public override void UpdatePanels(PcNcTerminalCommon.IPCNCPanel fPanel, PcNcTerminalCommon.IPCNCPanel mPanel, PcNcTerminalCommon.IPCNCPanel sPanel)
       {
          base.UpdatePanels(fPanel, mPanel, sPanel);
+         fPanel.Buttons[0].ButtonText = "Вставить";
       }
 
       public override void OnFPanelButtonClicked(PcNcTerminalCommon.IPCNCButton button)
       {
-         // Function button 0 only rebuilds the panels.
-         if (button.Index == 0)
+         // Function button 0 inserts the cycle's block at the editor's caret and goes back to it;
+         // a refused value keeps the form open.
+         string block;
+         if (button.Index == 0 && (block = paramProgramControl.GetCycleBlock()) != null)
          {
-            base.UpdatePanels();
+            _DlgCycleBlock(block + "\n");
+            Close();
          }
       }
 

@@ -1133,6 +1133,14 @@ namespace DravoTra
 		}
 
 		/// <summary>
+		/// Вставка текста в позицию курсора редактора.
+		/// </summary>
+		public void InsertText(string text)
+		{
+			_ncCodeEditor.InsertText(text);
+		}
+
+		/// <summary>
 		/// выполняет переключения выделенного диапазона из текущего состоянии в противоположное
 		/// </summary>
 		/// <param name="p"></param>

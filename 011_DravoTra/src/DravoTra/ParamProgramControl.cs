@@ -40,6 +40,20 @@ namespace DravoTra
             return ErrorCodes.NoError;
         }
 
+        /// <summary>
+        /// Кадр цикла: CycleSyntax, где {0}, {1}... - значения параметров в порядке таблицы.
+        /// null, если введённое значение не принято.
+        /// </summary>
+        public string GetCycleBlock()
+        {
+            if (!cycleParamsDataGridView.EndEdit())
+                return null;
+            object[] values = new object[cycleParamsDataGridView.Rows.Count];
+            for (int i = 0; i < values.Length; i++)
+                values[i] = cycleParamsDataGridView[valueColumn.Index, i].Value;
+            return string.Format(cycleSyntax, values);
+        }
+
         public override void DestroyControl()
         {
             // The inner panel is torn down before the base control, mirroring the init order.
@@ -309,7 +323,15 @@ namespace DravoTra
 
         private void cycleParamsDataGridView_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
-
+            // Значение параметра - число (с точкой, как в УП) в его диапазоне; пустое - если разрешено
+            CycleParam cycleParam = cycleParamsDataGridView.Rows[e.RowIndex].Tag as CycleParam;
+            string text = e.FormattedValue.ToString();
+            double value;
+            if (e.ColumnIndex != valueColumn.Index || (text.Length == 0 && cycleParam.AllowEmpty) ||
+                (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) && cycleParam.CheckIfValueInRange(value)))
+                return;
+            e.Cancel = true;
+            PCNCMessageBox.Show("Недопустимое значение параметра " + cycleParam.Name + ": \"" + text + "\"");
         }
 
         private void cycleParamsDataGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)

@@ -1724,6 +1724,10 @@ namespace PcNc.CodeEditor
 				return;
 			_textEditorArea.Focus();
 		}
+		// Вставка текста в позицию курсора (на место выделения)
+		public void InsertText(String text) {
+			_textEditorArea.SelectedText = text;
+		}
 		public void SetReadOnly(bool readOnly) {
 			if (_textEditorArea == null)
 				return;
