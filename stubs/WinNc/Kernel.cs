@@ -364,6 +364,13 @@ namespace WinNc
 				case NcServerRequestType.AddLogRecord:
 					Log(BitConverter.ToInt32(data, 0), Encoding.ASCII.GetString(data, 8, BitConverter.ToInt32(data, 4)));
 					return ErrorCodes.NoError;
+				case NcServerRequestType.SensorsCount:
+				case NcServerRequestType.SensorData:
+				case NcServerRequestType.SensorEnable:
+				case NcServerRequestType.SensorValue:
+				case NcServerRequestType.SensorShift:
+				case NcServerRequestType.SensorInfo:
+					return Sensor(kind, type, r, w);
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
