@@ -70,6 +70,7 @@ namespace WinNc
 			}
 			StartState();
 			InitChannels();
+			StartHours();
 		}
 
 		#region Clients and async packets
@@ -371,6 +372,8 @@ namespace WinNc
 				case NcServerRequestType.SensorShift:
 				case NcServerRequestType.SensorInfo:
 					return Sensor(kind, type, r, w);
+				case NcServerRequestType.Hours:
+					return Hours(kind, w);
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
@@ -521,6 +524,8 @@ namespace WinNc
 		void SetChannel(int chan, NcChannelRequestType type, uint value)
 		{
 			values["channel" + chan + "/" + type] = BitConverter.GetBytes(value);
+			if (type == NcChannelRequestType.ChanState)
+				ChannelHours(chan, value);
 			MemoryStream p = new MemoryStream();
 			BinaryWriter pw = new BinaryWriter(p);
 			pw.Write(chan);

@@ -49,6 +49,7 @@ namespace WinNc
 			Files = before.Files;
 			Files.MoveTo(this);
 			softPlc = new SoftPlc(Files);
+			StartHours();
 		}
 
 		/// <summary>
