@@ -367,6 +367,85 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// «Датчики…» lists the kernel's two sensors and sends what is entered there; Настройки →
+        /// Датчики shows them as the kernel keeps them.
+        /// </summary>
+        [Fact]
+        public void SensorsWindowSetsWhatTheSensorsTabShows()
+        {
+            Form1 form = Connected();
+            try
+            {
+                Handler(form, "button_show_sensors_form_Click");
+                Form window = Application.OpenForms.Cast<Form>().Single(f => f.Name == "SensorsForm");
+                var sensors = (NumberedObjectTitleCollection<DrvSensorProp>)((PropertyGrid)Field(window, "_propertyGrid")).SelectedObject;
+                Assert.Equal(2, sensors.Count);
+                sensors[1].Enabled = true;
+                sensors[1].SensorShift = -12;
+                sensors[1].Description = "Щуп";
+                window.Close();
+
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_settings");
+                ((TabControl)Field(form, "tabControl_settings")).SelectedTab = (TabPage)Field(form, "tabPage_settings_sensors");
+                DataGridView grid = (DataGridView)Field(Field(form, "labSensorControl1"), "dataGridView1");
+                Assert.True(Until(() => grid.Rows.Count == 2 && (string)grid["column_Descr", 1].Value == "Щуп"));
+                Assert.Equal("-12", grid["column_SensShift", 1].Value);
+                Assert.Equal("", grid["column_Descr", 0].Value);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Информация → Наработка: "Обнулить счётчики" zeroes the kernel's hours; a channel's run
+        /// counts, and the hours stay over the kernel's restart, which counts as a start.
+        /// </summary>
+        [Fact]
+        public void HoursTabCountsTheRunAndKeepsTheHoursOverARestart()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_info");
+                ((TabControl)Field(form, "tabControl_info")).SelectedTab = (TabPage)Field(form, "tabPage_info_hours");
+                object hours = Field(form, "labNcHours1");
+                TreeView tree = (TreeView)Field(hours, "treeView1");
+                Func<string, string, string> line = (unit, key) =>
+                    tree.Nodes.Count == 0 || tree.Nodes[0].Nodes[unit] == null || tree.Nodes[0].Nodes[unit].Nodes[key] == null
+                        ? null : tree.Nodes[0].Nodes[unit].Nodes[key].Text;
+                Assert.True(Until(() => line("Ch 1", "cnt") != null));
+                ContextMenuStrip menu = (ContextMenuStrip)Field(hours, "contextMenuStrip1");
+                Handler(hours, "contextMenuStrip1_ItemClicked", new ToolStripItemClickedEventArgs(menu.Items[0]));
+                Assert.True(Until(() => line("NC", "cnt") == "cnt 0" && line("Ch 1", "sum") == "sum 00:00:00"));
+                Assert.Equal("1on ---, act ---", line("NC", "act"));
+
+                // The channel runs (held by the feed stop) for a second and more.
+                Handler(form, "button_feed_stop_Click");
+                Assert.True(Until(() => ((Button)Field(form, "button_feed_stop")).BackColor == System.Drawing.Color.DarkRed));
+                Handler(form, "button_Start_Click");
+                Assert.True(Until(() => line("Ch 1", "sum") != "sum 00:00:00"));
+                Assert.Equal("cnt 1", line("Ch 1", "cnt"));
+                // The drives of the four axes are on with the kernel (the tree lists no virtual drive).
+                OutNcHoursData data;
+                Assert.Equal(ErrorCodes.NoError, Client(form).NcFunctions.GetNcHours(out data));
+                Assert.True(data.dr_hours[3].sum_work_time >= 1 && data.dr_hours[4].sum_work_time == 0);
+
+                Handler(form, "button_resetNC_Click");
+                Assert.True(Until(() => Client(form) == null && !(bool)Field(form, "isClientConnected")));
+                Handler(form, "button_Connect_Click");
+                Assert.True(Until(() => Client(form) != null && line("NC", "cnt") == "cnt 1" && line("Ch 1", "cur") == "cur 00:00:00"));
+                Assert.NotEqual("sum 00:00:00", line("Ch 1", "sum"));
+                Assert.DoesNotContain("---", line("NC", "act"));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Fact]
         public void KernelResetRestartsTheKernelInItsStartState()
         {
