@@ -70,6 +70,7 @@ namespace WinNc
 			}
 			StartState();
 			InitChannels();
+			StartHours();
 		}
 
 		#region Clients and async packets
@@ -364,6 +365,15 @@ namespace WinNc
 				case NcServerRequestType.AddLogRecord:
 					Log(BitConverter.ToInt32(data, 0), Encoding.ASCII.GetString(data, 8, BitConverter.ToInt32(data, 4)));
 					return ErrorCodes.NoError;
+				case NcServerRequestType.SensorsCount:
+				case NcServerRequestType.SensorData:
+				case NcServerRequestType.SensorEnable:
+				case NcServerRequestType.SensorValue:
+				case NcServerRequestType.SensorShift:
+				case NcServerRequestType.SensorInfo:
+					return Sensor(kind, type, r, w);
+				case NcServerRequestType.Hours:
+					return Hours(kind, w);
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
@@ -514,6 +524,8 @@ namespace WinNc
 		void SetChannel(int chan, NcChannelRequestType type, uint value)
 		{
 			values["channel" + chan + "/" + type] = BitConverter.GetBytes(value);
+			if (type == NcChannelRequestType.ChanState)
+				ChannelHours(chan, value);
 			MemoryStream p = new MemoryStream();
 			BinaryWriter pw = new BinaryWriter(p);
 			pw.Write(chan);
