@@ -65,6 +65,9 @@ namespace Tests
             AppDomain domain = AppDomain.CreateDomain("PelvoDex", null, AppDomain.CurrentDomain.SetupInformation);
             var start = (Start)domain.CreateInstanceAndUnwrap(typeof(Start).Assembly.FullName, typeof(Start).FullName);
             start.Run();
+            // The other domain no longer runs a message loop to answer for the clipboard that it
+            // owns (each query would then wait seconds a format): this one takes it back.
+            System.Windows.Forms.Clipboard.SetText(start.Clipboard);
 
             Assert.Equal(8, start.FButtons);
             Assert.True(start.SameSettings);
