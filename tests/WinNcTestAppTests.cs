@@ -61,9 +61,10 @@ namespace Tests
 
         /// <summary>
         /// Runs a handler that shows modal windows (message boxes, dialogs): under mono each runs
-        /// a loop of its own, where this timer closes it as the user's OK would. Gives the windows.
+        /// a loop of its own, where this timer closes it as the user's OK would, after each (if
+        /// given) on it. Gives the windows.
         /// </summary>
-        static List<Form> Modal(Action handler)
+        static List<Form> Modal(Action handler, Action<Form> each = null)
         {
             List<Form> shown = new List<Form>();
             using (Timer t = new Timer { Interval = 200 })
@@ -73,6 +74,8 @@ namespace Tests
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !shown.Contains(f)).ToList())
                     {
                         shown.Add(f);
+                        if (each != null)
+                            each(f);
                         f.Close();
                     }
                 };
@@ -250,6 +253,50 @@ namespace Tests
 
                 TreeView vars = (TreeView)Field(Field(form, "varViewControl1"), "treeView_vars");
                 Assert.True(Until(() => vars.Nodes.Count == 2 && vars.Nodes[0].Text == "Канал 1"));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// The variables tree's menu on the CPLCM tab: "Add variable" and "Edit" open the editor,
+        /// whose "Применить" adds the new variable to the channel and writes the edited one;
+        /// "Delete" removes it.
+        /// </summary>
+        [Fact]
+        public void ChannelVariablesAreAddedEditedAndDeletedFromTheTree()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_var_cplcm");
+                object view = Field(form, "varViewControl1");
+                TreeView vars = (TreeView)Field(view, "treeView_vars");
+                Assert.True(Until(() => vars.Nodes.Count == 2));
+                TreeNode chan = vars.Nodes.Cast<TreeNode>().Single(n => n.Text == "Канал 1");
+                // The editor's "Применить" runs under a timer of its own, for its error boxes; any
+                // other box is an error too.
+                List<Form> errors = new List<Form>();
+                Action<Form> apply = f => errors.AddRange(f is LabChanVarEditForm ? Modal(((Button)Field(f, "button_OK")).PerformClick) : new List<Form> { f });
+                Action<string> menu = item => Modal(() => Handler(view, "contextMenuStrip_variables_ItemClicked",
+                    new ToolStripItemClickedEventArgs((ToolStripItem)Field(view, item))), apply);
+
+                vars.SelectedNode = chan;
+                menu("toolStripMenuItem_VarAdd");
+                Assert.True(Until(() => chan.Nodes.Count == 1));
+                Assert.Equal("@NewChanVar (в УП @Новая канальная переменная), INT, RW, = 0", chan.Nodes[0].Text);
+
+                vars.SelectedNode = chan.Nodes[0];
+                ((ChannelVariable)chan.Nodes[0].Tag).VarValueInt = 5;
+                menu("toolStripMenuItem_VarEdit");
+                Assert.True(Until(() => chan.Nodes.Count == 1 && chan.Nodes[0].Text.EndsWith("= 5")));
+
+                vars.SelectedNode = chan.Nodes[0];
+                menu("toolStripMenuItem_VarDel");
+                Assert.True(Until(() => chan.Nodes.Count == 0));
+                Assert.Empty(errors);
             }
             finally
             {

@@ -490,6 +490,9 @@ namespace WinNc
 					break;
 				case NcChannelRequestType.ChanKinematic:
 					return Kinematic(kind, chan, data, w);
+				case NcChannelRequestType.ChanVarCount:
+				case NcChannelRequestType.ChanVariable:
+					return ChannelVars(kind, type, chan, data, w);
 				case NcChannelRequestType.ChanFeedStop:
 				case NcChannelRequestType.ChanFeedrateOverride:
 				case NcChannelRequestType.ChanSpindleOverride:
