@@ -187,10 +187,14 @@ namespace Tests
             Form1 form = Connected();
             try
             {
+                // The label follows the kernel's notice of each change.
+                Label label = (Label)Field(form, "label_Mot_block");
                 Handler(form, "button_MotionBlock_Click");
                 Assert.Equal(PlcMotionBlockReason.Blocked, Client(form).GetMotionBlockState());
+                Assert.True(Until(() => label.Text == "Запрет"));
                 Handler(form, "button_MotionBlock_Click");
                 Assert.Equal(PlcMotionBlockReason.PMBR_NoBlock, Client(form).GetMotionBlockState());
+                Assert.True(Until(() => label.Text == "Норма"));
             }
             finally
             {

@@ -342,6 +342,16 @@ namespace WinNc
 					return Client(kind, type, r, data.Length, w);
 				case NcServerRequestType.ChangePassword:
 					return ChangePassword(data);
+				case NcServerRequestType.MotionBlock:
+					// A set goes out to every client: u16 message type, i32 reason (the value set).
+					if (kind == NcRequestKind.SetData)
+					{
+						byte[] p = new byte[6];
+						BitConverter.GetBytes((ushort)NcServerMessageType.MotionBlock).CopyTo(p, 0);
+						Array.Copy(data, 0, p, 2, 4);
+						SendAsync(NcObjectType.Server, p);
+					}
+					break;
 				case NcServerRequestType.CanLogin:
 					short level;
 					if (!passwords.TryGetValue(BitConverter.ToString(data, 0, 16), out level))
