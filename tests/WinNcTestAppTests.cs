@@ -308,6 +308,24 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void OverrideSlidersTakeTheChannelsOverrideLimits()
+        {
+            Form1 form = Connected();
+            try
+            {
+                object overs = Field(form, "labChanFSoverVertControl1");
+                LabeledScrollbar f = (LabeledScrollbar)Field(overs, "labeledVertScrollbarF");
+                LabeledScrollbar s = (LabeledScrollbar)Field(overs, "labeledVertScrollbarS");
+                Assert.True(Until(() => f.Maximum == 120 && s.Maximum == 120));
+                Assert.Equal(new[] { 0, 100, 50, 100 }, new[] { f.Minimum, f.Value, s.Minimum, s.Value });
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         /// <summary>
         /// The regulator of one drive on the drives' regulators tab follows its drive index (its
         /// values wait for the drive driver, which the stand-in refuses).

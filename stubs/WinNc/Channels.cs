@@ -72,6 +72,10 @@ namespace WinNc
 			for (int chan = 1; chan <= ChannelCount; chan++)
 			{
 				mp.ChannelMachParam[chan - 1].channel_enabled = 1;
+				// Plain override limits, in millionths: feed 0..120 %, spindle 50..120 %.
+				mp.ChannelMachParam[chan - 1]._max_feed_over = 1200000;
+				mp.ChannelMachParam[chan - 1]._min_spindle_over = 500000;
+				mp.ChannelMachParam[chan - 1]._max_spindle_over = 1200000;
 				values["channel" + chan + "/" + NcChannelRequestType.ChanFeedrateOverride] = BitConverter.GetBytes(1.0);
 				values["channel" + chan + "/" + NcChannelRequestType.ChanSpindleOverride] = BitConverter.GetBytes(1.0);
 				values["channel" + chan + "/" + NcChannelRequestType.ChanExternFeedOver] = BitConverter.GetBytes((uint)PcNcConstants.ExternalFeedOver_1_C);
