@@ -328,8 +328,7 @@ namespace Tests
         [Fact]
         public void MeasuringCycleSelectsItsProgramAndStarts()
         {
-            // The kernel's folder of measuring cycles.
-            Directory.CreateDirectory(Path.Combine(kernel.NcRoot, "cycles"));
+            // The kernel's folder of measuring cycles, there from its start.
             string program = Path.Combine(kernel.NcRoot, "cycles", "For_G102.nc");
             WithScreen<ManualMeasureParametricScreen>("PCNCUserScreens.ManualMeasureParametricScreen", (screens, measure) =>
             {

@@ -27,6 +27,8 @@ namespace WinNc
 			this.kernel = kernel;
 			Root = Path.GetFullPath(root);
 			Directory.CreateDirectory(Root);
+			// The folder where the terminal's measuring cycles write their programs.
+			Directory.CreateDirectory(Path.Combine(Root, "cycles"));
 		}
 
 		public byte[] GetNativeFile(string name)
