@@ -343,6 +343,16 @@ namespace WinNc
 					return Client(kind, type, r, data.Length, w);
 				case NcServerRequestType.ChangePassword:
 					return ChangePassword(data);
+				case NcServerRequestType.MotionBlock:
+					// A set goes out to every client: u16 message type, i32 reason (the value set).
+					if (kind == NcRequestKind.SetData)
+					{
+						byte[] p = new byte[6];
+						BitConverter.GetBytes((ushort)NcServerMessageType.MotionBlock).CopyTo(p, 0);
+						Array.Copy(data, 0, p, 2, 4);
+						SendAsync(NcObjectType.Server, p);
+					}
+					break;
 				case NcServerRequestType.CanLogin:
 					short level;
 					if (!passwords.TryGetValue(BitConverter.ToString(data, 0, 16), out level))
@@ -500,6 +510,9 @@ namespace WinNc
 					break;
 				case NcChannelRequestType.ChanKinematic:
 					return Kinematic(kind, chan, data, w);
+				case NcChannelRequestType.ChanVarCount:
+				case NcChannelRequestType.ChanVariable:
+					return ChannelVars(kind, type, chan, data, w);
 				case NcChannelRequestType.ChanFeedStop:
 				case NcChannelRequestType.ChanFeedrateOverride:
 				case NcChannelRequestType.ChanSpindleOverride:
