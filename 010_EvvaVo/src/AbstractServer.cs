@@ -717,8 +717,9 @@ public class AbstractServer
     
     /// <summary>
     /// Rebuilds the client list from the core. The old list is cleared first, so any early return
-    /// leaves it empty. The flag is cleared and CommClientsChanged raised only when the whole loop
-    /// completes.
+    /// leaves it empty. The flag is cleared once the count is read, so a change notice that comes
+    /// while the clients are read makes the next call read them again; CommClientsChanged is raised
+    /// only when the whole loop completes.
     /// </summary>
     protected virtual void UpdateClientsInfo()
     {
@@ -752,6 +753,7 @@ public class AbstractServer
             {
                 return;
             }
+            _b_clients_info_must_be_updated = false;
             
             // If this program's own index is unknown, UInt32.MaxValue is used. In that case no
             // listed client is marked as this program's own, so the confirm cycle is not retuned.
@@ -836,7 +838,6 @@ public class AbstractServer
                 }
             }
             
-            _b_clients_info_must_be_updated = false;
             if(CommClientsChanged != null)
             {
                 CommClientsChanged(this, new EventArgs());
