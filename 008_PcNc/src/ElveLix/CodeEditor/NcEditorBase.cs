@@ -1455,7 +1455,8 @@ namespace PcNc.CodeEditor
 
         /// <summary>
         /// In read-only mode any selection collapses to the caret unless a search is currently
-        /// selecting a match.
+        /// selecting a match. It collapses through SelectionLength: Mono raises this event on
+        /// every Select, even one that changes nothing, so a Select here recursed without end.
         /// </summary>
         protected void _textEditorArea_SelectionChanged(object sender, EventArgs e) {
 			if (_canUpdateNumbers == false)
@@ -1463,7 +1464,7 @@ namespace PcNc.CodeEditor
 			if (this.CaretPositionChanged != null)
 				CaretPositionChanged(this, new EventArgs());
 			if (_textEditorArea.ReadOnly == true && _selectInSearch == false) {
-                _textEditorArea.Select(_textEditorArea.SelectionStart, 0);
+                _textEditorArea.SelectionLength = 0;
             }
 		}
         
