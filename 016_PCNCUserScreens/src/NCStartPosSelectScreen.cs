@@ -137,12 +137,13 @@ namespace PCNCUserScreens
                sPanel.Buttons[5].ButtonEnabled = false;
 
             // Starting from a chosen position needs an OPC client connection and the active
-            // channel in Reset; otherwise those buttons are disabled and the screen returns to the
-            // previous one.
+            // channel ready to start its selected program, the state in which the Auto screen
+            // offers this screen; otherwise those buttons are disabled and the screen returns to
+            // the previous one.
             bool workAvaliable = true;
             if (_Server == null || _Server.NcFunctions == null || _activeChannel == null
                || _Server.ConnectState != ConnectStates.Connected
-               || _activeChannel.State != ChannelStates.Ready)
+               || _activeChannel.State != ChannelStates.ReadyForStart)
                workAvaliable = false;
 
             fPanel.Buttons[5].ButtonText = "Поиск без предыстории";
@@ -170,18 +171,19 @@ namespace PCNCUserScreens
          switch (button.Index)
          {
             // Buttons 0 and 1 both compute run time from the beginning. The flag selects up to the
-            // chosen block (false) or to the end of the program (true). After the choice the
-            // screen returns to the previous one.
+            // chosen block (false) or to the end of the program (true). The screen returns to the
+            // previous one before the search starts: the channel leaves ReadyForStart then, and
+            // UpdatePanels, called on that change, would leave once more from a screen still shown.
             case 0:
                {
-                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.FromBeginingWithCalculations, false);
                   _ScreenManager.PrevScreen();
+                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.FromBeginingWithCalculations, false);
                   break;
                }
             case 1:
                {
-                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.FromBeginingWithCalculations, true);
                   _ScreenManager.PrevScreen();
+                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.FromBeginingWithCalculations, true);
                   break;
                }
             // Button 2, labelled as search, opens the dialog with mode 1. Button 4, labelled as
@@ -202,14 +204,14 @@ namespace PCNCUserScreens
                break;
             case 5:
                {
-                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.WithoutHistory, false);
                   _ScreenManager.PrevScreen();
+                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.WithoutHistory, false);
                   break;
                }
             case 6:
                {
-                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.WithHistory, false);
                   _ScreenManager.PrevScreen();
+                  _ncStartPosSelectControl.SelectStartPos(SearchStrategy.WithHistory, false);
                   break;
                }
          }
