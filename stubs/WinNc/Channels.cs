@@ -216,6 +216,8 @@ namespace WinNc
 				if (ChannelValue(chan, NcChannelRequestType.ChanState) == (uint)ChannelStates.Run
 					&& !(values.ContainsKey("channel" + chan + "/" + NcChannelRequestType.ChanFeedStop) && ChannelValue(chan, NcChannelRequestType.ChanFeedStop) != 0))
 					RunBlock(chan);
+				else if (ChannelValue(chan, NcChannelRequestType.ChanState) == (uint)ChannelStates.Search)
+					EndSearch(chan);
 			}
 		}
 

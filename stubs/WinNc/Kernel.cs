@@ -326,6 +326,8 @@ namespace WinNc
 					return Jog(type, data);
 				case NcServerRequestType.AllDrvOperData:
 					return DriveOperData(w);
+				case NcServerRequestType.NcChanData:
+					return ChannelsInfo(kind, w);
 				case NcServerRequestType.ClientsCount:
 					w.Write((uint)clients.Length);
 					return ErrorCodes.NoError;
@@ -476,7 +478,8 @@ namespace WinNc
 
 		/// <summary>
 		/// Channels start Ready in Jog mode. Reset makes a channel Ready, a selected program ReadyForStart, start makes it Run
-		/// (Channels.cs), stop makes it Paused; a new state or mode goes out as an async packet.
+		/// (Channels.cs), stop makes it Paused, a block search Search and then ReadyForStart (Search.cs); a new state or mode
+		/// goes out as an async packet.
 		/// </summary>
 		ErrorCodes Channel(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
 		{
@@ -513,6 +516,8 @@ namespace WinNc
 				case NcChannelRequestType.ChanVarCount:
 				case NcChannelRequestType.ChanVariable:
 					return ChannelVars(kind, type, chan, data, w);
+				case NcChannelRequestType.ChanRunSearch:
+					return Search(kind, chan, data, w);
 				case NcChannelRequestType.ChanFeedStop:
 				case NcChannelRequestType.ChanFeedrateOverride:
 				case NcChannelRequestType.ChanSpindleOverride:
