@@ -218,6 +218,38 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoModeStartsFromABlockChosenOnTheSearchScreen()
+        {
+            WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
+            {
+                FileData fd = NcFile(screens, "FromBlock.mpf", "G0 X11 Y12 Z13\r\nG1 X14\r\nM30\r\n");
+                SetMode(screens, ChannelModes.Auto);
+                Func<double[]> axes = () => screens.ActiveChannel.AxesListWithoutSpindles.Select(a => a.Position).ToArray();
+                Action<int, double[]> searchAndStart = (button, atBlock) =>
+                {
+                    // With the program selected, Запуск с определённого кадра opens the search
+                    // screen; the operator goes to the second block (as Переход... does) and
+                    // searches there.
+                    Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, ((NcFileInfo)fd).FileName));
+                    WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart && PcNcTerminalCommonTests.FPanel.Buttons[6].ButtonEnabled);
+                    auto.OnFPanelButtonClicked(F(6));
+                    NCStartPosSelectScreen search = Assert.IsType<NCStartPosSelectScreen>(screens.ActiveScreen);
+                    WaitFor(() => Find<RichTextBox>(search).Text.Contains("M30"));
+                    Find<PcNc.CodeEditor.NCEditorBase>(search).Select(2);
+                    search.OnFPanelButtonClicked(F(button));
+                    WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart && screens.ActiveChannel.FilePosition.Filepos == "G0 X11 Y12 Z13\r\n".Length);
+                    Assert.Same(auto, screens.ActiveScreen);
+                    WaitFor(() => axes().SequenceEqual(atBlock));
+                    // The run goes on from that block to M30.
+                    Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Start, null));
+                    WaitFor(() => screens.ActiveChannel.State == ChannelStates.Ready && axes().SequenceEqual(new[] { 14, atBlock[1], atBlock[2] }));
+                };
+                searchAndStart(5, axes());                      // Поиск без предыстории: the axes stay
+                searchAndStart(6, new[] { 11.0, 12, 13 });      // Поиск с предысторией: as the blocks before left them
+            });
+        }
+
+        [Fact]
         public void TwoChannelViewShowsBothChannels()
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
