@@ -449,27 +449,15 @@ namespace Tests
                     System.Drawing.Size size = form.Parent.Size;
                     form.Parent.Size = new System.Drawing.Size(800, 600);
                     // The operator types into the value cells; "abc" in F is refused with a message
-                    // (a modal box whose loop runs this timer) and the form stays.
-                    string message = null;
-                    System.Windows.Forms.Timer operatorHand = new System.Windows.Forms.Timer { Interval = 200 };
-                    operatorHand.Tick += (s, e) =>
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                        {
-                            message = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(box);
-                            box.Close();
-                        }
-                    };
-                    operatorHand.Start();
+                    // box, and the form stays.
                     DravoTraTests.Type(cycle, 1, 0, "25");
                     DravoTraTests.Type(cycle, 1, 1, "15");
                     DravoTraTests.Type(cycle, 1, 3, "-12.5");
                     cycle.CurrentCell = cycle[1, 4];
                     cycle.BeginEdit(true);
                     cycle.EditingControl.Text = "abc";
-                    form.OnFPanelButtonClicked(F(0));                       // Вставить
-                    operatorHand.Dispose();
-                    Assert.Equal("Недопустимое значение параметра F: \"abc\"", message);
+                    Form box = Assert.Single(WinNcTestAppTests.Modal(() => form.OnFPanelButtonClicked(F(0))));    // Вставить
+                    Assert.Equal("Недопустимое значение параметра F: \"abc\"", WinNcTestAppTests.Field(box, "msgbox_text"));
                     Assert.Same(form, screens.ActiveScreen);
 
                     // With F back as it was, the cycle's block lands at the caret and the editor is back.

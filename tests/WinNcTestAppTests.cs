@@ -27,7 +27,7 @@ namespace Tests
 
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        static object Field(object o, string name)
+        internal static object Field(object o, string name)
         {
             for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
@@ -64,7 +64,7 @@ namespace Tests
         /// a loop of its own, where this timer closes it as the user's OK would, after each (if
         /// given) on it. Gives the windows.
         /// </summary>
-        static List<Form> Modal(Action handler, Action<Form> each = null)
+        internal static List<Form> Modal(Action handler, Action<Form> each = null)
         {
             List<Form> shown = new List<Form>();
             using (Timer t = new Timer { Interval = 200 })

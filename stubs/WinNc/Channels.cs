@@ -235,9 +235,18 @@ namespace WinNc
 			end = end < 0 ? text.Length : end + 1;
 			nextBlock[chan] = end;
 			SetFilePos(chan, pos);
-			string block = Regex.Replace(Encoding.UTF8.GetString(text, pos, end - pos), @"\(.*?\)|;.*", "");
+			if (TakeAxisWords(chan, Encoding.UTF8.GetString(text, pos, end - pos)))
+				SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Ready);
+		}
+
+		/// <summary>
+		/// The axis words of NC text (comments left out) become the channel's axis positions; true
+		/// when the text ends the program (M2, M30).
+		/// </summary>
+		bool TakeAxisWords(int chan, string text)
+		{
 			bool last = false;
-			foreach (Match m in Word.Matches(block))
+			foreach (Match m in Word.Matches(Regex.Replace(text, @"\(.*?\)|;.*", "")))
 			{
 				string letter = m.Groups[1].Value.ToUpperInvariant();
 				double value = double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
@@ -247,8 +256,7 @@ namespace WinNc
 				else if (letter == "M" && (value == 2 || value == 30))
 					last = true;
 			}
-			if (last)
-				SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.Ready);
+			return last;
 		}
 
 		/// <summary>

@@ -1,9 +1,6 @@
 using System;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using EvvaVo;
 
 namespace WinNc
@@ -66,15 +63,7 @@ namespace WinNc
 			// The block starts after the line break before the position.
 			int start = pos == 0 || pos == text.Length ? pos : Array.LastIndexOf(text, (byte)'\n', pos - 1) + 1;
 			if (search.Strategy == SearchStrategy.WithHistory || search.Strategy == SearchStrategy.FromBeginingWithCalculations)
-			{
-				string before = Regex.Replace(Encoding.UTF8.GetString(text, 0, start), @"\(.*?\)|;.*", "");
-				foreach (Match m in Word.Matches(before))
-				{
-					Axis ax = ChannelAxes(chan).FirstOrDefault(a => a.Name == m.Groups[1].Value.ToUpperInvariant());
-					if (ax != null)
-						ax.Position = double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
-				}
-			}
+				TakeAxisWords(chan, Encoding.UTF8.GetString(text, 0, start));
 			nextBlock[chan] = start;
 			SetFilePos(chan, start);
 			SetChannel(chan, NcChannelRequestType.ChanState, (uint)ChannelStates.ReadyForStart);
