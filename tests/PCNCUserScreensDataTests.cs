@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -84,6 +85,25 @@ namespace Tests
                     return found;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The operator's answer in a modal window (for WinNcTestAppTests.Modal): in a file dialog
+        /// (its two combo boxes) the file's name and type, then in it or a message box the first
+        /// button (Open, Save, Yes, OK).
+        /// </summary>
+        static Action<Form> Accept(string file = null, int type = 0)
+        {
+            return f =>
+            {
+                ComboBox[] boxes = f.Controls.OfType<ComboBox>().Where(b => b.GetType() == typeof(ComboBox)).ToArray();
+                if (file != null && boxes.Length == 2)
+                {
+                    boxes.Single(b => b.DropDownStyle == ComboBoxStyle.DropDownList).SelectedIndex = type;
+                    boxes.Single(b => b.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                }
+                ((Button)f.AcceptButton).PerformClick();
+            };
         }
 
         [Fact]
@@ -531,6 +551,91 @@ namespace Tests
             finally
             {
                 KernelFixture.Disconnect(plc);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void CompensationTableScreenLoadsTheAppliedTablesBackFromTheMachine()
+        {
+            ScreenManager screens = Connect();
+            string first = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rtl");
+            string second = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rtl");
+            SPanelControl sPanel = new SPanelControl(8);
+            try
+            {
+                // Two Renishaw files: position and deviation, the value is the deviation negated.
+                File.WriteAllText(first, "0 0.01\n10 0.02\n20 -0.03\n30 0.04\n40 0.05\n");
+                File.WriteAllText(second, "100 0.5\n105 0.25\n110 -0.125\n115 -0.25\n");
+                var screen = Open<BaseUserScreen>(screens, "CompensationTableScreen");
+                DataGridView tables = (DataGridView)WinNcTestAppTests.Field(screen, "dataGridTables");
+                DataGridView values = (DataGridView)WinNcTestAppTests.Field(screen, "dataGridValues");
+                int n = tables.Rows.Count;
+                WinNcTestAppTests.Modal(() => Press(screen, 1), Accept(first, 1));      // Загрузить..., Renishaw
+                WinNcTestAppTests.Modal(() => Press(screen, 1), Accept(second, 1));
+                Assert.Equal(n + 2, tables.Rows.Count);
+                // The first for axis 1 (X), the second for axis 2 (Y).
+                tables.CurrentCell = tables[0, n];
+                screen.OnSPanelButtonClicked(sPanel.Buttons[1]);        // Ось +
+                tables.CurrentCell = tables[0, n + 1];
+                screen.OnSPanelButtonClicked(sPanel.Buttons[1]);
+                screen.OnSPanelButtonClicked(sPanel.Buttons[1]);
+                Assert.Single(WinNcTestAppTests.Modal(() => Press(screen, 0), Accept()));        // Применить, Да
+                // The screen drops the first, then takes them back from the machine.
+                tables.CurrentCell = tables[0, n];
+                Assert.Single(WinNcTestAppTests.Modal(() => Press(screen, 6), Accept()));        // Удалить таблицу, Да
+                Assert.Equal(n + 1, tables.Rows.Count);
+                Assert.Empty(WinNcTestAppTests.Modal(() => Press(screen, 5)));        // Загрузить из станка
+
+                Assert.Equal(n + 2, tables.Rows.Count);
+                Assert.Equal("1 (X)", tables.Rows[n].Cells["tableAxis"].Value);
+                Assert.Equal("2 (Y)", tables.Rows[n + 1].Cells["tableAxis"].Value);
+                Assert.Equal(10.0.ToString(), tables.Rows[n].Cells["tableIncrement"].Value);
+                Assert.Equal(5.0.ToString(), tables.Rows[n + 1].Cells["tableIncrement"].Value);
+                tables.CurrentCell = tables[0, n + 1];
+                Assert.Equal(4, values.Rows.Count);
+                Assert.Equal(new[] { -0.5, -0.25, 0.125, 0.25 }, values.Rows.Cast<DataGridViewRow>().Select(r => (double)r.Cells["valueValue1"].Value));
+                tables.CurrentCell = tables[0, n];
+                Assert.Equal(0.03, (double)values.Rows[2].Cells["valueValue1"].Value);
+            }
+            finally
+            {
+                File.Delete(first);
+                File.Delete(second);
+                Done(screens);
+            }
+        }
+
+        [Fact]
+        public void CompensationTableSavedAsTextLoadsBackAsANewTable()
+        {
+            ScreenManager screens = Connect();
+            string rtl = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rtl");
+            string text = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cmpn_txt");
+            SPanelControl sPanel = new SPanelControl(8);
+            try
+            {
+                File.WriteAllText(rtl, "-20 0.015\n-17.5 0.0125\n-15 -0.02\n");
+                var screen = Open<BaseUserScreen>(screens, "CompensationTableScreen");
+                DataGridView tables = (DataGridView)WinNcTestAppTests.Field(screen, "dataGridTables");
+                WinNcTestAppTests.Modal(() => Press(screen, 1), Accept(rtl, 1));        // Загрузить..., Renishaw
+                int n = tables.Rows.Count - 1;
+                tables.CurrentCell = tables[0, n];
+                screen.OnSPanelButtonClicked(sPanel.Buttons[0]);        // Активация таблицы
+                screen.OnSPanelButtonClicked(sPanel.Buttons[1]);        // Ось +
+                WinNcTestAppTests.Modal(() => Press(screen, 3), Accept(text));      // Сохранить в текст. файл...
+                Assert.Single(WinNcTestAppTests.Modal(() => Press(screen, 1), Accept(text, 0)));        // Загрузить..., текстовый
+
+                Assert.Equal(n + 2, tables.Rows.Count);
+                CompensationTable saved = screens.Server.Compensations.GetTable(n);
+                CompensationTable loaded = screens.Server.Compensations.GetTable(n + 1);
+                Assert.Equal(saved.header.GetBytes(), loaded.header.GetBytes());
+                Assert.Equal(saved.measure_data.SelectMany(v => v.GetBytes()), loaded.measure_data.SelectMany(v => v.GetBytes()));
+            }
+            finally
+            {
+                File.Delete(rtl);
+                File.Delete(text);
                 Done(screens);
             }
         }

@@ -187,7 +187,7 @@ namespace EvvaVo
                 if (lines.Length < 1)
                     return ErrorCodes.Error_no_data;
                 string[] f = lines[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                if (f.Length != 27)
+                if (f.Length != 24)
                     return ErrorCodes.Error_no_data;
                 CultureInfo ci = CultureInfo.InvariantCulture;
                 int k = 0;

@@ -386,6 +386,8 @@ namespace WinNc
 					return Sensor(kind, type, r, w);
 				case NcServerRequestType.Hours:
 					return Hours(kind, w);
+				case NcServerRequestType.CompensationTableData:
+					return Compensations(kind, r, w);
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
