@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -308,6 +309,58 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// "Delete" removes the variable of its own node: of two without alias the second, the
+        /// first staying; one with an alias by its node too.
+        /// </summary>
+        [Fact]
+        public void DeleteRemovesTheVariableOfItsNode()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_var_cplcm");
+                object view = Field(form, "varViewControl1");
+                TreeView vars = (TreeView)Field(view, "treeView_vars");
+                Assert.True(Until(() => vars.Nodes.Count == 2));
+                TreeNode chan = vars.Nodes.Cast<TreeNode>().Single(n => n.Text == "Канал 1");
+                Func<string> names = () => string.Join(" ", chan.Nodes.Cast<TreeNode>().Select(n => ((ChannelVariable)n.Tag).VarName));
+                Action<string, string> add = (name, alias) =>
+                {
+                    vars.SelectedNode = chan;
+                    Modal(() => Handler(view, "contextMenuStrip_variables_ItemClicked",
+                        new ToolStripItemClickedEventArgs((ToolStripItem)Field(view, "toolStripMenuItem_VarAdd"))), f =>
+                        {
+                            // The editor of a new variable takes the name and alias, then "Применить".
+                            ((ChannelVariable)Field(f, "_ch_var")).VarName = name;
+                            ((ChannelVariable)Field(f, "_ch_var")).VarAlias = alias;
+                            Modal(((Button)Field(f, "button_OK")).PerformClick);
+                        });
+                };
+                Action<string> delete = name =>
+                {
+                    vars.SelectedNode = chan.Nodes.Cast<TreeNode>().Single(n => ((ChannelVariable)n.Tag).VarName == name);
+                    Assert.Empty(Modal(() => Handler(view, "contextMenuStrip_variables_ItemClicked",
+                        new ToolStripItemClickedEventArgs((ToolStripItem)Field(view, "toolStripMenuItem_VarDel")))));
+                };
+                add("@PARTS_N", "@ДЕТАЛИ");
+                add("@TMP_C", "");
+                add("@TMP_D", "");
+                Assert.True(Until(() => names() == "@PARTS_N @TMP_C @TMP_D"), names());
+
+                delete("@TMP_D");
+                Assert.True(Until(() => names() == "@PARTS_N @TMP_C"), names());
+                delete("@PARTS_N");
+                Assert.True(Until(() => names() == "@TMP_C"), names());
+                delete("@TMP_C");
+                Assert.True(Until(() => chan.Nodes.Count == 0), names());
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Fact]
         public void OverrideSlidersTakeTheChannelsOverrideLimits()
         {
@@ -465,6 +518,58 @@ namespace Tests
             finally
             {
                 form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Настройки → «Все настройки»: «Из ЧПУ» takes the kernel's settings packet and
+        /// «Распаковать ...» writes its files into the folder chosen. Both run on a thread of
+        /// their own, whose message boxes are closed there as the user's OK would.
+        /// </summary>
+        [Fact]
+        public void UnpackWritesThePacketsFilesIntoTheChosenFolder()
+        {
+            Form1 form = Connected();
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            List<Form> shown = new List<Form>();
+            Func<string> box = () =>
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && !shown.Contains(x));
+                if (f == null)
+                    return null;
+                shown.Add(f);
+                f.BeginInvoke((Action)f.Close);
+                return (string)Field(f, "msgbox_text");
+            };
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_settings");
+                ((TabControl)Field(form, "tabControl_settings")).SelectedTab = (TabPage)Field(form, "tabPage_settings_exp_imp");
+                object exp = Field(form, "labExpImpControl1");
+                Handler(exp, "button_from_nc_Click");
+                string text = null;
+                Assert.True(Until(() => (text = box() ?? text) != null && !(bool)Field(exp, "_progress")));
+                Assert.Equal("Операция закончена успешно", text);
+                List<NativeFileData> files = ((AllSetBinHelper)Field(exp, "_helper")).Files;
+                Assert.NotEmpty(files);
+
+                // The folder dialog takes the folder and its OK.
+                Modal(() => Handler(exp, "button_unpack_Click"), f =>
+                {
+                    FolderBrowserDialog d = (FolderBrowserDialog)Field(f, "owner");
+                    d.SelectedPath = dir;
+                    ((Button)Field(d, "okButton")).PerformClick();
+                });
+                text = null;
+                Assert.True(Until(() => (text = box() ?? text) == "Операция закончена успешно" && !(bool)Field(exp, "_progress")), text);
+                Assert.Equal(files.Select(f => f.filename).OrderBy(n => n), Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.All(files, f => Assert.Equal(f.data ?? new byte[0], File.ReadAllBytes(Path.Combine(dir, f.filename))));
+            }
+            finally
+            {
+                form.Close();
+                Directory.Delete(dir, true);
             }
         }
 

@@ -1161,7 +1161,7 @@ namespace WinNcTestApp
                     UpdateProgress(files_i, files_all);
 
                     // Записать файл.
-                    String filename = _oper_dir + @"\" + nfd.filename;
+                    String filename = Path.Combine(_oper_dir, nfd.filename);
                     try
                     {
                         // Файл должен остаться внутри выбранного каталога.
@@ -1173,7 +1173,8 @@ namespace WinNcTestApp
                             // which asks whether to go on with the next file.
                             throw new IOException(filename);
                         }
-                        File.WriteAllBytes(filename, nfd.data);
+                        // An empty file is read with data null; it is written empty.
+                        File.WriteAllBytes(filename, nfd.data ?? new Byte[0]);
                     }
                     catch
                     {

@@ -760,7 +760,7 @@ namespace WinNcTestApp
 			}
 
 			// Вызов функции удаления обрабочтика переменной.
-			if (_server.NcFunctions.DeleteChannelVar(chan.Number,var.VarAlias)!=ErrorCodes.NoError)
+			if (_server.NcFunctions.DeleteChannelVar(chan.Number,var.VarName)!=ErrorCodes.NoError)
 			{
 				// Сообщение о том, мы что-то не то сделали.
 				MessageBox.Show("Ошибка при удалении переменной.");

@@ -50,8 +50,8 @@ namespace WinNc
 		/// <summary>
 		/// A variable command, its operation (u32) first: 1 add the record (answers 4 and the new
 		/// index), 2 set the alias of an index (VarName_t), 3 delete an index, 4 write an index's
-		/// value (8 bytes of its type), 5 find by alias, 7 find by the name that the program
-		/// gives, its name or its alias (VarName_t; both answer count + record + index).
+		/// value (8 bytes of its type), 5 find by alias, 7 find by name (VarName_t; both answer
+		/// count + record + index).
 		/// </summary>
 		ErrorCodes ChannelVarCommand(List<ChannelVariable> vars, byte[] data, BinaryWriter w)
 		{
@@ -71,7 +71,7 @@ namespace WinNc
 				case 5:
 				case 7:
 					name.ReadFromBuffer(data, ref pos);
-					index = vars.FindIndex(x => x.VarAlias == name.Name || op == 7 && x.VarName == name.Name);
+					index = vars.FindIndex(x => (op == 7 ? x.VarName : x.VarAlias) == name.Name);
 					if (index < 0)
 						return ErrorCodes.Error_no_data;
 					w.Write(ChannelVariable.SizeInBytes + 4);
