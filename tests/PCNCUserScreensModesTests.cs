@@ -250,6 +250,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ResetOnTheSearchScreenLeavesAutoWithItsOwnKeys()
+        {
+            WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
+            {
+                FileData fd = NcFile(screens, "ResetOnSearch.mpf", "G0 X1\r\nM30\r\n");
+                SetMode(screens, ChannelModes.Auto);
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, ((NcFileInfo)fd).FileName));
+                IPCNCButton[] keys = PcNcTerminalCommonTests.FPanel.Buttons;
+                WaitFor(() => screens.ActiveChannel.State == ChannelStates.ReadyForStart && keys[6].ButtonEnabled);
+                string[] autoKeys = keys.Select(b => b.ButtonText).ToArray();
+                auto.OnFPanelButtonClicked(F(6));
+                NCStartPosSelectScreen search = Assert.IsType<NCStartPosSelectScreen>(screens.ActiveScreen);
+                WaitFor(() => Find<RichTextBox>(search).Text.Contains("M30") && keys[4].ButtonText == "Переход...");
+
+                // Reset: the channel leaves ReadyForStart, the search screen goes back to Auto,
+                // and the keys are Auto's once the panels queued on the way have been copied.
+                Assert.Equal(ErrorCodes.NoError, screens.ActiveChannel.ExecuteCommand(ChannelCommandTypes.Reset, null));
+                WaitFor(() => screens.ActiveScreen == auto && screens.ActiveChannel.State == ChannelStates.Ready);
+                Stopwatch sw = Stopwatch.StartNew();
+                WaitFor(() => sw.ElapsedMilliseconds > 1000);
+                Assert.Same(auto, screens.ActiveScreen);
+                Assert.Equal(autoKeys, keys.Select(b => b.ButtonText).ToArray());
+                // Коррекция инструмента, handed to the shown screen, opens the tool editor.
+                screens.ActiveScreen.OnFPanelButtonClicked(keys[4]);
+                Assert.IsType<ToolEditScreen>(screens.ActiveScreen);
+            });
+        }
+
+        [Fact]
         public void TwoChannelViewShowsBothChannels()
         {
             WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>

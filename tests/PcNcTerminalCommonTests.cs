@@ -1,5 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using EvvaVo;
 using PcNcTerminalCommon;
@@ -164,6 +167,60 @@ namespace Tests
                 connection.ConnectionStateChanged -= watch;
             }
             Assert.False(connection.Connected);
+        }
+    }
+
+    /// <summary>
+    /// The terminal over kernel restarts: each stand-in of its own, started and stopped as
+    /// KernelFixture does, so that the shared one of the "Kernel" collection is left alone.
+    /// </summary>
+    public class PcNcTerminalCommonRestartTests
+    {
+        static void WaitFor(Func<bool> done, int timeoutMs)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(sw.ElapsedMilliseconds < timeoutMs, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void TerminalComesBackToItsStartScreenAfterEachKernelRestart()
+        {
+            KernelFixture kernel = new KernelFixture();
+            ScreenManager screens = PcNcTerminalCommonTests.InitScreens();
+            screens.MainForm.Show();
+            screens.GoToStartScreen();
+            if (screens.ActiveScreen == null)
+                screens.NewScreen(new PCNCUserScreens.StartScreen());
+            BaseUserScreen start = screens.ActiveScreen;
+            ConnectionManager connection = Singleton<ConnectionManager>.Instance;
+            MachineSettings machine = Singleton<SettingsContainer>.Instance.MachineSettings;
+            machine.RemoteKernel = true;
+            machine.NcIpAddress = KernelFixture.Host;
+            try
+            {
+                // As PCNCMainForm connects once shown; then the terminal reconnects by itself.
+                connection.AutoReconnect = true;
+                connection.Connect();
+                WaitFor(() => connection.Connected && screens.ActiveScreen == start, 30000);
+                for (int i = 0; i < 5; i++)
+                {
+                    kernel.Dispose();
+                    WaitFor(() => screens.ActiveScreen is ConnectionScreen, 10000);
+                    kernel = new KernelFixture();
+                    WaitFor(() => connection.Connected && screens.ActiveScreen == start, 30000);
+                }
+            }
+            finally
+            {
+                connection.AutoReconnect = false;
+                connection.Disconnect();
+                kernel.Dispose();
+            }
         }
     }
 }

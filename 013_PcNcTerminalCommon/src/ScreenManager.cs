@@ -791,6 +791,14 @@ namespace PcNcTerminalCommon
 		/// <param name="args">Параметры события</param>
 		private void Instance_ConnectionStateChanged(object sender, ConnectEventArgs args)
 		{
+			// The states come on the threads that change them (the connect worker, the socket's
+			// disconnect task); the screens follow them on the UI thread, one after another, in
+			// their order.
+			if (_MainForm != null && _MainForm.IsHandleCreated && _MainForm.InvokeRequired)
+			{
+				_MainForm.Invoke(new OnChangeConnectionState(Instance_ConnectionStateChanged), sender, args);
+				return;
+			}
 			if (args.State == ConnectStates.Connected && args.Server != null)	//Состояние - соединение установлено
 			{
 				//Сохранение сервера
@@ -1453,6 +1461,14 @@ namespace PcNcTerminalCommon
 		public void UpdatePanels()
 		{
 			if (ActiveScreen == null) return;
+			// Screens fill the panels on the UI thread, one call after another: a screen may leave
+			// from inside its UpdatePanels (PrevScreen), and two threads filling at once would both
+			// make it leave.
+			if (_MainForm != null && _MainForm.IsHandleCreated && _MainForm.InvokeRequired)
+			{
+				_MainForm.BeginInvoke(new DlgVoid(UpdatePanels));
+				return;
+			}
 			var activeScreen = ActiveScreen;
 
 			// The screen fills detached copies of the three panels. The copies are then
@@ -1473,6 +1489,10 @@ namespace PcNcTerminalCommon
 			else
 			{
 				activeScreen.UpdatePanels(fPanel, mPanel, sPanel);
+				// A screen that left inside the call (PrevScreen) is not copied: the screen below
+				// has set the panels already.
+				if (activeScreen != ActiveScreen)
+					return;
 				Singleton<CommonButtonsController>.Instance.UpdatePanels(fPanel, mPanel, sPanel);
 			}
 
