@@ -424,6 +424,68 @@ namespace Tests
         }
 
         [Fact]
+        public void ProbeCalibrationFromJogRunsItsCyclesToTheEnd()
+        {
+            WithScreen<JogScreen>("PCNCUserScreens.JogScreen", (screens, jog) =>
+            {
+                AbstractChannel channel = screens.ActiveChannel;
+                SetMode(screens, ChannelModes.Jog);
+                // Наладка: F2 Измерит. циклы, F2 Калибровка щупа для детали.
+                jog.OnFPanelButtonClicked(F(2));
+                jog.OnFPanelButtonClicked(F(2));
+                DetailProbeCalibrationScreen probe = Assert.IsType<DetailProbeCalibrationScreen>(screens.ActiveScreen);
+                DataGridView values = Find<DataGridView>(probe);
+                // The screen area as big as the terminal's (the test panel shows no row of the grid).
+                System.Drawing.Size size = probe.Parent.Size;
+                probe.Parent.Size = new System.Drawing.Size(800, 600);
+                // G102 with Dd typed, then G104 (Измерение длины щупа) with Zz typed, each from Jog.
+                foreach (string[] cycle in new[] { new[] { "G102", "1", "12.5" }, new[] { "G104", "2", "-7.25" } })
+                {
+                    if (cycle[0] == "G104")
+                        probe.OnFPanelButtonClicked(F(6));
+                    DravoTraTests.Type(values, 1, int.Parse(cycle[1]), cycle[2]);
+                    SetMode(screens, ChannelModes.Jog);
+                    string program = Path.Combine(kernel.NcRoot, "cycles", "For_" + cycle[0] + ".nc");
+                    probe.OnSPanelButtonClicked(sPanel.Buttons[0]);     // Начать измерение
+                    WaitFor(() => channel.State == ChannelStates.Run);
+                    string text = File.ReadAllText(program);
+                    Assert.Contains("@Param1=" + cycle[2], text);
+                    Assert.Equal("/NC/cycles/For_" + cycle[0] + ".nc", channel.FilePosition.Filename);
+                    // The run ends at M30; the cycle then removes its program.
+                    WaitFor(() => channel.State == ChannelStates.Ready && channel.FilePosition.Filepos == text.IndexOf("M30"));
+                    WaitFor(() => !File.Exists(program));
+                }
+                probe.Parent.Size = size;
+            });
+        }
+
+        [Fact]
+        public void MeasuringScreensShowTheChannelsPositionsInTheirAxisPanes()
+        {
+            // Наладка: S6 Циклы измерений; F2 Измерит. циклы, then F2 Калибровка щупа для детали or
+            // F4 Калибровка щупа для резцов.
+            foreach (int[] keys in new[] { new[] { -6 }, new[] { 2, 2 }, new[] { 2, 4 } })
+                WithScreen<JogScreen>("PCNCUserScreens.JogScreen", (screens, jog) =>
+                {
+                    SetMode(screens, ChannelModes.Jog);
+                    foreach (int key in keys)
+                    {
+                        if (key < 0)
+                            jog.OnSPanelButtonClicked(sPanel.Buttons[-key]);
+                        else
+                            jog.OnFPanelButtonClicked(F(key));
+                    }
+                    Assert.NotSame(jog, screens.ActiveScreen);
+                    DravoTra.ChannelAxisControl pane = Find<DravoTra.ChannelAxisControl>(screens.ActiveScreen);
+                    AbstractAxis x = screens.ActiveChannel.AxesList.GetAt(0);
+                    WaitFor(() => Find<DravoTra.AxisCoordControl2>(pane) != null);
+                    DravoTra.AxisCoordControl2 row = Find<DravoTra.AxisCoordControl2>(pane);
+                    Control value = row.Controls.Find("labelCurrentValue", true)[0];
+                    WaitFor(() => row.AttachedAxis == x && value.Text == x.Position.ToString(row.ValueFormat));
+                });
+        }
+
+        [Fact]
         public void ParametricCycleFormInsertsTheShippedCycleAtTheEditorsCaret()
         {
             // The terminal runs in its own folder, where the build puts cycles_config.

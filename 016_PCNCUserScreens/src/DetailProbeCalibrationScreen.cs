@@ -47,10 +47,13 @@ namespace PCNCUserScreens
         private const string _radiusOfBallAxis2Minus = "@RadiusOfBallAxis2Minus";
         private const string _probeLength = "@ProbeLength";
         private ActiveCycle _activeCycle;
+        // Опрашивает контролы ЧПУ экрана (оси, шпиндель), как помощник BaseMainScreen.
+        private NcControlHelper m_NcHelper;
 
         public DetailProbeCalibrationScreen()
         {
             InitializeComponent();
+            m_NcHelper = new NcControlHelper(this, null);
             _pathToSuprograms = new string[] { string.Format("{0}/{1}", _measurementFilePath, _subprograms[0]),
                                                string.Format("{0}/{1}", _measurementFilePath, _subprograms[1]), 
                                                string.Format("{0}/{1}", _measurementFilePath, _subprograms[2])};
@@ -76,7 +79,19 @@ namespace PCNCUserScreens
           FillTableWithCalibrationParameters();
           ReadMeasurementParameters();
           UpdateResults(Singleton<ScreenManager>.Instance.ActiveChannel.Number);
+          m_NcHelper.Server = server;
           return ErrorCodes.NoError;
+        }
+
+        public override void ReloadControls()
+        {
+            m_NcHelper.ReloadControls(this);
+        }
+
+        public override void DestroyControl()
+        {
+            m_NcHelper.DestroyMainNcControl();
+            base.DestroyControl();
         }
 
         private void ReadMeasurementParameters()
@@ -536,11 +551,11 @@ namespace PCNCUserScreens
         private void MeasurementThread()
         {
             AbstractChannel channel = Singleton<ScreenManager>.Instance.ActiveChannel;
-            // The generated program is loaded and started in MDI mode; a reset into MDI is issued
-            // only when the channel is in another mode.
-            if (channel.Mode != ChannelModes.MDI)
+            // The generated program is loaded and started in Auto mode: the channel selects a
+            // program only in Auto, so it is put there when it is in another mode.
+            if (channel.Mode != ChannelModes.Auto)
             {
-                channel.ExecuteCommand(ChannelCommandTypes.Reset, ChannelModes.MDI);
+                channel.ExecuteCommand(ChannelCommandTypes.ChangeMode, ChannelModes.Auto);
             }
 
             switch (_activeCycle)

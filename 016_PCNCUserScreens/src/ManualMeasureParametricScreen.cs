@@ -53,9 +53,12 @@ namespace PCNCUserScreens
         private const string _probeLength = "@ProbeLength";
        
         private ActiveCycle _activeCycle;
+        // Опрашивает контролы ЧПУ экрана (оси, шпиндель), как помощник BaseMainScreen.
+        private NcControlHelper m_NcHelper;
         public ManualMeasureParametricScreen()
         {
             InitializeComponent();
+            m_NcHelper = new NcControlHelper(this, null);
             // Builds "/NC/cycles/O9987.c" and the same for the other two names.
             _pathToSuprograms = new[]
                    {
@@ -85,8 +88,20 @@ namespace PCNCUserScreens
             FillTableWithCalibrationParameters();
             ReadMeasurementParameters();
             UpdateResults(ScreenManager.Instance.ActiveChannel.Number);
+            m_NcHelper.Server = server;
 
             return ErrorCodes.NoError;
+        }
+
+        public override void ReloadControls()
+        {
+            m_NcHelper.ReloadControls(this);
+        }
+
+        public override void DestroyControl()
+        {
+            m_NcHelper.DestroyMainNcControl();
+            base.DestroyControl();
         }
 
         private void ReadMeasurementParameters()

@@ -37,6 +37,7 @@ namespace PCNCUserScreens
             _probeParams = new ProbeParams();
 
             InitializeComponent();
+            m_NcHelper = new NcControlHelper(this, null);
 
             _cycleFullFileName = string.Format(@"{0}/{1}", _measurementFilePath, _cycleFileName);
             _forCycleFullFileName = string.Format(@"{0}/{1}", _measurementFilePath, _forCycleFileName);
@@ -101,8 +102,20 @@ namespace PCNCUserScreens
             FillTableWithCalibrationParameters();
             ReadMeasurementParameters();
             UpdateResults(Singleton<ScreenManager>.Instance.ActiveChannel.Number);
+            m_NcHelper.Server = server;
 
             return ErrorCodes.NoError;
+        }
+
+        public override void ReloadControls()
+        {
+            m_NcHelper.ReloadControls(this);
+        }
+
+        public override void DestroyControl()
+        {
+            m_NcHelper.DestroyMainNcControl();
+            base.DestroyControl();
         }
 
         public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)
@@ -454,6 +467,8 @@ namespace PCNCUserScreens
         private const string _axis2PlusName = "@Axis2Plus";
 
         private Control _ExternalControl;
+        // Опрашивает контролы ЧПУ экрана (оси, шпиндель), как помощник BaseMainScreen.
+        private NcControlHelper m_NcHelper;
 
         private void panel_Top_Layout(object sender, LayoutEventArgs e)
         {

@@ -240,13 +240,13 @@ namespace WinNc
 		}
 
 		/// <summary>
-		/// The axis words of NC text (comments left out) become the channel's axis positions; true
-		/// when the text ends the program (M2, M30).
+		/// The axis words of NC text (comments and @variable names left out) become the channel's
+		/// axis positions; true when the text ends the program (M2, M30).
 		/// </summary>
 		bool TakeAxisWords(int chan, string text)
 		{
 			bool last = false;
-			foreach (Match m in Word.Matches(Regex.Replace(text, @"\(.*?\)|;.*", "")))
+			foreach (Match m in Word.Matches(Regex.Replace(text, @"\(.*?\)|;.*|@\w+", "")))
 			{
 				string letter = m.Groups[1].Value.ToUpperInvariant();
 				double value = double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture);
