@@ -620,6 +620,109 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Тесты → the message test: five set-and-clear warnings of number 1234 come to the
+        /// messages grid (Информация → Клиенты), and the test ends at 100 %.
+        /// </summary>
+        [Fact]
+        public void MessageTestSendsItsWarningsToTheMessagesGrid()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_test");
+                object test = Field(form, "messageTestControl1");
+                ((ComboBox)Field(test, "comboBox_msg_type")).SelectedItem = EwiTypes.Warning.ToString();
+                ((TextBox)Field(test, "textBox_number")).Text = "1234";
+                ((TextBox)Field(test, "textBox_count")).Text = "5";
+                ((TextBox)Field(test, "textBox_timeout_ms")).Text = "20";
+                Handler(test, "button_test_start_Click");
+                TextBox output = (TextBox)Field(test, "textBox_output");
+                Assert.True(Until(() => output.Text.Contains("End, 100")), output.Text);
+                DataGridView grid = (DataGridView)Field(Field(form, "actEwiControl1"), "dataGridView2");
+                Assert.True(Until(() => grid.Rows.Count == 5));
+                Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.Equal("W 1234", r.Cells["ColumnPulseType"].Value + " " + r.Cells["ColumnPulseNumber"].Value));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Ручное → the min/max cycle moves the channel's first axis on from where the axis is
+        /// (X set to 5 mm, a range 5..6 of step 1), and «Тек.» shows where it left the axis.
+        /// </summary>
+        [Fact]
+        public void MinMaxCycleMovesTheAxisFromWhereItIs()
+        {
+            Form1 form = Connected();
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_add_motion");
+                AbstractAxis x = Client(form).ChanList.GetAt(0).AxesList.GetAt(0);
+                Assert.Equal(ErrorCodes.NoError, Client(form).NcFunctions.NcJogAbsPos(NcAxAssignment.PhisAx, 1, 0, 5000));
+                object cycle = Field(form, "labMinMaxCycleControl1");
+                ((TextBox)Field(cycle, "textBox_min")).Text = "5";
+                ((TextBox)Field(cycle, "textBox_max")).Text = "6";
+                object start = Field(cycle, "lbcc");
+                TextBox cur = (TextBox)Field(cycle, "textBox_cur");
+                Handler(start, "button_start_stop_Click");
+                // The cycle keeps the axis in its range, and «Тек.» shows it there.
+                Assert.True(Until(() => cur.Text != "" && double.Parse(cur.Text) >= 5), cur.Text);
+                Assert.InRange(x.Position, 5, 6);
+                Handler(start, "button_start_stop_Click");
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Ручное → the debug program view shows the running program at its current block (the
+        /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых».
+        /// </summary>
+        [Fact]
+        public void DebugProgramViewShowsTheRunsCurrentBlock()
+        {
+            string[] lines = Enumerable.Range(1, 40).Select(i => "N" + i + " G1 X" + i).Concat(new[] { "M30" }).ToArray();
+            File.WriteAllText(Path.Combine(kernel.NcRoot, "DebugView.mpf"), string.Join("\r\n", lines));
+            Form1 form = Connected();
+            try
+            {
+                AbstractServer client = Client(form);
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_add_motion");
+                Handler(form, "button_mode_Auto_Click");
+                Assert.True(Until(() => client.ChanList.GetAt(0).Mode == ChannelModes.Auto));
+                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.ProgramSelect(1, PcNcConstants.RootDirName_C + "/DebugView.mpf"));
+                Handler(form, "button_Start_Click");
+                string name;
+                int pos = 0, level, subprog;
+                Assert.True(Until(() => client.NcFunctions.GetFilePosition(1, out name, out pos, out level, out subprog) == ErrorCodes.NoError && pos > 30));
+                Handler(form, "button_feed_stop_Click");
+                Assert.True(Until(() => ((Button)Field(form, "button_feed_stop")).BackColor == System.Drawing.Color.DarkRed));
+                client.NcFunctions.GetFilePosition(1, out name, out pos, out level, out subprog);
+                int line = File.ReadAllText(Path.Combine(kernel.NcRoot, "DebugView.mpf")).Substring(0, pos).Count(c => c == '\n');
+
+                object view = Field(form, "labProgramControlDebugEx1");
+                DataGridView grid = (DataGridView)Field(view, "dataGridView1");
+                foreach (string choice in new[] { "radioButton_prepro", "radioButton_trans", "radioButton_buffer", "radioButton_output" })
+                {
+                    ((RadioButton)Field(view, choice)).Checked = true;
+                    Assert.True(Until(() => (int)Field(view, "_curLineIndex") == line && grid.Rows.Count == lines.Length), choice);
+                    Assert.Equal(lines[line], grid[((DataGridViewColumn)Field(view, "Column_line")).Index, line].Value);
+                }
+            }
+            finally
+            {
+                Handler(form, "button_chan_reset_Click");
+                if (((Button)Field(form, "button_feed_stop")).BackColor == System.Drawing.Color.DarkRed)
+                    Handler(form, "button_feed_stop_Click");
+                form.Close();
+            }
+        }
+
         [Fact]
         public void KernelResetRestartsTheKernelInItsStartState()
         {

@@ -260,7 +260,8 @@ namespace WinNc
 		}
 
 		/// <summary>
-		/// The channel's file position, program stack, MDI block, axes, tool position and handwheels.
+		/// The channel's file position, program stack and file table, MDI block, axes, tool position
+		/// and handwheels.
 		/// </summary>
 		ErrorCodes ChannelData(NcRequestKind kind, NcChannelRequestType type, int chan, byte[] data, BinaryWriter w)
 		{
@@ -287,6 +288,12 @@ namespace WinNc
 					w.Write(name.Length);
 					w.Write(filePos[chan]);
 					w.Write(name);
+					break;
+				case NcChannelRequestType.ChanProgFileAt:
+					// The file at an index of the channel's file table: the program, at 0.
+					if (program[chan] == null || BitConverter.ToInt32(data, 0) != 0)
+						return ErrorCodes.BadArgs;
+					WriteString(w, program[chan]);
 					break;
 				case NcChannelRequestType.ChanMdiString:
 					// The client wrote the block into the channel's MDI file.
@@ -419,7 +426,9 @@ namespace WinNc
 
 		/// <summary>
 		/// Axis info, discretisation (three doubles: position, velocity, acceleration), reference
-		/// state (a byte) and the reference point (a double: the axis is there and referenced).
+		/// state (a byte), the reference point (a double: the axis is there and referenced) and the
+		/// positions (a double in mm and the version 0): the axis', its drive's and encoder's are its
+		/// position, and so is its end position, since a move takes it there at once.
 		/// </summary>
 		ErrorCodes AxisData(NcRequestKind kind, NcAxisRequestType type, int index, byte[] data, BinaryWriter w)
 		{
@@ -456,6 +465,13 @@ namespace WinNc
 						return ErrorCodes.BadArgs;
 					ax.Position = BitConverter.ToDouble(data, 0);
 					ax.Referenced = true;
+					break;
+				case NcAxisRequestType.AxisPosition:
+				case NcAxisRequestType.AxisDrPosition:
+				case NcAxisRequestType.AxisEncPosition:
+				case NcAxisRequestType.AxisEndPosition:
+					w.Write(ax.Position);
+					w.Write(0);
 					break;
 			}
 			return ErrorCodes.NoError;

@@ -388,6 +388,8 @@ namespace WinNc
 					return Hours(kind, w);
 				case NcServerRequestType.CompensationTableData:
 					return Compensations(kind, r, w);
+				case NcServerRequestType.RunTest:
+					return MessageTest(kind, data, w);
 			}
 			if (!Enum.IsDefined(typeof(NcServerRequestType), type))
 				return ErrorCodes.Error_not_implemented;
@@ -530,6 +532,7 @@ namespace WinNc
 				case NcChannelRequestType.ChanFilePos:
 				case NcChannelRequestType.ChanStackDeep:
 				case NcChannelRequestType.ChanStackData:
+				case NcChannelRequestType.ChanProgFileAt:
 				case NcChannelRequestType.ChanMdiString:
 				case NcChannelRequestType.ChanAxesInfo:
 				case NcChannelRequestType.ChanAxesData:
@@ -573,6 +576,10 @@ namespace WinNc
 				case NcAxisRequestType.AxisDiscr:
 				case NcAxisRequestType.AxisIsRef:
 				case NcAxisRequestType.AxisSetRefPoint:
+				case NcAxisRequestType.AxisPosition:
+				case NcAxisRequestType.AxisDrPosition:
+				case NcAxisRequestType.AxisEncPosition:
+				case NcAxisRequestType.AxisEndPosition:
 					return AxisData(kind, type, index, data, w);
 			}
 			return Value("axis/" + type, key, kind, data, w);

@@ -73,13 +73,15 @@ namespace WinNc
 		}
 
 		/// <summary>
-		/// Drops every client, both sockets, so that they connect again, and stops the runs.
+		/// Drops every client, both sockets, so that they connect again, and stops the runs and the
+		/// message test.
 		/// </summary>
 		public void CloseAll()
 		{
 			lock (this)
 			{
 				runTimer.Dispose();
+				StopTest();
 				foreach (Connection c in connections)
 				{
 					c.Sync.Close();

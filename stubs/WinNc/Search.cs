@@ -33,9 +33,11 @@ namespace WinNc
 
 		/// <summary>
 		/// The channels' info records (NcInfoChanData: an NC_Channel_Info_Data_t for each channel
-		/// that its layout has room for) as count + bytes: each channel's mode and state, the rest
-		/// zeros (the stand-in counts no threads, commands or times). The search screen takes the
-		/// file index and stack level of its search from there.
+		/// that its layout has room for) as count + bytes: each channel's mode and state, and as
+		/// the preprocessor's, translator's and drive's in and out positions the run's file position
+		/// (at level and file index 0, as the file position message gives it); the rest zeros (the
+		/// stand-in counts no threads, commands or times). The search screen takes the file index
+		/// and stack level of its search from there, the debug program view the positions.
 		/// </summary>
 		ErrorCodes ChannelsInfo(NcRequestKind kind, BinaryWriter w)
 		{
@@ -47,6 +49,9 @@ namespace WinNc
 				int offset = (chan - 1) * NC_Channel_Info_Data_t.GetSize();
 				BitConverter.GetBytes(ChannelValue(chan, NcChannelRequestType.ChanMode)).CopyTo(info, offset);
 				BitConverter.GetBytes(ChannelValue(chan, NcChannelRequestType.ChanState)).CopyTo(info, offset + 4);
+				// The positions (u32 position, i8 level, u8 file index): drive in, translator, drive out, preprocessor.
+				foreach (int at in new[] { 120, 128, 134, 140 })
+					BitConverter.GetBytes(filePos[chan]).CopyTo(info, offset + at);
 			}
 			w.Write(info.Length);
 			w.Write(info);
