@@ -68,7 +68,6 @@ namespace DravoTra {
         /// Uninitialize the control
         /// </summary>
         public override void DestroyControl() {
-            graphPlotterControl.StopDraw();
             base.DestroyControl();
         }
         /// <summary>
