@@ -339,13 +339,18 @@ namespace GraphPlotter
             Graphs[numberGraphicArea].DrawLine(pen, p1.X - x, p1.Y - y, p2.X - x, p2.Y - y);
         }
 
+        // Plotters measure and draw their text on their own threads, one at a time: on mono, text from
+        // several threads at once corrupts libgdiplus's shared font state (and at times crashes).
+        static readonly object TextLock = new object();
+
         /// <summary>
         /// Text is measured on the inactive buffer, so that buffer must already exist before any
         /// label is measured.
         /// </summary>
         public SizeF GetSizeOfText(string text, Font font)
         {
-            return InactiveGraphics.MeasureString(text, font);
+            lock (TextLock)
+                return InactiveGraphics.MeasureString(text, font);
         }
 
         /// <summary>
@@ -354,7 +359,8 @@ namespace GraphPlotter
         /// </summary>
         public void DrawText(string text, Font font, Brush brush, int pointX, int pointY, bool scale, bool offset, int numberGraphicArea)
         {
-            Graphs[numberGraphicArea].DrawString(text, font, brush, pointX - pointsOffset[numberGraphicArea].X, pointY - pointsOffset[numberGraphicArea].Y);
+            lock (TextLock)
+                Graphs[numberGraphicArea].DrawString(text, font, brush, pointX - pointsOffset[numberGraphicArea].X, pointY - pointsOffset[numberGraphicArea].Y);
         }
 
         public void DrawRectangle(Rectangle rectangle, Pen pen, bool scale, bool offset, int numberGraphicArea)
