@@ -58,10 +58,35 @@ namespace Tests
             screen.OnFPanelButtonClicked(fPanel.Buttons[index]);
         }
 
+        /// <summary>
+        /// Back to the start screen and the terminal disconnected, the latter also when the former
+        /// fails, so that the next test connects afresh.
+        /// </summary>
         static void Done(ScreenManager screens)
         {
-            screens.GoToStartScreen();
-            Singleton<ConnectionManager>.Instance.Disconnect();
+            try
+            {
+                screens.GoToStartScreen();
+            }
+            finally
+            {
+                Singleton<ConnectionManager>.Instance.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// Gives back the test's own client, then (also when that fails) does Done.
+        /// </summary>
+        static void Done(ScreenManager screens, AbstractCommClient client)
+        {
+            try
+            {
+                KernelFixture.Disconnect(client);
+            }
+            finally
+            {
+                Done(screens);
+            }
         }
 
         static void WaitFor(Func<bool> done)
@@ -111,8 +136,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -141,8 +165,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -176,8 +199,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -199,8 +221,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -223,8 +244,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -251,8 +271,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
             [Fact]
@@ -282,8 +301,7 @@ namespace Tests
             finally
             {
                 File.Delete(file);
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -306,8 +324,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -332,8 +349,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -392,8 +408,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -421,8 +436,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -463,8 +477,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(plc);
-                Done(screens);
+                Done(screens, plc);
             }
         }
 
@@ -530,8 +543,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(plc);
-                Done(screens);
+                Done(screens, plc);
             }
         }
     }

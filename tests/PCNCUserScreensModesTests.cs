@@ -82,9 +82,15 @@ namespace Tests
             }
             finally
             {
-                screens.GoToStartScreen();
-                screens.ClearPersistentScreens();
-                connection.Disconnect();
+                try
+                {
+                    screens.GoToStartScreen();
+                    screens.ClearPersistentScreens();
+                }
+                finally
+                {
+                    connection.Disconnect();
+                }
             }
         }
 

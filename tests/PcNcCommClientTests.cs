@@ -60,6 +60,26 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// On a busy machine Disconnect aborts the receive thread in its receive, and the thread
+        /// then asks for a disconnect as on a broken link: that is no server exit, and no second
+        /// teardown runs beside the closing one (it broke DestroyServer's file manager teardown).
+        /// </summary>
+        [Fact]
+        public void ReceiveBrokenByTheOwnDisconnectIsNoServerExit()
+        {
+            AbstractCommClient client = kernel.Connect();
+            int exits = 0;
+            client.ServerExit += (s, e) => Interlocked.Increment(ref exits);
+            AbstractCommTcpClient link = (AbstractCommTcpClient)client.NcClient;
+            link.Disconnect();
+            link.AsyncDisconnect();
+            Thread.Sleep(500);
+            link.DestroyData();
+            client.DestroyServer();
+            Assert.Equal(0, exits);
+        }
+
         [Fact]
         public void RefusedRequestIsAnErrorAndTheLinkGoesOn()
         {

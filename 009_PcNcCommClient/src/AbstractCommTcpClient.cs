@@ -1041,10 +1041,17 @@ namespace PcNcCommClient
 		}
 
 		/// <summary>
-		/// Subscribers hear ServerExit before the socket teardown runs.
+		/// Subscribers hear ServerExit before the socket teardown runs. A link that this client is
+		/// closing itself is no server exit: Disconnect stops the receive thread (on a busy machine
+		/// by aborting it) and then closes the sockets, and the receive or send that this breaks
+		/// must not start a second teardown of the client beside the one under way.
 		/// </summary>
 		private void OnClientExit()
 		{
+			if (ConnectState == ConnectStates.DisconnectInProgress || ConnectState == ConnectStates.Disconnected)
+			{
+				return;
+			}
 			FireServerExit();
 			Trace.TraceInformation("Дисконнект");
 			Disconnect();
