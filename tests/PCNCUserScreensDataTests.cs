@@ -59,10 +59,35 @@ namespace Tests
             screen.OnFPanelButtonClicked(fPanel.Buttons[index]);
         }
 
+        /// <summary>
+        /// Back to the start screen and the terminal disconnected, the latter also when the former
+        /// fails, so that the next test connects afresh.
+        /// </summary>
         static void Done(ScreenManager screens)
         {
-            screens.GoToStartScreen();
-            Singleton<ConnectionManager>.Instance.Disconnect();
+            try
+            {
+                screens.GoToStartScreen();
+            }
+            finally
+            {
+                Singleton<ConnectionManager>.Instance.Disconnect();
+            }
+        }
+
+        /// <summary>
+        /// Gives back the test's own client, then (also when that fails) does Done.
+        /// </summary>
+        static void Done(ScreenManager screens, AbstractCommClient client)
+        {
+            try
+            {
+                KernelFixture.Disconnect(client);
+            }
+            finally
+            {
+                Done(screens);
+            }
         }
 
         static void WaitFor(Func<bool> done)
@@ -131,8 +156,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -161,8 +185,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -196,8 +219,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -219,8 +241,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -243,8 +264,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -271,8 +291,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
             [Fact]
@@ -302,8 +321,7 @@ namespace Tests
             finally
             {
                 File.Delete(file);
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -326,8 +344,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -352,8 +369,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -412,8 +428,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -441,8 +456,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(reader);
-                Done(screens);
+                Done(screens, reader);
             }
         }
 
@@ -483,8 +497,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(plc);
-                Done(screens);
+                Done(screens, plc);
             }
         }
 
@@ -550,8 +563,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(plc);
-                Done(screens);
+                Done(screens, plc);
             }
         }
 
