@@ -639,5 +639,44 @@ namespace Tests
                 Done(screens);
             }
         }
+
+        /// <summary>
+        /// Сервис → «Лог»: a client's message test (5 set-and-clear warnings 1234) reaches the
+        /// message journal (the log bound to the server on Connected, as PCNCMainForm does), and
+        /// the number filter (set in its dialog) hides them only while it is on.
+        /// </summary>
+        [Fact]
+        public void LogScreenJournalListsTheMessageTestsWarnings()
+        {
+            ScreenManager screens = Connect();
+            AbstractCommClient client = kernel.Connect();
+            SPanelControl sPanel = new SPanelControl(8);
+            try
+            {
+                Singleton<MessageLog>.Instance.Init(screens.Server);
+                var screen = Open<PCNCUserScreens.LogScreen>(screens, "LogScreen");
+                Press(screen, 0);       // Журнал сообщений
+                DataGridView log = Find<DataGridView>(screen);
+                Func<int> warnings = () => log.Rows.Cast<DataGridViewRow>().Count(r => 1234.Equals(r.Cells["ColumnNumber"].Value));
+                TestData_t test = new TestData_t { test_kind = TestKinds.SetClearMessages, msg_number = 1234, msg_count = 5, msg_type = (uint)EwiTypes.Warning, msg_timeout_ms = 20 };
+                Assert.Equal(ErrorCodes.NoError, client.RunTest(ref test));
+                WaitFor(() => warnings() == 10);       // 5 установок и 5 снятий
+                screen.OnSPanelButtonClicked(sPanel.Buttons[6]);       // Фильтр по номерам...
+                WaitFor(() => screens.ActiveScreen is PCNCUserScreens.LogFilterDialogScreen);
+                BaseUserScreen dialog = screens.ActiveScreen;
+                ((TextBox)WinNcTestAppTests.Field(dialog, "textBox1")).Text = "1234";
+                Press(dialog, 0);       // Задать значения фильтра
+                WaitFor(() => screens.ActiveScreen == screen);
+                screen.OnSPanelButtonClicked(sPanel.Buttons[7]);       // Включить фильтр
+                Assert.Equal(0, warnings());
+                screen.OnSPanelButtonClicked(sPanel.Buttons[7]);       // Выключить фильтр
+                Assert.Equal(10, warnings());
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+                Done(screens);
+            }
+        }
     }
 }
