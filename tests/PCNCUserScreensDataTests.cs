@@ -686,8 +686,7 @@ namespace Tests
             }
             finally
             {
-                KernelFixture.Disconnect(client);
-                Done(screens);
+                Done(screens, client);
             }
         }
     }
