@@ -68,6 +68,9 @@ namespace Tests
         internal static List<Form> Modal(Action handler, Action<Form> each = null)
         {
             List<Form> shown = new List<Form>();
+            // Mono's file dialogs open on the Desktop folder and answer every file with a message
+            // box (which nothing here closes) while that folder is missing, as in a clean home.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             using (Timer t = new Timer { Interval = 200 })
             {
                 t.Tick += (s, e) =>
