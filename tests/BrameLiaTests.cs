@@ -65,7 +65,8 @@ namespace Tests
                 Assert.Equal(ErrorCodes.NoError, client.NcFunctions.SetClientState(index, NcClientStates.Active));
                 Assert.Equal(ErrorCodes.NoError, client.NcFunctions.SetClientChannel(index, 1));
                 Assert.Equal(ErrorCodes.NoError, client.SetChannelMode(1, ChannelModes.Jog));
-                Assert.True(PumpUntil(() => client.ClientInfo != null && client.ClientInfo.IsActive && client.ClientInfo.ChannelNumber == 1));
+                // Read once a round: the client list is rebuilt (emptied first) on every change notice.
+                Assert.True(PumpUntil(() => { ConnectedClientInfo info = client.ClientInfo; return info != null && info.IsActive && info.ChannelNumber == 1; }));
 
                 using (GarriToOpPanelControl panel = new GarriToOpPanelControl())
                 {
