@@ -554,6 +554,10 @@ namespace GraphPlotter
                 statePlotter = PlotterState.Ready;
                 this.Invalidate();
             }
+            catch (ThreadAbortException)
+            {
+                // StopDraw ended the thread: no plotter error.
+            }
             catch (Exception ex)
             {
                 Logger.LogException(ex);
@@ -570,6 +574,10 @@ namespace GraphPlotter
             {
                 mainPlotter.DrawAllGraphics();
                 this.Invalidate();
+            }
+            catch (ThreadAbortException)
+            {
+                // StopDraw ended the thread: no plotter error.
             }
             catch (Exception ex)
             {

@@ -68,6 +68,7 @@ namespace DravoTra {
         /// Uninitialize the control
         /// </summary>
         public override void DestroyControl() {
+            graphPlotterControl.StopDraw();
             base.DestroyControl();
         }
         /// <summary>
