@@ -207,6 +207,20 @@ namespace Tests
                 connection.AutoReconnect = true;
                 connection.Connect();
                 WaitFor(() => connection.Connected && screens.ActiveScreen == start, 30000);
+                // The screens that follow the active channel, opened and left as the operator
+                // does: Start F5 «Графика», MDI with its graphics view, the home positions.
+                FPanelControl fPanel = new FPanelControl(8);
+                screens.ExecuteConfigurableButton(5, "F");
+                WaitFor(() => screens.ActiveScreen is PCNCUserScreens.GraphicScreen, 10000);
+                screens.GoToStartScreen();
+                screens.ExecuteConfigurableButton(1, "F");
+                WaitFor(() => screens.ActiveScreen is PCNCUserScreens.MDIModeScreen, 10000);
+                screens.ActiveScreen.OnFPanelButtonClicked(fPanel.Buttons[5]);
+                screens.ActiveScreen.OnFPanelButtonClicked(fPanel.Buttons[2]);
+                Assert.IsType<PCNCUserScreens.MDIMode_graphics>(screens.ActiveView);
+                screens.GoToStartScreen();
+                screens.NewPersistentScreen(typeof(PCNCUserScreens.HomePositionsScreen), true);
+                screens.GoToStartScreen();
                 for (int i = 0; i < 5; i++)
                 {
                     kernel.Dispose();

@@ -653,6 +653,44 @@ namespace Tests
         }
 
         /// <summary>
+        /// Тесты → the cycle-time test on the rising edge of X at 10: a program that takes X over
+        /// 10 twice, 2 s apart; the first cycle is found with a microsecond time (the kernel's work
+        /// time) that agrees with its NC-clock time.
+        /// </summary>
+        [Fact]
+        public void CycleTimeTestTimesTheCycleInMicroseconds()
+        {
+            // A block every quarter second: X at 0 for 2 s, at 20 for 1 s, at 0 for 1 s, at 20.
+            string[] lines = Enumerable.Repeat("G0 X0", 8).Concat(Enumerable.Repeat("G0 X20", 4)).Concat(Enumerable.Repeat("G0 X0", 4))
+                .Concat(Enumerable.Repeat("G0 X20", 4)).Concat(new[] { "M30" }).ToArray();
+            File.WriteAllText(Path.Combine(kernel.NcRoot, "CycleTime.mpf"), string.Join("\r\n", lines));
+            Form1 form = Connected();
+            try
+            {
+                AbstractServer client = Client(form);
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_test");
+                object test = Field(form, "cycleTimeTestControl1");
+                ((ComboBox)Field(test, "comboBox_Trigger_Kind")).SelectedIndex = 2;
+                ((TextBox)Field(test, "textBox_AxLevel")).Text = "10";
+                Handler(form, "button_mode_Auto_Click");
+                Assert.True(Until(() => client.ChanList.GetAt(0).Mode == ChannelModes.Auto));
+                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.ProgramSelect(1, PcNcConstants.RootDirName_C + "/CycleTime.mpf"));
+                Handler(test, "button_Start_Click");
+                Handler(form, "button_Start_Click");
+                TextBox output = (TextBox)Field(test, "textBox_Output");
+                Assert.True(Until(() => output.Text.Contains("1 цикл"), 15000), output.Text);
+                ulong mks = (ulong)Field(test, "_cycle_mks");
+                Assert.True(mks > 0, output.Text);
+                Assert.InRange(mks / 1e6 - ((TimeSpan)Field(test, "_cycle_time")).TotalSeconds, -1.1, 1.1);
+            }
+            finally
+            {
+                Handler(form, "button_chan_reset_Click");
+                form.Close();
+            }
+        }
+
+        /// <summary>
         /// Ручное → the min/max cycle moves the channel's first axis on from where the axis is
         /// (X set to 5 mm, a range 5..6 of step 1), and «Тек.» shows where it left the axis.
         /// </summary>

@@ -89,6 +89,13 @@ namespace PCNCUserScreens
             return ErrorCodes.NoError;
         }
 
+        // A destroyed screen no longer follows the active channel: its server is gone.
+        public override void DestroyControl()
+        {
+            _ScreenManager.ActiveChannelChanged -= new ActiveChannelChangedEventHandler(_ScreenManager_ActiveChannelChanged);
+            base.DestroyControl();
+        }
+
         //Обновляет правую панель
         public override void UpdatePanels(IPCNCPanel fPanel, IPCNCPanel mPanel, IPCNCPanel sPanel)
         {

@@ -427,6 +427,7 @@ namespace PCNCUserScreens
         #region Methods.FreeControl
         public override void DestroyControl()
         {
+            _ScreenManager.ActiveChannelChanged -= new ActiveChannelChangedEventHandler(_ScreenManager_ActiveChannelChanged);
             base.DestroyControl();
         }
         #endregion

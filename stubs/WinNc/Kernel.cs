@@ -335,6 +335,7 @@ namespace WinNc
 					w.Write((uint)c.Id);
 					return ErrorCodes.NoError;
 				case NcServerRequestType.ClientConfirm:
+				case NcServerRequestType.NcWorkTimeMks:
 					w.Write((ulong)(DateTime.UtcNow - started).Ticks / 10);
 					return ErrorCodes.NoError;
 				case NcServerRequestType.ClientInfo:
