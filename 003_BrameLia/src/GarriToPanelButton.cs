@@ -230,6 +230,8 @@ namespace BrameLia
         {
           // This event is run on the UI thread.
           _bgImagesInProgress = false;
+          if (e.Error != null)
+            _imageSize = drawingRectSize;
           Invalidate();
         };
         worker.RunWorkerAsync();
