@@ -792,14 +792,17 @@ namespace FBComponents {
 
         public void AddOutputContact() {
             if (Outputs.Count < 16) {
-                // This ContactGraph does not get its ModelContact set, unlike the one made in
+                // This ContactGraph gets its ModelContact set, like the one made in
                 // AddInputContact.
-                Outputs.Add(new ContactGraph());
+                ContactGraph contact = new ContactGraph();
+                Outputs.Add(contact);
                 if (this.Model != null && this.Model != null) {
                     Block model = this.Model;
                     if (model != null) {
                         model.CountOutputs++;
-                        model.Outputs.Add(new Contact(Model, IOType.Output));
+                        Contact contactModel = new Contact(Model, IOType.Output);
+                        model.Outputs.Add(contactModel);
+                        contact.ModelContact = contactModel;
                     }
                 }
             } else {
