@@ -502,6 +502,7 @@ namespace FBComponents
             // itself is not added.
             HashSet<ulong> listUBsID = new HashSet<ulong>();
             UserBlockGraphFull useBlockFull = GetBaseUserBlock(userBlockSystemID);
+            if (useBlockFull != null)
             { 
                 foreach(SoftPLCObject modelObject in useBlockFull.ListModelPlcObjects)
                 {
