@@ -501,8 +501,8 @@ namespace FBComponents
                         offset += 4;
                         break;
                     default:
-                        getActiveContact().Value = BitConverter.ToInt64(data, offset).ToString();                        
-                        offset += 8;
+                        getActiveContact().Value = BitConverter.ToInt32(data, offset).ToString();                        
+                        offset += 4;
                         break;
                 }
                 enable = BitConverter.ToBoolean(data, offset);
