@@ -473,8 +473,12 @@ namespace FBEditor
                 else if (res == DialogResult.Yes)
                 {
                     // SaveDocument may open a Save As dialog. If that dialog is cancelled, the
-                    // document is still closed without saving.
+                    // document stays open.
                     SaveDocument();
+                    if (activeDocument.GetStatusDocumentChange())
+                    {
+                        return false;
+                    }
                 }
             }
             //Отписка от событий
