@@ -61,6 +61,8 @@ namespace FBEditor
             // The timer polls every 100 ms, up to ten reads per second of every visible variable.
             timerUpdate.Interval = 100;
             timerUpdate.Tick += timerUpdate_Tick;
+            // Polling runs only while the dialog is shown and live update is checked.
+            VisibleChanged += (s, e) => timerUpdate.Enabled = Visible && checkBoxDebug.Checked;
 
             varTableControl.Changed += varTableControl_Changed;
             btnMerge.Click += btnMerge_Click;
@@ -133,10 +135,10 @@ namespace FBEditor
             catch (Exception exc)
             {
                 Logger.LogException(exc);
-                MessageBox.Show("Ошибка при обновлении данных: " + exc.Message);
                 // Polling stops after the first failure so the error box is not raised again every
                 // 100 ms.
                 timerUpdate.Enabled = false;
+                MessageBox.Show("Ошибка при обновлении данных: " + exc.Message);
             }
 
             // This runs even after a failure, so values read before the exception are still shown.
@@ -327,6 +329,10 @@ namespace FBEditor
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && timerUpdate != null)
+            {
+                timerUpdate.Dispose();
             }
             base.Dispose(disposing);
         }
