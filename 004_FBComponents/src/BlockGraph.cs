@@ -268,6 +268,7 @@ namespace FBComponents {
             int bmpObjectHeight = indentTop + sizeHeight + indentBottom;
 
             // если создается новый блок на мнемосхеме - то инициализируем графику для блока
+            gr.Dispose();
             try {
                 // The bitmap is only recreated when its size changes; the old one is disposed so
                 // no GDI handle leaks.
@@ -277,8 +278,8 @@ namespace FBComponents {
                     }
                     bmpObject = new Bitmap(bmpObjectWidth, bmpObjectHeight);
                 }
-                // The Graphics made earlier for the 1x1 measuring bitmap is replaced here without
-                // being disposed.
+                // The Graphics made earlier for measuring was disposed above; a new one is made
+                // for the current bitmap.
                 gr = Graphics.FromImage(BmpObject);
                 gr.TextRenderingHint = TextRenderingHint.AntiAlias; // включили антиалиасинг (сглаживание шрифтов)
                 gr.Clear(Color.Transparent);

@@ -163,6 +163,7 @@ namespace FBComponents
             // 2 px pen gives 204x104.
             bmpWidth = sizeWidth + (int)contourRegionPen.Width * 2;
             bmpHeight = sizeHeight + (int)contourRegionPen.Width * 2;
+            gr.Dispose();
 
             try
             {

@@ -1838,6 +1838,7 @@ namespace FBViewer
             {
                 graph = Graphics.FromImage(bmpTemp);
                 graph.Clear(Color.Transparent);
+                graph.Dispose();
             }
             if (clickMouse)
 			{
@@ -2181,6 +2182,7 @@ namespace FBViewer
             x = x2;
             y = y2;
             graph.DrawLine(pen, x, y, width, height);
+            graph.Dispose();
         }
 
         private void DrawTempLine(int x1, int y1, int x2, int y2, Pen pen)
@@ -2189,6 +2191,7 @@ namespace FBViewer
             graph.Clear(Color.Transparent);
 
             graph.DrawLine(pen, x1, y1, x2, y2);
+            graph.Dispose();
         }
 
         private void DrawFillRectangle(int x1, int y1, int width, int height, Pen pen, Brush brush)
@@ -2198,6 +2201,7 @@ namespace FBViewer
             
             graph.FillRectangle(brush, x1, y1, width, height);
             graph.DrawRectangle(pen, x1, y1, width, height);
+            graph.Dispose();
            
             Invalidate();
         }
@@ -2209,6 +2213,7 @@ namespace FBViewer
             
             graph.FillRectangle(brush, rectangle);
             graph.DrawRectangle(pen, rectangle);
+            graph.Dispose();
             Trace.WriteLine(rectangle.Left + " " + rectangle.Top + " " + rectangle.Width + " " + rectangle.Height);
             Invalidate();
         }

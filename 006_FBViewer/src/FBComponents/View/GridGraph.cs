@@ -71,6 +71,7 @@ namespace FBComponents.View
                     g.DrawLine(penLineGrid, pStart, pEnd);
                 }
                 penLineGrid.Dispose();
+                g.Dispose();
             }
             catch (Exception ex)
             {
