@@ -1466,6 +1466,7 @@ namespace FBViewer
                 {
                     Logger.LogException(exp);
                     MessageBox.Show("Ошибка чтения XML файла: " + exp.Message);
+                    throw;
                 }
             }
             catch (Exception exp)
