@@ -79,6 +79,7 @@ namespace FBViewer
         {
             List<RegionGraph> listRegions = plcModelHandler.GetListRegions();
             bool needMoveSelectedObjects = false;
+            List<BlockGraph> blocksToMove = new List<BlockGraph>();
             foreach (var region in listRegions)
             {
                 if (region.Selected)
@@ -92,18 +93,19 @@ namespace FBViewer
                     if (isMove)
                     {
                         region.Draw(scaleFactor, componentsSettings);
-                        // Contained blocks are moved for the first moving region only. If
+                        // Contained blocks of every moving region are gathered and moved once. If
                         // moveSelectedObjects is false, they move only when none of them is
                         // selected, so keyboard steps do not move selected blocks twice.
-                        if (!needMoveSelectedObjects &&
-                            (moveSelectedObjects ||  region.Blocks.All(bg => bg.Selected == false)))
+                        if (moveSelectedObjects ||  region.Blocks.All(bg => bg.Selected == false))
                         {
-                            MoveSelectedObjects(x, y, startX, startY, region.Blocks);
+                            blocksToMove.AddRange(region.Blocks);
                             needMoveSelectedObjects = true;
                         }
                     }
                 }
             }
+            if (needMoveSelectedObjects)
+                MoveSelectedObjects(x, y, startX, startY, blocksToMove);
             raiseInvalidate();
         }
 
@@ -740,6 +742,7 @@ namespace FBViewer
                             MessageBox.Show("На вход функционального блока нельзя подать две связи!",
                                 "Ошибка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             ReturnToInitInputPoint(numPoint);
+                            return isChanged;
                         }
 
                         ChangeContact(numPoint, ref contactInputSelect, IOType.Input, ref idBlockInput, ref idContactBlockInput);
@@ -956,8 +959,8 @@ namespace FBViewer
         }
         public bool IsSelectRegion(int x, int y, int deltaX, int deltaY)
         {
-            // Region drag is refused while a link is being edited. The region contour is compared
-            // in model coordinates against a scroll-adjusted, unscaled mouse point.
+            // Region drag is refused while a link is being edited. The region contour is already
+            // scaled, so it is compared against the scroll-adjusted mouse point, as in CheckMouse.
             if(!IsConnectionSelected() && ActiveRegion != null)
                 return ActiveRegion.ContourRect.Contains(x + deltaX, y + deltaY);
 
@@ -1152,6 +1155,7 @@ namespace FBViewer
             // Selection lists are cleared before the model, so no stale IDs point at removed
             // objects.
             listIndexSelectedBlocks.Clear();
+            listIndexSelectedConnections.Clear();
             listIndexSelectedRegions.Clear();
             plcModelHandler.ClearAll();
             DrawAllPlcObjects();
@@ -1570,7 +1574,8 @@ namespace FBViewer
 
                 if (select)
                 {
-                    listIndexSelectedConnections.Add(connection.Model.ID);
+                    if (!listIndexSelectedConnections.Contains(connection.Model.ID))
+                        listIndexSelectedConnections.Add(connection.Model.ID);
                 }
                 else
                 {
@@ -2070,9 +2075,9 @@ namespace FBViewer
 
             listSortZOrders.Sort((block1, block2) =>
             {
-                // Only StepToForward sorts descending. This method is called for ToForward and
-                // ToBack, so both sort ascending.
-                if (direction != ZOrderDirection.StepToForward) return block1.Model.ZOrder.CompareTo(block2.Model.ZOrder);
+                // ToForward sorts descending and ToBack ascending, so the layer nearest the target
+                // end is checked first.
+                if (direction != ZOrderDirection.ToForward) return block1.Model.ZOrder.CompareTo(block2.Model.ZOrder);
                 return -block1.Model.ZOrder.CompareTo(block2.Model.ZOrder);
             });
 
