@@ -301,10 +301,10 @@ namespace FBViewer
 					CondensedGraphVertex nextNode = null;
 					node.descendants.ForEach((CondensedGraphVertex vertex) =>
 					{
-						// Only a neighbour with a smaller weight that is not on the current path
-						// is followed, so depth only grows. The last such neighbour in the list
+						// Only a neighbour with a smaller or equal weight that is not on the current
+						// path is followed, so depth only grows. The last such neighbour in the list
 						// wins.
-						if ((vertex.weight < node.weight) && !stack.Contains(vertex))
+						if ((vertex.weight <= node.weight) && !stack.Contains(vertex))
 							nextNode = vertex;
 					});
 					if (nextNode != null)
