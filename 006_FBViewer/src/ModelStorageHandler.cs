@@ -603,6 +603,7 @@ namespace FBViewer
 
                 foreach (var item in listMainPlcObjects)
                 {
+                    item.ModelPlcObject.OnSoftPlcObjectChanged += ModelPlcObject_OnSoftPlcObjectChanged;
                     if (item is BlockGraph)
                     {
                         listFBBlocks.Add(item as BlockGraph);
