@@ -195,7 +195,7 @@ namespace NativeOpPanel
                 _pullingThread.Start(this);
                 _threadStarted = true;
             }
-            else
+            else if (!_isShown)
             {   // startus thread
                 Unlock();
             }
@@ -205,7 +205,7 @@ namespace NativeOpPanel
         public void HidePanel()
         {
             // stop thread
-            if (_threadStarted)
+            if (_threadStarted && _isShown)
             {
                 // Pauses polling by holding the mutex from the calling thread, so ShowPanel and
                 // Destroy must be called from that same thread to release it.
@@ -234,6 +234,11 @@ namespace NativeOpPanel
                 {
                     _pullingThread.Abort();
                 }
+                _opPortReader.Disconnect();
+            }
+            else if (_pullingThread != null)
+            {
+                _mutex.Close();
                 _opPortReader.Disconnect();
             }
         }
