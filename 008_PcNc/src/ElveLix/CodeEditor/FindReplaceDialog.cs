@@ -372,14 +372,14 @@ namespace PcNc.CodeEditor
             fPanel.Buttons[4].ButtonText = "Переход...";
             fPanel.Buttons[fPanel.Buttons.Length - 1].ButtonText = "Отмена";
 
-            if (_activePanel == 0 || _activePanel == 1)
+            if (_activePanel == 0 || (_activePanel == 1 && IsReplacePresent))
             {
                 sPanel.Buttons[2].ButtonText = "Найти далее";
                 // Find-next is enabled only with non-empty search text; on the Replace tab this is
                 // recomputed below from that page's text.
                 sPanel.Buttons[2].ButtonEnabled = !String.IsNullOrEmpty(_findPageControl.WhatFindStr);
             }
-            if (_activePanel == 1)
+            if (_activePanel == 1 && IsReplacePresent)
             {
                 sPanel.Buttons[3].ButtonText = "Заменить";
                 sPanel.Buttons[4].ButtonText = "Заменить все";
@@ -388,7 +388,7 @@ namespace PcNc.CodeEditor
                 sPanel.Buttons[2].ButtonEnabled = !String.IsNullOrEmpty(_replacePageControl.WhatFindStr);
             }
             
-            if (_activePanel == 2)
+            if (_activePanel == 2 || (_activePanel == 1 && !IsReplacePresent))
             {
                 sPanel.Buttons[5].ButtonText = "Перейти";
                 sPanel.Buttons[5].ButtonEnabled = true;
