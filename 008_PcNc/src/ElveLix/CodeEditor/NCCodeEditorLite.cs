@@ -114,7 +114,7 @@ namespace PcNc.CodeEditor
                 for (int i = 1; i <= this._lines.Length; i++) {
                     // The +1 counts the newline after each line.
                     selectionTempCounter += this._lines[i - 1].Length + 1;
-                    if (cursorPosStart <= selectionTempCounter && cursorPosEnd <= selectionTempCounter) {
+                    if (cursorPosStart < selectionTempCounter && cursorPosEnd <= selectionTempCounter) {
                         selectionLinesEnd = i - 1;
                         break;
                     }else if(cursorPosStart >= selectionTempCounter) {
@@ -170,7 +170,7 @@ namespace PcNc.CodeEditor
 
                     // The match takes the whitespace around the N word with it. With count 10, "N5
                     // G1" becomes "N10 G1".
-                    string nopattern = @"(\s*[N|n]\s*\d+\s*)";
+                    string nopattern = @"^(\s*[N|n]\s*\d+\s*)";
                     Regex nofindPattern = new Regex(nopattern, RegexOptions.IgnoreCase | RegexOptions.Compiled);
                     Regex scomments = new Regex(@"^\s*(?:[\*;%]|\/\/).*$|^\s*\([^()]*\)\s*$|^\s*/\*[^*]*\*+(?:[^/*][^*]*\*+)*/\s*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                     string replaceLine;
@@ -190,7 +190,7 @@ namespace PcNc.CodeEditor
                         if (!string.IsNullOrWhiteSpace(this._lines[i])) {
                             replaceNumeral = replaceLine;
                             stringLine = this._lines[i];
-                            // A line that already has an N word is always renumbered and always
+                            // A line that already starts with an N word is always renumbered and always
                             // advances the count.
                             if (nofindPattern.IsMatch(stringLine)) {
                                 nm = nofindPattern.Match(stringLine);
