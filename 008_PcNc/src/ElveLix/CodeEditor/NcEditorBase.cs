@@ -210,7 +210,7 @@ namespace PcNc.CodeEditor
 				if (lControl.IsPressed || rControl.IsPressed)
 					return true;
 			}
-			if (m.Msg == 0x100 && _textEditorArea.Focus()) {
+			if (m.Msg == 0x100 && _textEditorArea.Focused) {
                 // Tab with or without Shift goes to HandleTabKey. A repeat that falls inside the
                 // throttle window is also reported as handled.
                 if ((int)m.WParam == 9) {
@@ -823,9 +823,8 @@ namespace PcNc.CodeEditor
 					return result;
 				result = new List<String>(array.Length - end_blank_lines);
 				for (int i = 0; i < array.Length - end_blank_lines; i++) {
-					// A stray CR left in a line is replaced with a NUL character, not removed, so
-					// the line length stays the same.
-					array[i] = array[i].Replace('\r', '\0');
+					// A stray CR left in a line is removed.
+					array[i] = array[i].Replace("\r", "");
 					result.Add(array[i]);
 				}
 			}
@@ -1185,8 +1184,10 @@ namespace PcNc.CodeEditor
             // No server means no session to report to, so the text is not loaded at all.
             if (Server == null) {
                 Server = Singleton<ScreenManager>.Instance.Server;
-                if (Server == null)
+                if (Server == null) {
+                    _canUpdateNumbers = true;
                     return;
+                }
             }
             ((AbstractTypedSession<SessionReasons>)Server.Session).Reset();
             Guid sessionId = Server.StartOfSession(SessionReasons.EditorTextLoading);
@@ -1482,7 +1483,7 @@ namespace PcNc.CodeEditor
         protected SearchParameters _s_params = null;
 
         public bool FindMatch(bool reverse) {
-            if (_findDialog == null)
+            if (_findDialog == null && _s_params != null)
 				reverse = _s_params.Reverse;
 			return FindMatch(reverse, false);
         }
@@ -1540,7 +1541,7 @@ namespace PcNc.CodeEditor
 		}
         
         public bool Replace(bool reverce) {
-			if (_findDialog == null)
+			if (_findDialog == null && _s_params != null)
 				reverce = _s_params.Reverse;
 			return FindMatch(reverce, true);
         }
