@@ -123,11 +123,11 @@ namespace PcNc.CodeEditor
         {
             try
             {
-                // Button index 2 runs a single replace, not a plain find. Other indexes are
+                // Button index 2 runs a plain find. Other indexes are
                 // ignored here. Exceptions are logged and shown so they do not reach the panel
                 // host.
                 if (button.Index == 2)
-                    FindNext(1);
+                    FindNext(0);
             }
             catch (Exception e)
             {
