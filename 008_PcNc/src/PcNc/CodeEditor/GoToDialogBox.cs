@@ -462,6 +462,7 @@ namespace PcNc.CodeEditor
 			if(param == null)
 			{
 				_searchParams = new SearchParameters();
+				return;
 			}
 			else
 			{
