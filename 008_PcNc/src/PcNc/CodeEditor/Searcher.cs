@@ -468,7 +468,7 @@ namespace PcNc.CodeEditor
                 // successful match then becomes the new first result.
                 if (_searchParams.ActiveMode != 1)
                 {
-                    _bSearching = false;
+                    ResetStartSearchParameters();
                 }
             }
         }
@@ -496,7 +496,7 @@ namespace PcNc.CodeEditor
             // not from-to-the-end of searching.
             if (!_bSelectInSearching)
             {
-                _bSearching = false;
+                ResetStartSearchParameters();
             }
             else
             {
