@@ -20,14 +20,18 @@ namespace PcNc.CodeEditor
         private Size _proposedSize = Size.Empty;
 		private bool _locked;
         private Font _font;
+		private readonly object _sync = new object();
 
 		#region properties
 		public string[] MesuringLines
 		{
 			set
 			{
-				_lines_list.Clear();
-				_lines_list.AddRange(value);
+				lock(_sync)
+				{
+					_lines_list.Clear();
+					_lines_list.AddRange(value);
+				}
 			}
 		}
 
@@ -59,9 +63,12 @@ namespace PcNc.CodeEditor
 				{
 					Thread.Sleep(50);
 				}
-				float[] arr = new float[_lines_heights.Count];
-				_lines_heights.CopyTo(arr);
-				return arr;
+				lock(_sync)
+				{
+					float[] arr = new float[_lines_heights.Count];
+					_lines_heights.CopyTo(arr);
+					return arr;
+				}
 			}
 		}
 		#endregion properties
@@ -121,6 +128,8 @@ namespace PcNc.CodeEditor
 		// remark:		-
 		public void MeasureLines()
 		{
+			lock(_sync)
+			{
 			// Skips the pass until graphics, font, at least one line and a non-empty proposed size
 			// are set.
 			if(CheckRefs()==false)
@@ -152,6 +161,7 @@ namespace PcNc.CodeEditor
 				// Cleared in finally so a failed measurement cannot leave LinesHeights waiting
 				// forever.
 				_locked = false;
+			}
 			}
 		}
 
