@@ -860,7 +860,7 @@ namespace PcNcCommClient
                 rec_data = new byte[rec_count];
 
                 int buf_size = recData.Length - pos;
-                if (buf_size + pos != (int)rec_count && buf_size <= 0)
+                if (buf_size < (int)rec_count || buf_size <= 0)
                 {
                     return ErrorCodes.GenericError;
                 }
