@@ -1039,6 +1039,8 @@ namespace PcNcCommClient
             {
                 _async_mutex.WaitOne();
             }
+            try
+            {
             asyncRecBuffer.ReadReceivedData((byte[])state);
             state = null;
             byte[] buffer = null;
@@ -1055,9 +1057,13 @@ namespace PcNcCommClient
             }
 
             buffer = null;
-            if (_async_mutex != null)
+            }
+            finally
             {
-                _async_mutex.ReleaseMutex();
+                if (_async_mutex != null)
+                {
+                    _async_mutex.ReleaseMutex();
+                }
             }
         }
 
