@@ -885,13 +885,13 @@ namespace PcNcCommClient
 			SocketError error = SocketError.AccessDenied;
 			try
 			{
-				// Returns true here, so the outer loop keeps spinning until the token is cancelled
-				// rather than exiting.
+				// A socket that is gone ends the thread and starts the disconnect.
 				if (AsyncSocket == null || AsyncSocket.IsDisposed == true)
 				{
 					Logger.Trace("AbstractCommTcpClientLink::AsincSocketThreadProc", "... socket not exists or disposed! Leaving loop ...");
 					// если сокет не существует - выходим
-					return true;
+					AsyncDisconnect();
+					return false;
 				}
 
 				try
@@ -943,7 +943,10 @@ namespace PcNcCommClient
 
 						if (AsyncSocket.Connected == false)
 						{
-							return true;
+							Trace.TraceError("Разрыв соединения (сокет не подключен)");
+							Logger.Trace("AbstractCommTcpClientLink::AsincSocketThreadProc", "... socket not connected, exiting thread");
+							AsyncDisconnect();
+							return false;
 						}
 						break;
 				}
