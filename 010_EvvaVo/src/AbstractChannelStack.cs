@@ -277,8 +277,9 @@ namespace EvvaVo
 				}
 
                 // Any level whose file no longer matches the controller's file at that index is
-                // removed. If a stack query fails here, the method returns early and
-                // cur_subprog_version keeps its old value, so the next change is reconciled again.
+                // removed together with the levels above it. If a stack query fails here, the
+                // method returns early and cur_subprog_version keeps its old value, so the next
+                // change is reconciled again.
                 i = stackLevelList.GetCount() - 1;
                 while (i >= 0)
                 {
@@ -288,7 +289,8 @@ namespace EvvaVo
                     level = stackLevelList.GetLevel(i);
                     if (level == null || String.Compare(file, level.Filename) != 0)
                     {
-                        RemoveLevel(i);
+                        for (int j = stackLevelList.GetCount() - 1; j >= i; j--)
+                            RemoveLevel(j);
                     }
                     i--;
                 }
@@ -314,9 +316,10 @@ namespace EvvaVo
                             parent_program = null;
                         else
                             parent_program = lower_level.Program;
-						// For a new level, lower_level stays null after this iteration, so the
-						// next added level gets no parent.
+						// For a new level, the added level becomes lower_level, so the next
+						// added level gets its program as parent.
 						parent_program = AddLevel(file, filepos, i, parent_program);
+						level = stackLevelList.GetLevel(i);
                     }
 					else
 					{
