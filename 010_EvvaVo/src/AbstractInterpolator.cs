@@ -118,12 +118,13 @@ namespace EvvaVo
             if (!_isInit || _interpolSupport == null)
                 return ErrorCodes.GenericError;
 
-            // Only Ready and Run may execute a slice; the input loop below additionally runs only
-            // in Run.
+            // Only Ready, Run and OffReceived may execute a slice; the input loop below additionally
+            // runs only in Run.
             switch(_state)
             {
                 case InterpolStates.Ready:
                 case InterpolStates.Run:
+                case InterpolStates.OffReceived:
                     break;
 
                 default:
@@ -204,9 +205,10 @@ namespace EvvaVo
             TransIpoCommand transData = null;
             ErrorCodes code = _interpolSupport.GetTransDataAndClearDataReadyFlag(out transData);
 
-            // transData is used before the null check in InternalHandleInput, so an out value of
-            // null throws here rather than returning an error.
-            _lastFilepos.Set(transData.Filepos);
+            // The position is taken only when data was returned; a null value is rejected by
+            // InternalHandleInput.
+            if (transData != null)
+                _lastFilepos.Set(transData.Filepos);
 
             // The result of fetching the data is overwritten; only InternalHandleInput decides the
             // return code.
