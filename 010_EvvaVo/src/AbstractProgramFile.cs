@@ -15,7 +15,7 @@ namespace EvvaVo
         protected FileLinesList _linesList;
         protected AbstractServer _server;
         protected bool _is_loaded;
-        // Created once when load started and used to cancel current load if it works
+        // Replaced by Init once cancelled, and used to cancel current load if it works
         private CancellationTokenSource _loadTaskCancellationSource = new CancellationTokenSource();
         // Async load task created when loading starts
         private Task<ErrorCodes> _loadTask;
@@ -212,9 +212,12 @@ namespace EvvaVo
                 {
                     return ErrorCodes.GenericError;
                 }
-                // Only one load can be cancelled. The cancellation source is created once per
-                // object, so after CancelLoading a new Init starts a task whose token is already
-                // cancelled.
+                // A cancelled source is replaced, so a new Init after CancelLoading starts a task
+                // with a fresh token.
+                if (_loadTaskCancellationSource == null || _loadTaskCancellationSource.IsCancellationRequested)
+                {
+                    _loadTaskCancellationSource = new CancellationTokenSource();
+                }
                 _loadTask = LoadFileAsync();
             }
             catch (Exception e)
@@ -232,7 +235,7 @@ namespace EvvaVo
                 _loadTaskCancellationSource.Cancel();
                 if (_loadTask != null && bWait)
                 {
-                    _loadTask.Wait();
+                    Task.WaitAny(_loadTask);
                 }
                 return ErrorCodes.NoError;
             }
@@ -362,7 +365,7 @@ namespace EvvaVo
                 _loadTaskCancellationSource.Cancel();
                 if (_loadTask != null)
                 {
-                    _loadTask.Wait();
+                    Task.WaitAny(_loadTask);
                 }
                 _loadTaskCancellationSource.Dispose();
                 _loadTaskCancellationSource = null;
