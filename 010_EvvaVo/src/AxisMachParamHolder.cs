@@ -282,11 +282,10 @@ namespace EvvaVo
         int i = 0;
         try
         {
-          // Rounds the value in axis units to whole discretes. Unlike the jog setters, the half
-          // step subtracted here is PosDiscr / 2 in axis units, not 0.5 discrete, so the result
-          // only equals round-half-down when PosDiscr is 1. Example: PosDiscr 0.001, value 1.2345
-          // gives Ceiling(1234.5 - 0.0005) = 1235.
-          i = (int)Math.Ceiling(value / PosDiscr - (PosDiscr / 2));
+          // Rounds the value in axis units to whole discretes. Like the jog setters, the half
+          // step subtracted here is 0.5 discrete, so the result is round-half-down.
+          // Example: PosDiscr 0.001, value 1.2345 gives Ceiling(1234.5 - 0.5) = 1234.
+          i = (int)Math.Ceiling(value / PosDiscr - (double)(0.5));
         }
         catch (Exception ex)
         {
@@ -322,10 +321,10 @@ namespace EvvaVo
         int i = 0;
         try
         {
-          // Same conversion as the left limit: Ceiling(value / PosDiscr - PosDiscr / 2). With
-          // PosDiscr 0.01 and value 5.004 this is Ceiling(500.4 - 0.005) = 501, so values just
-          // above a step round up.
-          i = (int)Math.Ceiling(value / PosDiscr - (PosDiscr / 2));
+          // Same conversion as the left limit: Ceiling(value / PosDiscr - 0.5). With
+          // PosDiscr 0.01 and value 5.004 this is Ceiling(500.4 - 0.5) = 500, so values just
+          // above a step round down.
+          i = (int)Math.Ceiling(value / PosDiscr - (double)(0.5));
         }
         catch (Exception ex)
         {
@@ -406,8 +405,8 @@ namespace EvvaVo
             return;
           // Converts with the axis's own discrete, taken from the server axis list rather than
           // from the stored parameters. Example: a.PosDiscr 0.002, value 0.005 gives Ceiling(2.5 -
-          // 0.001) = 3 discretes.
-          BacklashCompensDiscr = (int)Math.Ceiling(value / a.PosDiscr - (a.PosDiscr / 2));
+          // 0.5) = 2 discretes.
+          BacklashCompensDiscr = (int)Math.Ceiling(value / a.PosDiscr - (double)(0.5));
         }
         catch (Exception ex)
         {

@@ -575,11 +575,10 @@ namespace EvvaVo
             for (i = 0; i < 16; i++)
             {
                 // Converts a coordinate into a whole number of position units: divide by PosDiscr,
-                // subtract PosDiscr / 2.0, then round up. With 10.0 and PosDiscr 0.001 that is
-                // 10000 - 0.0005, which rounds up to 10000. The half-unit is subtracted after the
-                // division, so it is in the unit of PosDiscr, not in counts.
+                // subtract half a count, then round up. With 10.0 and PosDiscr 0.001 that is
+                // 10000 - 0.5, which rounds up to 10000; 10.0003 gives 10000 as well.
                 _pos.Value[i] = (int)Math.Ceiling((double)(transData.FinalCoords.Value[i] / PosDiscr)
-                    - PosDiscr / 2.0);
+                    - 0.5);
             }
             _ax_enable.CopyFrom(transData.AxEnable);
             _ax_phys_number.CopyFrom(transData.AxPhysNumber);
@@ -592,9 +591,9 @@ namespace EvvaVo
                 // equal counts. If PosDiscr is zero the division gives infinity or NaN, and the
                 // result of casting that to int is not defined by the language.
                 _drv_start_pos.Value[i] = (int)Math.Ceiling((double)(transData.StartCoords.Value[i] / PosDiscr)
-                    - PosDiscr / 2.0);
+                    - 0.5);
                 _drv_end_pos.Value[i] = (int)Math.Ceiling((double)(transData.FinalCoords.Value[i] / PosDiscr)
-                    - PosDiscr / 2.0);
+                    - 0.5);
                 // Drive velocities are always zeroed. _vel, _cmd_type, _time_mks and the time flag
                 // are not touched here and keep their earlier values.
                 _drv_vel.Value[i] = 0;
