@@ -53,13 +53,14 @@ namespace EvvaVo
         }
 
         /// <summary>
-        /// Runs once per cycle on the SafeCycleThread. If there is no action, it reports a stop but
-        /// leaves the thread object in place.
+        /// Runs once per cycle on the SafeCycleThread. If there is no action, it stops the cycle
+        /// and reports a stop.
         /// </summary>
         protected void ThreadCycle()
         {
             if (_action == null)
             {
+                this.Stop();
                 _is_active = false;
                 FireStartStop(false);
                 return;
