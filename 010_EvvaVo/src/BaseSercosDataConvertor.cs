@@ -136,28 +136,28 @@ namespace EvvaVo
 
             //Param SET
             p8p9 = 0x58000;
-            id = (UInt16)(id & ~p8p9);
+            UInt32 paramId = id & ~p8p9;
             p8p9 = 0xF000;
-            UInt32 paramSet = id & p8p9;
+            UInt32 paramSet = (paramId & p8p9) >> 12;
             paramName += paramSet.ToString();
             paramName += "-";
 
             //Param. NUM
-            p8p9 = 0xFFFF;
-            UInt32 paramNum = id & p8p9;
+            p8p9 = 0xFFF;
+            UInt32 paramNum = paramId & p8p9;
             paramName += paramNum.ToString("D4");
             paramName += ".";
 
-            //Instance
-            p8p9 = 0x10000;
-            UInt32 structInstance = id & p8p9;
-            paramName += structInstance.ToString();
+            //Element
+            p8p9 = 0xFF0000;
+            UInt32 structElement = (id & p8p9) >> 16;
+            paramName += structElement.ToString();
             paramName += ".";
 
-            //Element
-            p8p9 = 0x1000000;
-            UInt32 structElement = id & p8p9;
-            paramName += structElement.ToString();
+            //Instance
+            p8p9 = 0xFF000000;
+            UInt32 structInstance = (id & p8p9) >> 24;
+            paramName += structInstance.ToString();
 
             return paramName;
         }
