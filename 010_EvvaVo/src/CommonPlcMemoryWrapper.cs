@@ -223,7 +223,7 @@ namespace EvvaVo
                 return ErrorCodes.GenericError;
             }
 
-            if(index >= memorySize || (index + len) >= memorySize)
+            if(index >= memorySize || (index + len) > memorySize)
             {
                 _stError = "Значение индекса выходит за пределы области памяти.";
                 return ErrorCodes.GenericError;
