@@ -314,7 +314,7 @@ namespace EvvaVo
         #endregion
 
         /// <summary>
-        /// The info-call flag is not taken from transData.GMTV_IsInfoCall. It keeps its own value.
+        /// The info-call flag is taken from transData.GMTV_IsInfoCall.
         /// </summary>
         public override void Set(TransIpoCommand transData)
         {
@@ -323,6 +323,7 @@ namespace EvvaVo
             _gVect_Set.CopyFrom(transData.GMTV_GVectSet);
             _mtdVect.CopyFrom(transData.GMTV_MTDVect);
             _mtdVect_Set.CopyFrom(transData.GMTV_MTVectSet);
+            IsInfoCall = transData.GMTV_IsInfoCall;
         }
         #endregion
     }
@@ -565,11 +566,10 @@ namespace EvvaVo
 
         public override void Set(TransIpoCommand transData)
         {
-            // The file position is copied first. The coordinate loops below divide by this
-            // object's PosDiscr, which at that point still holds what it held before this call.
-            // The value carried by transData is stored only afterwards, at the _pos_discr
-            // assignment.
+            // The file position is copied first. The step carried by transData is stored next,
+            // so the coordinate loops below divide by the incoming PosDiscr.
             _filepos.Set(transData.Filepos.FilePosition, transData.Filepos.FileIndex, transData.Filepos.StackLevel);
+            _pos_discr = transData.PosDiscr;
             int i = 0;
             //Переводим координаты из абсолютных в дискреты
             for (i = 0; i < 16; i++)
