@@ -643,7 +643,7 @@ namespace EvvaVo
             // Highlighted is ORed into the existing state, so Pressed and WasPressed bits read
             // just before are written back unchanged.
             state |= KeyStateFlags.Highlighted;
-            error = server.NcFunctions.SetPlcByte(PlcDeviceTypes.OpPanel, PlcDataKinds.Output,
+            error = server.NcFunctions.SetPlcByte(PlcDeviceTypes.NcPanel, PlcDataKinds.Output,
                                                     address, (byte)state);
             return error;
         }
