@@ -124,7 +124,7 @@ namespace EvvaVo
 			// The result is sign = true for zero or positive input and false for negative input.
 			// Infinity and NaN are returned unscaled with exp = 0.
 			exp = 0; sign = true;
-			if (double.IsInfinity(value) || double.IsNaN(value)) return value;
+			if (double.IsInfinity(value) || double.IsNaN(value) || (value == 0.0)) return value;
 			if (value < 0) sign = false;
 			value = Math.Abs(value);
 			// The magnitude is scaled into the range 10..100, and exp counts the shifts. For
@@ -197,6 +197,11 @@ namespace EvvaVo
 				max_value = min_value;
 				min_value = double_list[count];
 				count--;
+			}
+			if ((double_list.Count > 0) && (value < min_value))
+			{
+				max_value = min_value;
+				min_value = double_list[double_list.Count - 1] / 10.0;
 			}
 			if (bMin)
 			{
