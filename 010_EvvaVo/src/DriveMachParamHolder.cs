@@ -1171,7 +1171,7 @@ namespace EvvaVo
                 // Solves for the ramp time in µs from the requested jerk, using the current
                 // LimitAccel. Changing LimitAccel afterwards therefore changes the jerk shown, not
                 // the stored time. Non-positive input is ignored.
-                double dv = (1000000.0 * ((double)LimitAccel))/ (value * GetReducerRatio() * ((double)_MachParamData._NcMachParam_t.DriveMachParam[_index].hedgehogs_per_turn_in_second));
+                double dv = (1000000.0 * ((double)LimitAccel) * GetReducerRatio())/ (value * ((double)_MachParamData._NcMachParam_t.DriveMachParam[_index].hedgehogs_per_turn_in_second));
                 _MachParamData._NcMachParam_t.DriveMachParam[_index].uint32_jerk_feed = (uint)Math.Ceiling(dv - 0.5);
             }
         }
