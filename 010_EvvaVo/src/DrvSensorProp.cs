@@ -907,14 +907,10 @@ namespace EvvaVo
         {
             // With LSR 0 or 1 there is no scaling: the input is only rounded. Ceiling(x - 0.5)
             // rounds halves down, so 2.5 gives 2 and -2.5 gives -3.
-            if (this._data.BaseSensorData.LSR_Value <= 1)
-            {
-                value = (int)(Math.Ceiling(dbl_val - 0.5));
-                return true;
-            }
-
             double dd_val = 0;
-            switch (this.SensorType)
+            if (this._data.BaseSensorData.LSR_Value <= 1)
+                dd_val = dbl_val;
+            else switch (this.SensorType)
             {
                 case SensorTypes.PosRot:
                     // Degrees are turned into mas steps. For example, 1.5 degrees with LSR 1000
@@ -950,9 +946,15 @@ namespace EvvaVo
                     dd_val = dbl_val;
                     break;
             }
-            // The cast to int is unchecked, so a typed value outside the Int32 range does not
-            // throw; this method returns true on every path.
-            value = (int)(Math.Ceiling(dd_val - 0.5));
+            // A scaled value outside the Int32 range (or NaN) is not converted; the method then
+            // returns false and the caller writes nothing.
+            double rounded = Math.Ceiling(dd_val - 0.5);
+            if (double.IsNaN(rounded) || rounded < int.MinValue || rounded > int.MaxValue)
+            {
+                value = 0;
+                return false;
+            }
+            value = (int)rounded;
             return true;
         }
 
