@@ -25,9 +25,14 @@ namespace EvvaVo
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destType)
         {
-            // value must be a single named member. A combined or undefined value has no name, and
-            // GetField then throws.
-            DescriptionAttribute da = (DescriptionAttribute)Attribute.GetCustomAttribute(_enumType.GetField(Enum.GetName(_enumType, value)), typeof(DescriptionAttribute));
+            // A single named member uses its description. A combined or undefined value has no
+            // name and is shown by ToString.
+            string name = Enum.GetName(_enumType, value);
+            if (name == null)
+            {
+                return value.ToString();
+            }
+            DescriptionAttribute da = (DescriptionAttribute)Attribute.GetCustomAttribute(_enumType.GetField(name), typeof(DescriptionAttribute));
             if (da != null)
             {
                 return da.Description;
