@@ -432,7 +432,7 @@ namespace EvvaVo {
                 requestSize = (UInt32)Marshal.ReadInt32(ptr, offset);
                 offset += 4;
 
-                if (requestSize < request.Length) {
+                if (requestSize > request.Length) {
                     Marshal.FreeHGlobal(ptr);
                     return false;
                 }
