@@ -164,10 +164,14 @@ namespace EvvaVo
             if (this._childFileDataList != null &&
                 this._childFileDataList.Count > 0)
             {
+                if (cloneFd._childFileDataList == null)
+                {
+                    cloneFd._childFileDataList = new FileDataList(cloneFd);
+                }
                 foreach (FileData fdItem in this._childFileDataList)
                 {
-                    // If the source list is non-empty but the source type is not exactly
-                    // Directory, the clone has no child list and this Add fails.
+                    // If the source type is not exactly Directory, the copy constructor creates
+                    // no child list, so it is created above before the children are added.
                     cloneFd._childFileDataList.Add(fdItem.Clone(cloneFd));
                 }
             }
@@ -423,8 +427,8 @@ namespace EvvaVo
                     }
 
                     // Leaves are tested for use count, access flags and, for subdirectories,
-                    // recursion. The first subdirectory met decides the result for the whole scan,
-                    // so siblings after it are not checked.
+                    // recursion. A subdirectory without read-only content does not end the scan,
+                    // so siblings after it are still checked.
                     foreach (FileData fdItem in this._childFileDataList.Array)
                     {
                         if (fdItem != null)
@@ -445,8 +449,7 @@ namespace EvvaVo
                                 }
                                 else
                                 {
-                                    _childDataListMutex.ReleaseMutex();
-                                    return false;
+                                    continue;
                                 }
                             }
                             //----------------------
@@ -535,8 +538,12 @@ namespace EvvaVo
                 return null;
             }
             // Strips this node's path plus one separator. Example: FileName "/NC" and "/NC/a/b"
-            // give "a/b". This assumes the argument starts with this node's path; a shorter string
-            // throws.
+            // give "a/b". This assumes the argument starts with this node's path; a string no
+            // longer than that path gives null.
+            if (fullNcFileName.Length <= this.FileName.Length)
+            {
+                return null;
+            }
             string smallPath = fullNcFileName.Remove(0, this.FileName.Length + 1);
             if (string.IsNullOrEmpty(smallPath))
             {
@@ -650,7 +657,7 @@ namespace EvvaVo
             }
             // The child is looked up by its full path from this node, so a node not found under
             // this subtree is rejected before locking.
-            if (this.FindNcFile(fileData.FileName, fileData.IsDirectory) == null)
+            if (this.FindNcFile(fileData.FileName, fileData.Type.HasFlag(FileTypes.Directory)) == null)
             {
                 return ErrorCodes.GenericError;
             }
