@@ -169,10 +169,9 @@ namespace EvvaVo
                 }
 
                 // The PC file or folder name is appended to the controller path, and the root is
-                // always marked as a directory, so GetFiles throws for a plain file and
-                // GetFullPcFileDataList returns GenericError.
+                // marked as a directory unless the PC path names an existing file.
                 FileDataEx fdl = new FileDataEx(/*short_filename=*/fileData.ShortFileName + "/" + file,
-                    fileData.FileName + "/" + file, pc_dir_filename, /*is_dir=*/true);  // Root noch anlegen.
+                    fileData.FileName + "/" + file, pc_dir_filename, /*is_dir=*/!System.IO.File.Exists(pc_dir_filename));  // Root noch anlegen.
                 dataList = new AbstractTypedList<FileDataEx>();
 
                 return FileDataEx.AddPcFileDataToList(fdl, incl_root, dataList);
