@@ -651,7 +651,7 @@ namespace EvvaVo
         // read count bytes
         public virtual ErrorCodes ReadFromBuffer(byte[] data, ushort count, ref int offset)
         {
-            if (data == null || data.Length < offset + count)
+            if (data == null || count > GetSizeInBytes() || data.Length < offset + count)
             {
                 return ErrorCodes.GenericError;
             }
@@ -948,7 +948,7 @@ namespace EvvaVo
         // read count bytes
         public virtual ErrorCodes ReadFromBuffer(byte[] data, ushort count, ref int offset)
         {
-            if (data == null || data.Length < offset + count)
+            if (data == null || count > this.GetSizeInBytes() || data.Length < offset + count)
             {
                 return ErrorCodes.GenericError;
             }
