@@ -601,7 +601,7 @@ namespace EvvaVo
                     {
                         this.AddStringToOutput("Ошибка SOFT_PLC_ID_C (cfg.GetDeviceAt(index))");
                         ClearPlcConfig();
-                        return code;
+                        return ErrorCodes.GenericError;
                     }
 
                     // Отправляем заголовочную информацию о устройстве в модель
@@ -624,7 +624,7 @@ namespace EvvaVo
                         {
                             this.AddStringToOutput("Ошибка SOFT_PLC_ID_C (device.GetSlotAt(slot_index))");
                             ClearPlcConfig();
-                            return code;
+                            return ErrorCodes.GenericError;
                         }
 
                         // Отправляем заголовочную информацию о слоте в модель
@@ -642,7 +642,7 @@ namespace EvvaVo
                     Logger.LogException(ex);
                     this.AddStringToOutput("Ошибка SOFT_PLC_ID_C (SendDeviceToKernel, исключение)");
                     ClearPlcConfig();
-                    return code;
+                    return ErrorCodes.GenericError;
                 }
             }
 
