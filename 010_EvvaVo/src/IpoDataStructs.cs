@@ -1123,11 +1123,11 @@ namespace EvvaVo
       // A fixed 16 axes, matching IpdAxValue; shorter source vectors throw.
       for (int i = 0; i < 16; i++)
       {
-        // Each coordinate is divided by the discretization and rounded up after subtracting half
-        // of it. Example: discretization 0.001, coordinate 1.0005 gives 1000.5 - 0.0005, rounded
-        // up to 1001.
-        _curPos.Value[i] = (int)Math.Ceiling(transData.StartCoords.Value[i] / PosDiscr - PosDiscr / 2);
-        _endPos.Value[i] = (int)Math.Ceiling(transData.FinalCoords.Value[i] / PosDiscr - PosDiscr / 2);
+        // Each coordinate is divided by the discretization and rounded up after subtracting one
+        // half. Example: discretization 0.001, coordinate 1.0004 gives 1000.4 - 0.5, rounded
+        // up to 1000.
+        _curPos.Value[i] = (int)Math.Ceiling(transData.StartCoords.Value[i] / PosDiscr - 0.5);
+        _endPos.Value[i] = (int)Math.Ceiling(transData.FinalCoords.Value[i] / PosDiscr - 0.5);
       }
       // The drive positions start as copies of the rounded positions, so their conversion must
       // come first.
