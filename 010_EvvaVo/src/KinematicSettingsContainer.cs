@@ -124,7 +124,7 @@ namespace EvvaVo
 			KINEMATICS_HEADER header = null;
 			try
 			{
-				using (FileStream fstr = new FileStream(filename, FileMode.Open))
+				using (FileStream fstr = new FileStream(filename, FileMode.Open, FileAccess.Read))
 				{
 					long len = fstr.Length;
 					if (len < 12)

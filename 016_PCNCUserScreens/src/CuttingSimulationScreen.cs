@@ -1586,7 +1586,7 @@ namespace PCNCUserScreens
             {
                 // A missing or unreadable settings file is logged and the defaults are used.
                 // Repair only runs on data that was actually read.
-                using (FileStream fs = new FileStream("3dsimsettings.bin", FileMode.Open))
+                using (FileStream fs = new FileStream("3dsimsettings.bin", FileMode.Open, FileAccess.Read))
                 {
                     m_Settings = (CuttingSimulationScreenSettings)formatter.ReadObject(fs);
                 }

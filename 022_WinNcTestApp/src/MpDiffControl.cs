@@ -825,7 +825,7 @@ namespace WinNcTestApp
                             // load failure.
                             BinaryFormatter b = new BinaryFormatter();
                             b.Binder = new MachParamBinder();
-                            using (Stream stream = new FileStream(ofd.FileName, FileMode.Open))
+                            using (Stream stream = new FileStream(ofd.FileName, FileMode.Open, FileAccess.Read))
                             {
                                 // Загружаем данные c диска
                                 m = (NcMachParam_t)b.Deserialize(stream);
