@@ -71,6 +71,7 @@ namespace EvvaVo
             // Compares element by element with object.Equals, so nested lists match only if they
             // are the same instance or their own Equals says so.
             if (first == second) return true; //Same object or both null
+            if (first == null || second == null) return false; //Only one is null
             if (first.Count != second.Count) return false; //Not the same length
             //Start by comparing the value stored at each location
             for (int i = 0; i < first.Count; i++)
