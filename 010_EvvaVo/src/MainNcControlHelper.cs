@@ -170,9 +170,15 @@ namespace EvvaVo
             set 
             { 
                 LockGui();
+                try
+                {
                 _server = value;
                 SetControlsServer(_server); 
+                }
+                finally
+                {
                 UnlockGui();
+                }
             }
         }
         /// <summary>
@@ -371,6 +377,8 @@ namespace EvvaVo
                 _controls_list = new List<INcControl>();
             }
             LockGui();                    // блокируем визуальное обновление всех контролов
+            try
+            {
             if (nc_controls_list != null)
             {
                 if (nc_controls_list.Count > 0)
@@ -432,7 +440,11 @@ namespace EvvaVo
                 con.LoadControl(this, _gui_mutex);
                 con.Server = _server;
             }
-            UnlockGui();          // разблокируем визуальное обновление всех контролов
+            }
+            finally
+            {
+                UnlockGui();          // разблокируем визуальное обновление всех контролов
+            }
         }
 
         /// <summary>
@@ -510,11 +522,17 @@ namespace EvvaVo
                 UnlockGui();
                 return;
             }
+            try
+            {
             foreach (INcControl control in _controls_list)
             {
                 control.Server = server;
             }
-            UnlockGui();
+            }
+            finally
+            {
+                UnlockGui();
+            }
         }
 
         /// <summary>
