@@ -57,6 +57,9 @@ namespace EvvaVo
 					return ErrorCodes.GenericError;
 				}
 
+				// clear the block so padding bytes are written as zeros
+				Marshal.Copy(new byte[datasize], 0, ptr_data, datasize);
+
 				// fDeleteOld is false because the block was just allocated and holds no earlier
 				// structure whose fields would need releasing.
 				Marshal.StructureToPtr(obj, ptr_data, false);
