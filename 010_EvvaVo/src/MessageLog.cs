@@ -66,20 +66,28 @@ namespace EvvaVo
         private void EwiHandler_EwiMessage(object sender, EwiEventArgs args)
         {
             Trace.WriteLine("!!!!>>" + args.text);
-            // This insert runs without the lock used elsewhere.
-            _MessageList.Insert(0, new AbstractEWI(args.type, args.kind, args.chanNum, args.text, args.dateTime,
-                args.ewiNum, args.msgData, args.exDataKind, args.exData, args.msgCounter));
+            // This insert runs under the same lock used elsewhere.
+            int count;
+            lock (_MessageList)
+            {
+                _MessageList.Insert(0, new AbstractEWI(args.type, args.kind, args.chanNum, args.text, args.dateTime,
+                    args.ewiNum, args.msgData, args.exDataKind, args.exData, args.msgCounter));
+                count = _MessageList.Count;
+            }
             if (ListChanged != null)
-                ListChanged(this, new ListChangedEventArgs(ListChangedType.ItemAdded, _MessageList.Count - 1));
+                ListChanged(this, new ListChangedEventArgs(ListChangedType.ItemAdded, count - 1));
         }
 
         #region ReadOnly collection
 
         public IEnumerator GetEnumerator()
         {
-            // Enumerates the live list without locking or sorting; a concurrent add can break the
-            // enumeration.
-            return _MessageList.GetEnumerator();
+            // Enumerates a copy taken under the lock, without sorting, so a concurrent add does not
+            // break the enumeration.
+            lock (_MessageList)
+            {
+                return new List<AbstractEWI>(_MessageList).GetEnumerator();
+            }
         }
 
         #endregion ReadOnly collection
