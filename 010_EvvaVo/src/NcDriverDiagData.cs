@@ -304,7 +304,7 @@ namespace EvvaVo
             //4 uint32_15
             //4 uint32_16
 
-            return 4 + DIAG_DATA_MAX_TEXT_LEN + 8 + 8 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4;
+            return 4 + DIAG_DATA_MAX_TEXT_LEN + 8 + 8 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4 + 4;
         }
     }
 }
