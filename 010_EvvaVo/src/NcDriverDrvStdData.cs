@@ -580,7 +580,7 @@ namespace EvvaVo
 				data[offset] = drive_role;
 				offset += 1;
 
-				data[offset] = master_drive_number = 0;
+				data[offset] = master_drive_number;
 				offset += 1;
 
 				Array.Copy(BitConverter.GetBytes(master_ratio.numerator), 0, data, offset, 4);
