@@ -92,7 +92,7 @@ namespace EvvaVo
             }
             else
             {
-                xmlTextWriter.WriteAttributeString("Value", obj.ToString());
+                xmlTextWriter.WriteAttributeString("Value", Convert.ToString(obj, CultureInfo.InvariantCulture));
             }
         }
 
@@ -110,7 +110,7 @@ namespace EvvaVo
             }
             else
             {
-                xmlTextWriter.WriteAttributeString("Value", obj.ToString());
+                xmlTextWriter.WriteAttributeString("Value", Convert.ToString(obj, CultureInfo.InvariantCulture));
             }
         }
 
@@ -245,6 +245,7 @@ namespace EvvaVo
                 Logger.LogException(ex);
                 Trace.WriteLine("Ошибка сохранения свойства " + name);
                 Singleton<MessageLog>.Instance.AddError("Ошибка сохранения свойства " + name);
+                throw;
             }
         }
 
