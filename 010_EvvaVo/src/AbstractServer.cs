@@ -2260,7 +2260,7 @@ protected virtual void ResetSession()
 
     public ErrorCodes Sercans_SysChan_SetPciIntAckReg(InterruptHandlerType type, UInt32 regval)
     {
-        return SercansHandleWriteDataCommand(type, SercansCommands.SysChan_SetNcLifecounter, BitConverter.GetBytes(regval));
+        return SercansHandleWriteDataCommand(type, SercansCommands.SysChan_SetPciIntAckReg, BitConverter.GetBytes(regval));
     }
     
     public ErrorCodes Sercans_SysChan_SetLifecounterDiff (InterruptHandlerType type, UInt16 counter)

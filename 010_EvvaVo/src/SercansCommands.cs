@@ -43,6 +43,9 @@ namespace EvvaVo
         Nc_Write,
         Nc_GetContainer,
         Nc_SetContainer,
-        Nc_SendCommand
+        Nc_SendCommand,
+
+        // в конце, чтобы коды прежних команд не сдвинулись
+        SysChan_SetPciIntAckReg
     }
 }

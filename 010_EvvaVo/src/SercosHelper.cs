@@ -70,7 +70,7 @@ namespace EvvaVo
 
         public ErrorCodes Sercans_SysChan_SetPciIntAckReg(InterruptHandlerType type, uint regval)
         {
-            return SercosUtilites.SercansHandleWriteDataCommand(_iSimpleSercosFunctions, type, SercansCommands.SysChan_SetNcLifecounter, BitConverter.GetBytes(regval));
+            return SercosUtilites.SercansHandleWriteDataCommand(_iSimpleSercosFunctions, type, SercansCommands.SysChan_SetPciIntAckReg, BitConverter.GetBytes(regval));
         }
 
         public ErrorCodes Sercans_SysChan_SetLifecounterDiff(InterruptHandlerType type, ushort counter)
