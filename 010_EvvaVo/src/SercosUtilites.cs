@@ -241,8 +241,8 @@ namespace EvvaVo
         /// <summary>Use this command to write data to mapped memory ot nc</summary>
         public static ErrorCodes SercansWriteData(ISimpleSercosFunctions iSimpleSercosFunctions, ref NcDriverSercansData sercansData, uint offset, uint count, byte[] data)
         {
-            // count only bounds the check, while InitForWrite receives the whole array. A data
-            // array longer than count is accepted.
+            // count bounds the check and the write. A data array longer than count is accepted,
+            // and only its first count bytes are written.
             if (sercansData == null
               || data == null || data.Length == 0 || data.Length < count
               || sercansData.MappedAddress == 0
@@ -254,7 +254,13 @@ namespace EvvaVo
             ErrorCodes retVal = ErrorCodes.NoError;
             NcDriverMemMapData memData = new NcDriverMemMapData();
 
-            memData.InitForWrite(sercansData.MappedAddress + offset, data);
+            byte[] writeData = data;
+            if (data.Length > count)
+            {
+                writeData = new byte[count];
+                Array.Copy(data, writeData, count);
+            }
+            memData.InitForWrite(sercansData.MappedAddress + offset, writeData);
 
 
             retVal = iSimpleSercosFunctions.DriverMemMapWrite(NcDriverType.SERCOS, ref memData);
@@ -323,7 +329,7 @@ namespace EvvaVo
             // paramNum is the whole low 16 bits, so it includes the P flag and the set bits. For
             // example, 0x02039064 gives paramNum 0x9064, set 1, element 3 and instance 2.
             paramNum = (UInt16)(eidn & 0xFFFF);
-            UInt32 bay = eidn & 0xF000;
+            UInt32 bay = eidn & 0x7000;
             paramSet = (byte)(bay >> 12);
 
             UInt32 element = eidn & 0xF0000;
@@ -537,7 +543,7 @@ namespace EvvaVo
             // byte at bit 24.
             UInt32 device = eidn & 0xF000000;
             driveNum = (byte)(device >> 24);
-            UInt32 bay = eidn & 0xF000;
+            UInt32 bay = eidn & 0x7000;
             paramSet = (byte)(bay >> 12);
 
             return ErrorCodes.NoError;
