@@ -291,6 +291,7 @@ namespace EvvaVo
 			// Списисок расширили.
 			// Добавили в начало полного списка
 			this._sessionList.Insert(0, new_session_data);
+			this.sessionCounter++;
 
 			// Освобождаем доступ из других потоков
 			if(mutex != null)
@@ -443,8 +444,8 @@ namespace EvvaVo
 
 			this._sessionList.Remove(new_session_data);
 
-			// An empty list forces the counter back to 0, repairing a counter left above zero by
-			// sessions added with AddSession.
+			// An empty list forces the counter back to 0, repairing a counter driven off by an
+			// EndOfSession with an unknown Guid.
 			if(this._sessionList.Count == 0)
 			{
 				this.sessionCounter = 0;
