@@ -101,6 +101,7 @@ namespace EvvaVo
                 return false;
             }
             int all_timeout = socket.ReceiveTimeout;
+            bool wait_forever = all_timeout <= 0;
 
             // насколько часто будем слать запрос
             int interval_ms = all_timeout / 10000;
@@ -137,9 +138,9 @@ namespace EvvaVo
                     break;
                 }
                 Thread.Sleep(interval_ms);
-                // A zero ReceiveTimeout gives up after one poll instead of waiting forever.
+                // A zero ReceiveTimeout means waiting until data arrives or the socket disconnects.
                 all_timeout -= interval_ms;
-                if (all_timeout < 0)
+                if (all_timeout < 0 && !wait_forever)
                 {
                     break;
                 }
