@@ -1155,14 +1155,14 @@ namespace EvvaVo
                         return ec;
 
                     if (recvBytesCount != 4 || recvBytes == null) 
-                        return ErrorCodes.Error_file_absent;
+                        return ec = ErrorCodes.Error_file_absent;
 
                     nc_mp_size = BitConverter.ToUInt32(recvBytes, 0);
                     if (nc_mp_size == 0) 
-                        return ErrorCodes.Error_file_absent;
+                        return ec = ErrorCodes.Error_file_absent;
 
                     if (nc_mp_size != buff_size)
-                        return ErrorCodes.Error_file_size;
+                        return ec = ErrorCodes.Error_file_size;
 
                     ec = WriteSpecFile(server, nc_mp_size, ref buff, sessionGuid);
                     if (ec != ErrorCodes.NoError) 
