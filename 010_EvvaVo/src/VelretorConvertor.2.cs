@@ -110,6 +110,8 @@ namespace EvvaVo
                     case VelretorConvertStates.VELRETOR_StartupParam_start:
                     case VelretorConvertStates.VELRETOR_StartupParam:
                     case VelretorConvertStates.VELRETOR_StartupParam_end:
+                    case VelretorConvertStates.VELRETOR_Data_start:
+                    case VelretorConvertStates.VELRETOR_Data_end:
 
                         return ConvertStates.Process;
 
