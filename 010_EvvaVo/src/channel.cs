@@ -1091,13 +1091,14 @@ namespace EvvaVo
 			if (index >= 32 || index < 0)
 				return;
 
-			// Only a changed value raises the event. This handler never stores the value, so
-			// _chanDblSyncVars keeps its initial zeros and the same value can fire the event
-			// again.
+			// Only a changed value raises the event. The value is stored before the event is
+			// raised, so handlers that read it through GetChanDblSyncVar see the new value.
 			if (_chanDblSyncVars[index] == value)
 			{
 				return;
 			}
+
+			_chanDblSyncVars[index] = value;
 
 			if (this.ChanDblSyncVarChanged != null)
 			{
@@ -1209,7 +1210,9 @@ namespace EvvaVo
 
 			// A mode change is only accepted from Ready, ReadyForStart or Paused, so any other
 			// state is first reset and waited on until Ready.
-			if (this._state != ChannelStates.Ready)
+			if (this._state != ChannelStates.Ready &&
+				this._state != ChannelStates.ReadyForStart &&
+				this._state != ChannelStates.Paused)
 			{
 				result = this.ExecuteCommand(ChannelCommandTypes.Reset);
 				if (result != ErrorCodes.NoError)
