@@ -865,6 +865,12 @@ namespace DravoTra
                 // pos_discr is scaled down by 1000000. Example: 1000 gives 0.001, so an end limit
                 // of -500000 becomes -500.0.
                 double axis_coord_mul = (double)_server.MachParams.Data.ChannelMachParam[AttachedAxis.Channel.Number - 1].pos_discr / 1000000;
+                // newPos is in inches when imperial display is on, so the limits are scaled to match.
+                if (_ScreenManager.SettingsContainer.LayoutSettings.UseImperialValues
+                    && ((AttachedAxis.UnitType == EvvaVo.CommonUnitType.Metric) || (AttachedAxis.UnitType == EvvaVo.CommonUnitType.Degree)))
+                {
+                    axis_coord_mul = axis_coord_mul * 0.0393701;
+                }
                 // An infinite axis (both end limits 0) never turns red.
                 if (this._boolAxisInfinite == false)
                 {
@@ -1070,6 +1076,8 @@ namespace DravoTra
                 numberOfDataLabels++;
             if (_ShowAxShift == true)
                 numberOfDataLabels++;
+            if (numberOfDataLabels == 0)
+                numberOfDataLabels = 1;
             labelCurrentValue.Width = totalControlWidth / numberOfDataLabels;
             labelEndValue.Width = totalControlWidth / numberOfDataLabels;
             trackBarPosition.Width = totalControlWidth / numberOfDataLabels;
