@@ -64,9 +64,10 @@ namespace DravoTra
 			if (_Axis != null)
 			{
 				_Axis.ChangeAxisVel += new OnChangeAxisValue(OnChangeVelocity);
-				// Assumes the axis has a Channel with a SpindleOverride, while BreakWatch checks
-				// both for null.
-				_Axis.Channel.SpindleOverride.ChangeChannelDoubleData += new OnChangeChannelDoubleData(SpindleOverride_ChangeChannelDoubleData);
+				// Subscribes to the override only when the axis has a Channel with a SpindleOverride,
+				// matching the checks in BreakWatch.
+				if ((_Axis.Channel != null) && (_Axis.Channel.SpindleOverride != null))
+					_Axis.Channel.SpindleOverride.ChangeChannelDoubleData += new OnChangeChannelDoubleData(SpindleOverride_ChangeChannelDoubleData);
 				UpdateVelocity(_Axis.Velocity);
 			}
 			else
@@ -109,7 +110,7 @@ namespace DravoTra
 				value = 0;
 
 			// For example, a value of 1000 with DoubleData 0.8 shows "800.000" under F3.
-			if (_ShowActualVelocity)
+			if (_ShowActualVelocity && (_Axis.Channel.SpindleOverride != null))
 				value *= _Axis.Channel.SpindleOverride.DoubleData;
 
 			DlgVoid d = delegate()
