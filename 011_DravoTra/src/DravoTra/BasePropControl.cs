@@ -157,7 +157,7 @@ namespace DravoTra
 		private void PasteRecursive(GridItem item, GridItem buffer)
 		{
 			// This is a no-op when nothing has been copied or nothing is selected.
-			if (buffer == null || item == null)
+			if (buffer == null || item == null || buffer.Value == null || item.Value == null)
 				return;
 
 			var itemType = item.Value.GetType();
@@ -179,6 +179,8 @@ namespace DravoTra
 			// Overwrites the members of the existing target object in place rather than creating a
 			// new one.
 			map.Map(buffer.Value, item.Value, bufferType, itemType);
+			IsModified = true;
+			OnModifiedChanged();
 
 			// Children are paired by index, and surplus children on either side are ignored.
 			for (int i = 0; i < buffer.GridItems.Count; i++)
