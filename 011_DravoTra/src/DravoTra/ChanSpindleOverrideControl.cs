@@ -7,7 +7,7 @@ namespace DravoTra
         protected double _d_data;
         public ChanSpindleOverrideControl()
         {
-            _d_data = 0;
+            _d_data = double.NaN;
         }
 
         /// <summary>
