@@ -295,7 +295,8 @@ namespace DravoTra
 
                 // шпиндель [index + 1]
                 nic = new NCIconsControl() { BorderWidth = 1, Icon = Icons.Axis_SpindleOrientation, penWidth = 2, penWidthScale = 0.75F };
-                _icons[index] = Icons.Axis_SpindleOrientation;
+                if (index < _icons.Length)
+                    _icons[index] = Icons.Axis_SpindleOrientation;
                 Controls.Add(nic);
                 _NCAxisInfoList.Add(nic);
             }
@@ -682,7 +683,7 @@ namespace DravoTra
             LockGui();
             _data_changed = false;
 
-            for (int i = 0; i < _NCAxisInfoList.Count; ++i)
+            for (int i = 0; i < _NCAxisInfoList.Count && i < _icons.Length; ++i)
             {
                 // _icons[i] pairs with row i: 0 is the feed row's mode icon, and 1 to 3 are the
                 // spindle rows.
