@@ -123,6 +123,7 @@ namespace DravoTra
 			});
 			_driveDiagDriveControls.Clear();
 			_driveDiagData.Clear();
+			_selectedDriveIndex = 0;
 		}
 
 		public override ErrorCodes InitControl(AbstractServer server, bool activate)
@@ -134,6 +135,10 @@ namespace DravoTra
 				// so they never see them half-built.
 				LockGui();
 				err = FillDriveList(activate);
+				if (Created)
+				{
+					DriveDiagControl_Load(this, EventArgs.Empty);
+				}
 				UnlockGui();
 			}
 			return err;
