@@ -29,8 +29,11 @@ namespace DravoTra
         {
             this.Font = font;
             // Text height follows the control: client height minus 6 pixels, so a 74-pixel control
-            // gets 68-pixel text. A height of 6 or less gives a non-positive size, which the Font
-            // constructor rejects.
+            // gets 68-pixel text. A height of 6 or less leaves the label fonts as they are.
+            if (this.ClientRectangle.Height - 6 <= 0)
+            {
+                return;
+            }
             var labelFont = new Font(font.FontFamily, this.ClientRectangle.Height - 6, FontStyle.Italic, GraphicsUnit.Pixel);
 
             this.labelEnabled.Font = labelFont;

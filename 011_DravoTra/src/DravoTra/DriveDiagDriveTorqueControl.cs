@@ -20,6 +20,10 @@ namespace DravoTra
         protected override void SetControlFont(Font font)
         {
             this.Font = font;
+            if (this.ClientRectangle.Height - 6 <= 0)
+            {
+                return;
+            }
             var labelFont = new Font(font.FontFamily, this.ClientRectangle.Height - 6, font.Style, GraphicsUnit.Pixel);
 
             this.labelTorque.Font = labelFont;
