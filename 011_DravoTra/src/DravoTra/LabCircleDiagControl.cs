@@ -911,11 +911,13 @@ namespace DravoTra
           dlg.Filter = "Файлы круговых диаграмм (*.circle)|*.circle";
           dlg.FilterIndex = 1;
           if (dlg.ShowDialog() != DialogResult.OK) return;
-          this.WriteCircleDiagData(dlg.FileName);
+          if (this.WriteCircleDiagData(dlg.FileName) != ErrorCodes.NoError)
+            MessageBox.Show(this, "Ошибка записи файла " + dlg.FileName, "Круговая диаграмма");
         }
       }
       catch
       {
+        MessageBox.Show("При записи файла произошла ошибка", "Круговая диаграмма");
       }
     }// private void button_save_Click(object sender, EventArgs e)
     // фильтрация
