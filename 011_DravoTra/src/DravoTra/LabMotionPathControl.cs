@@ -917,7 +917,7 @@ namespace DravoTra
                 XmlElement root = xmlDoc.DocumentElement;
                 
                 // The list is cleared before parsing. A parse error part-way leaves only the
-                // points read so far, and the method still returns true.
+                // points read so far, and the method returns false.
                 if (_pointsList == null)
                     _pointsList = new List<CircleXyPoint>();
                 else
@@ -963,7 +963,11 @@ namespace DravoTra
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                this.Invalidate();
+                return false;
+            }
 
             // Loaded points go through the same preparation and fitting as ShowPoints.
             PrepareData();
