@@ -434,11 +434,11 @@ namespace DravoTra
 					_filepos = stackLevel.Filepos;
 			}
 
-			// A negative index clears the whole view, not just the highlight.
+			// A negative index turns off only the highlight; the file and list are kept.
 			_curLineIndex = _linesList.GetLineIndexForPosition(_filepos);
 			if (_curLineIndex < 0)
 			{
-				ClearData();
+				dataGridView1.Invalidate();
 				return;
 			}
 
