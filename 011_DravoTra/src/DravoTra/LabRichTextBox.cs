@@ -54,10 +54,10 @@ namespace DravoTra
         }
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
                 if (_stormEventHelper != null) { _stormEventHelper.Destroy(); _stormEventHelper = null; }
-                components.Dispose();
+                if (components != null) components.Dispose();
                 if (_num_back_brush != null) { _num_back_brush.Dispose(); _num_back_brush = null; }
                 if (_num_fore_brush != null) { _num_fore_brush.Dispose(); _num_fore_brush = null; }
             }
