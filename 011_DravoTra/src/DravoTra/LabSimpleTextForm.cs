@@ -93,6 +93,7 @@ namespace DravoTra
             catch
             {
                 MessageBox.Show("Не удалось загрузить файл " + _filename, "Исключение", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                _filename = "";
             }
             this.Text = _init_title + _filename;
         }
