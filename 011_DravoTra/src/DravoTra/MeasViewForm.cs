@@ -199,14 +199,18 @@ namespace DravoTra
             return;
 
           // Index 2 is the XYZ filter; anything else is saved as .ncmeas.
+          ErrorCodes err;
           if (save_file.FilterIndex == 2)
-            kg_nc_meas.SaveXyzData(PointsList, save_file.FileName);
+            err = kg_nc_meas.SaveXyzData(PointsList, save_file.FileName);
           else
-            kg_nc_meas.SaveRawData(PointsList, save_file.FileName);
+            err = kg_nc_meas.SaveRawData(PointsList, save_file.FileName);
+          if (err != ErrorCodes.NoError)
+            MessageBox.Show(this, "Ошибка записи файла " + save_file.FileName, "Сохранение");
         }
       }
-      catch
+      catch (Exception ex)
       {
+        MessageBox.Show(this, ex.Message, "Сохранение");
       }
     }
 
