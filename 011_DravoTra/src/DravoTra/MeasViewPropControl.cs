@@ -9,11 +9,18 @@ namespace DravoTra
   {
     /// <summary>
     /// Each row's Tag holds one of these values, so a click can be traced to its property. The
-    /// data-change handlers instead use fixed row indices: 0 is TimeTick, 1 is CommonCursor, 2 is
-    /// SignalsToFront.
+    /// data-change handlers also locate their row by this Tag, so sorting does not affect them.
     /// </summary>
     protected enum MeasPropTypes { None = 0, UseTimeCounter = 1, UseCommonCursor = 2, SignalsToFront = 3 };
     protected AbstractMeasureProcessor measureProcessor;
+
+    private int FindRowIndex(MeasPropTypes pt)
+    {
+      foreach(DataGridViewRow _r in dataGridView1.Rows)
+        if(_r.Tag is MeasPropTypes && (MeasPropTypes)_r.Tag == pt)
+          return _r.Index;
+      return -1;
+    }
 
     public MeasViewPropControl()
     {
@@ -158,14 +165,15 @@ namespace DravoTra
     {
       // The comparison uses EditedFormattedValue so that the value on screen, including an
       // uncommitted edit, is not overwritten when it already matches.
-      bool _v = (bool)dataGridView1["Value_Column", 1].EditedFormattedValue;
+      int _i = FindRowIndex(MeasPropTypes.UseCommonCursor);
+      bool _v = (bool)dataGridView1["Value_Column", _i].EditedFormattedValue;
       if(e.value.Equals(_v))
         return;
       try
       {
         // Writing Value here does not raise CellContentClick, so the change is not sent back to
         // measureData.
-        dataGridView1.Rows[1].Cells["Value_Column"].Value = e.value;
+        dataGridView1.Rows[_i].Cells["Value_Column"].Value = e.value;
       }
       catch
       { }
@@ -176,12 +184,13 @@ namespace DravoTra
     ///</summary>
     void measureData_TimeTickChanged(object sender, ChangeBoolEventArgs e)
     {
-      bool _v = (bool)dataGridView1["Value_Column", 0].EditedFormattedValue;
+      int _i = FindRowIndex(MeasPropTypes.UseTimeCounter);
+      bool _v = (bool)dataGridView1["Value_Column", _i].EditedFormattedValue;
       if(e.value.Equals(_v))
         return;
       try
       {
-        dataGridView1.Rows[0].Cells["Value_Column"].Value = e.value;
+        dataGridView1.Rows[_i].Cells["Value_Column"].Value = e.value;
       }
       catch
       { }
@@ -192,12 +201,13 @@ namespace DravoTra
     ///</summary>
     void measureData_SignalsToFrontChanged(object sender, ChangeBoolEventArgs e)
     {
-      bool _v = (bool)dataGridView1["Value_Column", 2].EditedFormattedValue;
+      int _i = FindRowIndex(MeasPropTypes.SignalsToFront);
+      bool _v = (bool)dataGridView1["Value_Column", _i].EditedFormattedValue;
       if(e.value.Equals(_v))
         return;
       try
       {
-        dataGridView1.Rows[2].Cells["Value_Column"].Value = e.value;
+        dataGridView1.Rows[_i].Cells["Value_Column"].Value = e.value;
       }
       catch
       { }
@@ -268,8 +278,8 @@ namespace DravoTra
           measureProcessor.measureData.SignalsToFrontChanged -= new EventHandler<ChangeBoolEventArgs>(measureData_SignalsToFrontChanged);
         }
         dataGridView1.CellContentClick -= new DataGridViewCellEventHandler(CellContentClick);
-        // Clearing the rows lets the next LoadData start again at index 0, which the fixed-index
-        // handlers depend on.
+        // Clearing the rows lets the next LoadData start again at index 0, which the row
+        // numbering depends on.
         dataGridView1.RowCount = 0;
       }
       catch
