@@ -288,8 +288,8 @@ namespace DravoTra
 
             // Selecting a row raises SelectionChanged, which fills the picture and the description
             // label.
-            if (cycleParamsDataGridView.Rows.Count > 1)
-                cycleParamsDataGridView.Rows[1].Selected = true;
+            if (cycleParamsDataGridView.Rows.Count > 0)
+                cycleParamsDataGridView.Rows[0].Selected = true;
         }
 
         private void FillData()
