@@ -14,6 +14,8 @@ namespace DravoTra
         protected override ErrorCodes OnInitControl()
         {
             ErrorCodes rc = base.OnInitControl();
+            if (rc != ErrorCodes.NoError)
+                return rc;
             _sdh = new NcSensorDataHelper();
             _sdh.Connect(this.Server);
             propertyGrid1.SelectedObject = _sdh.Sensors;
