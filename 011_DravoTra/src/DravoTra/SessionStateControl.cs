@@ -75,6 +75,7 @@ namespace DravoTra
 			
 			if (_Server.Session != null)
 				_Server.Session.NewSessionState -= new ChangeSessionState(Session_NewSessionState);
+			_Server.ServerDestroyed -= new OnServerDestroyed(_Server_ServerDestroyed);
 		} 
 
 		private void Session_NewSessionState(object sender, ChangeSessionStateEventArgs args)
