@@ -109,10 +109,10 @@ namespace DravoTra
                     Byte[] u = Encoding.Unicode.GetBytes(value);
                     if (u == null) return;
                     int len = u.Length;
-                    // UTF-16 text gives 2 bytes per character, so at most 29 bytes are copied and
-                    // byte 29 stays zero. For example, 20 characters give 40 bytes, which are cut
-                    // to 29, and the last character keeps only one of its two bytes.
-                    if (len >= 30) len = 29;
+                    // UTF-16 text gives 2 bytes per character, so at most 28 bytes are copied and
+                    // bytes 28 and 29 stay zero. For example, 20 characters give 40 bytes, which
+                    // are cut to 28, so only the first 14 whole characters are kept.
+                    if (len > 28) len = 28;
                     Array.Copy(u, _ToolParam.tool_name, len);
                 }
                 if (eventOnToolHandlerChanged != null) eventOnToolHandlerChanged();
