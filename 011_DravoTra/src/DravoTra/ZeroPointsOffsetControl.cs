@@ -184,6 +184,11 @@ namespace DravoTra
                 if (value < 0 || value >= 32)
                     return;
 
+                // Unapplied edits on the current page are kept in the data before the page
+                // changes.
+                if (IsModified)
+                    UpdateZDataFromTable();
+
                 _pageIndex = value;
 
                 UpdateZeroShiftTable();
