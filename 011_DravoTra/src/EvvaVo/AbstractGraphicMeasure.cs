@@ -561,8 +561,8 @@ namespace EvvaVo
         /// </summary>
         public ErrorCodes SetMeasure(AbstractMeasure measure)
         {
-            // ReleaseMeasure clears the cursor and trace lists but not signalMap. Entries from an
-            // earlier measure stay in it, and adding the same signal object again would throw.
+            // ReleaseMeasure clears the cursor and trace lists and signalMap, and drops the active
+            // trace and cursor.
             ReleaseMeasure();
             this.measure = measure;
             if (this.measure == null ||
@@ -762,6 +762,10 @@ namespace EvvaVo
         /// </summary>
         public void ReleaseMeasure()
         {
+            ActiveCursor = null;
+            ActiveSignal = null;
+            prev_active_graphSignal = null;
+            if (signalMap != null) { signalMap.Clear(); }
             if (cursorList != null)
             {
                 cursorList.Clear();
