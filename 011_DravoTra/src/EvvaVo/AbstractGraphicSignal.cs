@@ -378,7 +378,7 @@ namespace EvvaVo
         /// </summary>
         public void Autoscale()
         {
-            if (measureGraphicData == null || measureGraphicData.measureProc == null)
+            if (measureGraphicData == null || meas_signal == null || measureGraphicData.measureProc == null)
             {
                 return;
             }
