@@ -623,16 +623,15 @@ namespace EvvaVo
                     }
 
                     // The active signal still gets its band scale and shift computed here, but it
-                    // is drawn last so that it lies on top of the others. Only non-active signals
-                    // move the band down, so the active one shares the band of the next signal in
-                    // the list.
+                    // is drawn last so that it lies on top of the others. Every visible signal
+                    // moves the band down, so the active one keeps its own band.
                     if (!graphSignal.Equals(act_graphSignal))
                     {
                         RedrawSignal(gr, bmp, graphSignal);
-
-                        local_top += v_pixels;
-                        local_bottom += v_pixels;
                     }
+
+                    local_top += v_pixels;
+                    local_bottom += v_pixels;
                 }
             }
 
@@ -954,6 +953,12 @@ namespace EvvaVo
 
                             ant_pix_x = pix_x;
                             ant_pix_y = pix_y;
+
+                            if (j == (n_i_1 - 1))
+                            {
+                                graphSignal.SetOscPenDash(line_end_style);
+                                gr.DrawLine(graphSignal.oscSignalPen, pix_x, pix_y, (float)measureData.pix_right, pix_y);
+                            }
                         }
                     }
                     else
@@ -1063,6 +1068,8 @@ namespace EvvaVo
 
                             ant_pix_x = pix_x;
                             ant_pix_y = pix_y;
+                            if (j == (n_i_1 - 1))
+                                gr.DrawLine(graphSignal.oscSignalPen, pix_x, pix_y, (float)measureData.pix_right, pix_y);
                         }
                     }
                     else
