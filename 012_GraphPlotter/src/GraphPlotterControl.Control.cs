@@ -14,7 +14,7 @@ namespace GraphPlotter
                 statePlotter == PlotterState.Error)
             { return; }
 
-            plotterCommandsList.Add(PlotterCommands.AutoScale);
+            lock (plotterCommandsList) { plotterCommandsList.Add(PlotterCommands.AutoScale); }
         }
 
         private void threadAutoScale()

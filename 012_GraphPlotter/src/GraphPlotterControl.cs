@@ -220,8 +220,10 @@ namespace GraphPlotter
         {
             try
             {
-                // A thread in any state other than these two is left running as it is.
-                if (threadGraph == null || threadGraph.ThreadState == ThreadState.Aborted)
+                // A new thread is started only when there is none or the old one has ended; one in
+                // any other state is left running as it is.
+                if (threadGraph == null ||
+                    (threadGraph.ThreadState & (ThreadState.Aborted | ThreadState.Stopped)) != 0)
                 {
                     threadGraph = new Thread(Draw);
                     threadGraph.IsBackground = true;
@@ -246,7 +248,7 @@ namespace GraphPlotter
 
         /// <summary>
         /// State None makes RefreshAll, ResizePlotter and AutoScale ignore calls. The thread
-        /// reference is kept; StartDraw creates a new thread only once its state reads Aborted.
+        /// reference is kept; StartDraw creates a new thread only once it has ended.
         /// </summary>
         public void StopDraw()
         {
@@ -266,7 +268,7 @@ namespace GraphPlotter
             {
                 return;
             }
-            plotterCommandsList.Add(PlotterCommands.Initialize);
+            lock (plotterCommandsList) { plotterCommandsList.Add(PlotterCommands.Initialize); }
             Thread.Sleep(100);
             OnProduced();
         }
@@ -280,7 +282,7 @@ namespace GraphPlotter
                 statePlotter == PlotterState.NotInitialized ||
                 statePlotter == PlotterState.Error)
             { return; }
-            plotterCommandsList.Add(PlotterCommands.Refresh);
+            lock (plotterCommandsList) { plotterCommandsList.Add(PlotterCommands.Refresh); }
             OnProduced();
         }
 
@@ -291,7 +293,7 @@ namespace GraphPlotter
                 statePlotter == PlotterState.Error)
             { return; }
 
-            plotterCommandsList.Add(PlotterCommands.Resize);
+            lock (plotterCommandsList) { plotterCommandsList.Add(PlotterCommands.Resize); }
             OnProduced();
         }
 
@@ -458,11 +460,14 @@ namespace GraphPlotter
             while (true)
             {
                 threadCommands.Clear();
-                for (int i = 0; i < plotterCommandsList.Count; i++)
+                lock (plotterCommandsList)
                 {
-                    threadCommands.Add(plotterCommandsList[i]);
+                    for (int i = 0; i < plotterCommandsList.Count; i++)
+                    {
+                        threadCommands.Add(plotterCommandsList[i]);
+                    }
+                    plotterCommandsList.Clear();
                 }
-                plotterCommandsList.Clear();
 
                 // A cycle that resized sleeps PERIOD_THREAD_INIT instead of the usual refresh
                 // period.
@@ -744,10 +749,11 @@ namespace GraphPlotter
                 }
                 else
                 {
-                    // The anchor moves on every event, so each call carries only the increment
-                    // since the previous one.
-                    MovingInValues(deltaPixelX, deltaPixelY);
-                    locationMouseDown = e.Location;
+                    // Only whole grid steps move the view, so the anchor keeps the rest and small
+                    // moves add up across events.
+                    MovingInPixels(-deltaPixelX, -deltaPixelY);
+                    locationMouseDown.X = e.X - deltaPixelX % grid.NormalStepPx;
+                    locationMouseDown.Y = e.Y + deltaPixelY % grid.NormalStepPx;
                 }
                 // скрываем подсказку, иначе она задерживает курсор, загораживая место щелчка
                 coordinateLabel.Hide(); 
