@@ -195,7 +195,7 @@ namespace GraphPlotter
         #region Установка информационных панелей
         /// <summary>
         /// With no plotter the tabs are disabled and nothing is read. The graphic list is rebuilt
-        /// before the graphic settings and info, because both read the combo's current text.
+        /// before the graphic settings and info, because both read the combo's current selection.
         /// </summary>
         private void updateInformationPanels()
         {
@@ -718,9 +718,9 @@ namespace GraphPlotter
         #region Настройка графиков
 
         /// <summary>
-        /// The selected item's text is converted to Int32 and passed as the index to GetGraphic.
-        /// Text that does not convert, or a failing lookup, is logged, shows an error box and
-        /// yields null. An empty selection yields null silently.
+        /// The selected item's position in the list is passed as the index to GetGraphic.
+        /// A failing lookup is logged, shows an error box and yields null. An empty selection
+        /// yields null silently.
         /// </summary>
         private GraphData getCurrentGraphic()
         {
@@ -728,7 +728,7 @@ namespace GraphPlotter
             {
                 try
                 {
-                    Int32 index = Convert.ToInt32(this.comboBoxGraphics.Text);
+                    Int32 index = this.comboBoxGraphics.SelectedIndex;
                     return this.graphPlotterControl.DataManager.GetGraphic(index);
                 }
                 catch (Exception exception)
