@@ -233,6 +233,8 @@ namespace GraphPlotter
             // cannot replace a buffer while it is being swapped or copied.
             lock (this)
             {
+                if (graphs[numGraphicArea] != null) graphs[numGraphicArea].Dispose();
+                if (bitmaps[numGraphicArea] != null) bitmaps[numGraphicArea].Dispose();
                 bitmaps[numGraphicArea] = null;
                 graphs[numGraphicArea] = null;
 
