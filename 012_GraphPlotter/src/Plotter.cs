@@ -828,7 +828,7 @@ namespace GraphPlotter
                 if (facticPositionInGraphic)
                 {
                     curPointData = (PointData)graphData.GetPointFromStorage(i);
-                    if (graphSettings.GraphicType == GraphicType.Column)
+                    if (graphSettings.GraphicType == GraphicType.Column && curPointData.Values != null)
                         pointData = new PointData(curPointData.Values[0], 0);
                     else
                         pointData = (PointData)graphData.GetPointFromStorage(i - 1);
@@ -836,7 +836,7 @@ namespace GraphPlotter
                 else
                 {
                     curPointData = (PointData)graphData.GetVisiblePointFromStorage(i);
-                    if (graphSettings.GraphicType == GraphicType.Column)
+                    if (graphSettings.GraphicType == GraphicType.Column && curPointData.Values != null)
                         pointData = new PointData(curPointData.Values[0], 0);
                     else
                         pointData = (PointData)graphData.GetVisiblePointFromStorage(i - 1);
