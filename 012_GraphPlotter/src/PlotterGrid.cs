@@ -139,6 +139,8 @@ namespace GraphPlotter
 
             updateDrawRect();
 
+            gridNumberGraphArea = (staticGrid) ? graphDevice.AreaPlotterSurfaceIndex : graphDevice.InactiveGraphAreaNum;
+
             if(staticGrid)
             {
                 //Рисуем статичную нулевую сетку
