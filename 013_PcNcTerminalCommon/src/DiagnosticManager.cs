@@ -14,6 +14,7 @@ namespace PcNcTerminalCommon
     {
         private ExDiagStates diagnosticState;
         private PlotterDataStorage dataStorage;
+        private Action unsubscribeXdata;
 
         public event EventHandler ChangedDiagnosticState;
 
@@ -46,9 +47,16 @@ namespace PcNcTerminalCommon
 
         private void Instance_ActiveChannelChanged(object sender, ActiveChannelChangedEventArgs e)
         {
+            if (unsubscribeXdata != null)
+            {
+                unsubscribeXdata();
+                unsubscribeXdata = null;
+            }
             if(Singleton<ScreenManager>.Instance.Server != null)
             {
-                Singleton<ScreenManager>.Instance.Server.ChangeXdata += ServerChangeXdata;
+                var server = Singleton<ScreenManager>.Instance.Server;
+                server.ChangeXdata += ServerChangeXdata;
+                unsubscribeXdata = () => server.ChangeXdata -= ServerChangeXdata;
                 // Reads the current state from the new active channel's server.
                 ExDiagUtilites.GetExDiagState(Singleton<ScreenManager>.Instance.ActiveChannel.Server, ref diagnosticState);
             }
