@@ -168,7 +168,7 @@ namespace PcNcTerminalCommon
                         result = result / hold;
                         break;
                     case "%":
-                        if (hold == 0) SyntaxErr(ExprParserErrors.DIVBYZERO);
+                        if ((Int32)hold == 0) SyntaxErr(ExprParserErrors.DIVBYZERO);
                         // Both operands are truncated to Int32 first, so "7.9 % 2.5" is 7 % 2 = 1.
                         result = (Int32)result % (Int32)hold;
                         break;
