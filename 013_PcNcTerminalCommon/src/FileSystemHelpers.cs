@@ -15,8 +15,11 @@ namespace PcNcTerminalCommon
         /// <param name="dirPath">directory in question path</param>
         public static bool IsAncestorDirectory(string ancestorDirPath, string dirPath)
         {
-            // A plain ordinal, case-sensitive substring test on the path strings.
-            return dirPath.Contains(ancestorDirPath);
+            // Compares full paths, case-insensitively, on whole directory segments.
+            var ancestor = Path.GetFullPath(ancestorDirPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            var dir = Path.GetFullPath(dirPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return dir.Equals(ancestor, StringComparison.OrdinalIgnoreCase)
+                || dir.StartsWith(ancestor + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
 
         public static IEnumerable<string> GetDirectoryDescendants(string path)
