@@ -243,8 +243,10 @@ namespace PcNcTerminalCommon
 			{
 				if(!_iBack.Equals(value))
 				{
-					// Only Refresh is called here. The plain background is filled on every paint.
+					// The back color is baked into some cached images and the OK mark, so the
+					// cache is cleared.
 					_bBackgroundBrush = new SolidBrush(value);
+					ClearImageCache();
 					_iBack			  = value;		
 					Refresh();
 				}
