@@ -341,7 +341,7 @@ namespace PcNcTerminalCommon
 			if(_iCurPos<0)
 				iStartTempX=0;
 			else if(_iCurPos>_iTop)
-				iStartTempX=_iTop;
+				iStartTempX=Convert.ToInt16(fl_SizeFitemp*(_iTop-_iBottom));
 			else
 				iStartTempX= Convert.ToInt16(fl_SizeFitemp*(_iCurPos-_iBottom));
 			
@@ -387,7 +387,7 @@ namespace PcNcTerminalCommon
 						// The font is rebuilt only when the target size changes, not on every
 						// paint. Example: height 32 and bar 10 give a text band of 22 px and a
 						// 17.6 px font.
-						if(_font.Size!=(Size.Height-_iBarHeigth)*.8f)
+						if(Size.Width >=(Size.Height-_iBarHeigth)*2.5F && _font.Size!=(Size.Height-_iBarHeigth)*.8f)
 						{
 							_font=new Font(_font.FontFamily,(Size.Height-_iBarHeigth)*.8f,_font.Style, GraphicsUnit.Pixel);
 						}
@@ -396,7 +396,7 @@ namespace PcNcTerminalCommon
 					{
 						// A narrow control (width below 2.5 times the band height) uses width / 3
 						// instead. For example, width 50 gives about 16.7 px.
-						if(Size.Width <(Size.Height-_iBarHeigth)*2.5F)
+						if(Size.Width <(Size.Height-_iBarHeigth)*2.5F && _font.Size!=Size.Width/3f)
 							_font=new Font(_font.FontFamily,Size.Width/3f,_font.Style, GraphicsUnit.Pixel);
 					}
 					// This mode shows the position as a percentage; PBarText is used only in the
@@ -414,12 +414,12 @@ namespace PcNcTerminalCommon
 				{
 					if (_AutoTextScale)
 					{
-						if(_font.Size!=_iBarHeigth*.8f)
+						if(Size.Width >= (Size.Height-_iBarHeigth)*2.5F && _font.Size!=_iBarHeigth*.8f)
 							_font=new Font(_font.FontFamily,_iBarHeigth*.8f,_font.Style, GraphicsUnit.Pixel);
 					}
 					if (_AutoTextScale)
 					{
-						if (Size.Width < (Size.Height-_iBarHeigth)*2.5F)
+						if (Size.Width < (Size.Height-_iBarHeigth)*2.5F && _font.Size!=Size.Width/3f)
 							_font=new Font(_font.FontFamily,Size.Width/3f,_font.Style, GraphicsUnit.Pixel);
 					}
 					String strBarText1=_iCurPos.ToString()+"%";
@@ -456,7 +456,7 @@ namespace PcNcTerminalCommon
 				
 				if(_AutoTextScale)
 				{
-					if(_font.Size!=Size.Height * .8f)
+					if(Size.Width >= Size.Height * 2.5F && _font.Size!=Size.Height * .8f)
 					{
 						_font=new Font(_font.FontFamily,Size.Height * .8f,_font.Style, GraphicsUnit.Pixel);
 					}
@@ -464,7 +464,7 @@ namespace PcNcTerminalCommon
 
 				if(_AutoTextScale)
 				{
-					if(Size.Width < Size.Height * 2.5F)
+					if(Size.Width < Size.Height * 2.5F && _font.Size!=Size.Width/3f)
 						_font=new Font(_font.FontFamily,Size.Width/3f,_font.Style, GraphicsUnit.Pixel);
 				}
 
