@@ -308,8 +308,8 @@ namespace PcNcTerminalCommon
         {
             get
             {
-                // DoPaint replaces _font on every paint with a pixel-sized font of the same family
-                // and style, so only the family and style set here are kept.
+                // DoPaint replaces _font with a pixel-sized font of the same family and style
+                // whenever the size differs, so only the family and style set here are kept.
                 return _font;
             }
             set
@@ -351,7 +351,13 @@ namespace PcNcTerminalCommon
 			if (Size.Height == 64)
 				fontSize = 24;
 
-			_font = new Font(_font.FontFamily,fontSize,_font.Style,GraphicsUnit.Pixel);
+			if (_font.Unit != GraphicsUnit.Pixel || _font.Size != fontSize)
+			{
+				Font oldFont = _font;
+				_font = new Font(_font.FontFamily,fontSize,_font.Style,GraphicsUnit.Pixel);
+				if (!ReferenceEquals(oldFont, base.Font))
+					oldFont.Dispose();
+			}
             if(!_boolInfinite)
             {
 				sBottom =  " " + (_iBottom*coordCoeff);
