@@ -189,9 +189,12 @@ namespace PcNcTerminalCommon
             {
                 PCNCButtonControl bt = new PCNCButtonControl(this, i);
                 bt.BackColor = _ButtonsBackColor;
-                // Horizontal strips fill the cross axis, and vertical strips stack from the top.
-                bt.Dock = Orientation == PanelOrientation.Horizontal ? DockStyle.Fill : DockStyle.Top;
+                // Horizontal strips stack from the left, and vertical strips stack from the top.
+                bt.Dock = Orientation == PanelOrientation.Horizontal ? DockStyle.Left : DockStyle.Top;
                 this.Controls.Add(bt);
+                // Docking places the last-added control first, so each horizontal button is
+                // brought to the front to keep button 0 leftmost.
+                if (Orientation == PanelOrientation.Horizontal) bt.BringToFront();
                 _Buttons[i] = bt;
                 bt.Click += new EventHandler(bt_Click);
             }
