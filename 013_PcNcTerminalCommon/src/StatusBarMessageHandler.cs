@@ -85,7 +85,7 @@ namespace PcNcTerminalCommon
         public void Init(AbstractServer server, IStatusBarController statusBarController, SettingsContainer settingsContainer)
         {
             // --- if already initialized
-            if (_Server != null && !_Server.Equals(server))
+            if (_Server != null)
             {
                 // unsubscribe from Server events
                 _Server.ChangeConnectState -= _Server_ChangeConnectState;
@@ -253,6 +253,7 @@ namespace PcNcTerminalCommon
                 _ActiveMessageNo = 0;
 
 
+                if (_Server != null && _Server.EwiHandler != null)
                 foreach (AbstractEWI ewi in _Server.EwiHandler.GetActiveMessagesList(false))
                 {
                     if (ewi.Kind == EwiKinds.Pulse)
