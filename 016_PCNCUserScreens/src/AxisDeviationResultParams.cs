@@ -22,7 +22,7 @@ namespace PCNCUserScreens
             _parametrs.Add(new MeasurementParametr("Y", "0", "Отклонение оси щупа от оси шпинделя по оси Y.", typeof(double)));
             _parametrs.Add(new MeasurementParametr("RX+", "0", "Радиус шарика в направлении X+.", typeof(double)));
             _parametrs.Add(new MeasurementParametr("RX-", "0", "Радиус шарика в направлении X-.", typeof(double)));
-            _parametrs.Add(new MeasurementParametr("RY+", "0", "Радиус шарика в направлении Y+.", typeof(string)));
+            _parametrs.Add(new MeasurementParametr("RY+", "0", "Радиус шарика в направлении Y+.", typeof(double)));
             _parametrs.Add(new MeasurementParametr("RY-", "0", "Радиус шарика в направлении Y-.", typeof(double)));
             _parametrs.Add(new MeasurementParametr("L", "0", "Длина щупа.", typeof(double)));
         }
