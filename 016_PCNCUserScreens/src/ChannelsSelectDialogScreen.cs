@@ -240,6 +240,11 @@ namespace PCNCUserScreens
 			p.Width = 1;
 
 			e.DrawBackground();
+			if (e.Index < 0)
+			{
+				e.DrawFocusRectangle();
+				return;
+			}
 			if ((AbstractChannel) ((System.Windows.Forms.ListBox) sender).Items[e.Index] == _ScreenManager.ActiveChannel)
 			{
                 e.Graphics.DrawString(((AbstractChannel)((System.Windows.Forms.ListBox)sender).Items[e.Index]).Number.ToString()+"(*)",
