@@ -483,6 +483,7 @@ namespace PCNCUserScreens
 					{
 						curTable.measure_data[e.RowIndex].v2 = val;
 					}
+					m_bChanged = true;
 				}
 			}
 			m_bLockUpload = false;
