@@ -136,6 +136,7 @@ namespace PCNCUserScreens
 
             // Fifteen rows are created up front, and every fixed row index used elsewhere in this
             // screen (up to 14) depends on this count.
+            dataGridViewVars.Rows.Clear();
             dataGridViewVars.Rows.Add(15);
 
             int parametersCount = _params.Parametrs.Count;
@@ -407,7 +408,7 @@ namespace PCNCUserScreens
                 dataGridViewVars.CurrentCell.Value = param.Value;
             }
 
-            if (_activeCycle == ActiveCycle.ProbeLength && e.RowIndex == 1 && e.ColumnIndex == 3)
+            if (_activeCycle == ActiveCycle.ProbeLength && e.RowIndex == 4 && e.ColumnIndex == 1)
             {
                 ChangePictureForProbeLength();
             }
@@ -652,7 +653,7 @@ namespace PCNCUserScreens
                 // state leaves the table as it was.
                 if (state == ChannelStates.ReadyForStart || state == ChannelStates.Ready)
                 {
-                    UpdateResults(channel.Number);
+                    TerminalUtilities.SafeInvoke(this, () => UpdateResults(channel.Number));
                 }
             }
             finally

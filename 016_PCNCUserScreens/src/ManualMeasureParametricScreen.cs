@@ -403,10 +403,10 @@ namespace PCNCUserScreens
                 PCNCMessageBox.Show("Введите корректное значение.", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 dataGridViewVars.CurrentCell.Value = param.Value;
             }
-            // Only row 1, column 3 triggers a picture update, and only while the probe length
-            // cycle is active.
-            if(_activeCycle == ActiveCycle.ProbeLength && e.RowIndex == 1 &&
-                e.ColumnIndex == 3)
+            // Only row 4, column 1 (the plane Pl) triggers a picture update, and only while the
+            // probe length cycle is active.
+            if(_activeCycle == ActiveCycle.ProbeLength && e.RowIndex == 4 &&
+                e.ColumnIndex == 1)
             {
                 ChangePictureForProbeLength();
             }
