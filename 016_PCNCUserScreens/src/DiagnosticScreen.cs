@@ -51,6 +51,7 @@ namespace PCNCUserScreens
             }
             // Button captions and help text are refreshed whenever the manager reports a new
             // state.
+            Singleton<DiagnosticManager>.Instance.ChangedDiagnosticState -= new EventHandler(diagnosticChangedState);
             Singleton<DiagnosticManager>.Instance.ChangedDiagnosticState += new EventHandler(diagnosticChangedState);
             return EvvaVo.ErrorCodes.NoError;
         }
@@ -171,6 +172,7 @@ namespace PCNCUserScreens
 
         public override void DestroyControl()
         {
+            Singleton<DiagnosticManager>.Instance.ChangedDiagnosticState -= new EventHandler(diagnosticChangedState);
             base.DestroyControl();
         }
         
