@@ -652,6 +652,9 @@ namespace DravoTra
 				}
 			}
 
+			//версия загружаемой конфигурации
+			versionOnXmlLoad = version_;
+
 			//Обработка размера конфига
 			if (!XmlUtils.GetAttributeUInt32(docElement, "ConfigSize", out configSize))
 				return false;
