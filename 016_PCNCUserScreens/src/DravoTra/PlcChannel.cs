@@ -253,8 +253,9 @@ namespace DravoTra
 				mCommandItem.Reserve3		= buffer.Reserve3;
 				mCommandItem.Reserve4		= buffer.Reserve4;
 
-				// The sync state is not cleared here.
+				// The sync state is cleared once the command is added.
 				mCommandList.Add(mCommandItem);
+				ClearSyncConfigState();
 			}
 			catch(Exception ex)
 			{
