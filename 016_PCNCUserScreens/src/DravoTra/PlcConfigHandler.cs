@@ -217,10 +217,8 @@ namespace DravoTra
             		if(chan == null)
             		{
             			ClearPlcConfig();
-            			// A null channel or command returns recCode, which is SUCCESS at that
-            			// point, so the caller sees success although the configuration was
-            			// cleared.
-            			return recCode;
+            			// A null channel or command is an error: the configuration was cleared.
+            			return ErrorCodes.NullPointer;
             		}
             		// Each channel is sent before its M-commands, so the kernel receives every
             		// command after the channel it belongs to.
@@ -237,7 +235,7 @@ namespace DravoTra
             			if(mCom == null)
             			{
 			            	ClearPlcConfig();
-			            	return recCode;
+			            	return ErrorCodes.NullPointer;
             			}
 		                recCode = SendMCommandToKernel(mCom);
 			            if(recCode != ErrorCodes.NoError)
@@ -253,7 +251,7 @@ namespace DravoTra
 	                // Any exception while walking the tree also clears the partial configuration
 	                // in the kernel.
 	                ClearPlcConfig();
-	                return recCode;
+	                return ErrorCodes.NullPointer;
 	            }
             }
             return ErrorCodes.NoError;
