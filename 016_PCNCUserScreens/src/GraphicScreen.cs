@@ -760,9 +760,9 @@ namespace PCNCUserScreens
                 return;
             }
 
-            // Clicking the channel that is already shown does nothing. Any other button index n
-            // switches to channel number n + 1.
-            if (graphicScreenSettings.Channel_ID != indexButton)
+            // Clicking the channel that is already shown, or a button without a channel, does
+            // nothing. Any other button index n switches to channel number n + 1.
+            if (graphicScreenSettings.Channel_ID != indexButton && indexButton < _Server.EnabledChannelsList.Count)
             {
                 changeActiveChannelInGraphic(indexButton + 1);
             }
