@@ -194,7 +194,8 @@ namespace PCNCUserScreens
                     MdiStrings = tmpStrings;
                 }
 
-                // These handlers attach only to the channel that is active at InitControl.
+                // These handlers attach to the channel that is active at InitControl and are moved
+                // to each newly active channel.
                 _ScreenManager.ActiveChannel.ChanModeChanged += new OnChangeChanMode(ActiveChannel_ChanModeChanged);
                 _ScreenManager.ActiveChannel.ChanStateChanged += new OnChangeChanState(ActiveChannel_ChanStateChanged);
 
@@ -840,8 +841,7 @@ namespace PCNCUserScreens
             }
         }
         /// <summary>
-        /// Index 5 clears the plot after the sub-panel handler has run. This happens in every
-        /// sub-state, including the default panel.
+        /// Each sub-state routes the press to its own handler.
         /// </summary>
         private void HandleMdiModeSPanelGraphicsMode(IPCNCButton button)
         {
@@ -868,10 +868,6 @@ namespace PCNCUserScreens
                     break;
                 default:
                     break;
-            }
-            if (button.Index == 5)
-            {
-                ClearGraphics();
             }
         }
 
@@ -1204,6 +1200,10 @@ namespace PCNCUserScreens
         {
             changeActiveChannelInGraphic(e.ActiveChannelNumber);
             Singleton<ScreenManager>.Instance.ActiveChannel.ChanStateChanged += new OnChangeChanState(ActiveChannelChanStateChanged);
+            _ScreenManager.ActiveChannel.ChanModeChanged -= new OnChangeChanMode(ActiveChannel_ChanModeChanged);
+            _ScreenManager.ActiveChannel.ChanStateChanged -= new OnChangeChanState(ActiveChannel_ChanStateChanged);
+            _ScreenManager.ActiveChannel.ChanModeChanged += new OnChangeChanMode(ActiveChannel_ChanModeChanged);
+            _ScreenManager.ActiveChannel.ChanStateChanged += new OnChangeChanState(ActiveChannel_ChanStateChanged);
         }
 
         private void ActiveChannelChanStateChanged(object sender, ChangeChanStateEventArgs args)
