@@ -88,6 +88,7 @@ namespace PCNCUserScreens
 			OnMDIShowView();
 			channelAxisControl1.ActiveChannel = _ScreenManager.ActiveChannel;
 			channelSpindleControl1.ActiveChannel = _ScreenManager.ActiveChannel;
+			_codeEditor.Size = panel_Top_Right.ClientSize;
 			UpdateCodeEditorLocation(true);
 		}
 
