@@ -194,6 +194,10 @@ namespace PCNCUserScreens
                     dataGridViewVars.Rows[rowIndex + i].Cells[columnIndex].Value = _results.Parametrs[j].Name;
                     dataGridViewVars.Rows[rowIndex + i].Cells[columnIndex + 1].Value = _results.Parametrs[j].Value;
                     dataGridViewVars.Rows[rowIndex + i].Cells[columnIndex + 1].ReadOnly = true;
+                    if (j == parametersCount - 1 && parametersCount % 2 == 1)
+                    {
+                        dataGridViewVars.Rows[rowIndex + i + 1].Cells[columnIndex + 1].ReadOnly = true;
+                    }
                 }
                 i += headerOffset;
             }
@@ -667,7 +671,7 @@ namespace PCNCUserScreens
                 }
 
                 _measurementIsProcessing = false;
-                Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels();
+                TerminalUtilities.SafeInvoke(this, () => Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels());
             }
         }
 

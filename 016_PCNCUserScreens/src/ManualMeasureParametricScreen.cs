@@ -156,6 +156,7 @@ namespace PCNCUserScreens
 
             // The grid always has 15 rows. All three groups, each made of a header and its rows
             // per side, must fit in them, or Rows[...] throws ArgumentOutOfRangeException.
+            dataGridViewVars.Rows.Clear();
             dataGridViewVars.Rows.Add(15);
             var paramsCount = _params.Parametrs.Count;
 
@@ -214,6 +215,10 @@ namespace PCNCUserScreens
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide].Value = _results.Parametrs[i].Name;
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide + 1].Value = _results.Parametrs[i].Value;
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide + 1].ReadOnly = true;
+                    if (i == paramsCount - 1 && paramsCount % 2 == 1)
+                    {
+                        dataGridViewVars.Rows[shiftIndex + shift + 1].Cells[shiftSide + 1].ReadOnly = true;
+                    }
                 }
                 shift += paramsCountForSide;
             }
@@ -239,6 +244,10 @@ namespace PCNCUserScreens
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide].Value = _probeParams.Parametrs[i].Name;
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide + 1].Value = _probeParams.Parametrs[i].Value;
                     dataGridViewVars.Rows[shiftIndex + shift].Cells[shiftSide + 1].ReadOnly = true;
+                    if (i == paramsCount - 1 && paramsCount % 2 == 1)
+                    {
+                        dataGridViewVars.Rows[shiftIndex + shift + 1].Cells[shiftSide + 1].ReadOnly = true;
+                    }
                 }
             }
         }
@@ -672,7 +681,7 @@ namespace PCNCUserScreens
                 // Results are read back only when the channel ended Paused or Off.
                 if (state == ChannelStates.Paused || state == ChannelStates.Ready)
                 {
-                    UpdateResults(channel.Number);
+                    TerminalUtilities.SafeInvoke(this, () => UpdateResults(channel.Number));
                 }
             }
             finally
@@ -681,7 +690,7 @@ namespace PCNCUserScreens
                 if(_Server.FileManager != null)
                     _Server.FileManager.RemoveNcFile(_forCycleFullFileName);
                 _measurementIsProcessing = false;
-                ScreenManager.Instance.ActiveScreen.UpdatePanels();               
+                TerminalUtilities.SafeInvoke(this, () => ScreenManager.Instance.ActiveScreen.UpdatePanels());
             }
         }
 
