@@ -72,9 +72,12 @@ namespace PCNCUserScreens
 			DiagMeasInfo_t measInfo;
 			// Seeds state and data size so the buttons are right before the first NcMeasChanged
 			// event arrives.
-			Server.NcFunctions.GetMeasInfo(out measInfo);
-			measureState = measInfo.meas_state;
-			diagDataSize = measInfo.cur_meas_size;
+			if ((_Server != null) && (_Server.NcFunctions != null))
+			{
+				Server.NcFunctions.GetMeasInfo(out measInfo);
+				measureState = measInfo.meas_state;
+				diagDataSize = measInfo.cur_meas_size;
+			}
 			UpdatePanels();
 			return errorCode;
 		}
