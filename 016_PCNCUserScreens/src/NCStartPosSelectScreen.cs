@@ -74,7 +74,7 @@ namespace PCNCUserScreens
             else
                _ncStartPosSelectControl.CleanEditor();
          }
-         if (_activeChannel != null)
+         if (_activeChannel != null && _activeChannel.FilePosition != null)
          {
             string fileName = _activeChannel.FilePosition.Filename;
 
