@@ -51,10 +51,18 @@ namespace PCNCUserScreens
 
       public override void OnFPanelButtonClicked(PcNcTerminalCommon.IPCNCButton button)
       {
-         // Function button 0 loads the PDF through LoadMasterPdf.
+         // Function button 0 loads the PDF through LoadMasterPdf; buttons 1 and 2 turn the page.
          if (button.Index == 0)
          {
             pdfControl.LoadMasterPdf();
+         }
+         else if (button.Index == 1)
+         {
+            pdfControl.SendKeysToControl("{PGDN}");
+         }
+         else if (button.Index == 2)
+         {
+            pdfControl.SendKeysToControl("{PGUP}");
          }
       }
 
