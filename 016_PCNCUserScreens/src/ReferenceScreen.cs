@@ -38,6 +38,9 @@ namespace PCNCUserScreens
 
         /// <summary>Флаг того, что в данный момент операция реферирования шпинделя уже выполняется</summary>
         private static volatile bool RefSpindelExecuted;
+
+        /// <summary>Объект синхронизации для проверки и установки флага RefSpindelExecuted</summary>
+        private static readonly object RefSpindelLock = new object();
         #endregion Поля
 
 
@@ -382,15 +385,18 @@ namespace PCNCUserScreens
 
             // A run that is already in progress makes a second request return at once. The flag is
             // static, so this covers every instance of the screen.
-            if (RefSpindelExecuted)
+            lock (RefSpindelLock)
             {
-                result.errorText = "Операция реферирования уже запущена";
-                return result;
-            }
+                if (RefSpindelExecuted)
+                {
+                    result.errorText = "Операция реферирования уже запущена";
+                    return result;
+                }
 
-            // Every exit path below must clear this flag, or later referencing requests would be
-            // refused.
-            RefSpindelExecuted = true;
+                // Every exit path below must clear this flag, or later referencing requests would be
+                // refused.
+                RefSpindelExecuted = true;
+            }
 
             foreach (AbstractAxis axis in _ScreenManager.ActiveChannel.AxesList)
             {
