@@ -225,14 +225,19 @@ namespace PCNCUserScreens
 
             sPanel.Buttons[0].ButtonText = "Сменить группу";
             sPanel.Buttons[0].ButtonEnabled = true;
-            // In active-tool mode only the labels are cleared here.
+            // In active-tool mode the labels are cleared and the buttons are disabled here.
             if (_onlyActiveTool)
             {
                 fPanel.Buttons[1].ButtonText = "";
+                fPanel.Buttons[1].ButtonEnabled = false;
                 fPanel.Buttons[2].ButtonText = "";
+                fPanel.Buttons[2].ButtonEnabled = false;
                 fPanel.Buttons[5].ButtonText = "";
+                fPanel.Buttons[5].ButtonEnabled = false;
                 fPanel.Buttons[6].ButtonText = "";
+                fPanel.Buttons[6].ButtonEnabled = false;
                 sPanel.Buttons[0].ButtonText = "";
+                sPanel.Buttons[0].ButtonEnabled = false;
             }
         }
 
