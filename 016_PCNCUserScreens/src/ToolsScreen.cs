@@ -118,6 +118,10 @@ namespace PCNCUserScreens
 
         private void RefreshOnDataChanged(bool bImperativeRefresh)
         {
+            // Before the first show there is no handler; OnShowUserScreen loads the table then.
+            if (m_ToolTableHandler == null)
+                return;
+
             if (!bImperativeRefresh)
             {
                 // A change event that leaves the server table equal to the table on screen is
