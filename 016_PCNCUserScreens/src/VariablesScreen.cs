@@ -170,7 +170,16 @@ namespace PCNCUserScreens
             // integers at rows 2-3, double header at 4, doubles at 5-7, channel group header at 8,
             // channel header at 9, channel variables at 10-13, 14 rows in all.
             var currentrow = 2;
-            UpdatePermVarsValues(ref currentrow);
+            // Values read from the controller are shown without being written back to it.
+            dataGridViewVars.CellValueChanged -= new DataGridViewCellEventHandler(dataGridViewVars_CellValueChanged);
+            try
+            {
+                UpdatePermVarsValues(ref currentrow);
+            }
+            finally
+            {
+                dataGridViewVars.CellValueChanged += new DataGridViewCellEventHandler(dataGridViewVars_CellValueChanged);
+            }
             // Skips the channel group header row.
             currentrow++;
             UpdateChannelsValues(ref currentrow);
@@ -190,11 +199,11 @@ namespace PCNCUserScreens
                 TerminalUtilities.SafeInvoke(dataGridViewVars, needRefreshDlg, false);
                 return;
             }
-            // Otherwise values are written from the calling thread, which is the background worker
-            // on timer ticks.
+            // Otherwise the values are also written on the grid's thread, since timer ticks call
+            // this from the background worker.
             try
             {
-                needRefreshDlg(false);
+                TerminalUtilities.SafeInvoke(dataGridViewVars, needRefreshDlg, false);
             }
             catch (InvalidOperationException ex)
             {
@@ -271,7 +280,6 @@ namespace PCNCUserScreens
                     row = dataGridViewVars.Rows[index];
                     row.Cells["cName"].Value = "Канал " + pChannel.Number.ToString();
                     row.ReadOnly = true;
-                    row.Cells["cAlias"].ReadOnly = false;
                     // The header row keeps its channel so an alias edit can find the channel
                     // number.
                     row.Tag = pChannel;
@@ -283,6 +291,7 @@ namespace PCNCUserScreens
                     {
                         index = dataGridViewVars.Rows.Add();
                         var nrow = dataGridViewVars.Rows[index];
+                        nrow.Cells["cAlias"].ReadOnly = false;
                         // These slots start empty; AddChannelVars fills in names and values on
                         // each refresh.
                         ncChanVars.ChannelVars.Add(new NcVariable());
