@@ -397,7 +397,10 @@ namespace PCNCUserScreens
                 _activeChannel.ChanStateChanged -= this._activeChannel_ChanStateChanged;
             }
             _activeChannel = _ScreenManager.ActiveChannel;
-            _activeChannel.ChanStateChanged += this._activeChannel_ChanStateChanged;
+            if (_activeChannel != null)
+            {
+                _activeChannel.ChanStateChanged += this._activeChannel_ChanStateChanged;
+            }
         }
 
         void _activeChannel_ChanStateChanged(object sender, ChangeChanStateEventArgs args)
