@@ -235,9 +235,8 @@ namespace VoxelModeling
                         continue;
                     }
                     int y = y0 + (int)((x - x0) * yd + 0.5);
-                    // Row 0 is skipped as well as rows outside the image, because the test is y <=
-                    // 0 rather than y < 0.
-                    if (y <= 0 || y >= height) {
+                    // Rows outside the image are skipped.
+                    if (y < 0 || y >= height) {
                         continue;
                     }
                     SetPixel(x, y, color);
@@ -255,9 +254,8 @@ namespace VoxelModeling
                         continue;
                     }
                     int x = x0 + (int)((y - y0) * xd + 0.5);
-                    // Column 0 is skipped as well as columns outside the image, because the test
-                    // is x <= 0.
-                    if (x <= 0 || x >= width) {
+                    // Columns outside the image are skipped.
+                    if (x < 0 || x >= width) {
                         continue;
                     }
                     SetPixel(x, y, color);
