@@ -70,10 +70,10 @@ namespace VoxelModeling
                         _gradCalcArrayW[x + MAX_GRE_RADIUS, y + MAX_GRE_RADIUS, z + MAX_GRE_RADIUS].Y = (float)(y * sqr_dist);
                         _gradCalcArrayW[x + MAX_GRE_RADIUS, y + MAX_GRE_RADIUS, z + MAX_GRE_RADIUS].Z = (float)(z * sqr_dist);
 
-                        // Feeds on the already raised value: (d^-3)^-0.5 = d^1.5, which is the
+                        // Feeds on the already raised value: (d^-3)^(1/3) = d^-1, which is the
                         // value the plain table below uses.
                         if(sqr_dist != 0.0)
-                            sqr_dist = (float)Math.Pow(sqr_dist, -.5);
+                            sqr_dist = (float)Math.Pow(sqr_dist, 1.0 / 3.0);
 
                         _gradCalcArray[x + MAX_GRE_RADIUS, y + MAX_GRE_RADIUS, z + MAX_GRE_RADIUS].X = (float)(x * sqr_dist);
                         _gradCalcArray[x + MAX_GRE_RADIUS, y + MAX_GRE_RADIUS, z + MAX_GRE_RADIUS].Y = (float)(y * sqr_dist);
@@ -255,7 +255,7 @@ namespace VoxelModeling
             
             // scale << 1 doubles the exponent, so the result is size * 4^scale; scale 10 for a
             // 64-bit block gives 188 * 1048576, about 197 MB.
-            return size * (1 << (scale << 1));
+            return size * (1L << (scale << 1));
         }
 
         //  get estimated size of model in bytes
