@@ -239,6 +239,7 @@ namespace SoftPlcClient
 					{
 						AddStringToOutput("Версии SoftPLC редактора в ядре и терминале различные!");
 						Disconnect();
+						connected = false;
 						MessageBox.Show("Ошибка! Версии SoftPLC редактора в ядре и терминале различные! " +
 							"Версия SoftPLC в ядре: " +
 							SoftPlcClientCommon.GetVersionString(versionSoftPlcKernel) +
@@ -252,6 +253,7 @@ namespace SoftPlcClient
 				{
 					AddStringToOutput("Ошибка запроса SoftPLC версии в ядре!");
 					Disconnect();
+					connected = false;
 				}
 			}
 			UpdateState();
