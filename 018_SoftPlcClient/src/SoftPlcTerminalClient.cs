@@ -67,6 +67,7 @@ namespace SoftPlcClient
 				catch (Exception e)
 				{
 					Logger.LogException(e);
+					break;
 				}
 			}
 		}
