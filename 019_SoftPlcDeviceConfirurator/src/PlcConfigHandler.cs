@@ -582,7 +582,7 @@ namespace SoftPlcDeviceConfirurator
 					if (device == null)
 					{
                         ClearPlcConfig();
-						return err;
+						return ErrorCodes.GenericError;
 					}
 
 					err = SendDeviceToKernel(device);
@@ -600,7 +600,7 @@ namespace SoftPlcDeviceConfirurator
 						if (slot == null)
 						{
 							ClearPlcConfig();
-							return err;
+							return ErrorCodes.GenericError;
 						}
 
 						err = SendSlotToKernel(slot );
@@ -615,7 +615,7 @@ namespace SoftPlcDeviceConfirurator
 				{
 					Logger.LogException(exc);
 					ClearPlcConfig();
-					return err;
+					return ErrorCodes.GenericError;
 				}
 			}
 
