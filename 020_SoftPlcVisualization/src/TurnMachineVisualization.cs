@@ -110,6 +110,10 @@ namespace SoftPlcVisualization
         }
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                tmr.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
