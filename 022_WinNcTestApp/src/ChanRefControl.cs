@@ -1950,12 +1950,12 @@ namespace WinNcTestApp
                 // Handwheels beyond the channel's array are ignored.
                 if (_activeChannel.ChannelHandwheels == null || _activeChannel.ChannelHandwheels.Length <= hwIndex) return;
                 EvvaVo.AbstractChannelHandwheel chanHandw = _activeChannel.ChannelHandwheels[hwIndex];
-                // A handwheel with ChanAxNumber 0 is skipped. The axis is looked up with
-                // ChanAxNumber, and the jog call below uses ChanAxNumber − 1.
+                // A handwheel with ChanAxNumber 0 is skipped. The axis lookup and the jog call
+                // below both use ChanAxNumber − 1.
                 if (chanHandw == null || chanHandw.ChanAxNumber == 0) return;
 
                 // Axes not found in the channel end the handler.
-                EvvaVo.AbstractAxis ax = _activeChannel.AxesList.GetAt((int)chanHandw.ChanAxNumber);
+                EvvaVo.AbstractAxis ax = _activeChannel.AxesList.GetAt((int)chanHandw.ChanAxNumber - 1);
                 if (ax == null) return;
 
                 // Only linear and rotary axes can be moved by handwheel.
