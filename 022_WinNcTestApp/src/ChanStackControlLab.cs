@@ -184,6 +184,8 @@ namespace WinNcTestApp
 					{
 						// подписываемся на нужные события
 						_activeChannel.ChannelDestroyed
+							-= new OnChannelDestroyed(activeChannel_ChannelDestroyed);
+						_activeChannel.ChannelDestroyed
 							+= new OnChannelDestroyed(activeChannel_ChannelDestroyed);                        
 						// включаем слушание
 						Watch();
@@ -399,7 +401,7 @@ namespace WinNcTestApp
                 }
             }
             listBox1.EndUpdate();
-			i = deep - 1;
+			i = listBox1.Items.Count - 1;
             if (listBox1.SelectedIndex != i)
                 listBox1.SelectedIndex = i;
             else

@@ -474,6 +474,8 @@ namespace WinNcTestApp
         {
             try
             {
+                if (_activeChannel != null)
+                    _activeChannel.ChannelDestroyed -= new OnChannelDestroyed(channel_ChannelDestroyed);
                 if (channel != null)
                 {
                     // The control subscribes to the channel's destruction event so it can fall
