@@ -684,31 +684,35 @@ namespace WinNcTestApp
             break;
 
           case CycleTimeTestKind.UseUpAxCoordCh:
-            // The edge is checked against the current armed threshold. After it fires, the
-            // threshold flips to the other side of the level, so the axis must cross back past the
-            // band before the next edge counts. For example, with level 10 and hysteresis 0.5, the
-            // threshold goes 9.5, then 10.5, then 9.5.
-            if (_prevAxCoord < _hysteresis_level && axcoord >= _hysteresis_level)
+            // The edge counts only when the axis rises past the upper threshold. The lower
+            // threshold re-arms it, so the axis must fall back below the band before the next
+            // edge counts. For example, with level 10 and hysteresis 0.5, the threshold goes 9.5,
+            // then 10.5, then 9.5.
+            if (_hysteresis_level >= _start_ax_level)
               {
-              Event();
-              if (_hysteresis_level >= _start_ax_level)
+              if (_prevAxCoord < _hysteresis_level && axcoord >= _hysteresis_level)
+                {
+                Event();
                 _hysteresis_level = _start_ax_level - _start_hysteresis;
-              else
-                _hysteresis_level = _start_ax_level + _start_hysteresis;
+                }
               }
+            else if (axcoord < _hysteresis_level)
+              _hysteresis_level = _start_ax_level + _start_hysteresis;
             break;
 
           case CycleTimeTestKind.UseDownAxCoordCh:
-            // Falling edge, mirrored: the previous value must be above the threshold and the new
-            // one at or below it. The threshold then flips the same way.
-            if (_prevAxCoord > _hysteresis_level && axcoord <= _hysteresis_level)
+            // Falling edge, mirrored: the edge counts only when the axis falls past the lower
+            // threshold, and the upper threshold re-arms it.
+            if (_hysteresis_level <= _start_ax_level)
               {
-              Event();
-              if (_hysteresis_level >= _start_ax_level)
-                _hysteresis_level = _start_ax_level - _start_hysteresis;
-              else
+              if (_prevAxCoord > _hysteresis_level && axcoord <= _hysteresis_level)
+                {
+                Event();
                 _hysteresis_level = _start_ax_level + _start_hysteresis;
+                }
               }
+            else if (axcoord > _hysteresis_level)
+              _hysteresis_level = _start_ax_level - _start_hysteresis;
             break;
           }
         // The previous coordinate is updated on every changed reading, including readings that
