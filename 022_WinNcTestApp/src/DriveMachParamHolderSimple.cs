@@ -656,11 +656,13 @@ namespace WinNcTestApp
             if (_DriveMachParamHolder.Inversion)
                 s += "; инв.";
 
-            // Unlike the property getters, this line does not check machParamData for null before
-            // using it.
+            // Like the property getters, this part is skipped when machParamData is null.
             EvvaVo.MachParamData machParamData = _DriveMachParamHolder.GetMachParamData();
-            s += "; ";
-            s += EvvaVo.RegulatorUtilites.GetRegulatorDescription(machParamData._NcMachParam_t.DriveMachParam[Index].uint32_regulatorType, machParamData._NcMachParam_t.DriveMachParam[Index].regulator_k);
+            if (machParamData != null)
+            {
+                s += "; ";
+                s += EvvaVo.RegulatorUtilites.GetRegulatorDescription(machParamData._NcMachParam_t.DriveMachParam[Index].uint32_regulatorType, machParamData._NcMachParam_t.DriveMachParam[Index].regulator_k);
+            }
 
             // Only the slave roles add the master drive number; other roles add nothing.
             switch(_DriveMachParamHolder.DriveRole)
