@@ -734,8 +734,8 @@ namespace WinNcTestApp
 
             try
             {
-                // _active_drive_index holds the grid row position.
-                _active_drive_index = dataGridView_drives_info.SelectedCells[0].RowIndex;
+                // _active_drive_index holds the drive index stored in the row Tag.
+                _active_drive_index = (int)dataGridView_drives_info.Rows[dataGridView_drives_info.SelectedCells[0].RowIndex].Tag;
 
                 if (dataGridView_drives_info.SelectedCells[0].ColumnIndex != 0)
                     dataGridView_drives_info[0, dataGridView_drives_info.SelectedCells[0].RowIndex].Selected = true;
