@@ -749,8 +749,8 @@ namespace WinNcTestApp
 				// so existing nodes update in place.
 				if (treeView_Info.Nodes.Count != tot_count)
 				{
-					// Nodes are appended without clearing first, so a count change leaves old
-					// nodes beside the new ones.
+					// Old nodes are cleared first, so a count change leaves only the new ones.
+					treeView_Info.Nodes.Clear();
 					for (i = 0; i < drive_count; i++)
 					{
 						treeView_Info.Nodes.Add("drive_key_" + i.ToString(), "Привод " + i.ToString());
