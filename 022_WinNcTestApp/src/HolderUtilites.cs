@@ -11,10 +11,10 @@ namespace WinNcTestApp
 		/// </summary>
 		public static T GetHolderType<T>(GridItem item)
 		{
-			if (item == null || item.Value == null)
+			if (item == null)
 				return (T)(Object)null;
 
-			if (typeof(T).Equals(item.Value.GetType()))
+			if (item.Value != null && typeof(T).Equals(item.Value.GetType()))
 				return (T)(Object)item.Value;
 
 			return GetHolderType<T>(item.Parent);
