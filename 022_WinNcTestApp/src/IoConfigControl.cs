@@ -106,6 +106,8 @@ namespace WinNcTestApp
             if (_Config == null) return;
 
             SafeUpdateCfgState(_Config.ConfigState);
+
+            UpdateButtons();
         }
 
 
