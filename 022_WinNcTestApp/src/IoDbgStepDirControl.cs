@@ -205,7 +205,8 @@ namespace WinNcTestApp
                 for (i = 0; i < server.DrivesList.GetCount(); i++)
                 {
                     drive = server.DrivesList.GetAt((int)i);
-                    if (nc_data.drive_indexes_list.Contains((ushort)drive.Index) &&
+                    if (drive != null &&
+                        nc_data.drive_indexes_list.Contains((ushort)drive.Index) &&
                         !drives.ContainsKey((ushort)drive.Index))
                     {
                         sd_drive = new SdDriveData(drive);
@@ -289,9 +290,9 @@ namespace WinNcTestApp
                                 // every set bit counts as a change.
                                 Int32 io_data_mask = old_io_data ^ new_io_data;
                                 drv_index = 0;
-                                for (; drv_index < io_data.drives.Count; drv_index++)
+                                foreach (SdDriveData io_drive in io_data.drives.Values)
                                 {
-                                    drive_data = drives[drv_index];
+                                    drive_data = io_drive;
                                     // A drive gets a point only when one of its enable, dir or
                                     // step bits changed. Samples that change no bit of this drive
                                     // add nothing for it.
@@ -736,6 +737,11 @@ namespace WinNcTestApp
         // ---------------------------------------------------
         protected override void InternalChangeConnectState(ConnectStates state)
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke((MethodInvoker)delegate { InternalChangeConnectState(state); });
+                return;
+            }
             if (state == ConnectStates.Connected)
             {
                 ChangeState(ControlStates.Connected);
