@@ -25,7 +25,7 @@ namespace WinNcTestApp
             try
             {
                 // If reading from the kernel fails, defaults are used. Any exception leaves _ksc
-                // possibly null, which is why the file handlers test it; Apply does not.
+                // possibly null, which is why the file handlers and Apply test it.
                 _ksc = new KinematicSettingsContainer(_server);
                 if (!_ksc.LoadFromKernel())
                 {
@@ -68,7 +68,7 @@ namespace WinNcTestApp
 
         protected override void Apply()
         {
-            if(!_ksc.SendToKernel())
+            if(_ksc == null || !_ksc.SendToKernel())
             {
                 MessageBox.Show("Не удалось отправить настройки на станок", 
                     "Настройки кинематики", MessageBoxButtons.OK, MessageBoxIcon.Error);
