@@ -185,7 +185,8 @@ namespace WinNcTestApp
       if (isActive && (!isWatched))
       {
         // The ChannelDestroyed handler is subscribed again here after it was subscribed in
-        // InternalSetChannel. Each += adds another delegate to the event.
+        // InternalSetChannel. It is removed first so that only one delegate stays on the event.
+        _activeChannel.ChannelDestroyed -= new OnChannelDestroyed(activeChannel_ChannelDestroyed);
         _activeChannel.ChannelDestroyed += new OnChannelDestroyed(activeChannel_ChannelDestroyed);
         Watch();
         UpdateValue();
