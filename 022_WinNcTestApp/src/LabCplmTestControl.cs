@@ -457,6 +457,11 @@ namespace WinNcTestApp
 
 			// адрес и смещение в данных
 			uint data_len = 13;
+			if (_Server.NcFunctions.GetCommonPlcMemInfo(out _common_plc_mem_info) != ErrorCodes.NoError || _common_plc_mem_info == null)
+			{
+				SetOutput("Ошибка");
+				return;
+			}
 			uint mem_offset = _common_plc_mem_info.ReservedMemOffset;
 			int offset = 0;
 			try
