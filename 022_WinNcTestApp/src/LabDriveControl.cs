@@ -653,9 +653,8 @@ namespace WinNcTestApp
 					{
 						// Процент от максимальной скорости
 						deviation_y = d_vel_scr * 100.0 / _ui_max_vel_discr;
-						// The percent is multiplied by 180, so 1 percent already gives a half
-						// turn.
-						dangle_y = deviation_y * 180;
+						// The full maximum speed (100 percent) corresponds to 180 degrees.
+						dangle_y = deviation_y * 180 / 100.0;
 					}
 
 					Text = deviation_y.ToString("F1") + "%";
