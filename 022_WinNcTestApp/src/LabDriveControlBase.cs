@@ -370,9 +370,8 @@ namespace WinNcTestApp
 		{
 			try
 			{
-				// Without a handle nothing is set, so text assigned before the control is shown is
-				// dropped.
-				if(IsHandleCreated == false || ctrl == null) return;
+				// Text is set even before the handle exists, so it is shown once the control appears.
+				if(ctrl == null) return;
 
 				ctrl.Text = text;
 				ctrl.Invalidate();
