@@ -839,6 +839,7 @@ namespace WinNcTestApp
                                 UpdateState();
                                 return false;
                             }
+                            continue;
                         }
                         nfd.sync = true;
                     }
@@ -1540,9 +1541,6 @@ namespace WinNcTestApp
                 // Все файлы, кроме параметров привода.
                 if (nfn != NativeFileNames.DriveParameters)
                 {
-                    // Это отдельный файл, значит его надо убрать из пакета.
-                    RemoveFromPacket(nfn);
-
                     // Получить файл из контроллера.
                     if (SpecFilesHandler.GetNativeFileName(_Server, nfn, out nfd.filename) != ErrorCodes.NoError)
                     {
@@ -1554,6 +1552,8 @@ namespace WinNcTestApp
                         MessageBox.Show("Не удалось получить файл " + nfd.filename + " из NC.", "Загрузка из NC", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
+                    // Это отдельный файл, значит его надо убрать из пакета.
+                    RemoveFromPacket(nfn);
                     nfd.sync = true;
                     _helper.AddFile(nfd);
 
