@@ -87,6 +87,7 @@ namespace WinNcTestApp
       catch
       {
         MessageBox.Show("Не удалось загрузить файл " + _filename, "Исключение", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        _filename = "";
       }
 
       this.Text = _init_title + _filename;
@@ -266,6 +267,7 @@ namespace WinNcTestApp
       // Guid.Empty stays the session id if StartOfSession throws, and the catch block still passes
       // it to EndOfSession.
       Guid sessionGuid = Guid.Empty;
+      bool useCounted = false;
       try
       {
         // начало сеанса записи в СЧПУ
@@ -276,8 +278,10 @@ namespace WinNcTestApp
         if (nc_err != ErrorCodes.NoError)
         {
           MessageBox.Show("Не удалось занять файл " + _nc_filename, "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+          _server.EndOfSession(sessionGuid);
           return;
         }
+        useCounted = true;
 
         // A use count above one means another holder already has the file, so this form backs out;
         // it first releases its own count and ends the session before returning.
@@ -286,6 +290,7 @@ namespace WinNcTestApp
           MessageBox.Show("Файл " + _nc_filename + " занят", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
           // закончить сеанс записи в СЧПУ
           _server.NcFunctions.DecrementUseCounter(_nc_filename, out countRefFrom1);
+          useCounted = false;
           _server.EndOfSession(sessionGuid);
 
           return;
@@ -296,6 +301,7 @@ namespace WinNcTestApp
         // закончить сеанс записи в СЧПУ
         _server.EndOfSession(sessionGuid);
         _server.NcFunctions.DecrementUseCounter(_nc_filename, out countRefFrom1);
+        useCounted = false;
 
         if (file_err != ErrorCodes.NoError)
         {
@@ -307,10 +313,15 @@ namespace WinNcTestApp
       }
       catch
       {
-        // EndOfSession or MessageBox.Show can throw here as well; the inner catch keeps that from
-        // escaping the handler.
+        // DecrementUseCounter, EndOfSession or MessageBox.Show can throw here as well; the inner
+        // catch keeps that from escaping the handler.
         try
         {
+          if (useCounted)
+          {
+            int countLeft;
+            _server.NcFunctions.DecrementUseCounter(_nc_filename, out countLeft);
+          }
           // закончить сеанс записи в СЧПУ
           _server.EndOfSession(sessionGuid);
 
