@@ -161,13 +161,13 @@ namespace WinNcTestApp
 		public ushort IntMin
 		{
 			get { return _integer_min; }
-			set { _integer_min = value; UpdateFormat(); }
+			set { _integer_min = value; numericUpDown_integer.Minimum = (decimal)value; UpdateFormat(); }
 		}
 
 		public ushort IntMax
 		{
 			get { return _integer_max; }
-			set { _integer_max = value; UpdateFormat(); }
+			set { _integer_max = value; numericUpDown_integer.Maximum = (decimal)value; UpdateFormat(); }
 		}
 
 		/// <summary>
@@ -183,13 +183,13 @@ namespace WinNcTestApp
 		public ushort FractMin
 		{
 			get { return _fraction_min; }
-			set { _fraction_min = value; UpdateFormat(); }
+			set { _fraction_min = value; numericUpDown_fraction.Minimum = (decimal)value; UpdateFormat(); }
 		}
 
 		public ushort FractMax
 		{
 			get { return _fraction_max; }
-			set { _fraction_max = value; UpdateFormat(); }
+			set { _fraction_max = value; numericUpDown_fraction.Maximum = (decimal)value; UpdateFormat(); }
 		}
 
 		public ushort FractValue
