@@ -31,6 +31,10 @@ namespace WinNcTestApp
 		/// Флаг "паузного" таймера.
 		/// </summary>
 		protected bool _b_rest = false;
+		/// <summary>
+		/// Set by Stop and cleared by Start.
+		/// </summary>
+		private volatile bool _b_stopped = false;
 
 		/// <summary>
 		/// Min period.
@@ -219,6 +223,7 @@ namespace WinNcTestApp
 		{
 			if( this._timer == null )
 				return;
+			this._b_stopped = false;
 			this._timer.Enabled = true;
 			this._timer.Start();
 		}
@@ -229,6 +234,7 @@ namespace WinNcTestApp
 		{
 			if( this._timer == null )
 				return;
+			this._b_stopped = true;
 			this._timer.Enabled = false;
 		}
 		
@@ -260,12 +266,11 @@ namespace WinNcTestApp
 
 			//calculate new period
 			new_period_ms = Environment.TickCount - start_tick;
-			// A call that takes under one tick of Environment.TickCount gives 0, and the period is
-			// left unchanged.
+			// A call that takes under one tick of Environment.TickCount gives 0, and it is
+			// treated as a zero-length call.
 			if( new_period_ms <= 0 )
 			{
-				this._timer.Start();
-				return;
+				new_period_ms = 0;
 			}
 
 			//new period
@@ -295,6 +300,8 @@ namespace WinNcTestApp
 				}
 			}
 			//set period and start
+			if( this._b_stopped )
+				return;
 			this._timer.Interval = this._cur_period_ms;
 			this._timer.Start();
 		}
