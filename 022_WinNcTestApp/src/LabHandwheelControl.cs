@@ -396,9 +396,9 @@ namespace WinNcTestApp
 			int i_center_x = ClientRectangle.Width / 2;
 			int i_center_y = ClientRectangle.Height / 2;
 
-			// On the centre lines the current angle is returned, so a drag across an axis never
-			// produces a jump.
-			if(i_center_x == x || i_center_y == y) return _rot_angle_grad;
+			// At the exact centre the angle is undefined, so a value that keeps the wheel where
+			// it is gets returned.
+			if(i_center_x == x && i_center_y == y) return _rot_angle_grad - _mouse_shift_grad;
 
 			// Screen Y is inverted to get a mathematical angle: right is 0, up is 90, in degrees
 			// from -180 to 180.
