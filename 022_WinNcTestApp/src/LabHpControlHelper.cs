@@ -96,13 +96,17 @@ namespace WinNcTestApp
       // and a blank row. That gives 8 * (3 + 3) = 48 rows. parCnt counts three of those six rows,
       // so the formula depends on both terms staying at 3.
       Int32 rowsCnt = 8 * (3 + parCnt);
-      // The grid is rebuilt only when the column or row count differs. A different set of drives
-      // with the same count keeps the old columns, and their Tag still holds the old drive
-      // indexes.
+      // The grid is rebuilt when the column or row count differs, or when any column's Tag
+      // holds a drive index other than the one now expected at that position.
       if (dgv.Columns.Count != driveIndsList.Count ||
           dgv.RowCount != rowsCnt)
       {
         equal = false;
+      }
+      for (Int32 i = 0; equal && i < driveIndsList.Count; i++)
+      {
+        if (!(dgv.Columns[i].Tag is Int32) || (Int32)dgv.Columns[i].Tag != driveIndsList[i])
+        { equal = false; }
       }
 
       // информация изменилась
@@ -534,6 +538,8 @@ namespace WinNcTestApp
           if (server.MachParams.Data.DriveMachParam[cp.driveIndex].HomePositions == null ||
               server.MachParams.Data.DriveMachParam[cp.driveIndex].HomePositions.Length <= cp.hpIndex)
           { return; }
+          if (dgv[e.ColumnIndex, e.RowIndex].ReadOnly)
+          { return; }
 
           // The toggle reads and writes the raw _used field, while the grid displays
           // DataHolder...Used. The check box only changes on the next refresh.
@@ -545,8 +551,7 @@ namespace WinNcTestApp
           {
             server.MachParams.Data.DriveMachParam[cp.driveIndex].HomePositions[cp.hpIndex]._used = 0;
           }
-          // ApplyChanges is called after every toggle, even though this handler does not check
-          // whether the server is online.
+          // ApplyChanges is called after every toggle of an editable cell.
           server.MachParams.ApplyChanges();
         }
       }
