@@ -370,7 +370,7 @@ namespace WinNcTestApp
         }
         /// <summary>
         /// Returns false when the connection, channel, axis or range is unusable, including min
-        /// equal to max in discrete units, and true otherwise.
+        /// not below max in discrete units, and true otherwise.
         /// </summary>
         protected virtual bool CycleFunction()
         {
@@ -381,7 +381,7 @@ namespace WinNcTestApp
             if (_Server == null || _Server.ConnectState != ConnectStates.Connected ||
                 _Server.NcFunctions == null ||
                 _activeChannel == null ||
-                _imin_value == _imax_value || _idelta_value <= 0 ||
+                _imin_value >= _imax_value || _idelta_value <= 0 ||
                 // или не определена ось
                 _ax == null || _ax.PosDiscr <= 0 ||
                 _last_dir == LastMotionDirection.Unknown)
