@@ -280,7 +280,7 @@ namespace WinNcTestApp
 			if (_Server == null || _Server.NcFunctions == null || _Server.ConnectState != ConnectStates.Connected || _Server.NcFunctions.GetNcUsage(ref _ncud) != ErrorCodes.NoError)
 			{
 				this.textBox.Text = "Нет соединения или не удаётся получить данные о загрузке процессоров";
-				_ncud.available_ram = 0;
+				_ncud.used_ram_percent = 0;
 				_ncud.allProcessesUserCpuUsage = 0;
 				_ncud.allProcessesKernelCpuUsage = 0;
 				_ncud.ncProcessUserCpuUsage = 0;

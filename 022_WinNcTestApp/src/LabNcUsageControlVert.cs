@@ -284,7 +284,7 @@ namespace WinNcTestApp
                 // The CPU fields are reset below, so their bars drop to zero instead of holding
                 // the last reading.
                 textBox.Text = "Нет соединения или не удаётся получить данные о загрузке процессоров";
-                _ncud.available_ram = 0;
+                _ncud.used_ram_percent = 0;
                 _ncud.allProcessesUserCpuUsage = 0;
                 _ncud.allProcessesKernelCpuUsage = 0;
                 _ncud.ncProcessUserCpuUsage = 0;
