@@ -837,7 +837,10 @@ namespace WinNcTestApp
             tp.rel_time_mks = rel_time_mks_ulong - _first_time_mks;
             try
             {
-                _points_list.Add(tp);
+                lock (_points_list)
+                {
+                    _points_list.Add(tp);
+                }
             }
             catch
             {
@@ -1403,7 +1406,10 @@ namespace WinNcTestApp
             tp.rel_time_mks = rel_time_mks_ulong - _first_time_mks;
             try
             {
-                _points_list.Add(tp);
+                lock (_points_list)
+                {
+                    _points_list.Add(tp);
+                }
             }
             catch
             {
@@ -1420,7 +1426,10 @@ namespace WinNcTestApp
             _first_time_mks = 0;
             try
             {
-                _points_list.Clear();
+                lock (_points_list)
+                {
+                    _points_list.Clear();
+                }
             }
             catch
             {
@@ -1435,24 +1444,33 @@ namespace WinNcTestApp
         /// </summary>
         protected virtual void UpdateList()
         {
-            if (_points_list == null || _points_list.Count <= 0)
+            if (_points_list == null)
             {
                 RedrawContent();
                 return ;
             }
 
-            ulong max_time = _points_list.Last().rel_time_mks;
-
-            ulong range_max = ((ulong)(_time_len_ms) * 900);
-
-            int i = 0;
-            for (i = _points_list.Count - 1; i >= 0; i--)
+            lock (_points_list)
             {
-                _points_list[i].rev_time_mks = max_time - _points_list[i].rel_time_mks;
-                if (_points_list[i].rev_time_mks >= range_max)
+                if (_points_list.Count <= 0)
                 {
-                    _points_list.RemoveRange(0, i);
-                    break;
+                    RedrawContent();
+                    return ;
+                }
+
+                ulong max_time = _points_list.Last().rel_time_mks;
+
+                ulong range_max = ((ulong)(_time_len_ms) * 900);
+
+                int i = 0;
+                for (i = _points_list.Count - 1; i >= 0; i--)
+                {
+                    _points_list[i].rev_time_mks = max_time - _points_list[i].rel_time_mks;
+                    if (_points_list[i].rev_time_mks >= range_max)
+                    {
+                        _points_list.RemoveRange(0, i);
+                        break;
+                    }
                 }
             }
             RedrawContent();
@@ -1477,6 +1495,7 @@ namespace WinNcTestApp
         protected void InternalRedrawContent()
         {
             RedrawContent(_draw_gr, _draw_bmp);
+            button_draw.Invalidate();
         }
 
         /// <summary>
@@ -1815,7 +1834,8 @@ namespace WinNcTestApp
             float dy_pix = GetYimageFromValue(dx);
             float delta_y = y - dy_pix;
             _pix_y_shift += delta_y;
-            Invalidate();
+            RedrawContent();
+            button_draw.Invalidate();
         }
 
         private void button_draw_MouseUp(object sender, MouseEventArgs e)
@@ -1838,7 +1858,8 @@ namespace WinNcTestApp
             _pix_y_shift += dy;
 
             _pt_MouseMoveOperaion = e.Location;
-            Invalidate();
+            RedrawContent();
+            button_draw.Invalidate();
         }
 
         private void button_draw_MouseDown(object sender, MouseEventArgs e)
@@ -1856,6 +1877,8 @@ namespace WinNcTestApp
         private void button_autoscale_Click(object sender, EventArgs e)
         {
             Autoscale();
+            RedrawContent();
+            button_draw.Invalidate();
         }
 
         private void comboBox_time_s_SelectedIndexChanged(object sender, EventArgs e)
@@ -1908,6 +1931,8 @@ namespace WinNcTestApp
                     LabObjUtilites.Destroy(ref _brush_signal_1);
                     _pen_signal_1 = new Pen(button_color.ForeColor, 1);
                     _brush_signal_1 = new SolidBrush(_pen_signal_1.Color);
+                    RedrawContent();
+                    button_draw.Invalidate();
 
                 }
                 
@@ -1933,6 +1958,8 @@ namespace WinNcTestApp
                     LabObjUtilites.Destroy(ref _brush_signal_2);
                     _pen_signal_2 = new Pen(button_color_2.ForeColor, 1);
                     _brush_signal_2 = new SolidBrush(_pen_signal_2.Color);
+                    RedrawContent();
+                    button_draw.Invalidate();
 
 
                 }
