@@ -333,8 +333,8 @@ namespace WinNcTestApp
 
 		private void richTextBox1_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			// A fresh menu is built on every right-click, attached to the box, then shown at the
-			// click point.
+			// A fresh menu is built on every right-click and attached to the box. It is shown at
+			// the click point only when no menu was attached yet; otherwise the box shows its own.
 			if(e.Button == MouseButtons.Right)
 			{
 				//Создаём контекстное меню
@@ -353,9 +353,11 @@ namespace WinNcTestApp
 				menuItem.Click += new EventHandler(SelectAllAction);
 				menu.MenuItems.Add(menuItem);
 				//"Цепляем" указанное меню к richTextBox
+				bool menuAttached = this.richTextBox1.ContextMenu != null;
 				this.richTextBox1.ContextMenu = menu;
 				//Делаем указанное меню видимым
-				menu.Show(this.richTextBox1, e.Location);
+				if(!menuAttached)
+					menu.Show(this.richTextBox1, e.Location);
 			}
 		}
 
