@@ -408,7 +408,7 @@ namespace WinNcTestApp
                 e.Graphics.RotateTransform(-(float)_rot_angle_grad, System.Drawing.Drawing2D.MatrixOrder.Append);
                 e.Graphics.TranslateTransform(w / 2.0F, h / 2.0F, System.Drawing.Drawing2D.MatrixOrder.Append);
                 // The disc is drawn before the sector and caption so that those paint over it.
-                e.Graphics.DrawImageUnscaled(_driveImage, 0, 0, w, h);
+                e.Graphics.DrawImageUnscaled(image, 0, 0, w, h);
                 e.Graphics.ResetTransform();
 
                 if (_sector_br != null && _fore_br != null && _sector_fill_percent > 0)
