@@ -456,6 +456,7 @@ namespace WinNcTestApp
                         {
                             ColKind kind = (ColKind)this.dataGridView1.Columns[j].Tag;
                             CellData data = GetCellData(kind, drvSensor);
+                            CellData oldData = this._cells[j, i];
                             // The cache is written before the cell is touched, so CellValueNeeded
                             // already returns the new text. Cells that are off screen are skipped
                             // below and read this cache when they scroll into view.
@@ -474,9 +475,10 @@ namespace WinNcTestApp
                                             cell.Style.BackColor = data.cellColor;
                                         }
 
-                                        if ((String)cell.FormattedValue != data.cellText)
+                                        if (oldData == null || oldData.cellText != data.cellText)
                                         {
                                             cell.Value = data.cellText;
+                                            this.dataGridView1.InvalidateCell(cell);
                                         }
                                     }
                                 }
