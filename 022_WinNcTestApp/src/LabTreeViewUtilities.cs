@@ -379,7 +379,7 @@ namespace WinNcTestApp
 			SetTreeNodeText( channel_node, "chan_mcmd_from_drv_err_key", "Мкмд из драйвера (ошибки) " + infoChanData.McmdFromDrvErrCounter.ToString() );
 			SetTreeNodeText( channel_node, "perpro_thread_counter_key", "Циклов потока препроцессора " + infoChanData.PreproThreadCounter.ToString() );
 			SetTreeNodeText( channel_node, "perpro_counter_key", "Циклов препроцессора " + infoChanData.PreproCounter.ToString() );
-			SetTreeNodeText( channel_node, "interpr_thread_counter_key", "Циклов потока интерпретатора " + infoChanData.InterpolatorThreadCounter.ToString() );
+			SetTreeNodeText( channel_node, "interpr_thread_counter_key", "Циклов потока интерпретатора " + infoChanData.InterpretatorThreadCounter.ToString() );
 			SetTreeNodeText( channel_node, "interpr_counter_key", "Циклов интерпретатора " + infoChanData.InterpretatorCounter.ToString() );
 			SetTreeNodeText( channel_node, "trans_thread_counter_key", "Циклов потока транслятора " + infoChanData.TranslatorThreadCounter.ToString() );
 			SetTreeNodeText( channel_node, "trans_counter_key", "Циклов транслятора " + infoChanData.TranslatorCounter.ToString() );
