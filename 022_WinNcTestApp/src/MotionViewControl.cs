@@ -339,6 +339,7 @@ namespace WinNcTestApp
             else if (val == "10") _vel_koeff = 10.0f;
             else if (val == "50") _vel_koeff = 50.0f;
             else if (val == "100") _vel_koeff = 100.0f;
+            this.UpdateControl();
         }
         private void combo_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -393,7 +394,7 @@ namespace WinNcTestApp
             {
                 _rotateState = RotateState.XZ;
             }
-            this.Invalidate();
+            this.UpdateControl();
         }
 
         private void _contextmenuStrip_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
@@ -982,8 +983,14 @@ namespace WinNcTestApp
             // The bitmap is copied under the same mutex that guards redrawing, so a half-drawn
             // image is never shown.
             _dataMutex.WaitOne();
-            e.Graphics.DrawImage(_draw_bmp, 0, 0);
-            _dataMutex.ReleaseMutex();
+            try
+            {
+                e.Graphics.DrawImage(_draw_bmp, 0, 0);
+            }
+            finally
+            {
+                _dataMutex.ReleaseMutex();
+            }
         }
 
 
@@ -1554,7 +1561,7 @@ namespace WinNcTestApp
             {
                 _dataMutex.ReleaseMutex();
             }
-            this.Invalidate();
+            this.UpdateControl();
             return true;
         }
         public virtual bool LoadList(string filename)
@@ -1603,7 +1610,7 @@ namespace WinNcTestApp
             {
                 _dataMutex.ReleaseMutex();
             }
-            this.Invalidate();
+            this.UpdateControl();
             return true;
         }
 
@@ -1789,7 +1796,7 @@ namespace WinNcTestApp
             // The velocity factor steps through the 1-2-5 series. For example, 2 goes to 5 and 5
             // goes to 10.
             _vel_koeff = (float)kVSeries.GetNextValue(_vel_koeff);
-            this.Invalidate();
+            this.UpdateControl();
         }
 
         protected virtual void button_k_vel_minus_Click(object sender, EventArgs e)
@@ -1799,7 +1806,7 @@ namespace WinNcTestApp
             kVSeries.AddItem(2);
             kVSeries.AddItem(5);
             _vel_koeff = (float)kVSeries.GetPrevValue(_vel_koeff);
-            this.Invalidate();
+            this.UpdateControl();
         }
 
         protected virtual void MotionViewControl_MouseDoubleClick(object sender, MouseEventArgs e)
@@ -1808,7 +1815,7 @@ namespace WinNcTestApp
             // other view it returns to XY.
             if (_rotateState == RotateState.XY) _rotateState = RotateState.ZYX;
             else _rotateState = RotateState.XY;
-            this.Invalidate();
+            this.UpdateControl();
         }
 
         protected virtual void checkBox_points_only_CheckedChanged(object sender, EventArgs e)
