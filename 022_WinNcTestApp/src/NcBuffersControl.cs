@@ -174,6 +174,7 @@ namespace WinNcTestApp
             catch
             {
                 _text = "";
+                UnlockGui();
                 return;
             }
             UnlockGui();
