@@ -72,6 +72,45 @@ namespace Tests
         }
 
         [Fact]
+        public void SorterPutsABlockAfterEveryBlockThatFeedsIt()
+        {
+            // IN feeds AND through NOT and then directly, so AND must follow NOT.
+            var viewer = new FBViewerControl(TypeFBDocument.FBV_Project, Components());
+            foreach (var type in new[] { SoftPLCObjectType.OUT, SoftPLCObjectType.AND, SoftPLCObjectType.NOT, SoftPLCObjectType.IN })
+                viewer.AddFbObject(type);
+            var blocks = viewer.ModelHandler.GetListFbBlocks();
+            var output = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.OUT);
+            var and = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.AND);
+            var not = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.NOT);
+            var input = blocks.Single(b => b.Model.TypeObjectPLC == SoftPLCObjectType.IN);
+            viewer.ModelHandler.AddConnection(not.Model.ID, 0, input.Model.ID, 0).InitFracturePoints(1);
+            viewer.ModelHandler.AddConnection(and.Model.ID, 1, not.Model.ID, 0).InitFracturePoints(1);
+            viewer.ModelHandler.AddConnection(and.Model.ID, 0, input.Model.ID, 0).InitFracturePoints(1);
+            viewer.ModelHandler.AddConnection(output.Model.ID, 0, and.Model.ID, 0).InitFracturePoints(1);
+            var sorter = new ModelSorterService();
+            sorter.Init(viewer.ModelHandler);
+            Assert.True(sorter.SortModelObjects().result);
+            Assert.True(input.Model.ZOrder < not.Model.ZOrder);
+            Assert.True(not.Model.ZOrder < and.Model.ZOrder);
+            Assert.True(and.Model.ZOrder < output.Model.ZOrder);
+        }
+
+        [Fact]
+        public void SelectedLinkIsListedOnceAndClearedWithTheDiagram()
+        {
+            var viewer = Diagram(out var input, out var and, out var output);
+            var g = viewer.GraphModelHandler;
+            var link = viewer.ModelHandler.GetListConnections()[0];
+            // selected with its blocks, then clicked, which shows its bend handles
+            g.ChangeSelectStateConnection(link, true, false, true);
+            g.ChangeSelectStateConnection(link, true, true, true);
+            Assert.Single(g.GetListIndexSelectedConnections());
+            viewer.ClearAll();
+            Assert.Empty(g.GetListIndexSelectedConnections());
+            g.DeselectAll();
+        }
+
+        [Fact]
         public void DuplicateIdsAreFoundAndFixed()
         {
             var viewer = Diagram(out var input, out var and, out var output);
