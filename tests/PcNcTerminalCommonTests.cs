@@ -124,6 +124,23 @@ namespace Tests
         }
 
         [Fact]
+        public void PanelButtonsStandSideBySide()
+        {
+            FPanelControl panel = new FPanelControl(4);
+            panel.Size = new Size(400, 64);
+            panel.PerformLayout();
+            for (int i = 0; i < 4; i++)
+                Assert.Equal(i * 100, ((Control)panel.Buttons[i]).Left);
+        }
+
+        [Fact]
+        public void ModuloByAFractionIsADivisionByZero()
+        {
+            double value;
+            Assert.Equal(ExpressionParser.ExprParserErrors.DIVBYZERO, new ExpressionParser().Evaluate("5 % 0.5", out value));
+        }
+
+        [Fact]
         public void ConnectionManagerConnectsToTheKernel()
         {
             InitScreens();
