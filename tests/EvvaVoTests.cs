@@ -36,6 +36,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ChannelSyncVariableKeepsTheReportedValue()
+        {
+            var channel = new AbstractChannel(null, 1);
+            int changes = 0;
+            channel.ChanDblSyncVarChanged += (s, e) => changes++;
+            channel.OnChangeChanDblSyncVar(3, 1.5);
+            channel.OnChangeChanDblSyncVar(3, 1.5);
+            double value = 0;
+            Assert.Equal(ErrorCodes.NoError, channel.GetChanDblSyncVar(3, ref value));
+            Assert.Equal(1.5, value);
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void MachineParametersAreSavedAndLoadedBack()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mch_bin");

@@ -186,6 +186,29 @@ namespace Tests
         }
 
         [Fact]
+        public void JogKeepsAStoppedProgramPaused()
+        {
+            Form1 form = Connected();
+            try
+            {
+                AbstractChannel channel = Client(form).ChanList.GetAt(0);
+                Handler(form, "button_mode_Auto_Click");
+                Assert.True(Until(() => channel.Mode == ChannelModes.Auto));
+                Handler(form, "button_Stop_Click");
+                Assert.True(Until(() => channel.State == ChannelStates.Paused));
+                // The jog switches to JOG without resetting the stopped program.
+                Handler(Field(form, "chanRefControl1"), "button_plus_Click");
+                Assert.True(Until(() => channel.Mode == ChannelModes.Jog));
+                Assert.Equal(ChannelStates.Paused, channel.State);
+            }
+            finally
+            {
+                Handler(form, "button_chan_reset_Click");
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void MotionBlockButtonSetsAndClearsTheBlock()
         {
             Form1 form = Connected();
