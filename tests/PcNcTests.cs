@@ -60,6 +60,20 @@ namespace Tests
         }
 
         [Fact]
+        public void RenumberingAndMixedLineEndsKeepTheText()
+        {
+            using (var form = new Form())
+            {
+                var ed = Open(form);
+                ed.EditText = "G0 X0\r\nG1 X10 (PASS N2)\nM30\r\n";
+                Application.DoEvents();
+                Assert.Equal("G0 X0\nG1 X10 (PASS N2)\nM30", ed.EditText.TrimEnd('\n'));
+                ed.NumerateStrings(new NumerateParameters(10, 10, false, false, true));
+                Assert.Equal("N10 G0 X0\nN20 G1 X10 (PASS N2)\nN30 M30", ed.EditText.TrimEnd('\n'));
+            }
+        }
+
+        [Fact]
         public void ReplaceSelectsThenReplacesTheNextMatch()
         {
             using (var form = new Form())
