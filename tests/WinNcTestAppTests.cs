@@ -678,13 +678,16 @@ namespace Tests
         /// <summary>
         /// Тесты → the cycle-time test on the rising edge of X at 10: a program that takes X over
         /// 10 twice, 2 s apart; the first cycle is found with a microsecond time (the kernel's work
-        /// time) that agrees with its NC-clock time.
+        /// time) that agrees with its NC-clock time. A third rise that stops inside the hysteresis
+        /// band (9.8) on its way up is one more cycle, not two.
         /// </summary>
         [Fact]
         public void CycleTimeTestTimesTheCycleInMicroseconds()
         {
-            // A block every quarter second: X at 0 for 2 s, at 20 for 1 s, at 0 for 1 s, at 20.
+            // A block every quarter second: X at 0 for 2 s, at 20 for 1 s, at 0 for 1 s, at 20 for
+            // 1 s, at 0 for 1 s, at 9.8 for 1 s, at 20.
             string[] lines = Enumerable.Repeat("G0 X0", 8).Concat(Enumerable.Repeat("G0 X20", 4)).Concat(Enumerable.Repeat("G0 X0", 4))
+                .Concat(Enumerable.Repeat("G0 X20", 4)).Concat(Enumerable.Repeat("G0 X0", 4)).Concat(Enumerable.Repeat("G0 X9.8", 4))
                 .Concat(Enumerable.Repeat("G0 X20", 4)).Concat(new[] { "M30" }).ToArray();
             File.WriteAllText(Path.Combine(kernel.NcRoot, "CycleTime.mpf"), string.Join("\r\n", lines));
             Form1 form = Connected();
@@ -705,6 +708,9 @@ namespace Tests
                 ulong mks = (ulong)Field(test, "_cycle_mks");
                 Assert.True(mks > 0, output.Text);
                 Assert.InRange(mks / 1e6 - ((TimeSpan)Field(test, "_cycle_time")).TotalSeconds, -1.1, 1.1);
+                Assert.True(Until(() => client.ChanList.GetAt(0).State != ChannelStates.Run, 15000));
+                Until(() => false, 1500);
+                Assert.Equal(1UL, (ulong)Field(test, "_ev_counter"));
             }
             finally
             {
