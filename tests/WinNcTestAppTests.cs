@@ -750,6 +750,35 @@ namespace Tests
         }
 
         /// <summary>
+        /// Ручное → a handwheel step jogs the channel axis that the handwheel is set to, the last
+        /// one (Z, number 3) too.
+        /// </summary>
+        [Fact]
+        public void HandwheelStepJogsItsAxis()
+        {
+            Form1 form = Connected();
+            AbstractChannel chan = Client(form).ChanList.GetAt(0);
+            uint was = chan.ChannelHandwheels[0].ChanAxNumber;
+            try
+            {
+                ((TabControl)Field(form, "tabControl1")).SelectedTab = (TabPage)Field(form, "tabPage_add_motion");
+                chan.ChannelHandwheels[0].SetChanAxNumber(3);
+                Assert.True(Until(() => chan.ChannelHandwheels[0].ChanAxNumber == 3));
+                AbstractAxis z = chan.AxesList.GetAt(2);
+                double before = z.Position;
+                object refc = Field(form, "chanRefControl1");
+                object lhc = ((LabHandwheelsControl)Field(refc, "labHandwheelsControl1")).ControlsArr[0];
+                refc.GetType().GetMethod("lhc_HandwheelMove", Any).Invoke(refc, new object[] { lhc, new LabHandwheelControl.MoveEventArgs(1) });
+                Assert.True(Until(() => z.Position != before), z.Position.ToString());
+            }
+            finally
+            {
+                chan.ChannelHandwheels[0].SetChanAxNumber(was);
+                form.Close();
+            }
+        }
+
+        /// <summary>
         /// Ручное → the debug program view shows the running program at its current block (the
         /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых».
         /// </summary>
