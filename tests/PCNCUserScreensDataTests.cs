@@ -209,6 +209,8 @@ namespace Tests
                 Assert.Equal("Введены неверные данные", screen.HelpText);
                 values.CancelEdit();
                 DravoTraTests.Type(values, value, 0, "2.5");
+                // A name longer than the field keeps its first 14 whole characters.
+                ((ToolHandlerEdit)Find<PropertyGrid>(screen).SelectedObject).ToolName = "Сверло спиральное";
                 Press(screen, 0);       // Применить
 
                 ToolTableData read = new ToolTableData(reader);
@@ -216,6 +218,7 @@ namespace Tests
                 ToolParam_t tool = new ToolParam_t();
                 Assert.True(read.GetTool(9, ref tool));
                 Assert.Equal(2.5f, tool.cutting_edge[0].lenght1);
+                Assert.Equal("Сверло спираль", tool.ToolName);
             }
             finally
             {
