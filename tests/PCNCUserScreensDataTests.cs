@@ -362,6 +362,9 @@ namespace Tests
                 double depth = 2.5;
                 Assert.Equal(ErrorCodes.NoError, SysVarUtilites.WriteIntPermVar(reader, 5, ref count));
                 Assert.Equal(ErrorCodes.NoError, SysVarUtilites.WriteDblPermVar(reader, 7, ref depth));
+                // A value the grid shows rounded (0.3) stays in the kernel as it was.
+                double sum = 0.1 + 0.2;
+                Assert.Equal(ErrorCodes.NoError, SysVarUtilites.WriteDblPermVar(reader, 9, ref sum));
                 var screen = Open<BaseUserScreen>(screens, "VariablesScreen");
                 DataGridView grid = Find<DataGridView>(screen);
                 // Two header rows, the integers, a header row, the doubles.
@@ -369,6 +372,9 @@ namespace Tests
                 Assert.Equal("42", grid.Rows[2 + 5].Cells["cValue"].Value);
                 Assert.Equal(2.5.ToString(), grid.Rows[doubles + 7].Cells["cValue"].Value);
                 Assert.Equal("0", grid.Rows[doubles + 8].Cells["cValue"].Value);
+                double kept = 0;
+                Assert.Equal(ErrorCodes.NoError, SysVarUtilites.ReadDblPermVar(reader, 9, ref kept));
+                Assert.Equal(0.1 + 0.2, kept);
             }
             finally
             {
