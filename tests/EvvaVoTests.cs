@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using EvvaVo;
 using Xunit;
 
@@ -33,6 +34,21 @@ namespace Tests
         public void TruncatedPacketIsRefused()
         {
             Assert.False(new NcRequest().Deserialize(new byte[4]));
+
+            // A packet shorter than its own size field is refused; one with bytes after it is read.
+            var request = new NcRequest();
+            request.SetObjectType_Channel(1, NcChannelRequestType.ChanMode);
+            Assert.True(request.Serialize(out byte[] packet));
+            Assert.False(new NcRequest().Deserialize(packet.Take(packet.Length - 1).ToArray()));
+            Assert.True(new NcRequest().Deserialize(packet.Concat(new byte[8]).ToArray()));
+        }
+
+        [Fact]
+        public void DirectoryWithAccessFlagsIsCopiedWithItsFiles()
+        {
+            var dir = new FileData("/NC/d", FileTypes.Directory | FileTypes.ReadWrite, 0, DateTime.Now, DateTime.Now, DateTime.Now, 0);
+            dir.ChildFileDataList.Add(new FileData("/NC/d/a.mpf", FileTypes.ReadWrite, 1, DateTime.Now, DateTime.Now, DateTime.Now, 0));
+            Assert.Equal("a.mpf", dir.Clone(null).ChildFileDataList[0].ShortFileName);
         }
 
         [Fact]
