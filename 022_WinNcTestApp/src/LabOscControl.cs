@@ -1835,7 +1835,6 @@ namespace WinNcTestApp
             float delta_y = y - dy_pix;
             _pix_y_shift += delta_y;
             RedrawContent();
-            button_draw.Invalidate();
         }
 
         private void button_draw_MouseUp(object sender, MouseEventArgs e)
@@ -1859,7 +1858,6 @@ namespace WinNcTestApp
 
             _pt_MouseMoveOperaion = e.Location;
             RedrawContent();
-            button_draw.Invalidate();
         }
 
         private void button_draw_MouseDown(object sender, MouseEventArgs e)
@@ -1878,7 +1876,6 @@ namespace WinNcTestApp
         {
             Autoscale();
             RedrawContent();
-            button_draw.Invalidate();
         }
 
         private void comboBox_time_s_SelectedIndexChanged(object sender, EventArgs e)
@@ -1932,7 +1929,6 @@ namespace WinNcTestApp
                     _pen_signal_1 = new Pen(button_color.ForeColor, 1);
                     _brush_signal_1 = new SolidBrush(_pen_signal_1.Color);
                     RedrawContent();
-                    button_draw.Invalidate();
 
                 }
                 
@@ -1959,7 +1955,6 @@ namespace WinNcTestApp
                     _pen_signal_2 = new Pen(button_color_2.ForeColor, 1);
                     _brush_signal_2 = new SolidBrush(_pen_signal_2.Color);
                     RedrawContent();
-                    button_draw.Invalidate();
 
 
                 }
