@@ -936,11 +936,11 @@ namespace WinNcTestApp
 
             LockGui();
 
-            // A new file name replaces the list and stack level together. _filepos is not touched
-            // in this branch; a later call with the same name updates it through the next branch.
+            // A new file name replaces the list, stack level and position together.
             if (_filename != filename)
             {
                 _filename = filename;
+                _filepos = filepos;
                 _linesList = linesList;
                 _stackLevel = stackLevel;
                 _file_changed = true;
