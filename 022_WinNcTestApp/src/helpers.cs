@@ -417,6 +417,12 @@ namespace WinNcTestApp
                 // block returns without freeing the native buffers.
                 Marshal.FreeHGlobal(inBuffer);
 
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
+
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
                 {
@@ -501,6 +507,12 @@ namespace WinNcTestApp
                     ref bytesReturned, IntPtr.Zero);
                 Marshal.FreeHGlobal(inBuffer);
 
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
+
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
                 {
@@ -581,6 +593,12 @@ namespace WinNcTestApp
                     ref bytesReturned, IntPtr.Zero);
                 Marshal.FreeHGlobal(inBuffer);
 
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
+
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
                 {
@@ -658,6 +676,12 @@ namespace WinNcTestApp
                     outBuffer, (uint)buf_size,
                     ref bytesReturned, IntPtr.Zero);
                 Marshal.FreeHGlobal(inBuffer);
+
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
 
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
@@ -737,6 +761,12 @@ namespace WinNcTestApp
                     ref bytesReturned, IntPtr.Zero);
                 Marshal.FreeHGlobal(inBuffer);
 
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
+
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
                 {
@@ -813,6 +843,12 @@ namespace WinNcTestApp
                     outBuffer, (uint)buf_size,
                     ref bytesReturned, IntPtr.Zero);
                 Marshal.FreeHGlobal(inBuffer);
+
+                if (!bRes)
+                {
+                    Marshal.FreeHGlobal(outBuffer);
+                    return ErrorCodes.GenericError;
+                }
 
                 // Разбираем данные
                 if (bRes && (int)bytesReturned == buf_size)
