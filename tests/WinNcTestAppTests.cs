@@ -780,7 +780,7 @@ namespace Tests
 
         /// <summary>
         /// Ручное → the debug program view shows the running program at its current block (the
-        /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых».
+        /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых»; so does the channel tab's view.
         /// </summary>
         [Fact]
         public void DebugProgramViewShowsTheRunsCurrentBlock()
@@ -812,6 +812,13 @@ namespace Tests
                     Assert.True(Until(() => (int)Field(view, "_curLineIndex") == line && grid.Rows.Count == lines.Length), choice);
                     Assert.Equal(lines[line], grid[((DataGridViewColumn)Field(view, "Column_line")).Index, line].Value);
                 }
+
+                // The channel tab's program view, hidden and so left alone by the cycles, shows the
+                // file that it has not shown yet at the same block after one NC pass and one GUI pass.
+                INcControl chanView = (INcControl)Field(form, "chanProgramControl1");
+                chanView.NcDataUpdate();
+                chanView.GuiUpdate();
+                Assert.Equal(line, (int)Field(chanView, "_curLineIndex"));
             }
             finally
             {
