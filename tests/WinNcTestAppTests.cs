@@ -780,7 +780,8 @@ namespace Tests
 
         /// <summary>
         /// Ручное → the debug program view shows the running program at its current block (the
-        /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых»; so does the channel tab's view.
+        /// run held there by the feed stop) for each of «Прп/Трн/Буф/Вых»; so does the channel tab's
+        /// view.
         /// </summary>
         [Fact]
         public void DebugProgramViewShowsTheRunsCurrentBlock()
