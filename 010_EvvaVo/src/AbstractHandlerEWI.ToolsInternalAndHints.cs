@@ -29,10 +29,8 @@ namespace EvvaVo
             text = ewi.StringData;
             hint = ErrorHint.NoActions;
 
-            int ewiNumber_ = ewi.Number;
-
             #region switch
-            switch (ewiNumber_)
+            switch (ewi.Number)
             {
                 #region drive2dev
                 case (int)CommonDriveErrorCodes.Driver: // 2300, "Virtual driver."
@@ -74,10 +72,8 @@ namespace EvvaVo
             text = ewi.StringData;
             hint = ErrorHint.NoActions;
 
-            int ewiNumber_ = ewi.Number;
-
             #region switch
-            switch (ewiNumber_)
+            switch (ewi.Number)
             {
 
                 case (int)CommonEwiNumbers.KernelToolsError:        // 2470
@@ -119,10 +115,8 @@ namespace EvvaVo
             text = ewi.StringData;
             hint = ErrorHint.NoActions;
 
-            int ewiNumber_ = ewi.Number;
-
             #region switch
-            switch (ewiNumber_)
+            switch (ewi.Number)
             {
                 case (int)CommonEwiNumbers.FeedrateMustBeNonzero:       // 2500
                     text = "В микрокоманде задано нулевое значение подачи. Канал переведён в состояние ошибки.";
@@ -161,10 +155,8 @@ namespace EvvaVo
             // that hint unless it overrides it, as the PLC case does.
             hint = ErrorHint.SendMsg | ErrorHint.KernRst;
 
-            int ewiNumber_ = ewi.Number;
-
             #region switch
-            switch (ewiNumber_)
+            switch (ewi.Number)
             {
                 #region Old iso errors
                 case (int)CommonEwiNumbers.IsoErrorCodes_WriteToOutBuffer:              // 100502
@@ -234,7 +226,6 @@ namespace EvvaVo
                 return CommonResources.ResourceManager.GetString("ErrorHint_" + hint.ToString()) + ".";
             string hintDescription = "";
             Type t_ = typeof(ErrorHint);
-            Array arrOfEnums = Enum.GetValues(t_);
 
             // Each nonzero member whose bits are all set in hint adds one sentence followed by ".
             // ", so a multi-flag value such as SendMsg | KernRst yields two sentences and a

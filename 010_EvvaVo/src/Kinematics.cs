@@ -136,8 +136,7 @@ namespace EvvaVo
     {
         public virtual CHANNEL_KINEMATICS CreateChannelKinematicsStruct()
         {
-            CHANNEL_KINEMATICS res = new CHANNEL_KINEMATICS();
-            return res;
+            return new CHANNEL_KINEMATICS();
         }
         public virtual void InitFromChannelKinematicsStruct(CHANNEL_KINEMATICS kin)
         {

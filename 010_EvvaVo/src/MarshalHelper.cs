@@ -324,8 +324,7 @@ namespace EvvaVo
 
 				// The objects are compared by their serialized bytes, not by reference or by field
 				// values.
-				bool res = LabObjUtilites.ArrayEquals(buffer1, buffer2);
-				return res;
+				return LabObjUtilites.ArrayEquals(buffer1, buffer2);
 			} catch {
 				return false;
 			}

@@ -37,8 +37,7 @@ namespace EvvaVo
         public virtual int GetSizeInBytes()
         {
             // because GetType().StructLayoutAttribute.Size returns 1 all the time, the size have to be calculated on your own
-            int size = 12;
-            return size;
+            return 12;
         }
         /// <summary>
         /// Reads pos, vel and torq in that order and moves offset forward by 12, e.g. from 8 to 20.

@@ -175,8 +175,7 @@ namespace EvvaVo
                 ax_zero_shift = server.DriveOperData.drives[ax.DriveIndex].zero_shift * drive_mach_params.GetPosDiscr(true);
             }
 
-            string value = ax_zero_shift.ToString(format);
-            return value;
+            return ax_zero_shift.ToString(format);
         }
  
 		/// <summary>
