@@ -540,7 +540,7 @@ namespace EvvaVo
             str_value = "";
             if (attribute == null)
                 return false;
-            if (attribute.ItemSize == (byte)0)
+            if (attribute.ItemSize == 0)
                 return false;
             if (data == null)
                 return false;

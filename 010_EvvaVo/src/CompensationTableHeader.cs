@@ -24,7 +24,7 @@ namespace EvvaVo
         {
             type = CompensationTableType.COMPENS_TABLE_LSEC;
             ax_num1 = ax_num2 = ax_num3 = 0;
-            active = (byte)0;
+            active = 0;
             ipd_level_correction = 0;
             bidirectional = 0;
             // The array lengths 4, 4, 3, 3, 3 are the counts GetBytes writes; shorter arrays make

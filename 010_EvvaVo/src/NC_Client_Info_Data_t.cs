@@ -47,7 +47,7 @@ namespace EvvaVo
 
         //==============================
         //  флаг занятости
-        protected byte _event_busy = (byte)0;
+        protected byte _event_busy = 0;
         // кол-во подключений клиента 
         protected sbyte _connect_counter = (sbyte)0;
         // кол-во отключений клиента 

@@ -101,7 +101,7 @@ namespace EvvaVo
         /// </summary>
         public int GetSize()
         {
-            if (MKeyData == null || FKeyData == null || SKeyData == null) return (int)0;
+            if (MKeyData == null || FKeyData == null || SKeyData == null) return 0;
 
             return 0
                 + PcNcConstants.MKeyCount * Marshal.SizeOf(MKeyData[0])
