@@ -285,7 +285,7 @@ namespace EvvaVo
           // Rounds the value in axis units to whole discretes. Like the jog setters, the half
           // step subtracted here is 0.5 discrete, so the result is round-half-down.
           // Example: PosDiscr 0.001, value 1.2345 gives Ceiling(1234.5 - 0.5) = 1234.
-          i = (int)Math.Ceiling(value / PosDiscr - (double)(0.5));
+          i = (int)Math.Ceiling(value / PosDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -324,7 +324,7 @@ namespace EvvaVo
           // Same conversion as the left limit: Ceiling(value / PosDiscr - 0.5). With
           // PosDiscr 0.01 and value 5.004 this is Ceiling(500.4 - 0.5) = 500, so values just
           // above a step round down.
-          i = (int)Math.Ceiling(value / PosDiscr - (double)(0.5));
+          i = (int)Math.Ceiling(value / PosDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -406,7 +406,7 @@ namespace EvvaVo
           // Converts with the axis's own discrete, taken from the server axis list rather than
           // from the stored parameters. Example: a.PosDiscr 0.002, value 0.005 gives Ceiling(2.5 -
           // 0.5) = 2 discretes.
-          BacklashCompensDiscr = (int)Math.Ceiling(value / a.PosDiscr - (double)(0.5));
+          BacklashCompensDiscr = (int)Math.Ceiling(value / a.PosDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -531,7 +531,7 @@ namespace EvvaVo
           // Rounds half down to whole discretes: subtracting 0.5 before Ceiling makes 2.5 give 2
           // and 2.6 give 3. A negative input that yields a negative result turns into a large uint
           // in an unchecked cast, or throws and is logged in a checked context.
-          DefaultJogImpValue = (uint)Math.Ceiling(value / PosDiscr - (double)(0.5));
+          DefaultJogImpValue = (uint)Math.Ceiling(value / PosDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -577,7 +577,7 @@ namespace EvvaVo
         {
           // Continuous jog speed is kept in velocity discretes, so it is divided by VelDiscr, not
           // PosDiscr. Example: VelDiscr 0.1, value 12.34 gives Ceiling(123.4 - 0.5) = 123.
-          DefaultJogContValue = (uint)Math.Ceiling(value / VelDiscr - (double)(0.5));
+          DefaultJogContValue = (uint)Math.Ceiling(value / VelDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -623,7 +623,7 @@ namespace EvvaVo
         {
           // Rapid impulse jog is a travel distance, so it uses the position discrete, with the
           // same half-down rounding as the normal impulse jog.
-          DefaultRapidJogImpValue = (uint)Math.Ceiling(value / PosDiscr - (double)(0.5));
+          DefaultRapidJogImpValue = (uint)Math.Ceiling(value / PosDiscr - 0.5);
         }
         catch (Exception ex)
         {
@@ -669,7 +669,7 @@ namespace EvvaVo
         {
           // Rapid continuous jog is a speed, so it uses the velocity discrete, with the same
           // half-down rounding.
-          DefaultRapidJogContValue = (uint)Math.Ceiling(value / VelDiscr - (double)(0.5));
+          DefaultRapidJogContValue = (uint)Math.Ceiling(value / VelDiscr - 0.5);
         }
         catch (Exception ex)
         {
