@@ -122,7 +122,7 @@ namespace EvvaVo
             // Type bits are tested in the order P, A, Y, so an id with more than one of them shows
             // the first found. An id with none shows as S.
             string paramName = "";
-            UInt32 p8p9 = 0;
+            UInt32 mask = 0;
 
             //Type
             if ((id & 0x8000) > 0)
@@ -135,28 +135,28 @@ namespace EvvaVo
                 paramName += "S-";
 
             //Param SET
-            p8p9 = 0x58000;
-            UInt32 paramId = id & ~p8p9;
-            p8p9 = 0xF000;
-            UInt32 paramSet = (paramId & p8p9) >> 12;
+            mask = 0x58000;
+            UInt32 paramId = id & ~mask;
+            mask = 0xF000;
+            UInt32 paramSet = (paramId & mask) >> 12;
             paramName += paramSet.ToString();
             paramName += "-";
 
             //Param. NUM
-            p8p9 = 0xFFF;
-            UInt32 paramNum = paramId & p8p9;
+            mask = 0xFFF;
+            UInt32 paramNum = paramId & mask;
             paramName += paramNum.ToString("D4");
             paramName += ".";
 
             //Element
-            p8p9 = 0xFF0000;
-            UInt32 structElement = (id & p8p9) >> 16;
+            mask = 0xFF0000;
+            UInt32 structElement = (id & mask) >> 16;
             paramName += structElement.ToString();
             paramName += ".";
 
             //Instance
-            p8p9 = 0xFF000000;
-            UInt32 structInstance = (id & p8p9) >> 24;
+            mask = 0xFF000000;
+            UInt32 structInstance = (id & mask) >> 24;
             paramName += structInstance.ToString();
 
             return paramName;
