@@ -66,22 +66,22 @@ namespace EvvaVo
             // example, byte 2 equal to 0x05 yields numbers 16 and 18.
             for (int i = 0; i < 8; i++)
             {
-                byte bbb = byte.Parse(arr_0[1 + i]);
-                if (bbb == 0)
+                byte flags = byte.Parse(arr_0[1 + i]);
+                if (flags == 0)
                     continue;
 
                 byte mask = 0x01;
-                byte ccc = 0;
-                // The loop ends when the mask shifts past bit 7 and wraps to 0 in a byte; ccc
+                byte bitIndex = 0;
+                // The loop ends when the mask shifts past bit 7 and wraps to 0 in a byte; bitIndex
                 // counts the bit position alongside it.
                 for (; mask > 0; mask = (byte)(mask << 1))
                 {
-                    if ((bbb & mask) > 0)
+                    if ((flags & mask) > 0)
                     {
-                        errsIn.Add(i * 8 + ccc);
+                        errsIn.Add(i * 8 + bitIndex);
                     }
 
-                    ccc++;
+                    bitIndex++;
                 }
             }
 
@@ -251,20 +251,20 @@ namespace EvvaVo
             List<int> errsIn = new List<int>();
             for (int i = 0; i < 8; i++)
             {
-                byte bbb = byte.Parse(arr[1 + i]);
-                if (bbb == 0)
+                byte flags = byte.Parse(arr[1 + i]);
+                if (flags == 0)
                     continue;
 
                 byte mask = 0x01;
-                byte ccc = 0;
+                byte bitIndex = 0;
                 for (; mask > 0; mask = (byte)(mask << 1))
                 {
-                    if ((bbb & mask) > 0)
+                    if ((flags & mask) > 0)
                     {
-                        errsIn.Add(i * 8 + ccc);
+                        errsIn.Add(i * 8 + bitIndex);
                     }
 
-                    ccc++;
+                    bitIndex++;
                 }
             }
 
