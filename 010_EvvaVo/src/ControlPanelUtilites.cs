@@ -215,8 +215,7 @@ namespace EvvaVo
             address = GetNcHandwheelAddress(index);
             // The field offset of "value" is taken from the marshalled layout. Renaming that field
             // breaks this call at run time with an ArgumentException, not at compile time.
-            int tmp = Marshal.OffsetOf(typeof(HandwheelData_t), "value").ToInt32();
-            address = address + (uint)tmp;
+            address = address + (uint)Marshal.OffsetOf(typeof(HandwheelData_t), "value").ToInt32();
             return ErrorCodes.NoError;
         }
 
@@ -233,8 +232,7 @@ namespace EvvaVo
                 return ErrorCodes.GenericError;
 
             address = GetNcSelectorAddress(index);
-            int tmp = Marshal.OffsetOf(typeof(SelectorData_t), "value").ToInt32();
-            address = address + (uint)tmp;
+            address = address + (uint)Marshal.OffsetOf(typeof(SelectorData_t), "value").ToInt32();
             return ErrorCodes.NoError;
         }
 
