@@ -116,9 +116,9 @@ namespace EvvaVo
             }
 
             // Bit mask for the index, e.g. index 3 gives 8.
-            byte temp = (byte)Math.Pow(2, index);
+            byte mask = (byte)Math.Pow(2, index);
 
-            if ((inByte & temp) > 0)
+            if ((inByte & mask) > 0)
             {
                 bitVal = true;                
             }
