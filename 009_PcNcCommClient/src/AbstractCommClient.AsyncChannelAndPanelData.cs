@@ -175,7 +175,7 @@ namespace PcNcCommClient
                     // other than GVector and MFunction are read but raise no event.
                     funcType = (ChanFuncTypes)data[offset];
                     offset++;
-                    vectorIndex = (byte)data[offset];
+                    vectorIndex = data[offset];
                     offset++;
                     axIndex = BitConverter.ToInt16(data, offset);
                     offset += 2;
@@ -248,9 +248,9 @@ namespace PcNcCommClient
                     offset += 4;
                     dataListenerId = BitConverter.ToUInt32(data, offset);
                     offset += 4;
-                    textIndex = (byte)data[offset];
+                    textIndex = data[offset];
                     offset++;
-                    imageIndex = (byte)data[offset];
+                    imageIndex = data[offset];
                     offset++;
                     binDataLength = BitConverter.ToUInt32(data, offset);
                     offset += 4;
@@ -643,16 +643,16 @@ namespace PcNcCommClient
         {
             // Layout: 5 single bytes, then a 4-byte keyboard offset, 9 bytes in all. The whole
             // record is read before the client filter.
-            byte textIndex = (byte)data[offset];
+            byte textIndex = data[offset];
             offset++;
 
-            byte clientId = (byte)data[offset];
+            byte clientId = data[offset];
             offset++;
 
-            byte imageIndex = (byte)data[offset];
+            byte imageIndex = data[offset];
             offset++;
 
-            byte groupIndex = (byte)data[offset];
+            byte groupIndex = data[offset];
             offset++;
 
             KeyStateFlags state = (KeyStateFlags)data[offset];
@@ -682,7 +682,7 @@ namespace PcNcCommClient
             ushort text = BitConverter.ToUInt16(data, offset);
             offset += 2;
 
-            byte client = (byte)data[offset];
+            byte client = data[offset];
             offset++;
 
             // The image and selection fields are 4 bytes on the wire and are widened to ulong for
@@ -715,18 +715,18 @@ namespace PcNcCommClient
         // -------------------------------------------------------------------
         protected virtual ErrorCodes UnpackSKeyData(byte[] data, int offset)
         {
-            byte textIndex = (byte)data[offset];
+            byte textIndex = data[offset];
             offset++;
 
-            byte imageIndex = (byte)data[offset];
+            byte imageIndex = data[offset];
             offset++;
 
-            byte groupIndex = (byte)data[offset];
+            byte groupIndex = data[offset];
             offset++;
 
             // This byte is padding in the S key layout and must still be consumed. S keys are not
             // filtered by client.
-            byte dummy = (byte)data[offset];
+            byte dummy = data[offset];
             offset++;
 
             KeyStateFlags state = (KeyStateFlags)data[offset];
@@ -748,9 +748,9 @@ namespace PcNcCommClient
         // -------------------------------------------------------------------
         protected virtual ErrorCodes UnpackInfoStringData(byte[] data, int offset)
         {
-            byte textIndex = (byte)data[offset];
+            byte textIndex = data[offset];
             offset++;
-            byte imageIndex = (byte)data[offset];
+            byte imageIndex = data[offset];
             offset++;
             int version = BitConverter.ToInt32(data, offset);
             offset += 4;
@@ -797,7 +797,7 @@ namespace PcNcCommClient
         // -------------------------------------------------------------------
         protected virtual ErrorCodes UnpackNcSelectorData(byte[] data, int offset)
         {
-            byte index = (byte)data[offset];
+            byte index = data[offset];
             offset++;
 
             ulong img = BitConverter.ToUInt32(data, offset);
@@ -821,7 +821,7 @@ namespace PcNcCommClient
         // -------------------------------------------------------------------
         protected virtual ErrorCodes UnpackNcHandwheelData(byte[] data, int offset)
         {
-            byte index = (byte)data[offset];
+            byte index = data[offset];
             offset++;
 
             int dispPosition = BitConverter.ToInt32(data, offset);

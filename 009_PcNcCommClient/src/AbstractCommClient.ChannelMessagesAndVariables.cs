@@ -672,7 +672,7 @@ namespace PcNcCommClient
                 // expected reply length.
                 transCommand = new TransIpoCommand();
                 UInt32 dataSize = MarshalHelper.SizeOf(transCommand);
-                ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
+                ErrorCodes err = ReceiveNcData(request, dataSize,
                                                     out individualData);
                 if (err != ErrorCodes.NoError)
                 {
@@ -801,7 +801,7 @@ namespace PcNcCommClient
 
                 transCommand = new TransIpoCommand();
                 UInt32 dataSize = MarshalHelper.SizeOf(transCommand);
-                ErrorCodes err = ReceiveNcData(request, (UInt32)dataSize,
+                ErrorCodes err = ReceiveNcData(request, dataSize,
                                                     out individualData);
                 if (err != ErrorCodes.NoError)
                 {

@@ -194,7 +194,7 @@ namespace PcNcCommClient
             byte[] buf = null;
             byte[] data = null;
 
-            int size_needed = ChannelVariable.SizeInBytes + (int)sizeof(uint);
+            int size_needed = ChannelVariable.SizeInBytes + sizeof(uint);
 
             VarName_t varName = null;
             try
@@ -279,7 +279,7 @@ namespace PcNcCommClient
             byte[] buf = null;
             byte[] data = null;
 
-            int size_needed = ChannelVariable.SizeInBytes + (int)sizeof(uint);
+            int size_needed = ChannelVariable.SizeInBytes + sizeof(uint);
 
             VarName_t varName = null;
             try

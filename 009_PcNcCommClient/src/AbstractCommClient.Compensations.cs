@@ -73,7 +73,7 @@ namespace PcNcCommClient
 				// for framing. With a 1000-byte buffer and 12-byte values, 900 / 12 gives 75
 				// values per request.
 				int length = (int)t.header.GetMeasureCount() * CompensationValue.GetSizeInBytes();
-				int transfer_buffer = (int)PcNcConstants.TransmitBufferSize - 100;
+				int transfer_buffer = PcNcConstants.TransmitBufferSize - 100;
 				// With no limit hit, one request fetches the whole table.
 				int actual_read = length / CompensationValue.GetSizeInBytes();
 				if (length > transfer_buffer)
@@ -212,7 +212,7 @@ namespace PcNcCommClient
 				int length = table.measure_data.Length * value_length;
 				// Chunk sizing mirrors the read path: at most the transmit buffer minus 100 bytes
 				// of values per request.
-				int transfer_buffer = (int)PcNcConstants.TransmitBufferSize - 100;
+				int transfer_buffer = PcNcConstants.TransmitBufferSize - 100;
 				int actual_transmit = length;
 				int actual_write = actual_transmit / value_length;
 				if (actual_transmit > transfer_buffer)

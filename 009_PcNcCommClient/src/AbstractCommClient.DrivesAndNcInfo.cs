@@ -58,7 +58,7 @@ namespace PcNcCommClient
                     stream.Write(BitConverter.GetBytes((UInt16)drIndex), 0, sizeof(UInt16));
                     req.MainType.serverRequest.transferredToNcDataSize += sizeof(UInt16);
                     //позиция реперы
-                    stream.Write(BitConverter.GetBytes((Int32)drPos), 0, sizeof(Int32));
+                    stream.Write(BitConverter.GetBytes(drPos), 0, sizeof(Int32));
                     // Int32 and UInt32 are both 4 bytes, so the running size stays 6 for the
                     // 2-byte index plus the position.
                     req.MainType.serverRequest.transferredToNcDataSize += sizeof(UInt32);

@@ -1412,7 +1412,7 @@ namespace PcNcCommClient
                     return result;
                 }
                 dataOffset += sizeof(Int32);
-                data = (UInt64)BitConverter.ToUInt64(response, dataOffset);
+                data = BitConverter.ToUInt64(response, dataOffset);
             }
             catch (Exception ex)
             {

@@ -409,7 +409,7 @@ namespace PcNcCommClient
                     // The whole string is encoded, but only the first textLen bytes are written,
                     // which keeps the payload within the limit above.
                     stream.Write(Encoding.ASCII.GetBytes(text), 0, (int)textLen);
-                    request.MainType.serverRequest.transferredToNcDataSize += (uint)textLen;
+                    request.MainType.serverRequest.transferredToNcDataSize += textLen;
                     request.MainType.serverRequest.transferredToNcData = stream.ToArray();
                 }
                 if (!request.Serialize(out send_buf))

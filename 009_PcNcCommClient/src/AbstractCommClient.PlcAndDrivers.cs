@@ -226,7 +226,7 @@ namespace PcNcCommClient
                     ms.Write(BitConverter.GetBytes(count), 0, 4);
                     req.MainType.plcRequest.transferredToNcDataSize += 4;
                     ms.Write(data, 0, (int)count);
-                    req.MainType.plcRequest.transferredToNcDataSize += (uint)count;
+                    req.MainType.plcRequest.transferredToNcDataSize += count;
 
                     req.MainType.plcRequest.transferredToNcData = ms.ToArray();
                 }

@@ -816,7 +816,7 @@ namespace PcNcCommClient
 					{
 						// The length is read again on every pass once 4 bytes are in, so the
 						// target is fixed before any payload byte is counted.
-						wait_data_length = (uint)BitConverter.ToUInt32(buf, 0);
+						wait_data_length = BitConverter.ToUInt32(buf, 0);
 						int local_data_length = (int)wait_data_length - sizeof(uint);
 						// A reply larger than the buffer the caller passed in, or larger than the
 						// transmit buffer, is refused before anything is copied, so Array.Copy
