@@ -209,8 +209,7 @@ namespace GraphPlotter {
 
 			/* To get the fractional portion of a real 
 			 * number, subtract the integral portion from value.*/
-			float fractional = (float)(value - integral);
-			return fractional;
+			return (float)(value - integral);
 		}
 		#endregion
 	}

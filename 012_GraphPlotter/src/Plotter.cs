@@ -226,7 +226,7 @@ namespace GraphPlotter
             if (dataManager.CountGraphics <= idGraphic || lastPoint <= 1 || lastPoint < firstPoint)
                 return DrawAction.None;
 
-            GraphData graphData = (GraphData)dataManager.GetGraphic(idGraphic);
+            GraphData graphData = dataManager.GetGraphic(idGraphic);
 
             return AddGraphicPoints(graphData, firstPoint, lastPoint);
         }
@@ -283,7 +283,7 @@ namespace GraphPlotter
                     if (plotterSettings.GetGraphSettings(graphData.IndexGraphic).GraphicType == GraphicType.Column)
                         pointBefore = new PointData(point.Values[vIndex], 0);
                     else
-                        pointBefore = (PointData)graphData.GetPointFromStorage(it - 1);
+                        pointBefore = graphData.GetPointFromStorage(it - 1);
 
                     if (pointBefore.Values == null || pointBefore.Values.Length == 0 || pointBefore.Values.Length <= vIndex || pointBefore.Values.Length <= vHIndex)
                         break;
@@ -371,8 +371,8 @@ namespace GraphPlotter
             var vHIndex = plotterSettings.VerticalAxisIndex;
             var percent = 20.0f;
             // Horizontal axis
-            var xmax = (float)maxValues[vIndex];
-            var xmin = (float)minValues[vIndex];
+            var xmax = maxValues[vIndex];
+            var xmin = minValues[vIndex];
             var xd = xmax - xmin;
             // The offset is 20% of the data span, cut to whole units. For a span of 50 this gives
             // 10, so 60 units must fit.
@@ -386,8 +386,8 @@ namespace GraphPlotter
                 xscale = getScaleForShowCountPoints(DirectionAxis.Horizontal, visibleHValues);
             }
             // Vertical axis
-            var ymax = (float)maxValues[vHIndex];
-            var ymin = (float)minValues[vHIndex];
+            var ymax = maxValues[vHIndex];
+            var ymin = minValues[vHIndex];
             var yd = ymax - ymin;
             int yoffset = (int)(yd * (percent / 100.0f));
             float yscale = 0;
@@ -437,11 +437,11 @@ namespace GraphPlotter
             // После вызова предыдущей функции будут автоматически обновлены максимальные и минимальные значения 
             // видимых координат, исходя из которых можно получить смещение центра чтобы траектория была посередине
 
-            xmax = (float)maxValues[vIndex];
-            xmin = (float)minValues[vIndex];
+            xmax = maxValues[vIndex];
+            xmin = minValues[vIndex];
 
-            ymax = (float)maxValues[vHIndex];
-            ymin = (float)minValues[vHIndex];
+            ymax = maxValues[vHIndex];
+            ymin = minValues[vHIndex];
 
             var horRange = drawingPlane.MaxValueX - drawingPlane.MinValueX;
             var trjHorRange = xmax - xmin;
@@ -534,7 +534,7 @@ namespace GraphPlotter
             var vHIndex = plotterSettings.VerticalAxisIndex;
             for (int indexGraphic = 0; indexGraphic < dataManager.CountGraphics; indexGraphic++)
             {
-                graphData = (GraphData)dataManager.GetGraphic(indexGraphic);
+                graphData = dataManager.GetGraphic(indexGraphic);
                 if (!plotterSettings.GetGraphSettings(indexGraphic).Active || graphData.CountVisiblePoints == 0)
                     continue;
                 // The window holds the newest CountVisiblePoints points. It is clamped at 0 when
@@ -546,7 +546,7 @@ namespace GraphPlotter
                     firstPointNum = 0;
                 for (int position = firstPointNum; position < toPos; position++)
                 {
-                    PointData pointData = (PointData)graphData.GetPointFromStorage(position);
+                    PointData pointData = graphData.GetPointFromStorage(position);
 
                     float valueX = 0;
                     float valueY = 0;
@@ -827,19 +827,19 @@ namespace GraphPlotter
                     continue;
                 if (facticPositionInGraphic)
                 {
-                    curPointData = (PointData)graphData.GetPointFromStorage(i);
+                    curPointData = graphData.GetPointFromStorage(i);
                     if (graphSettings.GraphicType == GraphicType.Column && curPointData.Values != null)
                         pointData = new PointData(curPointData.Values[0], 0);
                     else
-                        pointData = (PointData)graphData.GetPointFromStorage(i - 1);
+                        pointData = graphData.GetPointFromStorage(i - 1);
                 }
                 else
                 {
-                    curPointData = (PointData)graphData.GetVisiblePointFromStorage(i);
+                    curPointData = graphData.GetVisiblePointFromStorage(i);
                     if (graphSettings.GraphicType == GraphicType.Column && curPointData.Values != null)
                         pointData = new PointData(curPointData.Values[0], 0);
                     else
-                        pointData = (PointData)graphData.GetVisiblePointFromStorage(i - 1);
+                        pointData = graphData.GetVisiblePointFromStorage(i - 1);
                 }
 
                 if (pointData.Values == null || curPointData.Values == null || vIndex >= pointData.Values.Length || vHIndex >= pointData.Values.Length || vIndex >= curPointData.Values.Length || vHIndex >= curPointData.Values.Length)
@@ -880,16 +880,14 @@ namespace GraphPlotter
         /// <returns>Zoom value</returns>
         public float getScaleForShowCountPoints(DirectionAxis directionAxis, int countPoints)
 		{
-			var intDirectionAxis = (int)directionAxis;
 			int countPixels = 0;
-			if (intDirectionAxis == (int)DirectionAxis.Horizontal)
+			if (directionAxis == DirectionAxis.Horizontal)
 				countPixels = drawingPlane.DrawRect.Width;
 			else if (directionAxis == DirectionAxis.Vertical)
 				countPixels = drawingPlane.DrawRect.Height;
 			else
 				return 0;
-			var zoom = countPixels * 100 / countPoints;
-			return zoom;
+			return countPixels * 100 / countPoints;
 		}
 	}
 }

@@ -210,7 +210,7 @@ namespace GraphPlotter
                 // The integer part of the axis offset is subtracted so the labels show values
                 // without the shift. Each label then adds the step from stepValueAxis, which is
                 // assumed to match 50 pixels at the current scale.
-                double startValueVertical = drawingPlane.MinValueY - drawingPlane.AxisOffsetVisualizationInt[(int)plotterSettings.VerticalAxisIndex];
+                double startValueVertical = drawingPlane.MinValueY - drawingPlane.AxisOffsetVisualizationInt[plotterSettings.VerticalAxisIndex];
 
                 //Вертикальная ось значений
                 foreach (int vertCoordinate in vertCoordinates)
@@ -226,7 +226,7 @@ namespace GraphPlotter
                     startValueVertical += stepValueVertical;
                 }
 
-                double startValueHorizontal = drawingPlane.MinValueX - drawingPlane.AxisOffsetVisualizationInt[(int)plotterSettings.HorizontalAxisIndex];
+                double startValueHorizontal = drawingPlane.MinValueX - drawingPlane.AxisOffsetVisualizationInt[plotterSettings.HorizontalAxisIndex];
 
                 //Горизонтальная ось значений
                 foreach (int horizCoordinate in horizCoordinates)
