@@ -301,16 +301,16 @@ namespace GraphPlotter
             int ha = plotterSettings.HorizontalAxisIndex;
             int va = plotterSettings.VerticalAxisIndex;
 
-            int pon1X = pointsOffset[inActiveGraphAreaNum].X;
-            int por1Y = pointsOffset[inActiveGraphAreaNum].Y;
+            int bufferOriginX = pointsOffset[inActiveGraphAreaNum].X;
+            int bufferOriginY = pointsOffset[inActiveGraphAreaNum].Y;
 
             // The returned pixel is in control coordinates, so the buffer's origin is subtracted
             // to land on its bitmap.
-            int p1X = GraphPlotterCommon.GetCoordinateFromValue(point1.Values[ha] * plotterSettings.AdditionalFactor, DirectionAxis.Horizontal, scale, offset, plotterSettings, drawingPlane, plotterScale) - pon1X;
-            int p1Y = GraphPlotterCommon.GetCoordinateFromValue(point1.Values[va] * plotterSettings.AdditionalFactor, DirectionAxis.Vertical, scale, offset, plotterSettings, drawingPlane, plotterScale) - por1Y;
+            int p1X = GraphPlotterCommon.GetCoordinateFromValue(point1.Values[ha] * plotterSettings.AdditionalFactor, DirectionAxis.Horizontal, scale, offset, plotterSettings, drawingPlane, plotterScale) - bufferOriginX;
+            int p1Y = GraphPlotterCommon.GetCoordinateFromValue(point1.Values[va] * plotterSettings.AdditionalFactor, DirectionAxis.Vertical, scale, offset, plotterSettings, drawingPlane, plotterScale) - bufferOriginY;
 
-            int p2X = GraphPlotterCommon.GetCoordinateFromValue(point2.Values[ha] * plotterSettings.AdditionalFactor, DirectionAxis.Horizontal, scale, offset, plotterSettings, drawingPlane, plotterScale) - pon1X;
-            int p2Y = GraphPlotterCommon.GetCoordinateFromValue(point2.Values[va] * plotterSettings.AdditionalFactor, DirectionAxis.Vertical, scale, offset, plotterSettings, drawingPlane, plotterScale) - por1Y;
+            int p2X = GraphPlotterCommon.GetCoordinateFromValue(point2.Values[ha] * plotterSettings.AdditionalFactor, DirectionAxis.Horizontal, scale, offset, plotterSettings, drawingPlane, plotterScale) - bufferOriginX;
+            int p2Y = GraphPlotterCommon.GetCoordinateFromValue(point2.Values[va] * plotterSettings.AdditionalFactor, DirectionAxis.Vertical, scale, offset, plotterSettings, drawingPlane, plotterScale) - bufferOriginY;
 
             Graphs[inActiveGraphAreaNum].DrawLine(pen, p1X, p1Y, p2X, p2Y);
 
