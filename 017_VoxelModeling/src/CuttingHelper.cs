@@ -1369,7 +1369,7 @@ namespace VoxelModeling
 			}
 			// Tiny horizontal components are cleared so that vertical moves take the plunge
 			// branches.
-			if (Math.Sqrt(tp.dpos.X * tp.dpos.X + tp.dpos.Y * tp.dpos.Y) < 1e-6f)
+			if (Math.Sqrt(tp.dpos.X * tp.dpos.X + tp.dpos.Y * tp.dpos.Y) < epsilon)
 			{
 				tp.dpos.X = 0;
 				tp.dpos.Y = 0;
