@@ -925,7 +925,7 @@ namespace FBEditor
 					PerformanceCounter pc = new PerformanceCounter(@"Process", @"Working Set - Private", processName);
 					// RawValue is in bytes, divided by 1.024e6: for example 52,428,800 bytes shows
 					// as "51.2 MB".
-					double d = (double)(pc.RawValue) / (double)1.024e6;
+					double d = pc.RawValue / 1.024e6;
 					toolStripStatusLabelMemory.Text = d.ToString(@"#.#") + @" MB";
 				}
 				catch (Exception ex)

@@ -1422,7 +1422,7 @@ namespace FBViewer
                                             XmlNode nodeChild = subXmlRootNode.ChildNodes[j];
                                             SoftPLCObjectGraph plcObjectGraph =
                                                 CreatePlcObjectFromXmlNode(nodeChild);
-                                            if ((int)plcObjectGraph.ModelPlcObject.TypeObjectPLC == (int)SoftPLCObjectType.USER_BLOCK)
+                                            if (plcObjectGraph.ModelPlcObject.TypeObjectPLC == SoftPLCObjectType.USER_BLOCK)
                                             { 
                                                 AddFbObject(plcObjectGraph, false);
                                             }
