@@ -158,9 +158,8 @@ namespace FBEditor
                     {
                         foreach (SoftPLCObjectType objTp in Enum.GetValues(typeof(SoftPLCObjectType)))
                         {
-                            // These types are never offered in the menu, including the three
-                            // listed by number.
-                            if (objTp == SoftPLCObjectType.EMPTY || objTp == SoftPLCObjectType.CONNECT || (int)objTp == 1000 || (int)objTp == 1100 || (int)objTp == 1200)
+                            // These types are never offered in the menu.
+                            if (objTp == SoftPLCObjectType.EMPTY || objTp == SoftPLCObjectType.CONNECT || objTp == SoftPLCObjectType.USER_BLOCK || objTp == SoftPLCObjectType.USER_BLOCK_LIBRARY || objTp == SoftPLCObjectType.REGION)
                                 continue;
                             // A new standard block is built for each type on every rebuild, only
                             // to read which group it belongs to.

@@ -957,9 +957,9 @@ namespace FBEditor
 			if (plcKernelHandler.ClientNc == null || ((ISimpleNcFunctions)plcKernelHandler.ClientNc).ConnectState != ConnectStates.Connected)
 				return;
 
-			// The state is read only when AllowUpdateStateModel is set. Otherwise the initial 0 is
-			// what is compared with RUN below.
-			SoftPlcStates SoftPlcStates = 0;
+			// The state is read only when AllowUpdateStateModel is set. Otherwise the initial
+			// SOFT_PLC_UNK_C is what is compared with RUN below.
+			SoftPlcStates SoftPlcStates = SoftPlcStates.SOFT_PLC_UNK_C;
 			if (plcKernelHandler.AllowUpdateStateModel)
 			{
 				toolStripStatusLabelInfo.Text = plcKernelHandler.GetInfoText(out SoftPlcStates);
