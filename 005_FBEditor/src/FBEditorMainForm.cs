@@ -264,8 +264,8 @@ namespace FBEditor
         {                        
         }
 
-        private bool updateMem1 = true;
-        private bool updateMem2 = true;
+        private bool updateWorkingSetMemory = true;
+        private bool updatePagedMemory = true;
 
         /// <summary>
         /// Builds the form in a fixed order. Fields used by the designer code are created before

@@ -918,7 +918,7 @@ namespace FBEditor
 		void OnTimerUpdateInfoTick(object sender, EventArgs e)
 		{
 			//   выводим занимаемую память:
-			if (updateMem1)
+			if (updateWorkingSetMemory)
 			{
 				try
 				{
@@ -934,10 +934,10 @@ namespace FBEditor
 					toolStripStatusLabelMemory.Text = @"-";
 					// After the first failure this reading is switched off for the rest of the
 					// session, so the warning is logged once.
-					updateMem1 = false;
+					updateWorkingSetMemory = false;
 				}
 			}
-			if (updateMem2)
+			if (updatePagedMemory)
 			{
 				try
 				{
@@ -950,7 +950,7 @@ namespace FBEditor
 					plcLogger.AddLogMessage(PlcMsgSender.App, PlcMsgType.Warning, "Обновление памяти PagedMemorySize64", ex.Message, ex.Message, false);
 					toolStripStatusLabelMemory.Text += @" | -";
 					// Likewise disabled after its first failure.
-					updateMem2 = false;
+					updatePagedMemory = false;
 				}
 			}
 			//   проверяем подключение к ядру, если подключены, обновляем данные в таблице
