@@ -345,8 +345,7 @@ namespace FBComponents
                 }
                 // Converting decimal to an integer type rounds to even. Example: 2.5 gives 2 and
                 // 3.5 gives 4.
-                object res = Convert.ChangeType(d, context.PropertyDescriptor.PropertyType);
-                return res;
+                return Convert.ChangeType(d, context.PropertyDescriptor.PropertyType);
             }
             catch(Exception e)
             {

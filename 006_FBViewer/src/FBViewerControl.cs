@@ -2565,8 +2565,7 @@ namespace FBViewer
         private List<UserBlockGraphFull> getNeedUserBlocks()
         {
             HashSet<UInt64> systemIDsUserBlocks = componentsManager.GetAllSytemIDsFromListUserBlocksID(ModelHandler.ListUserBlocksIDs);
-            List<UserBlockGraphFull> userBlocks = componentsManager.GetListBaseUserBlocks(systemIDsUserBlocks);
-            return userBlocks;
+            return componentsManager.GetListBaseUserBlocks(systemIDsUserBlocks);
         } 
 
         private ManipulationType SelectionType
