@@ -168,9 +168,9 @@ namespace DravoTra
                     ((DataGridViewComboBoxCell)(row.Cells["Kind_Column"])).Items.AddRange(
                         new object[]
                         {
-                            ((CursorKind)CursorKind.SignalPoints).ToString(),
-                            ((CursorKind)CursorKind.TimePoints).ToString(),
-                            ((CursorKind)CursorKind.None).ToString(),
+                            CursorKind.SignalPoints.ToString(),
+                            CursorKind.TimePoints.ToString(),
+                            CursorKind.None.ToString(),
                         }
                     );
 

@@ -569,32 +569,32 @@ namespace DravoTra
           // Settings are optional. Each attribute that is absent keeps the default (radius 100 mm)
           // or the current check box state. The check boxes are changed immediately, even if
           // parsing points fails later.
-          data_str = XmlUtils.GetAttributeValue(el, "radius_mm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "radius_mm");
           if (!string.IsNullOrEmpty(data_str))
           {
             radius_mm = double.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm");
           if (!string.IsNullOrEmpty(data_str))
           {
             lim_mkm = uint.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_circle") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_circle");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_ref_circle.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_cmd") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_cmd");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_cmd.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_lim") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_lim");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_lim.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_legend") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_legend");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_legend.Checked = Boolean.Parse(data_str);
@@ -611,20 +611,20 @@ namespace DravoTra
             foreach (XmlNode item in el.ChildNodes)
             {
               CircleXyPoint pt = new CircleXyPoint();
-              data_str = XmlUtils.GetAttributeValue(item, "x_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cmd");
               pt.x_cmd = double.Parse(data_str);
-              data_str = XmlUtils.GetAttributeValue(item, "x_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cur");
               pt.x_cur = double.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "y_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cmd");
               pt.y_cmd = double.Parse(data_str);
-              data_str = XmlUtils.GetAttributeValue(item, "y_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cur");
               pt.y_cur = double.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "time_mks") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "time_mks");
               pt.time_mks = uint.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "dir") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "dir");
               // dir is stored as the enum member name, as written by pt.dir.ToString(), so
               // renaming enum members breaks reading older files.
               pt.dir = (CircleXyPoint.Direction)(Enum.Parse(typeof(CircleXyPoint.Direction), data_str));
@@ -1478,34 +1478,34 @@ namespace DravoTra
         XmlElement el = XmlUtils.FindChildElement(root_element, "Settings");
         if (el != null)
         {
-          data_str = XmlUtils.GetAttributeValue(el, "radius_mm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "radius_mm");
           if (!string.IsNullOrEmpty(data_str))
           {
             radius_mm = double.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "lim_mkm");
           if (!string.IsNullOrEmpty(data_str))
           {
             // The parsed value is discarded, so the background never changes the zoom limit. A
             // malformed value still throws and fails the read.
             uint.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_circle") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_circle");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_ref_circle.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_cmd") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_cmd");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_cmd.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_lim") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_lim");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_lim.Checked = Boolean.Parse(data_str);
           }
-          data_str = XmlUtils.GetAttributeValue(el, "show_legend") as string;
+          data_str = XmlUtils.GetAttributeValue(el, "show_legend");
           if (!string.IsNullOrEmpty(data_str))
           {
             this.checkBox_legend.Checked = Boolean.Parse(data_str);
@@ -1519,20 +1519,20 @@ namespace DravoTra
             foreach (XmlNode item in el.ChildNodes)
             {
               CircleXyPoint pt = new CircleXyPoint();
-              data_str = XmlUtils.GetAttributeValue(item, "x_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cmd");
               pt.x_cmd = double.Parse(data_str);
-              data_str = XmlUtils.GetAttributeValue(item, "x_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "x_cur");
               pt.x_cur = double.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "y_cmd") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cmd");
               pt.y_cmd = double.Parse(data_str);
-              data_str = XmlUtils.GetAttributeValue(item, "y_cur") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "y_cur");
               pt.y_cur = double.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "time_mks") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "time_mks");
               pt.time_mks = uint.Parse(data_str);
 
-              data_str = XmlUtils.GetAttributeValue(item, "dir") as string;
+              data_str = XmlUtils.GetAttributeValue(item, "dir");
               pt.dir = (CircleXyPoint.Direction)(Enum.Parse(typeof(CircleXyPoint.Direction), data_str));
 
               xyPointsList.Add(pt);

@@ -938,23 +938,23 @@ namespace DravoTra
 
                         // cur X
                         string str = "";
-                        str = XmlUtils.GetAttributeValue(point, "cur_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posX");
                         // Numbers are parsed and written with the current culture, so a file saved
                         // under one decimal separator may not load under another.
                         p.x_cur = Double.Parse(str);
                         // cur Y
-                        str = XmlUtils.GetAttributeValue(point, "cur_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cur_posY");
                         p.y_cur = Double.Parse(str);
                         
                         // cmd X
-                        str = XmlUtils.GetAttributeValue(point, "cmd_posX") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posX");
                         p.x_cmd = Double.Parse(str);
                         // cmd Y
-                        str = XmlUtils.GetAttributeValue(point, "cmd_posY") as string;
+                        str = XmlUtils.GetAttributeValue(point, "cmd_posY");
                         p.y_cmd = Double.Parse(str);
                         
                         // время
-                        str = XmlUtils.GetAttributeValue(point, "Mks") as string;
+                        str = XmlUtils.GetAttributeValue(point, "Mks");
                         // Timestamps must fit in UInt32; otherwise parsing throws and loading
                         // stops at that point.
                         p.time_mks = UInt32.Parse(str);

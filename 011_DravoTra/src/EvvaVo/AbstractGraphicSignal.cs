@@ -436,7 +436,7 @@ namespace EvvaVo
             catch (Exception ex)
             {
                 Logger.LogException(ex);
-                value_shift = (float)center_iy;
+                value_shift = center_iy;
             }
         }
     }

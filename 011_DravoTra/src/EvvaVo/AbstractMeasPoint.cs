@@ -330,7 +330,7 @@ namespace EvvaVo
                         data = (UInt32)double_data;
                         break;
                     case DiagUserDataType.Double:
-                        data = (double)double_data;
+                        data = double_data;
                         break;
                     case DiagUserDataType.Enum:
                         data = (UInt32)double_data;

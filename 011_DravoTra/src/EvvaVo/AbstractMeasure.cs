@@ -1763,7 +1763,7 @@ namespace EvvaVo
 
             // Enum and flag fields are stored as int32 so that they share the same axis point path
             // as numeric values.
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_status, SignalType.DrStatus);
+            result = AddAxisPoint(point_data, point_data.ax_data.drive_status, SignalType.DrStatus);
             if (result != ErrorCodes.NoError)
                 return result;
 
@@ -1775,15 +1775,15 @@ namespace EvvaVo
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.curSwitchStateFlags, SignalType.DrSwitchFlags);
+            result = AddAxisPoint(point_data, point_data.ax_data.curSwitchStateFlags, SignalType.DrSwitchFlags);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.drive_cmd_mode, SignalType.DrCmdMode);
+            result = AddAxisPoint(point_data, point_data.ax_data.drive_cmd_mode, SignalType.DrCmdMode);
             if (result != ErrorCodes.NoError)
                 return result;
 
-            result = AddAxisPoint(point_data, (int)point_data.ax_data.ax_mot_state, SignalType.AxState);
+            result = AddAxisPoint(point_data, point_data.ax_data.ax_mot_state, SignalType.AxState);
             if (result != ErrorCodes.NoError)
                 return result;
 

@@ -1218,7 +1218,7 @@ namespace EvvaVo
                     s = PcNcFormatUtilities.ConvertDoubleToString(tick_count / 1000000.0f, 12, ",", " ") + " сек";
                 }
 
-                gr.DrawString((string)s, _coords_font, _coords_brush, 
+                gr.DrawString(s, _coords_font, _coords_brush, 
                     pix_x, (float)measureData.y_CoordScale-(_coords_font.Height+2));
 
                 // Теперь дополнительная с учетом смещения главного времени
@@ -1405,7 +1405,7 @@ namespace EvvaVo
                     }
                 }
 
-                gr.DrawString((string)s, _coords_font, cursor.Signal.Pen.Brush, cursorPos, 0);
+                gr.DrawString(s, _coords_font, cursor.Signal.Pen.Brush, cursorPos, 0);
             }
             catch (Exception e)
             {
@@ -1477,7 +1477,7 @@ namespace EvvaVo
                 s += signal.meas_signal.GetVisibleValueForDblValue(x_tm_beg);
                 s += ")";
 
-                gr.DrawString((string)s, _coords_font, _coords_brush, (float)measureData.pix_left, y);
+                gr.DrawString(s, _coords_font, _coords_brush, (float)measureData.pix_left, y);
 
                 x_tm_beg += dt_for_screen;
             }

@@ -1788,7 +1788,7 @@ namespace EvvaVo
             byte[] data = new byte[rawMeasInfo.cur_meas_size];
             ErrorCodes ec = ErrorCodes.NoError;
 
-            Int32 iReadBufferSize = (Int32)PcNcConstants.FileBufferSize;
+            Int32 iReadBufferSize = PcNcConstants.FileBufferSize;
             // The block count is rounded up, so the last block reads only the remainder.
             Int32 iBlocks = (Int32)Math.Ceiling((double)rawMeasInfo.cur_meas_size / iReadBufferSize);
             int cur_pos = 0;
@@ -1818,7 +1818,7 @@ namespace EvvaVo
                         server.UpdateSessionState(sesId, (UInt32)iBlocks, (UInt32)iBlock);
                     }
 
-                    inc_size = (Int32)iReadBufferSize;
+                    inc_size = iReadBufferSize;
                     if ((Int32)rawMeasInfo.cur_meas_size - cur_pos < iReadBufferSize)
                     {
                         inc_size = (Int32)rawMeasInfo.cur_meas_size - cur_pos;
