@@ -1347,7 +1347,7 @@ namespace PCNCUserScreens
         /// </summary>
         private void LoadFile(EvvaVo.FileData file)
         {
-            this._ScreenManager.ActiveChannel.ExecuteCommand(EvvaVo.ChannelCommandTypes.LoadNcFile, ((EvvaVo.NcFileInfo)file).FileName);
+            this._ScreenManager.ActiveChannel.ExecuteCommand(EvvaVo.ChannelCommandTypes.LoadNcFile, file.FileName);
         }
 
         public void ReceiveFile(EvvaVo.FileData file)

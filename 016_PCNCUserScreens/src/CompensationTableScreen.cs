@@ -382,7 +382,7 @@ namespace PCNCUserScreens
 
 					// Position of point i is start + i * increment on the first axis only; with
 					// start 0 and increment 10, row 3 shows 30.
-					dataRow.Cells["valuePosition"].Value = (double)(curTable.header.start_point[0] + i * curTable.header.increment[0]);
+					dataRow.Cells["valuePosition"].Value = curTable.header.start_point[0] + i * curTable.header.increment[0];
 					dataRow.Cells["valueValue1"].Value = curTable.measure_data[i].v1;
 					dataRow.Cells["valueValue2"].Value = curTable.measure_data[i].v2;
 				}

@@ -391,7 +391,7 @@ namespace PCNCUserScreens
 
         private void LoadFile(FileData file)
         {
-            _ScreenManager.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, (object)((NcFileInfo)file).FileName);
+            _ScreenManager.ActiveChannel.ExecuteCommand(ChannelCommandTypes.LoadNcFile, file.FileName);
         }
 
         public void ReceiveFile(FileData file)
