@@ -976,8 +976,7 @@ namespace DravoTra
     {
       // The paint area is everything right of the button column, so its left edge equals
       // _btn_width.
-      Rectangle rc = new Rectangle(this._btn_width, 0, this.ClientSize.Width - this._btn_width, this.ClientSize.Height);
-      return rc;
+      return new Rectangle(this._btn_width, 0, this.ClientSize.Width - this._btn_width, this.ClientSize.Height);
     }// protected virtual Rectangle GetPaintRectangle()
     // пересчет коэффициентов для вывода на экран
     protected virtual void RecalcKoeff()
