@@ -101,7 +101,7 @@ namespace PCNCUserScreens
                 return 0;
 
             var totalRowsCount = 0;
-            var headersCount = 4;
+            var headersCount = _NumberOfHeaders;
             var permDoubleCount = PcNcConstants.PERM_INT_VARS_COUNT_C;
             var permIntCount = PcNcConstants.PERM_DBL_VARS_COUNT_C;
             var chansCount = _Server.ChanList.GetCount();
