@@ -102,8 +102,8 @@ namespace PCNCUserScreens
 
             var totalRowsCount = 0;
             var headersCount = _NumberOfHeaders;
-            var permDoubleCount = PcNcConstants.PERM_INT_VARS_COUNT_C;
-            var permIntCount = PcNcConstants.PERM_DBL_VARS_COUNT_C;
+            var permIntCount = PcNcConstants.PERM_INT_VARS_COUNT_C;
+            var permDoubleCount = PcNcConstants.PERM_DBL_VARS_COUNT_C;
             var chansCount = _Server.ChanList.GetCount();
 
             // Four header rows (two group headers plus the integer and double subheaders) and one
