@@ -1022,9 +1022,6 @@ namespace DravoTra
       // габариты области для рисования
       Rectangle rc = this.GetPaintRectangle();
       int left = rc.Left;
-      int top = rc.Top;
-      int width = rc.Width;
-      int height = rc.Height;
 
       // The whole control is cleared to BackColor, including the button strip. Only the paint
       // rectangle gets _oscBackColor.

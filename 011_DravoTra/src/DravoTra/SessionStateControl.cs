@@ -28,8 +28,6 @@ namespace DravoTra
 
         protected override void ReallocateControls()
         {
-            int width = ClientSize.Width;
-            int height = ClientSize.Height;
             Invalidate();
         }
       
