@@ -301,8 +301,6 @@ namespace PelvoDex
             this.Server = args.Server;
             if (args.State == ConnectStates.Connected)
             {
-                var activeChannel = _ScreenManager.ActiveChannel;
-
                 Server.NcPanelActChannel = _ScreenManager.ActiveChannel;
 
                 _StatusBarControl.InitControl(Server, true);
