@@ -15,7 +15,7 @@ namespace VoxelModeling
         /// Written first by Serialize; Deserialize reads version 1 with three extra header ints,
         /// and below version 3 it gets no cutter distance per voxel.
         /// </summary>
-        const int m_сVersion = 3;
+        const int m_cVersion = 3;
 
         private Point3DF m_Size;
         public const int MAX_SCALE = 23;
@@ -399,7 +399,7 @@ namespace VoxelModeling
             if (stream == null || m_Root == null)
                 return false;
 
-            stream.Write(BitConverter.GetBytes(m_сVersion), 0, 4);
+            stream.Write(BitConverter.GetBytes(m_cVersion), 0, 4);
 
             stream.Write(BitConverter.GetBytes(m_nScale), 0, 4);
 
