@@ -23,7 +23,7 @@ namespace EvvaVo
 		protected byte cmd_exec_flag;
 
 		[MarshalAs( UnmanagedType.U4 )]
-		protected uint cur_command_сode;
+		protected uint cur_command_code;
 
 		[MarshalAs( UnmanagedType.U4 )]
 		protected uint last_command_error_code;
@@ -82,7 +82,7 @@ namespace EvvaVo
 			on_switch_flags = 0;
 			cur_switch_flags = 0;
 			cmd_exec_flag = 0;
-			cur_command_сode = 0;
+			cur_command_code = 0;
 			last_command_error_code = 0;
 			sensor_pos = 0;
 
@@ -120,7 +120,7 @@ namespace EvvaVo
 				// same order.
 				u32Value = BitConverter.ToUInt32(data, offset);
 				offset += 4;
-				this.cur_command_сode = (uint)u32Value;
+				this.cur_command_code = (uint)u32Value;
 
 				u32Value = BitConverter.ToUInt32(data, offset);
 				offset += 4;
@@ -174,7 +174,7 @@ namespace EvvaVo
 
 				// GetBytes of a uint or int always returns 4 bytes, which fills exactly the 4-byte
 				// slot.
-				Array.Copy( BitConverter.GetBytes( cur_command_сode ), 0, data, offset, 4 );
+				Array.Copy( BitConverter.GetBytes( cur_command_code ), 0, data, offset, 4 );
 				offset += 4;
 
 				Array.Copy( BitConverter.GetBytes( last_command_error_code ), 0, data, offset, 4 );
@@ -237,7 +237,7 @@ namespace EvvaVo
 		/// This is a raw cast. A code the enum does not define still comes through as its numeric
 		/// value.
 		/// </summary>
-		public DriveCmdCodes CurCmdCode { get { return (DriveCmdCodes)cur_command_сode; } }
+		public DriveCmdCodes CurCmdCode { get { return (DriveCmdCodes)cur_command_code; } }
 
 		public DriveCmdErrorCodes LastCmdErrorCode { get { return (DriveCmdErrorCodes)last_command_error_code; } }
 
