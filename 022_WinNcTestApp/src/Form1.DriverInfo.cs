@@ -127,7 +127,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			if (!this.CanBeNcWork())
 				return ret_str;
 
-			channel = ((AbstractServer)this.client).ChanList.GetAt(this._activeChanIndex);
+			channel = this.client.ChanList.GetAt(this._activeChanIndex);
 			if (channel == null)
 				return ret_str;
 
@@ -139,7 +139,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 				{
 				// Override values are fractions shown as whole percents; 0.755 becomes 75% because
 				// the cast truncates.
-				percent = (int)((double)(channel.SpindleOverride.DoubleData) * 100);
+				percent = (int)(channel.SpindleOverride.DoubleData * 100);
 				ret_str += "SO=" + percent.ToString() + "%";
 				}
 
@@ -147,7 +147,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 				ret_str += ", FO=null";
 			else
 				{
-				percent = (int)((double)(channel.FeedrateOverride.DoubleData) * 100);
+				percent = (int)(channel.FeedrateOverride.DoubleData * 100);
 				ret_str += ", FO=" + percent.ToString() + "%";
 				}
 
@@ -155,7 +155,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 				ret_str += ", FEO=null";
 			else
 				{
-				percent = (int)((double)(channel.FeedrateExternalOverride.DoubleData) * 100);
+				percent = (int)(channel.FeedrateExternalOverride.DoubleData * 100);
 				ret_str += ", FEO=" + percent.ToString() + "%";
 				}
 
@@ -202,7 +202,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 
 		void button_ExDiagStart_Click(object sender, System.EventArgs e)
 			{
-			ExDiagUtilites.SendSimpleCommand((AbstractServer)client, ExDiagCommands.Start);
+			ExDiagUtilites.SendSimpleCommand(client, ExDiagCommands.Start);
 			this.UpdateButtons();
 			}
 
@@ -416,7 +416,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 				{
 				// An unknown state value ends up as an empty string, because any exception from
 				// the conversion is swallowed.
-				return EnumUtilities.GetCmhsString((drv_channel_MHS)(int)chan_mcmd_state);
+				return EnumUtilities.GetCmhsString((drv_channel_MHS)chan_mcmd_state);
 				}
 			catch
 				{
@@ -605,7 +605,7 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 					diff = diff / (int)_drv_update_thread.CycleTimeMs;
 					// Integer division by 1000000 happens before the result reaches the double, so
 					// seconds are whole: 3500000 mks shows as 3, not 3.5.
-					double sec = ker_time / (ulong)1000000;
+					double sec = ker_time / 1000000;
 					double make_sec = diff;
 					str += sec.ToString("g4") + " с (" + make_sec.ToString("g4") + "/сек.)";
 					}

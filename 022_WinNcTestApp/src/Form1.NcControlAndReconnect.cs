@@ -37,7 +37,7 @@ namespace WinNcTestApp
 				// The same command is sent to each selected drive, addressed by its DriveAddress
 				// rather than by the loop index. Only the IDN number differs from the sibling
 				// handler: 420 here, 422 there.
-				uint eidn = client.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, (ushort)420, 0, 0);
+				uint eidn = client.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, 420, 0, 0);
 				client.Sercans_Hmi_SendCommand3(eidn, drv_data.DriveAddress, SERCANS_COMMAND_TYPE.AUTO);
 			}
 		}
@@ -57,7 +57,7 @@ namespace WinNcTestApp
 					continue;
 
 				// Same as the handler above, but with IDN 422.
-				uint eidn = client.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, (ushort)422, 0, 0);
+				uint eidn = client.Sercans_GetEIDN3(SERCOS_PARAM_TYPE.S, 0, 422, 0, 0);
 				client.Sercans_Hmi_SendCommand3(eidn, drv_data.DriveAddress, SERCANS_COMMAND_TYPE.AUTO);
 			}
 		}

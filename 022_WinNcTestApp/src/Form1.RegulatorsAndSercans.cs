@@ -44,7 +44,7 @@ namespace WinNcTestApp
 			// The first column is marked with -1 so that UpdateRegulatorsInfo skips it. Drive
 			// columns carry their drive number in the header tag and the drive's parameter holder
 			// in the column tag.
-			column_main.HeaderCell.Tag = (Int32)(-1);
+			column_main.HeaderCell.Tag = -1;
 			column_main.Frozen = true;
 
 			// A drive whose column fails is skipped. Columns and combo items are added together,
@@ -57,7 +57,7 @@ namespace WinNcTestApp
 					DataGridViewColumn column = new DataGridViewColumn(new DataGridViewTextBoxCell());
 					column.HeaderText = "Привод " + (num_drive + 1);
 					dataGridView_Regulators.Columns.Add(column);
-					column.HeaderCell.Tag = (Int32)num_drive;
+					column.HeaderCell.Tag = num_drive;
 					column.Tag = client.MachParams.DataHolder.Drives[num_drive];
 					comboBox_regulator_select_drive.Items.Add("Прив. " + (num_drive + 1));
 				}
@@ -618,7 +618,7 @@ namespace WinNcTestApp
 						num_discr = (Int32)numericUpDown_regulator_ampl.Value;
 						// Reverse conversion from discretes to turns. With 4096 per turn, 1024
 						// discretes show as 0.25000 in the text box.
-						value = ((double)num_discr) / (disrt_per_trans_unit);
+						value = num_discr / disrt_per_trans_unit;
 						SetRegTextValue(value);
 					}
 
@@ -640,7 +640,7 @@ namespace WinNcTestApp
 					else
 					{
 						num_discr = (Int32)numericUpDown_regulator_ampl.Value;
-						value = ((double)num_discr) / (disrt_per_trans_unit);
+						value = num_discr / disrt_per_trans_unit;
 						SetRegTextValue(value);
 					}
 

@@ -367,7 +367,7 @@ namespace WinNcTestApp
             sds.Command = SercansCommands.ReInitDrives;
             sds.SercansType = InterruptHandlerType.Sercos2;
 
-            if (((ISimpleSercosFunctions)client.NcFunctions).DriverHandleSercansData(NcDriverType.SERCOS, ref sds) != ErrorCodes.NoError)
+            if (client.NcFunctions.DriverHandleSercansData(NcDriverType.SERCOS, ref sds) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput(@"error of ReInitDrives");
                 return;
@@ -940,7 +940,7 @@ namespace WinNcTestApp
             String str = "";
 
             // проверка того, создан ли враппер драйвера sercos
-            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
+            if (client.NcFunctions.IsDriverWrapperCreated(NcDriverType.SERCOS) != ErrorCodes.NoError)
             {
                 AddStringToSercosOutput("Враппер SERCOS драйвера не создан");
                 return;
@@ -948,7 +948,7 @@ namespace WinNcTestApp
 
             // проверка того, загружен ли драйвер
             int is_loaded = 0;
-            if (((ISimpleSercosFunctions)client.NcFunctions).IsDriverLoaded(NcDriverType.SERCOS, out is_loaded) != ErrorCodes.NoError || is_loaded <= 0)
+            if (client.NcFunctions.IsDriverLoaded(NcDriverType.SERCOS, out is_loaded) != ErrorCodes.NoError || is_loaded <= 0)
             {
                 AddStringToSercosOutput("SERCOS драйвер не загружен");
                 return;
