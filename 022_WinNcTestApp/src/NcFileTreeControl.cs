@@ -164,8 +164,7 @@ namespace WinNcTestApp
 			// Only the name and directory flag of this probe are compared. The dates, size and
 			// count are not read.
 			FileData fd = new FileData(filename, FileTypes.Directory, 0, dt, dt, dt, 0);
-			TreeNode tn = this.FindFile(fd);
-			return tn;
+			return this.FindFile(fd);
 		}
 
 		protected virtual TreeNode FindFile(FileData fd, TreeNode parentNode)
