@@ -397,7 +397,7 @@ namespace WinNcTestApp
 			// The millimetre distance is converted to controller discretes for the relative jog.
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
 			// Each move must stop before the next begins. Any wait failure aborts the remaining
 			// sequence with that code.
 			res = WaitForAxStopState(ax3, 10);
@@ -409,7 +409,7 @@ namespace WinNcTestApp
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
 			res = WaitForAxStopState(ax3, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
@@ -419,7 +419,7 @@ namespace WinNcTestApp
 			dist_mm = 15;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
 			res = WaitForAxStopState(ax3, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
@@ -429,7 +429,7 @@ namespace WinNcTestApp
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, (int)dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
 			res = WaitForAxStopState(ax3, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
