@@ -371,7 +371,7 @@ namespace WinNcTestApp
 			// построить список осей
 			EvvaVo.AbstractAxis ax1 = null;
 			EvvaVo.AbstractAxis ax2 = null;
-			EvvaVo.AbstractAxis ax3 = null;
+			EvvaVo.AbstractAxis moved_ax = null;
 
 			if (client.ChanList == null)
 				return ErrorCodes.GenericError;
@@ -392,45 +392,45 @@ namespace WinNcTestApp
 			double dist_mm = 0;
 			int dist_dis = 0;
 
-			ax3 = ax2;
+			moved_ax = ax2;
 			dist_mm = 15;
 			// The millimetre distance is converted to controller discretes for the relative jog.
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, moved_ax.Index, dist_dis);
 			// Each move must stop before the next begins. Any wait failure aborts the remaining
 			// sequence with that code.
-			res = WaitForAxStopState(ax3, 10);
+			res = WaitForAxStopState(moved_ax, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось1
-			ax3 = ax1;
+			moved_ax = ax1;
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
-			res = WaitForAxStopState(ax3, 10);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, moved_ax.Index, dist_dis);
+			res = WaitForAxStopState(moved_ax, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось2
-			ax3 = ax2;
+			moved_ax = ax2;
 			dist_mm = 15;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
-			res = WaitForAxStopState(ax3, 10);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, moved_ax.Index, dist_dis);
+			res = WaitForAxStopState(moved_ax, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
 
 			// переместить ось1
-			ax3 = ax1;
+			moved_ax = ax1;
 			dist_mm = 10;
 			dist_dis = chan.GetAxPosDiscr(dist_mm);
 
-			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, ax3.Index, dist_dis);
-			res = WaitForAxStopState(ax3, 10);
+			client.NcJogRelPos(NcAxAssignment.ChanAx, _activeChanIndex + 1, moved_ax.Index, dist_dis);
+			res = WaitForAxStopState(moved_ax, 10);
 			if (res != ErrorCodes.NoError)
 				return res;
 
