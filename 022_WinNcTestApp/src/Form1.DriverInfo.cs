@@ -646,18 +646,18 @@ public partial class Form1 : EvvaVo.BaseNcForm, EvvaVo.IMainNcControlReceiver
 			str += " (M"+Mpos.ToString()+")";
 			str += ", step flag: " + step_flag.ToString();
 			//--------------- состояние трубы ЧПУ --------------
-			ChannelPipesFlags chpip1 = ChannelPipesFlags.Reserved;
-			ChannelPipesFlags chpip3 = ChannelPipesFlags.Reserved;
+			ChannelPipesFlags pipes_empty = ChannelPipesFlags.Reserved;
+			ChannelPipesFlags pipes_busy = ChannelPipesFlags.Reserved;
 			// The server side is addressed by 1-based channel number, the form keeps a 0-based
 			// index, hence the +1 (the same applies to SetChannelState).
-			if (this.client.NcFunctions.GetChannelPipesState(_activeChanIndex + 1, out chpip1, out chpip3) != ErrorCodes.NoError)
+			if (this.client.NcFunctions.GetChannelPipesState(_activeChanIndex + 1, out pipes_empty, out pipes_busy) != ErrorCodes.NoError)
 				{
 				str += "\r\nError of GetChannelPipesState()";
 				}
 			else
 				{
-				str += "\r\nPipes empty:" + GetPipesFlagsString(chpip1);
-				str += "\r\nPipes busy:" + GetPipesFlagsString(chpip3);
+				str += "\r\nPipes empty:" + GetPipesFlagsString(pipes_empty);
+				str += "\r\nPipes busy:" + GetPipesFlagsString(pipes_busy);
 				}
 			//---------------
 
