@@ -11,15 +11,15 @@ namespace MeltaLix.PropertyClasses
         {
             Text = text;
             NumberLine = numberLine;
-            // Counts space-separated pieces, not a letter: "AB CD" gives 2, an empty string gives
+            // Counts space-separated pieces: "AB CD" gives 2, an empty string gives
             // 1, and double spaces add empty pieces. A null text throws here.
-            FirstLetter = text.Split(' ').Length;
+            PieceCount = text.Split(' ').Length;
             NumberLetter = numberLetter;
         }
         public string Text { get; set; }
         public Font Font { get; set; }
         public float FontSize { get; set; }
-        public int FirstLetter { get; set; }
+        public int PieceCount { get; set; }
         public int NumberLine { get; set; }
         public int NumberLetter { get; set; }
         public double MaxX { get; set; }
