@@ -994,7 +994,7 @@ namespace WinNcTestApp
                 // создание нового маппинга (если не ошибка)
                 UInt64 phy_addr = pci_data.TranslatedBaseAddress - 8;
                 // A new mapping covers 0x400000 bytes, which is 4 MiB.
-                mem_map.InitForPhysicalAddress(pci_data.TranslatedBaseAddress - 8, 0x400000u);
+                mem_map.InitForPhysicalAddress(pci_data.TranslatedBaseAddress - 8, _sercans_max_mem_shift);
                 if (client.NcFunctions.DriverSetMemMap(NcDriverType.SERCOS, ref mem_map) != ErrorCodes.NoError)
                 {
                     str = "Не прошёл маппинг адреса 0x" + phy_addr.ToString("X");
