@@ -259,7 +259,7 @@ namespace WinNcTestApp
                 DebugNcMachParam_t dbgMp = new DebugNcMachParam_t();
                 // If NcFunctions lacks IMachParamFunctions, the cast throws and the catch ends the
                 // update silently.
-                if (((IMachParamFunctions)_Server.NcFunctions).GetDebugMp(ref dbgMp) != ErrorCodes.NoError)
+                if (_Server.NcFunctions.GetDebugMp(ref dbgMp) != ErrorCodes.NoError)
                 {
                     return;
                 }
@@ -306,7 +306,7 @@ namespace WinNcTestApp
                 #region Изменить настройки функции
 
                 // The whole parameter set is written, not only the edited fields.
-                rc = ((IMachParamFunctions)_Server.NcFunctions).SetDebugMp(_dbgMPH._dbgMP);
+                rc = _Server.NcFunctions.SetDebugMp(_dbgMPH._dbgMP);
                 
                 if (rc != ErrorCodes.NoError)
                 {
