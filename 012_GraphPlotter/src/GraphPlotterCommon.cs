@@ -45,7 +45,6 @@ namespace GraphPlotter {
 				coordinate = coordinate - offsetVertical;
 			}
 
-			//#10233
 			if (offset) {
 				if (directionAxis == DirectionAxis.Horizontal) {
 					coordinate = coordinate - drawingPlane.MinValueX;
