@@ -85,5 +85,19 @@ namespace Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void NcInfoCountersAreReadInTheirDeclaredOrder()
+        {
+            var info = new NcInfoData();
+            byte[] data = new byte[info.GetSizeInBytes()];
+            for (int i = 0; i < 8; i++)
+                BitConverter.GetBytes((ulong)(i + 1)).CopyTo(data, i * 8);
+            int offset = 0;
+            Assert.Equal(ErrorCodes.NoError, info.ReadFromBuffer(data, ref offset));
+            Assert.Equal(3ul, info.OnSoftPlcTickCounter);
+            Assert.Equal(4ul, info.OnTickPlcCounter);
+            Assert.Equal(8ul, info.OnPlcTimeWrite);
+        }
     }
 }

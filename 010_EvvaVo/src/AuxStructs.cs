@@ -345,10 +345,8 @@ namespace EvvaVo
 				offset += 8;
 				_on_tick_counter = System.BitConverter.ToUInt64(data, offset);
 				offset += 8;
-                // The wire order differs from the field declaration order: the two PLC tick
-                // counters come before the soft PLC tick counter, which is read last of the eight.
-                // WriteToBuffer mirrors this exact sequence, so change both methods together or
-                // the counters will land in the wrong fields.
+				_on_soft_plc_tick_counter = System.BitConverter.ToUInt64(data, offset);
+				offset += 8;
                 _on_tick_plc_counter = System.BitConverter.ToUInt64(data, offset);
                 offset += 8;
                 _on_errors_plc_count = System.BitConverter.ToUInt64(data, offset);
@@ -358,8 +356,6 @@ namespace EvvaVo
                 _on_plc_port_reads = System.BitConverter.ToUInt64(data, offset);
                 offset += 8;
                 _on_plc_time_write = System.BitConverter.ToUInt64(data, offset);
-                offset += 8;
-                _on_soft_plc_tick_counter = System.BitConverter.ToUInt64(data, offset);
                 offset += 8;
 				_free_fs_async_msg_count = System.BitConverter.ToUInt32(data, offset);
 				offset += 4;
@@ -385,6 +381,8 @@ namespace EvvaVo
 				offset += 8;
 				System.Array.Copy(System.BitConverter.GetBytes(_on_tick_counter), 0, data, offset, 8);
 				offset += 8;
+				System.Array.Copy(System.BitConverter.GetBytes(_on_soft_plc_tick_counter), 0, data, offset, 8);
+				offset += 8;
                 System.Array.Copy(System.BitConverter.GetBytes(_on_tick_plc_counter), 0, data, offset, 8);
                 offset += 8;
                 System.Array.Copy(System.BitConverter.GetBytes(_on_errors_plc_count), 0, data, offset, 8);
@@ -394,10 +392,6 @@ namespace EvvaVo
                 System.Array.Copy(System.BitConverter.GetBytes(_on_plc_port_reads), 0, data, offset, 8);
                 offset += 8;
                 System.Array.Copy(System.BitConverter.GetBytes(_on_plc_time_write), 0, data, offset, 8);
-                offset += 8;
-                // The soft PLC tick counter goes out eighth, after the PLC time write counter, to
-                // match the read order. It does not follow the field declaration order.
-                System.Array.Copy(System.BitConverter.GetBytes(_on_soft_plc_tick_counter), 0, data, offset, 8);
                 offset += 8;
 				System.Array.Copy(System.BitConverter.GetBytes(_free_fs_async_msg_count), 0, data, offset, 4);
 				offset += 4;
