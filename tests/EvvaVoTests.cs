@@ -99,5 +99,25 @@ namespace Tests
             Assert.Equal(4ul, info.OnTickPlcCounter);
             Assert.Equal(8ul, info.OnPlcTimeWrite);
         }
+
+        [Fact]
+        public void PlcWarningIsDescribedWithTheWarningText()
+        {
+            PlcMessageLoader loader = Singleton<PlcMessageLoader>.Instance;
+            string error = loader.Errors[5], warning = loader.Warnings[5];
+            try
+            {
+                loader.Errors[5] = "error five";
+                loader.Warnings[5] = "warning five";
+                var ewi = new AbstractEWI(EwiTypes.Warning, EwiKinds.Set, 0, "5:", DateTime.Now, 832, 2, EwiExDataKind.Null, null, 0);
+                Assert.Equal(ErrorCodes.NoError, new PlcMessagesLogHandler().GetMessagesNamesAndDescriptions(ewi, out string text, out string description));
+                Assert.Contains("warning five", description);
+            }
+            finally
+            {
+                loader.Errors[5] = error;
+                loader.Warnings[5] = warning;
+            }
+        }
     }
 }

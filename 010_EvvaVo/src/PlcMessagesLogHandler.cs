@@ -162,6 +162,7 @@ namespace EvvaVo
 
             string kindName = "сообщение";
             string kindNameId = "Сообщение";
+            string[] texts = Singleton<PlcMessageLoader>.Instance.Errors;
             switch (ewi.Data)
             {
                 case 1:
@@ -171,8 +172,10 @@ namespace EvvaVo
                 case 2:
                     kindName = "предупреждение";
                     kindNameId = "Предупреждение";
+                    texts = Singleton<PlcMessageLoader>.Instance.Warnings;
                     break;
                 case 3:
+                    texts = Singleton<PlcMessageLoader>.Instance.Info;
                     break;
             }
 
@@ -190,11 +193,10 @@ namespace EvvaVo
                     int num = 0;
                     if (Int32.TryParse(s, out num))
                     {
-                        // Numbers beyond the loaded text table are left out of the description but
-                        // still appear in the short text. The table is indexed the same way for
-                        // every kind, not only errors.
-                        if (Singleton<PlcMessageLoader>.Instance.Errors.Length > num)
-                            desc.AppendFormat("{0}#{1}:{2}.\n", kindNameId, num, Singleton<PlcMessageLoader>.Instance.Errors[num]);
+                        // Numbers beyond the loaded text table of this kind are left out of the
+                        // description but still appear in the short text.
+                        if (texts.Length > num)
+                            desc.AppendFormat("{0}#{1}:{2}.\n", kindNameId, num, texts[num]);
                     }
                 }
             }
@@ -211,8 +213,8 @@ namespace EvvaVo
                 {
                     int num = 0;
                     if (Int32.TryParse(s, out num))
-                        if (Singleton<PlcMessageLoader>.Instance.Errors.Length > num)
-                            desc.AppendFormat("{0}#{1}:{2}.\n", kindNameId, num, Singleton<PlcMessageLoader>.Instance.Errors[num]);
+                        if (texts.Length > num)
+                            desc.AppendFormat("{0}#{1}:{2}.\n", kindNameId, num, texts[num]);
                 }
             }
             text = res.ToString();
