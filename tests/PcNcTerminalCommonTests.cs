@@ -185,6 +185,39 @@ namespace Tests
             }
             Assert.False(connection.Connected);
         }
+
+        /// <summary>
+        /// A panel whose reader reports F key 2 held down since its change toggle flipped once.
+        /// </summary>
+        class HeldKeyPanel : NativeOpPanel.DisconnectedOpPanel, IOpReader
+        {
+            public HeldKeyPanel() { _opPortReader = this; }
+            public bool CheckConnection() { return true; }
+            public bool Connect() { return true; }
+            public void Disconnect() { }
+            public ReaderErrorCodes SetSettings(object settingsObj) { return ReaderErrorCodes.NO_ERROR; }
+            public ReaderErrorCodes InitParams() { return ReaderErrorCodes.NO_ERROR; }
+            public ReaderErrorCodes ReadButtonData(ref OPKeys ret)
+            {
+                ret.FKeys[2]._changed = true;
+                ret.FKeys[2]._pressed = true;
+                return ReaderErrorCodes.NO_ERROR;
+            }
+        }
+
+        [Fact]
+        public void DisconnectedPanelRaisesAHeldKeyOnce()
+        {
+            HeldKeyPanel panel = new HeldKeyPanel();
+            int presses = 0;
+            panel.OnKeyPressedAfterDisconnect += (s, e) => Interlocked.Increment(ref presses);
+            Assert.Equal(ErrorCodes.NoError, panel.Init(new AbstractServer(null)));
+            panel.ShowPanel();
+            // Several 100 ms polls.
+            Thread.Sleep(600);
+            panel.Destroy();
+            Assert.Equal(1, presses);
+        }
     }
 
     /// <summary>

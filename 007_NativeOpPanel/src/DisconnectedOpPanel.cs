@@ -175,10 +175,11 @@ namespace NativeOpPanel
                                                        new MKeyEventArgs(i, 0, 0, KeyStateFlags.Empty, 0));
                                 }
                             }
+                            // Only a successful read updates the previous state, so a press is
+                            // raised once, when its change toggle flips.
+                            prev_opkeys = curr_opkeys;
                         }
 
-                        // The previous keys are never updated in this loop, so each read is
-                        // compared with the initial all-zero state.
                         my.Unlock();
                         // sleep between two pollings
                         Thread.Sleep(100);
