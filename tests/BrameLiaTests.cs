@@ -91,6 +91,18 @@ namespace Tests
         }
 
         [Fact]
+        public void PanelActivationKeyTogglesTheClientState()
+        {
+            WithPanel((client, panel) =>
+            {
+                Click(panel, KeyFuncTypes.PanelActivation);
+                Assert.True(PumpUntil(() => { ConnectedClientInfo info = client.ClientInfo; return info != null && !info.IsActive; }));
+                Click(panel, KeyFuncTypes.PanelActivation);
+                Assert.True(PumpUntil(() => { ConnectedClientInfo info = client.ClientInfo; return info != null && info.IsActive; }));
+            });
+        }
+
+        [Fact]
         public void ChannelModeKeySetsTheKernelsChannelMode()
         {
             WithPanel((client, panel) =>
