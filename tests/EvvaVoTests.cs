@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EvvaVo;
@@ -118,6 +119,24 @@ namespace Tests
                 loader.Errors[5] = error;
                 loader.Warnings[5] = warning;
             }
+        }
+
+        class VelretorWriter : VelretorConvertor
+        {
+            public List<string> WriteAccess(DriveParameter parameter)
+            {
+                var lines = new List<string>();
+                Assert.Equal(ErrorCodes.NoError, Convert_Add_WriteAccess(parameter, lines, "", ": "));
+                return lines;
+            }
+        }
+
+        [Fact]
+        public void VelretorWriteAccessInCycleIsWrittenAsOp()
+        {
+            var parameter = new VelretorDriveParameter(null);
+            Assert.Equal(ErrorCodes.NoError, parameter.AddStringProp("Write Access: PreOp Op"));
+            Assert.Equal("Write Access: PreOp Op", new VelretorWriter().WriteAccess(parameter)[0]);
         }
     }
 }

@@ -1285,7 +1285,7 @@ namespace EvvaVo
                             last_line += " ";
                         }
                         need_add_space = false;
-                        last_line += "SafeOp";
+                        last_line += "Op";
                     }
                 }
                 //
