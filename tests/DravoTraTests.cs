@@ -463,7 +463,9 @@ namespace Tests
         class Owner : IEditorOwner
         {
             public int Changes, Locks;
-            public void SetTextChanged(object sender) { Changes++; }
+            public bool OffThread;
+            readonly int ui = Thread.CurrentThread.ManagedThreadId;
+            public void SetTextChanged(object sender) { Changes++; OffThread |= Thread.CurrentThread.ManagedThreadId != ui; }
             public void SetCaretPos(System.Drawing.Point pos, int offset) { }
             public void SetCaretPos(System.Drawing.Point pos, int offset, string find, string replace) { }
             public void LockUIButtons() { Locks++; }
@@ -489,7 +491,14 @@ namespace Tests
                     var owner = new Owner();
                     editor.Owner = owner;
                     Assert.Equal(ErrorCodes.NoError, editor.SetFileForEdit(fd));
-                    WaitFor(() => !editor.BkGrndWork && editor.EditText.Contains("M30"));
+                    // While this thread is busy the read may not report itself done before the
+                    // editor holds the text, and the owner hears of the end on this thread.
+                    var sw = System.Diagnostics.Stopwatch.StartNew();
+                    while (editor.BkGrndWork && sw.ElapsedMilliseconds < 2000)
+                        Thread.Sleep(50);
+                    Assert.True(editor.BkGrndWork || editor.EditText.Contains("M30"));
+                    WaitFor(() => !editor.BkGrndWork && editor.EditText.Contains("M30") && owner.Changes > 0);
+                    Assert.False(owner.OffThread);
                     Assert.False(editor.Dirty);
 
                     // The operator types over the X value.

@@ -79,8 +79,8 @@ namespace DravoTra
 			
 			_ncCodeEditor.KeyDown += _ncCodeEditor_KeyDown;
 
-			// The file is copied and handed to the editor on the worker thread; when it ends, the
-			// owner refreshes its panels, which it greyed for the load.
+			// The file is copied on the worker thread and handed to the editor on the control's
+			// thread; when it ends, the owner refreshes its panels, which it greyed for the load.
 			_backgroundWorker1.DoWork += backgroundWorker1_DoWork;
 			_backgroundWorker1.RunWorkerCompleted += (s, e) => { if(_owner != null) _owner.SetTextChanged(this); };
 		}
@@ -500,9 +500,13 @@ namespace DravoTra
 					return;
 				}
 
-				// Unsubscribed before starting the read, so each subscription starts one read.
+				// Unsubscribed before starting the read, so each subscription starts one read. The
+				// read is started on the control's thread, so its end is reported there too.
 				programFile.FileLoaded -= _programFileForEdit_FileLoaded;
-				_backgroundWorker1.RunWorkerAsync(programFile);
+				if(InvokeRequired)
+					Invoke(new Action(() => _backgroundWorker1.RunWorkerAsync(programFile)));
+				else
+					_backgroundWorker1.RunWorkerAsync(programFile);
 			}
 			catch(Exception exception)
 			{
@@ -527,7 +531,12 @@ namespace DravoTra
 			try
 			{
 				CopyLinesFromFile(programFile);
-				_ncCodeEditor.TextForEdit = _listForEdit;
+				// The lines are handed over on the control's thread, and the read waits until the
+				// editor has taken them from the shared list.
+				if(InvokeRequired)
+					Invoke(new Action(() => _ncCodeEditor.TextForEdit = _listForEdit));
+				else
+					_ncCodeEditor.TextForEdit = _listForEdit;
 			}
 			catch(Exception innException)
 			{
@@ -547,7 +556,8 @@ namespace DravoTra
 			_dirty = false;
 			GC.Collect();
 
-			Application.DoEvents();
+			if(InvokeRequired)
+				Invoke(new Action(Application.DoEvents));
 		}
 
 		/// <summary>
