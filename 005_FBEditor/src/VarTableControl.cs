@@ -169,6 +169,7 @@ namespace FBEditor
                     }
 
                     inOutIndex = 0;
+                    offsetBitIndex = 0;
                     while (offsetBitIndex < slot.OutLengthBits) //выходы
                     {
                         IoVar ioVar = new IoVar();
