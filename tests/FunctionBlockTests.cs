@@ -123,6 +123,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AddressInputOfAnIoBlockLeavesTheGraphAndTheModelTogether()
+        {
+            var block = new InOutBlockGraph { ModelPlcObject = new InOutBlock() };
+            foreach (bool fixedAddress in new[] { false, true, false })
+                block.SetStaticAdress(fixedAddress);
+            Assert.Single(block.Inputs);
+            Assert.Single(block.Model.Inputs);
+            Assert.Equal(1, block.Model.CountInputs);
+        }
+
+        [Fact]
         public void BlockRecordForTheKernelReadsBack()
         {
             var viewer = Diagram(out var input, out var and, out var output);

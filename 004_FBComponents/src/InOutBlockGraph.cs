@@ -36,6 +36,8 @@ namespace FBComponents
             inOutBlock.StaticAdress = staticAdress;
             if (staticAdress)
             {
+                this.Model.Inputs.Remove(this.Inputs[this.Inputs.Count - 1].ModelContact);
+                this.Model.CountInputs--;
                 this.Inputs.Remove(this.Inputs[this.Inputs.Count - 1]);
             }
             else
