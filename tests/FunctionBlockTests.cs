@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using FBComponents;
 using FBViewer;
 using Xunit;
@@ -53,6 +55,38 @@ namespace Tests
                 Assert.Equal("Gate", gate.Model.Name);
                 Assert.Equal(and.Model.ID, gate.Model.ID);
                 Assert.Contains(h.GetListConnections(), c => c.Model.InputBlockIndex == gate.Model.ID && c.Model.OutputBlockIndex == input.Model.ID);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void BinaryFilesAreLoadedBackAndOtherTypesInThemRefused()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fbv");
+            try
+            {
+                var viewer = Diagram(out var input, out var and, out var output);
+                Assert.True(viewer.SaveAs(file, FileType.Project_FBV_FBL));
+                var loaded = new FBViewerControl(TypeFBDocument.FBV_Project, Components());
+                loaded.LoadModel(file, FileType.Project_FBV_FBL);
+                Assert.Equal(2, loaded.ModelHandler.GetCountConnections());
+
+                var library = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, Components());
+                library.AddFbObject(SoftPLCObjectType.NOT);
+                library.AddFbObject(library.GraphModelHandler.CreateNewRegion("Area", new System.Drawing.Rectangle(0, 0, 300, 200)), true);
+                library.GetUserBlockHandler().NameBlock = "Inverter";
+                Assert.True(library.SaveAs(file, FileType.Project_FBV_FBL));
+                var reopened = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, Components());
+                reopened.LoadModel(file, FileType.Project_FBV_FBL);
+                Assert.Equal("Inverter", reopened.GetUserBlockHandler().NameBlock);
+
+                // a type that the program never writes into these files
+                using (var stream = File.Create(file))
+                    new BinaryFormatter().Serialize(stream, new Hashtable { { "Version", 0.3 }, { "Note", new FileInfo(file) } });
+                Assert.Throws<Exception>(() => loaded.LoadModel(file, FileType.Project_FBV_FBL));
             }
             finally
             {

@@ -1153,6 +1153,7 @@ namespace FBViewer
                 FileStream fileStream = 
                     new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
+                binaryFormatter.Binder = new FbDocumentBinder();
                 Hashtable hashtable = (Hashtable)binaryFormatter.Deserialize(fileStream);
 
                 foreach (DictionaryEntry entry in hashtable)
