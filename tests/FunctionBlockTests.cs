@@ -65,7 +65,7 @@ namespace Tests
         [Fact]
         public void BinaryFilesAreLoadedBackAndOtherTypesInThemRefused()
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fbv");
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fbv"), other = file + "2";
             try
             {
                 var viewer = Diagram(out var input, out var and, out var output);
@@ -73,6 +73,9 @@ namespace Tests
                 var loaded = new FBViewerControl(TypeFBDocument.FBV_Project, Components());
                 loaded.LoadModel(file, FileType.Project_FBV_FBL);
                 Assert.Equal(2, loaded.ModelHandler.GetCountConnections());
+                Assert.True(viewer.ModelHandler.SaveModel(file));
+                Assert.True(loaded.ModelHandler.LoadModel(file));
+                Assert.Equal(3, loaded.ModelHandler.GetCountBlocks());
 
                 var library = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, Components());
                 library.AddFbObject(SoftPLCObjectType.NOT);
@@ -87,10 +90,14 @@ namespace Tests
                 using (var stream = File.Create(file))
                     new BinaryFormatter().Serialize(stream, new Hashtable { { "Version", 0.3 }, { "Note", new FileInfo(file) } });
                 Assert.Throws<Exception>(() => loaded.LoadModel(file, FileType.Project_FBV_FBL));
+                using (var stream = File.Create(other))
+                    new BinaryFormatter().Serialize(stream, new object[] { new FileInfo(other) });
+                Assert.Contains("FileInfo", Assert.Throws<Exception>(() => loaded.ModelHandler.LoadModel(other)).Message);
             }
             finally
             {
                 File.Delete(file);
+                File.Delete(other);
             }
         }
 

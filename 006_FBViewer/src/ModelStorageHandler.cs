@@ -598,6 +598,7 @@ namespace FBViewer
                 //чтение из файла
                 FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 BinaryFormatter bf = new BinaryFormatter();
+                bf.Binder = new FbDocumentBinder();
                 listMainPlcObjects = (List<SoftPLCObjectGraph>)bf.Deserialize(fileStream);
                 
 
