@@ -99,6 +99,55 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A client whose channel reset is accepted and whose channel state can not be read.
+        /// </summary>
+        class CannedClient : AbstractCommClient
+        {
+            public CannedClient() : base(new AbstractCommTcpClient()) { }
+
+            public override ErrorCodes ChannelReset(int channelNum)
+            {
+                return ErrorCodes.NoError;
+            }
+
+            public override ErrorCodes GetChannelState(int channelNum, out ChannelStates state, out int version)
+            {
+                state = ChannelStates.Unknown;
+                version = 0;
+                return ErrorCodes.GenericError;
+            }
+        }
+
+        class ErrorChannel : AbstractCommChannel
+        {
+            public ErrorChannel(AbstractCommClient client) : base(client, 1)
+            {
+                ChangeMode(ChannelModes.Jog, 1);
+                ChangeState(ChannelStates.Error, 1);
+            }
+
+            public ErrorCodes Reset()
+            {
+                return InternalExecuteCommand_Reset(null);
+            }
+        }
+
+        [Fact]
+        public void ResetOfAChannelLeftInErrorFails()
+        {
+            int wait = PcNcConstants.max_ch_reset_wait_ms;
+            PcNcConstants.max_ch_reset_wait_ms = 200;
+            try
+            {
+                Assert.Equal(ErrorCodes.GenericError, new ErrorChannel(new CannedClient()).Reset());
+            }
+            finally
+            {
+                PcNcConstants.max_ch_reset_wait_ms = wait;
+            }
+        }
+
         [Fact]
         public void ConnectWhereNothingListensFailsWithTransferError()
         {

@@ -912,7 +912,7 @@ namespace PcNcCommClient
             // to date, and not the last polled cstate.
             if (this._state == ChannelStates.Error)
             {
-                return ErrorCodes.NoError;
+                return ErrorCodes.GenericError;
             }
 
             switch (this._mode)
