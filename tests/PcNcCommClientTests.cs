@@ -47,6 +47,14 @@ namespace Tests
                 Assert.Equal(ErrorCodes.NoError, client.GetPlcByte(PlcDeviceTypes.PLC, PlcDataKinds.Input, 3, out b));
                 Assert.Equal(0xA5, b);
 
+                bool enable;
+                Assert.Equal(ErrorCodes.NoError, client.SetSensorEnable(1, false));
+                Assert.Equal(ErrorCodes.NoError, client.GetSensorEnable(1, out enable));
+                Assert.False(enable);
+                Assert.Equal(ErrorCodes.NoError, client.SetSensorEnable(1, true));
+                Assert.Equal(ErrorCodes.NoError, client.GetSensorEnable(1, out enable));
+                Assert.True(enable);
+
                 string text = "G0 X10 Y20\r\nM30\r\n";
                 string back;
                 Assert.Equal(ErrorCodes.NoError, client.FileManager.WriteNcFile(PcNcConstants.RootDirName_C + "/ClientTest.mpf", text));

@@ -102,15 +102,16 @@ namespace PcNcCommClient
 					return ErrorCodes.GenericError;
 				}
 
-				ErrorCodes err = ReceiveVoid(message);
+				byte flag;
+				ErrorCodes err = ReceiveByteData(message, out flag);
 				if (err != ErrorCodes.NoError)
 				{
 					return err;
 				}
 
-				// This flag is set only after a reply comes back OK. Every failure path leaves it
-				// false.
-				enable = true;
+				// The reply carries the flag as one byte, as SetSensorEnable sends it; any nonzero
+				// byte means enabled. Every failure path leaves it false.
+				enable = flag != 0;
 			}
 			catch (Exception ex)
 			{
