@@ -315,6 +315,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AutoModeGuiPassWithNoActiveChannelLeavesTheGuiLockFree()
+        {
+            WithScreen<AutoModeScreen>("PCNCUserScreens.AutoModeScreen", (screens, auto) =>
+            {
+                // The NC pass found no active channel: channel number 0 reaches the GUI pass.
+                System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                typeof(AutoModeScreen).GetField("_active_channel", flags).SetValue(auto, null);
+                typeof(AutoModeScreen).GetField("_active_channel_changed", flags).SetValue(auto, true);
+                auto.OnGuiUpdate();
+                // The NC thread can take the lock again.
+                NcControlHelper helper = (NcControlHelper)typeof(BaseMainScreen).GetField("_helper", flags).GetValue(auto);
+                Thread nc = new Thread(() => { helper.LockGui(); helper.UnlockGui(); }) { IsBackground = true };
+                nc.Start();
+                Assert.True(nc.Join(5000));
+            });
+        }
+
+        [Fact]
         public void FileScreenListsTheKernelFilesAndOpensOneInTheEditor()
         {
             WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>

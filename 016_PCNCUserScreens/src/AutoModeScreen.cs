@@ -1536,11 +1536,11 @@ namespace PCNCUserScreens
 
         /// <summary>
         /// numberChannel is 1-based, as in channel.Number. Index numberChannel - 1 is taken into
-        /// EnabledChannelsList.
+        /// EnabledChannelsList; 0 (no active channel) keeps the graphic's channel.
         /// </summary>
         private void changeActiveChannelInGraphic(int numberChannel)
         {
-            if (this._Server.EnabledChannelsList != null)
+            if (this._Server.EnabledChannelsList != null && numberChannel > 0)
                 graphicActiveChannel = this._Server.EnabledChannelsList[numberChannel - 1];
             // Planes must be rebuilt and the default plane applied before the overload below,
             // because it refreshes axis names from the plotter indexes.
