@@ -411,6 +411,11 @@ namespace Tests
                 screens.GoToStartScreen();
                 var screen = Open<BaseUserScreen>(screens, "CuttingSimulationScreen");
                 Assert.True(VoxelModelingTests.Material(Find<VoxelModeling.VoxelModelView>(screen), 50, 50, 50));
+                // Its blank built anew (as a new workpiece does), then another one opened over it.
+                ((System.Threading.Tasks.Task)screen.GetType().GetMethod("CreateModel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen,
+                    new object[] { new VoxelModeling.Point3DF(100, 100, 100), VoxelModeling.WorkpieceShape.Parallelepiped, 8, null })).Wait();
+                screen = Open<BaseUserScreen>(screens, "CuttingSimulationScreen");
+                Assert.True(VoxelModelingTests.Material(Find<VoxelModeling.VoxelModelView>(screen), 50, 50, 50));
             }
             finally
             {

@@ -21,7 +21,7 @@ namespace PCNCUserScreens
         /// <summary>
         /// Static, so the model is shared by every instance of this screen. The first instance
         /// adopts the model its view created; later instances reuse it until DestroyControl
-        /// disposes it.
+        /// disposes it. A model built or loaded anew takes its place.
         /// </summary>
         private static VoxelModeling.VoxelModel s_Model = null;
 
@@ -688,6 +688,7 @@ namespace PCNCUserScreens
                     }
                     finally
                     {
+                        s_Model = modelView.Model;
                         modelView.UnlockModel();
                         m_bSaveLoadInProgress = false;
                         UpdatePanels();
@@ -916,6 +917,7 @@ namespace PCNCUserScreens
                 }
                 finally
                 {
+                    s_Model = modelView.Model;
                     modelView.UnlockModel();
                 }
 
