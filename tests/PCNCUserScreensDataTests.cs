@@ -475,6 +475,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MCommandPastedIntoAnotherChannelLeavesTheCopiedOneAtItsIndex()
+        {
+            var config = new MCommandsConfig();
+            config.AddChild();
+            config.AddChild();
+            config.GetChannelAt(0).AddChild();
+            config.GetChannelAt(0).AddChild();
+            config.GetChannelAt(0).GetMCommandAt(1).CommandName = "M8";
+            config.CopyMcommand(0, 1);
+            config.PasteMcommand(1);
+            Assert.Equal(1u, config.GetChannelAt(0).GetMCommandAt(1).Index);
+            Assert.Equal(0u, config.GetChannelAt(1).GetMCommandAt(0).Index);
+            Assert.Equal("M8", config.GetChannelAt(1).GetMCommandAt(0).CommandName);
+        }
+
+        [Fact]
         public void MeasControlScreenStartsAndStopsTheMeasurement()
         {
             ScreenManager screens = Connect();

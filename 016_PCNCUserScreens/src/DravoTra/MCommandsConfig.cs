@@ -280,9 +280,10 @@ namespace DravoTra
 			try
 			{
 
-				// The command is stored by reference, so later edits to the source command show up
-				// in any later paste.
-				Buffer_Mcommand = channelList[c_index].GetMCommandAt(m_index);
+				// A copy of the command is stored, made as a paste makes one, so renumbering it on
+				// paste leaves the source command as it is; later edits to the source do not reach it.
+				PlcMCommand source = channelList[c_index].GetMCommandAt(m_index);
+				Buffer_Mcommand = source == null ? null : (PlcMCommand)new PlcChannel(null, 0).PasteMcommand(source);
 
 			}
 			catch (Exception ex)
