@@ -513,6 +513,39 @@ namespace Tests
         }
 
         [Fact]
+        public void ToolProbeCalibrationShowsItsResultOnTheUiThread()
+        {
+            string program = Path.Combine(kernel.NcRoot, "cycles", "For_G124.nc");
+            WithScreen<JogScreen>("PCNCUserScreens.JogScreen", (screens, jog) =>
+            {
+                // The result the cycle leaves in the channel.
+                int index;
+                Assert.Equal(ErrorCodes.NoError, screens.Server.NcFunctions.AddChannelVar(1, new ChannelVariable { VarName = "@Axis1Plus", VarValue = 1.5, CanBeWrite = true }, out index));
+                try
+                {
+                    SetMode(screens, ChannelModes.Jog);
+                    // Наладка: F2 Измерит. циклы, F4 Калибровка щупа для резцов.
+                    jog.OnFPanelButtonClicked(F(2));
+                    jog.OnFPanelButtonClicked(F(4));
+                    MeasurementScreen measure = Assert.IsType<MeasurementScreen>(screens.ActiveScreen);
+                    DataGridView values = Find<DataGridView>(measure);
+                    Thread ui = Thread.CurrentThread, writer = null;
+                    values.CellValueChanged += (s, e) => writer = Thread.CurrentThread;
+                    measure.OnSPanelButtonClicked(sPanel.Buttons[0]);     // Начать измерение
+                    WaitFor(() => File.Exists(program));
+                    // The run ends at M30; the cycle then shows the result and removes its program.
+                    WaitFor(() => !File.Exists(program));
+                    WaitFor(() => "1.5".Equals(values.Rows[7].Cells[1].Value));
+                    Assert.Same(ui, writer);
+                }
+                finally
+                {
+                    screens.Server.NcFunctions.DeleteChannelVar(1, index);
+                }
+            });
+        }
+
+        [Fact]
         public void MeasuringScreensShowTheChannelsPositionsInTheirAxisPanes()
         {
             // Наладка: S6 Циклы измерений; F2 Измерит. циклы, then F2 Калибровка щупа для детали or

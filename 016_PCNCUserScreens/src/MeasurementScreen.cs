@@ -268,7 +268,7 @@ namespace PCNCUserScreens
             if (bRes != ErrorCodes.NoError)
             {
                 _measurementIsProcessing = false;
-                Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels();
+                TerminalUtilities.SafeInvoke(this, () => Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels());
                 return;
             }
 
@@ -329,10 +329,9 @@ namespace PCNCUserScreens
                     EndMeasurement();
             }
 
-            // Results are taken only after a COMPLETE state. Here UpdateResults runs on the
-            // measurement thread.
+            // Results are taken only after a COMPLETE state. UpdateResults runs on the UI thread.
             if (channelState == ChannelStates.Ready)
-                UpdateResults(activeChannel.Number);
+                TerminalUtilities.SafeInvoke(this, () => UpdateResults(activeChannel.Number));
 
             Thread.Sleep(1000);
             if (_Server.FileManager != null)
@@ -343,7 +342,7 @@ namespace PCNCUserScreens
             // Clearing the flag here re-enables the start button on the refresh below.
             _measurementIsProcessing = false;
 
-            Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels();
+            TerminalUtilities.SafeInvoke(this, () => Singleton<ScreenManager>.Instance.ActiveScreen.UpdatePanels());
         }
 
         private void UpdateResults(int channelNum)
