@@ -232,11 +232,13 @@ namespace PcNcCommClient {
                     }
                     // The tree is locked per message rather than for the whole drain, so readers
                     // of the tree can get in between two notices. If HandleFileMessage throws,
-                    // UnlockContent below is skipped and the exception goes to the catch, so the
-                    // lock stays taken.
+                    // the lock is still given back before the exception goes to the catch.
                     LockContent();
-                    HandleFileMessage(fileMessage.kind, fileMessage.filename, fileMessage.fileInfoType, fileMessage.fileInfoValue, fileMessage.dateTime); // с блокировкой корня дерева NC-файлов
-                    UnlockContent();
+                    try {
+                        HandleFileMessage(fileMessage.kind, fileMessage.filename, fileMessage.fileInfoType, fileMessage.fileInfoValue, fileMessage.dateTime); // с блокировкой корня дерева NC-файлов
+                    } finally {
+                        UnlockContent();
+                    }
                 } catch (Exception exc) {
                     Logger.LogException(exc);
                 }
