@@ -94,7 +94,9 @@ namespace PcNcCommClient {
 
 
             // очищаем очередь сообщений:
-            _FileMessageQueue.Clear();
+            lock (_FileMessageQueue) {
+                _FileMessageQueue.Clear();
+            }
 
             // получаем всю структуру каталогов и начинаем запрашивать изменения из сообщений «ФАЙЛЫ»:
             return FillNcDir(_rootNcFileData);
@@ -172,7 +174,9 @@ namespace PcNcCommClient {
             // The queue is emptied before the thread stops, so the thread finds nothing more to
             // apply to a tree that is about to be destroyed.
             if (_FileMessageQueue != null) {
-                _FileMessageQueue.Clear();
+                lock (_FileMessageQueue) {
+                    _FileMessageQueue.Clear();
+                }
             }
 
             if (_FileMessageThread != null) {
@@ -206,8 +210,10 @@ namespace PcNcCommClient {
                 // The notice is only queued here; the tree is changed later on the message thread
                 // under the content lock, so this handler never touches the tree itself. Queue<T>
                 // is not synchronized, and this call and the Dequeue in CheckFileMessages run on
-                // different threads.
-                _FileMessageQueue.Enqueue(fileMessage); // просто помещаем сообщения в очередь для их обработки потоком
+                // different threads, so both take the queue's own lock.
+                lock (_FileMessageQueue) {
+                    _FileMessageQueue.Enqueue(fileMessage); // просто помещаем сообщения в очередь для их обработки потоком
+                }
             } catch (Exception exc) {
                 Logger.LogException(exc);
             }
@@ -226,7 +232,10 @@ namespace PcNcCommClient {
             // one failing notice is logged and the rest still run.
             while (_FileMessageQueue.Count > 0) {
                 try {
-                    FileMessage fileMessage = _FileMessageQueue.Dequeue();
+                    FileMessage fileMessage;
+                    lock (_FileMessageQueue) {
+                        fileMessage = _FileMessageQueue.Count > 0 ? _FileMessageQueue.Dequeue() : null;
+                    }
                     if (fileMessage == null) {
                         continue;
                     }
