@@ -89,6 +89,8 @@ namespace WinNcTestApp
         _Server.EwiHandler.EwiMessage += new EvvaVo.OnEwiEvent(EwiHandler_EwiMessage);
       }
 
+      _Server.ChangeServerState += new AbstractServer.OnChangeServerState(server_ChangeServerState);
+
       // Clears the pulse grid and loads the active list, so the panel starts from the server's
       // current state.
       ResetPulseData();
