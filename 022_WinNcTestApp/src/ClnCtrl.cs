@@ -47,6 +47,7 @@ namespace WinNcTestApp
         {
             if (_Server == null) return ErrorCodes.BadArgs;
             _Server.CommClientsChanged += new EventHandler<EventArgs>(_Server_CommClientsChanged);
+            _Server.ChangeServerState += new AbstractServer.OnChangeServerState(server_ChangeServerState);
             UpdateData();
             return ErrorCodes.NoError;
         }
