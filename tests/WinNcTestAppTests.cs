@@ -421,6 +421,7 @@ namespace Tests
                 ((NumericUpDown)Field(reg, "numericUpDown_one_reg_drive_index")).Value = 1;
                 DataGridViewColumn column = (DataGridViewColumn)Field(reg, "_column_value");
                 Assert.True(Until(() => column.HeaderText.StartsWith("Привод 2")), column.HeaderText);
+
             }
             finally
             {
@@ -849,6 +850,34 @@ namespace Tests
             finally
             {
                 form.Close();
+            }
+        }
+
+        /// <summary>
+        /// Параметры приводов → «Edit»: the text confirmed with OK becomes the loaded lines.
+        /// </summary>
+        [Fact]
+        public void DriveParamEditTakesTheEditedText()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "a\r\nb");
+            Form1 form = Connected();
+            try
+            {
+                DriveParamEditor editor = (DriveParamEditor)Field(form, "driveParamEditor1");
+                editor.LoadFile(file);
+                Assert.True(Until(() => editor.FileData.Lines.Count == 2));
+                Modal(() => editor.ExecuteAction(DriveParamEditor.ButtonsAssignment.Edit), f =>
+                {
+                    ((EditFileForm)f).EditText = "a\r\nc";
+                    ((Button)Field(f, "_buttonOk")).PerformClick();
+                });
+                Assert.Equal("a" + Environment.NewLine + "c", editor.FileData.Content);
+            }
+            finally
+            {
+                form.Close();
+                File.Delete(file);
             }
         }
     }

@@ -1704,7 +1704,7 @@ namespace WinNcTestApp
                     // File name and format are captured before the grid is rebuilt.
                     string cur_file_name = _fileData.FileName;
                     DriveParametersFormat cur_format = _cur_text_format;
-                    if (InternalLoadText(cur_format) != ErrorCodes.NoError)
+                    if (InternalLoadText(edit_text, cur_format) != ErrorCodes.NoError)
                     {
                         ShowMessage("Не удалось прочитать текст");
                         return;
