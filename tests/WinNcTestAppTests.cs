@@ -422,6 +422,16 @@ namespace Tests
                 DataGridViewColumn column = (DataGridViewColumn)Field(reg, "_column_value");
                 Assert.True(Until(() => column.HeaderText.StartsWith("Привод 2")), column.HeaderText);
 
+                // An amplitude past the spinner's range leaves the spinner, which still sets the text.
+                Client(form).MachParams.DataHolder.Drives[0].HedgPT = 4096;
+                ((ComboBox)Field(form, "comboBox_regulator_select_drive")).SelectedIndex = 0;
+                ((ComboBox)Field(form, "comboBox_regulator_action_type")).SelectedIndex = 0;
+                NumericUpDown ampl = (NumericUpDown)Field(form, "numericUpDown_regulator_ampl");
+                TextBox text = (TextBox)Field(form, "textBox_reg_text_value");
+                text.Text = "300000";
+                Assert.Equal(0, ampl.Value);
+                ampl.Value = 1024;
+                Assert.Equal(0.25.ToString("F5"), text.Text);
             }
             finally
             {
