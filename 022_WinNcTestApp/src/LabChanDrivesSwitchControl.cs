@@ -50,11 +50,11 @@ namespace WinNcTestApp
                     DriveSwitchFlags flagMask = 0;
                     switch (i)
                     {
-                        case 0: flagMask = DriveSwitchFlags.LimitSensor; break;
-                        case 1: flagMask = DriveSwitchFlags.RightProgLimitSwitch; break;
-                        case 2: flagMask = DriveSwitchFlags.LeftLimitSwitch;  break;
-                        case 3: flagMask = DriveSwitchFlags.LeftProgLimitSwitch; break;
-                        case 4: flagMask = DriveSwitchFlags.ZeroSwitch;  break;
+                        case 0: flagMask = DriveSwitchFlags.LeftLimitSwitch; break;
+                        case 1: flagMask = DriveSwitchFlags.LeftProgLimitSwitch; break;
+                        case 2: flagMask = DriveSwitchFlags.ZeroSwitch;  break;
+                        case 3: flagMask = DriveSwitchFlags.LimitSensor; break;
+                        case 4: flagMask = DriveSwitchFlags.RightProgLimitSwitch;  break;
                         case 5: flagMask = DriveSwitchFlags.RightLimitSwitch;  break;
                     }
 
