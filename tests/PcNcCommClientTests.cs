@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Threading.Tasks;
 using EvvaVo;
 using PcNcCommClient;
 using Xunit;
@@ -153,6 +154,44 @@ namespace Tests
             finally
             {
                 PcNcConstants.max_ch_reset_wait_ms = wait;
+            }
+        }
+
+        /// <summary>
+        /// A client whose soft PLC stays in loading: commands are taken, the state reads succeed.
+        /// </summary>
+        class LoadingClient : AbstractCommClient
+        {
+            public LoadingClient() : base(new AbstractCommTcpClient()) { }
+
+            protected override ErrorCodes SendCommandSoftPLC(SoftPlcOpCodes softPlcCommand)
+            {
+                return ErrorCodes.NoError;
+            }
+
+            public override ErrorCodes GetPlcModelState(out SoftPlcStates state)
+            {
+                state = SoftPlcStates.SOFT_PLC_PREPARE_C;
+                return IsConnected ? ErrorCodes.NoError : ErrorCodes.TransferError;
+            }
+        }
+
+        [Fact]
+        public void ReloadOfAModelThatStaysLoadingEnds()
+        {
+            LoadingClient client = new LoadingClient();
+            client.AsyncConnect = true;
+            client.TargetName = KernelFixture.Host;
+            Assert.Equal(ErrorCodes.NoError, client.InitServer());
+            try
+            {
+                Task<ErrorCodes> reload = Task.Run(() => client.ReloadModelInKernelFromBinFile());
+                Assert.True(reload.Wait(10000));
+                Assert.Equal(ErrorCodes.TransferError, reload.Result);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
             }
         }
 

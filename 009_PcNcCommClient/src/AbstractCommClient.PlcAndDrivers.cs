@@ -357,9 +357,8 @@ namespace PcNcCommClient
             error = SendCommandSoftPLC(SoftPlcOpCodes.PrepareReloadSoftPlcModelFromFile);
             if (error != ErrorCodes.NoError) { return error; }
 
-            // This counter is only decremented when a status read fails. While reads succeed and
-            // the state stays CLEARING, CLEAR or LOADING, polling continues every 100 ms with no
-            // limit.
+            // Both failed status reads and states still CLEARING, CLEAR or LOADING use up this
+            // counter, so polling every 100 ms ends after about a second.
             int reload_states_tries = 10;
             while (true)
             {
@@ -370,7 +369,7 @@ namespace PcNcCommClient
                 {
                     reload_states_tries--;
                     // Failed status reads are retried until the counter goes below zero, which
-                    // allows 11 failed reads before the last error is returned.
+                    // allows 11 polls in all before the last error is returned.
                     if (reload_states_tries >= 0) continue;
                     return error;
                 }
@@ -382,7 +381,8 @@ namespace PcNcCommClient
                     case SoftPlcStates.SOFT_PLC_PREPARE_C:
                     case SoftPlcStates.SOFT_PLC_NO_CFG_C:
                     case SoftPlcStates.SOFT_PLC_CREATE_CFG_C:
-                        continue;
+                        if ((--reload_states_tries) >= 0) continue;
+                        return ErrorCodes.TransferError;
 
                     case SoftPlcStates.SOFT_PLC_READY_C:
                     case SoftPlcStates.SOFT_PLC_RUN_C:
