@@ -121,6 +121,36 @@ namespace Tests
             }
         }
 
+        // A Sercos driver that keeps the list written into the service container (offset 4).
+        class SercosDriver : ISimpleSercosFunctions
+        {
+            public byte[] List;
+            public ErrorCodes IsDriverWrapperCreated(NcDriverType type) { return ErrorCodes.NoError; }
+            public ErrorCodes IsDriverLoaded(NcDriverType type, out int linkCounter) { linkCounter = 1; return ErrorCodes.NoError; }
+            public ErrorCodes DriverMemMapRead(NcDriverType type, ref NcDriverMemMapData memMapData) { return ErrorCodes.GenericError; }
+            public ErrorCodes DriverMemMapWrite(NcDriverType type, ref NcDriverMemMapData memMapData) { return ErrorCodes.GenericError; }
+            public ErrorCodes DriverHandleSercansData(NcDriverType type, ref NcDriverSercansData data)
+            {
+                if (data.Command == SercansCommands.Get_Sercans_2)
+                    data.MappedAddress = 1;
+                else if (data.Command == SercansCommands.Nc_SetContainer && data.Offset == 4)
+                    List = data.Data.Take(data.Size).ToArray();
+                else if (data.Command != SercansCommands.Nc_SetContainer)
+                    return ErrorCodes.GenericError;
+                return ErrorCodes.NoError;
+            }
+        }
+
+        [Fact]
+        public void SercosTwoMdtListIsWrittenAsTwoByteIdns()
+        {
+            var driver = new SercosDriver();
+            // S-0-0024 of drive 3 gets S-0-0047 and P-0-0100, as GetMdtParamList gives them.
+            var list = new List<uint> { SercosUtilites.Sercans_GetEIDN2(47, 3), SercosUtilites.Sercans_GetEIDN2(0x8064, 3) };
+            new SercosHelper(driver).WriteMdtParamList(InterruptHandlerType.Sercos2, 3, list);
+            Assert.Equal(new byte[] { 47, 0, 0x64, 0x80 }, driver.List);
+        }
+
         class VelretorWriter : VelretorConvertor
         {
             public List<string> WriteAccess(DriveParameter parameter)

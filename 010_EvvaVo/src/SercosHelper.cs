@@ -560,13 +560,15 @@ namespace EvvaVo
             int pos = 0;
             try
             {
-                // Each EIDN is packed as 4 bytes in host byte order. For example, 3 entries give a
-                // 12-byte buffer.
-                listBuffer = new byte[eidn_list.Count * 4];
+                // Each EIDN is packed as 4 bytes in host byte order, for Sercos II as the 2-byte
+                // IDN that S-0-0024 holds (its low word; GetMdtParamList adds the device byte). For
+                // example, 3 entries give a 12-byte buffer, or 6 bytes for Sercos II.
+                int itemSize = type == InterruptHandlerType.Sercos2 ? 2 : 4;
+                listBuffer = new byte[eidn_list.Count * itemSize];
                 for (int i = 0; i < eidn_list.Count; i++)
                 {
-                    Array.Copy(BitConverter.GetBytes(eidn_list[i]), 0, listBuffer, pos, 4);
-                    pos += 4;
+                    Array.Copy(BitConverter.GetBytes(eidn_list[i]), 0, listBuffer, pos, itemSize);
+                    pos += itemSize;
                 }
                 if (type == InterruptHandlerType.Sercos2)
                 {
