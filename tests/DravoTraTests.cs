@@ -449,6 +449,54 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void HomePositionsShownToAFinerStepAreNotWrittenBackRounded()
+        {
+            AbstractCommClient client = kernel.Connect();
+            try
+            {
+                WaitFor(() => client.MachParams != null && client.MachParams.AreDataValid);
+                // Drive 1 counts 0.0001 mm, and its first home position is 1.2345 mm.
+                DriveMachParam_t[] drives = client.MachParams._NcMachParam_t.DriveMachParam;
+                DriveMachParam_t was = drives[0];
+                int wasPos = drives[0].HomePositions[0]._pos;
+                drives[0].hedgehogs_per_turn = 10000;
+                drives[0].mm_per_turn = 1;
+                drives[0].HomePositions[0]._pos = 12345;
+                Assert.Equal(ErrorCodes.NoError, client.MachParams.ApplyChanges());
+                try
+                {
+                    using (var form = new Form())
+                    {
+                        var control = new HomePositionsControl { Dock = DockStyle.Fill };
+                        form.Controls.Add(control);
+                        form.Show();
+                        control.InitControl(client, true);
+                        control.ActiveChannel = client.ChanList.Find(1);
+                        Application.DoEvents();
+                        // The grid shows it to 0.001, and the count stays as it was.
+                        Assert.Equal("1.235", DravoTraTests.Grid(control, "dataGridViewHomePositions")[0, 3].Value);
+                        var read = new MachParamData(client);
+                        Assert.Equal(ErrorCodes.NoError, read.Update());
+                        Assert.Equal(12345, read.Data.DriveMachParam[0].HomePositions[0]._pos);
+                        control.DestroyControl();
+                    }
+                }
+                finally
+                {
+                    drives = client.MachParams._NcMachParam_t.DriveMachParam;
+                    drives[0].hedgehogs_per_turn = was.hedgehogs_per_turn;
+                    drives[0].mm_per_turn = was.mm_per_turn;
+                    drives[0].HomePositions[0]._pos = wasPos;
+                    client.MachParams.ApplyChanges();
+                }
+            }
+            finally
+            {
+                KernelFixture.Disconnect(client);
+            }
+        }
+
         static T Find<T>(Control c) where T : Control
         {
             foreach (Control child in c.Controls)

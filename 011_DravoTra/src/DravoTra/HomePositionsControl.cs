@@ -20,6 +20,12 @@ namespace DravoTra
 		/// </summary>
 		protected bool _areMPwatched = false;
 
+		/// <summary>
+		/// Set while UpdateCellValue writes a cell, so the change handler does not take the refilled
+		/// (rounded) text for an operator's edit and write it to the controller.
+		/// </summary>
+		protected bool _fillingCell = false;
+
 		public event DlgVoid UpdatePanels;
 
 		protected AbstractChannel _activeChannel = null;
@@ -191,7 +197,7 @@ namespace DravoTra
 			DataGridViewCellEventArgs e)
 		{
 			AbstractServer server = _Server;
-			if (server == null || server.MachParams == null || server.ConnectState != ConnectStates.Connected)
+			if (_fillingCell || server == null || server.MachParams == null || server.ConnectState != ConnectStates.Connected)
 			{
 				return;
 			}
@@ -876,7 +882,15 @@ namespace DravoTra
 			if (cell.Value == null || cell.FormattedValue == null ||
 				cell.FormattedValue.ToString() != newValue.ToString())
 			{
-				cell.Value = newValue;
+				_fillingCell = true;
+				try
+				{
+					cell.Value = newValue;
+				}
+				finally
+				{
+					_fillingCell = false;
+				}
 			}
 			if (disable_data)
 			{
