@@ -558,9 +558,18 @@ namespace Tests
                     Assert.Equal(DialogResult.OK, editor.SaveDialogRequest(false, false));
                     Assert.False(editor.Dirty);
                     Assert.Equal(0, owner.Locks);
+                    string file = Path.Combine(kernel.NcRoot, "EditorTest.mpf");
+                    Assert.Equal("G0 X15\r\nM30", File.ReadAllText(file));
+
+                    // A save whose write the controller refuses keeps the text marked as edited.
+                    area.SelectedText = "2";
+                    File.Delete(file);
+                    Directory.CreateDirectory(file);
+                    Assert.NotEqual(ErrorCodes.NoError, editor.Save(true, null));
+                    Assert.True(editor.Dirty);
+                    Directory.Delete(file);
                     editor.DestroyControl();
                 }
-                Assert.Equal("G0 X15\r\nM30", File.ReadAllText(Path.Combine(kernel.NcRoot, "EditorTest.mpf")));
             }
             finally
             {

@@ -772,8 +772,8 @@ namespace DravoTra
 						sessionID = _Server.StartOfSession(SessionReasons.SaveFile);
 
 						errorCode = _Server.FileManager.WriteNcFile(fileName, testNCText, sessionID);
-						// A failed write is only reported. The method still goes on to the
-						// new-name check and returns this code.
+						// A failed write is reported and returned; the editor then stays on its
+						// file with the text still marked as edited.
 						if(errorCode == ErrorCodes.GenericError)
 						{
 							PCNCMessageBox.Show("Не удалось записать файл в СЧПУ. Возможно файл занят.", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -786,7 +786,7 @@ namespace DravoTra
 						// After writing under another name, the editor switches to that file: it
 						// waits one second, looks the file up and reloads it. If the lookup finds
 						// nothing, the editor stays on the old file.
-						if(fileName != _NcFileName)
+						if(errorCode == ErrorCodes.NoError && fileName != _NcFileName)
 						{
 							// Пробуем прочитать информацию о новом файле - установить итем.
 
@@ -811,6 +811,7 @@ namespace DravoTra
 						}
 						Logger.LogException(ex);
 						PCNCMessageBox.Show("Исключение при сохранении файла: " + ex.Message);
+						errorCode = ErrorCodes.ExceptionError;
 					}
 					finally
 					{
@@ -826,9 +827,12 @@ namespace DravoTra
 			}
 
 			// Reached after a successful write, after a failed write and after a caught exception
-			// alike, and also when bConfirm is false or no file name is set. Only the early
-			// returns inside the confirmed branch leave Dirty set.
-			_dirty = false;
+			// alike, and also when bConfirm is false or no file name is set. A failed write or a
+			// caught exception, like the early returns inside the confirmed branch, leaves Dirty set.
+			if(errorCode == ErrorCodes.NoError)
+			{
+				_dirty = false;
+			}
 			if(_owner != null)
 			{
 				_owner.SetTextChanged(this);
