@@ -344,6 +344,11 @@ namespace Tests
             Assert.All(list, p => Assert.Equal(20.0, Math.Sqrt(p.x_cmd * p.x_cmd + p.y_cmd * p.y_cmd), 2));
             Assert.All(list, p => Assert.Equal(0.004, p.x_cmd - p.x_cur, 9));
             Assert.All(list, p => Assert.Equal(dir, p.dir));
+
+            // Split by the diagonals, each side of the centred trace holds a quarter of it.
+            List<KgNcMeasure.CircleXyPoint> left, top, right, bottom;
+            Assert.Equal(ErrorCodes.NoError, KgNcMeasure.GetXySegments(list, true, out left, out top, out right, out bottom));
+            Assert.All(new[] { left.Count, top.Count, right.Count, bottom.Count }, n => Assert.InRange(n, list.Count / 4, list.Count / 4 + 1));
         }
 
         [Fact]

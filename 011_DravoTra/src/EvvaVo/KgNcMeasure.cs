@@ -884,17 +884,16 @@ namespace EvvaVo
 
                     var next_x = b_cmd ? pt.x_cmd : pt.x_cur;
                     var next_y = b_cmd ? pt.y_cmd : pt.y_cur;
-                    // The points are split by the diagonals y = x and y = -x only for y > 0. For y
-                    // <= 0 the test compares y with x rather than with -x, so the left and right
-                    // sets come out uneven there. Ties on the diagonal go to the branch named in
-                    // the else.
+                    // The points are split by the diagonals y = x and y = -x: top and bottom
+                    // take the points nearer the y axis, left and right those nearer the x axis.
+                    // A point on a diagonal goes to the left or right side.
                     if (next_y > 0)
                     {
-                        if (next_y > next_x)
+                        if (next_y > Math.Abs(next_x))
                         {
                             xyTop.Add(pt);
                         }
-                        else if (next_x > next_y)
+                        else if (next_x > 0)
                         {
                             xyRigth.Add(pt);
                         }
@@ -905,11 +904,11 @@ namespace EvvaVo
                     }
                     else
                     {
-                        if (next_y < next_x)
+                        if (-next_y > Math.Abs(next_x))
                         {
                             xyBottom.Add(pt);
                         }
-                        else if (next_x < next_y)
+                        else if (next_x < 0)
                         {
                             xyLeft.Add(pt);
                         }
