@@ -65,6 +65,9 @@ namespace Tests
                 var box = (RichTextBox)Field(form, "textBox_StrLine");
                 box.Select(3, 2);
                 Assert.Equal(("DejaVu Serif", 20f, FontStyle.Bold), (box.SelectionFont.Name, box.SelectionFont.Size, box.SelectionFont.Style));
+                // a click released over both words, which have no one font
+                box.Select(0, 5);
+                Handler(form, "textBox_StrLine_Click", box);
                 // The form empties its outline after writing the program: rebuild it for the check.
                 FormType.GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
                 var path = (GraphicsPath)Field(form, "Path");

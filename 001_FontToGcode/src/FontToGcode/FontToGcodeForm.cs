@@ -549,6 +549,9 @@ namespace FontToGcode
 
         private void textBox_StrLine_Click(object sender, EventArgs e)
         {
+            // A selection over several fonts has no SelectionFont: the boxes keep what they show.
+            if (textBox_StrLine.SelectionFont == null)
+                return;
             // The handler is detached while the font box is synced to the caret. Without this,
             // setting Text would call SetFont and restyle the selection.
             comboBoxFont.SelectedIndexChanged -= comboBoxFont_SelectedIndexChanged;
