@@ -131,6 +131,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PlcButtonsWithoutLedOrBeyondTheFlagsAreSkipped()
+        {
+            WithPanel((client, panel) =>
+            {
+                var plcButtons = panel.Buttons.FindAll(b => b.Config.Function == KeyFuncTypes.PLCButton);
+                plcButtons[0].Config.LEDNumber = -1;
+                plcButtons[1].Config.FunctionParam = "80";
+                // one pass of the panel's timer
+                typeof(GarriToOpPanelControl).GetMethod("HandlePlcButtonLEDs", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, null);
+            });
+        }
+
+        [Fact]
         public void ReferenceModeAndStartKeysReferenceTheChannelAxes()
         {
             WithPanel((client, panel) =>

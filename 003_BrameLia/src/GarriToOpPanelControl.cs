@@ -862,7 +862,13 @@ namespace BrameLia
 					         			UInt32 plcbitnum = tmp % 8;		// plc data bit idx 0..7
 					         			Byte val = (Byte)(((Byte) 1) << (int) plcbitnum);
 
-					         			LEDStates[0][button.Config.LEDNumber] = (_plcButtonLEDs[plcbytenum] & val) > 0 ? true : false;
+					         			// A button without an LED, or with a bit beyond the flags read, is skipped.
+					         			if ((button.Config.LEDNumber >= 0)
+					         			    && (button.Config.LEDNumber < LEDStates[0].Length)
+					         			    && (plcbytenum < _plcButtonLEDs.Length))
+					         			{
+					         				LEDStates[0][button.Config.LEDNumber] = (_plcButtonLEDs[plcbytenum] & val) > 0 ? true : false;
+					         			}
 					         		}
 					     		}
 					  );
