@@ -174,7 +174,7 @@ namespace FBEditor
                     {
                         IoVar ioVar = new IoVar();
                         ioVar.VarConfig = VarKind.Hardware;
-                        ioVar.Name = device.Description + "_" + slot.Description + "_I" + inOutIndex.ToString();
+                        ioVar.Name = device.Description + "_" + slot.Description + "_O" + inOutIndex.ToString();
                         ioVar.ReadOnly = false;
                         ioVar.Description = "Выход №" + inOutIndex.ToString() + " устройства №" + plcIndex.ToString();
                         ioVar.Kind = FBComponents.IoKind.CommonPlcMemory;
