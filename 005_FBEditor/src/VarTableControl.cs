@@ -144,8 +144,8 @@ namespace FBEditor
                         ioVar.Description = "Вход №" + inOutIndex.ToString() + " устройства №" + plcIndex.ToString();
                         ioVar.Kind = FBComponents.IoKind.CommonPlcMemory;
                         // Bit offsets map to byte address plus bit, e.g. offsetBitIndex 13 gives
-                        // InpCplcmOffset + 1 and bit 5.
-                        ioVar.Address = Convert.ToInt32(device.InpCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
+                        // InpCplcmOffset + the slot's InpOffset + 1 and bit 5.
+                        ioVar.Address = Convert.ToInt32(device.InpCplcmOffset) + Convert.ToInt32(slot.InpOffset) + offsetBitIndex / 8;   //Вычисление адреса
                         ioVar.BitIndex = offsetBitIndex - offsetBitIndex / 8 * 8;                         //Вычисление индекса бита
 
                         if (slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalInput
@@ -178,7 +178,7 @@ namespace FBEditor
                         ioVar.ReadOnly = false;
                         ioVar.Description = "Выход №" + inOutIndex.ToString() + " устройства №" + plcIndex.ToString();
                         ioVar.Kind = FBComponents.IoKind.CommonPlcMemory;
-                        ioVar.Address = Convert.ToInt32(device.OutCplcmOffset) + offsetBitIndex / 8;   //Вычисление адреса
+                        ioVar.Address = Convert.ToInt32(device.OutCplcmOffset) + Convert.ToInt32(slot.OutOffset) + offsetBitIndex / 8;   //Вычисление адреса
                         ioVar.BitIndex = offsetBitIndex - offsetBitIndex / 8 * 8;                      //Вычисление индекса бита
 
                         if (slot.SlotType == EvvaVo.SoftPlcSlotType.DigitalOutput
