@@ -162,6 +162,11 @@ namespace FBEditor
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
                         }
+                        else
+                        {
+                            // Other slot types (SSI, drive) give no variables, and the loop ends.
+                            break;
+                        }
 
                         localVariableStore.AddVar(ioVar, true, true);
 
@@ -192,6 +197,10 @@ namespace FBEditor
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
                             offsetBitIndex += 4;
+                        }
+                        else
+                        {
+                            break;
                         }
 
                         localVariableStore.AddVar(ioVar, true, true);
