@@ -685,6 +685,9 @@ namespace FBViewer
             // returned above.
             List<InOutBlock> listReorder = typeBlock == IOType.Input ? inputs : outputs;
             InOutBlock block = GetBlockByID(blockId);
+            // GetBlockByID has already shown its message for an ID that is no input/output.
+            if (block == null)
+                return false;
             if (typeBlock == IOType.Input)
             {
                 if (block.TypeObjectPLC != SoftPLCObjectType.IN)
@@ -722,6 +725,8 @@ namespace FBViewer
         public void RemoveInOutBlock(IOType typeBlock,int blockID)
         {
             InOutBlock block =  GetBlockByID(blockID);
+            if (block == null)
+                return;
             switch (typeBlock)
             {
                 case IOType.Unknown:
