@@ -237,10 +237,11 @@ namespace WinNcTestApp
 				_update_counter++;
 			}
 			// Released before the file lookup below, so the server calls do not hold up Tick.
+			bool file_changed = _file_changed;
 			if (_guiSemaphore != null)
 				_guiSemaphore.Release();
 
-			if (_file_changed)
+			if (file_changed)
 			{
 				string filename = "";
 				AbstractProgramFile file = null;
@@ -252,6 +253,9 @@ namespace WinNcTestApp
 					_guiSemaphore.WaitOne();
 				_file = file;
 				_filename = filename;
+				// A Tick run since the release showed the previous file, so the next one shows this one.
+				_file_changed = true;
+				_update_counter++;
 				if (_guiSemaphore != null)
 					_guiSemaphore.Release();
 			}
