@@ -133,6 +133,41 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The program tree's «Сменить тип» → «Только чтение» on a file with neither access makes it
+        /// read-only.
+        /// </summary>
+        [Fact]
+        public void ReadOnlyTypeMakesAFileWithoutAccessReadOnly()
+        {
+            File.WriteAllText(Path.Combine(kernel.NcRoot, "NoAccess.mpf"), "M30");
+            string ncName = PcNcConstants.RootDirName_C + "/NoAccess.mpf";
+            Form1 form = Connected();
+            try
+            {
+                AbstractServer client = Client(form);
+                Assert.Equal(ErrorCodes.NoError, client.NcFunctions.ChangeNcFileType(ncName, FileTypes.Empty));
+                object tree = Field(Field(form, "ncProgControl1"), "ncFileTreeControl1");
+                // The tree's cycles leave it alone here, so its NC and GUI passes are run by hand.
+                FileData entry = null;
+                Assert.True(Until(() => { ((INcControl)tree).NcDataUpdate(); entry = ((FileData)Field(tree, "_root_file_data")).FindNcFile(ncName, false); return entry.Type == FileTypes.Empty; }));
+                ((INcControl)tree).GuiUpdate();
+                ((ContextMenuStrip)Field(tree, "contextMenuStrip")).Tag = entry;
+                TreeView nodes = (TreeView)Field(tree, "treeView1");
+                nodes.SelectedNode = nodes.Nodes[0];
+                object readOnly = Enum.Parse(tree.GetType().GetNestedType("MenuItemTypes", Any), "ChangeType_RO");
+                tree.GetType().GetMethod("mn_item_DropDownItemClicked", Any).Invoke(tree,
+                    new object[] { null, new ToolStripItemClickedEventArgs(new ToolStripMenuItem { Tag = readOnly }) });
+                NcFileInfo info = null;
+                Assert.True(Until(() => client.NcFunctions.GetFileInfo(ncName, out info) == ErrorCodes.NoError && info.Type != FileTypes.Empty));
+                Assert.Equal(FileTypes.ReadAccess, info.Type);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Fact]
         public void ChannelModesFeedStopAndOverrideReset()
         {

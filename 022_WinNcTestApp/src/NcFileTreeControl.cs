@@ -627,11 +627,11 @@ namespace WinNcTestApp
 					ftOld |= EvvaVo.FileTypes.ReadAccess | EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_RO: 
-					ftOld = ftOld ^ EvvaVo.FileTypes.WriteAccess;
+					ftOld = ftOld & ~EvvaVo.FileTypes.WriteAccess;
 					ftOld |= EvvaVo.FileTypes.ReadAccess;
 					break;
 				case MenuItemTypes.ChangeType_WO: 
-					ftOld = ftOld ^ EvvaVo.FileTypes.ReadAccess;
+					ftOld = ftOld & ~EvvaVo.FileTypes.ReadAccess;
 					ftOld |= EvvaVo.FileTypes.WriteAccess;
 					break;
 				case MenuItemTypes.ChangeType_Protect: 
