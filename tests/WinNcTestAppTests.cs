@@ -134,6 +134,19 @@ namespace Tests
         }
 
         /// <summary>
+        /// A drive's regulator data shows the data it is given while no server is there.
+        /// </summary>
+        [Fact]
+        public void RegulatorDataTakesNewDataWithoutAServer()
+        {
+            OneRegDriveData drive = new OneRegDriveData(null, new DRIVE_REG_INFO_DATA_T());
+            DRIVE_REG_INFO_DATA_T data = new DRIVE_REG_INFO_DATA_T();
+            data.regData.pid_in.prd.sint64_In = 7;
+            drive.ChangeData(data);
+            Assert.Equal("7", drive.pid_in.In);
+        }
+
+        /// <summary>
         /// The program tree's «Сменить тип» → «Только чтение» on a file with neither access makes it
         /// read-only.
         /// </summary>

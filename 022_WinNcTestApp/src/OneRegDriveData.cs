@@ -60,30 +60,32 @@ namespace WinNcTestApp
                 // Skipping here leaves the drive parameters, the axis and the regulator as they
                 // were, but the second block below still refreshes every sub-object from the new
                 // data.
-                if (_server == null || _server.ConnectState != ConnectStates.Connected || _server.NcFunctions == null) return;
-                // The regulator is created once, bound to the drive index first seen while
-                // connected. Later calls only refresh it and never rebind it to another index.
-                if (_Regulator == null) _Regulator = new Regulator(_server.NcFunctions, data.uint16_drIndex);
-
-                if (_server.MachParams != null)
+                if (_server != null && _server.ConnectState == ConnectStates.Connected && _server.NcFunctions != null)
                 {
-                    _drv_mph = _server.MachParams.DataHolder.Drives[_data.uint16_drIndex];
-                }
+                    // The regulator is created once, bound to the drive index first seen while
+                    // connected. Later calls only refresh it and never rebind it to another index.
+                    if (_Regulator == null) _Regulator = new Regulator(_server.NcFunctions, data.uint16_drIndex);
 
-                if (_server.AxesList != null)
-                {
-                    int count = _server.AxesList.GetCount();
-                    for (int i = 0; i < count; i++)
+                    if (_server.MachParams != null)
                     {
-                        ax = _server.AxesList.GetAt(i);
-                        if (ax == null || !ax.Enabled) continue;
+                        _drv_mph = _server.MachParams.DataHolder.Drives[_data.uint16_drIndex];
+                    }
 
-                        // Disabled axes are skipped. If several enabled axes share this drive
-                        // index, the last one in the list wins. If none matches, _ax keeps
-                        // whatever earlier call set it to.
-                        if (ax.DriveIndex == _data.uint16_drIndex)
+                    if (_server.AxesList != null)
+                    {
+                        int count = _server.AxesList.GetCount();
+                        for (int i = 0; i < count; i++)
                         {
-                            _ax = ax;
+                            ax = _server.AxesList.GetAt(i);
+                            if (ax == null || !ax.Enabled) continue;
+
+                            // Disabled axes are skipped. If several enabled axes share this drive
+                            // index, the last one in the list wins. If none matches, _ax keeps
+                            // whatever earlier call set it to.
+                            if (ax.DriveIndex == _data.uint16_drIndex)
+                            {
+                                _ax = ax;
+                            }
                         }
                     }
                 }
