@@ -121,6 +121,13 @@ namespace Tests
                 // The channel tab lists the channel's axes X, Y, Z.
                 DataGridView axes = (DataGridView)Field(Field(form, "ChanAxesControlHor1"), "dataGridView_ax");
                 Assert.True(Until(() => axes.Rows.Count == 3));
+                // The homing grids follow the machine parameters' updates once, also after a
+                // further good connection state.
+                foreach (object homing in new[] { Field(form, "labHpControl1"), Field(form, "labChanHpControlEx1") })
+                {
+                    homing.GetType().GetMethod("_Server_ChangeConnectState", Any).Invoke(homing, new object[] { null, new ChangeConnectStateArgs(ConnectStates.Connected) });
+                    Assert.Single(((EventHandler)Field(Client(form).MachParams, "OnUpdate")).GetInvocationList(), h => h.Target == homing);
+                }
 
                 Handler(form, "button_Connect_Click");
                 Assert.True(Until(() => Client(form) == null));

@@ -275,13 +275,13 @@ namespace WinNcTestApp
         }
 
         /// <summary>
-        /// On connect, machine-parameter updates are subscribed. The panel is refreshed on every
-        /// state change.
+        /// On connect, machine-parameter updates are subscribed unless they already are. The panel
+        /// is refreshed on every state change.
         /// </summary>
         void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args)
         {
             if (args.state == ConnectStates.Connected)
-                if (_Server.MachParams != null)
+                if (_Server.MachParams != null && !_areMPwatched)
                 {
                     _Server.MachParams.OnUpdate += new EventHandler(MachParams_OnUpdate);
                     _areMPwatched = true;

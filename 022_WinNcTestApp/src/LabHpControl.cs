@@ -178,8 +178,8 @@ namespace WinNcTestApp
 
         void _Server_ChangeConnectState(object sender, ChangeConnectStateArgs args )
         {
-            // Re-attach on a good connection, because MachParams may only now exist.
-            if ((args.state == ConnectStates.Connected) && (_Server.MachParams != null))
+            // Attach on a good connection if not yet attached, because MachParams may only now exist.
+            if ((args.state == ConnectStates.Connected) && (_Server.MachParams != null) && !_areMPwatched)
             {
                 _Server.MachParams.OnUpdate += MachParams_OnUpdate;
                 _areMPwatched = true;
