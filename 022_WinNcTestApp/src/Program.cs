@@ -21,8 +21,9 @@ namespace WinNcTestApp
                     return _cfg_state;
                 }
 
-                // A false result and a thrown exception both show the operator the same load error
-                // and return ERROR.
+                // A false result and a thrown exception both show the operator the same load error.
+                // Past the dialog every path returns Edit: even a loaded configuration is not yet in
+                // the kernel.
                 try
                 {
                     if (!this.LoadConfig(dlg.FileName))
