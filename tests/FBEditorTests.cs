@@ -191,13 +191,11 @@ namespace Tests
                     handler.AddInOutBlock(IOType.Input, input.Model.ID);
                     handler.AddInOutBlock(IOType.Output, output.Model.ID);
                     // "Вверх" and ">" with an ID that is no input/output: its message box is closed as OK would
-                    using (var closer = new Timer { Interval = 200 })
+                    WinNcTestAppTests.Modal(() =>
                     {
-                        closer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                        closer.Start();
                         Assert.False(handler.MoveInOutBlock(IOType.Input, not.Model.ID, true));
                         handler.RemoveInOutBlock(IOType.Output, not.Model.ID);
-                    }
+                    });
                     Assert.Equal(new[] { output.Model }, handler.GetListInOutBlocks(IOType.Output));
                     editor.Click("SaveToolStripMenuItem");
 

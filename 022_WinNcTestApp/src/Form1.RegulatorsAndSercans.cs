@@ -668,18 +668,14 @@ namespace WinNcTestApp
 
 		private void SetRegDriveDiscrValue(Int32 discr)
 		{
-			// Setting NumericUpDown.Value outside Minimum..Maximum throws
-			// ArgumentOutOfRangeException. Such an amplitude is bad input like unparsable text:
-			// the spinner keeps its value, so the range set on the spinner limits how large an
-			// amplitude can be typed.
-			if (discr < numericUpDown_regulator_ampl.Minimum || discr > numericUpDown_regulator_ampl.Maximum)
-			{
-				return;
-			}
 			// Same guard as for the text box: writing the spinner must not start the
 			// discretes-to-text conversion, or the two handlers would keep firing each other.
 			numericUpDown_regulator_ampl.ValueChanged -= new EventHandler(numericUpDown_regulator_ampl_ValueChanged);
-			numericUpDown_regulator_ampl.Value = discr;
+			// Setting NumericUpDown.Value outside Minimum..Maximum throws
+			// ArgumentOutOfRangeException. Such an amplitude leaves the spinner as it is, like
+			// unparsable text, so the range set on the spinner limits how large an amplitude can be typed.
+			if (discr >= numericUpDown_regulator_ampl.Minimum && discr <= numericUpDown_regulator_ampl.Maximum)
+				numericUpDown_regulator_ampl.Value = discr;
 			numericUpDown_regulator_ampl.ValueChanged += new EventHandler(numericUpDown_regulator_ampl_ValueChanged);
 		}
 
