@@ -74,6 +74,10 @@ namespace Tests
                 Assert.Equal(0.001, read.PointsList[4].ax_data.pos_discr);
                 Assert.Equal(4242u, read.PointsList[6].fp_data.filepos);
 
+                // The XYZ points are saved to a new file, as the save dialog names it.
+                Assert.Equal(ErrorCodes.NoError, read.SaveXyzData(read.PointsList, file + ".xyz"));
+                Assert.Equal(new[] { "0.1000 -0.2000 0.0000", "0.1500 -0.2500 0.0000" }, File.ReadAllLines(file + ".xyz").Where((l, i) => i == 0 || i == 4));
+
                 // The viewer window shows what was read, as the measuring screen opens it.
                 using (var form = new MeasViewForm(new AbstractServer(null)))
                 {
@@ -101,6 +105,7 @@ namespace Tests
             finally
             {
                 File.Delete(file);
+                File.Delete(file + ".xyz");
             }
         }
 

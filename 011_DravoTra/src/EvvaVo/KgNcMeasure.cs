@@ -1692,9 +1692,8 @@ namespace EvvaVo
 
             try
             {
-                // Truncate needs the file to exist already; a missing file ends in the catch and
-                // the save error.
-                using (FileStream fs = new FileStream(fullFileName, FileMode.Truncate))
+                // Create makes a new file or empties an existing one.
+                using (FileStream fs = new FileStream(fullFileName, FileMode.Create))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
                     {
