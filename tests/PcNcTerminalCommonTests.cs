@@ -213,6 +213,8 @@ namespace Tests
             panel.OnKeyPressedAfterDisconnect += (s, e) => Interlocked.Increment(ref presses);
             Assert.Equal(ErrorCodes.NoError, panel.Init(new AbstractServer(null)));
             panel.ShowPanel();
+            // shown again while shown: nothing to resume
+            panel.ShowPanel();
             // Several 100 ms polls.
             Thread.Sleep(600);
             panel.Destroy();

@@ -102,11 +102,10 @@ namespace NativeOpPanel
                 _pullingThread.Start(this);
                 _threadStarted = true;
             }
-            else
+            else if (!_isShown)
             {   // startus thread
                 // This release pairs with a Lock taken when the panel was hidden; this class has
-                // no HidePanel of its own, so this branch releases a mutex this thread does not
-                // own.
+                // no HidePanel of its own, so a shown panel's later calls release nothing.
                 Unlock();
             }
             _isShown = true;
