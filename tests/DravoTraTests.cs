@@ -369,6 +369,48 @@ namespace Tests
             Assert.Equal(ErrorCodes.NoError, meas.ReadKgMeasure(text));
             Assert.Equal(16, meas.PointsList.Count);
         }
+
+        /// <summary>
+        /// A controller with a two-block measurement that gives each block once and fails a repeated read.
+        /// </summary>
+        class MeasClient : AbstractCommClient
+        {
+            readonly HashSet<int> read = new HashSet<int>();
+
+            public MeasClient() : base(new AbstractCommTcpClient()) { }
+
+            public override ErrorCodes GetMeasInfo(out DiagMeasInfo_t measInfo)
+            {
+                measInfo = new DiagMeasInfo_t { meas_state = DiagMeasureState.End, cur_meas_size = (uint)PcNcConstants.FileBufferSize * 2 };
+                return ErrorCodes.NoError;
+            }
+
+            public override ErrorCodes ReadMeasData(int startPos, int count, int data_offset, ref byte[] data, out int received_count)
+            {
+                received_count = count;
+                return read.Add(startPos) ? ErrorCodes.NoError : ErrorCodes.TransferError;
+            }
+        }
+
+        class MeasRead : KgNcMeasure
+        {
+            public byte[] Data;
+
+            public override ErrorCodes ReadMeasureFromNc(byte[] data, FilterSettings filter)
+            {
+                Data = data;
+                return ErrorCodes.NoError;
+            }
+        }
+
+        [Fact]
+        public void MeasurementIsReadFromTheControllerWhole()
+        {
+            var meas = new MeasRead();
+            Assert.Equal(ErrorCodes.NoError, meas.Init(new MeasClient()));
+            Assert.Equal(ErrorCodes.NoError, meas.ReadMeasure(null));
+            Assert.Equal(PcNcConstants.FileBufferSize * 2, meas.Data.Length);
+        }
     }
 
     [Collection("Kernel")]

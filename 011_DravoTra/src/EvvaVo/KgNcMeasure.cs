@@ -1822,8 +1822,8 @@ namespace EvvaVo
                         inc_size = (Int32)rawMeasInfo.cur_meas_size - cur_pos;
                     }
 
-                    // A good read does not end the loop, so every block is read all five times. A
-                    // failure followed by a success leaves ec Ok, and only the last try decides.
+                    // A failed read is tried again, up to five times; the first good read ends
+                    // the tries.
                     if (server != null) for(int ii = 0; ii < tryes; ++ii)
                      {
                             ec = server.NcFunctions.ReadMeasData(cur_pos, inc_size, cur_pos, ref data, out read_size);
@@ -1831,6 +1831,10 @@ namespace EvvaVo
                         {
                             System.Threading.Thread.Sleep(50);
                             NcApplication.DoEvents();
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
 
