@@ -186,6 +186,42 @@ namespace Tests
             Assert.False(connection.Connected);
         }
 
+        [Fact]
+        public void ActiveChannelSwitchedAwayAndBackReportsItsOwnModeChangesOnce()
+        {
+            ScreenManager screens = InitScreens();
+            ConnectionManager connection = Singleton<ConnectionManager>.Instance;
+            connection.AutoReconnect = false;
+            Singleton<SettingsContainer>.Instance.MachineSettings.RemoteKernel = true;
+            Singleton<SettingsContainer>.Instance.MachineSettings.NcIpAddress = KernelFixture.Host;
+            int modes = 0;
+            OnChangeChanMode count = (s, e) => Interlocked.Increment(ref modes);
+            try
+            {
+                Assert.True(connection.ConnectSync());
+                AbstractChannel first = screens.ActiveChannel, second = screens.Server.ChanList.GetAt(1);
+                screens.ActiveChannel = second;
+                screens.ActiveChannel = first;
+                screens.ChangeActiveChannelMode += count;
+                // Each channel's mode changed and set back: only channel 1's two are reported.
+                foreach (AbstractChannel chan in new[] { second, first })
+                {
+                    ChannelModes mode = chan.Mode;
+                    Assert.Equal(ErrorCodes.NoError, chan.ExecuteCommand(ChannelCommandTypes.ChangeMode, mode == ChannelModes.Auto ? ChannelModes.MDI : ChannelModes.Auto));
+                    PcNcTerminalCommonRestartTests.WaitFor(() => chan.Mode != mode, 10000);
+                    Assert.Equal(ErrorCodes.NoError, chan.ExecuteCommand(ChannelCommandTypes.ChangeMode, mode));
+                    PcNcTerminalCommonRestartTests.WaitFor(() => chan.Mode == mode, 10000);
+                }
+                PcNcTerminalCommonRestartTests.WaitFor(() => modes >= 2, 10000);
+                Assert.Equal(2, modes);
+            }
+            finally
+            {
+                screens.ChangeActiveChannelMode -= count;
+                connection.Disconnect();
+            }
+        }
+
         /// <summary>
         /// A panel whose reader reports F key 2 held down since its change toggle flipped once.
         /// </summary>
@@ -228,7 +264,7 @@ namespace Tests
     /// </summary>
     public class PcNcTerminalCommonRestartTests
     {
-        static void WaitFor(Func<bool> done, int timeoutMs)
+        internal static void WaitFor(Func<bool> done, int timeoutMs)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!done())

@@ -2057,6 +2057,8 @@ namespace PcNcTerminalCommon
 
 				//Убираем старый канал из слежения за изменениями состояния
 				_ActiveChannel.ChanStateChanged -= new OnChangeChanState(_ActiveChannel_ChanStateChanged);
+				//Убираем старый канал из слежения за изменениями режима
+				_ActiveChannel.ChanModeChanged -= new OnChangeChanMode(_ActiveChannel_ChanModeChanged);
 
 				if (_ActiveChannel.MTDVector != null)
 				{
