@@ -582,6 +582,9 @@ namespace Tests
                 WaitFor(() => keys.Buttons[1].ButtonText == "Охлаждение" && keys.Buttons[3].ButtonText == "Освещение");
                 Assert.Equal(ErrorCodes.NoError, plc.SetPlcData(PlcDeviceTypes.OpPanel, PlcDataKinds.Input, ControlPanelUtilites.GetMKeyAddress(2), 4, new byte[] { 2, 0, 0, 0 }));
                 WaitFor(() => keys.Buttons[2].ButtonText == "Смазка");
+                // Each update leaves one status text per status-bar cell.
+                Assert.Equal(screens.MainForm.Controls.OfType<StatusBarControl>().Single().GetButtonsCount(),
+                    ((System.Collections.IList)typeof(ScreenManager).GetField("_statusBarText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screens)).Count);
 
                 // Key 1 writes its command to its address; key 3 is a switch: on, then off.
                 keys.Buttons[1].ButtonClick();

@@ -1045,6 +1045,7 @@ namespace PcNcTerminalCommon
 			{
 				try
 				{
+					_statusBarText.Clear();
 					for (int index = 0; index < sz; ++index)
 					{
 						// Index 0 in the key tables is the empty key, so image_index 0 means no
@@ -1090,6 +1091,7 @@ namespace PcNcTerminalCommon
 				try
 				{
 					string text;
+					_statusBarText.Clear();
 					for (int index = 0; index < sz; ++index)
 					{
 						if (SKeyData[index].image_index == 0)       //Если иконки нет, то убираем метку и очищаем её
