@@ -325,4 +325,34 @@ namespace Tests
             }
         }
     }
+
+    public class NativeOpPanelTests
+    {
+        /// <summary>
+        /// A panel whose reader throws on every poll.
+        /// </summary>
+        class FailingPanel : NativeOpPanel.NativeOpPanel, IOpReader
+        {
+            public FailingPanel() { _opPortReader = this; }
+            public bool CheckConnection() { return true; }
+            public bool Connect() { return true; }
+            public void Disconnect() { }
+            public ReaderErrorCodes SetSettings(object settingsObj) { return ReaderErrorCodes.NO_ERROR; }
+            public ReaderErrorCodes InitParams() { return ReaderErrorCodes.NO_ERROR; }
+            public ReaderErrorCodes ReadButtonData(ref OPKeys ret) { throw new UnauthorizedAccessException(); }
+        }
+
+        [Fact]
+        public void PanelWhosePollThrowsIsHiddenShownAndDestroyed()
+        {
+            FailingPanel panel = new FailingPanel();
+            Assert.Equal(ErrorCodes.NoError, panel.Init(new AbstractServer(null)));
+            panel.ShowPanel();
+            Thread.Sleep(300);
+            // as PreparePanels hides the native panel once it is added
+            panel.HidePanel();
+            panel.ShowPanel();
+            panel.Destroy();
+        }
+    }
 }

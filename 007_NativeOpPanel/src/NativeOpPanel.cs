@@ -378,8 +378,15 @@ namespace NativeOpPanel
                     Thread.Sleep(100);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A poll that throws ends polling. Unless the panel is being destroyed, the failure
+                // is logged and the mutex the poll holds is released, so it is not left abandoned.
+                if (!_exitedThread)
+                {
+                    Logger.LogException(ex);
+                    my.Unlock();
+                }
             }
         }
     }
