@@ -185,6 +185,7 @@ namespace Tests
                     var output = Place(editor, "Входы/выходы", "OUT");
                     Connect(libDoc, input, not);
                     Connect(libDoc, not, output);
+                    libDoc.AddFbObject(libDoc.GraphModelHandler.CreateNewRegion("Area", new System.Drawing.Rectangle(0, 0, 300, 200)), true);
                     // as the library settings form's name field and "<" buttons do
                     var handler = libDoc.GetUserBlockHandler();
                     handler.NameBlock = "Inverter";
@@ -203,6 +204,8 @@ namespace Tests
                     var temp = new FBViewerControl(TypeFBDocument.FBL_Library_Edit, editor.Components);
                     temp.LoadModel(lib, FileType.XML);
                     editor.Components.ImportUserBlock(temp.GetUserBlockHandler().GetUserBlockGraphFull(), false, true);
+                    // taken again, it holds the region once
+                    Assert.Single(temp.GetUserBlockHandler().GetUserBlockGraphFull().ListRegionGraphs);
                     temp.Dispose();
 
                     var project = editor.New(TypeFBDocument.FBV_Project, "Новый документ");

@@ -556,6 +556,7 @@ namespace FBViewer
             // Очистим коллекции графических объектов и моделей
             userBlockGraphFull.ListGraphPlcObjects.Clear();
             userBlockGraphFull.ListModelPlcObjects.Clear();
+            userBlockGraphFull.ListRegionGraphs.Clear();
             // Установим коллекции моделей и графических объектов используемых в пользовательской
             // библиотеке
             foreach (SoftPLCObjectGraph so in plcModelHandler.GetListPlcObjectsGraph())
