@@ -88,6 +88,30 @@ namespace Tests
         }
 
         [Fact]
+        public void IoConfigFileWithADeviceOrSlotThatDoesNotLoadIsRefused()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                var config = new IoConfig();
+                ((IoDevice)config.AddChild()).AddChild();
+                Assert.True(config.SaveConfig(file));
+                string xml = File.ReadAllText(file);
+                var loaded = new IoConfig();
+                Assert.True(loaded.LoadConfig(file));
+                Assert.Equal(1, loaded.GetChildCount());
+                File.WriteAllText(file, xml.Replace("HwAddress=\"0\"", "HwAddress=\"x\""));
+                Assert.False(loaded.LoadConfig(file));
+                File.WriteAllText(file, xml.Replace("InpLenBits=\"0\"", "InpLenBits=\"x\""));
+                Assert.False(loaded.LoadConfig(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void NcInfoCountersAreReadInTheirDeclaredOrder()
         {
             var info = new NcInfoData();

@@ -874,10 +874,10 @@ namespace EvvaVo
             }
 
             // Devices are appended in document order, so each one gets its Index from its position
-            // in the list.
+            // in the list. A device that does not load fails the whole file.
             foreach (XmlElement xmlDev in xmlDevs)
             {
-                CreateDeviceFromXml(xmlDev);
+                if (!CreateDeviceFromXml(xmlDev)) return false;
             }
             return true;
         }
@@ -977,7 +977,7 @@ namespace EvvaVo
             if (AddDataSize > 0)
             {
                 // As at the root, the Data count must match AddDataSize. On a mismatch the device
-                // stays in the list without its slots.
+                // stays in the list without its slots, and the load fails.
                 xmlDatas = ((XmlElement)dev_elem.SelectSingleNode(@"AddData")).GetElementsByTagName(@"Data");
                 if (xmlDatas.Count != AddDataSize) return false;
 
@@ -996,7 +996,7 @@ namespace EvvaVo
             }
             foreach (XmlElement xmlSlot in xmlSlots)
             {
-                CreateSlotFromXml(xmlSlot, newDev);
+                if (!CreateSlotFromXml(xmlSlot, newDev)) return false;
             }
             return true;
         }
