@@ -270,7 +270,7 @@ namespace Tests
         [Fact]
         public void VariablesAreAddedSavedImportedSearchedAndBound()
         {
-            string io = Temp(".io");
+            string io = Temp(".io"), cfg = Temp(".xml");
             try
             {
                 using (var editor = new Editor())
@@ -304,6 +304,19 @@ namespace Tests
                     Handler(other, "btSearch_Click");
                     Assert.Equal("Lamp", table.GetSelectedIo().Single().Name);
 
+                    // "Добавить из конфигурации" with a slot of two 32-bit analog inputs, picked in the dialog
+                    var config = new SoftPlcDeviceConfirurator.SoftPlcConfig();
+                    var slot = (SoftPlcDeviceConfirurator.SoftPlcSlot)((SoftPlcDeviceConfirurator.SoftPlcDevice)config.AddChild()).AddChild();
+                    slot.SlotType = EvvaVo.SoftPlcSlotType.AnalogInput;
+                    slot.InpLengthBits = 64;
+                    Assert.True(config.SaveConfig(cfg));
+                    WinNcTestAppTests.Modal(() => Handler(other, "btnAddFromConfig_Click"), f =>
+                    {
+                        f.Controls.OfType<ComboBox>().Single(b => b.GetType() == typeof(ComboBox) && b.DropDownStyle == ComboBoxStyle.DropDown).Text = cfg;
+                        ((Button)f.AcceptButton).PerformClick();
+                    });
+                    Assert.Equal(new[] { 0, 4 }, table.GetListIOVars().Where(v => v.TypeValue == TypeValue.Analog).Select(v => v.Address));
+
                     doc.GraphModelHandler.ChangeSelectStateBlock(input, true, false, true);
                     editor.Call("showFormForCreateVar", input);
                     var inOut = (InOutBlock)input.Model;
@@ -315,6 +328,7 @@ namespace Tests
             finally
             {
                 File.Delete(io);
+                File.Delete(cfg);
             }
         }
 

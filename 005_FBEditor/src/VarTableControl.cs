@@ -153,14 +153,14 @@ namespace FBEditor
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Bit;
                             // A bit slot advances by one bit per variable, while the Analog
-                            // branch below advances by 4.
+                            // branch below advances by the 32 bits of an analog value.
                             offsetBitIndex += 1;
                         }
                         else if (slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogInput
                                || slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
-                            offsetBitIndex += 4;
+                            offsetBitIndex += 32;
                         }
                         else
                         {
@@ -196,7 +196,7 @@ namespace FBEditor
                             || slot.SlotType == EvvaVo.SoftPlcSlotType.AnalogIO)
                         {
                             ioVar.TypeValue = FBComponents.TypeValue.Analog;
-                            offsetBitIndex += 4;
+                            offsetBitIndex += 32;
                         }
                         else
                         {
