@@ -84,6 +84,10 @@ namespace Tests
                     string xy = "X" + ((double)p.X).ToString(CultureInfo.InvariantCulture) + " Y" + (0.0 - p.Y).ToString(CultureInfo.InvariantCulture);
                     Assert.True(lines.Any(l => l.Trim().EndsWith(xy)), xy);
                 }
+                // a click into the first word, while the boxes show the bold second one's font
+                box.Select(0, 2);
+                Handler(form, "textBox_StrLine_Click", box);
+                Assert.Equal(FontStyle.Regular, box.SelectionFont.Style);
             }
         }
 

@@ -552,9 +552,10 @@ namespace FontToGcode
             // A selection over several fonts has no SelectionFont: the boxes keep what they show.
             if (textBox_StrLine.SelectionFont == null)
                 return;
-            // The handler is detached while the font box is synced to the caret. Without this,
-            // setting Text would call SetFont and restyle the selection.
+            // The handler is detached from both boxes while they are synced to the caret. Without
+            // this, setting Text would call SetFont and restyle the selection.
             comboBoxFont.SelectedIndexChanged -= comboBoxFont_SelectedIndexChanged;
+            comboBoxFontSize.SelectedIndexChanged -= comboBoxFont_SelectedIndexChanged;
             comboBoxFont.Text = textBox_StrLine.SelectionFont.Name;
             comboBoxFontSize.Text = textBox_StrLine.SelectionFont.Size.ToString();
             if (textBox_StrLine.SelectionFont.Italic)
@@ -574,6 +575,7 @@ namespace FontToGcode
             else
                 labelUnderline.BorderStyle = BorderStyle.None;
             comboBoxFont.SelectedIndexChanged += comboBoxFont_SelectedIndexChanged;
+            comboBoxFontSize.SelectedIndexChanged += comboBoxFont_SelectedIndexChanged;
         }
 
         private void toolStripButton_Save_Click(object sender, EventArgs e)
