@@ -59,6 +59,9 @@ namespace Tests
             SoftPlcConfig fromFile = new SoftPlcConfig();
             try
             {
+                // A slot that does not load fails the file.
+                File.WriteAllText(file, xml.Replace("InpLenBits=\"12\"", "InpLenBits=\"x\""));
+                Assert.False(new SoftPlcConfig().LoadConfig(file));
                 File.WriteAllText(file, xml);
                 Assert.True(fromFile.LoadConfig(file));
             }

@@ -721,11 +721,13 @@ namespace SoftPlcDeviceConfirurator
                 return true;
             }
 
-            // The result of CreateDeviceFromXml is ignored, so a device element that fails to
-            // parse is skipped or left half filled while LoadConfig still returns true.
+            // A device element that fails to parse fails the whole load.
             foreach ( XmlElement device_node in device_list )
             {
-                CreateDeviceFromXml( device_node );
+                if ( false == CreateDeviceFromXml( device_node ) )
+                {
+                    return false;
+                }
             }
 
             return true;
@@ -895,9 +897,11 @@ namespace SoftPlcDeviceConfirurator
 
             foreach ( XmlElement slot_node in slot_list )
             {
-                // The result of CreateSlotFromXml is ignored, so a bad slot element leaves a
-                // partly set slot or none while the device still counts as loaded.
-                CreateSlotFromXml( slot_node, added_device );
+                // A bad slot element fails the device, and so the load.
+                if ( false == CreateSlotFromXml( slot_node, added_device ) )
+                {
+                    return false;
+                }
             }
 
             return true;
