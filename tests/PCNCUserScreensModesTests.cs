@@ -431,6 +431,39 @@ namespace Tests
         }
 
         [Fact]
+        public void SurfaceCorrectionHoldsTheModelWithItsKeysGreyed()
+        {
+            WithScreen<CuttingSimulationScreen>("PCNCUserScreens.CuttingSimulationScreen", (screens, sim) =>
+            {
+                VoxelModeling.VoxelModelView view = Find<VoxelModeling.VoxelModelView>(sim);
+                IPCNCButton clear = PcNcTerminalCommonTests.FPanel.Buttons[3];
+                // Специальные функции, then Коррекция поверхностей with its dialog's OK and the
+                // warning's OK, while another model job holds the model.
+                sim.OnFPanelButtonClicked(F(6));
+                System.Windows.Forms.Timer operatorHand = new System.Windows.Forms.Timer { Interval = 50 };
+                operatorHand.Tick += (s, e) => (screens.ActiveScreen as SurfaceCorrectionDialog)?.OnFPanelButtonClicked(F(0));
+                operatorHand.Start();
+                view.LockModel();
+                try
+                {
+                    WinNcTestAppTests.Modal(() => sim.OnFPanelButtonClicked(F(0)), f => ((Button)f.AcceptButton).PerformClick());
+                    operatorHand.Dispose();
+                    // Очистить модель is greyed, and stays so while the correction waits for the model.
+                    WaitFor(() => !clear.ButtonEnabled);
+                    Stopwatch waiting = Stopwatch.StartNew();
+                    WaitFor(() => waiting.ElapsedMilliseconds > 500);
+                    Assert.False(clear.ButtonEnabled);
+                }
+                finally
+                {
+                    view.UnlockModel();
+                }
+                WaitFor(() => clear.ButtonEnabled);
+                sim.OnFPanelButtonClicked(F(7));
+            });
+        }
+
+        [Fact]
         public void EditorKeysComeBackWhenTheFileHasLoaded()
         {
             WithScreen<FileScreen>("PCNCUserScreens.FileScreen", (screens, files) =>

@@ -553,6 +553,8 @@ namespace PCNCUserScreens
                         try
                         {
                             m_bSaveLoadInProgress = true;
+                            UpdatePanels();
+                            modelView.LockModel();
                             // Timer-driven redraw is on while the operation runs, so progress
                             // shows; SetDataChanged forces a final redraw.
                             modelView.TimerRedrawEnabled = true;
@@ -565,9 +567,11 @@ namespace PCNCUserScreens
                         }
                         finally
                         {
+                            modelView.UnlockModel();
                             m_bSaveLoadInProgress = false;
                             modelView.TimerRedrawEnabled = false;
                             modelView.SetDataChanged();
+                            UpdatePanels();
                         }
                     }, m_ThreadCancelationSource.Token
                     );
@@ -595,6 +599,8 @@ namespace PCNCUserScreens
                         try
                         {
                             m_bSaveLoadInProgress = true;
+                            UpdatePanels();
+                            modelView.LockModel();
                             modelView.TimerRedrawEnabled = true;
                             modelView.Model.RebuildNormals(
                                 m_Settings.SurfaceRebuildRadius,
@@ -602,9 +608,11 @@ namespace PCNCUserScreens
                         }
                         finally
                         {
+                            modelView.UnlockModel();
                             m_bSaveLoadInProgress = false;
                             modelView.TimerRedrawEnabled = false;
                             modelView.SetDataChanged();
+                            UpdatePanels();
                         }
                     }, m_ThreadCancelationSource.Token
                     );
