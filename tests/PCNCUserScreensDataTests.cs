@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -554,6 +555,45 @@ namespace Tests
                 byte[] kept;
                 Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.ReadNativeFile(reader, "GarriToFirmware", out kept));
                 Assert.Equal(firmware, kept);
+            }
+            finally
+            {
+                KernelFixture.Disconnect(reader);
+            }
+        }
+
+        [Fact]
+        public void UpdateFirmwareScreenCopiesEveryChosenFileBeforeTheRestart()
+        {
+            ScreenManager screens = Connect();
+            string[] names = { "CopyA.bin", "CopyB.bin" };
+            List<FileInfo> files = names.Select(n => new FileInfo(Path.Combine(Path.GetTempPath(), n))).ToList();
+            files.ForEach(f => File.WriteAllText(f.FullName, f.Name));
+            try
+            {
+                var screen = Open<BaseUserScreen>(screens, "UpdateFirmwareScreen");
+                Assert.NotEqual(IntPtr.Zero, screen.Handle);
+                // What Обновить простой does with two chosen files; no copy fails.
+                Assert.Empty(WinNcTestAppTests.Modal(() =>
+                {
+                    screen.GetType().GetMethod("CopyFilesAndFoldersFromPCDirect", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(screen, new object[] { files, new List<DirectoryInfo>() });
+                    WaitFor(() => Singleton<ConnectionManager>.Instance._Client == null);
+                }));
+            }
+            finally
+            {
+                files.ForEach(f => f.Delete());
+                Done(screens);
+            }
+            AbstractCommClient reader = kernel.Connect();
+            try
+            {
+                foreach (string name in names)
+                {
+                    byte[] kept;
+                    Assert.Equal(ErrorCodes.NoError, SpecFilesHandler.ReadNativeFile(reader, name, out kept));
+                    Assert.Equal(name, System.Text.Encoding.UTF8.GetString(kept));
+                }
             }
             finally
             {

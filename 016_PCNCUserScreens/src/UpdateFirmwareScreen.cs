@@ -361,15 +361,23 @@ namespace PCNCUserScreens
 
 		/// <summary>
 		/// Only the selected files are copied, each to the controller's root directory under its
-		/// own name.
+		/// own name. The kernel is restarted once, after the last copy, when any file was copied.
 		/// </summary>
 		private void CopyFilesAndFoldersFromPCDirect(List<FileInfo> files, List<DirectoryInfo> directories)
 		{
 			DlgVoid ackFunc = delegate ()
 			{
+				bool copied = false;
 				foreach (FileInfo info in files)
 				{
-					CopyFileToNcDirect(null, info.FullName);
+					if (CopyFileToNcDirect(null, info.FullName) == ErrorCodes.NoError)
+						copied = true;
+				}
+				if (copied)
+				{
+					_Server.NcFunctions.NcExit(NcExitCodes.NcExit_HardReset);
+
+					_NeedRefresh = true;
 				}
 			};
 
@@ -418,11 +426,6 @@ namespace PCNCUserScreens
 
 				return err;
 			}
-
-			// This runs once for each successfully copied file.
-			_Server.NcFunctions.NcExit(NcExitCodes.NcExit_HardReset);
-
-			_NeedRefresh = true;
 
 			return err;
 		}
