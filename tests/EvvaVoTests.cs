@@ -112,6 +112,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ScaledDriveValueKeepsAllItsDigits()
+        {
+            var attribute = new SERCOS_ATTRIBUTE(0x03220000);     // IntDec, 4 bytes, 3 decimals
+            string text;
+            Assert.True(BaseSercosDataConvertor.GetDisplayedValueFromBytes(BitConverter.GetBytes(-123456789), 0, attribute, out text));
+            Assert.Equal("-123456.789", text);
+            byte[] data;
+            Assert.True(BaseSercosDataConvertor.GetBytesFromDisplayedValue("123456.789", attribute, out data));
+            Assert.Equal(123456789, BitConverter.ToInt32(data, 0));
+            Assert.True(BaseSercosDataConvertor.GetBytesFromDisplayedValue("1.15", new SERCOS_ATTRIBUTE(0x02220000), out data));
+            Assert.Equal(115, BitConverter.ToInt32(data, 0));
+        }
+
+        [Fact]
         public void NcInfoCountersAreReadInTheirDeclaredOrder()
         {
             var info = new NcInfoData();

@@ -447,12 +447,12 @@ namespace EvvaVo
                                             out param_id_16, out param_id_32);
         }
         /// <summary>
-        /// Reads one item at offset as a float. Sizes 1, 2, 4 and 8 are read unsigned for Bin,
-        /// UIntDec and UIntHex, and signed for IntDec. Float accepts 4 or 8 bytes, and a double is
-        /// narrowed to float. Other sizes and formats return false.
+        /// Reads one item at offset as a double, which holds every 4-byte integer exactly. Sizes
+        /// 1, 2, 4 and 8 are read unsigned for Bin, UIntDec and UIntHex, and signed for IntDec.
+        /// Float accepts 4 or 8 bytes. Other sizes and formats return false.
         /// </summary>
         static protected bool GetFloatValueFromBytes(byte[] data, int offset,
-                                                                                SERCOS_ATTRIBUTE attribute, out float value)
+                                                                                SERCOS_ATTRIBUTE attribute, out double value)
         {
             value = 0;
             if (attribute == null)
@@ -512,7 +512,7 @@ namespace EvvaVo
                             {
                                 case 4: value = BitConverter.ToSingle(data, offset);
                                     break;
-                                case 8: value = (float)BitConverter.ToDouble(data, offset);
+                                case 8: value = BitConverter.ToDouble(data, offset);
                                     break;
                                 default:
                                     return false;
@@ -568,13 +568,13 @@ namespace EvvaVo
                             // raw 12345 with DecPointPos 3 shows as "12.345".
                             if (attribute.DecPointPos > 0)
                             {
-                                bRes = GetFloatValueFromBytes(data, offset, attribute, out value);
+                                bRes = GetFloatValueFromBytes(data, offset, attribute, out dvalue);
                                 if (!bRes)
                                     break;
 
-                                value /= (float)Math.Pow(10, attribute.DecPointPos);
+                                dvalue /= Math.Pow(10, attribute.DecPointPos);
 
-                                str_value = value.ToString(format, CultureInfo.InvariantCulture);
+                                str_value = dvalue.ToString(format, CultureInfo.InvariantCulture);
 
                                 return true;
                             }
@@ -615,12 +615,12 @@ namespace EvvaVo
                             // 0xFFFF with DecPointPos 1 shows as "-0.1".
                             if (attribute.DecPointPos > 0)
                             {
-                                bRes = GetFloatValueFromBytes(data, offset, attribute, out value);
+                                bRes = GetFloatValueFromBytes(data, offset, attribute, out dvalue);
                                 if (!bRes)
                                     break;
 
-                                value /= (float)Math.Pow(10, attribute.DecPointPos);
-                                str_value = value.ToString(format, CultureInfo.InvariantCulture);
+                                dvalue /= Math.Pow(10, attribute.DecPointPos);
+                                str_value = dvalue.ToString(format, CultureInfo.InvariantCulture);
                                 return true;
                             }
 
@@ -931,11 +931,13 @@ namespace EvvaVo
                 if (string.IsNullOrEmpty(str))
                     return false;
 
-                float f_val = 0;
-                if (!BaseInvariantDataParser.TryParseFloat(str, out f_val))
+                // The text is scaled exactly as a decimal, so "1.15" with DecPointPos 2 gives 115,
+                // and the double holds every 4-byte integer.
+                decimal d_val = 0;
+                if (!decimal.TryParse(str, BaseInvariantDataParser.ns_float, BaseInvariantDataParser.nfi, out d_val))
                     return false;
 
-                f_val *= (float)Math.Pow(10, attribute.DecPointPos);
+                double f_val = (double)(d_val * (decimal)Math.Pow(10, attribute.DecPointPos));
 
                 switch (attribute.DisplayFormat)
                 {
