@@ -570,6 +570,9 @@ namespace Tests
                     WaitFor(() => !File.Exists(program));
                     WaitFor(() => "1.5".Equals(values.Rows[7].Cells[1].Value));
                     Assert.Same(ui, writer);
+                    // Set up again, it keeps its 13 rows.
+                    measure.InitControl(screens.Server, true);
+                    Assert.Equal(13, values.RowCount);
                 }
                 finally
                 {

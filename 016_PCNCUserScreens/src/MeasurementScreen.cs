@@ -489,7 +489,8 @@ namespace PCNCUserScreens
             // The fixed row numbers used elsewhere (results in rows 7–8, probe values in rows
             // 10–12) rely on this layout. For example, with 10 measurement, 4 result and 6 probe
             // parameters the headers fall on rows 0, 6 and 9, the values fill rows 1–5, 7–8 and
-            // 10–12, and that makes 13 rows.
+            // 10–12, and that makes 13 rows. Rows of an earlier fill are removed first.
+            dataGridViewVars.Rows.Clear();
             dataGridViewVars.Rows.Add(13);
 
             int totalCount = _params.Parametrs.Count;
