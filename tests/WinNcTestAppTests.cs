@@ -938,6 +938,15 @@ namespace Tests
                     ((Button)Field(f, "_buttonOk")).PerformClick();
                 });
                 Assert.Equal("a" + Environment.NewLine + "c", editor.FileData.Content);
+
+                // «To Model» on a VELRETOR file tells the editor's subscribers of its success.
+                File.WriteAllText(file, "<DriveParams>\r\n</DriveParams>");
+                editor.LoadFile(file);
+                Assert.True(Until(() => editor.FileData.Content.StartsWith("<Drive")));
+                ErrorCodes? converted = null;
+                editor.ConvertFinished += (s, a) => converted = a.error;
+                editor.ExecuteAction(DriveParamEditor.ButtonsAssignment.ConvertToModel);
+                Assert.True(Until(() => converted == ErrorCodes.NoError));
             }
             finally
             {

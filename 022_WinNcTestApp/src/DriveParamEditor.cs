@@ -330,9 +330,7 @@ namespace WinNcTestApp
                 }
 
                 SafeSetPropGridObject(args.drive_parameters);
-                // The success path ends here, so only failures reach the message and
-                // FireConvertFinished below.
-                return;
+                // Only failures reach the message below; both paths reach FireConvertFinished.
             }
             else
             {
