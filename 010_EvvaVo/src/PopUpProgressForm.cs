@@ -48,6 +48,7 @@ namespace EvvaVo
         public bool Canceled
         {
             get { return _canceled; }
+            set { _canceled = value; }
         }
 
         /// <summary>

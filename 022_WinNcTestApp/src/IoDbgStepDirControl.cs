@@ -1133,8 +1133,8 @@ namespace WinNcTestApp
                 }
 
                 // After a cancel the user chooses whether to go on. Answering No stops with ret
-                // still true, so the part already read is used. For example, 50000 of 200000
-                // records is shown as 25.00%.
+                // still true, so the part already read is used; Yes clears the cancel and reading
+                // goes on. For example, 50000 of 200000 records is shown as 25.00%.
                 if (ppf.Canceled)
                 {
                     Double percent = 100.0 * ii / total;
@@ -1148,6 +1148,7 @@ namespace WinNcTestApp
                     {
                         break;
                     }
+                    ppf.Canceled = false;
                 }
             }
             return ret;
