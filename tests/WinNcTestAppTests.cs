@@ -141,6 +141,22 @@ namespace Tests
         }
 
         /// <summary>
+        /// The load panels poll the kernel while activated and stop when initialised with false.
+        /// </summary>
+        [Fact]
+        public void LoadPanelsPollOnlyWhileActivated()
+        {
+            foreach (AbstractBaseControlLab usage in new AbstractBaseControlLab[] { new LabNcUsageControlHor(), new LabNcUsageControlVert() })
+            {
+                usage.InitControl(null, true);
+                Assert.True(((Timer)Field(usage, "timer1")).Enabled);
+                usage.InitControl(null, false);
+                Assert.False(((Timer)Field(usage, "timer1")).Enabled);
+                usage.Dispose();
+            }
+        }
+
+        /// <summary>
         /// A drive's regulator data shows the data it is given while no server is there.
         /// </summary>
         [Fact]

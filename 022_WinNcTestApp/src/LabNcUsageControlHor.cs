@@ -252,8 +252,9 @@ namespace WinNcTestApp
 			if (erc != ErrorCodes.NoError)
 				return erc;
 
-			// Polling starts only after base initialisation has succeeded.
-			this.timer1.Enabled = true;
+			// Polling starts, when activated, only after base initialisation has succeeded; false
+			// stops it.
+			this.timer1.Enabled = activate;
 			return ErrorCodes.NoError;
 		}
 

@@ -256,8 +256,9 @@ namespace WinNcTestApp
         {
             ErrorCodes rc = base.InitControl(server, activate);
             if (rc != ErrorCodes.NoError) return rc;
-            // Polling starts only after base initialization succeeds.
-            timer1.Enabled = true;
+            // Polling starts, when activated, only after base initialization succeeds; false
+            // stops it.
+            timer1.Enabled = activate;
             return ErrorCodes.NoError;
         }
 
