@@ -236,8 +236,10 @@ namespace WinNcTestApp
 			{
 				_update_counter++;
 			}
-			// Released before the file lookup below, so the server calls do not hold up Tick.
+			// Released before the file lookup below, so the server calls do not hold up Tick. The
+			// lookup uses the position taken here, as Tick may clear the field meanwhile.
 			bool file_changed = _file_changed;
+			ChannelFilepos filepos = _filepos;
 			if (_guiSemaphore != null)
 				_guiSemaphore.Release();
 
@@ -245,7 +247,7 @@ namespace WinNcTestApp
 			{
 				string filename = "";
 				AbstractProgramFile file = null;
-				if(_Server.NcFunctions.GetProgramFilename(_filepos.ChannelNumber, (int)_filepos.FileIndex, out filename) == ErrorCodes.NoError)
+				if(_Server.NcFunctions.GetProgramFilename(filepos.ChannelNumber, (int)filepos.FileIndex, out filename) == ErrorCodes.NoError)
 				{
 					file = _Server.FileManager.FindProgramFile(filename);
 				}
