@@ -165,8 +165,11 @@ namespace Tests
             OneRegDriveData drive = new OneRegDriveData(null, new DRIVE_REG_INFO_DATA_T());
             DRIVE_REG_INFO_DATA_T data = new DRIVE_REG_INFO_DATA_T();
             data.regData.pid_in.prd.sint64_In = 7;
+            data.curData.curValue.sint32_pos = 5;
             drive.ChangeData(data);
             Assert.Equal("7", drive.pid_in.In);
+            // Without machine parameters the position is shown in raw counts.
+            Assert.StartsWith("000000000005 (5", drive.CurPos);
         }
 
         /// <summary>

@@ -151,8 +151,9 @@ namespace WinNcTestApp
             }
             unit = EnumUtilities.GetPosUnit(mt);
             // The conversion factor comes from the drive machine parameters held since the last
-            // successful ChangeData.
-            return discr * _drv_mph.GetPosDiscr(mt, true);
+            // successful ChangeData. Before any, it is 1, as the holder gives without machine
+            // parameters, so the value equals the raw counts.
+            return discr * (_drv_mph != null ? _drv_mph.GetPosDiscr(mt, true) : 1);
         }
 
         /// <summary>
@@ -175,7 +176,7 @@ namespace WinNcTestApp
                 mt = _ax.MotionType;
             }
             unit = EnumUtilities.GetVelUnit(mt);
-            return discr * _drv_mph.GetVelDiscr(mt, true);
+            return discr * (_drv_mph != null ? _drv_mph.GetVelDiscr(mt, true) : 1);
         }
 
         public string GetStringFromDouble(double val)
