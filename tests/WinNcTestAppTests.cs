@@ -207,6 +207,30 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The program tree's «Удалить» on a folder whose type carries access flags removes it with
+        /// its files.
+        /// </summary>
+        [Fact]
+        public void RemovingAFolderWithAccessFlagsRemovesItsFiles()
+        {
+            string dir = Path.Combine(kernel.NcRoot, "Flagged");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "a.mpf"), "M30");
+            Form1 form = Connected();
+            try
+            {
+                object tree = Field(Field(form, "ncProgControl1"), "ncFileTreeControl1");
+                FileData entry = new FileData(PcNcConstants.RootDirName_C + "/Flagged", FileTypes.Directory | FileTypes.ReadWrite, 0, DateTime.Now, DateTime.Now, DateTime.Now, 0);
+                Modal(() => tree.GetType().GetMethod("RemoveNcDirOrFile", Any).Invoke(tree, new object[] { entry }));
+                Assert.False(Directory.Exists(dir));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
         [Fact]
         public void ChannelModesFeedStopAndOverrideReset()
         {

@@ -793,8 +793,9 @@ namespace WinNcTestApp
 			FileDataEx item = null;
 			try
 			{
-				// Only an entry whose type is exactly Directory takes the recursive path.
-				if (fileData.Type != FileTypes.Directory)
+				// An entry whose type carries Directory, even with access or protect flags, takes
+				// the recursive path.
+				if (!fileData.Type.HasFlag(FileTypes.Directory))
 				{
 					result = _server.FileManager.RemoveNcFile(fileData.FileName);
 					if (result != ErrorCodes.NoError)
@@ -1157,9 +1158,9 @@ namespace WinNcTestApp
 						if (d.IsDirectory)
 						{
 							result = _server.NcFunctions.GetDirInfo(d.NcPath, out ncFileInfo);
-							// A directory is created only if the info query fails or its type is
-							// not exactly Directory.
-							if ((result != ErrorCodes.NoError) || (ncFileInfo.Type != FileTypes.Directory))
+							// A directory is created only if the info query fails or its type does
+							// not carry Directory.
+							if ((result != ErrorCodes.NoError) || (!ncFileInfo.Type.HasFlag(FileTypes.Directory)))
 							{
 								result = _server.NcFunctions.CreateDirectory(d.NcPath);
 								if (result != ErrorCodes.NoError) iErrorCounter++;
