@@ -294,7 +294,10 @@ namespace Tests
                 // As PCNCMainForm connects once shown; then the terminal reconnects by itself.
                 connection.AutoReconnect = true;
                 connection.Connect();
-                WaitFor(() => connection.Connected && screens.ActiveScreen == start, 30000);
+                // The screens take the new server on the UI thread, after the connection reports
+                // Connected; until then they hold the last test's, which is destroyed.
+                WaitFor(() => connection.Connected && screens.ActiveScreen == start
+                    && screens.Server != null && screens.Server.Session != null, 30000);
                 // The screens that follow the active channel, opened and left as the operator
                 // does: Start F5 «Графика», MDI with its graphics view, the home positions.
                 FPanelControl fPanel = new FPanelControl(8);
