@@ -231,6 +231,48 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The program tree's «Копировать папку в PC»: a file that cannot be written on the PC fails
+        /// the copy, though a later file is copied.
+        /// </summary>
+        [Fact]
+        public void CopyingAFolderToPcReportsAFailedFile()
+        {
+            string ncDir = Path.Combine(kernel.NcRoot, "ToPc");
+            Directory.CreateDirectory(ncDir);
+            File.WriteAllText(Path.Combine(ncDir, "a.mpf"), "M30");
+            File.WriteAllText(Path.Combine(ncDir, "b.mpf"), "M30");
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            // A folder in the place of a.mpf, so a.mpf cannot be written.
+            Directory.CreateDirectory(Path.Combine(dir, "ToPc", "a.mpf"));
+            Form1 form = Connected();
+            try
+            {
+                object tree = Field(Field(form, "ncProgControl1"), "ncFileTreeControl1");
+                FileData entry = null;
+                Assert.True(Until(() => { ((INcControl)tree).NcDataUpdate(); entry = ((FileData)Field(tree, "_root_file_data")).FindNcFile(PcNcConstants.RootDirName_C + "/ToPc", true); return entry != null && entry.ChildFileDataList.Count == 2; }));
+                List<string> texts = new List<string>();
+                Modal(() => tree.GetType().GetMethod("CopyDirToPc", Any).Invoke(tree, new object[] { entry }), f =>
+                {
+                    if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        texts.Add((string)Field(f, "msgbox_text"));
+                        return;
+                    }
+                    FolderBrowserDialog d = (FolderBrowserDialog)Field(f, "owner");
+                    d.SelectedPath = dir;
+                    ((Button)Field(d, "okButton")).PerformClick();
+                });
+                Assert.Equal("M30", File.ReadAllText(Path.Combine(dir, "ToPc", "b.mpf")));
+                Assert.Equal(new[] { "Не удалось скопировать папку " + entry.FileName + " в PC" }, texts);
+            }
+            finally
+            {
+                form.Close();
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void ChannelModesFeedStopAndOverrideReset()
         {

@@ -982,8 +982,10 @@ namespace WinNcTestApp
 							if (bSaveFile)
 							{
 								// Each file copy passes Guid.Empty. The outer session only carries
-								// progress.
-								result = _server.FileManager.CopyNcFileToPc(d.NcPath, d.PcPath, System.Guid.Empty);
+								// progress. A failed copy keeps its error result, as a later copy
+								// does not clear it.
+								ErrorCodes copy_result = _server.FileManager.CopyNcFileToPc(d.NcPath, d.PcPath, System.Guid.Empty);
+								if (copy_result != ErrorCodes.NoError) result = copy_result;
 							}
 						}
 						_server.UpdateSessionState(session_id, (uint)fls, bcur);
