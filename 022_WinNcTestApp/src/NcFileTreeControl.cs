@@ -687,7 +687,7 @@ namespace WinNcTestApp
 		{
 			if ((_server == null) || (_server.NcFunctions == null)) return;
 			NcFileInfo ncFileInfo = null;
-			_server.NcFunctions.GetFileInfo(fileData.FileName, out ncFileInfo);
+			if (_server.NcFunctions.GetFileInfo(fileData.FileName, out ncFileInfo) != ErrorCodes.NoError) return;
 			// One decrement is issued per use counted at the start. A counter of 3 gives three
 			// DecrementUseCounter calls.
 			int iCountBefore = ncFileInfo.UseCounter;
