@@ -303,6 +303,14 @@ namespace Tests
                     ((TextBox)Field(other, "textBoxSearch")).Text = "Lamp";
                     Handler(other, "btSearch_Click");
                     Assert.Equal("Lamp", table.GetSelectedIo().Single().Name);
+                    // the name, then the type cell of a row emptied and its edit ended
+                    foreach (int column in new[] { 2, 4 })
+                    {
+                        table.dataGridVarTable.Rows[0].Cells[column].Value = null;
+                        table.GetType().GetMethod("dataGridVarTable_CellEndEdit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(table, new object[] { null, new DataGridViewCellEventArgs(column, 0) });
+                    }
+                    Assert.Equal("", ((IoVar)table.dataGridVarTable.Rows[0].Tag).Name);
+                    Assert.Equal(TypeValue.None, ((IoVar)table.dataGridVarTable.Rows[0].Tag).TypeValue);
 
                     // "Добавить из конфигурации" with a slot of two 32-bit analog inputs, picked in the dialog
                     var config = new SoftPlcDeviceConfirurator.SoftPlcConfig();

@@ -550,7 +550,7 @@ namespace FBEditor
         private bool SetDataFromRowToIoVar(ref IoVar ioVar, DataGridViewRow dataGridViewRow)
         {
             ioVar.ReadOnly = Convert.ToBoolean(dataGridViewRow.Cells[1].Value);
-            ioVar.Name = dataGridViewRow.Cells[2].Value.ToString();
+            ioVar.Name = Convert.ToString(dataGridViewRow.Cells[2].Value);
             // An empty description cell is stored as an empty string.
             if (dataGridViewRow.Cells[3].Value != null)
                 ioVar.Description = dataGridViewRow.Cells[3].Value.ToString();
@@ -558,7 +558,7 @@ namespace FBEditor
                 ioVar.Description = "";
             // The type is parsed back from the displayed description, so combo items and enum
             // descriptions must match.
-            ioVar.TypeValue = EditorCommon.GetEnumValueFromDescription<FBComponents.TypeValue>(dataGridViewRow.Cells[4].Value.ToString());
+            ioVar.TypeValue = EditorCommon.GetEnumValueFromDescription<FBComponents.TypeValue>(Convert.ToString(dataGridViewRow.Cells[4].Value));
             ioVar.Address = Convert.ToInt32(dataGridViewRow.Cells[5].Value);
             ioVar.BitIndex = Convert.ToInt32(dataGridViewRow.Cells[6].Value);
 
