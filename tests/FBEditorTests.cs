@@ -205,7 +205,11 @@ namespace Tests
                     temp.LoadModel(lib, FileType.XML);
                     editor.Components.ImportUserBlock(temp.GetUserBlockHandler().GetUserBlockGraphFull(), false, true);
                     // taken again, it holds the region once
-                    Assert.Single(temp.GetUserBlockHandler().GetUserBlockGraphFull().ListRegionGraphs);
+                    var again = temp.GetUserBlockHandler().GetUserBlockGraphFull();
+                    Assert.Single(again.ListRegionGraphs);
+                    // and its objects and contacts stay one level above the block
+                    Assert.All(again.ListModelPlcObjects, o => Assert.Equal(1, o.Level));
+                    Assert.Equal(1, ((ContactUserBlock)again.MainBlock.Model.Inputs.Single()).LevelBlock);
                     temp.Dispose();
 
                     var project = editor.New(TypeFBDocument.FBV_Project, "Новый документ");

@@ -524,7 +524,7 @@ namespace FBViewer
             // - Установить и добавить в PlcModelHandler все объекты
             foreach (SoftPLCObjectGraph so in userBlockGraphFull.ListGraphPlcObjects)
             {
-                // Levels are reset to 0 on load because GetUserBlockGraphFull raises them by one
+                // Levels are reset to 0 on load because GetUserBlockGraphFull sets them to one
                 // when saving.
                 so.ModelPlcObject.Level = 0;
                 plcModelHandler.AddFbObject(so, false, true);
@@ -577,7 +577,7 @@ namespace FBViewer
             ContactUserBlock cub;
             
             // Contacts are built in the order of the inputs list, so MoveInOutBlock sets contact
-            // order. LevelBlock copies Level after the loop above has raised it, so that loop must
+            // order. LevelBlock copies Level after the loop above has set it, so that loop must
             // run first.
             for (int i = 0; i < inputs.Count; i++)
             {
@@ -621,10 +621,9 @@ namespace FBViewer
         // Функция для обновления уровней, на которых находятся блоки в модели ПЛК.
         private void updateLevels(SoftPLCObject plcObject)
         {
-            // Each call adds one. Objects loaded through SetFromUserBlockGraphFull start at 0, so
-            // one GetUserBlockGraphFull call leaves them at 1, and each further call raises them
-            // again.
-            plcObject.Level++;
+            // Objects of the block sit one level above it, however often GetUserBlockGraphFull is
+            // called.
+            plcObject.Level = 1;
         }
 
         /// <summary>
