@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using GraphPlotter;
 using Xunit;
 
@@ -38,6 +39,34 @@ namespace Tests
             Assert.Equal(1180f, plane.MaxValueX);   // 590 pixels at half scale
             Assert.True(plane.RectValuesContainPoint(600f, 100f));
             Assert.False(plane.RectValuesContainPoint(1180f, 100f));
+        }
+
+        [Fact]
+        public void AxisEditsInTheSettingsPanelReachTheSelectedAxis()
+        {
+            using (var plotter = new GraphPlotterControl())
+            using (var panel = new GraphPlotterSettingsControl { GraphPlotter = plotter })
+            {
+                var axes = (ComboBox)panel.Controls.Find("comboBoxAxis", true)[0];
+                var name = (TextBox)panel.Controls.Find("textBoxNameAxis", true)[0];
+                var show = (CheckBox)panel.Controls.Find("checkBoxShowAxis", true)[0];
+                axes.SelectedIndex = (int)DirectionAxis.Vertical;
+                name.Text = "Y";
+                panel.Controls.Find("textBoxDimension", true)[0].Text = "mm";
+                show.Checked = false;
+                PlotterAxis vertical = plotter.MainPlotter.AxisList[DirectionAxis.Vertical];
+                Assert.Equal("Y", vertical.NameAxis);
+                Assert.Equal("mm", vertical.Dimension);
+                Assert.False(vertical.ShowAxis);
+
+                // Switching the axis shows the other one and leaves both as they were.
+                axes.SelectedIndex = (int)DirectionAxis.Horizontal;
+                Assert.Equal("?", name.Text);
+                Assert.True(show.Checked);
+                Assert.Equal("?", plotter.MainPlotter.AxisList[DirectionAxis.Horizontal].NameAxis);
+                Assert.Equal("Y", vertical.NameAxis);
+                Assert.False(vertical.ShowAxis);
+            }
         }
     }
 }

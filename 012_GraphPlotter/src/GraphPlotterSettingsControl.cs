@@ -707,6 +707,43 @@ namespace GraphPlotter
             this.updateAxisSettings();
         }
 
+        /// <summary>
+        /// Visibility, name and dimension are stored on the selected axis only. Loading an axis
+        /// into the controls fires these handlers, which write the same values back to it.
+        /// </summary>
+        private void checkBoxShowAxisCheckedChanged(Object sender, EventArgs e)
+        {
+            PlotterAxis axis = this.getCurrentAxis();
+            if (axis != null)
+            {
+                axis.ShowAxis = this.checkBoxShowAxis.Checked;
+            }
+
+            this.graphPlotterControl.RefreshAll();
+        }
+
+        private void textBoxNameAxisTextChanged(Object sender, EventArgs e)
+        {
+            PlotterAxis axis = this.getCurrentAxis();
+            if (axis != null)
+            {
+                axis.NameAxis = this.textBoxNameAxis.Text;
+            }
+
+            this.graphPlotterControl.RefreshAll();
+        }
+
+        private void textBoxDimensionTextChanged(Object sender, EventArgs e)
+        {
+            PlotterAxis axis = this.getCurrentAxis();
+            if (axis != null)
+            {
+                axis.Dimension = this.textBoxDimension.Text;
+            }
+
+            this.graphPlotterControl.RefreshAll();
+        }
+
         private void checkBoxShowValuesNearMouseCheckedChanged(Object sender, EventArgs e)
         {
             this.graphPlotterControl.SettingsPlotter.ShowCoordinatesNearMouse = this.checkBoxShowValuesNearMouse.Checked;
@@ -1601,6 +1638,7 @@ namespace GraphPlotter
             this.checkBoxShowAxis.TabIndex = 8;
             this.checkBoxShowAxis.Text = "Активность";
             this.checkBoxShowAxis.UseVisualStyleBackColor = true;
+            this.checkBoxShowAxis.CheckedChanged += new EventHandler(this.checkBoxShowAxisCheckedChanged);
             // 
             // numericUpDownWidthLineAxis
             // 
@@ -1649,6 +1687,7 @@ namespace GraphPlotter
             this.textBoxDimension.Name = "textBoxDimension";
             this.textBoxDimension.Size = new Size(119, 20);
             this.textBoxDimension.TabIndex = 2;
+            this.textBoxDimension.TextChanged += new EventHandler(this.textBoxDimensionTextChanged);
             // 
             // textBoxNameAxis
             // 
@@ -1656,6 +1695,7 @@ namespace GraphPlotter
             this.textBoxNameAxis.Name = "textBoxNameAxis";
             this.textBoxNameAxis.Size = new Size(119, 20);
             this.textBoxNameAxis.TabIndex = 2;
+            this.textBoxNameAxis.TextChanged += new EventHandler(this.textBoxNameAxisTextChanged);
             // 
             // labelDimension
             // 
