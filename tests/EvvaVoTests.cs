@@ -199,6 +199,47 @@ namespace Tests
             }
         }
 
+        // A file manager that finds every file asked for; no kernel answers, so loads fail.
+        class AnyFiles : AbstractFileManager
+        {
+            public AnyFiles(AbstractServer server) : base(server) { }
+            public override ErrorCodes FindNcFile(string fullNcFileName, out FileData fileData)
+            {
+                fileData = new FileData(fullNcFileName, FileTypes.ReadWrite, 1, DateTime.Now, DateTime.Now, DateTime.Now, 0);
+                return ErrorCodes.NoError;
+            }
+        }
+
+        class FilesServer : AbstractServer
+        {
+            public FilesServer() : base(null) { _fileManager = new AnyFiles(this); }
+        }
+
+        // Levels pushed and popped as the stack does when the kernel reports calls and returns.
+        class ProgramStack : AbstractChannelStack
+        {
+            public ProgramStack(AbstractServer server) : base(server, new AbstractChannel(server, 1))
+            {
+                programList = new AbstractProgramList();
+                stackLevelList = new AbstractChannelStackLevelList();
+            }
+            public void Push(string file) { AddLevel(file, 0, Deep, Deep == 0 ? null : GetHighLevel().Program); }
+            public void Pop() { RemoveLevel(Deep - 1); }
+            public int Programs { get { return programList.GetCount(); } }
+        }
+
+        [Fact]
+        public void ChannelStackReleasesOnlyItsOwnLinksOnProgramFiles()
+        {
+            var server = new FilesServer();
+            AbstractProgramFile edited;     // the same file open in the editor
+            Assert.Equal(ErrorCodes.NoError, server.FileManager.AddProgramFile("/NC/main.mpf", out edited));
+            var stack = new ProgramStack(server);
+            stack.Push("/NC/main.mpf");
+            stack.Pop();
+            Assert.Same(edited, server.FileManager.FindProgramFile("/NC/main.mpf"));
+        }
+
         [Fact]
         public void VelretorWriteAccessInCycleIsWrittenAsOp()
         {

@@ -438,12 +438,11 @@ namespace EvvaVo
 			if (stackLevelList == null)
 				return null;
 			
-			AbstractProgramFile programFile = server.FileManager.FindProgramFile(filename);
-			if (programFile == null)
-			{
-				if (server.FileManager.AddProgramFile(filename, out programFile) != ErrorCodes.NoError || programFile == null)
-					return null;
-			}
+			// AddProgramFile gives the loaded file when there is one and takes a link on it either
+			// way, so releasing this level's program leaves the file to its other users.
+			AbstractProgramFile programFile;
+			if (server.FileManager.AddProgramFile(filename, out programFile) != ErrorCodes.NoError || programFile == null)
+				return null;
 			// The handler is attached before checking IsLoaded and removed again if the file is
 			// already loaded, so a load that finishes between the two steps is not missed.
 			programFile.FileLoaded += new EventHandler<EventArgs>(programFile_FileLoaded);
