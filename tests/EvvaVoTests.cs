@@ -238,6 +238,22 @@ namespace Tests
             stack.Push("/NC/main.mpf");
             stack.Pop();
             Assert.Same(edited, server.FileManager.FindProgramFile("/NC/main.mpf"));
+
+            // A main program that calls a subprogram again and again keeps only its own program.
+            stack.Push("/NC/main.mpf");
+            for (int i = 0; i < 3; i++)
+            {
+                stack.Push("/NC/sub.spf");
+                stack.Pop();
+            }
+            Assert.Equal(1, stack.Programs);
+            Assert.Null(server.FileManager.FindProgramFile("/NC/sub.spf"));
+            // A subprogram that calls itself keeps its file for the lower level.
+            stack.Push("/NC/sub.spf");
+            stack.Push("/NC/sub.spf");
+            stack.Pop();
+            Assert.Equal(2, stack.Programs);
+            Assert.Same(stack.GetHighLevel().Program.ProgramFile, server.FileManager.FindProgramFile("/NC/sub.spf"));
         }
 
         [Fact]

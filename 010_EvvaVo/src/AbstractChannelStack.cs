@@ -518,11 +518,17 @@ namespace EvvaVo
 			
             stackLevelList.Remove(stackLevel);
 			
-			// Programs are released only together with the main program level, because the program
-			// list holds the programs of all levels.
+			// The main program level releases the whole program list; any other level releases its
+			// own program, so returns from subprograms do not leave their programs behind.
 			if (level == 0)
 			{
 				ReleasePrograms();
+			}
+			else
+			{
+				programList.Remove(stackLevel.program);
+				server.FileManager.RemoveProgramFile(stackLevel.program.ProgramFile);
+				stackLevel.program.DestroyData();
 			}
 			
 			if (ChangeChannelStack != null)
