@@ -88,6 +88,17 @@ namespace Tests
                 box.Select(0, 2);
                 Handler(form, "textBox_StrLine_Click", box);
                 Assert.Equal(FontStyle.Regular, box.SelectionFont.Style);
+                // the size box typed empty, or 0 (typing drops the picked item), and Enter pressed:
+                // the word keeps its size
+                var sizes = (ComboBox)Field(form, "comboBoxFontSize");
+                foreach (string size in new[] { "", "0" })
+                {
+                    sizes.SelectedIndex = -1;
+                    sizes.Text = size;
+                    FormType.GetMethod("comboBoxFontSize_KeyUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { sizes, new KeyEventArgs(Keys.Return) });
+                    Assert.Equal(16f, box.SelectionFont.Size);
+                }
             }
         }
 

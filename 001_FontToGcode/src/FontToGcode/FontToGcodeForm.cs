@@ -644,11 +644,15 @@ namespace FontToGcode
         private float GetFontSize()
         {
             // A typed size is parsed with the current culture. The key filter therefore allows a
-            // comma as the decimal separator.
+            // comma as the decimal separator. An empty or zero size keeps the selection's size (the
+            // text box's own size for a selection in several fonts).
+            float size;
             if (comboBoxFontSize.SelectedItem != null)
                 return Convert.ToSingle(comboBoxFontSize.SelectedItem);
+            else if (float.TryParse(comboBoxFontSize.Text, out size) && size > 0)
+                return size;
             else
-                return Convert.ToSingle(comboBoxFontSize.Text);
+                return (textBox_StrLine.SelectionFont ?? textBox_StrLine.Font).Size;
         }
 
         private void comboBoxFont_SelectedIndexChanged(object sender, EventArgs e)
