@@ -99,6 +99,13 @@ namespace Tests
                         .Invoke(form, new object[] { sizes, new KeyEventArgs(Keys.Return) });
                     Assert.Equal(16f, box.SelectionFont.Size);
                 }
+                // a family typed in the font box, not picked, and Enter pressed in the size box
+                var families = (ComboBox)Field(form, "comboBoxFont");
+                families.SelectedIndex = -1;
+                families.Text = "DejaVu Serif";
+                FormType.GetMethod("comboBoxFontSize_KeyUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { sizes, new KeyEventArgs(Keys.Return) });
+                Assert.Equal("DejaVu Serif", box.SelectionFont.Name);
             }
         }
 

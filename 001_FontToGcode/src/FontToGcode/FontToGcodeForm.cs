@@ -664,8 +664,8 @@ namespace FontToGcode
         {
             // The font and its family are not disposed here: the text box keeps drawing the
             // selection with them and the outlines are built from them later.
-            FontFamily fontFamily = new FontFamily(
-                    comboBoxFont.GetItemText(comboBoxFont.Items[comboBoxFont.SelectedIndex]));
+            // The box's text is the picked family or a name typed with its completion.
+            FontFamily fontFamily = new FontFamily(comboBoxFont.Text);
             Font fT = new Font(fontFamily, size,
                 GetFontStyleBold() | GetFontStyleItalic() |
                 GetFontStyleUnderline() | GetFontStyleStrikeout());
